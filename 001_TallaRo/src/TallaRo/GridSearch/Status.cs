@@ -1,0 +1,12 @@
+namespace TallaRo.GridSearch
+{
+    /// <summary>
+    /// None means not yet run, which is also the state after ResetStatistics.
+    /// </summary>
+    public enum Status
+    {
+        None,
+        Ok,
+        Fail
+    }
+}

@@ -1,0 +1,13 @@
+using BravaRex;
+using BravaRexKit;
+using ZENLEVIO.Common;
+
+namespace TallaRo.Data.Dialogs.DeepLearning.Config
+{
+    public class Unsupervised2ElementConfigStatistics : ElementConfigStatistics
+    {
+        public Unsupervised2ElementConfigStatistics()
+        {
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using System.Xml.Serialization;
+using System.Windows.Forms;
+using TallaRo.Data.Dialogs.DeepLearning.Windows;
+using static TallaRo.Data.Dialogs.DeepLearning.DLConstants;
+using BravaRex.Garmetra.CommonObjects;
+
+namespace TallaRo.Data.Dialogs.DeepLearning
+{
+}

@@ -1,0 +1,14 @@
+using System;
+using BravaRex.Graphics;
+using ZENLEVIO.Common.Extensions;
+
+namespace TallaRo.Data.Dialogs.TrainingEditorBase
+{
+    /// <summary>
+    /// Base model that can turn its state into bytes for storage.
+    /// </summary>
+    interface ITrainingEditorBaseModel : IDisposable
+    {
+        byte[] Serialize();
+    }
+}

@@ -1,0 +1,11 @@
+using BravaRex;
+
+namespace TallaRo.Data
+{
+    /// <summary>
+    /// Has no members yet.
+    /// </summary>
+    public class ElementStatistics
+    {
+    }
+}

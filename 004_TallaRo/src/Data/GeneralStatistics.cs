@@ -1,0 +1,9 @@
+namespace TallaRo.Data
+{
+    /// <summary>
+    /// Has no members yet.
+    /// </summary>
+    public class GeneralStatistics
+    {
+    }
+}

@@ -1,0 +1,16 @@
+using System;
+using GenicamLib.GenApi;
+
+namespace GenicamKit
+{
+	/// <summary>
+	/// Boolean node class implementation.
+	/// </summary>
+	public sealed class BooleanNode : Node
+	{
+		/// <summary>
+		/// Unmanaged pointer to the GenApi boolean interface; requires unsafe compilation.
+		/// </summary>
+		unsafe IBoolean*		m_Node;
+	}
+}

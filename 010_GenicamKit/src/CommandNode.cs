@@ -1,0 +1,15 @@
+using GenicamLib.GenApi;
+
+namespace GenicamKit
+{
+	/// <summary>
+	/// Command node class implementation.
+	/// </summary>
+	public sealed class CommandNode : Node
+	{
+		/// <summary>
+		/// Unmanaged pointer to the GenApi command interface; requires unsafe compilation.
+		/// </summary>
+		unsafe ICommand*		m_Node;
+	}
+}

@@ -1,0 +1,15 @@
+using GenicamLib.GenApi;
+
+namespace GenicamKit
+{
+    /// <summary>
+    /// Float node class implementation.
+    /// </summary>
+    public sealed class FloatNode : Node
+	{
+        /// <summary>
+        /// Unmanaged pointer to the GenApi float interface; requires unsafe compilation.
+        /// </summary>
+        unsafe IFloat*		m_Node;
+    }
+}

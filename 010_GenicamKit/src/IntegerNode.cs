@@ -1,0 +1,15 @@
+using GenicamLib.GenApi;
+
+namespace GenicamKit
+{
+	/// <summary>
+	/// Integer node class implementation.
+	/// </summary>
+	public sealed class IntegerNode : Node
+	{
+		/// <summary>
+		/// Unmanaged pointer to the GenApi integer interface; requires unsafe compilation.
+		/// </summary>
+		unsafe IInteger*		m_Node;
+	}
+}

@@ -1,0 +1,17 @@
+using System;
+using GenicamLib.GenApi;
+
+namespace GenicamKit
+{
+		/// <summary>
+		/// String node class implementation.
+		/// </summary>
+		public sealed class StringNode : Node
+		{
+			/// <summary>
+			/// Unmanaged pointer to the GenApi string interface; requires unsafe compilation.
+			/// </summary>
+			unsafe IString*		m_Node;
+		}
+
+}

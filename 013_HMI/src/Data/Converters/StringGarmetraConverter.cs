@@ -1,0 +1,229 @@
+using System;
+using System.Globalization;
+
+using Garmetra;
+
+namespace HMI.Data.Converters
+{
+    /// <summary>
+    /// Implements type conversion between C# <see cref="string"/> and GARMETRA types. 
+    /// </summary>
+    class StringGarmetraConverter : IGarmetraConverter
+    {
+        /// <inheritdoc/>
+        public System.Type GetConverterType()
+        {
+            return typeof(string);
+        }
+
+        /// <inheritdoc/>
+        public string GetTypeName()
+        {
+            return "String";
+        }
+
+        /// <inheritdoc/>
+        public bool ShouldDispose(Object data)
+        {
+            return false;
+        }
+
+        /// <inheritdoc/>
+        public GarmetraConversionMode CheckConversionFrom(Garmetra.Type type)
+        {
+            // Conditional and optional wrappers are unwrapped to their item type, so a conditional
+            // int reports the same mode as a plain int.
+            switch (type.GetRootType().Kind)
+            {
+                case TypeKind.tkString:
+                    return GarmetraConversionMode.cmDirect;
+
+                case TypeKind.tkInt:
+                case TypeKind.tkLong:
+                case TypeKind.tkFloat:
+                case TypeKind.tkDouble:
+                    // Numeric kinds are cmIndirect because they pass through text formatting or
+                    // parsing rather than being taken as they are.
+                    return GarmetraConversionMode.cmIndirect;
+
+                case TypeKind.tkConditional:
+                    return CheckConversionFrom(type.GetRootType().asConditionalType().ItemType);
+
+                case TypeKind.tkOptional:
+                    return CheckConversionFrom(type.GetRootType().asOptionalType().ItemType);
+
+                default:
+                    return GarmetraConversionMode.cmNone;
+            }
+        }
+
+        /// <inheritdoc/>
+        public GarmetraConversionMode CheckConversionTo(Garmetra.Type type)
+        {
+            // Both directions accept the same kinds, so any type that can be shown as text is also
+            // accepted for writing text back.
+            return CheckConversionFrom(type);
+        }
+
+        /// <inheritdoc/>
+        public bool ConvertFromGarmetra(Garmetra.Data sourceData, ref object destinationData)
+        {
+            // A missing source and a nil value are treated alike: both make the destination null.
+            if (!Object.ReferenceEquals(sourceData, null) && !sourceData.IsNil)
+            {
+                string destination;
+
+                switch (sourceData.TypeKind)
+                {
+                    case TypeKind.tkInt:
+                        // Numbers are formatted with the invariant culture, so 1.5 is always shown
+                        // with a dot whatever the panel's locale.
+                        destination = sourceData.asInt().Value.ToString(CultureInfo.InvariantCulture);
+                        break;
+
+                    case TypeKind.tkLong:
+                        destination = sourceData.asLong().Value.ToString(CultureInfo.InvariantCulture);
+                        break;
+
+                    case TypeKind.tkFloat:
+                        destination = sourceData.asFloat().Value.ToString(CultureInfo.InvariantCulture);
+                        break;
+
+                    case TypeKind.tkDouble:
+                        destination = sourceData.asDouble().Value.ToString(CultureInfo.InvariantCulture);
+                        break;
+
+                    case TypeKind.tkString:
+                        destination = sourceData.asString().Value;
+                        break;
+
+                    default:
+                        throw new BadGarmetraConversionException(this, sourceData);
+                }
+
+                // The return value reports whether the destination changed; an equal string
+                // returns false so no update is raised.
+                if (destinationData != null && destination == (string)destinationData)
+                {
+                    return false;
+                }
+
+                destinationData = destination;
+                return true;
+            }
+            else
+            {
+                // Already null, so nothing changes and false is returned.
+                if (destinationData == null)
+                {
+                    return false;
+                }
+
+                destinationData = null;
+                return true;
+            }
+        }
+
+        /// <summary>
+        /// The parse helpers never throw: text that fails to parse, such as "abc" or an empty
+        /// string, writes 0 to the GARMETRA value.
+        /// </summary>
+        private int stringToInt(object data)
+        {
+            int value;
+            // Parsing uses the current culture, unlike the invariant formatting in ConvertFromGarmetra.
+            if (int.TryParse((string)data, out value))
+            {
+                return value;
+            }
+
+            return default(int);
+        }
+
+        private long stringToLong(object data)
+        {
+            long value;
+            if (long.TryParse((string)data, out value))
+            {
+                return value;
+            }
+
+            return default(long);
+        }
+
+        private float stringToFloat(object data)
+        {
+            float value;
+            if (float.TryParse((string)data, out value))
+            {
+                return value;
+            }
+
+            return default(float);
+        }
+
+        private double stringToDouble(object data)
+        {
+            double value;
+            if (double.TryParse((string)data, out value))
+            {
+                return value;
+            }
+
+            return default(double);
+        }
+
+        /// <inheritdoc/>
+        public void ConvertToGarmetra(object sourceData, ref Garmetra.Data destinationData)
+        {
+            // A null source replaces the destination reference with null instead of writing into
+            // the existing GARMETRA value.
+            if (sourceData == null)
+            {
+                destinationData = null;
+                return;
+            }
+
+            // The existing destination object is written in place, so its kind decides how the
+            // text is parsed. Conditional or optional kinds reach the default case and throw.
+            switch (destinationData.TypeKind)
+            {
+                case TypeKind.tkInt:
+                    destinationData.asInt().Value = stringToInt(sourceData);
+                    break;
+
+                case TypeKind.tkLong:
+                    destinationData.asLong().Value = stringToLong(sourceData);
+                    break;
+
+                case TypeKind.tkFloat:
+                    destinationData.asFloat().Value = stringToFloat(sourceData);
+                    break;
+
+                case TypeKind.tkDouble:
+                    destinationData.asDouble().Value = stringToDouble(sourceData);
+                    break;
+
+                case TypeKind.tkString:
+                    destinationData.asString().Value = (string)sourceData;
+                    break;
+
+                default:
+                    throw new BadGarmetraConversionException(this, destinationData);
+            }
+        }
+
+        /// <inheritdoc/>
+        public Garmetra.Data ConvertToDefaultGarmetra(object data)
+        {
+            // A null value gives no GARMETRA data. Any other value is cast to string, so a non-string
+            // argument throws InvalidCastException.
+            if (data == null)
+            {
+                return null;
+            }
+
+            return new Garmetra.String((string)data);
+        }
+    }
+}

@@ -1,0 +1,6 @@
+public class CLRTools
+{
+	public CLRTools()
+	{
+	}
+}

@@ -1,0 +1,97 @@
+using System;
+using System.Diagnostics;
+using System.Runtime;
+using System.Runtime.InteropServices;
+
+namespace BravaRex
+{
+    /// <summary> Wrapper for selriren.Histogram. </summary>
+    [DebuggerDisplay( "Size={Size}, DomainStart={DomainStart}, BinSize={BinSize}, BinCount={BinCount}, DomainLength={DomainLength}" )]
+    [DebuggerTypeProxy( typeof( HistogramDebugView ) )]
+    public class Histogram : HistogramValueBase
+    {
+        #region Equality methods
+        /// <summary> Returns true if lhs equals rhs. Is invoking member method Equals() internally. </summary>
+        [return: MarshalAs( UnmanagedType.I1 )]
+        public static bool Equals( Histogram lhs, Histogram rhs )
+        {
+            // A null lhs equals only a null rhs.
+            return ( null != ( (object) lhs ) ) ? ( lhs.Equals( rhs ) ) : ( null == (object) rhs );
+        }
+
+        /// <summary> Comparing the native selriren.Histogram instances. Null-safe. </summary>
+        [return: MarshalAs( UnmanagedType.I1 )]
+        public unsafe bool Equals( Histogram other )
+        {
+            AssertDisposed( );
+            if (null == ( (object) other ))
+                return ( false );
+
+            selriren.Histogram* native = GetNativeRef( );
+            selriren.Histogram* nativeOther = other.GetNativeRef( );
+            // Both the histogram fields and the record data must match. Unlike the base Equals, a
+            // null native pointer is passed straight to the native calls.
+            bool r = UnsafeMethods.HistogramEquals( native, nativeOther ) &&
+                     UnsafeMethods.RecordFEquals( (NativeAtl.NativeRecordF*) native, (NativeAtl.NativeRecordF*) nativeOther );
+            // Keeps both wrappers reachable until the native calls finish so no finalizer frees
+            // their memory mid-compare.
+            GC.KeepAlive( this );
+            GC.KeepAlive( other );
+            return ( r );
+        }
+
+        /// <summary> Comparing the C# wrappers. </summary>
+        [return: MarshalAs( UnmanagedType.I1 )]
+        public override bool Equals( object obj )
+        {
+            AssertDisposed( );
+            if (null == ( (object) obj ))
+                return ( false );
+
+            Type otherType = obj.GetType( );
+            // Only the exact same runtime type can be equal.
+            if (GetType( ) != otherType)
+                return ( false );
+
+            return ( Equals( (Histogram) obj ) );
+        }
+        #endregion
+
+        public unsafe int BinCount
+        {
+            set
+            {
+                AssertDisposed( );
+
+                selriren.Histogram* ptr = GetNativePtr( );
+                // The value is passed through the unsigned conversion before it is set.
+                UnsafeMethods.ToUInt32( value );
+                UnsafeMethods.SetBinCount( (NativeAtl.NativeRecordF*) ptr, value );
+
+                GC.KeepAlive( this );
+            }
+        }
+
+        [System.Runtime.CompilerServices.SpecialName]
+        public unsafe void op_Assign( Histogram rhs )
+        {
+            AssertDisposed( );
+
+            // An owning source has its contents copied into this object's native histogram,
+            // leaving ownership separate. A non-owning source is shared instead: this wrapper
+            // points at the same native memory without owning it, and frees its old pointer if it
+            // owned one.
+            if (rhs.IsDataOwner)
+            {
+                selriren.Histogram* other = rhs.GetNativeRef( );
+                UnsafeMethods.AssignHistogram( GetNativeRef( ), other );
+            }
+            else
+            {
+                // After this, disposing the source's owner leaves this wrapper with a dangling
+                // pointer.
+                SetPtr( rhs.GetNativePtr( ), false );
+            }
+        }
+    }
+}

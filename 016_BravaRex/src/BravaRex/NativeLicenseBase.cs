@@ -1,0 +1,37 @@
+namespace BravaRex
+{
+    /// <summary>
+    /// Base class for wrappers of native license data.
+    /// </summary>
+    public abstract class NativeLicenseBase
+        : NativeObjectBase5
+    {
+        /// <summary>
+        /// Constructs object with native handle taken from given pointer. Optionally
+        /// takes ownership of attached data.
+        /// </summary>
+        [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
+        public NativeLicenseBase(System.IntPtr ptr, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool ownData)
+            : base(ptr, ownData)
+        {
+        }
+
+        /// <summary>
+        /// Constructs object with native handle taken from given pointer. Optionally
+        /// takes ownership of attached data.
+        /// </summary>
+        internal unsafe NativeLicenseBase(selriren.License* own, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool isDataOwner)
+            : base (own, isDataOwner)
+        {
+        }
+
+        /// <summary>
+        /// Constructs object with native handle taken from given pointer and takes
+        /// ownership of attached data.
+        /// </summary>
+        internal unsafe NativeLicenseBase(selriren.License* own)
+            : base (own)
+        {
+        }
+    }
+}

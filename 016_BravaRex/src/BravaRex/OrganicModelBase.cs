@@ -1,0 +1,57 @@
+using selriren;
+using System;
+using System.Runtime.InteropServices;
+
+namespace BravaRex
+{
+/// <summary>
+/// Compares wrappers by native contents, treating two empty wrappers as equal.
+/// </summary>
+public abstract class OrganicModelBase : OrganicNativeBase
+{
+
+	internal unsafe OrganicModelBase(selriren.OrganicModel* native)
+		: base(native)
+	{
+	}
+
+	[return: MarshalAs(UnmanagedType.I1)]
+	public override unsafe bool Equals(object other)
+	{
+		this.AssertDisposed();
+
+		if (other == null)
+			return false;
+
+		// Throws InvalidCastException for an unrelated non-null type rather than returning false.
+		NativeOrganicHandleBase rhs = (NativeOrganicHandleBase)other;
+		if (rhs == null)
+			return false;
+
+		if (this.GetNativePtr() == null && rhs.GetNativePtr() == null)
+			return true;
+
+		if (this.GetNativePtr() != null && rhs.GetNativePtr() != null)
+		{
+			selriren.OrganicModel* left = this.GetNativeRef();
+			selriren.OrganicModel* right = rhs.GetNativeRef();
+
+			// Arguments go right, left, matching the order used by OrganicModel.Equals.
+			return Module1.TestOrganicModelEqual(right, left);
+		}
+		GC.KeepAlive(this);
+
+		// one of the pointers is zero
+		return false;
+	}
+
+	public override int GetHashCode()
+	{
+		this.AssertDisposed();
+
+		// Type-only hash keeps content-equal objects on the same hash.
+		return this.GetType().GetHashCode();
+	}
+};
+
+} // namespace BravaRex

@@ -1,0 +1,107 @@
+using System;
+using System.Runtime.CompilerServices;
+using System.Runtime.ExceptionServices;
+using System.Diagnostics;
+using System.Diagnostics.CodeAnalysis;
+using BravaRex;
+
+namespace BravaRex
+{
+    /// <summary>
+    /// A value type holding optional lower and upper float bounds; either bound may be null.
+    /// </summary>
+    [System.Diagnostics.DebuggerDisplay("MinValue="+"{" + "MinValue" + "}" + ", MaxValue="+"{" + "MaxValue" + "}" + ", IsEmptyInterval="+"{" + "IsEmptyInterval" + "}")]
+    public struct ValueLimits
+    {
+        private Nullable<float> m_minValue;
+        private Nullable<float> m_maxValue;
+
+        public ValueLimits(Nullable<float> minValue, Nullable<float> maxValue)
+        {   
+            m_minValue = minValue;
+            m_maxValue = maxValue;
+        }
+
+        /// <summary>
+        /// Static form of value equality; as a struct neither side can be null.
+        /// </summary>
+        public static bool Equals(ValueLimits lhs, ValueLimits rhs)
+        {
+            bool returnData     = lhs.Equals(rhs);
+
+            
+            return returnData;
+        }
+
+        public bool Equals(ValueLimits other)
+        {
+            // Nullable equality treats two nulls as equal, so (null, 5) equals (null, 5) but not
+            // (0, 5).
+            bool returnData     = m_minValue.Equals(other.m_minValue) && m_maxValue.Equals(other.m_maxValue);
+
+            
+            return returnData;
+        }
+
+        public override bool Equals(object obj)
+        {
+            if (obj == null) 
+                return false;
+            
+            // Exact runtime type match is required; a boxed value of any other type compares
+            // unequal.
+            Type type      = obj.GetType();
+            Type selfType  = this.GetType();
+
+            if (selfType != type) 
+                return false;
+            
+            bool returnData     = Equals((ValueLimits)obj);
+
+            return returnData;
+        }
+
+        public override int GetHashCode()
+        {
+            // XOR means swapped bounds hash alike: (1, 2) and (2, 1) give the same code, although
+            // they compare unequal.
+            int returnData     = m_maxValue.GetHashCode()^m_minValue.GetHashCode();
+
+            
+            return returnData;
+        }
+
+        public override string ToString()
+        {
+            // A null bound formats as an empty string, so (null, 5) prints ", 5".
+            string returnData = string.Format("{0}, {1}", new object[] {m_minValue, m_maxValue});
+
+            
+            return returnData;
+        }
+
+        /// <summary>
+        /// The bounds are write-only from outside; they can only be read back through Equals,
+        /// ToString or the debugger display.
+        /// </summary>
+        public Nullable<float> MaxValue { set { m_maxValue = value; } }
+
+        public Nullable<float> MinValue { set { m_minValue = value; } }
+
+        public static bool operator==(ValueLimits lhs, ValueLimits rhs)
+        {
+            // Must agree with Equals(ValueLimits) so that == and Equals never disagree.
+            bool returnData = lhs.m_minValue.Equals(rhs.m_minValue) && lhs.m_maxValue.Equals(rhs.m_maxValue);
+
+            return returnData;
+        }
+
+        public static bool operator!=(ValueLimits lhs, ValueLimits rhs)
+        {
+            bool returnData = (!(lhs==rhs));
+
+            
+            return returnData;
+        }
+    }
+}

@@ -1,0 +1,90 @@
+using System;
+using System.Runtime.CompilerServices;
+using System.Runtime.ExceptionServices;
+using System.Diagnostics;
+using System.Diagnostics.CodeAnalysis;
+using BravaRex;
+
+namespace BravaRex
+{
+    /// <summary>
+    /// Identifies a model file together with an optional target device; equality compares both.
+    /// </summary>
+    [System.Diagnostics.DebuggerDisplay("ModelFile="+"{" + "ModelFile" + "}" + ", TargetDevice="+"{" + "TargetDevice" + "}")]
+    public class WeaverModelId
+    {
+        private string m_modelFile;
+        private Nullable<DeviceType> m_targetDevice;
+
+        public WeaverModelId(string modelFile, Nullable<DeviceType> targetDevice)
+        {   
+            m_modelFile = modelFile;
+            m_targetDevice = targetDevice;
+        }
+
+        public static bool Equals(WeaverModelId lhs, WeaverModelId rhs)
+        {
+            bool returnData;
+
+            // Two null references compare equal; a null left side against a non-null right does
+            // not.
+            if (lhs == null) 
+                returnData = rhs == null;
+            else
+                returnData     = lhs.Equals(rhs);
+
+            return returnData;
+        }
+
+        public bool Equals(WeaverModelId other)
+        {
+            if (other == null) 
+                return false;
+            
+            // Throws NullReferenceException when this instance's model file is null, even if the
+            // other is null too.
+            bool returnData = m_modelFile.Equals(other.m_modelFile) && m_targetDevice.Equals(other.m_targetDevice);
+
+            return returnData;
+        }
+
+        public override bool Equals(object obj)
+        {
+            if (obj == null) 
+                return false;
+            
+            Type type     = obj.GetType();
+            Type selfType = GetType();
+
+            if (selfType != type) 
+                return false;
+            
+            bool returnData = Equals((WeaverModelId)obj);
+
+            return returnData;
+        }
+
+        public override int GetHashCode()
+        {
+            // Also throws when the model file is null; a null device hashes as zero.
+            int returnData = m_modelFile.GetHashCode() ^ m_targetDevice.GetHashCode();
+
+            
+            return returnData;
+        }
+
+        public string ModelFile { set { m_modelFile = value; } }
+
+        public Nullable<DeviceType> TargetDevice { set { m_targetDevice = value; } }
+
+        /// <summary>
+        /// Copies both fields into this instance, so later changes to rhs do not reach it; a null
+        /// rhs throws.
+        /// </summary>
+        public void op_Assign(WeaverModelId rhs)
+        {
+            m_modelFile   = rhs.m_modelFile;
+            m_targetDevice = rhs.m_targetDevice;
+        }
+    }
+}

@@ -1,0 +1,14 @@
+using System.Runtime.InteropServices;
+using System.Security;
+
+namespace std
+{
+    /// <summary>
+    /// Opaque 8-byte native block; Size sets the length, the field only alignment.
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Auto, Size = 8)]
+    internal struct MemoryPool
+    {
+        private long storage;
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace WelreVio.Execution
+{
+	/// <summary>
+	/// The signature used by executor pause events.
+	/// </summary>
+	public delegate void ExecutorPausedEventHandler(Object sender, ExecutorPausedEventArgs e);
+}

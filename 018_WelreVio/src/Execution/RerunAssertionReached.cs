@@ -1,0 +1,9 @@
+using System;
+
+namespace WelreVio.Execution
+{
+    /// <summary>
+    /// The signature used when a rerun reaches its target.
+    /// </summary>
+    public delegate void RerunAssertionReached(Object sender, FilterInstanceRerurnEventArgs e);
+}

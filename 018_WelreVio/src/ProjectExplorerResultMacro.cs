@@ -1,0 +1,39 @@
+using TallaRo;
+using WelreVio.Program;
+using WelreVio.Repository.ProgramElements.Masks;
+using Expression = ZENLEVIO.Controls.Expression;
+using ZENLEVIO.Controls;
+
+namespace WelreVio
+{
+    /// <summary>
+    /// Search-result copy of a macro; it keeps the original in BaseItem along with its match score.
+    /// </summary>
+    class ProjectExplorerResultMacro : ProjectExplorerMacro, IPeResultItem
+    {
+        readonly int score;
+        public ProjectExplorerResultMacro(ProjectExplorerMacro item, int score) : base(item)
+        {
+            this.score = score;
+            BaseItem = item;
+        }
+
+        public void Update()
+        {
+            Text = Item.Name;
+            if (BaseItem is ProjectExplorerMacro)
+            {
+                // The icon comes from the original item because the copy constructor may not carry
+                // it over.
+                Image = (BaseItem as ProjectExplorerMacro).Item.Icon16;
+            }
+        }
+
+        public int Score => score;
+        /// <summary>
+        /// Assumes the item is a ProgramElement; any other type throws InvalidCastException.
+        /// </summary>
+        public string ResultSourceName => ((ProgramElement)Item).ParentModule.Name;
+        public FiltersTreeItem BaseItem { get; private set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace WelreVio.Program
+{
+	/// <summary>
+	/// Raised for hideable port events.
+	/// </summary>
+	public delegate void HideablePortEventHandler(object sender, HideablePortEventArgs e);
+}

@@ -1,0 +1,18 @@
+namespace WelreVio.Data
+{
+    /// <summary>
+    /// Unknown is the first member, so a resource whose Source is never assigned reports Unknown.
+    /// </summary>
+    public enum DataResourceSourceType
+    {
+        Unknown,
+        GlobalParameter,
+        Input,
+        Output,
+        MacrofilterInput,
+        File,
+        MacrofilterRegister,
+        StoredData,
+        EmptyResource
+    }
+}

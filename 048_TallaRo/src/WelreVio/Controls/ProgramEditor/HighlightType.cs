@@ -1,0 +1,29 @@
+using System;
+
+namespace WelreVio.Controls.ProgramEditor
+{
+    /// <summary>
+    /// Distinct bits, so one element can carry several highlight states at once.
+    /// </summary>
+    [Flags]
+    public enum HighlightType
+    {
+        None = 0,
+        Valid = 1 << 0,
+        Invalid = 1 << 1,
+        Source = 1 << 2,
+        AddPrimaryPort = 1 << 3,
+        AddSecondaryPort = 1 << 4,
+        PrimaryDiagnosticOutput = 1 << 5,
+        SecondaryDiagnosticOutput = 1 << 6,
+        ContextMenu = 1 << 7,
+        AddInput = 1 << 8,
+        AddOutput = 1 << 9,
+        Sibling = 1 << 10,
+        Expose = 1 << 11,
+        Editing = 1 << 12,
+        Undo = 1 << 13,
+        Suggestion = 1 << 14,
+        Connected = 1 << 15,
+    }
+}
