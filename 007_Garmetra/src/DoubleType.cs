@@ -15,20 +15,20 @@ namespace Garmetra
 			this.inc = null;
 			// No range only when the bounds are the two infinities; Double.MinValue and
 			// Double.MaxValue still count as a range.
-			this.hasRange = min == Double.NegativeInfinity && max == Double.PositiveInfinity ? false : true;
+			this.hasRange = min == double.NegativeInfinity && max == double.PositiveInfinity ? false : true;
 		}
 		public DoubleType(double min, double max, double? inc)
 		{
 			this.min = min;
 			this.max = max;
 			this.inc = inc;
-			this.hasRange = min == Double.NegativeInfinity && max == Double.PositiveInfinity ? false : true;
+			this.hasRange = min == double.NegativeInfinity && max == double.PositiveInfinity ? false : true;
 		}
 
 		public DoubleType()
 		{
-			this.min = Double.NegativeInfinity;
-			this.max = Double.PositiveInfinity;
+			this.min = double.NegativeInfinity;
+			this.max = double.PositiveInfinity;
 			this.inc = null;
 			this.hasRange = false;
 		}
@@ -66,8 +66,8 @@ namespace Garmetra
 				if (!hasRange) return string.Empty;
 				// Both infinity and Double.MinValue or Double.MaxValue print as infinity, so a
 				// range of MinValue to MaxValue prints like an unbounded one.
-				string minStr = Min <= Double.MinValue ? "-Infinity" : Min.ToString(CultureInfo.InvariantCulture);
-				string maxStr = Max >= Double.MaxValue ? "+Infinity" : Max.ToString(CultureInfo.InvariantCulture);
+				string minStr = Min <= double.MinValue ? "-Infinity" : Min.ToString(CultureInfo.InvariantCulture);
+				string maxStr = Max >= double.MaxValue ? "+Infinity" : Max.ToString(CultureInfo.InvariantCulture);
 				return "<" + minStr + ", " + maxStr + ">";
 			}
 		}
@@ -81,8 +81,8 @@ namespace Garmetra
 				// With a step set, bounds are printed even when hasRange is false, for instance
 				// "<-Infinity, +Infinity, 0.25>".
 				if (!Inc.HasValue) return Range;
-				string minStr = Min <= Double.MinValue ? "-Infinity" : Min.ToString(CultureInfo.InvariantCulture);
-				string maxStr = Max >= Double.MaxValue ? "+Infinity" : Max.ToString(CultureInfo.InvariantCulture);
+				string minStr = Min <= double.MinValue ? "-Infinity" : Min.ToString(CultureInfo.InvariantCulture);
+				string maxStr = Max >= double.MaxValue ? "+Infinity" : Max.ToString(CultureInfo.InvariantCulture);
 				string incStr = Inc.Value.ToString(CultureInfo.InvariantCulture);
 				return "<" + minStr + ", " + maxStr + ", " + incStr + ">";
 			}

@@ -36,7 +36,7 @@ namespace Garmetra
          @param ident Name of the selected item.
          @exception Throws exception if there is no an item named `ident`.
         */
-        public String SelectedIdent {
+        public string SelectedIdent {
             get { return GetRootType().asEnumType().GetItemIdent(selected); }
             set {
                 int i = GetRootType().asEnumType().IndexOf(value);
@@ -87,7 +87,7 @@ namespace Garmetra
         }
 
         /// Adds item to enumeration with no elaborate value (i.e. number).
-        public void AddItem(String ident)
+        public void AddItem(string ident)
         {
             Type.asEnumType().AddItem(ident);
         }
@@ -117,7 +117,7 @@ namespace Garmetra
         /** Create instance of type Enum. 
         @param type enumeration type.
         @param value enumeration item name. */
-        public Enum(Type type, String value) : base(type)
+        public Enum(Type type, string value) : base(type)
         {
             this.selected = GetItemValue(value);
         }

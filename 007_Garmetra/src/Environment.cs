@@ -152,8 +152,8 @@ namespace Garmetra
         }
         private double stringToDouble(string value)
         {
-            if (value.Equals("inf", StringComparison.OrdinalIgnoreCase)) return Double.PositiveInfinity;
-            else if (value.Equals("-inf", StringComparison.OrdinalIgnoreCase)) return Double.NegativeInfinity;
+            if (value.Equals("inf", StringComparison.OrdinalIgnoreCase)) return double.PositiveInfinity;
+            else if (value.Equals("-inf", StringComparison.OrdinalIgnoreCase)) return double.NegativeInfinity;
             else return Convert.ToDouble(value, CultureInfo.InvariantCulture.NumberFormat);
         }
 

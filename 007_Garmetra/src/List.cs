@@ -35,7 +35,7 @@ namespace Garmetra
         /** Creates instance of List that can store list of values of type with ItemTypeName.
         @param ItemTypeName Names of stored items.
         */
-        public List(String itemTypeName) : base(new ListType(itemTypeName))
+        public List(string itemTypeName) : base(new ListType(itemTypeName))
         {
             this.items = new System.Collections.Generic.List<Data>();
         }
@@ -43,7 +43,7 @@ namespace Garmetra
         /** Creates instance of List with preallocated item container that can store list of values of type with ItemTypeName.
         @param ItemTypeName Names of stored items.
         */
-        public List(String itemTypeName, int initialCapacity) : base(new ListType(itemTypeName))
+        public List(string itemTypeName, int initialCapacity) : base(new ListType(itemTypeName))
         {
             this.items = new System.Collections.Generic.List<Data>(initialCapacity);
         }
@@ -211,7 +211,7 @@ namespace Garmetra
 
 
         /** Converts this object into the string representation. */
-        public override String ToString() {
+        public override string ToString() {
             int v = items.Count;
             if (v > 0) {
                 System.Text.StringBuilder s = new System.Text.StringBuilder("{");

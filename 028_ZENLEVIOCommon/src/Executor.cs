@@ -1,7 +1,8 @@
 using System;
 using System.Runtime.InteropServices;
 using Garmetra;
-using ZENLEVIO.Common.CommonObjects;
+using String = System.String;
+using Double = System.Double;
 
 namespace ZENLEVIO.Common
 {

@@ -2,9 +2,7 @@ using System;
 using System.Runtime.InteropServices;
 using Garmetra;
 using TallaRo;
-using TallaRo.Struct;
 using ZENLEVIO.Common;
-using ExceptionEventHandler = Garmetra.ExceptionEventHandler;
 
 namespace ZENLEVIO.Common
 {

@@ -420,14 +420,14 @@ namespace ZENLEVIO.Common
           if (libIs64bit.Value && loaderIs64bit.Value == false)
           {
             string bitnessMsg = string.Format(Translator.Tr("Unable to load 64-bit library \"{0}\" to 32-bit application."), libraryFileToLoad);
-            Log.Instance.WriteMessage(LogLevel.Normal, bitnessMsg);
+            Log.Instance.WriteMessage(LogLevel.Info, bitnessMsg);
             return false;
           }
           else
             if (libIs64bit.Value == false && loaderIs64bit.Value)
           {
             string bitnessMsg = string.Format(Translator.Tr("Unable to load 32-bit library \"{0}\" to 64-bit application."), libraryFileToLoad);
-            Log.Instance.WriteMessage(LogLevel.Normal, bitnessMsg);
+            Log.Instance.WriteMessage(LogLevel.Info, bitnessMsg);
             return false;
           }
         }

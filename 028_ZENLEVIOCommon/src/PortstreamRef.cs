@@ -101,7 +101,7 @@ namespace ZENLEVIO.Common
             this.lockInstance = -1;
             this.ptr = IntPtr.Zero;
 
-            if (data == null || data.TypeKind == Garmetra.TypeKind.Null)
+            if (data == null || data.TypeKind == Garmetra.TypeKind.NULL)
             {
                 type = null;
                 garmetraData = null;
@@ -165,7 +165,7 @@ namespace ZENLEVIO.Common
 
         public static PortStreamRef FromGarmetraData(Garmetra.Data data)
         {
-            if (data == null || data.TypeKind == Garmetra.TypeKind.Null)
+            if (data == null || data.TypeKind == Garmetra.TypeKind.NULL)
             {
                 return Empty;
             }
