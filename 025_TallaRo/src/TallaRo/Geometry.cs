@@ -9,7 +9,7 @@ using System.Windows.Forms;
 
 namespace TallaRo
 {
-    public static class Geometry
+    public static partial class Geometry
     {
         /// <summary>
         /// Shared tolerance for treating a coefficient, determinant or angle difference as zero.
