@@ -119,4 +119,20 @@ namespace TallaRo.Controls
             return new[] { image16, image32, image48 }.FirstOrDefault(i => i != null && i.Width >= needed) ?? image48 ?? image32 ?? image16;
         }
     }
+
+    /// <summary>
+    /// <see cref="HighDPIHelper"/> scaling as extension methods.
+    /// </summary>
+    public static class HighDPIExtensions
+    {
+        public static int Rescale(this int value) => HighDPIHelper.Rescale(value);
+
+        public static float Rescale(this float value) => HighDPIHelper.Rescale(value);
+
+        public static Size Rescale(this Size size) => HighDPIHelper.Rescale(size);
+
+        public static Point Rescale(this Point point) => HighDPIHelper.Rescale(point);
+
+        public static Padding Rescale(this Padding padding) => HighDPIHelper.Rescale(padding);
+    }
 }

@@ -281,7 +281,7 @@ namespace WelreVio.Controls
 			{
 				if (partTrack1 != null)
 				{
-					partTrack1.DrawBackground(e.Graphics, com, SkinPartState.Default);
+					partTrack1.DrawBackground(e.Graphics, com, SkinPartState.Normal);
 				}
 				else
 				{
@@ -293,11 +293,11 @@ namespace WelreVio.Controls
 			{
 				if (partThumb != null)
 				{
-					SkinPartState s = SkinPartState.Default;
+					SkinPartState s = SkinPartState.Normal;
 					if (padHeld)
-						s = SkinPartState.Pressed;
+						s = SkinPartState.Clicked;
 					else if (padHovered)
-						s = SkinPartState.Hovered;
+						s = SkinPartState.Hot;
 					partThumb.DrawBackground(e.Graphics, thm, s);
 				}
 				else
@@ -310,7 +310,7 @@ namespace WelreVio.Controls
 			{
 				if (partTrack2 != null)
 				{
-					partTrack2.DrawBackground(e.Graphics, sub, SkinPartState.Default);
+					partTrack2.DrawBackground(e.Graphics, sub, SkinPartState.Normal);
 				}
 				else
 				{

@@ -11,14 +11,14 @@ namespace WelreVio.Controls
 {
 public partial class Grid : Control
 {
-        private ContextMenuStrip contextMenuStrip;
+        private System.Windows.Forms.ContextMenuStrip contextMenuStrip;
         private System.ComponentModel.IContainer components;
-        private ToolStripMenuItem cutMenuItem;
-        private ToolStripMenuItem copyMenuItem;
-        private ToolStripMenuItem pasteMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem cutMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem copyMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem pasteMenuItem;
         private ToolStripSeparator toolStripSeparator1;
-        private ToolStripMenuItem selectAllMenuItem;
-        private ToolStripMenuItem deleteMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem selectAllMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem deleteMenuItem;
 
         private void InitializeComponent()
         {

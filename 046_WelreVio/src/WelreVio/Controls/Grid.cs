@@ -24,8 +24,8 @@ namespace WelreVio.Controls
         private int columnCount;
         private int rowCount;
 
-        private ScrollBar verticalScrollbar;
-        private ScrollBar horizontalScrollbar;
+        private System.Windows.Forms.ScrollBar verticalScrollbar;
+        private System.Windows.Forms.ScrollBar horizontalScrollbar;
         private TextBox editBox;
 
 
