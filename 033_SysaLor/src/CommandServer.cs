@@ -15,13 +15,15 @@ namespace SysaLor {
 
         public const string CommandGetUri = "get-uri";
         public const string CommandExit = "exit";
+        // Message mode is Windows-only; on Unix (Mono) the pipe runs in byte mode.
+        private static readonly PipeTransmissionMode TransmissionMode = Environment.OSVersion.Platform == PlatformID.Unix ? PipeTransmissionMode.Byte : PipeTransmissionMode.Message;
         public event EventHandler Exit;
 
         private readonly string serverPipeName;
         private Thread thread;
         private int terminate;
         /// <summary>
-        /// Kept as object so Thread.VolatileRead/VolatileWrite can publish the byte array between
+        /// Kept as object so Volatile.Read/Thread.VolatileWrite can publish the byte array between
         /// the caller and the worker thread without a lock.
         /// </summary>
         private object uriResponse; // byte[]
@@ -44,7 +46,8 @@ namespace SysaLor {
             string command = Encoding.UTF8.GetString(buffer, 0, rc);
             switch (command) {
                 case CommandGetUri: {
-                        object responseObj = Thread.VolatileRead(ref uriResponse);
+                        // Thread.VolatileRead(ref object) aborts the Mono 6.8 JIT; Volatile.Read is the same read.
+                        object responseObj = Volatile.Read(ref uriResponse);
                         byte[] response = responseObj as byte[];
                         if (response != null) {
                             pipe.Write(response, 0, response.Length);
@@ -100,9 +103,21 @@ namespace SysaLor {
             // Restarting first shuts down any running worker, because only one server instance of
             // the pipe can exist.
             Stop();
+            // On Unix a new pipe server takes the name over from a running one, so a running
+            // instance is looked for first.
+            if (TransmissionMode == PipeTransmissionMode.Byte) {
+                try {
+                    using (NamedPipeClientStream client = new NamedPipeClientStream(serverPipeName)) {
+                        client.Connect(250);
+                    }
+                    return false;
+                }
+                catch {
+                }
+            }
             NamedPipeServerStream pipe;
             try {
-                pipe = new NamedPipeServerStream(serverPipeName, PipeDirection.InOut, 1, PipeTransmissionMode.Message);
+                pipe = new NamedPipeServerStream(serverPipeName, PipeDirection.InOut, 1, TransmissionMode);
             }
             catch (IOException) {
                 // An IOException here usually means another process already owns the pipe name;
@@ -154,7 +169,7 @@ namespace SysaLor {
         public string ClientTransactCommand(string command) {
             using (NamedPipeClientStream pipe = new NamedPipeClientStream(serverPipeName)) {
                 pipe.Connect(250);
-                pipe.ReadMode = PipeTransmissionMode.Message;
+                pipe.ReadMode = TransmissionMode;
                 byte[] buffer = Encoding.UTF8.GetBytes(command);
                 pipe.Write(buffer, 0, buffer.Length);
                 // Replies longer than 260 bytes are truncated in message mode, which could split a

@@ -605,9 +605,10 @@ namespace SysaLor
 				}
 				catch (HttpListenerException ex)
 				{
-					// Error 995 comes from listener.Stop() during Stop() and ends the loop; any
-					// other listener error ends the thread with an exception.
-					if (ex.ErrorCode == ERROR_OPERATION_ABORTED)
+					// Error 995 comes from listener.Stop() during Stop() and ends the loop (Mono
+					// gives another code, so a stopped listener ends it too); any other listener
+					// error ends the thread with an exception.
+					if (ex.ErrorCode == ERROR_OPERATION_ABORTED || !listener.IsListening)
 						break;
 					throw;
 				}
@@ -685,8 +686,10 @@ namespace SysaLor
 			}
 			catch
 			{
+				// Mono reports a port in use as a SocketException.
 				listener.Close();
 				listener = null;
+				return false;
 			}
 			return true;
 		}

@@ -86,6 +86,7 @@ namespace SysaLor
                 notifyIcon.Icon = Resources.avs;
                 notifyIcon.Text = string.Format("SysaLor ({0})", serverApplicationName);
                 notifyIcon.ContextMenuStrip = new ContextMenuStrip();
+                uiContext = SynchronizationContext.Current;
                 notifyIcon.ContextMenuStrip.Items.Add(
                     "Show Help",
                     null,
@@ -97,7 +98,8 @@ namespace SysaLor
                 // show called url:
                 ShowHelpFromServer(hostUri_, helpFile);
                 // run GUI application:
-                Application.Run();
+                if (!exiting)
+                    Application.Run();
                 // Runs after Application.Exit from the tray menu or an exit command; hiding the
                 // icon keeps it from lingering in the tray.
                 notifyIcon.Visible = false;
@@ -124,8 +126,19 @@ namespace SysaLor
             return 0;
         }
 
+        static SynchronizationContext uiContext;
+        static bool exiting;
+
         static void Exit_Click(object sender, EventArgs e)
         {
+            // An exit command comes on the command thread: Mono cannot close an open message box
+            // from there, so the exit runs on the UI thread, and a box it closes skips the loop.
+            if (uiContext != null && SynchronizationContext.Current != uiContext)
+            {
+                uiContext.Post(_ => Exit_Click(sender, e), null);
+                return;
+            }
+            exiting = true;
             // this will stop the application main loop
             Application.Exit();
         }
