@@ -1323,7 +1323,7 @@ namespace GenicamKit.UI
             this.Controls.Add(this.groupDetails);
             this.Controls.Add(this.btRefresh);
             this.Controls.Add(this.treeModules);
-            this.Icon = global::GenicamKit.UI.Properties.Resources.DramevanIcon;
+            this.Icon = global::GenicamKit.UI.Properties.Resources.AvsIcon;
             this.MaximizeBox = false;
             this.MinimizeBox = false;
             this.HelpButton = true;

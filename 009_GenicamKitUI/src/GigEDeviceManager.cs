@@ -113,7 +113,7 @@ namespace GenicamKit.UI
       enumerator.DeviceFound += enumerator_DeviceFound;
       enumerator.RunWorkerCompleted += enumerator_RunWorkerCompleted;
 
-      btTools.Image = Common.CreateDropdownArrowImage();
+      btTools.Image = Tools.Common.CreateDropdownArrowImage();
 
       TranslateWindow();
 
@@ -553,10 +553,10 @@ namespace GenicamKit.UI
           // subnet information: Unknown to a known state, or any state to InSubnet. A report that
           // would worsen the state is ignored.
           if ((desc.SubnetState == GevDeviceSubnetState.Unknown && e.Description.SubnetState != GevDeviceSubnetState.Unknown) ||
-              (desc.SubnetState != GevDeviceSubnetState.InSubnet && e.Description.SubnetState == GevDeviceSubnetState.InSubnet))
+              (desc.SubnetState != GevDeviceSubnetState.Valid && e.Description.SubnetState == GevDeviceSubnetState.Valid))
           {
             existingItem.Tag = e.Description;
-            existingItem.ImageIndex = e.Description.SubnetState == GevDeviceSubnetState.NotInSubnet ? 0 : -1;
+            existingItem.ImageIndex = e.Description.SubnetState == GevDeviceSubnetState.Invalid ? 0 : -1;
             RefreshListImageState();
           }
           return;
@@ -566,7 +566,7 @@ namespace GenicamKit.UI
       GevDeviceDescriptor newDevice = e.Description;
       var devItem = new ListViewItem();
       devItem.Text = String.Format(@"{0} {1}", newDevice.ManufacturerName, newDevice.DeviceName);
-      devItem.ImageIndex = newDevice.SubnetState == GevDeviceSubnetState.NotInSubnet ? 0 : -1;
+      devItem.ImageIndex = newDevice.SubnetState == GevDeviceSubnetState.Invalid ? 0 : -1;
       devItem.SubItems.Add(newDevice.IpAddress);
       devItem.SubItems.Add(newDevice.MacAddress);
       devItem.SubItems.Add(newDevice.SerialNumber);
@@ -661,7 +661,7 @@ namespace GenicamKit.UI
             }
             if (desc != null)
             {
-              if (desc.SubnetState != GevDeviceSubnetState.InSubnet)
+              if (desc.SubnetState != GevDeviceSubnetState.Valid)
                 desc = null; // Do not automatically open devices in not-accessible subnet
             }
             if (mode == PluginMode.PixelFormatPick)
@@ -708,7 +708,7 @@ namespace GenicamKit.UI
     /// </summary>
     private bool CheckDeviceSubnetState(GevDeviceDescriptor desc)
     {
-      if (desc.SubnetState != GevDeviceSubnetState.NotInSubnet)
+      if (desc.SubnetState != GevDeviceSubnetState.Invalid)
         return true;
 
       var warningMessage = desc.DeviceName +
@@ -962,7 +962,7 @@ namespace GenicamKit.UI
         saveDialog.Filter = @"Zip archive|*.zip";
         saveDialog.OverwritePrompt = true;
         saveDialog.ValidateNames = true;
-        saveDialog.FileName = Common.TextToSafeFileName(String.Format("{0}_{1}_GigEVision.zip", desc.ManufacturerName, desc.DeviceName));
+        saveDialog.FileName = Tools.Common.TextToSafeFileName(String.Format("{0}_{1}_GigEVision.zip", desc.ManufacturerName, desc.DeviceName));
         if (saveDialog.ShowDialog(this) != DialogResult.OK)
           return;
         fileName = saveDialog.FileName;

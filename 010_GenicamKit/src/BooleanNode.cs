@@ -6,7 +6,7 @@ namespace GenicamKit
 	/// <summary>
 	/// Boolean node class implementation.
 	/// </summary>
-	public sealed class BooleanNode : Node
+	public sealed partial class BooleanNode : Node
 	{
 		/// <summary>
 		/// Unmanaged pointer to the GenApi boolean interface; requires unsafe compilation.

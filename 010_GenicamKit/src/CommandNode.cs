@@ -5,7 +5,7 @@ namespace GenicamKit
 	/// <summary>
 	/// Command node class implementation.
 	/// </summary>
-	public sealed class CommandNode : Node
+	public sealed partial class CommandNode : Node
 	{
 		/// <summary>
 		/// Unmanaged pointer to the GenApi command interface; requires unsafe compilation.

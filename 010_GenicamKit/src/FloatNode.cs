@@ -5,7 +5,7 @@ namespace GenicamKit
     /// <summary>
     /// Float node class implementation.
     /// </summary>
-    public sealed class FloatNode : Node
+    public sealed partial class FloatNode : Node
 	{
         /// <summary>
         /// Unmanaged pointer to the GenApi float interface; requires unsafe compilation.

@@ -3,10 +3,9 @@ namespace GenicamKit
     using System;
     using GenicamLib;
     using GenicamLib.GenApi;
-    using GenicamLib.GenApi.Flt;
     using System.Security;
 
-    public class GenException : Exception
+    public partial class GenException : Exception
     {
         unsafe internal GenException(String message)
           : base(message)
@@ -22,7 +21,7 @@ namespace GenicamKit
         }
     }
 
-    public class GenTLException : GenException
+    public partial class GenTLException : GenException
     {
         private int m_TLErrorCode;
 
@@ -32,7 +31,7 @@ namespace GenicamKit
         }
     }
 
-    public class GevException : GenException
+    public partial class GevException : GenException
     {
         private int m_GevErrorCode;
 
@@ -49,7 +48,6 @@ namespace GenicamKit
     using System.Collections.Concurrent;
     using GenicamLib;
     using GenicamLib.GenApi;
-    using GenicamLib.GenApi.Flt;
     using GenicamLib.GenEncoding;
     using GenicamLib.GenTL;
     using GenicamLib.Gev;
@@ -257,15 +255,15 @@ namespace GenicamKit
 
 
 
-    public sealed class CategoryNode : Node
+    public sealed partial class CategoryNode : Node
     {
         private IList<String> m_Elements;
         public IList<String> Elements { get { return m_Elements; } }
     }
 
-    public sealed class EnumerationNode : Node
+    public sealed partial class EnumerationNode : Node
     {
-        public class Entry
+        public partial class Entry
         {
             String m_Name;
             public String Name { get { return m_Name; } }
@@ -330,7 +328,7 @@ namespace GenicamKit
     }
 
 
-    public sealed class GenTLDevice : IGenTLModule, IDisposable
+    public sealed partial class GenTLDevice : IGenTLModule, IDisposable
     {
         private readonly DeviceModuleHandle m_Device;
         private GenNodeSet m_ModuleNodeSet;
@@ -421,7 +419,7 @@ namespace GenicamKit
     }
 
 
-    public sealed class GenTLInterface : IGenTLModule, IDisposable
+    public sealed partial class GenTLInterface : IGenTLModule, IDisposable
     {
         private readonly InterfaceModuleHandle m_Interface;
         private GenNodeSet m_ModuleNodeSet;
@@ -575,7 +573,7 @@ namespace GenicamKit
     }
 
 
-    public class GenService : IDisposable
+    public partial class GenService : IDisposable
     {
         private readonly ServiceHandle m_Service;
 
@@ -642,7 +640,7 @@ namespace GenicamKit
     }
 
 
-    public sealed class GevDevice : IDisposable
+    public sealed partial class GevDevice : IDisposable
     {
         private readonly GevDeviceHandle m_Device;
         private GenNodeSet m_GenNodes = null;
@@ -788,7 +786,7 @@ namespace GenicamKit
 
 
 
-    public sealed class GevEnumerator : IDisposable
+    public sealed partial class GevEnumerator : IDisposable
     {
         private readonly GevEnumeratorHandle m_Enumerator;
 
@@ -860,7 +858,7 @@ namespace GenicamKit
     }
 
 
-    public class GevService : IDisposable
+    public partial class GevService : IDisposable
     {
         private readonly GevServiceHandle m_Service;
 

@@ -7,7 +7,9 @@ namespace GenicamKit
 	{
 		Unknown = 0,
 		Valid = 1,
-		Invalid = 2
+		Invalid = 2,
+		Reconfiguring = 3,
+		DHCP = 4
 	}
 
 	public enum GevDeviceClass
@@ -24,6 +26,7 @@ namespace GenicamKit
 	/// </summary>
 	public enum GevIpModes
 	{
+		None = 0,
 		Static = 1,
 		DHCP = 2,
 		LLA = 4,
@@ -81,5 +84,6 @@ namespace GenicamKit
 		DiscoveryDelay,
 		HeartbeatTimeout,
 		IsStreamActive,
+		StatisticsControl,
 	}
 }

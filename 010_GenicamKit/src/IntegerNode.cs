@@ -5,7 +5,7 @@ namespace GenicamKit
 	/// <summary>
 	/// Integer node class implementation.
 	/// </summary>
-	public sealed class IntegerNode : Node
+	public sealed partial class IntegerNode : Node
 	{
 		/// <summary>
 		/// Unmanaged pointer to the GenApi integer interface; requires unsafe compilation.

@@ -6,7 +6,7 @@ namespace GenicamKit
 		/// <summary>
 		/// String node class implementation.
 		/// </summary>
-		public sealed class StringNode : Node
+		public sealed partial class StringNode : Node
 		{
 			/// <summary>
 			/// Unmanaged pointer to the GenApi string interface; requires unsafe compilation.

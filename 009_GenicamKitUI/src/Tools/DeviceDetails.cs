@@ -138,15 +138,15 @@ namespace GenicamKit.UI.Tools
 		{
 			// Manual takes priority over any other flag set; combinations not listed give an empty
 			// text.
-			if ((mode & GevIpModes.Manual) != 0)
+			if ((mode & GevIpModes.Static) != 0)
 			{
 				return Translator.Tr("Static IP");
 			}
-			if (mode == (GevIpModes.Dhcp | GevIpModes.AutoIp))
+			if (mode == (GevIpModes.DHCP | GevIpModes.LLA))
 			{
 				return "DHCP + LLA"; // no translation
 			}
-			if (mode == GevIpModes.AutoIp)
+			if (mode == GevIpModes.LLA)
 			{
 				return "LLA"; // no translation
 			}
@@ -170,8 +170,8 @@ namespace GenicamKit.UI.Tools
 			switch (state)
 			{
 				case GevDeviceSubnetState.Unknown: return Translator.Tr("Unknown");
-				case GevDeviceSubnetState.Ok: return Translator.Tr("OK");
-				case GevDeviceSubnetState.DifferentIpSubnet: return Translator.Tr("IP is in different subnet");
+				case GevDeviceSubnetState.Valid: return Translator.Tr("OK");
+				case GevDeviceSubnetState.Invalid: return Translator.Tr("IP is in different subnet");
 				default: return Translator.Tr("Unknown");
 			}
 		}
@@ -292,7 +292,7 @@ namespace GenicamKit.UI.Tools
 		{
 			// The device is not opened outside the subnet; the capabilities group is left out and
 			// Link Speed stays "N/A".
-			if (desc.SubnetState != GevDeviceSubnetState.Ok)
+			if (desc.SubnetState != GevDeviceSubnetState.Valid)
 			{
 				// we can't open the device outside of our subnet
 				return;
@@ -324,16 +324,16 @@ namespace GenicamKit.UI.Tools
 				}
 
 				// get capabilities
-				capUserId = GetYesNoName(device.GetDeviceInfo(GevDeviceInfoType.SupportUserId));
-				capFtraverse = GetYesNoName(device.GetDeviceInfo(GevDeviceInfoType.SupportFirewallTraversal));
-				capPresend = GetYesNoName(device.GetDeviceInfo(GevDeviceInfoType.SupportPacketResend));
-				capMessage = GetYesNoName(device.GetDeviceInfo(GevDeviceInfoType.SupportMessageChanel));
-				capEvent = GetYesNoName(device.GetDeviceInfo(GevDeviceInfoType.SupportEvent));
-				capEndianess = GetEndianessName(device.GetDeviceInfo(GevDeviceInfoType.Endianess));
+				capUserId = GetYesNoName(device.GetDeviceInfo(GevDeviceInfoType.SupportsUserDifinedName));
+				capFtraverse = GetYesNoName(device.GetDeviceInfo(GevDeviceInfoType.SupportsStreamFirewallTraversal));
+				capPresend = GetYesNoName(device.GetDeviceInfo(GevDeviceInfoType.SupportsPacketResend));
+				capMessage = GetYesNoName(device.GetDeviceInfo(GevDeviceInfoType.SupportsMessageChannel));
+				capEvent = GetYesNoName(device.GetDeviceInfo(GevDeviceInfoType.SupportsEventDelivery));
+				capEndianess = GetEndianessName(device.GetDeviceInfo(GevDeviceInfoType.IsBigEndian));
 
 				// Link speed is in Mb/s; it is multiplied by 1,000,000 to reuse the b/s formatter,
 				// so 1000 shows "1 Gb/s".
-				uint tmp32 = (uint)device.GetDeviceInfo(GevDeviceInfoType.LinkSpeed);
+				uint tmp32 = (uint)device.GetDeviceInfo(GevDeviceInfoType.CurrentLinkSpeed);
 				if (tmp32 > 0)
 				{
 					linkSpeed = GetSpeedText((ulong)tmp32 * 1000000);
@@ -343,8 +343,8 @@ namespace GenicamKit.UI.Tools
 					linkSpeed = "N/A";
 				}
 				
-				uint tmpLo = (uint)device.GetDeviceInfo(GevDeviceInfoType.TimestampTickFrequencyLo);
-				uint tmpHi = (uint)device.GetDeviceInfo(GevDeviceInfoType.TimestampTickFrequencyHi);
+				uint tmpLo = (uint)device.GetDeviceInfo(GevDeviceInfoType.TimestampFrequencyLo);
+				uint tmpHi = (uint)device.GetDeviceInfo(GevDeviceInfoType.TimestampFrequencyHi);
 				// The two 32-bit halves form a 64-bit frequency: Hi 0 and Lo 125,000,000 gives
 				// "125 MHz".
 				ulong tmp64 = ((ulong)tmpHi << 32) | tmpLo;
@@ -357,12 +357,12 @@ namespace GenicamKit.UI.Tools
 					tickFrq = "N/A";
 				}
 
-				schemaVer = string.Format("{0}.{1}", device.GetDeviceInfo(GevDeviceInfoType.GenCPSchemaMajorVersion), device.GetDeviceInfo(GevDeviceInfoType.GenCPSchemaMinorVersion));
+				schemaVer = string.Format("{0}.{1}", device.GetDeviceInfo(GevDeviceInfoType.GenApiSchemaVersionMajor), device.GetDeviceInfo(GevDeviceInfoType.GenApiSchemaVersionMinor));
 
 				uint hbTimeoutMs = (uint)device.GetDeviceInfo(GevDeviceInfoType.HeartbeatTimeout);
 				hbTimeout = string.Format("{0} ms", hbTimeoutMs);
 
-				uint discoveryDelayMs = (uint)device.GetDeviceInfo(GevDeviceInfoType.DiscoveryAckDelay);
+				uint discoveryDelayMs = (uint)device.GetDeviceInfo(GevDeviceInfoType.DiscoveryDelay);
 				discoveryDelay = string.Format("{0} ms", discoveryDelayMs);
 
 				// The device is kept open only when it reports statistics, because the refresh

@@ -104,7 +104,7 @@ namespace GenicamKit.UI.Tools
 
             // If static IP is unsupported, the static fields are cleared and disabled.
             // staticConfigSupported then makes SaveConfiguration send null static values.
-            if ((supportedConfigurations & GevIpModes.StaticIp) == GevIpModes.None)
+            if ((supportedConfigurations & GevIpModes.Static) == GevIpModes.None)
             {
                 staticConfigSupported = false;
                 txStaticIp.Text = String.Empty;
@@ -125,29 +125,29 @@ namespace GenicamKit.UI.Tools
                 txStaticMask.Enabled = true;
                 txStaticGateway.Text = staticGateway;
                 txStaticGateway.Enabled = true;
-                checkStaticIp.Checked = (activeConfigurations & GevIpModes.StaticIp) != GevIpModes.None;
+                checkStaticIp.Checked = (activeConfigurations & GevIpModes.Static) != GevIpModes.None;
                 checkStaticIp.Enabled = true;
             }
 
-            if ((supportedConfigurations & GevIpModes.Dhcp) == GevIpModes.None)
+            if ((supportedConfigurations & GevIpModes.DHCP) == GevIpModes.None)
             {
                 checkDHCP.Checked = false;
                 checkDHCP.Enabled = false;
             }
             else
             {
-                checkDHCP.Checked = (activeConfigurations & GevIpModes.Dhcp) != GevIpModes.None;
+                checkDHCP.Checked = (activeConfigurations & GevIpModes.DHCP) != GevIpModes.None;
                 checkDHCP.Enabled = true;
             }
 
-            if ((supportedConfigurations & GevIpModes.LinkLocal) == GevIpModes.None)
+            if ((supportedConfigurations & GevIpModes.LLA) == GevIpModes.None)
             {
                 checkLLA.Checked = false;
                 checkLLA.Enabled = false;
             }
             else
             {
-                checkLLA.Checked = (activeConfigurations & GevIpModes.LinkLocal) != GevIpModes.None;
+                checkLLA.Checked = (activeConfigurations & GevIpModes.LLA) != GevIpModes.None;
                 checkLLA.Enabled = true;
             }
 
@@ -191,17 +191,17 @@ namespace GenicamKit.UI.Tools
         /// </summary>
         private bool SaveConfiguration()
         {
-            var configurations = GevIpModes.LinkLocal; // This value is always fixed. We might have to do it here.
+            var configurations = GevIpModes.LLA; // This value is always fixed. We might have to do it here.
 
             if (checkDHCP.Checked)
-                configurations |= GevIpModes.Dhcp;
+                configurations |= GevIpModes.DHCP;
             string staticIp = null, staticMask = null, staticGateway = null;
             // Static text is sent only when the device supports it; otherwise all three values
             // stay null.
             if (staticConfigSupported)
             {
                 if (checkStaticIp.Checked)
-                    configurations |= GevIpModes.StaticIp;
+                    configurations |= GevIpModes.Static;
                 staticIp = txStaticIp.Text.Trim();
                 staticMask = txStaticMask.Text.Trim();
                 staticGateway = txStaticGateway.Text.Trim();
