@@ -7,7 +7,7 @@ using System.IO.Compression;
 using ZENLEVIO.Common;
 using System.Runtime.InteropServices;
 using Garmetra;
-using ZENLEVIO.Common.ProgramExecutor;
+using String = System.String;
 
 namespace WelreVio
 {
@@ -115,7 +115,7 @@ namespace WelreVio
 		/// <summary>
 		/// Creates data assignable to type. If value is not assignable then data of type Null is returned.
 		/// </summary>
-		public static Garmetra.Data ToNilableDataOfType ( Garmetra.Data value, PinDataType type ) {
+		public static Garmetra.Data ToNilableDataOfType ( this Garmetra.Data value, PinDataType type ) {
 			if ( value == null || value is Garmetra.Null ) 
 				return new Garmetra.Null ();
 			Garmetra.Data nilableData = type.ToGarmetraType().NewData ();
@@ -127,8 +127,8 @@ namespace WelreVio
 			if ( garmetraList.Count < 1 ) return null;
 			// Nested lists are searched only through their first element, with the index reset to
 			// zero.
-			if ( garmetraList[0].TypeKind == Garmetra.TypeKind.List ) return GetHashFromFirstElement ( garmetraList[index].asList() );
-			if ( garmetraList[0].TypeKind == Garmetra.TypeKind.Struct ) {
+			if ( garmetraList[0].TypeKind == Garmetra.TypeKind.LIST ) return GetHashFromFirstElement ( garmetraList[index].asList() );
+			if ( garmetraList[0].TypeKind == Garmetra.TypeKind.STRUCT ) {
 				Garmetra.Data garmetraLiteral;
 				if ( garmetraList[index].asStruct().Type.Name == "RValue" ) garmetraLiteral = garmetraList[index].asStruct() ["Literal"]; 
 				else return null;
@@ -137,9 +137,9 @@ namespace WelreVio
 
 				// A Null literal moves the search on to the next element; the last element ends
 				// the search.
-				if ( value.TypeKind == Garmetra.TypeKind.Null &&  index < garmetraList.Count - 1 ) return GetHashFromFirstElement ( garmetraList, index + 1 );
+				if ( value.TypeKind == Garmetra.TypeKind.NULL &&  index < garmetraList.Count - 1 ) return GetHashFromFirstElement ( garmetraList, index + 1 );
 
-				if ( value.TypeKind == Garmetra.TypeKind.Struct && value.asStruct().HasField( "Hash" ) ) {
+				if ( value.TypeKind == Garmetra.TypeKind.STRUCT && value.asStruct().HasField( "Hash" ) ) {
 					return value.asStruct()["Hash"].ToString ();
 				}
 			}
@@ -178,10 +178,10 @@ namespace WelreVio
             Garmetra.Type actualType = dataType.ToGarmetraType().GetRootType();
             // Conditional and Optional are unwrapped one level so the check applies to the item
             // type.
-            if (actualType.Kind == TypeKind.Conditional) {
+            if (actualType.Kind == TypeKind.CONDITIONAL) {
                 actualType = actualType.asConditionalType().ItemType.GetRootType();
             }
-            else if (actualType.Kind == TypeKind.Optional) {
+            else if (actualType.Kind == TypeKind.OPTIONAL) {
                 actualType = actualType.asOptionalType().ItemType.GetRootType();
             }
             return IsForkDataTypeValid(actualType.Kind);
@@ -194,7 +194,7 @@ namespace WelreVio
             if (macro.Structure == Program.MacroStructure.VariantStep) {
                 // A variant step with a Nil label needs a Conditional or Optional input, since
                 // only those can carry nil.
-                if (macro.Variants.Any(v => v.Label.IsNil) && actualType.Kind != TypeKind.Conditional && actualType.Kind != TypeKind.Optional)
+                if (macro.Variants.Any(v => v.Label.IsNil) && actualType.Kind != TypeKind.CONDITIONAL && actualType.Kind != TypeKind.OPTIONAL)
                     return false;
             }
             return IsForkDataTypeValid(dataType);
@@ -205,7 +205,7 @@ namespace WelreVio
                 return false;
             Garmetra.Type actualType = dataType.ToGarmetraType().GetRootType();
             // Wrapped types pass here without looking at their item type.
-            if (actualType.Kind == TypeKind.Conditional || actualType.Kind == TypeKind.Optional)
+            if (actualType.Kind == TypeKind.CONDITIONAL || actualType.Kind == TypeKind.OPTIONAL)
                 return true;
             return IsForkDataTypeValid(actualType.Kind);
         }
@@ -214,11 +214,11 @@ namespace WelreVio
 		/// Only these five kinds can be switched on by a fork.
 		/// </summary>
 		public static bool IsForkDataTypeValid( TypeKind typeKind ) {
-			return typeKind == Garmetra.TypeKind.Bool
-				|| typeKind == Garmetra.TypeKind.Integer  
-				|| typeKind == Garmetra.TypeKind.Long
-				|| typeKind == Garmetra.TypeKind.String
-				|| typeKind == Garmetra.TypeKind.Enum;
+			return typeKind == Garmetra.TypeKind.BOOL
+				|| typeKind == Garmetra.TypeKind.INT  
+				|| typeKind == Garmetra.TypeKind.LONG
+				|| typeKind == Garmetra.TypeKind.STRING
+				|| typeKind == Garmetra.TypeKind.ENUM;
 		}
 
 		public static bool IsForkValid( Program.IForkablePort port ) {
@@ -323,6 +323,10 @@ namespace WelreVio
             if (dataPtr == IntPtr.Zero)
                 return new Garmetra.Null();
             return DeserializeGarmetra(type, (byte*)dataPtr);
+        }
+
+        public static unsafe Garmetra.Data DeserializeGarmetra(Garmetra.Type type, byte* data) {
+            return type.ReadDataFromBinary(new Garmetra.Reader(data));
         }
 
         public static unsafe Garmetra.Data DeserializeGarmetra(Garmetra.Type type, byte[] data) {

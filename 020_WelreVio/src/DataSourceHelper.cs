@@ -51,7 +51,7 @@ namespace WelreVio
         /// <summary>
         /// Returns null when GetLabeledPortDetails does not recognise the port kind.
         /// </summary>
-        public static PinDataType GetPortType(ILabelablePort port)
+        public static PinDataType GetPortType(this ILabelablePort port)
         {
             if (GetLabeledPortDetails(port, out string name, out PinDataType type))
             {
@@ -246,7 +246,7 @@ namespace WelreVio
         /// True only when the label source exists and actually carries a label; otherwise labelable
         /// is null.
         /// </summary>
-        public static bool HasLabel(Port sourcePort, out ILabelablePort labelable)
+        public static bool HasLabel(this Port sourcePort, out ILabelablePort labelable)
         {
             if (TryGetLabelSource(sourcePort, out labelable))
             {
@@ -275,7 +275,7 @@ namespace WelreVio
             return labelable != null;
         }
 
-        public static ILabelablePort GetLabelSource(Port sourcePort)
+        public static ILabelablePort GetLabelSource(this Port sourcePort)
         {
             if (TryGetLabelSource(sourcePort, out ILabelablePort labelable))
                 return labelable;

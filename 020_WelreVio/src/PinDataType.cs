@@ -452,13 +452,12 @@ namespace WelreVio
 				// it. A ranged Integer still counts as fundamental.
 				switch (GetBasicType().ToGarmetraType().GetRootType().Kind)
 				{
-					case TypeKind.tBool:
-					case TypeKind.tByte:
-					case TypeKind.tInt:
-					case TypeKind.tLong:
-					case TypeKind.tFloat:
-					case TypeKind.tDouble:
-					case TypeKind.tString:
+					case TypeKind.BOOL:
+					case TypeKind.INT:
+					case TypeKind.LONG:
+					case TypeKind.FLOAT:
+					case TypeKind.DOUBLE:
+					case TypeKind.STRING:
 						return true;
 
 					default:
@@ -858,13 +857,13 @@ namespace WelreVio
 	        // numbers. Casting a float infinity to decimal throws OverflowException.
 	        switch (GetBasicType().ToGarmetraType().GetRootType().Kind)
 	        {
-		        case Garmetra.TypeKind.tInt:
+		        case Garmetra.TypeKind.INT:
 			        return parseIntegerRangeParameter(rangeParameters[no]);
-		        case Garmetra.TypeKind.tFloat:
+		        case Garmetra.TypeKind.FLOAT:
 			        return (decimal) parseFloatRangeParameter(rangeParameters[no]);
-		        case Garmetra.TypeKind.tDouble:
+		        case Garmetra.TypeKind.DOUBLE:
 			        return (decimal) parseDoubleRangeParameter(rangeParameters[no]);
-		        case Garmetra.TypeKind.tLong:
+		        case Garmetra.TypeKind.LONG:
 			        return parseLongRangeParameter(rangeParameters[no]);
 		        default:
 			        throw new InvalidCastException("Invalid type of range start.");
@@ -989,12 +988,12 @@ namespace WelreVio
 			// The step is 1 for integer kinds and 0.01 for floating kinds. Any other kind throws.
 			switch (GetBasicType().ToGarmetraType().GetRootType().Kind)
 			{
-				case TypeKind.tInt:
-				case TypeKind.tLong:
+				case TypeKind.INT:
+				case TypeKind.LONG:
 					return 1;
 
-				case TypeKind.tFloat:
-				case TypeKind.tDouble:
+				case TypeKind.FLOAT:
+				case TypeKind.DOUBLE:
 					return 0.01m;
 
 				default:
@@ -1400,7 +1399,7 @@ namespace WelreVio
         {
 	        string rangeStart, rangeEnd, incStr;
 
-	        if (garmetraType.Kind == Garmetra.TypeKind.tInt)
+	        if (garmetraType.Kind == Garmetra.TypeKind.INT)
 	        {
 		        var t = garmetraType.asIntType();
 		        // Limits equal to the kind's extremes are read as "no bound". If any bound or an
@@ -1410,21 +1409,21 @@ namespace WelreVio
 		        rangeEnd = t.Max == int.MaxValue ? null : t.Max.ToString(CultureInfo.InvariantCulture);
 		        incStr = t.Inc != null ? t.Inc.Value.ToString(CultureInfo.InvariantCulture) : null;
 	        }
-	        else if (garmetraType.Kind == Garmetra.TypeKind.tFloat)
+	        else if (garmetraType.Kind == Garmetra.TypeKind.FLOAT)
 	        {
 		        var t = garmetraType.asFloatType();
 		        rangeStart = t.Min == float.NegativeInfinity ? null : t.Min.ToString(CultureInfo.InvariantCulture);
 		        rangeEnd = t.Max == float.PositiveInfinity ? null : t.Max.ToString(CultureInfo.InvariantCulture);
 		        incStr = t.Inc != null ? t.Inc.Value.ToString(CultureInfo.InvariantCulture) : null;
 	        }
-	        else if (garmetraType.Kind == Garmetra.TypeKind.tLong)
+	        else if (garmetraType.Kind == Garmetra.TypeKind.LONG)
 	        {
 		        var t = garmetraType.asLongType();
 		        rangeStart = t.Min == long.MinValue ? null : t.Min.ToString(CultureInfo.InvariantCulture);
 		        rangeEnd = t.Max == long.MaxValue ? null : t.Max.ToString(CultureInfo.InvariantCulture);
 		        incStr = t.Inc != null ? t.Inc.Value.ToString(CultureInfo.InvariantCulture) : null;
 	        }
-	        else if (garmetraType.Kind == Garmetra.TypeKind.tDouble)
+	        else if (garmetraType.Kind == Garmetra.TypeKind.DOUBLE)
 	        {
 		        var t = garmetraType.asDoubleType();
 		        rangeStart = t.Min == double.NegativeInfinity ? null : t.Min.ToString(CultureInfo.InvariantCulture);
@@ -1460,25 +1459,25 @@ namespace WelreVio
                 throw new ArgumentNullException("type", "Null garmetra type passed as argument of PinDataType factory.");
 
 			// A type reference is rebuilt from its name text, not resolved to its target.
-			if (garmetraType.Kind == TypeKind.tTypeRef)
+			if (garmetraType.Kind == TypeKind.TYPEREF)
                 return new PinDataType(garmetraType.asTypeRef().RefName);
 
 	        var rootType = garmetraType.GetRootType();
 	        
 	        switch (rootType.Kind)
 	        {
-		        case TypeKind.tConditional:
+		        case TypeKind.CONDITIONAL:
 			        // Wrapper kinds recurse into their item type and then re-add the wrapper, so
 			        // nesting order is kept.
 			        return FromGarmetra(rootType.asConditionalType().ItemType).MakeConditionalType();
-		        case TypeKind.tOptional:
+		        case TypeKind.OPTIONAL:
 			        return FromGarmetra(rootType.asOptionalType().ItemType).MakeOptionalType();
-		        case TypeKind.tList:
+		        case TypeKind.LIST:
 			        return FromGarmetra(rootType.asListType().ItemsType).MakeArrayType();
-		        case TypeKind.tInt:
-		        case TypeKind.tLong:
-		        case TypeKind.tFloat:
-		        case TypeKind.tDouble:
+		        case TypeKind.INT:
+		        case TypeKind.LONG:
+		        case TypeKind.FLOAT:
+		        case TypeKind.DOUBLE:
 			        return FromNumericGarmetraType(rootType);
 	        }
 	        

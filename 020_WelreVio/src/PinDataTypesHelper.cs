@@ -61,8 +61,7 @@ namespace WelreVio
         /// </summary>
         static bool IsTypeVisibleToUser(Garmetra.Type type)
         {
-            return !type.IsInternal && type.FindRootType().Kind != Garmetra.TypeKind.Class &&
-                   type.FindRootType().Kind != Garmetra.TypeKind.Nominal && type.FindRootType().Kind != Garmetra.TypeKind.Importing;
+            return !type.IsInternal && type.FindRootType().Kind != Garmetra.TypeKind.TYPEDEF;
         }
 
         public static IEnumerable<string> GetNonInternalGarmetraTypeNames(bool includeUserTypes)

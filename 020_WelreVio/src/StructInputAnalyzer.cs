@@ -41,21 +41,21 @@ public class StructInputAnalyzer : StructAnalyzer
     /// Extracts one struct field from data, going through optional, conditional and list wrappers.
     /// Nil at any level gives a fresh default value of the target field type.
     /// </summary>
-    private static Data GetProperty(Garmetra.Data data, string property, Type newDataType)
+    private static Garmetra.Data GetProperty(Garmetra.Data data, string property, Type newDataType)
     {
         if (data.IsNil) return newDataType.NewData();
 
-        if (data.TypeKind == TypeKind.Struct)
+        if (data.TypeKind == TypeKind.STRUCT)
             return GetStructProperty(data.asStruct(), property);
-        else if (data.TypeKind == TypeKind.Optional || data.TypeKind == TypeKind.Conditional)
+        else if (data.TypeKind == TypeKind.OPTIONAL || data.TypeKind == TypeKind.CONDITIONAL)
             return GetNillableDataProperty(data, property, newDataType);
-        else if (data.TypeKind == TypeKind.List)
+        else if (data.TypeKind == TypeKind.LIST)
             return GetListDataProperty(data.asList(), property, newDataType);
         else
             throw new System.InvalidOperationException("Invalid data type for const data property access.");
     }
 
-    private static Data GetStructProperty(Garmetra.Struct data, string property)
+    private static Garmetra.Data GetStructProperty(Garmetra.Struct data, string property)
     {
         return data[property];
     }
@@ -64,7 +64,7 @@ public class StructInputAnalyzer : StructAnalyzer
     /// Builds a list of the field values, one per item, so the result has the same length as the
     /// input list.
     /// </summary>
-    private static Data GetListDataProperty(Garmetra.List data, string property, Type newDataType)
+    private static Garmetra.Data GetListDataProperty(Garmetra.List data, string property, Type newDataType)
     {
         var res = newDataType.NewData().asList();
         for (int i = 0; i < data.Count; i++)
@@ -77,13 +77,13 @@ public class StructInputAnalyzer : StructAnalyzer
     /// The wrapper kind of the result comes from newDataType, while the unwrapping follows the kind
     /// of the data.
     /// </summary>
-    private static Data GetNillableDataProperty(Garmetra.Data data, string property, Type newDataType)
+    private static Garmetra.Data GetNillableDataProperty(Garmetra.Data data, string property, Type newDataType)
     {
         var res = newDataType.NewData();
         if (data.IsNil) return res;
-        if (data.TypeKind == TypeKind.Optional)
+        if (data.TypeKind == TypeKind.OPTIONAL)
             res.AssignFrom(GetProperty(data.asOptional().Value, property, newDataType.GetRootType().asOptionalType().ItemType));
-        else if (data.TypeKind == TypeKind.Conditional)
+        else if (data.TypeKind == TypeKind.CONDITIONAL)
             res.AssignFrom(GetProperty(data.asConditional().Value, property, newDataType.GetRootType().asConditionalType().ItemType));
         return res;
     }
@@ -104,11 +104,11 @@ public class StructInputAnalyzer : StructAnalyzer
     {
         Garmetra.Data? filterDefaultData = basePort.InputType.DefaultData;
 
-        if (filterDefaultData == null || filterDefaultData.TypeKind == TypeKind.Null)
+        if (filterDefaultData == null || filterDefaultData.TypeKind == TypeKind.NULL)
             if (basePort.DataType.IsValid)
                 filterDefaultData = basePort.DataType.ToGarmetraType().NewData();
 
-        if (filterDefaultData == null || filterDefaultData.TypeKind == TypeKind.Null)
+        if (filterDefaultData == null || filterDefaultData.TypeKind == TypeKind.NULL)
             return null;
 
         PinDataType? propertyType = GetPortType(basePort.InputType.Type, propertyName, basePort.ParentFilter.TypeParam);
@@ -126,11 +126,11 @@ public class StructInputAnalyzer : StructAnalyzer
     {
         Type rType = currentOutputType.GetRootType();
 
-        if (rType.Kind == TypeKind.Struct)
+        if (rType.Kind == TypeKind.STRUCT)
             return AssignStructData(data, currentOutputType);
-        else if (rType.Kind == TypeKind.Optional || rType.Kind == TypeKind.Conditional)
+        else if (rType.Kind == TypeKind.OPTIONAL || rType.Kind == TypeKind.CONDITIONAL)
             return AssignNillableData(data, currentOutputType);
-        else if (rType.Kind == TypeKind.List)
+        else if (rType.Kind == TypeKind.LIST)
             return AssignListData(data, currentOutputType);
         else
             throw new System.InvalidOperationException("Unsupported type kind in constant expanded input structure data.");
@@ -140,7 +140,7 @@ public class StructInputAnalyzer : StructAnalyzer
     /// data must be non-empty: the first list's length is the reference length, and every field
     /// list must have that same length.
     /// </summary>
-    private static Data AssignListData(Data[] data, Type type)
+    private static Garmetra.Data AssignListData(Garmetra.Data[] data, Type type)
     {
         var res = type.NewData().asList();
         int count = data[0].asList().Count;
@@ -149,7 +149,7 @@ public class StructInputAnalyzer : StructAnalyzer
             if (data[i].asList().Count != count)
                 throw new System.InvalidOperationException("Inconsistent array lengths in constant expanded input structure data.");
 
-        var items = new Data[data.Length];
+        var items = new Garmetra.Data[data.Length];
         for (int i = 0; i < count; i++)
         {
             // One items array is reused across iterations, which relies on the recursive call not
@@ -166,43 +166,43 @@ public class StructInputAnalyzer : StructAnalyzer
     /// optional or conditional wrapper in place in the caller's array. If any of them is nil, the
     /// whole result is the nil value of the outer type.
     /// </summary>
-    private static Data AssignNillableData(Data[] data, Type type)
+    private static Garmetra.Data AssignNillableData(Garmetra.Data[] data, Type type)
     {
         bool ambiguousData = false;
 
         Type nilRootType = type.GetRootType();
         TypeKind nilRootTypeKind = nilRootType.Kind;
-        Type nilRootTypeItemType = (nilRootTypeKind == TypeKind.Optional) ? nilRootType.asOptionalType().ItemType : nilRootType.asConditionalType().ItemType;
+        Type nilRootTypeItemType = (nilRootTypeKind == TypeKind.OPTIONAL) ? nilRootType.asOptionalType().ItemType : nilRootType.asConditionalType().ItemType;
 
         // For struct items, the argument count must equal the field count and each argument kind
         // must match its field kind after unwrapping.
-        if (nilRootTypeItemType.GetRootType().Kind == TypeKind.Struct)
+        if (nilRootTypeItemType.GetRootType().Kind == TypeKind.STRUCT)
         {
             StructType castItemType = nilRootTypeItemType.GetRootType().asStructType();
             if (castItemType.FieldCount != data.Length) throw new System.InvalidOperationException("Invalid number of arguments for constant expanded input structure.");
             for (int i = 0; i < castItemType.FieldCount; i++)
             {
                 var kind = castItemType.GetFieldType(i).GetRootType().Kind;
-                if (kind != TypeKind.Conditional && kind != TypeKind.Optional)
+                if (kind != TypeKind.CONDITIONAL && kind != TypeKind.OPTIONAL)
                 {
                     if (data[i].IsNil) { ambiguousData = true; break; }
-                    if (data[i].TypeKind == TypeKind.Optional)
+                    if (data[i].TypeKind == TypeKind.OPTIONAL)
                         data[i] = data[i].asOptional().Value;
-                    else if (data[i].TypeKind == TypeKind.Conditional)
+                    else if (data[i].TypeKind == TypeKind.CONDITIONAL)
                         data[i] = data[i].asConditional().Value;
                 }
                 if (data[i].TypeKind != castItemType.GetFieldType(i).GetRootType().Kind)
                     throw new System.InvalidOperationException(string.Format("Invalid type of constant expanded input structure argument \"{0}\". Expected \"{1}\" but \"{2}\" provided.", castItemType.GetFieldName(i), castItemType.GetFieldType(i).Name, data[i].Type.Name));
             }
         }
-        else if (nilRootTypeItemType.GetRootType().Kind == TypeKind.List)
+        else if (nilRootTypeItemType.GetRootType().Kind == TypeKind.LIST)
         {
             for (int i = 0; i < data.Length; i++)
             {
                 if (data[i].IsNil) { ambiguousData = true; break; }
-                if (data[i].TypeKind == TypeKind.Optional)
+                if (data[i].TypeKind == TypeKind.OPTIONAL)
                     data[i] = data[i].asOptional().Value;
-                else if (data[i].TypeKind == TypeKind.Conditional)
+                else if (data[i].TypeKind == TypeKind.CONDITIONAL)
                     data[i] = data[i].asConditional().Value;
             }
         }
@@ -212,9 +212,9 @@ public class StructInputAnalyzer : StructAnalyzer
 
         if (ambiguousData) return res;
 
-        if (nilRootTypeKind == TypeKind.Optional)
+        if (nilRootTypeKind == TypeKind.OPTIONAL)
             res.asOptional().AssignFrom(GenerateBaseData(data, nilRootTypeItemType));
-        else if (nilRootTypeKind == TypeKind.Conditional)
+        else if (nilRootTypeKind == TypeKind.CONDITIONAL)
             res.asConditional().AssignFrom(GenerateBaseData(data, nilRootTypeItemType));
         else throw new System.InvalidOperationException("Unsupported type kind in nillable constant expanded input structure data.");
 
@@ -224,11 +224,11 @@ public class StructInputAnalyzer : StructAnalyzer
     /// <summary>
     /// Arguments are matched to fields by position, so data must be in the struct's field order.
     /// </summary>
-    private static Data AssignStructData(Data[] data, Type type)
+    private static Garmetra.Data AssignStructData(Garmetra.Data[] data, Type type)
     {
         var cType = type.GetRootType().asStructType();
         if (cType.FieldCount != data.Length) throw new System.InvalidOperationException("Invalid number of arguments for constant expanded input structure.");
-        Data res = type.NewData();
+        Garmetra.Data res = type.NewData();
         Garmetra.Struct cRes = res.asStruct();
         for (int i = 0; i < cRes.FieldCount; i++)
         {
@@ -251,12 +251,12 @@ public class StructInputAnalyzer : StructAnalyzer
     {
         PinDataType itemType = GetBasePortType(basePort.InputType.Type, basePort.ParentFilter.TypeParam);
         Garmetra.Type defType = itemType.GetCoreType().ToGarmetraType().GetRootType();
-        if (defType.Kind != TypeKind.Struct) throw new System.ArgumentException("Base type of expanded input is not a structure.");
+        if (defType.Kind != TypeKind.STRUCT) throw new System.ArgumentException("Base type of expanded input is not a structure.");
 
         var defStructType = defType.asStructType();
         var basePorts = basePort.ParentFilter.ExpandedPorts(basePort);
 
-        Data[] filterData = new Garmetra.Data[defStructType.FieldCount];
+        Garmetra.Data[] filterData = new Garmetra.Data[defStructType.FieldCount];
 
         for (int i = 0; i < defStructType.FieldCount; i++)
         {
@@ -267,7 +267,7 @@ public class StructInputAnalyzer : StructAnalyzer
             if (expandedInput == null)
                 throw new System.InvalidOperationException(string.Format("Constant expanded input structure is missing input for field \"{0}\".", fieldName));
             filterData[i] = expandedInput.DefaultData;
-            if (filterData[i] == null || filterData[i].TypeKind == TypeKind.Null) return new Null();
+            if (filterData[i] == null || filterData[i].TypeKind == TypeKind.NULL) return new Null();
         }
         return GenerateBaseData(filterData, itemType.ToGarmetraType());
     }
@@ -279,13 +279,13 @@ public class StructInputAnalyzer : StructAnalyzer
     public static Garmetra.Data GenerateBasePortDefaultData(VisionProgram.VariantEndPort basePort)
     {
         Garmetra.Type defType = basePort.DataType.GetCoreType().ToGarmetraType().GetRootType();
-        if (defType.Kind != TypeKind.Struct) throw new System.ArgumentException("Base type of expanded input is not a structure.");
+        if (defType.Kind != TypeKind.STRUCT) throw new System.ArgumentException("Base type of expanded input is not a structure.");
 
         var defStructType = defType.asStructType();
 
         var basePorts = basePort.VariantProperties;
 
-        Data[] filterData = new Garmetra.Data[defStructType.FieldCount];
+        Garmetra.Data[] filterData = new Garmetra.Data[defStructType.FieldCount];
 
         for (int i = 0; i < defStructType.FieldCount; i++)
         {
@@ -294,7 +294,7 @@ public class StructInputAnalyzer : StructAnalyzer
             if (expandedInput == null)
                 throw new System.InvalidOperationException(string.Format("Constant expanded input structure is missing input for field \"{0}\".", fieldName));
             filterData[i] = expandedInput.DefaultData;
-            if (filterData[i] == null || filterData[i].TypeKind == TypeKind.Null) return new Null();
+            if (filterData[i] == null || filterData[i].TypeKind == TypeKind.NULL) return new Null();
         }
         return GenerateBaseData(filterData, basePort.DataType.ToGarmetraType());
     }
@@ -315,7 +315,7 @@ public class StructInputAnalyzer : StructAnalyzer
     /// Optional array of Conditional structs with field int x, the result is Optional array of
     /// Conditional int. Returns null when the field is missing.
     /// </summary>
-    public static PinDataType? GetPortType(PinDataType repoType, string propertyName, PinDataType parentFilterTypeParam)
+    public static PinDataType? GetPortType(PinDataType repoType, string propertyName, PinDataType parentFilterTypeParam = null)
     {
         PinDataType? retType = null;
         PinDataType basePortRetType = GetBasePortType(repoType, parentFilterTypeParam);
@@ -331,19 +331,19 @@ public class StructInputAnalyzer : StructAnalyzer
         if (optionalWrap || conditionalWrap)
             currentType = basePortRetType.GetBasicType().ToGarmetraType();
 
-        if (currentType.GetRootType().Kind == TypeKind.List)
+        if (currentType.GetRootType().Kind == TypeKind.LIST)
         {
             currentType = currentType.GetRootType().asListType().ItemsType;
             arrayWrap = true;
-            arrayOptionalItems = currentType.GetRootType().Kind == TypeKind.Optional;
-            arrayConditionalItems = currentType.GetRootType().Kind == TypeKind.Conditional;
+            arrayOptionalItems = currentType.GetRootType().Kind == TypeKind.OPTIONAL;
+            arrayConditionalItems = currentType.GetRootType().Kind == TypeKind.CONDITIONAL;
             if (arrayOptionalItems)
                 currentType = currentType.GetRootType().asOptionalType().ItemType;
             else if (arrayConditionalItems)
                 currentType = currentType.GetRootType().asConditionalType().ItemType;
         }
 
-        if (currentType.GetRootType().Kind == TypeKind.Struct)
+        if (currentType.GetRootType().Kind == TypeKind.STRUCT)
         {
             var innerStruct = currentType.GetRootType().asStructType();
             int fieldIdx = 0;
@@ -397,14 +397,14 @@ public class StructInputAnalyzer : StructAnalyzer
     /// <summary>
     /// Check whether data type can be used to create expanded input structure port, where repoType is the base type and type param is the filter instance's type param.
     /// </summary>
-    public static bool IsPortCreatable(PinDataType pinDataType, PinDataType repoType, PinDataType typeParam)
+    public static bool IsPortCreatable(PinDataType pinDataType, PinDataType repoType, PinDataType typeParam = null)
     {
         if (!pinDataType.IsValid) return false;
         // check if input data type is a concrete struct type (or nillable/array of) and has expanded input flag set.
         PinDataType core = pinDataType.GetCoreType();
         // Only concrete struct types marked Dynamic, used directly or at most one array level
         // deep, can be expanded, and every field must have a type that GetPortType can resolve.
-        if (pinDataType.ArrayRank < 2 && core.ToGarmetraType().GetRootType().Kind == TypeKind.Struct && core.ToGarmetraType().GetRootType().GetSetting(TypeSettings.Dynamic))
+        if (pinDataType.ArrayRank < 2 && core.ToGarmetraType().GetRootType().Kind == TypeKind.STRUCT && core.ToGarmetraType().GetRootType().GetSetting(TypeSettings.CREATE))
         {
             var structProps = GetPortProperties(pinDataType);
             if (structProps.Count == 0) return false;
@@ -438,7 +438,7 @@ public class StructInputAnalyzer : StructAnalyzer
     {
         int baseValue = 0;
         var rootBType = coreType.ToGarmetraType().GetRootType();
-        if (rootBType.Kind == TypeKind.Struct)
+        if (rootBType.Kind == TypeKind.STRUCT)
         {
             var structType = rootBType.asStructType();
             for (int i = 0; i < structType.FieldCount; i++)

@@ -1,8 +1,6 @@
 using TallaRo.Controls;
 using ZENLEVIO.Common;
 using ZENLEVIO.Common.Languages;
-using ZENLEVIO.Common.ProductConfiguration;
-using ZENLEVIO.Common.Themes;
 using System;
 using System.Collections.Generic;
 using System.Linq;

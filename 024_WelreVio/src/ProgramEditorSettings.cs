@@ -3,7 +3,6 @@ using System.CodeDom.Compiler;
 using System.ComponentModel;
 using System.Xml.Serialization;
 using System.Resources;
-using ZENLEVIO.Common.Shared.SettingsService;
 using TallaRo.Controls;
 using System.Windows.Forms;
 

@@ -1,4 +1,3 @@
-using ZENLEVIO.Common.ProductConfiguration;
 using System;
 using System.Windows.Forms;
 using System.Xml.Serialization;

@@ -1,6 +1,5 @@
 using System;
 using System.Xml.Serialization;
-using ZENLEVIO.Common.ProductConfiguration;
 using System.Windows.Forms;
 
 namespace WelreVio

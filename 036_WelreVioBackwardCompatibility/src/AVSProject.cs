@@ -150,7 +150,7 @@ namespace WelreVio.BackwardCompatibility
                 // Missing code file, or any data file whose header state is Undefined or
                 // FileMissing, marks the project corrupted.
                 return (! File.Exists(CodeFilePath)) ||
-                    dataFiles.Any(df => df.HeaderState == AVDataHeaderState.Undefined || (df.HeaderState == AVDataHeaderState.FileMissing));
+                    dataFiles.Any(df => df.HeaderState == AVDataHeaderState.Unknown || (df.HeaderState == AVDataHeaderState.FileMissing));
             }
         }
 
@@ -168,7 +168,7 @@ namespace WelreVio.BackwardCompatibility
             // Without an explicit output directory, a fresh GUID-named folder under the temporary
             // directory is used, so separate runs never share output.
             OutputDirectory = outputDirectory ??
-                              Path.Combine(AVSSettings.TemporaryDirectory, Guid.NewGuid().ToString());
+                              Path.Combine(DRAMEVANSettings.TemporaryDirectory, Guid.NewGuid().ToString());
 
             if (! Directory.Exists(OutputDirectory))
                 Directory.CreateDirectory(OutputDirectory);
@@ -329,7 +329,7 @@ namespace WelreVio.BackwardCompatibility
                         fixed (byte* data = rawdata)
                         {
                             var dataType = Garmetra.Type.Env.GetType(dataFile.DataType);
-                            if (dataType.Kind != Garmetra.TypeKind.Blob)
+                            if (dataType.Kind != Garmetra.TypeKind.BLOB)
                             {
                                 if (dataFile.Linked)
                                 {
@@ -500,23 +500,23 @@ namespace WelreVio.BackwardCompatibility
         {
             switch(data.TypeKind)
             {
-                case Garmetra.TypeKind.Struct:
+                case Garmetra.TypeKind.STRUCT:
                     UpdateFieldRValue(data);
                     // Only structs named "RValue" are descended into, through their Literal; other
                     // structs just get their field RValues regrouped.
                     if(data.TypeName == "RValue")
                         UpdateRValues(data.asStruct()["Literal"]);
                     return;
-                case Garmetra.TypeKind.Union:
+                case Garmetra.TypeKind.UNION:
                     UpdateRValues(data.asUnion().Value);
                     return;
-                case Garmetra.TypeKind.Optional:
+                case Garmetra.TypeKind.OPTIONAL:
                     UpdateRValues(data.asOptional().Value);
                     return;
-                case Garmetra.TypeKind.Conditional:
+                case Garmetra.TypeKind.CONDITIONAL:
                     UpdateRValues(data.asConditional().Value);
                     return;
-                case Garmetra.TypeKind.List:
+                case Garmetra.TypeKind.LIST:
                     for(int i=0; i<data.asList().Count; i++)
                         UpdateRValues(data.asList()[i]);
                     return;
@@ -527,16 +527,16 @@ namespace WelreVio.BackwardCompatibility
         /// This reads two consecutive StructFields starting at xPosition as x and y and builds a
         /// Point2D field. For example, Int x=3,y=4 becomes Point2D(3.0,4.0).
         /// </summary>
-        private Garmetra.Struct ExtractPointField(Garmetra.List deprecatedStructFields, int xPosition, string newFieldName, Garmetra.TypeKind coordinateKind = Garmetra.TypeKind.Real)
+        private Garmetra.Struct ExtractPointField(Garmetra.List deprecatedStructFields, int xPosition, string newFieldName, Garmetra.TypeKind coordinateKind = Garmetra.TypeKind.FLOAT)
         {
             var newField = Garmetra.Type.Env.GetType("Point2D").NewData().asStruct();
             
             for(int i=0; i<2; i++) //x and y
             {
                 var dataContainer = deprecatedStructFields[xPosition + i].asStruct()["Value"].asStruct()["Literal"].asUnion().Value;
-                if(coordinateKind == Garmetra.TypeKind.Int)
+                if(coordinateKind == Garmetra.TypeKind.INT)
                     newField[i].asReal().Value = (float)dataContainer.asInt().Value;
-                else if(coordinateKind == Garmetra.TypeKind.Real)
+                else if(coordinateKind == Garmetra.TypeKind.FLOAT)
                     newField[i].asReal().Value = dataContainer.asReal().Value;
                 else
                     throw new ArgumentException("Invalid coordinate kind.");
@@ -552,28 +552,28 @@ namespace WelreVio.BackwardCompatibility
         {
             switch(data.TypeKind)
             {
-                case Garmetra.TypeKind.Struct:
+                case Garmetra.TypeKind.STRUCT:
                     var structure = data.asStruct();
                     // Only RValues whose literal is a non-empty list of StructField count as
                     // grouped-struct candidates.
                     if(structure.TypeName == "RValue" &&
-                        structure["Literal"].asUnion().Value.TypeKind == Garmetra.TypeKind.List &&
+                        structure["Literal"].asUnion().Value.TypeKind == Garmetra.TypeKind.LIST &&
                         structure["Literal"].asUnion().Value.asList().ItemTypeName == "StructField" &&
                         structure["Literal"].asUnion().Value.asList().Count > 0)
                     {
                         yield return structure;
                     }
                     break;
-                case Garmetra.TypeKind.List:
+                case Garmetra.TypeKind.LIST:
                     for(int i=0; i<data.asList().Count; i++)
                         foreach(var item in EnumerateStructFieldRValues(data.asList()[i]))
                             yield return item;
                     break;
-                case Garmetra.TypeKind.Optional:
+                case Garmetra.TypeKind.OPTIONAL:
                     foreach(var item in EnumerateStructFieldRValues(data.asOptional().Value))
                         yield return item;
                     break;
-                case Garmetra.TypeKind.Conditional:
+                case Garmetra.TypeKind.CONDITIONAL:
                     foreach(var item in EnumerateStructFieldRValues(data.asConditional().Value))
                         yield return item;
                     break;
@@ -597,8 +597,8 @@ namespace WelreVio.BackwardCompatibility
                 // indices 0-1 and Point2 from indices 2-3.
                 if(type == "Segment2D")
                 {
-                    var point1Field = ExtractPointField(field, 0, "Point1", Garmetra.TypeKind.Real);
-                    var point2Field = ExtractPointField(field, 2, "Point2", Garmetra.TypeKind.Real);
+                    var point1Field = ExtractPointField(field, 0, "Point1", Garmetra.TypeKind.FLOAT);
+                    var point2Field = ExtractPointField(field, 2, "Point2", Garmetra.TypeKind.FLOAT);
                     field.Clear();
                     field.Add(point1Field);
                     field.Add(point2Field);
@@ -607,7 +607,7 @@ namespace WelreVio.BackwardCompatibility
                 if(type == "CoordinateSystem2D" || type == "Rectangle2D")
                 {
                     //Replace (x,y) and (angle) with point
-                    var originField = ExtractPointField(field, 0, "Origin", Garmetra.TypeKind.Real);
+                    var originField = ExtractPointField(field, 0, "Origin", Garmetra.TypeKind.FLOAT);
                     // Removing index 0 twice drops x then y, because y shifts down after the first
                     // removal. The remaining fields keep their order after the new point.
                     field.Remove(0); //remove x
@@ -618,7 +618,7 @@ namespace WelreVio.BackwardCompatibility
                 if(type == "Circle2D" || type == "Arc2D")
                 {
                     //Replace (cx,cy) and (r) with point
-                    var centerField = ExtractPointField(field, 0, "Center", Garmetra.TypeKind.Real);
+                    var centerField = ExtractPointField(field, 0, "Center", Garmetra.TypeKind.FLOAT);
                     field.Remove(0); //remove x
                     field.Remove(0); //remove y
                     field.Insert(0, centerField); //insert point
@@ -652,7 +652,7 @@ namespace WelreVio.BackwardCompatibility
                     else if (Version < EllipticRegionVersion &&
                              input.FilterName == "CreateEllipseRegion" && 
                              input.PortName == "inRectangle" &&
-                             input.RValue["Literal"].asUnion().Value.TypeKind == Garmetra.TypeKind.List)
+                             input.RValue["Literal"].asUnion().Value.TypeKind == Garmetra.TypeKind.LIST)
                     {
                         // The old ellipse input list is x,y,width,height in Int. It becomes
                         // Origin(Point2D), Angle 0, Width, Height as Float.
@@ -660,7 +660,7 @@ namespace WelreVio.BackwardCompatibility
                         var list = input.RValue["Literal"].asUnion().Value.asList();
                         if(list.Count > 0)
                         {
-                            var newOrigin = ExtractPointField(list, 0, "Origin", Garmetra.TypeKind.Int);
+                            var newOrigin = ExtractPointField(list, 0, "Origin", Garmetra.TypeKind.INT);
                             list.Remove(0); //remove x
                             list.Remove(0); //remove y
                             list.Insert(0, newOrigin); //insert point
@@ -696,7 +696,7 @@ namespace WelreVio.BackwardCompatibility
                     {
                         if(input.FilterName == "SplitRegionIntoComponents" || input.FilterName == "SplitRegionIntoExactlyNComponents")
                         {
-                            if((input.PortName == "inMaxDistance") && (input.RValue["Literal"].asUnion().Value.TypeKind == Garmetra.TypeKind.Real))
+                            if((input.PortName == "inMaxDistance") && (input.RValue["Literal"].asUnion().Value.TypeKind == Garmetra.TypeKind.FLOAT))
                             {
                                 var maxDistance = input.RValue["Literal"].asUnion().Value;
                                 // The Real max distance is truncated toward zero into an Int, e.g.
@@ -780,7 +780,7 @@ namespace WelreVio.BackwardCompatibility
                 // geometry types.
                 return string.IsNullOrEmpty(PortDataTypeName) ||
                        DefaultValue == null ||
-                       DefaultValue.TypeKind == Garmetra.TypeKind.Identifier ||
+                       DefaultValue.TypeName == "Identifier" ||
                        version >= GroupedGARMETRAStructsVersion ||
                        !(  PortDataTypeName.Contains("Segment2D") ||
                            PortDataTypeName.Contains("CoordinateSystem2D") ||
@@ -1056,14 +1056,14 @@ namespace WelreVio.BackwardCompatibility
 
             // Unions, optionals and conditionals are searched through their current value. Structs
             // and lists are searched depth-first, and the first match wins.
-            if (data.TypeKind == Garmetra.TypeKind.Union)
+            if (data.TypeKind == Garmetra.TypeKind.UNION)
                 return IsExternalBound(data.asUnion().Value, ref external, out blob, out linked);
 
             // A string matches when it contains the external name; an empty name never matches.
-            if (data.TypeKind == Garmetra.TypeKind.String)
+            if (data.TypeKind == Garmetra.TypeKind.STRING)
                 return !string.IsNullOrEmpty(external) && data.asString().Value.Contains(external);
 
-            if (data.TypeKind == Garmetra.TypeKind.Struct)
+            if (data.TypeKind == Garmetra.TypeKind.STRUCT)
             {
                 if (((Garmetra.Data)data.asStruct()).TypeName == "ExternalData" && 
                     data.asStruct()["Path"].asString().Value == external)
@@ -1083,15 +1083,15 @@ namespace WelreVio.BackwardCompatibility
                     if (IsExternalBound(data.asStruct()[field], ref external, out blob, out linked))
                         return true;
             }
-            else if (data.TypeKind == Garmetra.TypeKind.List)
+            else if (data.TypeKind == Garmetra.TypeKind.LIST)
             {
                 for (int item = 0; item < data.asList().Count; ++item)
                     if (IsExternalBound(data.asList()[item], ref external, out blob, out linked))
                         return true;
             }
-            else if (data.TypeKind == Garmetra.TypeKind.Optional)
+            else if (data.TypeKind == Garmetra.TypeKind.OPTIONAL)
                 return IsExternalBound(data.asOptional().Value, ref external, out blob, out linked);
-            else if (data.TypeKind == Garmetra.TypeKind.Conditional)
+            else if (data.TypeKind == Garmetra.TypeKind.CONDITIONAL)
                 return IsExternalBound(data.asConditional().Value, ref external, out blob, out linked);
 
             return false;
@@ -1277,7 +1277,7 @@ namespace WelreVio.BackwardCompatibility
                             dataFile.Blob = inputData.asStruct()["Content"].asBlob();
                             dataFile.Holder = inputPort;
                         }
-                        else if (inputData.TypeKind == Garmetra.TypeKind.String)
+                        else if (inputData.TypeKind == Garmetra.TypeKind.STRING)
                         {
                             filterName = instances[instance].asStruct()["Kind"].asUnion().Value.asStruct()["Name"].asString().Value;
                             dataFile.IsLoadOjectInput = filterName.Contains("LoadObject");
@@ -1293,7 +1293,7 @@ namespace WelreVio.BackwardCompatibility
                             inputName = inputPort["Name"].asString().Value; 
                             foundHolder = true;
                         }
-                        else if (inputData.TypeKind == Garmetra.TypeKind.List)
+                        else if (inputData.TypeKind == Garmetra.TypeKind.LIST)
                         {
                             dataFile.HolderDataType = dataFile.DataType = inputPort["RValue"].asStruct()["Type"].asString().Value; 
                             dataFile.Blob = blob;
@@ -1668,7 +1668,7 @@ namespace WelreVio.BackwardCompatibility
             // file points at the output folder layout.
             fixed (byte* data = DataHelper.SerializeGarmetra(program))
             {
-                var compressionLevel = (int)AVSSettings.Instance.Options.ProjectBinaryFilesSettings.BinaryFilesCompressionLevel;
+                var compressionLevel = (int)DRAMEVANSettings.Instance.Options.ProjectBinaryFilesSettings.BinaryFilesCompressionLevel;
                 result = SaveProgram(Path.Combine(OutputDirectory, Path.GetFileName(CodeFilePath)), (IntPtr)data, compressionLevel);
             }
 

@@ -198,10 +198,10 @@ namespace WelreVio.BackwardCompatibility
 
             switch (newDataType.Kind)
             {
-                case Garmetra.TypeKind.Struct:
+                case Garmetra.TypeKind.STRUCT:
                     return MoveStructData(source.asStruct(), newDataType.asStructType());
 
-                case Garmetra.TypeKind.Union:
+                case Garmetra.TypeKind.UNION:
                     {
                         Garmetra.Union sourceUnion = source.asUnion();
                         Garmetra.Union union = newDataType.NewData().asUnion();
@@ -209,7 +209,7 @@ namespace WelreVio.BackwardCompatibility
                         return union;
                     }
 
-                case Garmetra.TypeKind.List:
+                case Garmetra.TypeKind.LIST:
                     {
                         Garmetra.List sourceList = source.asList();
                         Garmetra.List list = newDataType.NewData().asList();
@@ -218,22 +218,21 @@ namespace WelreVio.BackwardCompatibility
                         return list;
                     }
 
-                case Garmetra.TypeKind.Conditional:
+                case Garmetra.TypeKind.CONDITIONAL:
                     {
                         Garmetra.Conditional conditional = newDataType.NewData().asConditional();
                         conditional.Value = MoveData(source.asConditional().Value, newDataType.asConditionalType().ItemType);
                         return conditional;
                     }
 
-                case Garmetra.TypeKind.Optional:
+                case Garmetra.TypeKind.OPTIONAL:
                     {
                         Garmetra.Optional optional = newDataType.NewData().asOptional();
                         optional.Value = MoveData(source.asOptional().Value, newDataType.asOptionalType().ItemType);
                         return optional;
                     }
 
-                case Garmetra.TypeKind.TypeDef:
-                case Garmetra.TypeKind.Class:
+                case Garmetra.TypeKind.TYPEDEF:
                     {
                         Garmetra.Data moved = MoveData(source, newDataType.GetRootType());
 
@@ -286,7 +285,7 @@ namespace WelreVio.BackwardCompatibility
 
             switch (valueType.Kind)
             {
-                case Garmetra.TypeKind.List:
+                case Garmetra.TypeKind.LIST:
                     {
                         Garmetra.List items = rvalue["Literal"].asUnion().Value.asList();
                         for (int i = 0; i < items.Count; i++)
@@ -303,9 +302,9 @@ namespace WelreVio.BackwardCompatibility
                         return rvalue;
                     }
 
-                case Garmetra.TypeKind.Class:
+                case Garmetra.TypeKind.TYPEDEF:
                     //Region properties were renamed to FrameWidth and FrameHeight
-                    if (valueType.Name.Equals("Region") && rvalue["Literal"].asUnion().Value.TypeKind == Garmetra.TypeKind.List)
+                    if (valueType.Name.Equals("Region") && rvalue["Literal"].asUnion().Value.TypeKind == Garmetra.TypeKind.LIST)
                     {
                         Garmetra.List properties = rvalue["Literal"].asUnion().Value.asList();
                         for (int i = 0; i < properties.Count; i++)

@@ -290,7 +290,7 @@ namespace WelreVio.BackwardCompatibility
             {
                 if ((target & InitTarget.Log) > 0)
                 {
-                    ZENLEVIO.Common.Log.Instance.SetDirectory(AVSSettings.LogDirectory);
+                    ZENLEVIO.Common.Log.Instance.SetDirectory(DRAMEVANSettings.LogDirectory);
                     ZENLEVIO.Common.Log.Instance.SetWritingToFile(true);
                 }
 

@@ -95,7 +95,7 @@ namespace WelreVio.SearchEngine
             // manually or effectively.
             bool disabled = (item.Type) switch
             {
-                ProgramElementType.Filter => (item.FilterInstance.IsManuallyDisabled || item.FilterInstance.IsEffectivelyDisabled),
+                ProgramElementType.FilterInstance => (item.FilterInstance.IsManuallyDisabled || item.FilterInstance.IsEffectivelyDisabled),
                 _ => false
             };
             this.ForeColor = disabled ? SystemColors.GrayText : SystemColors.ControlText;

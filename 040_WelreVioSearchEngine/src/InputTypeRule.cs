@@ -15,7 +15,7 @@ namespace WelreVio.SearchEngine
 		public override IEnumerable<ProgramElementType> RefersToList()
 		{
 			yield return ProgramElementType.FilterInstance;
-			yield return ProgramElementType.Macro;
+			yield return ProgramElementType.Macrofilter;
 		}
 
 		public override bool Check(ModelElementHost reference, string value, ProgramModel programModel)
@@ -26,7 +26,7 @@ namespace WelreVio.SearchEngine
 				// empty value matches any element with at least one input.
 				return reference.FilterInstance.Inputs.Any((FilterInstanceInput input) => input.DataType.GetTypeName().ToLower().Contains(value.ToLower()) || input.Name.ToLower().Contains(value.ToLower()));
 			}
-			if (reference.Type == ProgramElementType.Macro)
+			if (reference.Type == ProgramElementType.Macrofilter)
 			{
 				return reference.Macrofilter.Inputs.Any((MacrofilterInput input) => input.DataType.GetTypeName().ToLower().Contains(value.ToLower()) || input.Name.ToLower().Contains(value.ToLower()));
 			}

@@ -7,6 +7,7 @@ using ZENLEVIO.Common;
 
 namespace WelreVio.SearchEngine
 {
+	using Resources = WelreVio.SearchEngine.Properties.Resources;
 	public static class ModelElementHostExtension
 	{
 		/// <summary>
@@ -20,28 +21,28 @@ namespace WelreVio.SearchEngine
 			case ProgramElementType.FilterInstance:
 				// Queue access filters show the filter type name with the queue name in brackets,
 				// since the instance name alone would not say which queue.
-				if (element.FilterInstance.FilterType.FilterKind == FilterKind.QueueAccess)
+				if (element.FilterInstance.FilterType.FilterKind == FilterKind.QueueAccessBlock)
 				{
 					return element.FilterInstance.FilterType.Name + "(" + (element.FilterInstance.FilterType as QueueAccessRepoItem).QueueName + ")";
 				}
 				return element.FilterInstance.Name;
-			case ProgramElementType.Macro:
+			case ProgramElementType.Macrofilter:
 				return element.Macrofilter.Name;
-			case ProgramElementType.MacroVariant:
+			case ProgramElementType.MacrofilterVariant:
 				return element.MacrofilterVariant.Name;
-			case ProgramElementType.QueuePort:
+			case ProgramElementType.Queue:
 				return element.Port.Name;
 			case ProgramElementType.GlobalParameter:
 				return element.GlobalParameter.Name;
-			case ProgramElementType.ConnectionSourcePort:
+			case ProgramElementType.ConnectionsRoot:
 				return element.ConnectionSourcePort.Name;
-			case ProgramElementType.Connection:
+			case ProgramElementType.ConnectionLabel:
 				return element.Connection.Name;
 			case ProgramElementType.UserType:
 				return element.UserType.Name;
-			case ProgramElementType.DataSource:
+			case ProgramElementType.DataConnectionSource:
 				return element.DataSource.DataSourceLabel;
-			case ProgramElementType.MacroRegister:
+			case ProgramElementType.MacrofilterRegister:
 				return element.MacrofilterRegister.Name;
 			default:
 				if (!element.IsPort)
@@ -62,22 +63,22 @@ namespace WelreVio.SearchEngine
 			{
 			case ProgramElementType.FilterInstance:
 				return element.FilterInstance.FullLocationDescription;
-			case ProgramElementType.Macro:
+			case ProgramElementType.Macrofilter:
 				return element.Macrofilter.ParentModule.Name;
-			case ProgramElementType.MacroVariant:
+			case ProgramElementType.MacrofilterVariant:
 				return element.MacrofilterVariant.ParentMacro.Name;
-			case ProgramElementType.QueuePort:
+			case ProgramElementType.Queue:
 				return element.QueuePort.ParentModule.Name;
 			case ProgramElementType.GlobalParameter:
 				return element.GlobalParameter.ParentModule?.Name;
-			case ProgramElementType.ConnectionSourcePort:
+			case ProgramElementType.ConnectionsRoot:
 				// For a data source port, the location is the macro that receives the connection.
 				return Translator.Tr("As a Fiche in") + ": " + element.Connection.DestinationPort.ParentMacro.Name;
 			case ProgramElementType.UserType:
 				return (element.UserType as ModuleUserType)?.Module.Name;
-			case ProgramElementType.DataSource:
+			case ProgramElementType.DataConnectionSource:
 				return element.Port.FullLocationDescription;
-			case ProgramElementType.MacroRegister:
+			case ProgramElementType.MacrofilterRegister:
 				return element.MacrofilterRegister.ParentMacro.Name;
 			default:
 				if (!element.IsPort)
@@ -102,13 +103,13 @@ namespace WelreVio.SearchEngine
 					return !element.FilterInstance.ParentMacro.ParentModule.Macrofilters.Contains(element.FilterInstance.ParentMacro);
 				}
 				return true;
-			case ProgramElementType.Macro:
+			case ProgramElementType.Macrofilter:
 				if (element.Macrofilter.ParentModule != null)
 				{
 					return !element.Macrofilter.ParentModule.Macrofilters.Contains(element.Macrofilter);
 				}
 				return true;
-			case ProgramElementType.MacroVariant:
+			case ProgramElementType.MacrofilterVariant:
 				// A variant counts as present only if its macro is still in the module and still
 				// lists the variant.
 				if (element.ParentMacrofilter != null && element.ParentMacrofilter.ParentModule != null && element.ParentMacrofilter.ParentModule.Macrofilters.Contains(element.ParentMacrofilter))
@@ -116,7 +117,7 @@ namespace WelreVio.SearchEngine
 					return !element.ParentMacrofilter.Variants.Contains(element.MacrofilterVariant);
 				}
 				return true;
-			case ProgramElementType.QueuePort:
+			case ProgramElementType.Queue:
 				if (element.QueuePort.ParentModule != null)
 				{
 					return !element.QueuePort.ParentModule.Externals.Contains<Port>(element.Port);
@@ -135,16 +136,16 @@ namespace WelreVio.SearchEngine
 					return !(element.UserType as ModuleUserType).Module.UserTypeNames.Contains(element.UserType.Name);
 				}
 				return true;
-			case ProgramElementType.ConnectionSourcePort:
+			case ProgramElementType.ConnectionsRoot:
 				return element.Connection.SourcePort == null;
-			case ProgramElementType.DataSource:
+			case ProgramElementType.DataConnectionSource:
 				// A labeled data source is removed when its port is gone or its label was cleared.
 				if (!IsPortRemoved(element.Port))
 				{
 					return !element.DataSource.HasLabel;
 				}
 				return true;
-			case ProgramElementType.MacroRegister:
+			case ProgramElementType.MacrofilterRegister:
 				// Checks membership of the element's parent macro in the module, then whether the
 				// register's own macro still lists it.
 				if (element.MacrofilterRegister.ParentModule != null && element.MacrofilterRegister.ParentModule.Macrofilters.Contains(element.ParentMacrofilter) && element.MacrofilterRegister.ParentMacro != null)
@@ -211,27 +212,27 @@ namespace WelreVio.SearchEngine
 			}
 			switch (element.Type)
 			{
-			case ProgramElementType.Macro:
+			case ProgramElementType.Macrofilter:
 				switch (element.Macrofilter.Structure)
 				{
-				case MacroStructure.MainFlow:
+				case MacroStructure.Task:
 					switch (element.Macrofilter.UseType)
 					{
-					case MacroUseType.Inline:
+					case MacroUseType.Normal:
 						return Resources.macrofilter_task;
-					case MacroUseType.Worker:
+					case MacroUseType.WorkerTask:
 						return Resources.macrofilter_worker;
 					}
 					// Main flow macros with another use type fall through to the plain macrofilter
 					// icon.
 					break;
-				case MacroStructure.Variants:
+				case MacroStructure.Step:
 					return Resources.macrofilter;
-				case MacroStructure.SingleVariant:
+				case MacroStructure.VariantStep:
 					return Resources.macrofilter_variant;
 				}
 				return Resources.macrofilter;
-			case ProgramElementType.MacroVariant:
+			case ProgramElementType.MacrofilterVariant:
 				if (element.MacrofilterVariant.Structure == VariantStructure.ErrorHandler)
 				{
 					return Resources.error_handler;
@@ -241,22 +242,22 @@ namespace WelreVio.SearchEngine
 					return Resources.varinat_default;
 				}
 				return Resources.variant;
-			case ProgramElementType.QueuePort:
+			case ProgramElementType.Queue:
 				return Resources.queueparameter;
 			case ProgramElementType.GlobalParameter:
-			case ProgramElementType.ConnectionSourcePort:
+			case ProgramElementType.ConnectionsRoot:
 				return Resources.globalparameter;
 			case ProgramElementType.FilterInstance:
-				if (element.FilterInstance.FilterType.FilterKind == FilterKind.QueueAccess)
+				if (element.FilterInstance.FilterType.FilterKind == FilterKind.QueueAccessBlock)
 				{
 					return Resources.queueparameter;
 				}
 				return (element.FilterInstance.FilterType.Icon16 == null) ? Resources.filter : new Bitmap(element.FilterInstance.FilterType.Icon16);
 			case ProgramElementType.UserType:
 				return Resources.user_type;
-			case ProgramElementType.DataSource:
+			case ProgramElementType.DataConnectionSource:
 				return Resources.fiche;
-			case ProgramElementType.MacroRegister:
+			case ProgramElementType.MacrofilterRegister:
 				return Resources.register;
 			default:
 				if (element.IsPort)

@@ -15,7 +15,7 @@ namespace WelreVio.SearchEngine
 		public override IEnumerable<ProgramElementType> RefersToList()
 		{
 			yield return ProgramElementType.FilterInstance;
-			yield return ProgramElementType.Macro;
+			yield return ProgramElementType.Macrofilter;
 		}
 
 		public override bool Check(ModelElementHost reference, string value, ProgramModel programModel)
@@ -24,7 +24,7 @@ namespace WelreVio.SearchEngine
 			{
 				return reference.FilterInstance.Outputs.Any((FilterInstanceOutput output) => output.DataType.GetTypeName().ToLower().Contains(value.ToLower()) || output.Name.ToLower().Contains(value.ToLower()) || (output.DataSourceLabel != null && output.DataSourceLabel.ToLower().Contains(value.ToLower())));
 			}
-			if (reference.Type == ProgramElementType.Macro)
+			if (reference.Type == ProgramElementType.Macrofilter)
 			{
 				return reference.Macrofilter.Outputs.Any((MacrofilterOutput output) => output.DataType.GetTypeName().ToLower().Contains(value.ToLower()) || output.Name.ToLower().Contains(value.ToLower()));
 			}

@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using TallaRo.Controls;
 using WelreVio.Program;
 using ZENLEVIO.Common;
-using ZENLEVIO.Common.CommonObjects;
 
 namespace WelreVio.SearchEngine
 {

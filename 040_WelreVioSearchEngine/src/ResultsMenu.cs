@@ -7,6 +7,7 @@ using System.Windows.Forms;
 
 namespace WelreVio.SearchEngine
 {
+	using Resources = WelreVio.SearchEngine.Properties.Resources;
   internal class ResultsMenu : UserControl, ITranslatableControl
   {
     public FiltersParameters FiltersParameters
@@ -63,9 +64,9 @@ namespace WelreVio.SearchEngine
       // The setter unchecks every toggle and copies the default Phrase into the search box; Phrase
       // is set again to empty just below.
       this.FiltersParameters = new FiltersParameters();
-      previousBtn.Image = Resources.arrow_previous.ScaleImage();
-      nextBtn.Image = Resources.arrow_next.ScaleImage();
-      cancelBtn.Image = Resources.cancel.ScaleImage();
+      previousBtn.Image = HighDPIHelper.ScaleImage(Resources.arrow_previous);
+      nextBtn.Image = HighDPIHelper.ScaleImage(Resources.arrow_next);
+      cancelBtn.Image = HighDPIHelper.ScaleImage(Resources.cancel);
       searchBox.Text = string.Empty;
       cancelBtn.Enabled = false;
       nextBtn.Enabled = false;

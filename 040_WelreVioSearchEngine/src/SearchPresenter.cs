@@ -118,13 +118,13 @@ namespace WelreVio.SearchEngine
 
             if (parameters.Filters)
             {
-                data.UnionWith(notFilteredResults.Where(x => x.Type == ProgramElementType.Filter));
+                data.UnionWith(notFilteredResults.Where(x => x.Type == ProgramElementType.FilterInstance));
             }
 
             if (parameters.Macros)
             {
-                data.UnionWith(notFilteredResults.Where(x => x.IsAnyOf(ProgramElementType.MacroDefinition,
-                    ProgramElementType.MacroInvocation)));
+                data.UnionWith(notFilteredResults.Where(x => x.IsAnyOf(ProgramElementType.Macrofilter,
+                    ProgramElementType.Macrofilter)));
             }
 
             if (parameters.QueueParameters)
@@ -134,25 +134,25 @@ namespace WelreVio.SearchEngine
                     (x.IsPort && x.Port is IFilterInstancePort
                                   {
                                       ParentFilter.FilterType.FilterKind: Repository
-                                                                              .FilterKind.QueueControl
+                                                                              .FilterKind.QueueAccessBlock
                                   }) ||
-                    (x.Type == ProgramElementType.Filter && x.FilterInstance.FilterType.FilterKind ==
-                        Repository.FilterKind.QueueControl)));
+                    (x.Type == ProgramElementType.FilterInstance && x.FilterInstance.FilterType.FilterKind ==
+                        Repository.FilterKind.QueueAccessBlock)));
             }
 
 
             if (parameters.GlobalParameters)
             {
-                data.UnionWith(notFilteredResults.Where(x => x.IsAnyOf(ProgramElementType.GlobalParameterDefinition,
-                                                                       ProgramElementType.UndefinedGlobalParameter) ||
-                                                             (x.IsPort && x.Port is IFilterInstancePort { ParentFilter.FilterType.FilterKind: Repository.FilterKind.GlobalParameters }) ||
-                                                             (x.Type == ProgramElementType.Filter && x.FilterInstance.FilterType.FilterKind ==
-                                                                 Repository.FilterKind.GlobalParameters)));
+                data.UnionWith(notFilteredResults.Where(x => x.IsAnyOf(ProgramElementType.GlobalParameter,
+                                                                       ProgramElementType.HmiOutput) ||
+                                                             (x.IsPort && x.Port is IFilterInstancePort { ParentFilter.FilterType.FilterKind: Repository.FilterKind.ParameterAccessBlock }) ||
+                                                             (x.Type == ProgramElementType.FilterInstance && x.FilterInstance.FilterType.FilterKind ==
+                                                                 Repository.FilterKind.ParameterAccessBlock)));
             }
 
             if (parameters.Ports)
             {
-                data.UnionWith(notFilteredResults.Where(x=> x is ModelElementHost { Type: ProgramElementType.Filter, AreThereAnyPorts: true } or { Type: ProgramElementType.MacroInvocation, AreThereAnyPorts:true } or { Type: ProgramElementType.Queue, AreThereAnyPorts: true } || x.IsAnyOf(ProgramElementType.InputPort, ProgramElementType.OutputPort)));
+                data.UnionWith(notFilteredResults.Where(x=> x is ModelElementHost { Type: ProgramElementType.FilterInstance, AreThereAnyPorts: true } or { Type: ProgramElementType.Macrofilter, AreThereAnyPorts:true } or { Type: ProgramElementType.Queue, AreThereAnyPorts: true } || x.IsAnyOf(ProgramElementType.FilterInstanceInput, ProgramElementType.FilterInstanceOutput)));
             }
 
             if (parameters.UserTypes)
@@ -162,13 +162,13 @@ namespace WelreVio.SearchEngine
 
             if (parameters.Labeledobjs)
             {
-                data.UnionWith(notFilteredResults.Where(x => x.IsAnyOf(ProgramElementType.LabeledObjectsFilter,
-                                                                       ProgramElementType.UndefinedGlobalParameter)));
+                data.UnionWith(notFilteredResults.Where(x => x.IsAnyOf(ProgramElementType.ConnectionLabel,
+                                                                       ProgramElementType.HmiOutput)));
             }
 
             if (parameters.Registers)
             {
-                data.UnionWith(notFilteredResults.Where(x => x.Type == ProgramElementType.Register));
+                data.UnionWith(notFilteredResults.Where(x => x.Type == ProgramElementType.MacrofilterRegister));
             }
 
             // The phrase is applied after the category union, so it narrows only the elements

@@ -136,9 +136,9 @@ namespace WelreVio.SearchEngine
 			if (!MatchedKeys.Any() && string.IsNullOrEmpty(keyWord))
 				return;
 
-			var filterInstances = programModel.AllInstances.Where(f => f.FilterType.FilterKind != FilterKind.Macrofilter
+			var filterInstances = programModel.AllInstances.Where(f => f.FilterType.FilterKind != FilterKind.MacroFilter
 																	&& !f.ParentModule.IsLocked);
-			var macroInstances = programModel.AllInstances.Where(q => q.FilterType.FilterKind == FilterKind.Macrofilter && !q.ParentModule.IsLocked);
+			var macroInstances = programModel.AllInstances.Where(q => q.FilterType.FilterKind == FilterKind.MacroFilter && !q.ParentModule.IsLocked);
 			var macros = programModel.AllMacrofilters;
 			var queues = programModel.AllQueues;
 			var globalParams = programModel.AllGlobalParameters;

@@ -7,12 +7,9 @@ using System.Drawing;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Garmetra;
-using WelreVio.ExpressionEditor;
-using WelreVio.Macros;
 using WelreVio.Program;
 using WelreVio.Repository;
-using WelreVio.Plugs;
-using WelreVio.Interfaces.Logger;
+using String = System.String;
 
 #endregion
 
@@ -334,7 +331,7 @@ namespace WelreVio.Expressions {
         foreach (GlobalParameterPort globalParameter in instance.ParentProgram.AllGlobalParameters) {
           // A global is visible if it is read-only, or if it belongs to the same module as this
           // instance.
-          if (globalParameter.Access == DataAccessType.ReadOnly || globalParameter.ParentModule == currentModule) {
+          if (globalParameter.Access == GlobalParameterAccess.Public || globalParameter.ParentModule == currentModule) {
             context.AddGlobalIdentifier(globalParameter.Name, globalParameter.DataType.GetTypeName());
           }
         }
@@ -358,7 +355,7 @@ namespace WelreVio.Expressions {
           }
           // The block is rerunnable only if some formula reads a prev value of an output; CanRerun
           // is true only for PureFunction.
-          currentFilterType = (context.HasUsedPrevVariables()) ? FilterType.RerunnableFunction : FilterType.PureFunction;
+          currentFilterType = (context.HasUsedPrevVariables()) ? FilterType.LoopAccumulator : FilterType.PureFunction;
         }
       } catch (Exception) {
         currentFilterType = FilterType.PureFunction;

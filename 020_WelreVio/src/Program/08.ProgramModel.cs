@@ -91,7 +91,7 @@ namespace WelreVio.Program
             {
                 // Any access string other than "public" is read as Link access.
                 var access = (GlobalParameterAccess)(globalParameter["Access"].asString().ToString() == "public" ?
-                    (int)GlobalParameterAccess.Public : (int)GlobalParameterAccess.Link);
+                    (int)GlobalParameterAccess.Public : (int)GlobalParameterAccess.Private);
                 // When the type is unknown, the parameter is still kept as a zombie, so the
                 // program loads and the parameter can be revived once the type appears (see
                 // AddModuleUserType).
@@ -151,7 +151,7 @@ namespace WelreVio.Program
             var type = new PinDataType(strType);
             var vdd = port["Default"].asStruct();
             var access = (GlobalParameterAccess)(deQueued["Access"].asString().ToString() == "public" ?
-                (int)GlobalParameterAccess.Public : (int)GlobalParameterAccess.Link);            
+                (int)GlobalParameterAccess.Public : (int)GlobalParameterAccess.Private);            
             QueuePort queue;
             // A queue is valid only when its type is a valid array type. Anything else becomes a
             // zombie queue with a null value.
@@ -1081,7 +1081,7 @@ namespace WelreVio.Program
             {
                 foreach (var macrofilter in AllMacrofilters)
                 {
-                    foreach (var instance in MacrofilterHelper.EnumerateInstances(macrofilter))
+                    foreach (var instance in MacrofilterHelper.EnumerateInstances(macrofilter, false))
                     {
                         yield return instance;
                     }

@@ -81,7 +81,7 @@ namespace WelreVio.Program
         /// <summary>
         /// No ports, so a change of user type has nothing to update.
         /// </summary>
-        protected internal override void ChangeUserType(ZENLEVIO.Common.PinDataType oldType, ZENLEVIO.Common.PinDataType newType)
+        protected internal override void ChangeUserType(PinDataType oldType, PinDataType newType)
         {
         }
 

@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.Collections.Generic;
 using WelreVio.Program.Problems;
 using ZENLEVIO.Common;
-using ZENLEVIO.Common.CommonObjects;
 
 namespace WelreVio.Program
 {
@@ -365,7 +364,7 @@ namespace WelreVio.Program
 								"Connection between '{0}' and '{1}' is invalid.\n\nReason: {2}\n\nPlease, "
 								+ "correct the connection to make the program valid.",
 								sourcePort.FullLocationDescription, destinationPort.ShortLocationDescription, reason);
-					Log.Instance.WriteMessage(TallaRo.LogLevel.LogError, message);
+					Log.Instance.WriteMessage(TallaRo.LogLevel.Error, message);
 				}
 			}
 

@@ -1,6 +1,5 @@
 using Garmetra;
 using ZENLEVIO.Common;
-using ZENLEVIO.Common.CommonObjects;
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;

@@ -91,7 +91,7 @@ namespace WelreVio.Program
         public virtual string LibraryCategoryName { get { return string.Empty; } }
         public virtual string Tags { get { return string.Empty; } }
 
-        public virtual UserLevel UserLevel { get { return UserLevel.Default; } }
+        public virtual UserLevel UserLevel { get { return UserLevel.Basic; } }
 
         MacrofilterVariantSectionType? IRepoItem.DefaultSection { get { return null; } }
 

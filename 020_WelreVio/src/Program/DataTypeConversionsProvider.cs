@@ -1,5 +1,4 @@
 using ZENLEVIO.Common;
-using ZENLEVIO.Common.CommonObjects;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;

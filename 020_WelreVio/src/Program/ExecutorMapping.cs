@@ -28,7 +28,7 @@ namespace WelreVio.Program
             int calc = variant.InstancesWithInitializationCount + 1;
             var variantStructure = variant.Structure;
 
-            if (variant.ParentMacro.Structure == MacroStructure.Structured && variantStructure != VariantStructure.ErrorHandler)
+            if (variant.ParentMacro.Structure == MacroStructure.Task && variantStructure != VariantStructure.ErrorHandler)
                 calc += 2;
             return calc;
         }
@@ -37,7 +37,7 @@ namespace WelreVio.Program
         /// <returns>Calculated index or -10 if not defined (at `Invalid position.`).</returns>
         public static int GetAcquireRegisterIndex(MacrofilterVariant variant)
         {
-            if (variant.ParentMacro.Structure != MacroStructure.Structured)
+            if (variant.ParentMacro.Structure != MacroStructure.Task)
                 return -10; // "Invalid position"
             if (variant.Structure == VariantStructure.ErrorHandler)
                 return -10; // "Invalid position"
@@ -53,7 +53,7 @@ namespace WelreVio.Program
         /// <returns>Calculated index or -10 if not defined (at `Invalid position.`).</returns>
         public static int GetProcessingRegisterIndex(MacrofilterVariant variant)
         {
-            if (variant.ParentMacro.Structure != MacroStructure.Structured)
+            if (variant.ParentMacro.Structure != MacroStructure.Task)
                 return -10; // "Invalid position"
             if (variant.Structure == VariantStructure.ErrorHandler)
                 return -10; // "Invalid position"
@@ -89,7 +89,7 @@ namespace WelreVio.Program
             else
             {
                 int idx = 1 + parentMacro.SectionInitialization.Instances.Count;
-                if (parentMacro.Structure == MacroStructure.Structured)
+                if (parentMacro.Structure == MacroStructure.Task)
                 {
                     // Only non-error-handler variants have a register slot. Instances outside
                     // acquisition come after it, so they shift by one.
@@ -171,14 +171,14 @@ namespace WelreVio.Program
 
                 int processingCount = variant.SectionProcessing.Instances.Count;
                 int indexP = index - acquisitionCount;
-                if (variant.ParentMacro.Structure == MacroStructure.Structured && !isError)
+                if (variant.ParentMacro.Structure == MacroStructure.Task && !isError)
                     indexP--; //'p' index
                 if (indexP >= 0 && indexP < processingCount)
                     return variant.SectionProcessing.Instances[indexP];
 
                 int finalizeCount = variant.SectionFinalization.Instances.Count;
                 int indexF = indexP - processingCount;
-                if (variant.ParentMacro.Structure == MacroStructure.Structured && !isError)
+                if (variant.ParentMacro.Structure == MacroStructure.Task && !isError)
                     indexF--; //'p' index
 
                 if (indexF >= 0 && indexF < finalizeCount)

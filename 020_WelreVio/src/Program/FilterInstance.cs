@@ -7,7 +7,6 @@ namespace WelreVio.Program
 	using WelreVio.UndoEngine;
 	using Garmetra;
 	using ZENLEVIO.Common;
-	using ZENLEVIO.Common.CommonObjects;
 	using TallaRo;
 	using System;
 	using System.Collections.Generic;
@@ -314,7 +313,7 @@ namespace WelreVio.Program
 							throw;
 
 						//I create a zombie global parameter instead of the missing one and then retry to read this input.
-						ZombieGlobalParameterPort zombie = new ZombieGlobalParameterPort(ParentModule, uiex.Identifier, portInstance.DataType);
+						ZombieGlobalParameterPort zombie = new ZombieGlobalParameterPort(ParentModule, uiex.Identifier, portInstance.DataType, new Garmetra.Null(), GlobalParameterAccess.Public);
 						ParentProgram.AddExternal(zombie);
 						identifiers.Add(uiex.Identifier, zombie);
 						// Steps the loop index back so the same input entry is read again now that
@@ -466,17 +465,17 @@ namespace WelreVio.Program
                     //Identifiers that name enum values are not connections
                     //in enum, conditional enum and optional enum inputs
                     Garmetra.Type type = portInstance.DataType.ToGarmetraType().GetRootType();
-                    if (type.Kind == Garmetra.TypeKind.enumType)
+                    if (type.Kind == Garmetra.TypeKind.ENUM)
                     {
                         if (type.asEnumType().HasIdent(identifier))
                             isLocalParameter = false;
                     }
-                    else if ((type.Kind == Garmetra.TypeKind.conditionalType) && (type.asConditionalType().ItemType.GetRootType().Kind == Garmetra.TypeKind.enumType))
+                    else if ((type.Kind == Garmetra.TypeKind.CONDITIONAL) && (type.asConditionalType().ItemType.GetRootType().Kind == Garmetra.TypeKind.ENUM))
                     {
                         if (type.asConditionalType().ItemType.GetRootType().asEnumType().HasIdent(identifier))
                             isLocalParameter = false;
                     }
-                    else if ((type.Kind == Garmetra.TypeKind.optionalType) && (type.asOptionalType().ItemType.GetRootType().Kind == Garmetra.TypeKind.enumType))
+                    else if ((type.Kind == Garmetra.TypeKind.OPTIONAL) && (type.asOptionalType().ItemType.GetRootType().Kind == Garmetra.TypeKind.ENUM))
                     {
                         if (type.asOptionalType().ItemType.GetRootType().asEnumType().HasIdent(identifier))
                             isLocalParameter = false;
@@ -533,7 +532,7 @@ namespace WelreVio.Program
 
                     // For array literals the hash of the first element is kept as the port's
                     // external value.
-                    if (rightType.Value.TypeKind == TypeKind.arrayType)
+                    if (rightType.Value.TypeKind == TypeKind.LIST)
                     {
                         // remember Nil/NotNil
                         portInstance.ExternalValue = DataHelper.GetHashFromFirstElement(rightType.Value.asList(), 0);
@@ -2970,7 +2969,7 @@ namespace WelreVio.Program
 				return;
 
 			Executor.ItemType itemType = Executor.GetItemType(ParentMacro.Name, variantId, itemIndex);
-			if (itemType != Executor.ItemType.Macrofilter && itemType != Executor.ItemType.Filter)
+			if (itemType != Executor.ItemType.FILTER)
 				throw new InvalidFilterInstanceException(this, "Invalid index of filter pointer in " + FullLocationDescription);
 
 			for (int i = 0; i < inputs.Count; i++)
@@ -3040,7 +3039,7 @@ namespace WelreVio.Program
 				{
 					StaticRepoItem staticItem = macrofilterInstance.GetFilterStaticItem(this, false);
 					if (staticItem != null)
-						staticItem.ExecutionResults = new InstanceExecutionResult(Executor.ItemStatus.Desynchronized, 0, null);
+						staticItem.ExecutionResults = new InstanceExecutionResult(Executor.ItemStatus.ACTIVE_DESYNCHRONIZED, 0, null);
 				}
 			}
 		}

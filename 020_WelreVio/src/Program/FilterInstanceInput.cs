@@ -169,7 +169,7 @@ namespace WelreVio.Program
         {
           Garmetra.Type destinationRootType = dataType.ToGarmetraType().GetRootType();
 
-          if (destinationRootType.Kind == Garmetra.TypeKind.tkEnum)
+          if (destinationRootType.Kind == Garmetra.TypeKind.ENUM)
           {
             if (destinationRootType.asEnumType().HasIdent(connectedToName))
             {
@@ -177,14 +177,14 @@ namespace WelreVio.Program
             }
           }
 
-          else if (destinationRootType.Kind == Garmetra.TypeKind.tkConditional && destinationRootType.asConditionalType().ItemType.GetRootType().Kind == Garmetra.TypeKind.tkEnum)
+          else if (destinationRootType.Kind == Garmetra.TypeKind.CONDITIONAL && destinationRootType.asConditionalType().ItemType.GetRootType().Kind == Garmetra.TypeKind.ENUM)
           {
             if (destinationRootType.asConditionalType().ItemType.GetRootType().asEnumType().HasIdent(connectedToName))
             {
               connectedToName = "@" + connectedToName;
             }
           }
-          else if (destinationRootType.Kind == Garmetra.TypeKind.tkOptional && destinationRootType.asOptionalType().ItemType.GetRootType().Kind == Garmetra.TypeKind.tkEnum)
+          else if (destinationRootType.Kind == Garmetra.TypeKind.OPTIONAL && destinationRootType.asOptionalType().ItemType.GetRootType().Kind == Garmetra.TypeKind.ENUM)
           {
             if (destinationRootType.asOptionalType().ItemType.GetRootType().asEnumType().HasIdent(connectedToName))
             {
@@ -311,7 +311,7 @@ namespace WelreVio.Program
         return Name;
       }
 
-      if (!(bool)baseInput.DataType.ToGarmetraType().GetSetting(TypeSettings.tsIsReadEnabled))
+      if (!(bool)baseInput.DataType.ToGarmetraType().GetSetting(TypeSettings.ACCESS))
       {
         return Name;
       }
@@ -333,7 +333,7 @@ namespace WelreVio.Program
         }
       }
 
-      return "in." + Property;
+      return "in." + Property.ToString();
     }
 
     /// <summary>

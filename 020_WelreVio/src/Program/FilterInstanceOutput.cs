@@ -34,7 +34,7 @@ namespace WelreVio.Program {
 
 		FilterInstanceOutput(FilterInstanceOutput stencil, FilterInstance parentFilterInstance)
 			: base(stencil) {
-			this.pinType = stencil.pinType.GetCounterpartInOtherRepoItem(parentFilterInstance.FilterType);
+			this.pinType = (IRepoOutput)stencil.pinType.GetCounterpartInOtherRepoItem(parentFilterInstance.FilterType);
 			this.parent = parentFilterInstance;
 			this.name = stencil.name;
 			this.currentDataType = stencil.currentDataType;
@@ -644,7 +644,7 @@ namespace WelreVio.Program {
 			}
 		}
 
-		internal void RefreshPortType(bool instanceModeChange) {
+		internal void RefreshPortType(bool instanceModeChange = false) {
 			PinDataType newType = FindOutputDataType(parent.InstanceMode);
 			if(newType != currentDataType) {
 				currentDataType = newType;

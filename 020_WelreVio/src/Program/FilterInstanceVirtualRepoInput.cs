@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using WelreVio.Repository;
 
 using ZENLEVIO.Common;
-using Garmetra = ZENLEVIO.Common.Garmetra;
 
 namespace WelreVio.Program
 {
@@ -43,7 +42,7 @@ namespace WelreVio.Program
             this.parentFilterTypeParam = parentFilterTypeParam;
 
 			// calculate virtual input data type
-			type = ProgramAnalysis.StructInputAnalyzer.GetPortType(baseRepo.Type, property.ToString(), parentFilterTypeParam);
+			type = StructInputAnalyzer.GetPortType(baseRepo.Type, property.ToString(), parentFilterTypeParam);
 
 			defaultData = null; //	Default data for this virtual input is not currently supported.
 		}
@@ -60,7 +59,7 @@ namespace WelreVio.Program
             parentFilterTypeParam = stencil.parentFilterTypeParam;
 
 			// calculate virtual input data type
-			type = ProgramAnalysis.StructInputAnalyzer.GetPortType(baseRepo.Type, property.ToString(), parentFilterTypeParam);
+			type = StructInputAnalyzer.GetPortType(baseRepo.Type, property.ToString(), parentFilterTypeParam);
 
 			defaultData = stencil.defaultData == null ? null : stencil.defaultData.CloneDepth();
 		}

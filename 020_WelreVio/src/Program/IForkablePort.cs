@@ -2,6 +2,7 @@ using Garmetra;
 
 namespace WelreVio.Program
 {
+    using Data = Garmetra.Data;
     /// <summary>
     /// Internal interface strongly tied with port common mechanisms.
     /// </summary>

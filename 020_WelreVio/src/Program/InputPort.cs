@@ -1,5 +1,4 @@
 using System;
-using Garmetra.Expressions;
 using WelreVio.Program.Problems;
 
 namespace WelreVio.Program

@@ -52,7 +52,7 @@ namespace WelreVio.Program
 		{
 			Status = status;
 			// Executed is derived from the status, never given by the caller.
-			Executed = status == Executor.ItemStatus.Executed;
+			Executed = status == Executor.ItemStatus.ACTIVE;
 			ArrayExecutionCount = arrayExecutionCount;
 			Passed = passed;
 		}

@@ -1,10 +1,8 @@
 using System;
 using System.Diagnostics;
 
-using Garmetra = ZENLEVIO.Common.Garmetra;
 
 
-using WelreVio.History.DataTypes;
 
 namespace WelreVio.Program
 {

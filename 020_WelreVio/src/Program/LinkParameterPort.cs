@@ -1,10 +1,6 @@
 using System;
-using Garmetra = ZENLEVIO.Common.Garmetra;
 using ZENLEVIO.Common;
 using WelreVio.Repository;
-using WelreVio.History.DataTypes;
-using ZENLEVIO.Common.CompilationTools;
-using ZENLEVIO.Common.Utils;
 
 namespace WelreVio.Program
 {

@@ -1,12 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
+using JetBrains.Annotations;
 using System.Linq;
 using System.Text;
 using WelreVio.Expressions;
 using WelreVio.Repository;
 using ZENLEVIO.Common;
-using Garmetra = global::GarmetraLibrary.v1_0_4;
 
 namespace WelreVio.Program
 {
@@ -539,8 +539,8 @@ namespace WelreVio.Program
                     if (!needs[i])
                     {
                         FilterInstance inst = instances[i];
-                        if (inst.FilterType.FilterType != RepoItemType.Filter ||
-                            (inst.FilterType.FilterKind != FilterKind.Regular && inst.FilterType.FilterKind != FilterKind.ExpressionsFilter) || inst.FilterType.Outputs.Count == 0)
+                        if (inst.FilterType.FilterType != FilterType.PureFunction ||
+                            (inst.FilterType.FilterKind != FilterKind.NativeFilter && inst.FilterType.FilterKind != FilterKind.ExpressionsFilter) || inst.FilterType.Outputs.Count == 0)
                             return;
 
                         bool hasDestination = false;
@@ -1196,7 +1196,7 @@ namespace WelreVio.Program
             }
 
             // создаем новый экземпляр
-            FilterInstance newHost = new FilterInstance(newMacro, null, sectionScope: section);
+            FilterInstance newHost = new FilterInstance(newMacro, null, parentSection: section);
             section.InternalAddInstance(newHost, sectionIndex, sectionsMapping);
 
             foreach (ConnectionDesc desc in inputDescriptors)

@@ -5,6 +5,7 @@ using System.Drawing;
 using System.Linq;
 using TallaRo;
 using WelreVio.Program.Problems;
+using WelreVio.ProgramAnalysis;
 using WelreVio.Repository;
 using ZENLEVIO.Common;
 using GarmetraStruct = Garmetra.Struct;
@@ -138,7 +139,7 @@ namespace WelreVio.Program
 
 		public FilterKind FilterKind => FilterKind.MacroFilter;
 
-		UserLevel IRepoItem.UserLevel => UserLevel.Default;
+		UserLevel IRepoItem.UserLevel => UserLevel.Basic;
 
 		MacrofilterVariantSectionType? IRepoItem.DefaultSection => null;
 
@@ -406,6 +407,8 @@ namespace WelreVio.Program
 		}
 
 		public MacrofilterVariant FindVariant(VariantLabel label) => variants.FirstOrDefault(v => v.Label == label);
+
+		public MacrofilterVariant FindVariant(int index) => index >= 0 && index < variants.Count ? variants[index] : null;
 
 		public MacrofilterVariant FindVariant(string label) => variants.FirstOrDefault(v => v.Label == label);
 
@@ -879,15 +882,12 @@ namespace WelreVio.Program
 				// Properties of the input go first, so their removal can be undone after the input's.
 				foreach (var property in startPortProperties.Where(p => p.BasePort == input).ToList())
 					RemoveStartPortProperty(property);
-				foreach (var register in registers.Where(r => r.DefaultSourceInput == input).ToList())
-					register.ClearDefaultSourceInput();
-				foreach (var output in outputs.Where(o => o.DefaultSourceInput == input).ToList())
-					output.ClearDefaultSourceInput();
-
 				if (ChangeService.IsUndoEngineActive)
 					ChangeService.UndoEngine.AddUndoAction(new MacrofilterInputRemoveUndoAction(input, index));
 				input.BeforeRemoved();
 				inputs.Remove(input);
+				// Registers and outputs that took their default from the input lose it.
+				ReValidateSourcePorts();
 				ParentProgram.SyncToMacroModification(this);
 			}
 			finally
@@ -1003,19 +1003,13 @@ namespace WelreVio.Program
 			}
 		}
 
-		/// <summary>Called when an input's type changed: registers and outputs defaulting to it are checked again.</summary>
+		/// <summary>Called when an input changed or went: registers and outputs defaulting to it are checked again.</summary>
 		internal void ReValidateSourcePorts()
 		{
-			foreach (var register in registers.Where(r => r.DefaultSourceInput != null).ToList())
-			{
-				if (!register.DefaultSourceInput.DataType.Equals(register.DataType))
-					register.ClearDefaultSourceInput();
-			}
-			foreach (var output in outputs.Where(o => o.DefaultSourceInput != null).ToList())
-			{
-				if (!output.DefaultSourceInput.DataType.Equals(output.DataType))
-					output.ClearDefaultSourceInput();
-			}
+			foreach (var register in registers)
+				register.ReValidateSourcePorts();
+			foreach (var output in outputs)
+				output.ReValidateSourcePorts();
 		}
 
 		internal void SyncToForkTypeChange(PinDataType type)
@@ -1394,7 +1388,7 @@ namespace WelreVio.Program
 			bool changed = false;
 			foreach (var instance in EnumerateInstances().Where(i => i.FilterType is NativeFilterRepoItem || i.FilterType is UnknownRepoItem).ToList())
 			{
-				var newType = repository.FindFilter(instance.FilterType.Name);
+				var newType = repository.FindItem(instance.FilterType.Name);
 				if (newType == null || newType == instance.FilterType)
 					continue;
 				instance.ResyncInstanceToRepoType(newType, instance.TypeParam, true, true);

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Adv.ExpressionSystem;
 using WelreVio.Repository;
-using GarmetraLibrary.Esb;
 using static ZENLEVIO.Common.Translator;
 
 namespace WelreVio.Program

@@ -2,12 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
-using TallaRo.Garmetra.Exceptions;
 using WelreVio.Program.Problems;
 using Garmetra;
 using WelreVio.Repository;
 using ZENLEVIO.Common;
-using Logger.Net;
+using String = System.String;
 
 namespace WelreVio.Program
 {
@@ -234,7 +233,7 @@ namespace WelreVio.Program
 			if (loadHashes)
 			{
 				Garmetra.Data val = defaultValue["Literal"].asUnion().Value;
-				if (val.TypeKind == Garmetra.TypeKind.Struct && val.asStruct().HasField("Hash"))
+				if (val.TypeKind == Garmetra.TypeKind.STRUCT && val.asStruct().HasField("Hash"))
 					result.ExternalValue = val.asStruct()["Hash"].ToString();
 			}
 

@@ -4,8 +4,6 @@ using System.Diagnostics;
 using System.Linq;
 using WelreVio.Repository;
 using ZENLEVIO.Common;
-using ZENLEVIO.Common.CommonObjects;
-using ZENLEVIO.Common.ProgramExecutor;
 
 namespace WelreVio.Program
 {

@@ -4,7 +4,6 @@ using System.Diagnostics;
 using System.Linq;
 using Garmetra;
 using TallaRo;
-using TallaRo.Expressions;
 
 using GarmetraTypes = Garmetra;
 using WelreVio.Program.Problems;
@@ -14,6 +13,7 @@ using ZENLEVIO.Common;
 
 namespace WelreVio.Program
 {
+	using Data = Garmetra.Data;
 	/// <summary> Output of macro filter. </summary>
 	[DebuggerDisplay("{FullLocationDescription} ({GetType().Name, nq})")]
 	public sealed class MacrofilterOutput: VariantableEndPort, IRepoOutput, ISiblingFinder<MacrofilterOutput>, IPortAttributesContainer
@@ -253,7 +253,7 @@ namespace WelreVio.Program
 			result["ExpandedByDefault"].asString().Value = "";
 			// The default is saved only for flat macrofilters; other structures save no "Default"
 			// field.
-			if (ParentMacro.Structure == MacrofilterStructure.Flat)
+			if (ParentMacro.Structure == MacroStructure.Task)
 			{
 				if (defaultSourceInput != null)
 					result["Default"] = (Data)DataHelper.WriteIdentifierToRValue(defaultSourceInput.Name);
@@ -326,7 +326,7 @@ namespace WelreVio.Program
 			if (loadHashes)
 			{
 				var defaultValueStruct = defaultValue.Value;
-				if (defaultValueStruct.TypeKind == TypeKind.Struct &&
+				if (defaultValueStruct.TypeKind == TypeKind.STRUCT &&
 					defaultValueStruct.asStruct().HasField("Hash"))
 				{
 					result.ExternalValue = defaultValueStruct.asStruct()["Hash"].ToString();
@@ -519,7 +519,7 @@ namespace WelreVio.Program
 				// the macrofilter is no longer flat, since only flat macrofilters save the link.
 				if (!ParentMacro.DefaultSourceInputs.Contains(defaultSourceInput) || 
 					!DataType.Equals(defaultSourceInput.DataType, PinDataType.TypeEquality.FullTypeEquality) || 
-					ParentMacro.Structure != MacrofilterStructure.Flat)
+					ParentMacro.Structure != MacroStructure.Task)
 				{
 					// Undo is recorded before clearing so the lost source can be restored.
 					if (ParentMacro.ChangeService.IsUndoEngineActive)

@@ -175,7 +175,7 @@ namespace WelreVio.Program
                 GarmetraData value = garmetraDefaultValueLiteral.Value;
                 // A hash is read only when the literal is a struct with a Hash field; otherwise
                 // ExternalValue stays null.
-                if(value.TypeKind == Garmetra.TypeKind.Struct && value.asStruct().HasField("Hash"))
+                if(value.TypeKind == Garmetra.TypeKind.STRUCT && value.asStruct().HasField("Hash"))
                 {
                     register.ExternalValue = value.asStruct()["Hash"].ToString();
                 }

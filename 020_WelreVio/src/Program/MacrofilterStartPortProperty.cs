@@ -5,7 +5,6 @@ using System.Linq;
 
 using Garmetra;
 using GarmetraTypes = Garmetra;
-using TallaRo.Expressions;
 using WelreVio.Program.Problems;
 using WelreVio.ProgramAnalysis;
 using ZENLEVIO.Common;
@@ -370,15 +369,9 @@ namespace WelreVio.Program
 					continue;
 				}
 
-				switch (attribute.Type)
-				{
-					case AttributeType.LabelDataSource:
-						DataSourceLabel = attribute.Value;
-						break;
-					default:
-						// Some filters contain invalid attributes (user added manually)
-						break;
-				}
+				// Some filters contain invalid attributes (user added manually); only the label is read.
+				if (attribute.Type == AttributeType.LabelDataSource)
+					DataSourceLabel = attribute.Value;
 			}
 		}
 

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using WelreVio.UndoEngine;
 using WelreVio.Program;
 using WelreVio.Repository;
-using WelreVio.Window.PrgView;
-using ZENLEVIO.Common.CommonObjects;
 
 
 namespace WelreVio.Program

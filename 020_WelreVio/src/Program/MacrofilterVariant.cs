@@ -130,7 +130,7 @@ namespace WelreVio.Program
                     }
                     // Defaults of unknown type are not written. On load, such ports get no
                     // constant.
-                    if (outputPort.DefaultData != null && outputPort.DefaultData.TypeKind != TypeKind.Unknown)
+                    if (outputPort.DefaultData != null && outputPort.DefaultData.TypeKind != TypeKind.ANY)
                     {
                         GarmetraData defaultValue = outputPort.DefaultData;
                         GarmetraStruct assignament = new GarmetraStruct(Type.Env.GetType("Assignment"));
@@ -161,7 +161,7 @@ namespace WelreVio.Program
                         mappingsGarmetra.Add(assignament);
                         continue;
                     }
-                    if (endPort.DefaultData != null && endPort.DefaultData.TypeKind != TypeKind.Unknown)
+                    if (endPort.DefaultData != null && endPort.DefaultData.TypeKind != TypeKind.ANY)
                     {
                         GarmetraStruct assignament = new GarmetraStruct(Type.Env.GetType("Assignment"));
                         assignament["LValue"].asString().Value = endPort.Name;
@@ -188,7 +188,7 @@ namespace WelreVio.Program
                     inputArgsGarmetra.Add(inputArgument);
                     continue;
                 }
-                if (endPort.DefaultData != null && endPort.DefaultData.TypeKind != TypeKind.Unknown)
+                if (endPort.DefaultData != null && endPort.DefaultData.TypeKind != TypeKind.ANY)
                 {
                     GarmetraData defaultValue = endPort.DefaultData;
                     inputArgument["RValue"] = Type.WriteDataToRValue(defaultValue, endPort.ExternalValue);
@@ -409,7 +409,7 @@ namespace WelreVio.Program
             {
                 if (literal.TypeName == "ExternalData")
                     endPort.ExternalValue = literal.Value.asStruct()["Hash"].asString().ToString();
-                else if (literal.Value.TypeKind == TypeKind.List)
+                else if (literal.Value.TypeKind == TypeKind.LIST)
                     endPort.ExternalValue = DataHelper.GetHashFromFirstElement(literal.Value.asList());
 
                 GarmetraData rvalueData = Garmetra.Type.CreateDataFromRValue(endPort.DataType.ToGarmetraType(), rValue);
@@ -455,7 +455,7 @@ namespace WelreVio.Program
                     {
                         if (literal.TypeName == "ExternalData")
                             endPort.ExternalValue = literal.Value.asStruct()["Hash"].asString().ToString();
-                        else if (literal.Value.TypeKind == TypeKind.List)
+                        else if (literal.Value.TypeKind == TypeKind.LIST)
                             endPort.ExternalValue = DataHelper.GetHashFromFirstElement(literal.Value.asList());
 
                         GarmetraData rvalueData = Garmetra.Type.CreateDataFromRValue(endPort.DataType.ToGarmetraType(), rValue);
@@ -1350,7 +1350,7 @@ namespace WelreVio.Program
             { 
                 //Hide register breakpoint if finalize is not used
                 if (!AvailableSections.Contains(SectionFinalization) || !SectionFinalization.Visible || SectionFinalization.Instances.Count == 0)
-                    OutputsExecutionBreakpointLocation &= ~ExecutionBreakPointLocation.EndOfSectionFinalize;
+                    OutputsExecutionBreakpointLocation &= ~ExecutionBreakPointLocation.AfterStepExecution;
             }
         }
 
@@ -1937,7 +1937,7 @@ namespace WelreVio.Program
 
         #region Computed Properties
 
-        public IEnumerable<MacrofilterVariantInput> Inputs => parentMacro.Inputs.Select(i => i.Port);
+        public IEnumerable<MacrofilterVariantInput> Inputs => parentMacro.Inputs.Select(i => (MacrofilterVariantInput)i.Port);
 
         public IEnumerable<MacrofilterVariantInput> InputsWithoutFork
         {
@@ -1946,7 +1946,7 @@ namespace WelreVio.Program
                 foreach (MacrofilterInput macroInput in parentMacro.Inputs)
                 {
                     if (macroInput != ParentMacro.Fork)
-                        yield return macroInput.Port;
+                        yield return (MacrofilterVariantInput)macroInput.Port;
                 }
             }
         }
@@ -1974,7 +1974,7 @@ namespace WelreVio.Program
                 if (!CanAssignOutputs)
                     yield break;
                 foreach (MacrofilterOutput macroOutput in parentMacro.Outputs)
-                    yield return macroOutput.GetVariantPort(this);
+                    yield return (MacrofilterVariantOutput)macroOutput.GetVariantPort(this);
             }
         }
 
@@ -1983,7 +1983,7 @@ namespace WelreVio.Program
             get
             {
                 foreach (MacrofilterRegister register in parentMacro.Registers)
-                    yield return register.StartPort.Port;
+                    yield return (RegisterVariantStartPort)register.StartPort.Port;
             }
         }
 
@@ -2119,7 +2119,7 @@ namespace WelreVio.Program
                 {
                     ExecutionBreakPointLocation oldLocation = outputsExecutionBreakpointLocation;
                     outputsExecutionBreakpointLocation = value;
-                    ModelElementHost host = ModelElementHost.CreateMacrofilterOutputs(this);
+                    ModelElementHost host = ModelElementHost.CreateMacrofilterOutputs(this, null);
                     ChangeService.OnExecutionBreakPointChanged(host, oldLocation, value);
                 }
             }

@@ -207,7 +207,7 @@ namespace WelreVio.Program
             var connectionMode = ParentMacroVariant.ParentProgram.ConnectionAnalyser.GetConnectionMode(outputDataType, inputDataType);
             // Conditional or optional connections are refused whenever the macrofilter structure
             // is not Pass.
-            if (connectionMode.IsValid && connectionMode.IsConditionalOrOptional && ParentMacro.Structure != TallaRo.FileIO.MacroStructureType.Pass)
+            if (connectionMode.IsValid && connectionMode.IsConditionalOrOptional && ParentMacro.Structure != MacroStructure.Task)
             {
                 errorMessage = Translator.Tr("Cannot use conditional execution at Step output.");
                 return false;

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using TallaRo.Garmetra.Exceptions;
 using ZENLEVIO.Common;
 
 namespace WelreVio.Program
@@ -63,7 +62,7 @@ namespace WelreVio.Program
 			var connectionMode = ParentProgram.ConnectionAnalyser.GetConnectionMode(outputDataType, inputDataType);
 			// Only macrofilters with the Normal structure accept conditional or optional
 			// connections at their outputs.
-			if (connectionMode.IsValid && connectionMode.IsConditionalOrOptional && ParentMacro.Structure != MacrofilterStructure.Normal)
+			if (connectionMode.IsValid && connectionMode.IsConditionalOrOptional && ParentMacro.Structure != MacroStructure.Task)
 			{
 				errorMessage = Translator.Tr("Cannot use conditional execution at Step output.");
 				return false;

@@ -6,10 +6,8 @@ using System.Diagnostics;
 using System.Linq;
 using Garmetra;
 using TallaRo;
-using TallaRo.Corelib;
 using WelreVio.Repository;
 using ZENLEVIO.Common;
-using WelreVio.Utilities;
 
 #pragma warning disable 1591
 
@@ -463,7 +461,7 @@ namespace WelreVio.Program
     }
 
     /// <summary>
-    /// Clears the <see cref="ExecutionBreakPointLocation.After"/> breakpoint location flag from all instances of the section but the last one,
+    /// Clears the <see cref="ExecutionBreakPointLocation.AfterStepExecution"/> breakpoint location flag from all instances of the section but the last one,
     /// and from the last one too when the section is the last visible section of its variant.
     /// </summary>
     internal void InvalidateBreakpoints()
@@ -474,7 +472,7 @@ namespace WelreVio.Program
       foreach (var i in Instances)
       {
         if (i != lastInstanceInVariant)
-          i.ExecutionBreakPointLocation &= ~ExecutionBreakPointLocation.After;
+          i.ExecutionBreakPointLocation &= ~ExecutionBreakPointLocation.AfterStepExecution;
       }
 
       // Worker-task macros, sections without a variant and empty sections keep the After flag on
@@ -489,7 +487,7 @@ namespace WelreVio.Program
       if (visibleSections.Last() != this)
         return;
 
-      Instances.Last().ExecutionBreakPointLocation &= ~ExecutionBreakPointLocation.After;
+      Instances.Last().ExecutionBreakPointLocation &= ~ExecutionBreakPointLocation.AfterStepExecution;
     }
 
     internal static bool CanConnectSections(MacrofilterVariantSection s1, MacrofilterVariantSection s2)
@@ -695,7 +693,7 @@ namespace WelreVio.Program
         {
           instance.RefreshInputModes();
           instance.RefreshInstanceMode();
-          instance.RefreshOutputTypes(inputsOnly: false);
+          instance.RefreshOutputTypes(false);
         }
       }
       finally
@@ -709,13 +707,13 @@ namespace WelreVio.Program
       switch (SectionType)
       {
         case MacrofilterVariantSectionType.Initialize:
-          return ParentMacro.Structure == MacroStructure.Custom
+          return ParentMacro.Structure == MacroStructure.Task
                    ? Translator.Tr("Drop filters into the INITIALIZE section to be executed once, before the loop")
                    : Translator.Tr("Drop filters into the INITIALIZE section to be executed once, before the first invocation of this step");
         case MacrofilterVariantSectionType.Acquire:
           return Translator.Tr("Drop filters into the ACQUIRE section to generate a stream of data");
         case MacrofilterVariantSectionType.Process:
-          return ParentMacro.Structure == MacroStructure.Custom
+          return ParentMacro.Structure == MacroStructure.Task
                    ? Translator.Tr("Drop filters into the PROCESS section to perform one iteration of data processing")
                    : Translator.Tr("Drop filters into the PROCESS section to be executed in each invocation of this step");
         case MacrofilterVariantSectionType.Finalize:

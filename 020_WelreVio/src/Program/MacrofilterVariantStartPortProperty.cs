@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using Garmetra;
-using TallaRo.Expressions;
 using WelreVio.Program.Problems;
 using WelreVio.ProgramAnalysis;
 

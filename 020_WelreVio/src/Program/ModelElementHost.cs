@@ -244,6 +244,25 @@ namespace WelreVio.Program
 
         public bool IsPort => IsInputPort || IsOutputPort;
 
+        /// <summary>True when the block the element stands for has ports: a filter or macrofilter with inputs or outputs, a connected queue.</summary>
+        public bool AreThereAnyPorts
+        {
+            get
+            {
+                switch (Type)
+                {
+                    case ProgramElementType.FilterInstance:
+                        return FilterInstance.Inputs.Any() || FilterInstance.Outputs.Any();
+                    case ProgramElementType.Macrofilter:
+                        return Macrofilter.Inputs.Any() || Macrofilter.Outputs.Any() || Macrofilter.Registers.Any();
+                    case ProgramElementType.Queue:
+                        return QueuePort.Connections.Any();
+                    default:
+                        return false;
+                }
+            }
+        }
+
         /// <summary>
         /// A global parameter counts as an HMI output unless it is a GlobalParameterPort.
         /// </summary>

@@ -32,17 +32,17 @@ namespace WelreVio.Program
                     return false;
                 try
                 {
-                    if (Kind != Garmetra.TypeKind.Struct)
+                    if (Kind != Garmetra.TypeKind.STRUCT)
                         return true;
 
                     // Distinct removes names that appear in more than one source. A field type is
                     // accepted if its name is in any of them.
-                    List<string> availableNames = PinDataTypesHelper.GetNonInternalGarmetraTypeNames().Concat(UserTypeRepository.GetModuleUserTypeNames(Module)).Concat(UserTypeRepository.GetLibraryUserTypeNames()).Distinct().ToList();
+                    List<string> availableNames = PinDataTypesHelper.GetNonInternalGarmetraTypeNames(false).Concat(UserTypeRepository.GetModuleUserTypeNames(Module)).Concat(UserTypeRepository.GetLibraryUserTypeNames()).Distinct().ToList();
 
                     Garmetra.StructType structType = Type.GetRootType().asStructType();
                     for (int i = 0; i < structType.FieldCount; i++)
                     {
-                        Garmetra.DataType type = structType.GetFieldType(i);
+                        Garmetra.Type type = structType.GetFieldType(i);
                         // Compares by core type name, so decorated forms of a type count as that
                         // type.
                         string typename = new PinDataType(type.Name).GetCoreTypeName();
@@ -74,14 +74,14 @@ namespace WelreVio.Program
 
                 try
                 {
-                    if (Kind != Garmetra.TypeKind.Struct)
+                    if (Kind != Garmetra.TypeKind.STRUCT)
                         return true;
 
                     Garmetra.StructType structType = Type.GetRootType().asStructType();
 
                     for (int i = 0; i < structType.FieldCount; i++)
                     {
-                        Garmetra.DataType type = structType.GetFieldType(i);
+                        Garmetra.Type type = structType.GetFieldType(i);
                         string typename = new PinDataType(type.Name).GetCoreTypeName();
                         var userType = UserTypeRepository.GetUserType(typename);
                         if (userType is ModuleUserType)

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Threading;
 using Common;
 using ZENLEVIO.Common;
-using Garmetra.Expressions;
 using WelreVio.Program.Problems;
 
 namespace WelreVio.Program

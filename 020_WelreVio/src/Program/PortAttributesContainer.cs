@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using WelreVio.Dialogs;
-using WelreVio.ProcessingKernel;
 
 namespace WelreVio.Program
 {

@@ -442,7 +442,7 @@ namespace WelreVio.Program
     /// </summary>
     /// <param name="name">The string to convert.</param>
     /// <returns>A coordinate constructed from the string.</returns>
-    public static explicit operator PortPropertyName(string name)
+    public static implicit operator PortPropertyName(string name)
     {
       return PortPropertyName.Parse(name);
     }

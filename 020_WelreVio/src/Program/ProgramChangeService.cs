@@ -1,7 +1,6 @@
 namespace WelreVio.Program
 {
     using ZENLEVIO.Common;
-    using ZENLEVIO.Common.CommonObjects;
     using WelreVio.UndoEngine;
     using System;
     using System.Collections.Generic;
@@ -1765,7 +1764,7 @@ namespace WelreVio.Program
         {
             var message = string.Format("Program model change service event handler thrown an unhandled exception: {0}\r\n{1}",
                                         ex.Message, ex.StackTrace);
-            Log.Instance.WriteMessage(TallaRo.LogLevel.Verbose, message, null);
+            Log.Instance.WriteMessage(TallaRo.LogLevel.Trace, message, null);
         }
 
         /// <summary>

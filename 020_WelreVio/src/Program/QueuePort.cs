@@ -8,6 +8,7 @@ using TR = ZENLEVIO.Common.Translator;
 
 namespace WelreVio.Program
 {
+    using Data = Garmetra.Data;
     /// <summary>
     /// Contains information about an global queue
     /// </summary>

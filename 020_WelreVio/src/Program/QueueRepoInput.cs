@@ -5,6 +5,7 @@ using ZENLEVIO.Common;
 
 namespace WelreVio.Program
 {
+    using Data = Garmetra.Data;
     /// <summary>
     /// Represents input port of ProgramModel repository item.
     /// </summary>

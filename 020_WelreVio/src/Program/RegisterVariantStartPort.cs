@@ -44,7 +44,7 @@ namespace WelreVio.Program
         public override Port FindSibling(ProgramModel clonedModel)
         {
             // First throws if the cloned macro has no register whose start port has this name.
-            RegisterVariantStartPort port = ParentMacro.FindSibling(clonedModel).Registers.First(p => p.StartPort.Name == Name).StartPort.Port;
+            RegisterVariantStartPort port = ParentMacro.FindSibling(clonedModel).Registers.First(p => p.StartPort.Name == Name).StartPort.Port as RegisterVariantStartPort;
             return port;
         }
     }

@@ -43,7 +43,7 @@ namespace WelreVio.Program
         /// </summary>
         public override Garmetra.Data DefaultData => new Garmetra.Null();
 
-        public override bool IsExpandable => WelreVio.ProgramAnalysis.StructInputAnalyzer.IsPortCreatable(DataType, DataType);
+        public override bool IsExpandable => StructInputAnalyzer.IsPortCreatable(DataType, DataType);
 
         internal RegisterVariantableEndPort(MacrofilterRegister parent)
             : base(parent.ParentMacro)

@@ -1,11 +1,11 @@
 using WelreVio.Repository;
-using WelreVio.Repository.Data;
 using System;
 using WelreVio.Program.Problems;
 using Garmetra;
 
 namespace WelreVio.Program
 {
+    using Data = Garmetra.Data;
     // IMPORTANT! Port classes don't contain any meaingul public fields, properties or methods.
     // Instead, public and protected members are introduced in one or several derived classes
     // Not-abstract classes but generic classes with 1 to 1 type parameter (T is T and not T2)

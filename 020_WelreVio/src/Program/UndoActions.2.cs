@@ -1,18 +1,15 @@
-using FilterDataModel.StandardQueries;
-using FilterDataModel.Views;
-using FilterDataModel.Views.Actions;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using Garmetra;
-using GarmetraLibrary.FilterExecution;
-using ZENLEVIO.Common.CommonObjects;
 using WelreVio.Repository;
 using WelreVio.UndoEngine;
-using GarmetraLibrary;
+using Environment = System.Environment;
+using String = System.String;
 
 namespace WelreVio.Program
 {
+    using Data = Garmetra.Data;
     /// <summary>
     /// Undo turns a repaired input back into a broken one. Redo does nothing, so the repair itself
     /// has to be done again by other steps in the same transaction.
@@ -662,7 +659,7 @@ namespace WelreVio.Program
                 newMacro.RefreshFilterType();
                 newMacro.CreateInstance(null, true, false);
                 // Loop macrofilters also need their starting instance.
-                if (newMacro.Structure == MacroStructure.Loop)
+                if (newMacro.Structure == MacroStructure.Task)
                     newMacro.CreateStartingInstance();
             }
             finally
@@ -788,7 +785,7 @@ namespace WelreVio.Program
                 macro.SetModule(parentModule.GetModule());
             }
             // Release memory is set only for loop macrofilters.
-            if (macro.Structure == MacroStructure.Loop)
+            if (macro.Structure == MacroStructure.Task)
                 macro.SetReleaseMemory(releaseMemory);
             macro.SetFork(fork);
             macro.SetWorkerTaskDisabled(this.workerDisabled);

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using WelreVio.Repository;
 using WelreVio.UndoEngine;
-using FP.CollectionsExtended;
 
 namespace WelreVio.Program
 {

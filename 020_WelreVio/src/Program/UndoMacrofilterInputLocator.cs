@@ -1,5 +1,4 @@
 using System;
-using Logger.Net;
 
 namespace WelreVio.Program
 {

@@ -164,7 +164,7 @@ namespace WelreVio.Program
 				return false;
 			}
 
-			if (Kind != Garmetra.TypeKind.Struct)
+			if (Kind != Garmetra.TypeKind.STRUCT)
 			{
 				return false;
 			}
@@ -228,9 +228,9 @@ namespace WelreVio.Program
 
 			Garmetra.Type type = Garmetra.Type.ReadTypeFromData(@base);
 
-			type.SetSetting(Garmetra.TypeSettings.TS_Private, true);
-			type.SetSetting(Garmetra.TypeSettings.TS_UserType, true);
-			type.SetSetting(Garmetra.TypeSettings.TS_Registerable, true);
+			type.SetSetting(Garmetra.TypeSettings.ACCESS, true);
+			type.SetSetting(Garmetra.TypeSettings.ISUSERTYPE, true);
+			type.SetSetting(Garmetra.TypeSettings.CREATE, true);
 
 			return type;
 		}
@@ -238,7 +238,7 @@ namespace WelreVio.Program
 
 		private static bool IsValidKind(Garmetra.TypeKind kind)
 		{
-			return kind == Garmetra.TypeKind.Enum || kind == Garmetra.TypeKind.Struct;
+			return kind == Garmetra.TypeKind.ENUM || kind == Garmetra.TypeKind.STRUCT;
 		}
 
 
@@ -253,12 +253,12 @@ namespace WelreVio.Program
 				Garmetra.Type type = Garmetra.Type.ReadTypeFromData(@base);
 				Garmetra.TypeKind kind = Garmetra.Type.ReadKind(@base.TypeName);
 
-				if (kind == Garmetra.TypeKind.Struct && type.GetRootType().asStructType().FieldCount < 1)
+				if (kind == Garmetra.TypeKind.STRUCT && type.GetRootType().asStructType().FieldCount < 1)
 				{
 					return false;
 				}
 
-				if (kind == Garmetra.TypeKind.Enum && type.GetRootType().asEnumType().ItemCount < 1)
+				if (kind == Garmetra.TypeKind.ENUM && type.GetRootType().asEnumType().ItemCount < 1)
 				{
 					return false;
 				}
@@ -273,7 +273,7 @@ namespace WelreVio.Program
 
 		protected bool HasValidFieldNames()
 		{
-			if (Kind == Garmetra.TypeKind.Struct)
+			if (Kind == Garmetra.TypeKind.STRUCT)
 			{
 				Garmetra.StructType structType = Type.GetRootType().asStructType();
 				for (int i = 0; i < structType.FieldCount; ++i)
@@ -411,7 +411,7 @@ namespace WelreVio.Program
 			if (!HasValidFieldNames())
 			{
 				string errorMessage = "Type contains invalid field names: ";
-				if (Kind == Garmetra.TypeKind.Struct)
+				if (Kind == Garmetra.TypeKind.STRUCT)
 				{
 					int invalidNamesCount = 0;
 					var structType = Type.GetRootType().asStructType();

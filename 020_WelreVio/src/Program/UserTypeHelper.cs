@@ -54,7 +54,7 @@ namespace WelreVio.Program
 			{
 				// Private macrofilters of locked modules are skipped, so their uses are not
 				// counted.
-				if (macro.ParentModule.IsLocked && macro.Access == GlobalObjectAccess.Private)
+				if (macro.ParentModule.IsLocked && macro.Access == Repository.MacroAccess.Private)
 				{
 					continue;
 				}
@@ -87,7 +87,7 @@ namespace WelreVio.Program
 			//check all inputs, outputs and registers in macrofilters
 			foreach (Macrofilter macro in program.AllMacrofilters)
 			{
-				if (macro.ParentModule.IsLocked && macro.Access == GlobalObjectAccess.Private)
+				if (macro.ParentModule.IsLocked && macro.Access == Repository.MacroAccess.Private)
 				{
 					continue;
 				}

@@ -6,6 +6,7 @@ using ZENLEVIO.Common;
 
 namespace WelreVio.Program
 {
+    using Data = Garmetra.Data;
     /// <summary>
     /// Represents a port that is a part of a macrofilter variant and feeds
     /// data to the parent macrofilter's output port.

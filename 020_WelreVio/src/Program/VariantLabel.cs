@@ -1,7 +1,7 @@
 using System;
 using Garmetra;
-using Garmetra.Binding;
 using ZENLEVIO.Common;
+using String = System.String;
 
 namespace WelreVio.Program
 {
@@ -171,7 +171,7 @@ namespace WelreVio.Program
             data = null;
             message = null;
             if (IsDefault)
-                message = "Cannot create data for default variant.".Tr();
+                message = Translator.Tr("Cannot create data for default variant.");
             else if (IsNil)
                 data = new Garmetra.Null();
             else
@@ -180,20 +180,18 @@ namespace WelreVio.Program
                 var type = Garmetra.Type.Env.GetType(typeName);
                 switch (type.GetRootType().Kind)
                 {
-                    case TypeKind.MARKER:
-                    case TypeKind.VOID: break;
                     case TypeKind.BOOL:
                         bool b;
                         if (bool.TryParse(value, out b))
                             data = new Garmetra.Bool(b);
                         else
-                            message = "{0} is not a valid Bool value.".Tr(value);
+                            message = Translator.Tr("{0} is not a valid Bool value.", value);
                         break;
                     case TypeKind.ENUM:
                         // A throwaway instance is built only to reach the enum's label list; -1
                         // means the label text is not among its members.
                         if (Garmetra.Type.Env.NewData(typeName).asEnum().GetRootType().asEnumType().IndexOf(value) == -1)
-                            message = "{0} is not a valid {1} enum value.".Tr(value, typeName);
+                            message = Translator.Tr("{0} is not a valid {1} enum value.", value, typeName);
                         else
                         {
                             data = Garmetra.Type.Env.NewData(typeName);								// name of enum fork data type is expected to be the same as enum type.
@@ -214,7 +212,7 @@ namespace WelreVio.Program
                             }
 
                             if (data == null)
-                                message = "{0} is not a valid {1} value.".Tr(value, typeName);
+                                message = Translator.Tr("{0} is not a valid {1} value.", value, typeName);
                             break;
                         }
                     case TypeKind.LONG:
@@ -228,7 +226,7 @@ namespace WelreVio.Program
                             }
 
                             if (data == null)
-                                message = "{0} is not a valid {1} value.".Tr(value, typeName);
+                                message = Translator.Tr("{0} is not a valid {1} value.", value, typeName);
                             break;
                         }
                     case TypeKind.STRING:

@@ -8,6 +8,7 @@ using WelreVio.Repository;
 
 namespace WelreVio.Program
 {
+    using Data = Garmetra.Data;
     /// <summary>
     /// A pin that is a common end point for every single variant.
     /// </summary>

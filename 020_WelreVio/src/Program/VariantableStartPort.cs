@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ZENLEVIO.Common.CommonObjects;
 using WelreVio.Program.Problems;
 using WelreVio;
 using WelreVio.Program;

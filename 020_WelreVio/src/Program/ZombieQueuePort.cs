@@ -6,6 +6,7 @@ using TR = ZENLEVIO.Common.Translator;
 
 namespace WelreVio.Program
 {
+    using Data = Garmetra.Data;
     /// <summary>
     /// Proxy for queue port replacing missing queue port after import
     /// </summary>

@@ -285,7 +285,7 @@ namespace WelreVio.ProgramAnalysis
                 // Unknown states caused by variable array length or unsupported multidimensional
                 // analysis are reported as problems, the same as a proven desynchronization.
                 if (arraysSynchronization == ArraysSynchronization.Desynchronized ||
-                    arraysSynchronization == ArraysSynchronization.UnknownBecauseOfVariableArrayLength ||
+                    arraysSynchronization == ArraysSynchronization.UnknownBecauseNonInstancedPorts ||
                     arraysSynchronization == ArraysSynchronization.UnknownBecauseOfNotSupportedMultimensionalAnalysis)
                 {
                     inputsWithoutArrays.AddIfNotContains(arrayInput1);

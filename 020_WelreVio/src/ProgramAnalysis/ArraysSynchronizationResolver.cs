@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using WelreVio.Program;
-using ZENLEVIO.Common.Translator;
+using static ZENLEVIO.Common.Translator;
 using WelreVio.Repository;
 using System.CodeDom.Compiler;
 using WelreVio.ProgramAnalysis.Repo;

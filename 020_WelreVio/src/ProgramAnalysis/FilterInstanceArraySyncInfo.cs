@@ -6,7 +6,6 @@ using WelreVio.ProgramAnalysis.FlowConditions;
 using WelreVio.ProgramAnalysis.MetadataSources;
 using WelreVio.ProgramAnalysis.Repo;
 using WelreVio.Repository;
-using ZENLEVIO.Common.CommonObjects;
 
 namespace WelreVio.ProgramAnalysis
 {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using WelreVio.Program;
-using ZENLEVIO.Common.CommonObjects;
 
 namespace WelreVio.ProgramAnalysis
 {

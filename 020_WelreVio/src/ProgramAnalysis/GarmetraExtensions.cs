@@ -1,3 +1,4 @@
+using WelreVio.ProgramAnalysis.Repo;
 using System.Collections.Generic;
 using System.Linq;
 using WelreVio.Program;
@@ -10,13 +11,13 @@ namespace WelreVio.ProgramAnalysis
         {
             // A Conditional may wrap an Optional, so they are unwrapped in this order; the reverse
             // nesting is not unwrapped.
-            if (data.TypeKind == Garmetra.TypeKind.Conditional)
+            if (data.TypeKind == Garmetra.TypeKind.CONDITIONAL)
             {
                 if (data.asConditional().IsNil)
                     return true;
                 data = data.asConditional().Value;
             }
-            if (data.TypeKind == Garmetra.TypeKind.Optional)
+            if (data.TypeKind == Garmetra.TypeKind.OPTIONAL)
             {
                 if (data.asOptional().IsNil)
                     return true;
@@ -24,7 +25,7 @@ namespace WelreVio.ProgramAnalysis
             }
 
             // Only a List with no items counts; any other unwrapped kind returns false.
-            return data.TypeKind == Garmetra.TypeKind.List && data.asList().Count == 0;
+            return data.TypeKind == Garmetra.TypeKind.LIST && data.asList().Count == 0;
         }
 
         public static IEnumerable<Garmetra.Data> AsEnumerable(this Garmetra.List list)
@@ -60,25 +61,25 @@ namespace WelreVio.ProgramAnalysis
         /// </summary>
         public static int? GetArraySize(this Garmetra.Data arrayMayBeNillable, ProgramModel parentProgram)
         {
-            if (arrayMayBeNillable.TypeKind == Garmetra.TypeKind.Nil)
+            if (arrayMayBeNillable.TypeKind == Garmetra.TypeKind.NULL)
                 return null;
-            if (arrayMayBeNillable.TypeKind == Garmetra.TypeKind.Conditional)
+            if (arrayMayBeNillable.TypeKind == Garmetra.TypeKind.CONDITIONAL)
             {
                 if (arrayMayBeNillable.asConditional().IsNil)
                     return null;
                 arrayMayBeNillable = arrayMayBeNillable.asConditional().Value;
             }
 
-            if (arrayMayBeNillable.TypeKind == Garmetra.TypeKind.Optional)
+            if (arrayMayBeNillable.TypeKind == Garmetra.TypeKind.OPTIONAL)
             {
                 if (arrayMayBeNillable.asOptional().IsNil)
                     return null;
                 arrayMayBeNillable = arrayMayBeNillable.asOptional().Value;
             }
 
-            if (arrayMayBeNillable.TypeKind == Garmetra.TypeKind.List)
+            if (arrayMayBeNillable.TypeKind == Garmetra.TypeKind.LIST)
                 return arrayMayBeNillable.asList().Count;
-            if (arrayMayBeNillable.TypeKind == Garmetra.TypeKind.Struct)
+            if (arrayMayBeNillable.TypeKind == Garmetra.TypeKind.STRUCT)
                 return arrayMayBeNillable.asStruct().GetArraySize(parentProgram);
             throw new System.ApplicationException("Array expected, while a different type found.");
         }

@@ -7,9 +7,11 @@ using WelreVio.Program;
 using WelreVio.ProgramAnalysis.MetadataSources;
 using WelreVio.ProgramAnalysis.Repo;
 using WelreVio.Repository;
+using Environment = System.Environment;
 
 namespace WelreVio.ProgramAnalysis
 {
+	using Data = Garmetra.Data;
 	/// <summary>
 	/// Mapa przepływu informacji o metadanych w makrofiltrze.
 	/// </summary>
@@ -90,7 +92,7 @@ namespace WelreVio.ProgramAnalysis
 			// The expanded branch below reads entries for the end port properties, so it relies on
 			// the property pass just above having run first.
 			foreach(VariantEndPort variEndPort in macrofilterVariant.Outputs
-				.Concat(macrofilterVariant.RegisterEndPorts)
+				.Concat<VariantEndPort>(macrofilterVariant.RegisterEndPorts)
 				.Where(p => p.DataType.IsArrayQuasiArrayOrAutoConvertableToArray(p.ParentProgram.ConversionsProvider)))
 			{
 				if (!variEndPort.IsConnected)
@@ -291,7 +293,7 @@ namespace WelreVio.ProgramAnalysis
 			//dla wyjść makrofiltra, które są podłączone, złączonych ze sobą i uznawanych za tablicowe, sprawdzamy, czy sa
 			//syncrhonizowane
 			foreach (VariantEndPort output in macrofilterVariant.Outputs
-				.Concat(macrofilterVariant.RegisterEndPorts)
+				.Concat<VariantEndPort>(macrofilterVariant.RegisterEndPorts)
 				.Where(p => p.DataType.IsArrayQuasiArrayOrAutoConvertableToArray(p.ParentProgram.ConversionsProvider)))
 			{
 				if (output.IsExpanded)
@@ -315,7 +317,7 @@ namespace WelreVio.ProgramAnalysis
 						{
 							Port currentSpecifiedPort = specifiedPorts[i];
 							ArraysSynchronization sync = arraysSynchronizationResolver.CheckArraysSynchronization(lastSpecifiedPort, null, currentSpecifiedPort, null, true);
-							if (sync == ArraysSynchronization.Desynchronized || sync == ArraysSynchronization.EmptySynchronization || sync == ArraysSynchronization.UnknownBecauseOfNotSupportedMultimensionalAnalysis)
+							if (sync == ArraysSynchronization.Desynchronized || sync == ArraysSynchronization.Unknown || sync == ArraysSynchronization.UnknownBecauseOfNotSupportedMultimensionalAnalysis)
 							{
 								if (inputsWithoutArraySync == null)
 								{
@@ -323,7 +325,7 @@ namespace WelreVio.ProgramAnalysis
 								}
 								// The flag only tells the user whether synchronization was marked
 								// by hand on at least one property.
-								inputsWithoutArraySync.Add(new InputsArraySynchronization(output.VariantProperties.Concat<GarmetraTypedInput>(new VariantEndPort[] { output }), outputManually ? ArraysSynchronization.InputMarkedManually : ArraysSynchronization.PossiblyInputMarkedManually));
+								inputsWithoutArraySync.Add(new InputsArraySynchronization(output.VariantProperties.Concat<GarmetraTypedInput>(new VariantEndPort[] { output }), outputManually ? ArraysSynchronization.ManuallyMarkedAsSynchronized : ArraysSynchronization.ManuallyMarkedAsSynchronizedInParentMacro));
 							}
 						}
 					}
@@ -880,7 +882,7 @@ namespace WelreVio.ProgramAnalysis
                     // value. Other types give no source.
                     if (sizeInput.DataType.GetTypeName() == "Integer")
                     {
-                        return new FixedSizeArrayMetadataSource((int)sizeInput.DefaultData.asInt());
+                        return new FixedSizeArrayMetadataSource(sizeInput.DefaultData.asInt().Value);
                     }
                 }
             }

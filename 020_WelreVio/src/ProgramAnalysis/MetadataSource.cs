@@ -1,5 +1,4 @@
 using WelreVio.Program;
-using WelreVio.ProgramAnalysis.Property;
 using WelreVio.Repository;
 using System;
 using System.Collections.Generic;

@@ -4,7 +4,6 @@ using System.Linq;
 using WelreVio;
 using WelreVio.Program;
 using WelreVio.ProgramAnalysis.MetadataSources;
-using ZENLEVIO.Common.CommonObjects.Collections;
 
 namespace WelreVio.ProgramAnalysis
 {

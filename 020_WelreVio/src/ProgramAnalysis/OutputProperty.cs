@@ -1,5 +1,4 @@
 using WelreVio.Program;
-using WelreVio.ProgramAnalysis.Property;
 using System;
 using System.Linq;
 
@@ -435,32 +434,30 @@ namespace WelreVio.ProgramAnalysis
 
             switch (type.ToGarmetraType().GetRootType().Kind)
             {
-                case Garmetra.TypeKind.Bool:
+                case Garmetra.TypeKind.BOOL:
                     return (Constraint & PropertyParameterConstraint.BoolType) == 0;
 
-                case Garmetra.TypeKind.Conditional:
+                case Garmetra.TypeKind.CONDITIONAL:
                     return (Constraint & PropertyParameterConstraint.Conditional) == 0;
 
-                case Garmetra.TypeKind.Optional:
+                case Garmetra.TypeKind.OPTIONAL:
                     return (Constraint & PropertyParameterConstraint.Optional) == 0;
 
-                case Garmetra.TypeKind.Byte:
-                case Garmetra.TypeKind.Int:
-                case Garmetra.TypeKind.Real:
-                case Garmetra.TypeKind.Time:
+                case Garmetra.TypeKind.INT:
+                case Garmetra.TypeKind.FLOAT:
                     return (Constraint & PropertyParameterConstraint.ValueType) == 0;
 
-                case Garmetra.TypeKind.Enumeration:
-                case Garmetra.TypeKind.Struct:
+                case Garmetra.TypeKind.UNION:
+                case Garmetra.TypeKind.STRUCT:
                     return (Constraint & PropertyParameterConstraint.Structure) == 0;
 
-                case Garmetra.TypeKind.Enum:
+                case Garmetra.TypeKind.ENUM:
                     return (Constraint & PropertyParameterConstraint.Enum) == 0;
 
-                case Garmetra.TypeKind.Array:
+                case Garmetra.TypeKind.LIST:
                     return (Constraint & PropertyParameterConstraint.Array) == 0;
 
-                case Garmetra.TypeKind.String:
+                case Garmetra.TypeKind.STRING:
                     return (Constraint & PropertyParameterConstraint.String) == 0;
 
                 // Kinds not listed are allowed.
@@ -482,7 +479,7 @@ namespace WelreVio.ProgramAnalysis
             if ((Flags & PropertyFlags.AllowTypeDefs) == PropertyFlags.AllowTypeDefs)
             {
                 Garmetra.Type garmetraType = type.GetCoreType().ToGarmetraType();
-                if (garmetraType.Kind == Garmetra.TypeKind.TypeDef || garmetraType.Kind == Garmetra.TypeKind.Tuple)
+                if (garmetraType.Kind == Garmetra.TypeKind.TYPEDEF)
                 {
                     PinDataType rootType = new PinDataType(garmetraType.GetRootType().Name);
                     if (rootType.IsPlaneCoreType && rootType.IsValid)

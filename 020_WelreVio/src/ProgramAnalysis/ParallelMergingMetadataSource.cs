@@ -1,6 +1,5 @@
 using WelreVio.Program;
 using WelreVio.ProgramAnalysis.MetadataSources;
-using WelreVio.ProgramAnalysis.Property;
 using WelreVio.Repository;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using WelreVio.CommonUtilities.Extensions;
 using WelreVio.Program;
 using WelreVio.ProgramAnalysis.FlowConditions;
 using WelreVio.ProgramAnalysis.MetadataSources;

@@ -47,7 +47,7 @@ namespace WelreVio.ProgramAnalysis {
 
           if (entered) {
             if (writeOnConsole) {
-              ConsoleSelectionObject consoleSelectionObject = new ConsoleSelectionObject(macro.Variants[0], SelectionType.Filter, false);
+              ConsoleSelectionObject consoleSelectionObject = new ConsoleSelectionObject(macro.Variants[0], SelectionType.Normal, false);
               Log.Instance.WriteMessage(TallaRo.LogLevel.Warning, "Macro " + macro.Name + " was upgraded. " +
                 "Please review the changes.", consoleSelectionObject);
             }
@@ -75,7 +75,7 @@ namespace WelreVio.ProgramAnalysis {
       Connection connection = input.Connection;
       if (connection.SourcePort is GlobalParameterBase) return true;
       if (connection.SourcePort is RegisterVariantStartPort) return true;
-      if (connection.SourcePort.ParentMacro != null && connection.SourcePort.ParentMacro.Structure != MacroStructure.ConstantStep &&
+      if (connection.SourcePort.ParentMacro != null && connection.SourcePort.ParentMacro.Structure != MacroStructure.Task &&
         connection.SourcePort is VariantStartPort) return true;
       return false;
     }
@@ -90,12 +90,12 @@ namespace WelreVio.ProgramAnalysis {
         return false;
       }
 
-      if (fType.FilterKind == FilterKind.ExpressionsFilter && fType.FilterType == FilterType.Expressions) {
+      if (fType.FilterKind == FilterKind.ExpressionsFilter && fType.FilterType == FilterType.PureFunction) {
         return true;
       }
 
       if (fType.FilterKind == FilterKind.CommentBlock) return true; 
-      return fType.FilterKind == FilterKind.Filter && fType.FilterType == FilterType.PureFunction;
+      return fType.FilterKind == FilterKind.NativeFilter && fType.FilterType == FilterType.PureFunction;
     }
 
     private static bool IsLoopGeneratorOrLoadImage(FilterInstance f) {
@@ -154,7 +154,7 @@ namespace WelreVio.ProgramAnalysis {
       }
 
       // Only constant-step macros get an acquisition section.
-      if (macro.Structure != MacroStructure.ConstantStep) {
+      if (macro.Structure != MacroStructure.Task) {
         return;
       }
 
@@ -234,7 +234,7 @@ namespace WelreVio.ProgramAnalysis {
               if (output.Type.GetTypeName() != inferredType) {
                 output.HasExplicitType = true;
                 updated = true;
-                ConsoleSelectionObject selectableObject = new ConsoleSelectionObject(repoItem.Instance.FindOutput(output), SelectionType.Filter, false);
+                ConsoleSelectionObject selectableObject = new ConsoleSelectionObject(repoItem.Instance.FindOutput(output), SelectionType.Normal, false);
                 Log.Instance.WriteMessage(TallaRo.LogLevel.Warning, Translator.Tr("The {0}.{1} output type was marked explicit.", repoItem.Instance.FullLocationDescription, output.Name), selectableObject);
               }
             }

@@ -1,7 +1,6 @@
 using WelreVio.Program;
 using WelreVio.ProgramAnalysis.Repo;
 using WelreVio.Repository;
-using WelreVio.Utilities;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -3,8 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using TallaRo;
-using TallaRo.Misc;
-using TallaRo.Garmetra;
 using ZENLEVIO.Common;
 using WelreVio.Program;
 using System.Diagnostics;

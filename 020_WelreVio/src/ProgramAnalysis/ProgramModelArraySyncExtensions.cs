@@ -1,3 +1,4 @@
+using WelreVio.ProgramAnalysis.Repo;
 using WelreVio.Program;
 
 namespace WelreVio.ProgramAnalysis

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Garmetra;
 using WelreVio.Program;
-using WelreVio.TypeModel;
+using String = System.String;
 
 namespace WelreVio.ProgramAnalysis
 {
@@ -197,7 +197,7 @@ namespace WelreVio.ProgramAnalysis
       {
         // Only valid types whose root is a class marked as data expose their fields.
         var garmetraType = type.IsValid ? type.ToGarmetraType().GetRootType() : null;
-        if (garmetraType != null && garmetraType.Kind == TypeKind.Class && garmetraType.GetSetting(TypeSettings.Data))
+        if (garmetraType != null && garmetraType.Kind == TypeKind.TYPEDEF && garmetraType.GetSetting(TypeSettings.ACCESS))
         {
           var garmetraStructType = garmetraType.asStructType();
           var baseType = type.GetCoreTypeName();
@@ -366,20 +366,16 @@ namespace WelreVio.ProgramAnalysis
       {
         switch (_type.GetRootType().Kind)
         {
-          case TypeKind.Bool:
-          case TypeKind.Color:
-          case TypeKind.Integer:
-          case TypeKind.Real:
-          case TypeKind.Point2D:
-          case TypeKind.Point3D:
-          case TypeKind.Range:
-          case TypeKind.String:
-          case TypeKind.Class:
-          case TypeKind.Array:
+          case TypeKind.BOOL:
+          case TypeKind.INT:
+          case TypeKind.FLOAT:
+          case TypeKind.STRING:
+          case TypeKind.TYPEDEF:
+          case TypeKind.LIST:
             return true;
-          case TypeKind.Conditional:
+          case TypeKind.CONDITIONAL:
             return IsSupportedFieldType(_type.GetRootType().asConditionalType().ItemType);
-          case TypeKind.Optional:
+          case TypeKind.OPTIONAL:
             return IsSupportedFieldType(_type.GetRootType().asOptionalType().ItemType);
           default:
             return false;

@@ -4,6 +4,7 @@ using System.Linq;
 using Garmetra;
 using WelreVio.Repository;
 using WelreVio.Program;
+using String = System.String;
 
 namespace WelreVio.ProgramAnalysis
 {
@@ -159,7 +160,7 @@ namespace WelreVio.ProgramAnalysis
         public static PinDataType GetPortType(
             PinDataType baseType,
             string fullPropertyName,
-            DataTypePattern modifier)
+            DataTypePattern modifier = default)
         {
             // An empty name means the port itself, so its own type is returned without any lookup.
             if (string.IsNullOrEmpty(fullPropertyName))
@@ -179,8 +180,8 @@ namespace WelreVio.ProgramAnalysis
         public static PinDataType GetPortType(
             IRepoOutput basePort,
             string propertyName,
-            PinDataType parentFilterTypeParam,
-            DataTypePattern typeModifier)
+            PinDataType parentFilterTypeParam = null,
+            DataTypePattern typeModifier = default)
         {
             var virtualBasePort = basePort as FilterInstanceVirtualRepoOutput;
             if (virtualBasePort != null)
@@ -418,20 +419,20 @@ namespace WelreVio.ProgramAnalysis
             // For a list, ordering follows the fields of the item struct, after unwrapping an
             // Optional or Conditional item type.
             Garmetra.Type garmetraType = baseType.GetBasicType().ToGarmetraType().GetRootType();
-            if(garmetraType.Kind == TypeKind.List)
+            if(garmetraType.Kind == TypeKind.LIST)
             {
                 garmetraType = garmetraType.GetRootType().asListType().ItemsType.GetRootType();
-                if (garmetraType.Kind == TypeKind.Optional)
+                if (garmetraType.Kind == TypeKind.OPTIONAL)
                 {
                     garmetraType = garmetraType.asOptionalType().ItemType;
                 }
-                else if (garmetraType.Kind == TypeKind.Conditional)
+                else if (garmetraType.Kind == TypeKind.CONDITIONAL)
                 {
                     garmetraType = garmetraType.asConditionalType().ItemType;
                 }
                 garmetraType = garmetraType.GetRootType();
             }
-            if(garmetraType.GetRootType().Kind == TypeKind.Struct)
+            if(garmetraType.GetRootType().Kind == TypeKind.STRUCT)
             {
                 StructType structType = garmetraType.asStructType();
                 for (var i = 0; i < structType.FieldCount; ++i)

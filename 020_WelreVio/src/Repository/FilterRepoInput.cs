@@ -2,6 +2,7 @@ using TallaRo;
 using Garmetra;
 using ZENLEVIO.Common;
 using System;
+using String = System.String;
 
 namespace WelreVio.Repository
 {

@@ -1,8 +1,8 @@
 using Garmetra;
-using GarmetraLibrary.FilterExecution;
 
 namespace WelreVio.Repository
 {
+    using Data = Garmetra.Data;
     /// <summary>
     /// Describes an input pin that is kept in a broken state so it can be restored later; it
     /// carries only what is needed to rebuild the pin: visibility, label, name and an optional

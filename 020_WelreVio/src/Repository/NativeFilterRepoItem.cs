@@ -9,7 +9,8 @@ using System.Windows.Forms;
 using Garmetra;
 using WelreVio.ProgramAnalysis.Repo;
 using ZENLEVIO.Common;
-using ZENLEVIO.Common.CommonObjects;
+using String = System.String;
+using Enum = System.Enum;
 
 namespace WelreVio.Repository
 {
@@ -112,7 +113,7 @@ namespace WelreVio.Repository
             repoItem.codeGenInfo = GetAttribute(desc, "CodeGenInfo");
             repoItem.autoPreviewInfo = GetAttribute(desc, "AutoPreview");
             repoItem.filterType = GetEnumAttribute(desc, "FilterType", FilterType.PureFunction);
-            repoItem.userLevel = GetEnumAttribute(desc, "UserLevel", UserLevel.Normal);
+            repoItem.userLevel = GetEnumAttribute(desc, "UserLevel", UserLevel.Basic);
             repoItem.defaultSection = GetEnumAttribute<Program.MacrofilterVariantSectionType>(desc, "DefaultSection");
             // These flags are true for any non-empty attribute value, so "false" also sets them.
             // Only DisableAutoLabeling compares against the exact string "true".
@@ -470,7 +471,7 @@ namespace WelreVio.Repository
         {
             get
             {
-                return tip.Tr();
+                return Translator.Tr(tip);
             }
         }
 
@@ -478,7 +479,7 @@ namespace WelreVio.Repository
         {
             get
             {
-                return usageTip.Tr();
+                return Translator.Tr(usageTip);
             }
         }
 

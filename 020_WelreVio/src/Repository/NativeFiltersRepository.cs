@@ -330,7 +330,7 @@ namespace WelreVio.Repository
 					catch(Exception ex)
 					{
 						string filterName = null;
-						if (filter.HasFieldOfKind("Name", TypeKind.String))
+						if (filter.HasFieldOfKind("Name", TypeKind.STRING))
 							filterName = filter["Name"].asString().Value;
 						if (string.IsNullOrEmpty(filterName))
 							filterName = "Unknown";
@@ -389,7 +389,7 @@ namespace WelreVio.Repository
 					coreType = type;
 				yield return coreType;
 				Garmetra.Type garmetraType = Garmetra.Type.Env.GetType(coreType.GetTypeName()).GetRootType();
-				if (garmetraType.Kind == TypeKind.Struct && garmetraType.GetSetting(TypeSettings.Registry))
+				if (garmetraType.Kind == TypeKind.STRUCT && garmetraType.GetSetting(TypeSettings.CREATE))
 				{
 					for (int i = 0; i < garmetraType.asStructType().FieldCount; i++)
 					{

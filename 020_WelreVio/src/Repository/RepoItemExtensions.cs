@@ -58,7 +58,7 @@ namespace WelreVio.Repository
         /// Removes the property suffix from a full port name; an empty property returns the name
         /// unchanged.
         /// </summary>
-        public static string GetPropertyBasePortName(string fullName, PortPropertyName property)
+        public static string GetPropertyBasePortName(this string fullName, PortPropertyName property)
         {
             if (property.IsEmpty)
                 return fullName;

@@ -56,7 +56,7 @@ namespace WelreVio.Repository
 
 		public FilterType FilterType => FilterType.PureFunction;
         public FilterKind FilterKind => FilterKind.UnknownFilter;
-        public UserLevel UserLevel => UserLevel.Experienced;
+        public UserLevel UserLevel => UserLevel.Advanced;
         MacrofilterVariantSectionType? IRepoItem.DefaultSection => null;
         public bool IsGrabImage => false;
 		public bool IsReversible => false;

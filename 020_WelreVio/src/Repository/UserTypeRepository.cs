@@ -184,7 +184,7 @@ namespace WelreVio.Repository
       foreach (var item in _types)
       {
         ModuleUserType moduleUserType = item as ModuleUserType;
-        if (moduleUserType != null && moduleUserType.Kind == Garmetra.TypeKind.Union)
+        if (moduleUserType != null && moduleUserType.Kind == Garmetra.TypeKind.UNION)
         {
           Garmetra.List typesList = ((Garmetra.Data)moduleUserType.Base).asUnion().Value.asList();
           for (int i = 0; i < typesList.Count; i++)
@@ -343,7 +343,7 @@ namespace WelreVio.Repository
               // A field counts as core only when its type name is valid and is not a
               // parametrizable core type. A parametrizable core type must resolve to a defined
               // type by its core name instead.
-              bool isCoreType = (fieldType.IsValid && !fieldType.ToGarmetraType().GetSetting(Garmetra.TypeSettings.CoreParametrizableType));
+              bool isCoreType = (fieldType.IsValid && !fieldType.ToGarmetraType().GetSetting(Garmetra.TypeSettings.ISGROUPING));
               allFieldTypesDefinedBefore = isDefinedUserType || isDefinedLibraryType || isCoreType;
             }
           }

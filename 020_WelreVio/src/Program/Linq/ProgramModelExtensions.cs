@@ -76,10 +76,8 @@ namespace WelreVio.Program.Linq
 
       // Classifies by the root type, so derived types follow their root's kind.
       Garmetra.Type baseType = Garmetra.Type.Env.GetType(baseName).GetRootType();
-      if (baseType.Kind == Garmetra.TypeKind.Composite || baseType.Kind == Garmetra.TypeKind.Array ||
-        baseType.Kind == Garmetra.TypeKind.Image || baseType.Kind == Garmetra.TypeKind.Region ||
-        baseType.Kind == Garmetra.TypeKind.Vector || baseType.Kind == Garmetra.TypeKind.Matrix ||
-        baseType.Kind == Garmetra.TypeKind.Object || baseType.GetSetting(Garmetra.TypeSettings.ClassWithPrimitiveFields))
+      if (baseType.Kind == Garmetra.TypeKind.STRUCT || baseType.Kind == Garmetra.TypeKind.LIST ||
+        baseType.GetSetting(Garmetra.TypeSettings.HIDDEN_FIELDS))
       {
         return false;
       }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using WelreVio.ProgramAnalysis.ExpressionEvaluation;
 using WelreVio.ProgramAnalysis.MetadataSources;
 using WelreVio.Program;
 

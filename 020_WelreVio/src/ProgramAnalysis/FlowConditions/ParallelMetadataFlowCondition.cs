@@ -19,7 +19,7 @@ namespace WelreVio.ProgramAnalysis.FlowConditions
 		{
 			bool typesExactlyTheSame = object.ReferenceEquals(output.OutputType, otherFlow.output.OutputType);
 			if ((!typesExactlyTheSame) && (object.ReferenceEquals(output.ParentFilter.FilterType, otherFlow.output.ParentFilter.FilterType)) &&
-			                             (otherFlow.output.ParentFilter.FilterType.FilterKind == RepoFilterKind.NativeFilter) &&
+			                             (otherFlow.output.ParentFilter.FilterType.FilterKind == WelreVio.Repository.FilterKind.NativeFilter) &&
 			                             ((NativeFilterRepoItem)output.ParentFilter.FilterType).SynchonizedArraysPortSets.Any(portsSet => portsSet.Ports.
 			                             Any(port => port.Name == output.Name) && portsSet.Ports.Any(port => port.Name == otherFlow.output.Name)))
 			{

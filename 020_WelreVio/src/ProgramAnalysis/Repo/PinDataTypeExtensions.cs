@@ -1,4 +1,3 @@
-using WelreVio.GarmetraLibrary;
 using WelreVio.Program;
 using WelreVio.ProgramAnalysis.MetadataSources;
 

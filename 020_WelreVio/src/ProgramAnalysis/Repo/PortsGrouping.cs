@@ -4,7 +4,6 @@ using System.Linq;
 
 using WelreVio.Program;
 using WelreVio.ProgramAnalysis.MetadataSources;
-using WelreVio.ProgramAnalysis.Repo.VisioSupport;
 
 namespace WelreVio.ProgramAnalysis.Repo
 {
@@ -38,8 +37,8 @@ namespace WelreVio.ProgramAnalysis.Repo
             var localColoredPorts = new List<PortsSet>();
             var macrofilterVariantPortsGroup = resolver.GetSynchonizedPortsSets(macrofilterVariant.ParentMacro,
                                                                                 null,
-                                                                                notTakingSubmarcosIntoAccount: true,
-                                                                                conversionsProvider: macrofilterVariant.ParentProgram.ConversionsProvider);
+                                                                                true,
+                                                                                macrofilterVariant.ParentProgram.ConversionsProvider);
 
             var startArrayPortsArrays = GetArrayPortsInVariantStartSpecialBlock(macrofilterVariantPortsGroup);
             foreach (var portsSet in startArrayPortsArrays)

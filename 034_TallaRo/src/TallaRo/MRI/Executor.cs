@@ -11,10 +11,10 @@ using System.Threading;
 using Garmetra;
 using BravaRex;
 using ZENLEVIO.Common;
-using LibraryHelpers;
 
 using Platform = WelreVio.CodeGeneration.PlatformTarget;
 using OSProperties = WelreVio.CodeGeneration.OSProperties;
+using Environment = System.Environment;
 
 namespace TallaRo.MRI
 {
@@ -175,13 +175,13 @@ namespace TallaRo.MRI
 				var filtersInfo =
 					Garmetra.Type.Env.GetType("FiltersInfo").ReadDataFromBinary(new Garmetra.Reader((byte*)
 						infoPtr, int.MaxValue)).asList();
-				TryWriteMessage(LogLevel.Information,
+				TryWriteMessage(LogLevel.Info,
 					string.Format("Loaded {0} filters from [{1}] library.", filtersInfo.Count,
 						dllPath));
 			}
 			catch
 			{
-				TryWriteMessage(LogLevel.Information, string.Format("Loaded [{0}] library.", dllPath));
+				TryWriteMessage(LogLevel.Info, string.Format("Loaded [{0}] library.", dllPath));
 			}
 			return true;
 		}
@@ -255,8 +255,8 @@ namespace TallaRo.MRI
 			List<string> modules = null;
 			string edition = null;
 			uint? revision = null;
-			AVExeExtractor.ExtractExeFile(avexePath, ref program, ref settingsXml, ref userFiltersLibraries, ref modules,
-				ref programPath, ref edition, ref revision);
+			AVExeExtractor.ExtractExeFile(avexePath, out program, out settingsXml, out userFiltersLibraries, out modules,
+				out programPath, ref edition, ref revision);
 		    if (userFiltersLibraries != null)
 		    {
 		        foreach (var library in userFiltersLibraries)
@@ -318,7 +318,7 @@ namespace TallaRo.MRI
 			}
 
 			ProcessLog();
-			TryWriteMessage(LogLevel.Information, "Loaded program.");
+			TryWriteMessage(LogLevel.Info, "Loaded program.");
 			return AnythingUpdatedInLastLoadedProgram() ? ProgramLoadResult.Ok | ProgramLoadResult.Updated : ProgramLoadResult.Ok;
 		}
 
@@ -431,7 +431,7 @@ namespace TallaRo.MRI
 				};
 			}
 			state |= ExecutorState.LogInitialized;
-			TryWriteMessage(LogLevel.Information, string.Format("Starting in {0}", dir));
+			TryWriteMessage(LogLevel.Info, string.Format("Starting in {0}", dir));
 			var startTime = DateTime.Now;
 			// Initialize reports -2 for a general start failure and -1 for a licensing failure;
 			// any other value falls through and is treated as success.
@@ -449,7 +449,7 @@ namespace TallaRo.MRI
 					throw new Exception("Cannot initialize Executor.", innerException);
 				case -1:
 					var licenseLogMessage = ZENLEVIO.Common.Log.Instance.GetRecentErrors(startTime);
-					throw new LicenseException(string.IsNullOrEmpty(licenseLogMessage) ? "No valid license found by an executor module." : licenseLogMessage);
+					throw new ZENLEVIO.Common.LicenseException(string.IsNullOrEmpty(licenseLogMessage) ? "No valid license found by an executor module." : licenseLogMessage);
 			}
 			// Initialized is set before any library loads, so Unload can still release the engine
 			// if a later directory load throws.
@@ -604,7 +604,7 @@ namespace TallaRo.MRI
 				{
 					RemoveLibrary(loadedLib.Key);
 					LibraryLoader.FreeLibrary(loadedLib.Value);
-					TryWriteMessage(LogLevel.Information, string.Format("Unloaded [{0}] library.", loadedLib.Key));
+					TryWriteMessage(LogLevel.Info, string.Format("Unloaded [{0}] library.", loadedLib.Key));
 				}
 				loadedLibs.Clear();
 			}
@@ -696,7 +696,7 @@ namespace TallaRo.MRI
 			}
 			if (message.StartsWith("[License Error]"))
 			{
-				return new LicenseException(message);
+				return new ZENLEVIO.Common.LicenseException(message);
 			}
 			if (message.StartsWith("[System Error]"))
 			{

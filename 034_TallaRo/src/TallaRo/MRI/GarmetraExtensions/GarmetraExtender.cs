@@ -28,7 +28,7 @@ namespace TallaRo.MRI.GarmetraExtensions
             // list, yields an empty sequence rather than failing.
             if (type != "Inputs" && type != "Outputs")
                 yield break;
-            else if (!macro.HasFieldOfKind(type, TypeKind.List))
+            else if (!macro.HasFieldOfKind(type, TypeKind.LIST))
                 yield break;
 
             for (int i = 0; i < macro[type].asList().Count; ++i)
@@ -76,19 +76,19 @@ namespace TallaRo.MRI.GarmetraExtensions
         {
             switch(type.Kind)
             {
-                case TypeKind.List:
+                case TypeKind.LIST:
                     return type.asListType().ItemsType.FindRootTypeRef();
-                case TypeKind.Optional:
+                case TypeKind.OPTIONAL:
 					return type.asOptionalType().ItemType.FindRootTypeRef();
-				case TypeKind.Conditional:
+				case TypeKind.CONDITIONAL:
 					return type.asConditionalType().ItemType.FindRootTypeRef();
-				case TypeKind.Ref:
+				case TypeKind.TYPEREF:
                     return type;
             }
 
             // Ranged image types and types whose root has the same kind are returned as they are
             // instead of being resolved further.
-            if(type.GetRootType().Kind == TypeKind.RangedIntImage || type.GetRootType().Kind == TypeKind.RangedRealImage || type.GetRootType().Kind == type.Kind)
+            if(type.GetRootType().Kind == type.Kind)
                 return type;
 
             return type.GetRootType().FindRootTypeRef();
@@ -101,17 +101,17 @@ namespace TallaRo.MRI.GarmetraExtensions
         {
             switch (type.Kind)
             {                
-                case TypeKind.List:
+                case TypeKind.LIST:
                     return type.asListType().ItemsType.FindUndecoratedType();
-                case TypeKind.Optional:
+                case TypeKind.OPTIONAL:
                     return type.asOptionalType().ItemType.FindUndecoratedType();
-                case TypeKind.Conditional:
+                case TypeKind.CONDITIONAL:
                     return type.asConditionalType().ItemType.FindUndecoratedType();
-                case TypeKind.Ref:
+                case TypeKind.TYPEREF:
                     return type;
             }
 
-            if (type.GetRootType().Kind == TypeKind.RangedIntImage || type.GetRootType().Kind == TypeKind.RangedRealImage || type.GetRootType().Kind == type.Kind)
+            if (type.GetRootType().Kind == type.Kind)
                 return type;
 
             return type.GetRootType().FindUndecoratedType();
