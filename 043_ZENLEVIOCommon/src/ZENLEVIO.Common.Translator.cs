@@ -380,7 +380,7 @@ namespace ZENLEVIO.Common
             return string.Format(translatedString, formatParameters);
         }
 
-        public static string Tr(string toTranslate)
+        public static string Tr(this string toTranslate)
         {
             return TrContext(toTranslate, "");
         }

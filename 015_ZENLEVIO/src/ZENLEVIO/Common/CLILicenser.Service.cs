@@ -21,6 +21,15 @@ namespace ZENLEVIO.Common
 		}
 
 		/// <summary>
+		/// Hands a licence key to the service to be checked and stored; the service is absent, so
+		/// no key is ever accepted.
+		/// </summary>
+		public static VerificationResult RegisterKey(string key)
+		{
+			return new VerificationResult { errorCode = LicenseCode.MissingKey, details = Licenser.TranslatorProvider.Tr("The license service is not available.") };
+		}
+
+		/// <summary>
 		/// Drops the check registered under this name.
 		/// </summary>
 		public static void UnRegisterChecker(string name)
