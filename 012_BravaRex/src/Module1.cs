@@ -19,10 +19,10 @@ internal partial class Module1
     internal static int ExitListCount;
 
     [FixedAddressValueType()]
-    internal static b.Progress ExitProgressPrimary;
+    internal static e.Progress ExitProgressPrimary;
 
     [FixedAddressValueType()]
-    internal static b.Progress ExitProgressSecondary;
+    internal static e.Progress ExitProgressSecondary;
 
     [FixedAddressValueType()]
     internal static int ExitHandlerDepth;
@@ -31,13 +31,10 @@ internal partial class Module1
     internal static bool IsExiting;
 
     [FixedAddressValueType()]
-    internal static b.Progress ExitProgressTertiary;
+    internal static e.Progress ExitProgressTertiary;
 
     [FixedAddressValueType()]
-    internal static b.Progress ExitProgressQuaternary;
-
-    [FixedAddressValueType()]
-    internal static unsafe delegate*<void> * __onexitend_app_domain;
+    internal static e.Progress ExitProgressQuaternary;
 
     [FixedAddressValueType()]
     internal static unsafe void *ExitListPointer;
@@ -45,86 +42,8 @@ internal partial class Module1
     [FixedAddressValueType()]
     internal static int ExitFlags;
 
-    [FixedAddressValueType()]
-    internal static ulong __exit_list_size_app_domain;
-
-    [FixedAddressValueType()]
-    internal static unsafe delegate*<void> * __onexitbegin_app_domain;
-
-    /// <summary>
-    /// DecodePointer and EncodePointer are declared with a reliability contract, so they can be
-    /// called inside constrained execution regions.
-    /// </summary>
-    [DllImport("KERNEL32.dll", SetLastError = false, CharSet = CharSet.Ansi, ExactSpelling = false, EntryPoint = "DecodePointer"), SuppressUnmanagedCodeSecurity(), SecurityCritical()]
-    [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
-    public static extern unsafe void * DecodePointer(void *_Ptr);
-
-    [DllImport("KERNEL32.dll", SetLastError = false, CharSet = CharSet.Ansi, ExactSpelling = false, EntryPoint = "EncodePointer"), SuppressUnmanagedCodeSecurity(), SecurityCritical()]
-    [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
-    public static extern unsafe void * EncodePointer(void *_Ptr);
-
-    [DllImport("", EntryPoint = "?_CxxThrowException@@$$J0YAXPAXPBU_s__ThrowInfo@@@Z", SetLastError = true, CharSet = CharSet.Ansi, ExactSpelling = false, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity(), MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void _CxxThrowException(void *p0, _s__ThrowInfo *p1);
-
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
-    internal static extern unsafe void delete(void *p0, ulong p1);
-
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
-    internal static extern unsafe void delete(void *p0);
-
-    [DllImport("", EntryPoint = "__std_exception_copy", SetLastError = true, CharSet = CharSet.Ansi, ExactSpelling = false, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity(), MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void __std_exception_copy(__std_exception_data *p0, __std_exception_data *p1);
-
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
-    internal static extern unsafe void* @new(ulong p0, std.nothrow_t* p1);
-
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
     internal static extern unsafe void DeleteSized(void *p0, ulong p1);
-
-    [DllImport("", EntryPoint = "__std_exception_destroy", SetLastError = true, CharSet = CharSet.Ansi, ExactSpelling = false, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity(), MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void __std_exception_destroy(__std_exception_data *p0);
-
-    [DllImport("", EntryPoint = "memmove", SetLastError = true, CharSet = CharSet.Ansi, ExactSpelling = false, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity(), MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void* memmove(void *p0, void *p1, ulong p2);
-
-    [DllImport("", EntryPoint = "?__CxxUnregisterExceptionObject@@$$J0YAXPAXH@Z", SetLastError = true, CharSet = CharSet.Ansi, ExactSpelling = false, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity(), MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void __CxxUnregisterExceptionObject(void *p0, int p1);
-
-    [DllImport("", EntryPoint = "?__CxxQueryExceptionSize@@$$J0YAHXZ", SetLastError = true, CharSet = CharSet.Ansi, ExactSpelling = false, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity(), MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern int __CxxQueryExceptionSize();
-
-    [DllImport("", EntryPoint = "?__CxxDetectRethrow@@$$J0YAHPAX@Z", SetLastError = true, CharSet = CharSet.Ansi, ExactSpelling = false, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity(), MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe int __CxxDetectRethrow(void *p0);
-
-    [DllImport("", EntryPoint = "?__CxxRegisterExceptionObject@@$$J0YAHPAX0@Z", SetLastError = true, CharSet = CharSet.Ansi, ExactSpelling = false, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity(), MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe int __CxxRegisterExceptionObject(void *p0, void *p1);
-
-    [DllImport("", EntryPoint = "?__CxxExceptionFilter@@$$J0YAHPEAX00H@Z", SetLastError = true, CharSet = CharSet.Ansi, ExactSpelling = false, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity(), MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe int __CxxExceptionFilter(void *p0, void *p1, int p2, void *p3);
-
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
-    internal static extern unsafe void* @new(ulong p0);
-
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
-    internal static extern unsafe void* _getFiberPtrId();
-
-    [DllImport("", EntryPoint = "_cexit", SetLastError = true, CharSet = CharSet.Ansi, ExactSpelling = false, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity(), MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern void _cexit();
-
-    [DllImport("", EntryPoint = "Sleep", SetLastError = true, CharSet = CharSet.Ansi, ExactSpelling = false, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity(), MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern void Sleep(uint p0);
-
-    [DllImport("", EntryPoint = "abort", SetLastError = true, CharSet = CharSet.Ansi, ExactSpelling = false, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity(), MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern void abort();
-
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
-    internal static extern void __security_init_cookie();
-
-    [DllImport("", EntryPoint = "__FrameUnwindFilter", SetLastError = true, CharSet = CharSet.Ansi, ExactSpelling = false, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity(), MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe int __FrameUnwindFilter(_EXCEPTION_POINTERS *p0);
-
-    [DllImport("", EntryPoint = "terminate", SetLastError = true, CharSet = CharSet.Ansi, ExactSpelling = false, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity(), MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern void terminate();
 
     /// <summary>
     /// Converts a generic data value to an Anchor3D by a round trip through an in-memory binary

@@ -4,7 +4,7 @@ using System.Runtime.InteropServices;
 /// <summary>
 /// Internal class to help marshal user defined classes back and forth from native
 /// </summary>
-internal class Module1
+internal partial class Module1
 {
     /// <summary>
     /// Returns the native pointer behind a managed spatial map so it can be passed to native calls.

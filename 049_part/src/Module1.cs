@@ -1508,32 +1508,22 @@ internal partial class Module1
 	/// </summary>
 	internal static void zm(Exception innerException, Exception nestedException)
 	{
-		throw new b.ModuleLoadExceptionHandlerException("A nested exception occurred after the primary exception that caused the C++ module to fail to load.\n", innerException, nestedException);
+		throw new e.ModuleLoadExceptionHandlerException("A nested exception occurred after the primary exception that caused the C++ module to fail to load.\n", innerException, nestedException);
 	}
 
 	internal static void zn(string errorMessage)
 	{
-		throw new b.ModuleLoadException(errorMessage);
+		throw new e.ModuleLoadException(errorMessage);
 	}
 
 	internal static void zn(string errorMessage, Exception innerException)
 	{
-		throw new b.ModuleLoadException(errorMessage, innerException);
+		throw new e.ModuleLoadException(errorMessage, innerException);
 	}
 
 	internal static void zo(EventHandler handler)
 	{
-		b.ModuleUninitializer._ModuleUninitializer.AddHandler(handler);
-	}
-
-	/// <summary>
-	/// Managed code may run only once the native DllMain reason is greater than 1. Reasons 0 and 1
-	/// are process detach and attach, and the loader lock is held then.
-	/// </summary>
-	[return: MarshalAs(UnmanagedType.U1)]
-	internal static bool __scrt_is_safe_for_managed_code()
-	{
-		return __scrt_native_dllmain_reason > 1U;
+		e.ModuleUninitializer._ModuleUninitializer.AddHandler(handler);
 	}
 
 	[SecuritySafeCritical]
@@ -1577,36 +1567,36 @@ internal partial class Module1
 
 	internal static void aab()
 	{
-		ku = default(b.Progress);
+		ku = default(e.Progress);
 	}
 
 	internal static void aac()
 	{
-		kk = default(b.Progress);
+		kk = default(e.Progress);
 	}
 
 	internal static void aad()
 	{
-		kw = default(b.Progress);
+		kw = default(e.Progress);
 	}
 
 	internal static void aae()
 	{
-		km = default(b.Progress);
+		km = default(e.Progress);
 	}
 
 	[SecuritySafeCritical]
-	internal static unsafe void aag(b.LanguageSupport* languageSupport)
+	internal static unsafe void aag(e.LanguageSupport* languageSupport)
 	{
-		aav((fw*)languageSupport, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
+		aav((NativeHandle*)languageSupport, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
 		zx();
 	}
 
 	[SecurityCritical]
 	[DebuggerStepThrough]
-	internal static unsafe void aak(b.LanguageSupport* languageSupport)
+	internal static unsafe void aak(e.LanguageSupport* languageSupport)
 	{
-		aav((fw*)languageSupport, "The C++ module failed to load during registration for the unload events.\n");
+		aav((NativeHandle*)languageSupport, "The C++ module failed to load during registration for the unload events.\n");
 		zo(new EventHandler(aap));
 	}
 
@@ -1665,7 +1655,7 @@ internal partial class Module1
 	[DebuggerStepThrough]
 	[ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
 	[SecurityCritical]
-	internal static unsafe void aaq(b.LanguageSupport* languageSupport, Exception innerException)
+	internal static unsafe void aaq(e.LanguageSupport* languageSupport, Exception innerException)
 	{
 		try
 		{
@@ -1687,16 +1677,16 @@ internal partial class Module1
 	}
 
 	[SecurityCritical]
-	internal static unsafe b.LanguageSupport* aar(b.LanguageSupport* languageSupport)
+	internal static unsafe e.LanguageSupport* aar(e.LanguageSupport* languageSupport)
 	{
-		aax((fw*)languageSupport);
+		aax((NativeHandle*)languageSupport);
 		return languageSupport;
 	}
 
 	[SecurityCritical]
-	internal static unsafe void aas(b.LanguageSupport* languageSupport)
+	internal static unsafe void aas(e.LanguageSupport* languageSupport)
 	{
-		aaw((fw*)languageSupport);
+		aaw((NativeHandle*)languageSupport);
 	}
 
 	/// <summary>
@@ -1706,13 +1696,13 @@ internal partial class Module1
 	[DebuggerStepThrough]
 	[ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
 	[SecurityCritical]
-	internal static unsafe void aat(b.LanguageSupport* languageSupport)
+	internal static unsafe void aat(e.LanguageSupport* languageSupport)
 	{
 		bool registered = false;
 		RuntimeHelpers.PrepareConstrainedRegions();
 		try
 		{
-			aav((fw*)languageSupport, "The C++ module failed to load.\n");
+			aav((NativeHandle*)languageSupport, "The C++ module failed to load.\n");
 			// The increment sits in a finally inside a constrained region, so a thread abort
 			// cannot separate the increment from setting registered; cleanup then decrements kq
 			// exactly when it was incremented.
@@ -1736,7 +1726,7 @@ internal partial class Module1
 				aaq(languageSupport, innerException);
 			}
 			// zn always throws, so these catch blocks never fall through.
-			zn(aau((fw*)languageSupport), innerException);
+			zn(aau((NativeHandle*)languageSupport), innerException);
 		}
 		catch
 		{
@@ -1744,7 +1734,7 @@ internal partial class Module1
 			{
 				aaq(languageSupport, null);
 			}
-			zn(aau((fw*)languageSupport), (Exception)null);
+			zn(aau((NativeHandle*)languageSupport), (Exception)null);
 		}
 	}
 
@@ -1753,7 +1743,7 @@ internal partial class Module1
 	/// been set up by aax before this is called.
 	/// </summary>
 	[SecuritySafeCritical]
-	internal static unsafe string aau(fw* handleHolder)
+	internal static unsafe string aau(NativeHandle* handleHolder)
 	{
 		IntPtr intPtr = new IntPtr(*(long*)handleHolder);
 		GCHandle handle = GCHandle.FromIntPtr(intPtr);
@@ -1762,7 +1752,7 @@ internal partial class Module1
 
 	[SecurityCritical]
 	[DebuggerStepThrough]
-	internal static unsafe fw* aav(fw* handleHolder, string text)
+	internal static unsafe NativeHandle* aav(NativeHandle* handleHolder, string text)
 	{
 		IntPtr intPtr = new IntPtr(*(long*)handleHolder);
 		GCHandle handle = GCHandle.FromIntPtr(intPtr);
@@ -1776,7 +1766,7 @@ internal partial class Module1
 	/// </summary>
 	[DebuggerStepThrough]
 	[SecurityCritical]
-	internal static unsafe void aaw(fw* handleHolder)
+	internal static unsafe void aaw(NativeHandle* handleHolder)
 	{
 		IntPtr intPtr = new IntPtr(*(long*)handleHolder);
 		GCHandle handle = GCHandle.FromIntPtr(intPtr);
@@ -1790,7 +1780,7 @@ internal partial class Module1
 	/// </summary>
 	[DebuggerStepThrough]
 	[SecuritySafeCritical]
-	internal static unsafe fw* aax(fw* handleHolder)
+	internal static unsafe NativeHandle* aax(NativeHandle* handleHolder)
 	{
 		IntPtr intPtr = GCHandle.ToIntPtr(GCHandle.Alloc(null));
 		*(long*)handleHolder = (long)intPtr.ToPointer();
@@ -1872,46 +1862,10 @@ internal partial class Module1
 		abf();
 	}
 
-	/// <summary>
-	/// The exit list starts as a 256-byte block holding 32 eight-byte function pointers (32 × 8 =
-	/// 256). Begin and end start equal, which means the list is empty. The pointer is stored
-	/// encoded and must be decoded before use.
-	/// </summary>
-	[SecurityCritical]
-	[DebuggerStepThrough]
-	internal static unsafe int _initatexit_m()
-	{
-		if (abg())
-		{
-			IntPtr intPtr = Marshal.AllocHGlobal(256);
-			lh = (delegate*<void>*)EncodePointer(intPtr.ToPointer());
-			ll = lh;
-			li = 32UL;
-			return 1;
-		}
-		return 0;
-	}
-
-	[DebuggerStepThrough]
-	[SecurityCritical]
-	internal static unsafe int _initatexit_app_domain()
-	{
-		// Unlike the process-wide version, this always returns 1, even when the list was not
-		// allocated.
-		if (abg())
-		{
-			IntPtr intPtr = Marshal.AllocHGlobal(256);
-			__onexitbegin_app_domain = (delegate*<void>*)EncodePointer(intPtr.ToPointer());
-			__onexitend_app_domain = __onexitbegin_app_domain;
-			__exit_list_size_app_domain = 32UL;
-		}
-		return 1;
-	}
-
 	[DebuggerStepThrough]
 	internal static ModuleHandle abi()
 	{
-		return typeof(b.ThisModule).Module.ModuleHandle;
+		return typeof(e.ThisModule).Module.ModuleHandle;
 	}
 
 	/// <summary>
@@ -1936,10 +1890,10 @@ internal partial class Module1
 	internal static int ki;
 
 	[FixedAddressValueType]
-	internal static b.Progress kk;
+	internal static e.Progress kk;
 
 	[FixedAddressValueType]
-	internal static b.Progress km;
+	internal static e.Progress km;
 
 	[FixedAddressValueType]
 	internal static int kr;
@@ -1948,10 +1902,10 @@ internal partial class Module1
 	internal static bool kt;
 
 	[FixedAddressValueType]
-	internal static b.Progress ku;
+	internal static e.Progress ku;
 
 	[FixedAddressValueType]
-	internal static b.Progress kw;
+	internal static e.Progress kw;
 
 	[FixedAddressValueType]
 	internal static unsafe delegate*<void>* __onexitend_app_domain;

@@ -4,13 +4,13 @@ using Garmetra;
 
 namespace BravaRex
 {
-	public abstract class NativeObject : NativeReaderBase
+	public abstract class NativeReaderObject : NativeReaderBase
 	{
         /// <summary>
         /// The native reader pointer is handed to the base class.
         /// </summary>
-        internal unsafe NativeObject(atl.BinaryReader* own) : base(own)
+        internal unsafe NativeReaderObject(atl.BinaryReader* own) : base(own)
         {
         } // end of constructor NativeObject
-    } // end of class NativeObject
+    } // end of class NativeReaderObject
 }

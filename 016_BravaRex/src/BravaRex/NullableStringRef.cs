@@ -13,7 +13,19 @@ namespace BravaRex
 	{
 		public virtual Boolean HasValue
 		{
-			get;
+			get { unsafe { return Module1.HasNullableValue(optional); } }
+		}
+
+		public virtual void Reset()
+		{
+			unsafe { Module1.ResetNullable(optional); }
+			obj = null;
+		}
+
+		public virtual void Reset(String value)
+		{
+			unsafe { Module1.ResetNullable(optional, value); }
+			obj = value;
 		}
 
 		public virtual String Value

@@ -10,7 +10,19 @@ namespace BravaRex
         public virtual bool HasValue
         {
             [return: MarshalAsAttribute(UnmanagedType.U1)]
-            get;
+            get { unsafe { return Module1.HasNullableValue(optional); } }
+        }
+
+        public virtual void Reset()
+        {
+            unsafe { Module1.ResetNullable(optional); }
+            obj = null;
+        }
+
+        public virtual void Reset(string value)
+        {
+            unsafe { Module1.ResetNullable(optional, value); }
+            obj = value;
         }
 
         public virtual string Value

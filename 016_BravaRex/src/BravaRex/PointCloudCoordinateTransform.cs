@@ -117,7 +117,20 @@ namespace BravaRex {
 		public virtual bool HasValue
 		{
 			[return: MarshalAs(UnmanagedType.U1)]
-			get;
+			get { unsafe { return Module1.HasNullableValue(optional); } }
+		}
+
+		public virtual void Reset()
+		{
+			unsafe { Module1.ResetNullable(optional); }
+		}
+
+		/// <summary>
+		/// The value is copied into the nullable storage, which obj views.
+		/// </summary>
+		public virtual void Reset(ImageValueCoordinateTransform value)
+		{
+			unsafe { Module1.ResetNullable(optional, value.GetNativeRef()); }
 		}
 
 		/// <summary>gets the value contained in the nullable reference</summary>

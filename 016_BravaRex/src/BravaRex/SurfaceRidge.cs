@@ -3,12 +3,6 @@ using System.Diagnostics;
 
 namespace BravaRex
 {
-	public enum SurfaceRidgePolarity
-	{
-		leading,
-		trailing
-	};
-
 	[DebuggerDisplay("Magnitude={Magnitude}, IsDefault={IsDefault}")]
 	public partial struct SurfaceRidge1D
 	{

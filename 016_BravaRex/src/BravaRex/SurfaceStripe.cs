@@ -3,12 +3,6 @@ using System.Diagnostics;
 
 namespace BravaRex
 {
-	public enum SurfaceStripePolarity
-	{
-		forward,
-		backward
-	};
-
 	[DebuggerDisplay("Width={Width}, Magnitude={Magnitude}")]
 	public class SurfaceStripe1D
 	{

@@ -1,0 +1,13 @@
+using System.Runtime.InteropServices;
+
+namespace selriren
+{
+    /// <summary>
+    /// Opaque 8-byte native block; Size sets the length, the field only alignment.
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Auto, Size = 8)]
+    public struct COMModel
+    {
+        private long storage;
+    }
+}

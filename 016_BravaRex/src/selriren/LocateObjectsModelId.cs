@@ -1,0 +1,13 @@
+using System.Runtime.InteropServices;
+
+namespace selriren
+{
+    /// <summary>
+    /// Opaque native block; the wrappers only pass it by pointer, so its length is not known here.
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Auto, Size = 8)]
+    public struct LocateObjectsModelId
+    {
+        private long storage;
+    }
+}
