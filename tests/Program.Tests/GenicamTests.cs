@@ -1,6 +1,9 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
 using GenicamKit;
 using Xunit;
 
@@ -32,6 +35,72 @@ namespace Program.Tests
         {
             nodes.Dispose();
             service.Dispose();
+        }
+
+        /// <summary>
+        /// Runs a job on its own STA thread; a timer closes the first window the job shows and
+        /// reports what it showed: a message box's text, or the window's class and top tree nodes.
+        /// </summary>
+        static string RunShown(Action job)
+        {
+            string shown = null;
+            Exception error = null;
+            var thread = new Thread(() =>
+            {
+                var timer = new System.Windows.Forms.Timer { Interval = 300 };
+                timer.Tick += (sender, e) =>
+                {
+                    Form form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible);
+                    if (form == null)
+                        return;
+                    timer.Stop();
+                    shown = Describe(form);
+                    form.Close();
+                };
+                timer.Start();
+                try
+                {
+                    job();
+                }
+                catch (Exception e)
+                {
+                    error = e;
+                }
+                timer.Dispose();
+            });
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.Start();
+            Assert.True(thread.Join(30000), "the window did not close");
+            if (error != null)
+                throw new Exception("job failed", error);
+            return shown;
+        }
+
+        static string Describe(Form form)
+        {
+            // Mono's message box keeps its text in this field.
+            FieldInfo message = form.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
+            if (message != null)
+                return (string)message.GetValue(form);
+            TreeView tree = Controls(form).OfType<TreeView>().FirstOrDefault();
+            return form.GetType().Name + (tree == null ? "" : ": " + string.Join(", ", tree.Nodes.Cast<TreeNode>().Select(n => n.Text)));
+        }
+
+        static System.Collections.Generic.IEnumerable<Control> Controls(Control parent)
+        {
+            foreach (Control child in parent.Controls)
+            {
+                yield return child;
+                foreach (Control grandChild in Controls(child))
+                    yield return grandChild;
+            }
+        }
+
+        [Fact]
+        public void ViewerShowsTheTopCategoriesOfTheDescription()
+        {
+            Assert.Equal("GenicamTree: Device Control, Image Format Control, Acquisition Control",
+                RunShown(() => GenicamKit.UI.Tools.GenicamTree.ShowFloatingNodeSetDialog("File:///" + ExamplePath())));
         }
 
         [Theory]

@@ -103,7 +103,7 @@ namespace GenicamKit.UI.Tools
             {
                 scaledBitmaps.Add(HighDPIHelper.ScaleImage((Image)image));
             }
-            treeImages.ImageSize = HighDPIHelper.Rescale(new Size(17, 17), null);
+            treeImages.ImageSize = HighDPIHelper.Rescale(new Size(17, 17));
             foreach (var image in scaledBitmaps)
             {
                 treeImages.Images.Add(image);
