@@ -14,11 +14,6 @@ namespace GenicamKit
             m_ptr = ptr;
         }
 
-        internal bool IsReleased
-        {
-            get { return m_ptr == null; }
-        }
-
         void free()
         {
             IGenNodeSet* p = m_ptr;
@@ -98,11 +93,6 @@ namespace GenicamKit
             m_ptr = ptr;
         }
 
-        internal bool IsReleased
-        {
-            get { return m_ptr == null; }
-        }
-
         void free()
         {
             IGenService* p = m_ptr;
@@ -140,11 +130,6 @@ namespace GenicamKit
             m_ptr = ptr;
         }
 
-        internal bool IsReleased
-        {
-            get { return m_ptr == null; }
-        }
-
         void free()
         {
             IGevEnumerator* p = m_ptr;
@@ -159,11 +144,6 @@ namespace GenicamKit
         internal GevServiceHandle(IGevService* ptr)
         {
             m_ptr = ptr;
-        }
-
-        internal bool IsReleased
-        {
-            get { return m_ptr == null; }
         }
 
         void free()

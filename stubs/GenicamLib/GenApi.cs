@@ -50,11 +50,8 @@ namespace GenicamLib.GenApi
     {
         readonly Dictionary<string, FeatureNode> m_Nodes = new Dictionary<string, FeatureNode>();
         readonly Dictionary<FeatureNode, IntPtr> m_Handles = new Dictionary<FeatureNode, IntPtr>();
-        public readonly string DeviceName;
-
-        public NodeMap(XDocument document, string deviceName)
+        public NodeMap(XDocument document)
         {
-            DeviceName = deviceName;
             XElement root = document.Root;
             if (root == null || root.Name.LocalName != "RegisterDescription")
                 throw new NodeException("The file is not a GenICam device description (RegisterDescription element missing).");
@@ -492,7 +489,7 @@ namespace GenicamLib.GenApi
 
         /// <summary>
         /// Reads the description from a "File:///path" URL (or a plain path) and builds its node
-        /// map named after the device.
+        /// map. The device name names the map for port connections, which no floating map has.
         /// </summary>
         public static GenApiError* CreateFromUrl(string url, string deviceName, out IGenNodeSet* nodeSet)
         {
@@ -501,7 +498,7 @@ namespace GenicamLib.GenApi
             string path = url.StartsWith(filePrefix, StringComparison.OrdinalIgnoreCase) ? url.Substring(filePrefix.Length) : url;
             try
             {
-                return CreateFromXml(File.ReadAllText(path), deviceName, out nodeSet);
+                return CreateFromXml(File.ReadAllText(path), out nodeSet);
             }
             catch (IOException e)
             {
@@ -513,12 +510,12 @@ namespace GenicamLib.GenApi
             }
         }
 
-        public static GenApiError* CreateFromXml(string xml, string deviceName, out IGenNodeSet* nodeSet)
+        static GenApiError* CreateFromXml(string xml, out IGenNodeSet* nodeSet)
         {
             nodeSet = null;
             try
             {
-                nodeSet = Handle.New<IGenNodeSet>(new NodeMap(XDocument.Parse(xml), deviceName));
+                nodeSet = Handle.New<IGenNodeSet>(new NodeMap(XDocument.Parse(xml)));
                 return null;
             }
             catch (System.Xml.XmlException e)
@@ -538,11 +535,6 @@ namespace GenicamLib.GenApi
         {
             FeatureNode node = Map.Find(new string(name));
             return node == null ? null : Map.Pointer(node);
-        }
-
-        public string GetDeviceName()
-        {
-            return Map.DeviceName;
         }
 
         /// <summary>
@@ -647,7 +639,6 @@ namespace GenicamLib.GenApi
             return text == null ? 6 : FeatureNode.ParseInteger(text);
         }
 
-        public string GetRepresentation() { return Node.Text("Representation"); }
     }
 
     public unsafe struct IBoolean
