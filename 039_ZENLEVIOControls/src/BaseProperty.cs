@@ -5,11 +5,6 @@ using System.Linq;
 using System.Windows.Forms;
 
 namespace ZENLEVIO.Controls {
-    public enum ColumnName {
-        NameAndType,
-        Value,
-    }
-
     /// <summary>
     /// Base of every row in the grid: keeps state flags, the child list and layout position.
     /// </summary>

@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using ZENLEVIO.Controls.PropertyType;
+using Panel = System.Windows.Forms.Panel;
 
 namespace ZENLEVIO.Controls
 {

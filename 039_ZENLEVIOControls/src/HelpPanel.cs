@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using System.Drawing;
 using ZENLEVIO.Controls.Properties;
 using ZENLEVIO.Controls.PropertyType;
+using Panel = System.Windows.Forms.Panel;
 using Cursors = TallaRo.Studio.Cursors;
 using TallaRo.Controls;
 

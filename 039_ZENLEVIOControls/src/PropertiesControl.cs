@@ -18,6 +18,8 @@ using TallaRo.Data.InlineEditors;
 using TallaRo.Data.Dialogs;
 
 using Type = Garmetra.Type;
+using ScrollBar = System.Windows.Forms.ScrollBar;
+using ToolStripMenuItem = System.Windows.Forms.ToolStripMenuItem;
 
 namespace ZENLEVIO.Controls
 {

@@ -1,5 +1,6 @@
 using Garmetra;
 using System;
+using String = System.String;
 
 namespace ZENLEVIO.Controls {
     /// <summary>

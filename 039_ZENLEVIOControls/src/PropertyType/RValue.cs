@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using GarmetraLibrary;
-using ZENLEVIO.Controls.CustomControls;
 
 using ZENLEVIO.Controls;
 

@@ -3,8 +3,6 @@ using TallaRo.Controls;
 using Garmetra;
 
 using ZENLEVIO.Common;
-using ZENLEVIO.Controls.CustomControls;
-using ZENLEVIO.Controls.PropertyType.DataSupport;
 using ZENLEVIO.Forms;
 
 using System;

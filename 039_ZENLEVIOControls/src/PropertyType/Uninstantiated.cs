@@ -3,7 +3,6 @@ namespace ZENLEVIO.Controls.PropertyType
     using System.Collections.Generic;
     using System.Drawing;
     using System.Windows.Forms;
-    using ZENLEVIO.Controls.CustomControls;
 
     /// <summary>
     /// Placeholder row for a parameter whose type has not been chosen yet; clicking its value asks

@@ -116,16 +116,11 @@ namespace ZENLEVIO.Controls
                     return Color.FromArgb(255, 77, 39);
                 case LogLevel.Error:
                     return Color.Red;
-                case LogLevel.Console:
-                    return Color.Black;
-                case LogLevel.Success:
-                    return Color.Green;
                 case LogLevel.Info:
                     return Color.Gray;
-                case LogLevel.Processor:
-                    return Color.SaddleBrown;
                 default:
-                    // Pink marks any level not listed above.
+                    // Pink marks any level not listed above. (The Console, Success and Processor
+                    // levels this listed are not levels of TallaRo.LogLevel.)
                     return Color.Pink; //we forgot some level
             }
         }
