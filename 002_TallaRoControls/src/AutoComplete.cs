@@ -379,7 +379,7 @@ namespace TallaRo.Controls
           // Only an Accepting handler that keeps a non-Close behaviour, together with a
           // ReopenRequested subscriber, keeps the list open; every other case closes it with a
           // reason matching the input.
-          if (e.AcceptBehavior == AcceptBehavior.Close || ReopenRequested == null)
+          if (e.AcceptBehavior == AutoCompleteAcceptHandler.Close || ReopenRequested == null)
           {
             Close(closeReason);
           }

@@ -125,7 +125,7 @@ namespace TallaRo.Controls
     /// </summary>
     public static class HighDPIExtensions
     {
-        public static int Rescale(this int value) => HighDPIHelper.Rescale(value);
+        public static int Rescale(this int value, float? factor = null, int origin = 0) => HighDPIHelper.Rescale(value, factor, origin);
 
         public static float Rescale(this float value) => HighDPIHelper.Rescale(value);
 

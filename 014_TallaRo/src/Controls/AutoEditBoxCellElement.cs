@@ -6,7 +6,7 @@ using ZENLEVIO.Common;
 using ZENLEVIO.Controls;
 using ZENLEVIO.Forms;
 
-using static TallaRo.Application.VisionDevel.SciTextRenderer;
+using static TallaRo.Controls.SciTextRenderer;
 
 namespace TallaRo.Controls
 {
@@ -110,7 +110,7 @@ namespace TallaRo.Controls
 
         public override Size GetSize(Graphics graphics, Font font)
         {
-            var size = MeasureText(Text, font);
+            var size = MeasureText(Text, font, Size.Empty, Padding.Empty);
             // The cell is at least five font heights wide, so an empty limit can still be clicked.
             size.Width = Math.Max(size.Width, font.Height * 5);
             return size;

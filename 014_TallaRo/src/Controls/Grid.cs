@@ -14,7 +14,6 @@ using WelreVio.Controls;
 using TallaRo.Results;
 using Common;
 using System.Drawing.Drawing2D;
-using Common.ReverseDelegate;
 
 namespace TallaRo.Controls
 {

@@ -4,9 +4,6 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using System.ComponentModel;
-using ZENLEVIO.Controls.CustomControls.Tooltip;
-using TallaRo.Controls.TextBox;
-using ZENLEVIO.Common.PerspectivesDpiAware;
 
 namespace TallaRo.Controls
 {

@@ -8,14 +8,8 @@ using System.Text;
 using System.Windows.Forms;
 using System.Xml;
 using System.Xml.Serialization;
-using ZENLEVIO.Translator;
 using ScintillaNET;
-using TallaRo.Controls.TextBox;
-using ZENLEVIO.Settings;
-using ZENLEVIO.Extensions;
-using ZENLEVIO.Exceptions;
 using ZENLEVIO.Common;
-using ZENLEVIO.Common.PerspectivesDpiAware;
 
 namespace TallaRo.Controls
 {

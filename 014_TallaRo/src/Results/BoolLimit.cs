@@ -1,8 +1,5 @@
 using System;
 using TallaRo.Controls;
-using TallaRo.Design;
-using TallaRo.Design.Items;
-using Framework.Logic;
 // ReSharper disable InconsistentNaming
 
 namespace TallaRo.Results

@@ -6,6 +6,7 @@ using System.Drawing;
 using System.Linq;
 using TallaRo.Controls;
 using TallaRo.Statistics;
+using TallaRo.Properties;
 
 namespace TallaRo.Results
 {

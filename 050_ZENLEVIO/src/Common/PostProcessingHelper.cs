@@ -1,4 +1,4 @@
-using TallaRo.Properties;
+using ZENLEVIO.Controls.Properties;
 using BravaRex;
 using BravaRexKit;
 using System;
