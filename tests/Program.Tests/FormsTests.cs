@@ -1,0 +1,260 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Windows.Forms;
+using TallaRo;
+using TallaRo.Colors;
+using Xunit;
+using ZENLEVIO.Common;
+using FormsMessageBox = ZENLEVIO.Forms.MessageBox;
+using ZENLEVIO.Forms;
+
+namespace Program.Tests
+{
+    public class MessageBoxTests
+    {
+        /// <summary>
+        /// Shows the message box and, once it is up, runs <paramref name="act"/> on it.
+        /// </summary>
+        private static DialogResult ShowAndAct(MessageBoxParameters parameters, Action<FormsMessageBox> act)
+        {
+            using (var timer = new Timer { Interval = 50 })
+            {
+                timer.Tick += (s, e) =>
+                {
+                    var box = System.Windows.Forms.Application.OpenForms.OfType<FormsMessageBox>().FirstOrDefault();
+                    if (box != null && box.Visible)
+                    {
+                        timer.Stop();
+                        act(box);
+                    }
+                };
+                timer.Start();
+                return FormsMessageBox.ShowCustom(parameters);
+            }
+        }
+
+        [Theory]
+        [InlineData(MessageBoxButtons.OK, DialogResult.None, DialogResult.OK)]
+        [InlineData(MessageBoxButtons.OKCancel, DialogResult.None, DialogResult.Cancel)]
+        [InlineData(MessageBoxButtons.YesNo, DialogResult.None, DialogResult.No)]
+        [InlineData(MessageBoxButtons.YesNoCancel, DialogResult.None, DialogResult.Cancel)]
+        [InlineData(MessageBoxButtons.AbortRetryIgnore, DialogResult.None, DialogResult.None)]
+        [InlineData(MessageBoxButtons.YesNo, DialogResult.Yes, DialogResult.Yes)]
+        public void ClosingWithoutAButtonGivesTheCancelButtonsResult(MessageBoxButtons buttons, DialogResult cancelling, DialogResult expected)
+        {
+            var parameters = new MessageBoxParameters { Header = "Header", Message = "Message", Buttons = buttons, CancellingButton = cancelling };
+            bool controlBox = true;
+            var result = ShowAndAct(parameters, box =>
+            {
+                controlBox = box.ControlBox;
+                box.Close();
+            });
+            Assert.Equal(expected, result);
+            // Without a cancel button the dialog cannot be closed from its title bar.
+            Assert.Equal(expected != DialogResult.None, controlBox);
+        }
+
+        [Theory]
+        [InlineData(MessageBoxButtons.YesNoCancel, DialogResult.None, DialogResult.Yes)]
+        [InlineData(MessageBoxButtons.AbortRetryIgnore, DialogResult.None, DialogResult.Retry)]
+        [InlineData(MessageBoxButtons.YesNoCancel, DialogResult.No, DialogResult.No)]
+        public void TheAcceptButtonGivesItsResult(MessageBoxButtons buttons, DialogResult accepting, DialogResult expected)
+        {
+            var parameters = new MessageBoxParameters { Header = "Header", Buttons = buttons, AcceptingButton = accepting };
+            var result = ShowAndAct(parameters, box => box.AcceptButton.PerformClick());
+            Assert.Equal(expected, result);
+        }
+
+        [Fact]
+        public void InputAndCheckboxAreWrittenBackToTheParameters()
+        {
+            var parameters = new MessageBoxParameters
+            {
+                Header = "Name",
+                Buttons = MessageBoxButtons.OKCancel,
+                InputText = "old",
+                CheckboxText = "Remember",
+                CheckboxChecked = false,
+            };
+            var result = ShowAndAct(parameters, box =>
+            {
+                foreach (var input in AllControls(box).OfType<TextBox>().Where(t => t.Visible && t.Text == "old"))
+                    input.Text = "new";
+                foreach (var check in AllControls(box).OfType<CheckBox>().Where(c => c.Visible && c.Text == "Remember"))
+                    check.Checked = true;
+                box.AcceptButton.PerformClick();
+            });
+            Assert.Equal(DialogResult.OK, result);
+            Assert.Equal("new", parameters.InputText);
+            Assert.True(parameters.CheckboxChecked);
+        }
+
+        private static System.Collections.Generic.IEnumerable<Control> AllControls(Control parent)
+        {
+            foreach (Control child in parent.Controls)
+            {
+                yield return child;
+                foreach (Control grandChild in AllControls(child))
+                    yield return grandChild;
+            }
+        }
+    }
+
+    public class ColorTests
+    {
+        [Theory]
+        [InlineData(255, 0, 0, 0f, 1f, 1f)]
+        [InlineData(0, 255, 0, 120f, 1f, 1f)]
+        [InlineData(0, 0, 255, 240f, 1f, 1f)]
+        [InlineData(255, 255, 0, 60f, 1f, 1f)]
+        [InlineData(128, 128, 128, 0f, 0f, 0.502f)]
+        [InlineData(0, 0, 0, 0f, 0f, 0f)]
+        public void RgbAndHsvConvertBothWays(int r, int g, int b, float h, float s, float v)
+        {
+            var hsv = ComplexColor.RGBToHsv(Color.FromArgb(r, g, b));
+            Assert.Equal(h, hsv.H, 2);
+            Assert.Equal(s, hsv.S, 2);
+            Assert.Equal(v, hsv.V, 2);
+            Assert.Equal(Color.FromArgb(r, g, b).ToArgb(), ComplexColor.HSVToRGB(hsv).ToArgb());
+        }
+
+        [Fact]
+        public void HueOutsideTheCircleWrapsAround()
+        {
+            int r = 0, g = 0, b = 0;
+            ComplexColor.HSVToRGB(480f, 1f, 1f, ref r, ref g, ref b);
+            Assert.Equal((0, 255, 0), (r, g, b));
+        }
+
+        [Fact]
+        public void EveryModelFollowsTheOneSetAndAGreyKeepsItsHue()
+        {
+            var color = new ComplexColor(Color.Black);
+            color.HSV = new HSVColor(200f, 0f, 0.5f);
+            // Setting a grey through HSV keeps the hue (the palette's slider stays put).
+            Assert.Equal(200f, color.HSV.H);
+            Assert.Equal(Color.FromArgb(128, 128, 128).ToArgb(), color.RGB.ToArgb());
+
+            color.RGB = Color.FromArgb(255, 0, 0);
+            Assert.Equal(new CMYKColor(0, 1, 1, 0), color.CMYK);
+            Assert.Equal(0.299f, color.YUV.Y, 3);
+
+            color.CMYK = new CMYKColor(0, 0, 1, 0);
+            Assert.Equal(Color.FromArgb(255, 255, 0).ToArgb(), color.RGB.ToArgb());
+            Assert.Equal(60f, color.HSV.H, 2);
+
+            color.YUV = new YUVColor(1f, 0f, 0f);
+            Assert.Equal(Color.White.ToArgb(), color.RGB.ToArgb());
+        }
+
+        [Theory]
+        [InlineData(0f, 255)]
+        [InlineData(1f, 0)]
+        [InlineData(0.6f, 102)]
+        public void BlendMixesTheAmountOfTheSecondColourIn(float amount, int channel)
+        {
+            var blended = RGBColor.Blend(Color.White, Color.Black, amount);
+            Assert.Equal(channel, blended.R);
+            Assert.Equal(channel, blended.B);
+        }
+
+        [Fact]
+        public void HtmlColoursRoundTrip()
+        {
+            Assert.Equal("#FF8000", RGBColor.AsHTMLColor(Color.FromArgb(10, 255, 128, 0)));
+            Assert.Equal(Color.FromArgb(255, 128, 0).ToArgb(), RGBColor.FromHTML("#FF8000").ToArgb());
+        }
+    }
+
+    public class SkinTests
+    {
+        private class Listener : IThemeChangeListener
+        {
+            public int Count;
+            public void ThemeChanged() => Count++;
+        }
+
+        private static MemoryStream Skin(string parts)
+        {
+            using (var bitmap = new Bitmap(4, 8))
+            using (var png = new MemoryStream())
+            {
+                bitmap.Save(png, System.Drawing.Imaging.ImageFormat.Png);
+                string xml = "<Skin>" + parts + "<Image Name=\"thumb.png\"><Data>" + Convert.ToBase64String(png.ToArray()) + "</Data></Image></Skin>";
+                return new MemoryStream(Encoding.UTF8.GetBytes(xml));
+            }
+        }
+
+        [Fact]
+        public void ThemeChangesLoadSkinPartsAndTellListeners()
+        {
+            var listener = new Listener();
+            GlobalVisualThemesHelper.RegisterThemeChangeListener(listener);
+            try
+            {
+                GlobalVisualThemesHelper.ChangeTheme("Blue", Skin("<Part Name=\"ScrollBar.ThumbBtnVert\" Image=\"thumb.png\" States=\"4\" Margins=\"1,1,1,1\"/><Part Image=\"thumb.png\"/>"));
+                Assert.True(GlobalVisualThemesHelper.IsDRAMEVANThemeEnabled);
+                // Part names are looked up without regard to case; a part without a name is left out.
+                var part = GlobalVisualThemesHelper.GetThemePart("scrollbar.thumbbtnvert");
+                Assert.NotNull(part);
+                Assert.Null(GlobalVisualThemesHelper.GetThemePart("scrollbar.lowertrackvert"));
+                using (var target = new Bitmap(10, 10))
+                using (var g = Graphics.FromImage(target))
+                    part.DrawBackground(g, new Rectangle(0, 0, 10, 10), SkinPartState.Disabled);
+
+                // A skin that does not parse falls back to the system theme.
+                GlobalVisualThemesHelper.ChangeTheme("Broken", new MemoryStream(Encoding.UTF8.GetBytes("<Skin><Part")));
+                Assert.False(GlobalVisualThemesHelper.IsDRAMEVANThemeEnabled);
+                Assert.Null(GlobalVisualThemesHelper.GetThemePart("scrollbar.thumbbtnvert"));
+
+                GlobalVisualThemesHelper.UnregisterThemeChangeListener(listener);
+                GlobalVisualThemesHelper.ChangeTheme(null, null);
+                Assert.Equal(2, listener.Count);
+            }
+            finally
+            {
+                GlobalVisualThemesHelper.UnregisterThemeChangeListener(listener);
+                GlobalVisualThemesHelper.ChangeTheme(null, null);
+            }
+        }
+    }
+
+    public class GeometryTests
+    {
+        [Fact]
+        public void LinesIntersectOnceCoincideOrNever()
+        {
+            var diagonal = Geometry.GetTwoPointsLine(new PointF(0, 0), new PointF(1, 1));
+            var horizontal = Geometry.GetTwoPointsLine(new PointF(0, 2), new PointF(5, 2));
+            Assert.Equal(Geometry.LinesIntersectionResult.Point, Geometry.GetLinesIntersection(diagonal, horizontal, out PointF point));
+            Assert.Equal(new PointF(2, 2), point);
+
+            var same = Geometry.GetTwoPointsLine(new PointF(3, 3), new PointF(4, 4));
+            Assert.Equal(Geometry.LinesIntersectionResult.Unknown, Geometry.GetLinesIntersection(diagonal, same, out _));
+            var parallel = Geometry.GetTwoPointsLine(new PointF(0, 1), new PointF(1, 2));
+            Assert.Equal(Geometry.LinesIntersectionResult.None, Geometry.GetLinesIntersection(diagonal, parallel, out _));
+        }
+
+        [Theory]
+        [InlineData(0, 0, 4, 0, 2, 3, 3f)]
+        [InlineData(1, 0, 1, 5, 4, 2, 3f)]
+        [InlineData(0, 0, 1, 1, 2, 0, 1.41421f)]
+        public void DistanceToALineIsMeasuredSquareToIt(float ax, float ay, float bx, float by, float px, float py, float distance)
+        {
+            Assert.Equal(distance, Geometry.PointToLineDistance(new PointF(ax, ay), new PointF(bx, by), new PointF(px, py)), 3);
+        }
+
+        [Fact]
+        public void ProjectionOntoALineIsTheFootOfThePerpendicular()
+        {
+            var diagonal = Geometry.GetTwoPointsLine(new PointF(0, 0), new PointF(1, 1));
+            var foot = Geometry.PointProjectionOntoLine(diagonal, new PointF(2, 0));
+            Assert.Equal(1f, foot.X, 3);
+            Assert.Equal(1f, foot.Y, 3);
+            Assert.Throws<ArgumentException>(() => Geometry.PointProjectionOntoLine(new Geometry.Line(0, 0, 1), new PointF(0, 0)));
+        }
+    }
+}
