@@ -8,16 +8,11 @@ using System.Reflection;
 using System.Diagnostics;
 
 using ZENLEVIO.Common;
-using ZENLEVIO.Common.CommonObjects;
-using ZENLEVIO.Forms.MessageBox;
 using TallaRo.Studio;
-using TallaRo.Studio.Events;
 using WelreVio.Controls;
-using WelreVio.Events;
 using WelreVio.Program;
 using WelreVio.Data.GarmetraLinq;
 using TallaRo.Data.Visualization;
-using WelreVio.EventArgs;
 
 using Pens = System.Drawing.Pens;
 using Point = System.Drawing.Point;
@@ -30,7 +25,6 @@ using Image = System.Drawing.Image;
 using DockStyle = System.Windows.Forms.DockStyle;
 using LayoutEventArgs = System.Windows.Forms.LayoutEventArgs;
 using Garmetra;
-using TallaRo.Studio.Drawing;
 using WelreVio;
 
 namespace WelreVio.Data
@@ -2054,7 +2048,7 @@ namespace WelreVio.Data
 	    #region Tools
 
 	    #region WindowFitter
-	    protected class WindowFitter : TallaRo.Studio.Drawing.IDataViewCommandTool
+	    protected class WindowFitter : IDataViewCommandTool
 	    {
 	        public void Command(IDataView view)
 	        {
@@ -2077,7 +2071,7 @@ namespace WelreVio.Data
 	    #endregion
 
 	    #region OriginalViewFitter
-	    protected class OriginalViewFitter : TallaRo.Studio.Drawing.IDataViewCommandTool
+	    protected class OriginalViewFitter : IDataViewCommandTool
 	    {
 	        public void Command(IDataView view)
 	        {

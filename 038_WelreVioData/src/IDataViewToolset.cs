@@ -34,6 +34,11 @@ namespace WelreVio.Data
 		void Command(IDataView view);
 	}
 
+	// tool that becomes the toolset's current tool when chosen
+	public interface IDataViewSelectableTool : IDataViewTool
+	{
+	}
+
 	// tool with command with multiple choice options
 	public interface IDataViewMultipleCommandTool : IDataViewTool
 	{

@@ -10,7 +10,6 @@ using System.Windows.Forms;
 using System.Xml;
 using PortDetails = WelreVio.Data.PortDetails;
 using PortEventArgs = WelreVio.Data.PortEventArgs;
-using GenericGroup = WelreVio.Program.GenericGroup;
 using InstancedPort = WelreVio.Program.InstancedPort;
 using Port = WelreVio.Program.Port;
 using ContextMenuStrip = WelreVio.Controls.ContextMenuStrip;
@@ -20,8 +19,6 @@ using ZENLEVIO.Common;
 using ZENLEVIO.Forms;
 using WelreVio;
 using WelreVio.Data.Properties;
-using ZENLEVIO.Controls.CustomControls;
-using ZENLEVIO.Common.Drawing;
 
 namespace WelreVio.Data {
 

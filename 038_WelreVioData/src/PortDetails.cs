@@ -8,10 +8,7 @@ using System.Drawing.Imaging;
 using TallaRo.Controls;
 using TallaRo.Controls.Drawing;
 using WelreVio.Program;
-using WelreVio.Program.Values;
 using TallaRo.Drawing;
-using 
-WelreVio.Program.Tags;
 using ZENLEVIO.Common;
 
 namespace WelreVio.Data 

@@ -12,7 +12,6 @@ using TallaRo.Controls.Drawing;
 using TallaRo.Drawing;
 using TallaRo.ProgramEditor.Drawing;
 using TallaRo.Studio;
-using TallaRo.Utility;
 using WelreVio.Controls;
 using WelreVio.Data.GarmetraLinq;
 using WelreVio.ProgramAnalysis;
@@ -21,6 +20,7 @@ using ZENLEVIO.Forms;
 using Garmetra;
 using WelreVio.Program;
 using static ZENLEVIO.Common.Translator;
+using Message = System.Windows.Forms.Message;
 
 namespace WelreVio.Data
 {

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using BravaRex;
 using BravaRex.Garmetra;
-using TallaRo.Data.RootValues;
 
 namespace WelreVio.Data.Charting
 {

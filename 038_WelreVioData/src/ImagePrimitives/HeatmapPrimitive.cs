@@ -3,6 +3,8 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using BravaRex;
 using TallaRo.Data.Visualization;
+using Size = System.Drawing.Size;
+using ColorPalette = BravaRex.ColorPalette;
 
 namespace WelreVio.Data.ImagePrimitives
 {

@@ -7,12 +7,10 @@ using TallaRo.Data;
 using TallaRo.Controls;
 using TallaRo.Data.Visualization;
 using Garmetra;
-using BravaRex.Garmetra.Base;
 using ZENLEVIO.Common;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Text;
-using BravaRex.InstructionsSupport;
 
 namespace WelreVio.Data.ImagePrimitives
 {

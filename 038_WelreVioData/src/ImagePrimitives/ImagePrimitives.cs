@@ -11,8 +11,6 @@ using System.Drawing.Imaging;
 using System.Windows.Forms;
 using BravaRex;
 using WelreVio.Data.ImageViewTools;
-using Garmetra.Stl;
-using TallaRo.Util;
 
 namespace WelreVio.Data.ImagePrimitives
 {

@@ -3,13 +3,10 @@ using System.Drawing;
 using System.Windows.Forms;
 using TallaRo.Controls;
 using TallaRo.Data;
-using TallaRo.Data.FormattedValue;
-using TallaRo.Data.RootValues;
 using TallaRo.Data.Visualization;
 using WelreVio.Controls;
 using WelreVio.Properties;
 using BravaRex;
-using BravaRex.Utils;
 using BravaRex.Garmetra;
 
 namespace WelreVio.Data.ImagePrimitives

@@ -2,7 +2,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using TallaRo.Controls;
 using TallaRo.Data;
-using TallaRo.Data.RootValues;
 using TallaRo.Data.Visualization;
 using BravaRex;
 using BravaRex.Garmetra;

@@ -4,13 +4,10 @@ using System.Linq;
 using System.Drawing;
 using TallaRo.Controls;
 using TallaRo.Data;
-using TallaRo.Data.FormattedValue;
-using TallaRo.Data.RootValues;
 using TallaRo.Data.Visualization;
 using WelreVio.Controls;
 using WelreVio.Properties;
 using BravaRex;
-using BravaRex.Utils;
 using BravaRex.Garmetra;
 
 namespace WelreVio.Data.ImagePrimitives

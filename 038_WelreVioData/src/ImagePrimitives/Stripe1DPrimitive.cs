@@ -2,12 +2,9 @@ using System;
 using System.Drawing;
 using TallaRo.Controls;
 using TallaRo.Data;
-using TallaRo.Data.FormattedValue;
-using TallaRo.Data.Type;
 using TallaRo.Data.Visualization;
 using WelreVio.Properties;
 using BravaRex;
-using BravaRex.Utils;
 using BravaRex.Garmetra;
 
 namespace WelreVio.Data.ImagePrimitives

@@ -3,12 +3,9 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using TallaRo.Controls;
 using TallaRo.Data;
-using TallaRo.Data.FormattedValue;
-using TallaRo.Data.Type;
 using TallaRo.Data.Visualization;
 using ZENLEVIO.Common;
 using BravaRex;
-using BravaRex.Utils;
 using BravaRex.Garmetra;
 
 namespace WelreVio.Data.ImagePrimitives

@@ -7,7 +7,6 @@ using ZENLEVIO.Common;
 using TallaRo.Controls;
 using WelreVio.Controls;
 using WelreVio.Drawing;
-using WelreVio.Data.Measurements;
 
 namespace WelreVio.Data.ImageViewTools
 {

@@ -6,7 +6,6 @@ using ZENLEVIO.Common;
 using ZENLEVIO.Forms;
 
 using WelreVio.Controls;
-using WelreVio.Data.Measurements;
 
 namespace WelreVio.Data.ImageViewTools
 {

@@ -258,19 +258,19 @@ namespace WelreVio.Data.View3D
         static global::View3D.View3DWorldOrientation DefaultWorldOrientation =>
             DRAMEVANSettings.Instance.Options.PreviewsSettings.View3DDefaultCoordinateSystem switch
             {
-                WelreVio.Default3DSystem.TallaRo => global::View3D.View3DWorldOrientation.Front,
-                WelreVio.Default3DSystem.OpenGL => global::View3D.View3DWorldOrientation.Left,
-                WelreVio.Default3DSystem.StereolabsZed => global::View3D.View3DWorldOrientation.Back,
-                WelreVio.Default3DSystem.DirectX => global::View3D.View3DWorldOrientation.Right,
+                WelreVio.Default3DSystem.RightHandZUp => global::View3D.View3DWorldOrientation.Front,
+                WelreVio.Default3DSystem.RightHandYUp => global::View3D.View3DWorldOrientation.Left,
+                WelreVio.Default3DSystem.LeftHandZUp => global::View3D.View3DWorldOrientation.Back,
+                WelreVio.Default3DSystem.LeftHandYUp => global::View3D.View3DWorldOrientation.Right,
                 _ => global::View3D.View3DWorldOrientation.Front
             };
 
         static global::View3D.View3DGridDisplayMode DefaultGridMode =>
             DRAMEVANSettings.Instance.Options.PreviewsSettings.View3DDefaultCoordinateSystem switch
             {
-                WelreVio.Default3DSystem.TallaRo or WelreVio.Default3DSystem.StereolabsZed =>
+                WelreVio.Default3DSystem.RightHandZUp or WelreVio.Default3DSystem.LeftHandZUp =>
                     global::View3D.View3DGridDisplayMode.Horizontal,
-                WelreVio.Default3DSystem.OpenGL or WelreVio.Default3DSystem.DirectX =>
+                WelreVio.Default3DSystem.RightHandYUp or WelreVio.Default3DSystem.LeftHandYUp =>
                     global::View3D.View3DGridDisplayMode.Vertical,
                 _ => global::View3D.View3DGridDisplayMode.Horizontal
             };
@@ -278,9 +278,9 @@ namespace WelreVio.Data.View3D
         static global::View3D.View3DColoringMode DefaultColoringMode =>
             DRAMEVANSettings.Instance.Options.PreviewsSettings.View3DDefaultCoordinateSystem switch
             {
-                WelreVio.Default3DSystem.TallaRo or WelreVio.Default3DSystem.StereolabsZed =>
+                WelreVio.Default3DSystem.RightHandZUp or WelreVio.Default3DSystem.LeftHandZUp =>
                     global::View3D.View3DColoringMode.ColorCameraRGB,
-                WelreVio.Default3DSystem.OpenGL or WelreVio.Default3DSystem.DirectX =>
+                WelreVio.Default3DSystem.RightHandYUp or WelreVio.Default3DSystem.LeftHandYUp =>
                     global::View3D.View3DColoringMode.ColorCameraBGR,
                 _ => global::View3D.View3DColoringMode.Height
             };

@@ -5,6 +5,7 @@ using ZENLEVIO.Common;
 using WelreVio.Controls;
 using WelreVio.Program;
 using WelreVio.Data;
+using ToolStripMenuItem = System.Windows.Forms.ToolStripMenuItem;
 
 namespace WelreVio.Data.View3D
 {

@@ -4,7 +4,6 @@ using System.Linq;
 using WelreVio.Data;
 using Garmetra;
 using System.Drawing.Drawing2D;
-using ZENLEVIO.Common.CommonObjects;
 using WelreVio.Program;
 
 namespace WelreVio.Data

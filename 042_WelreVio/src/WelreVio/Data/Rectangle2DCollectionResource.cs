@@ -1,6 +1,5 @@
 using Garmetra;
 using WelreVio.Data;
-using ZENLEVIO.Common.CommonObjects;
 using WelreVio.Program;
 
 namespace WelreVio.Data

@@ -6,9 +6,7 @@ using TallaRo.Drawing;
 using Garmetra;
 using WelreVio;
 using WelreVio.Data.GarmetraLinq;
-using WelreVio.Data.Drawing;
 using WelreVio.Expressions;
-using WelreVio.Microscope;
 using WelreVio.Program;
 using WelreVio.ProgramAnalysis;
 using ZENLEVIO.Common;
@@ -60,7 +58,7 @@ namespace TallaRo.Drawing
         /// Returns null for null data. A null caption gives the translated "Value" prefix, an empty
         /// caption gives no prefix, and any other caption is used as written.
         /// </summary>
-        public static ToolTipDocument GetDefaultDataTipDocument(Data data, string dataCaption = null)
+        public static ToolTipDocument GetDefaultDataTipDocument(Garmetra.Data data, string dataCaption = null)
         {
             if (data == null)
                 return null;

@@ -7,7 +7,7 @@ using System.Windows.Forms;
 using TallaRo.Controls;
 using TallaRo.Controls.Drawing;
 using TallaRo.Drawing;
-using TallaRo.Drawing.ToolTipRenderer;
+using static TallaRo.Drawing.ToolTipRenderer;
 using WelreVio;
 using WelreVio.Drawing.Linq;
 using WelreVio.Program;

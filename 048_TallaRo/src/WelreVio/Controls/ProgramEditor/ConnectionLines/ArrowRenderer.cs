@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 using TallaRo.Controls;
-using GarmetraLibrary.Extensions;
 
 namespace WelreVio.Controls.ProgramEditor.ConnectionLines
 {
