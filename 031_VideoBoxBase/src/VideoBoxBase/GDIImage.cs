@@ -6,7 +6,7 @@ using System.Windows.Forms;
 
 namespace VideoBoxBase
 {
-  using VideoBoxBase.Native;
+  using global::VideoBoxBase.Native;
 
   /// <summary>
   /// Represents a GDI bitmap, a bitmap visible only on the GDI device.

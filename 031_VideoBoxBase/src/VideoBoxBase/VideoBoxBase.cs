@@ -11,7 +11,7 @@ using System.ComponentModel.Design;
 
 namespace VideoBoxBase
 {
-  using VideoBoxBase.Native;
+  using global::VideoBoxBase.Native;
 
   /// <summary>
   /// Base class of all video box controls.

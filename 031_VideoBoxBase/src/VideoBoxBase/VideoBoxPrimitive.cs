@@ -5,7 +5,7 @@ using System.Runtime.InteropServices;
 
 namespace VideoBoxBase
 {
-  using VideoBoxBase.Native;
+  using global::VideoBoxBase.Native;
 
   /// <summary>
   /// This class implements a wrapper around the Base2DPrimitive class, which is the
