@@ -193,9 +193,8 @@ namespace WelreVio
             Log.Instance.WriteMessage(LogLevel.Warning, message);
           };
 
-        DataHandlerManager.Instance.TryLoadFromDirectory(Path.Combine(Application.StartupPath, "Plugins"));
-        DataHandlerManager.Instance.TryLoadFromFile(Path.Combine(Application.StartupPath, "Designers.dll"));
-        DataHandlerManager.Instance.TryLoadFromFile(Path.Combine(Application.StartupPath, "DataViews.dll"));
+        // The plug-ins, designers and data views are built into the studio's assembly.
+        DataHandlerManager.Instance.TryLoadFromAssembly(typeof(DataHandlerManager).Assembly);
 
         SetSplashText(Translator.Tr("Loading repositories..."));
 
