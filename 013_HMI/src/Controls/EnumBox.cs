@@ -44,7 +44,7 @@ namespace HMI.Controls
 					{
 						Garmetra.Type type = Garmetra.Type.Env.GetType(typeName);
 						// Aliases count too, because the root type is what is checked.
-						if (!type.IsUserType && type.GetRootType().Kind == Garmetra.TypeKind.Enum)
+						if (!type.IsUserType && type.GetRootType().Kind == Garmetra.TypeKind.ENUM)
 						{
 							if (defaultEnumType == null || StringComparer.CurrentCultureIgnoreCase.Compare(typeName, defaultEnumType) < 0)
 							{
@@ -68,7 +68,7 @@ namespace HMI.Controls
 				throw new ArgumentException(string.Format("Type \"{0}\" does not exist or name is not a type name.", typeName));
 			}
 			Garmetra.Type type = Garmetra.Type.Env.GetType(typeName);
-			if (type.GetRootType().Kind != Garmetra.TypeKind.Enum)
+			if (type.GetRootType().Kind != Garmetra.TypeKind.ENUM)
 			{
 				throw new ArgumentException(string.Format("Type \"{0}\" is not an enumeration type.", typeName));
 			}

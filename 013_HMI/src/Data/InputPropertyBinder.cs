@@ -312,9 +312,9 @@ namespace HMI.Data
                 {
                     // A non-nullable property is checked against the inner item type, because
                     // Update unwraps conditional and optional data before SetData.
-                    if (dataType.GetRootType().Kind == TypeKind.Conditional)
+                    if (dataType.GetRootType().Kind == TypeKind.CONDITIONAL)
                         dataType = dataType.GetRootType().asConditionalType().ItemType;
-                    else if (dataType.GetRootType().Kind == TypeKind.Optional)
+                    else if (dataType.GetRootType().Kind == TypeKind.OPTIONAL)
                         dataType = dataType.GetRootType().asOptionalType().ItemType;
                 }
                 if (!ConversionModeHelper.CanConvertFrom(converter, dataType))
@@ -518,9 +518,9 @@ namespace HMI.Data
                     // special handling of NIL values
                     if (data.IsNil)
                         data = null;
-                    else if (data.TypeKind == TypeKind.Conditional)
+                    else if (data.TypeKind == TypeKind.CONDITIONAL)
                         data = data.asConditional().Value;
-                    else if (data.TypeKind == TypeKind.Optional)
+                    else if (data.TypeKind == TypeKind.OPTIONAL)
                         data = data.asOptional().Value;
                 }
                 // Finally set data to all components

@@ -73,14 +73,14 @@ namespace HMI.Data
                 // create and init data cache
                 dataCache = variableType.NewData();
                 // do some special initialization in case of nilable types
-                if (dataCache.TypeKind == Garmetra.TypeKind.Conditional)
+                if (dataCache.TypeKind == Garmetra.TypeKind.CONDITIONAL)
                 {
                     // The wrapper is filled with a default non-nil value so that its inner Data
                     // exists and can be reused as the conversion target.
                     dataCache.asConditional().AssignDefaultNotNilData();
                     nonNullDataCache = dataCache.asConditional().Value;
                 }
-                else if (dataCache.TypeKind == Garmetra.TypeKind.Optional)
+                else if (dataCache.TypeKind == Garmetra.TypeKind.OPTIONAL)
                 {
                     dataCache.asOptional().AssignDefaultNotNilData();
                     nonNullDataCache = dataCache.asOptional().Value;
@@ -90,7 +90,7 @@ namespace HMI.Data
                     nonNullDataCache = null;
                 }
             }
-            if (dataCache.TypeKind == Garmetra.TypeKind.Conditional)
+            if (dataCache.TypeKind == Garmetra.TypeKind.CONDITIONAL)
             {
                 Garmetra.Data nonNullData = nonNullDataCache;
                 // The converter may fill nonNullData in place or set it to null; null stores the
@@ -101,7 +101,7 @@ namespace HMI.Data
                 else
                     dataCache.asConditional().Value = nonNullData;
             }
-            else if (dataCache.TypeKind == Garmetra.TypeKind.Optional)
+            else if (dataCache.TypeKind == Garmetra.TypeKind.OPTIONAL)
             {
                 Garmetra.Data nonNullData = nonNullDataCache;
                 converter.ConvertToGarmetra(value, ref nonNullData);

@@ -64,12 +64,12 @@ namespace HMI.Data {
 		GarmetraConversionMode CheckConversionFromItem(Garmetra.Type type) {
 			// remove name and note to simplify processing
 			type = type.GetRootType();
-			if (type.Kind == Garmetra.TypeKind.Conditional)
+			if (type.Kind == Garmetra.TypeKind.CONDITIONAL)
 				return CheckConversionFrom(type.asConditionalType().ItemType);
-			if (type.Kind == Garmetra.TypeKind.Optional)
+			if (type.Kind == Garmetra.TypeKind.OPTIONAL)
 				return CheckConversionFrom(type.asOptionalType().ItemType);
 			// check boolean type
-			if (type.Kind == Garmetra.TypeKind.Bool)
+			if (type.Kind == Garmetra.TypeKind.BOOL)
 				return GarmetraConversionMode.Implicit;
 			// not supported
 			return GarmetraConversionMode.None;
@@ -83,12 +83,12 @@ namespace HMI.Data {
 			// remove name and note to simplify processing
 			type = type.GetRootType();
 			// check if this is conditional or optional
-			if (type.Kind == Garmetra.TypeKind.Conditional)
+			if (type.Kind == Garmetra.TypeKind.CONDITIONAL)
 				return CheckConversionFrom(type.asConditionalType().ItemType);
-			if (type.Kind == Garmetra.TypeKind.Optional)
+			if (type.Kind == Garmetra.TypeKind.OPTIONAL)
 				return CheckConversionFrom(type.asOptionalType().ItemType);
 			// list is also supported
-			if (type.Kind == Garmetra.TypeKind.List)
+			if (type.Kind == Garmetra.TypeKind.LIST)
 				return CheckConversionFromItem(type.asListType().ItemsType);
 			// attempt boolean item
 			return CheckConversionFromItem(type);
@@ -107,15 +107,15 @@ namespace HMI.Data {
 				destination.ResetState();
 			} else {
 				// check if this is conditional or optional
-				if (sourceData.TypeKind == Garmetra.TypeKind.Conditional)
+				if (sourceData.TypeKind == Garmetra.TypeKind.CONDITIONAL)
 					sourceData = sourceData.asConditional().Value;
-				else if (sourceData.TypeKind == Garmetra.TypeKind.Optional)
+				else if (sourceData.TypeKind == Garmetra.TypeKind.OPTIONAL)
 					sourceData = sourceData.asOptional().Value;
 				// list is also supported
-				if (sourceData.TypeKind == Garmetra.TypeKind.List)
+				if (sourceData.TypeKind == Garmetra.TypeKind.LIST)
 					destination.SetArrayState(sourceData.asList());
 				// attempt boolean item
-				else if (sourceData.TypeKind == Garmetra.TypeKind.Bool)
+				else if (sourceData.TypeKind == Garmetra.TypeKind.BOOL)
 					destination.SetScalarState(sourceData.asBool().Value);
 				else
 					destination.ResetState();

@@ -26,9 +26,9 @@ namespace HMI.Data
 			return false;
 		}
 
-		public HMI.Application.GarmetraConversionMode CheckConversionTo(Garmetra.Type type)
+		public GarmetraConversionMode CheckConversionTo(Garmetra.Type type)
 		{
-			return HMI.Application.GarmetraConversionMode.None;
+			return GarmetraConversionMode.None;
 		}
 
 		public void ConvertToGarmetra(object sourceData, ref Garmetra.Data destinationData)
@@ -47,9 +47,9 @@ namespace HMI.Data
 		/// </summary>
 		static Garmetra.Type GetNonNillableType(Garmetra.Type type)
 		{
-			if (type.GetRootType().Kind == Garmetra.TypeKind.Conditional)
+			if (type.GetRootType().Kind == Garmetra.TypeKind.CONDITIONAL)
 				type = type.GetRootType().asConditionalType().ItemType;
-			else if (type.GetRootType().Kind == Garmetra.TypeKind.Optional)
+			else if (type.GetRootType().Kind == Garmetra.TypeKind.OPTIONAL)
 				type = type.GetRootType().asOptionalType().ItemType;
 			return type;
 		}
@@ -58,11 +58,11 @@ namespace HMI.Data
 		/// Lists accept fewer element types than single structs: Plane3D, Point3DGrid and Surface
 		/// have no array primitive.
 		/// </summary>
-		public HMI.Application.GarmetraConversionMode CheckConversionFrom(Garmetra.Type type)
+		public GarmetraConversionMode CheckConversionFrom(Garmetra.Type type)
 		{
 			type = GetNonNillableType(type);
 
-			if (type.GetRootType().Kind == Garmetra.TypeKind.List)
+			if (type.GetRootType().Kind == Garmetra.TypeKind.LIST)
 			{
 				type = GetNonNillableType(type.GetRootType().asListType().ItemsType);
 				switch (type.Name)
@@ -78,10 +78,10 @@ namespace HMI.Data
 					case "Region":
 					case "SurfaceStripe1D":
 					case "Stripe1D":
-						return HMI.Application.GarmetraConversionMode.Full;
+						return GarmetraConversionMode.Full;
 				}
 			}
-			else if (type.GetRootType().Kind == Garmetra.TypeKind.Struct)
+			else if (type.GetRootType().Kind == Garmetra.TypeKind.STRUCT)
 			{
 				switch (type.Name)
 				{
@@ -99,10 +99,10 @@ namespace HMI.Data
 					case "Region":
 					case "SurfaceStripe1D":
 					case "Stripe1D":
-						return HMI.Application.GarmetraConversionMode.Full;
+						return GarmetraConversionMode.Full;
 				}
 			}
-			return HMI.Application.GarmetraConversionMode.None;
+			return GarmetraConversionMode.None;
 		}
 
 		/// <summary>
@@ -282,16 +282,16 @@ namespace HMI.Data
 		{
 			int count = list.Count;
 			Garmetra.Type itemType = list.ItemType.GetRootType();
-			if (itemType.Kind == Garmetra.TypeKind.Struct)
+			if (itemType.Kind == Garmetra.TypeKind.STRUCT)
 			{
 				item.SetArrayItemsCount(type, count);
 				for (int i = 0; i < count; i++)
 					op(i, list[i].asStruct());
 				return;
 			}
-			if (itemType.Kind == Garmetra.TypeKind.Conditional || itemType.Kind == Garmetra.TypeKind.Optional)
+			if (itemType.Kind == Garmetra.TypeKind.CONDITIONAL || itemType.Kind == Garmetra.TypeKind.OPTIONAL)
 			{
-				if (GetNonNillableType(itemType).GetRootType().Kind == Garmetra.TypeKind.Struct)
+				if (GetNonNillableType(itemType).GetRootType().Kind == Garmetra.TypeKind.STRUCT)
 				{
 					// For nillable elements, nil entries are skipped and the rest are packed
 					// densely, e.g. [a, nil, b] gives two items at indexes 0 and 1.
@@ -303,7 +303,7 @@ namespace HMI.Data
 					}
 					item.SetArrayItemsCount(type, validItems);
 					validItems = 0;
-					if (itemType.Kind == Garmetra.TypeKind.Conditional)
+					if (itemType.Kind == Garmetra.TypeKind.CONDITIONAL)
 					{
 						for (int i = 0; i < count; i++)
 						{
@@ -330,7 +330,7 @@ namespace HMI.Data
 		{
 			var TypeOfElement = GetNonNillableType(list.ItemType);
 			// A list whose elements are not structs returns with the item left unchanged.
-			if (TypeOfElement.GetRootType().Kind != Garmetra.TypeKind.Struct)
+			if (TypeOfElement.GetRootType().Kind != Garmetra.TypeKind.STRUCT)
 				return;
 			switch (TypeOfElement.Name)
 			{
@@ -347,7 +347,7 @@ namespace HMI.Data
 								p[0].asFloat().Value, p[1].asFloat().Value, p[2].asFloat().Value)
 						);
 					}
-					else if (list.Count < 4194304 && list.ItemType.GetRootType().Kind == Garmetra.TypeKind.Struct)
+					else if (list.Count < 4194304 && list.ItemType.GetRootType().Kind == Garmetra.TypeKind.STRUCT)
 					{
 						var array = Point3DListToArray(list);
 						// The array is pinned only for the duration of the call, so the callee
@@ -504,13 +504,13 @@ namespace HMI.Data
 				item.ResetPrimitive();
 				return false;
 			}
-			if (data.TypeKind == Garmetra.TypeKind.Conditional)
+			if (data.TypeKind == Garmetra.TypeKind.CONDITIONAL)
 				data = data.asConditional().Value;
-			else if (data.TypeKind == Garmetra.TypeKind.Optional)
+			else if (data.TypeKind == Garmetra.TypeKind.OPTIONAL)
 				data = data.asOptional().Value;
-			if (data.TypeKind == Garmetra.TypeKind.List)
+			if (data.TypeKind == Garmetra.TypeKind.LIST)
 				SetArrayData(item, data.asList());
-			else if (data.TypeKind == Garmetra.TypeKind.Struct)
+			else if (data.TypeKind == Garmetra.TypeKind.STRUCT)
 				SetStructData(item, data.asStruct());
 			else
 				throw new HMI.Application.BadGarmetraConversionException("Unable to use specified data type as primitive for View3D.");

@@ -22,12 +22,12 @@ namespace HMI.Data
 
 		public GarmetraConversionMode CheckConversionFrom(Garmetra.Type type)
 		{
-			return type.GetRootType().Kind == Garmetra.TypeKind.Struct && type.Name == "Point3D" ?GarmetraConversionMode.Full : GarmetraConversionMode.None;
+			return type.GetRootType().Kind == Garmetra.TypeKind.STRUCT && type.Name == "Point3D" ?GarmetraConversionMode.Full : GarmetraConversionMode.None;
 		}
 
 		public GarmetraConversionMode CheckConversionTo(Garmetra.Type type)
 		{
-			return type.GetRootType().Kind == Garmetra.TypeKind.Struct && type.Name == "Point3D" ? GarmetraConversionMode.Full : GarmetraConversionMode.None;
+			return type.GetRootType().Kind == Garmetra.TypeKind.STRUCT && type.Name == "Point3D" ? GarmetraConversionMode.Full : GarmetraConversionMode.None;
 		}
 
 		/// <summary>

@@ -305,14 +305,14 @@ namespace HMI.Design.Data
 				// type and then wrapped. If the conversion gives null, the wrapper keeps its fresh
 				// default.
 				Data data = DataType.ToGarmetraType().NewData();
-				if (data.TypeKind == TypeKind.Conditional)
+				if (data.TypeKind == TypeKind.CONDITIONAL)
 				{
 					Data itemData = data.Type.GetRootType().asConditionalType().ItemType.NewData();
 					parent.Converter.ConvertToGarmetra(parent.GetData(), ref itemData);
 					if (itemData != null)
 						data.AssignFrom(itemData);
 				}
-				else if (data.TypeKind == TypeKind.Optional)
+				else if (data.TypeKind == TypeKind.OPTIONAL)
 				{
 					Data itemData = data.Type.GetRootType().asOptionalType().ItemType.NewData();
 					parent.Converter.ConvertToGarmetra(parent.GetData(), ref itemData);

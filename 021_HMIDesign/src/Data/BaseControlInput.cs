@@ -234,9 +234,9 @@ namespace HMI.Design.Data
 			// unwrapped, so the converter checks the item type inside it.
 			if (!suggestedDataType.IsNillable)
 			{
-				if (garmetraType.GetRootType().Kind == TypeKind.Optional)
+				if (garmetraType.GetRootType().Kind == TypeKind.OPTIONAL)
 					garmetraType = garmetraType.GetRootType().asOptionalType().ItemType;
-				else if (garmetraType.GetRootType().Kind == TypeKind.Conditional)
+				else if (garmetraType.GetRootType().Kind == TypeKind.CONDITIONAL)
 					garmetraType = garmetraType.GetRootType().asConditionalType().ItemType;
 			}
 			GarmetraConversionMode convMode = converter.CheckConversionFrom(garmetraType);

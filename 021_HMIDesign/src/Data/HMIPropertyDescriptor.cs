@@ -115,7 +115,7 @@ namespace HMI.Design.Data
 		public bool IsNillable
 		{
 			// Conditional and Optional data can hold nil, meaning the property value is null.
-			get { return this.garmetraData != null && (this.garmetraData.TypeKind == TypeKind.Conditional || this.garmetraData.TypeKind == TypeKind.Optional); }
+			get { return this.garmetraData != null && (this.garmetraData.TypeKind == TypeKind.CONDITIONAL || this.garmetraData.TypeKind == TypeKind.OPTIONAL); }
 		}
 
 		public bool IsContentProperty
@@ -362,11 +362,11 @@ namespace HMI.Design.Data
 				{
 					data = null;
 				}
-				else if(data.TypeKind == TypeKind.Conditional)
+				else if(data.TypeKind == TypeKind.CONDITIONAL)
 				{
 					data = data.asConditional().Value;
 				}
-				else if(data.TypeKind == TypeKind.Optional)
+				else if(data.TypeKind == TypeKind.OPTIONAL)
 				{
 					data = data.asOptional().Value;
 				}
@@ -423,7 +423,7 @@ namespace HMI.Design.Data
 			}
 			else if(this.kind == PropertyKind.ComponentAssociation)
 			{
-				if(data == null || data.TypeKind != TypeKind.Enum)
+				if(data == null || data.TypeKind != TypeKind.ENUM)
 					return;
 
 				object selected;
@@ -488,9 +488,9 @@ namespace HMI.Design.Data
 		{
 			switch(type.GetRootType().Kind)
 			{
-			case Garmetra.TypeKind.Conditional:
+			case Garmetra.TypeKind.CONDITIONAL:
 				return type.GetRootType().asConditionalType().ItemType;
-			case Garmetra.TypeKind.Optional:
+			case Garmetra.TypeKind.OPTIONAL:
 				return type.GetRootType().asOptionalType().ItemType;
 			default:
 				return type;
@@ -500,7 +500,7 @@ namespace HMI.Design.Data
 		private static bool IsTypeNillable(Garmetra.Type type)
 		{
 			Garmetra.TypeKind kind = type.GetRootType().Kind;
-			return kind == Garmetra.TypeKind.Conditional || kind == Garmetra.TypeKind.Optional;
+			return kind == Garmetra.TypeKind.CONDITIONAL || kind == Garmetra.TypeKind.OPTIONAL;
 		}
 
 		/// <summary>

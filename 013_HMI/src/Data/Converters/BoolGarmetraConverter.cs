@@ -27,13 +27,13 @@ namespace HMI.Data.Converters
 			bool ok = false;
 			switch (rootType.Kind)
 			{
-			case TypeKind.BoolType:
+			case TypeKind.BOOL:
 				ok = true;
 				break;
-			case TypeKind.StructType:
+			case TypeKind.STRUCT:
 				// A struct counts as a boolean only through its "Passed" field, so result-like
 				// structs can drive a bool control.
-				ok = rootType.asStructType().HasFieldOfKind("Passed", TypeKind.BoolType);
+				ok = rootType.asStructType().HasFieldOfKind("Passed", TypeKind.BOOL);
 				break;
 			}
 			return ConversionModeHelper.FromBool(ok);
@@ -41,12 +41,12 @@ namespace HMI.Data.Converters
 
 		public GarmetraConversionMode CheckConversionTo(Garmetra.Type type)
 		{
-			return ConversionModeHelper.FromBool(type.GetRootType().Kind == TypeKind.BoolType);
+			return ConversionModeHelper.FromBool(type.GetRootType().Kind == TypeKind.BOOL);
 		}
 
 		public bool ConvertFromGarmetra(Garmetra.Data sourceData, ref object destinationData)
 		{
-			if (sourceData.GetRootType().Kind == TypeKind.BoolType)
+			if (sourceData.GetRootType().Kind == TypeKind.BOOL)
 			{
 				bool bValue = sourceData.asBool().Value;
 				// Returns false when the value is unchanged so the control is not refreshed
@@ -55,7 +55,7 @@ namespace HMI.Data.Converters
 					return false;
 				destinationData = bValue;
 			}
-			else if (sourceData.GetRootType().Kind == TypeKind.StructType && CheckConversionFrom(sourceData.Type) != GarmetraConversionMode.NoConversion)
+			else if (sourceData.GetRootType().Kind == TypeKind.STRUCT && CheckConversionFrom(sourceData.Type) != GarmetraConversionMode.NoConversion)
 			{
 				bool bValue = sourceData.asStruct()["Passed"].asBool().Value;
 				if (destinationData != null && bValue.Equals(destinationData))
@@ -73,7 +73,7 @@ namespace HMI.Data.Converters
 		{
 			// Writing back goes only to a plain Bool; struct sources with "Passed" are read-only
 			// here.
-			if (destinationData.GetRootType().Kind == TypeKind.BoolType)
+			if (destinationData.GetRootType().Kind == TypeKind.BOOL)
 			{
 				destinationData.asBool().Value = (bool)sourceData;
 			}
@@ -96,12 +96,12 @@ namespace HMI.Data.Converters
 
 		protected override GarmetraConversionMode CheckConversionFromItem(Garmetra.Type itemType)
 		{
-			return ConversionModeHelper.FromBool(itemType.GetRootType().Kind == TypeKind.BoolType);
+			return ConversionModeHelper.FromBool(itemType.GetRootType().Kind == TypeKind.BOOL);
 		}
 
 		protected override GarmetraConversionMode CheckConversionToItem(Garmetra.Type itemType)
 		{
-			return ConversionModeHelper.FromBool(itemType.GetRootType().Kind == TypeKind.BoolType);
+			return ConversionModeHelper.FromBool(itemType.GetRootType().Kind == TypeKind.BOOL);
 		}
 
 		protected override bool ConvertItemFromGarmetra(Garmetra.Data sourceData, ref object destinationData)
@@ -135,10 +135,10 @@ namespace HMI.Data.Converters
 
 		protected override GarmetraConversionMode CheckConversionFromItem(Garmetra.Type itemType)
 		{
-			if (itemType.GetRootType().Kind == TypeKind.BoolType)
+			if (itemType.GetRootType().Kind == TypeKind.BOOL)
 				return GarmetraConversionMode.DirectConversion;
 			// A nil-able bool is accepted so its nil state can appear as Unknown on the board.
-			if (itemType.GetRootType().Kind == TypeKind.ConditionalType && itemType.GetRootType().asConditionalType().ItemType.GetRootType().Kind == TypeKind.BoolType)
+			if (itemType.GetRootType().Kind == TypeKind.CONDITIONAL && itemType.GetRootType().asConditionalType().ItemType.GetRootType().Kind == TypeKind.BOOL)
 				return GarmetraConversionMode.DirectConversion;
 			return GarmetraConversionMode.NoConversion;
 		}
@@ -146,7 +146,7 @@ namespace HMI.Data.Converters
 		protected override GarmetraConversionMode CheckConversionToItem(Garmetra.Type itemType)
 		{
 			// Writing needs a conditional item, because Unknown can only be stored as nil.
-			if (itemType.GetRootType().Kind == TypeKind.ConditionalType && itemType.GetRootType().asConditionalType().ItemType.GetRootType().Kind == TypeKind.BoolType)
+			if (itemType.GetRootType().Kind == TypeKind.CONDITIONAL && itemType.GetRootType().asConditionalType().ItemType.GetRootType().Kind == TypeKind.BOOL)
 				return GarmetraConversionMode.DirectConversion;
 			return GarmetraConversionMode.NoConversion;
 		}
@@ -158,7 +158,7 @@ namespace HMI.Data.Converters
 			// Missing or nil data maps to Unknown rather than to Off.
 			if (sourceData == null || sourceData.IsNil)
 				dataValue = HMI.Controls.BoolIndicatorBoard.ValueState.Unknown;
-			else if (sourceData.GetRootType().Kind == TypeKind.ConditionalType)
+			else if (sourceData.GetRootType().Kind == TypeKind.CONDITIONAL)
 				dataValue = (sourceData.asConditional().Value.asBool().Value ? HMI.Controls.BoolIndicatorBoard.ValueState.On : HMI.Controls.BoolIndicatorBoard.ValueState.Off);
 			else
 				dataValue = (sourceData.asBool().Value ? HMI.Controls.BoolIndicatorBoard.ValueState.On : HMI.Controls.BoolIndicatorBoard.ValueState.Off);

@@ -52,14 +52,14 @@ namespace HMI.Data.Converters
 
 		public GarmetraConversionMode CheckConversionFrom(Garmetra.Type type)
 		{
-			if (type.GetRootType().Kind != Garmetra.TypeKind.List)
+			if (type.GetRootType().Kind != Garmetra.TypeKind.LIST)
 				return GarmetraConversionMode.None;
 			return CheckConversionFromItem(type.GetRootType().asListType().ItemsType);
 		}
 
 		public GarmetraConversionMode CheckConversionTo(Garmetra.Type type)
 		{
-			if (type.GetRootType().Kind != Garmetra.TypeKind.List)
+			if (type.GetRootType().Kind != Garmetra.TypeKind.LIST)
 				return GarmetraConversionMode.None;
 			return CheckConversionToItem(type.GetRootType().asListType().ItemsType);
 		}
@@ -84,7 +84,7 @@ namespace HMI.Data.Converters
 			bool changed = false;
 			IList propList = PropertyDataToList(destinationData);
 
-			if (sourceData.GetRootType().Kind != Garmetra.TypeKind.List)
+			if (sourceData.GetRootType().Kind != Garmetra.TypeKind.LIST)
 			{
 				// Convert single source item to the first item, or leave it as null if the type doesn't match.
 				object newItem = propList.Count > 0 ? propList[0] : null;
@@ -148,7 +148,7 @@ namespace HMI.Data.Converters
 		{
 			// destination type is expected to be a list with one or more items.
 			// (only the first item is meant for serialization purposes as these properties are serialized as primitive types)
-			if (destinationData.TypeKind != Garmetra.TypeKind.List)
+			if (destinationData.TypeKind != Garmetra.TypeKind.LIST)
 				throw new BadGarmetraConversionException(this, destinationData);
 
 			// Convert to multiple destination items when possible.

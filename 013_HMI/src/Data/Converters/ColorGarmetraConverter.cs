@@ -26,15 +26,15 @@ namespace HMI.Data.Converters
 
 		private bool IsColorGarmetraType(Garmetra.Type type)
 		{
-			if (type.GetRootType().Kind != TypeKind.StructType)
+			if (type.GetRootType().Kind != TypeKind.STRUCT)
 				return false;
 
 			var st = type.GetRootType().asStructType();
-			if (!st.HasFieldOfKind("Red", TypeKind.IntType) ||
-				!st.HasFieldOfKind("Green", TypeKind.IntType) ||
-				!st.HasFieldOfKind("Blue", TypeKind.IntType) ||
-				!st.HasFieldOfKind("Alpha", TypeKind.IntType) ||
-				!st.HasFieldOfKind("Name", TypeKind.StringType)
+			if (!st.HasFieldOfKind("Red", TypeKind.INT) ||
+				!st.HasFieldOfKind("Green", TypeKind.INT) ||
+				!st.HasFieldOfKind("Blue", TypeKind.INT) ||
+				!st.HasFieldOfKind("Alpha", TypeKind.INT) ||
+				!st.HasFieldOfKind("Name", TypeKind.STRING)
 			)
 				return false;
 			return true;
@@ -42,13 +42,13 @@ namespace HMI.Data.Converters
 
 		private bool IsPixelGarmetraType(Garmetra.Type type)
 		{
-			if (type.GetRootType().Kind != TypeKind.StructType)
+			if (type.GetRootType().Kind != TypeKind.STRUCT)
 				return false;
 
 			var st = type.GetRootType().asStructType();
-			if (!st.HasFieldOfKind("X", TypeKind.FloatType) ||
-				!st.HasFieldOfKind("Y", TypeKind.FloatType) ||
-				!st.HasFieldOfKind("Z", TypeKind.FloatType)
+			if (!st.HasFieldOfKind("X", TypeKind.FLOAT) ||
+				!st.HasFieldOfKind("Y", TypeKind.FLOAT) ||
+				!st.HasFieldOfKind("Z", TypeKind.FLOAT)
 				)
 				return false;
 			return true;

@@ -26,7 +26,7 @@ namespace HMI.Data.Converters
 		{
 			// Only a struct named exactly "CoordinateSystem2D" is accepted; another struct with
 			// the same fields is not.
-			if (type.GetRootType().Kind == TypeKind.StructType && type.Name == "CoordinateSystem2D")
+			if (type.GetRootType().Kind == TypeKind.STRUCT && type.Name == "CoordinateSystem2D")
 				return GarmetraConversionMode.DirectConversion;
 			return GarmetraConversionMode.NoConversion;
 		}
@@ -55,7 +55,7 @@ namespace HMI.Data.Converters
 			CoordinateSystem cs = (CoordinateSystem)sourceData;
 
 			// For a destination that is not a struct, nothing is written and no error is raised.
-			if (destinationData.GetRootType().Kind == TypeKind.StructType)
+			if (destinationData.GetRootType().Kind == TypeKind.STRUCT)
 			{
 				Garmetra.Struct garmetraCs = destinationData.asStruct();
 				Garmetra.Struct garmetraOrig = garmetraCs["Origin"].asStruct();

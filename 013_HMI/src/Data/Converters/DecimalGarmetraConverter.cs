@@ -27,11 +27,11 @@ namespace HMI.Data.Converters
         {
             switch (type.GetRootType().Kind)
             {
-                case Garmetra.TypeKind.Int:
-                case Garmetra.TypeKind.Float:
+                case Garmetra.TypeKind.INT:
+                case Garmetra.TypeKind.FLOAT:
                     return GarmetraConversionMode.Implicit;
-                case Garmetra.TypeKind.Long:
-                case Garmetra.TypeKind.Double:
+                case Garmetra.TypeKind.LONG:
+                case Garmetra.TypeKind.DOUBLE:
                     return GarmetraConversionMode.Explicit;
                 default:
                     return GarmetraConversionMode.None;
@@ -42,11 +42,11 @@ namespace HMI.Data.Converters
         {
             switch (type.GetRootType().Kind)
             {
-                case Garmetra.TypeKind.Int:
-                case Garmetra.TypeKind.Long:
-                case Garmetra.TypeKind.Float:
-                case Garmetra.TypeKind.Double:
-                case Garmetra.TypeKind.String:
+                case Garmetra.TypeKind.INT:
+                case Garmetra.TypeKind.LONG:
+                case Garmetra.TypeKind.FLOAT:
+                case Garmetra.TypeKind.DOUBLE:
+                case Garmetra.TypeKind.STRING:
                     return GarmetraConversionMode.Explicit;
                 default:
                     return GarmetraConversionMode.None;
@@ -58,19 +58,19 @@ namespace HMI.Data.Converters
             decimal decimalData;
             switch (sourceData.GetRootType().Kind)
             {
-                case Garmetra.TypeKind.Int:
+                case Garmetra.TypeKind.INT:
                     decimalData = sourceData.asInt().Value;
                     break;
-                case Garmetra.TypeKind.Long:
+                case Garmetra.TypeKind.LONG:
                     decimalData = sourceData.asLong().Value;
                     break;
-                case Garmetra.TypeKind.Float:
+                case Garmetra.TypeKind.FLOAT:
                     decimalData = new decimal((float)sourceData.asFloat().Value);
                     break;
-                case Garmetra.TypeKind.Double:
+                case Garmetra.TypeKind.DOUBLE:
                     decimalData = (decimal)sourceData.asDouble().Value;
                     break;
-                case Garmetra.TypeKind.String:
+                case Garmetra.TypeKind.STRING:
                     if (!decimal.TryParse(sourceData.asString().Value, NumberStyles.Number, CultureInfo.InvariantCulture, out decimalData))
                         throw new FormatException("Bad format of string value in garmetra conversion to decimal.");
                     break;
@@ -87,19 +87,19 @@ namespace HMI.Data.Converters
         {
             switch (destinationData.GetRootType().Kind)
             {
-                case Garmetra.TypeKind.Int:
+                case Garmetra.TypeKind.INT:
                     destinationData.asInt().Value = (int)(decimal)sourceData;
                     break;
-                case Garmetra.TypeKind.Long:
+                case Garmetra.TypeKind.LONG:
                     destinationData.asLong().Value = (long)(decimal)sourceData;
                     break;
-                case Garmetra.TypeKind.Float:
+                case Garmetra.TypeKind.FLOAT:
                     destinationData.asFloat().Value = (float)(decimal)sourceData;
                     break;
-                case Garmetra.TypeKind.Double:
+                case Garmetra.TypeKind.DOUBLE:
                     destinationData.asDouble().Value = (double)(decimal)sourceData;
                     break;
-                case Garmetra.TypeKind.String:
+                case Garmetra.TypeKind.STRING:
                     destinationData.asString().Value = ((decimal)sourceData).ToString(CultureInfo.InvariantCulture);
                     break;
                 default:

@@ -29,14 +29,14 @@ namespace HMI.Data.Converters
 
 		public GarmetraConversionMode CheckConversionFrom(Garmetra.Type type)
 		{
-			if (type.GetRootType().Kind != TypeKind.EnumType)
+			if (type.GetRootType().Kind != TypeKind.ENUM)
 				return GarmetraConversionMode.NoConversion;
 			return GarmetraConversionMode.DirectConversion;
 		}
 
 		public GarmetraConversionMode CheckConversionTo(Garmetra.Type type)
 		{
-			if (type.GetRootType().Kind != TypeKind.EnumType)
+			if (type.GetRootType().Kind != TypeKind.ENUM)
 				return GarmetraConversionMode.NoConversion;
 			return GarmetraConversionMode.DirectConversion;
 		}
@@ -46,7 +46,7 @@ namespace HMI.Data.Converters
 			// The destination must already be an EnumValue, since its type name is needed for the
 			// check below.
 			EnumValue enumValue = (EnumValue)destinationData;
-			if (sourceData.TypeKind != TypeKind.EnumType)
+			if (sourceData.TypeKind != TypeKind.ENUM)
 				throw new BadGarmetraConversionException(this, sourceData);
 			// Enums of different types are rejected even when their indices would fit.
 			if (sourceData.TypeName != enumValue.EnumTypeName)
@@ -61,7 +61,7 @@ namespace HMI.Data.Converters
 		public void ConvertToGarmetra(object sourceData, ref Garmetra.Data destinationData)
 		{
 			EnumValue enumValue = (EnumValue)sourceData;
-			if (destinationData.TypeKind != TypeKind.EnumType || destinationData.TypeName != enumValue.EnumTypeName)
+			if (destinationData.TypeKind != TypeKind.ENUM || destinationData.TypeName != enumValue.EnumTypeName)
 				throw new BadEnumItemToEnumConversionException(enumValue.EnumTypeName, destinationData.TypeName);
 			destinationData.asEnum().Selected = enumValue.Index;
 		}
@@ -101,14 +101,14 @@ namespace HMI.Data.Converters
 
 		public GarmetraConversionMode CheckConversionFrom(Garmetra.Type type)
 		{
-			if (type.GetRootType().Kind != TypeKind.EnumType)
+			if (type.GetRootType().Kind != TypeKind.ENUM)
 				return GarmetraConversionMode.NoConversion;
 			return GarmetraConversionMode.DirectConversion;
 		}
 
 		public GarmetraConversionMode CheckConversionTo(Garmetra.Type type)
 		{
-			if (type.GetRootType().Kind != TypeKind.EnumType)
+			if (type.GetRootType().Kind != TypeKind.ENUM)
 				return GarmetraConversionMode.NoConversion;
 			return GarmetraConversionMode.DirectConversion;
 		}
@@ -116,7 +116,7 @@ namespace HMI.Data.Converters
 		public bool ConvertFromGarmetra(Garmetra.Data sourceData, ref object destinationData)
 		{
 			EnumTypeName enumValue = (EnumTypeName)destinationData;
-			if (sourceData.TypeKind != TypeKind.EnumType)
+			if (sourceData.TypeKind != TypeKind.ENUM)
 				throw new BadGarmetraConversionException(this, sourceData);
 
 			// The selected identifier is used as a type name; if it is unchanged, false is
@@ -132,7 +132,7 @@ namespace HMI.Data.Converters
 		public void ConvertToGarmetra(object sourceData, ref Garmetra.Data destinationData)
 		{
 			EnumTypeName enumValue = (EnumTypeName)sourceData;
-			if (destinationData.TypeKind != TypeKind.EnumType)
+			if (destinationData.TypeKind != TypeKind.ENUM)
 				throw new BadGarmetraConversionException(this, destinationData);
 			Garmetra.Enum garmetraEnum = destinationData.asEnum();
 			var idx = garmetraEnum.Type.GetRootType().asEnumType().IndexOf(enumValue.Name);
@@ -155,7 +155,7 @@ namespace HMI.Data.Converters
 				// User types are left out of the list.
 				if (t.IsUserType)
 					continue;
-				if (t.GetRootType().Kind == TypeKind.EnumType)
+				if (t.GetRootType().Kind == TypeKind.ENUM)
 					names.Add(currentTypeName);
 			}
 

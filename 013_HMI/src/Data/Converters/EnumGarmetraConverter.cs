@@ -39,9 +39,9 @@ namespace HMI.Data.Converters
         {
             switch (type.GetRootType().Kind)
             {
-                case Garmetra.TypeKind.Enum:
+                case Garmetra.TypeKind.ENUM:
                     return GarmetraConversionMode.Implicit;
-                case Garmetra.TypeKind.Int:
+                case Garmetra.TypeKind.INT:
                     return GarmetraConversionMode.Explicit;
                 default:
                     return GarmetraConversionMode.None;
@@ -52,10 +52,10 @@ namespace HMI.Data.Converters
         {
             switch (type.GetRootType().Kind)
             {
-                case Garmetra.TypeKind.Enum:
+                case Garmetra.TypeKind.ENUM:
                     return GarmetraConversionMode.Implicit;
-                case Garmetra.TypeKind.Int:
-                case Garmetra.TypeKind.String:
+                case Garmetra.TypeKind.INT:
+                case Garmetra.TypeKind.STRING:
                     return GarmetraConversionMode.Explicit;
                 default:
                     return GarmetraConversionMode.None;
@@ -67,10 +67,10 @@ namespace HMI.Data.Converters
             int value;
             switch (sourceData.TypeKind)
             {
-                case Garmetra.TypeKind.Int:
+                case Garmetra.TypeKind.INT:
                     value = sourceData.asInt().Value;
                     break;
-                case Garmetra.TypeKind.Enum:
+                case Garmetra.TypeKind.ENUM:
                     return ConvertFromGarmetra(new Garmetra.Int(sourceData.asEnum().SelectedValue), ref destinationData);
                 default:
                     throw new BadGarmetraConversionException(this, sourceData);
@@ -86,13 +86,13 @@ namespace HMI.Data.Converters
         {
             switch (destinationData.TypeKind)
             {
-                case Garmetra.TypeKind.Int:
+                case Garmetra.TypeKind.INT:
                     destinationData.asInt().Value = (int)sourceData;
                     break;
-                case Garmetra.TypeKind.String:
+                case Garmetra.TypeKind.STRING:
                     destinationData.asString().Value = Enum.GetName(enumType, sourceData);
                     break;
-                case Garmetra.TypeKind.Enum:
+                case Garmetra.TypeKind.ENUM:
                     int searchValue = (int)sourceData;
                     Garmetra.EnumType destinationEnumType = destinationData.GetRootType().asEnumType();
                     for (int i = 0; i < destinationEnumType.ItemCount; i++)

@@ -27,11 +27,11 @@ namespace HMI.Data.Converters
         {
             switch (type.GetRootType().Kind)
             {
-                case Garmetra.TypeKind.Float:
+                case Garmetra.TypeKind.FLOAT:
                     return GarmetraConversionMode.Implicit;
-                case Garmetra.TypeKind.Int:
-                case Garmetra.TypeKind.Long:
-                case Garmetra.TypeKind.Double:
+                case Garmetra.TypeKind.INT:
+                case Garmetra.TypeKind.LONG:
+                case Garmetra.TypeKind.DOUBLE:
                     return GarmetraConversionMode.Explicit;
                 default:
                     return GarmetraConversionMode.None;
@@ -42,12 +42,12 @@ namespace HMI.Data.Converters
         {
             switch (type.GetRootType().Kind)
             {
-                case Garmetra.TypeKind.Float:
+                case Garmetra.TypeKind.FLOAT:
                     return GarmetraConversionMode.Implicit;
-                case Garmetra.TypeKind.Int:
-                case Garmetra.TypeKind.Long:
-                case Garmetra.TypeKind.Double:
-                case Garmetra.TypeKind.String:
+                case Garmetra.TypeKind.INT:
+                case Garmetra.TypeKind.LONG:
+                case Garmetra.TypeKind.DOUBLE:
+                case Garmetra.TypeKind.STRING:
                     return GarmetraConversionMode.Explicit;
                 default:
                     return GarmetraConversionMode.None;
@@ -59,19 +59,19 @@ namespace HMI.Data.Converters
             float floatData;
             switch (sourceData.TypeKind)
             {
-                case Garmetra.TypeKind.Int:
+                case Garmetra.TypeKind.INT:
                     floatData = sourceData.asInt().Value;
                     break;
-                case Garmetra.TypeKind.Long:
+                case Garmetra.TypeKind.LONG:
                     floatData = sourceData.asLong().Value;
                     break;
-                case Garmetra.TypeKind.Float:
+                case Garmetra.TypeKind.FLOAT:
                     floatData = sourceData.asFloat().Value;
                     break;
-                case Garmetra.TypeKind.Double:
+                case Garmetra.TypeKind.DOUBLE:
                     floatData = (float)sourceData.asDouble().Value;
                     break;
-                case Garmetra.TypeKind.String:
+                case Garmetra.TypeKind.STRING:
                     if (!float.TryParse(sourceData.asString().Value, NumberStyles.Number, CultureInfo.InvariantCulture, out floatData))
                         throw new FormatException("Bad format of string value in garmetra conversion to float.");
                     break;
@@ -88,19 +88,19 @@ namespace HMI.Data.Converters
         {
             switch (destinationData.TypeKind)
             {
-                case Garmetra.TypeKind.Int:
+                case Garmetra.TypeKind.INT:
                     destinationData.asInt().Value = (int)(float)sourceData;
                     break;
-                case Garmetra.TypeKind.Long:
+                case Garmetra.TypeKind.LONG:
                     destinationData.asLong().Value = (long)(float)sourceData;
                     break;
-                case Garmetra.TypeKind.Float:
+                case Garmetra.TypeKind.FLOAT:
                     destinationData.asFloat().Value = (float)sourceData;
                     break;
-                case Garmetra.TypeKind.Double:
+                case Garmetra.TypeKind.DOUBLE:
                     destinationData.asDouble().Value = (double)(float)sourceData;
                     break;
-                case Garmetra.TypeKind.String:
+                case Garmetra.TypeKind.STRING:
                     destinationData.asString().Value = ((float)sourceData).ToString(CultureInfo.InvariantCulture);
                     break;
                 default:

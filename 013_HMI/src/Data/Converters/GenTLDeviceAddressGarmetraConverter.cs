@@ -23,26 +23,26 @@ namespace HMI.Data.Converters
 
         public GarmetraConversionMode CheckConversionFrom(Garmetra.Type type)
         {
-            if (type.GetRootType().Kind != TypeKind.TKIND_struct)
+            if (type.GetRootType().Kind != TypeKind.STRUCT)
                 return GarmetraConversionMode.NONE;
             StructType sType = type.GetRootType().asStructType();
             // All three identifying strings must exist as string fields for either direction to
             // apply.
-            return (sType.HasFieldOfKind("VendorName", TypeKind.TKIND_string) &&
-                    sType.HasFieldOfKind("TLType", TypeKind.TKIND_string) &&
-                    sType.HasFieldOfKind("DeviceID", TypeKind.TKIND_string))
+            return (sType.HasFieldOfKind("VendorName", TypeKind.STRING) &&
+                    sType.HasFieldOfKind("TLType", TypeKind.STRING) &&
+                    sType.HasFieldOfKind("DeviceID", TypeKind.STRING))
                        ? GarmetraConversionMode.Native
                        : GarmetraConversionMode.NONE;
         }
 
         public GarmetraConversionMode CheckConversionTo(Garmetra.Type type)
         {
-            if (type.GetRootType().Kind != TypeKind.TKIND_struct)
+            if (type.GetRootType().Kind != TypeKind.STRUCT)
                 return GarmetraConversionMode.NONE;
             StructType sType = type.GetRootType().asStructType();
-            return (sType.HasFieldOfKind("VendorName", TypeKind.TKIND_string) &&
-                    sType.HasFieldOfKind("TLType", TypeKind.TKIND_string) &&
-                    sType.HasFieldOfKind("DeviceID", TypeKind.TKIND_string))
+            return (sType.HasFieldOfKind("VendorName", TypeKind.STRING) &&
+                    sType.HasFieldOfKind("TLType", TypeKind.STRING) &&
+                    sType.HasFieldOfKind("DeviceID", TypeKind.STRING))
                        ? GarmetraConversionMode.Native
                        : GarmetraConversionMode.NONE;
         }

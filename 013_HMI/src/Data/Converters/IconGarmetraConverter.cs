@@ -41,7 +41,7 @@ namespace HMI.Data.Converters
 
 		bool IsIconGarmetra(Garmetra.Type type)
 		{
-			return type.Name == "HmiIcon" && type.GetRootType().Kind == Garmetra.TypeKind.BlobType;
+			return type.Name == "HmiIcon" && type.GetRootType().Kind == Garmetra.TypeKind.BLOB;
 		}
 
 		public GarmetraConversionMode CheckConversionFrom(Garmetra.Type type)
@@ -114,7 +114,7 @@ namespace HMI.Data.Converters
 		public bool ConvertFromGarmetra(Garmetra.Data sourceData, ref object destinationData)
 		{
 			HmiIcon dataValue;
-			if (sourceData.GetRootType().Kind == Garmetra.TypeKind.BlobType && sourceData.TypeName == "HmiIcon")
+			if (sourceData.GetRootType().Kind == Garmetra.TypeKind.BLOB && sourceData.TypeName == "HmiIcon")
 			{
 				dataValue = convertFromIconGarmetra(sourceData);
 			}

@@ -54,13 +54,13 @@ namespace HMI.Data.Converters
 
         private bool IsStaticImageGarmetra(Garmetra.Type type)
         {
-            return type.Name == "StaticImage" && type.GetRootType().Kind == TypeKind.Blob;
+            return type.Name == "StaticImage" && type.GetRootType().Kind == TypeKind.BLOB;
         }
 
         public GarmetraConversionMode CheckConversionFrom(Garmetra.Type type)
         {
             return ConversionModeHelper.FromBool(
-                    (type.GetRootType().Kind == TypeKind.Struct && type.Name == "Image") || IsStaticImageGarmetra(type));
+                    (type.GetRootType().Kind == TypeKind.STRUCT && type.Name == "Image") || IsStaticImageGarmetra(type));
         }
 
         public GarmetraConversionMode CheckConversionTo(Garmetra.Type type)
@@ -153,11 +153,11 @@ namespace HMI.Data.Converters
         public bool ConvertFromGarmetra(Garmetra.Data sourceData, ref object destinationData)
         {
             Image image = null;
-            if (sourceData.GetRootType().Kind == Garmetra.TypeKind.Struct && sourceData.TypeName == "Image")
+            if (sourceData.GetRootType().Kind == Garmetra.TypeKind.STRUCT && sourceData.TypeName == "Image")
             {
                 image = convertFromImageGarmetra(sourceData);
             }
-            else if (sourceData.GetRootType().Kind == Garmetra.TypeKind.Blob && sourceData.TypeName == "StaticImage")
+            else if (sourceData.GetRootType().Kind == Garmetra.TypeKind.BLOB && sourceData.TypeName == "StaticImage")
             {
                 image = convertFromStaticImageGarmetra(sourceData);
             }

@@ -27,10 +27,10 @@ namespace HMI.Data.Converters
         {
             switch (type.GetRootType().Kind)
             {
-                case Garmetra.TypeKind.Int:
+                case Garmetra.TypeKind.INT:
                     return GarmetraConversionMode.Implicit;
-                case Garmetra.TypeKind.Float:
-                case Garmetra.TypeKind.Double:
+                case Garmetra.TypeKind.FLOAT:
+                case Garmetra.TypeKind.DOUBLE:
                     return GarmetraConversionMode.Explicit;
                 default:
                     return GarmetraConversionMode.None;
@@ -41,11 +41,11 @@ namespace HMI.Data.Converters
         {
             switch (type.GetRootType().Kind)
             {
-                case Garmetra.TypeKind.Int:
+                case Garmetra.TypeKind.INT:
                     return GarmetraConversionMode.Implicit;
-                case Garmetra.TypeKind.Float:
-                case Garmetra.TypeKind.Double:
-                case Garmetra.TypeKind.String:
+                case Garmetra.TypeKind.FLOAT:
+                case Garmetra.TypeKind.DOUBLE:
+                case Garmetra.TypeKind.STRING:
                     return GarmetraConversionMode.Explicit;
                 default:
                     return GarmetraConversionMode.None;
@@ -57,16 +57,16 @@ namespace HMI.Data.Converters
             int intData;
             switch (sourceData.TypeKind)
             {
-                case Garmetra.TypeKind.Int:
+                case Garmetra.TypeKind.INT:
                     intData = sourceData.asInt().Value;
                     break;
-                case Garmetra.TypeKind.Float:
+                case Garmetra.TypeKind.FLOAT:
                     intData = (int)sourceData.asFloat().Value;
                     break;
-                case Garmetra.TypeKind.Double:
+                case Garmetra.TypeKind.DOUBLE:
                     intData = (int)sourceData.asDouble().Value;
                     break;
-                case Garmetra.TypeKind.String:
+                case Garmetra.TypeKind.STRING:
                     if (!int.TryParse(sourceData.asString().Value, NumberStyles.Number, CultureInfo.InvariantCulture, out intData))
                         throw new FormatException("Bad format of string value in garmetra conversion to int.");
                     break;
@@ -83,16 +83,16 @@ namespace HMI.Data.Converters
         {
             switch (destinationData.TypeKind)
             {
-                case Garmetra.TypeKind.Int:
+                case Garmetra.TypeKind.INT:
                     destinationData.asInt().Value = (int)sourceData;
                     break;
-                case Garmetra.TypeKind.Float:
+                case Garmetra.TypeKind.FLOAT:
                     destinationData.asFloat().Value = (int)sourceData;
                     break;
-                case Garmetra.TypeKind.Double:
+                case Garmetra.TypeKind.DOUBLE:
                     destinationData.asDouble().Value = (int)sourceData;
                     break;
-                case Garmetra.TypeKind.String:
+                case Garmetra.TypeKind.STRING:
                     destinationData.asString().Value = ((int)sourceData).ToString(CultureInfo.InvariantCulture);
                     break;
                 default:

@@ -19,12 +19,12 @@ namespace HMI.Data.Converters
 
 		protected override GarmetraConversionMode CheckConversionFromItem(Garmetra.Type itemType)
 		{
-			return ConversionModeHelper.FromBool(itemType.GetRootType().Kind == TypeKind.Int);
+			return ConversionModeHelper.FromBool(itemType.GetRootType().Kind == TypeKind.INT);
 		}
 
 		protected override GarmetraConversionMode CheckConversionToItem(Garmetra.Type itemType)
 		{
-			return ConversionModeHelper.FromBool(itemType.GetRootType().Kind == TypeKind.Int);
+			return ConversionModeHelper.FromBool(itemType.GetRootType().Kind == TypeKind.INT);
 		}
 
 		protected override bool ConvertItemFromGarmetra(Garmetra.Data sourceData, ref object destinationData)

@@ -41,18 +41,18 @@ namespace HMI.Data.Converters
         {
             // Conditional and optional script types are unwrapped to their item type, so the child
             // only ever judges the inner type.
-            if (type.GetRootType().Kind == TypeKind.TKIND_conditional)
+            if (type.GetRootType().Kind == TypeKind.CONDITIONAL)
                 return childConverter.CheckConversionFrom(type.GetRootType().asConditionalType().ItemType);
-            if (type.GetRootType().Kind == TypeKind.TKIND_optional)
+            if (type.GetRootType().Kind == TypeKind.OPTIONAL)
                 return childConverter.CheckConversionFrom(type.GetRootType().asOptionalType().ItemType);
             return childConverter.CheckConversionFrom(type);
         }
 
         public GarmetraConversionMode CheckConversionTo(Garmetra.Type type)
         {
-            if (type.GetRootType().Kind == TypeKind.TKIND_conditional)
+            if (type.GetRootType().Kind == TypeKind.CONDITIONAL)
                 return childConverter.CheckConversionTo(type.GetRootType().asConditionalType().ItemType);
-            if (type.GetRootType().Kind == TypeKind.TKIND_optional)
+            if (type.GetRootType().Kind == TypeKind.OPTIONAL)
                 return childConverter.CheckConversionTo(type.GetRootType().asOptionalType().ItemType);
             return childConverter.CheckConversionTo(type);
         }

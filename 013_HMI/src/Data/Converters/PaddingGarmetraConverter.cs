@@ -28,11 +28,11 @@ namespace HMI.Data.Converters
         private static bool IsPaddingGarmetraType(Garmetra.Type type)
         {
             type = type.GetRootType();
-            if (type.Kind != TypeKind.TKIND_struct)
+            if (type.Kind != TypeKind.STRUCT)
                 return false;
             StructType sType = type.asStructType();
-            return sType.HasFieldOfKind("Left", TypeKind.TKIND_int) && sType.HasFieldOfKind("Top", TypeKind.TKIND_int) &&
-                   sType.HasFieldOfKind("Right", TypeKind.TKIND_int) && sType.HasFieldOfKind("Bottom", TypeKind.TKIND_int);
+            return sType.HasFieldOfKind("Left", TypeKind.INT) && sType.HasFieldOfKind("Top", TypeKind.INT) &&
+                   sType.HasFieldOfKind("Right", TypeKind.INT) && sType.HasFieldOfKind("Bottom", TypeKind.INT);
         }
 
         public GarmetraConversionMode CheckConversionFrom(Garmetra.Type type)

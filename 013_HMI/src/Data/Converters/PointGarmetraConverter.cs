@@ -23,24 +23,24 @@ namespace HMI.Data.Converters
 
         public GarmetraConversionMode CheckConversionFrom(Garmetra.Type type)
         {
-            if (type.GetRootType().Kind != TypeKind.TKIND_struct)
+            if (type.GetRootType().Kind != TypeKind.STRUCT)
                 return GarmetraConversionMode.NONE;
             StructType sType = type.GetRootType().asStructType();
             // Reading needs int fields. Float X and Y are accepted only when writing.
-            return (sType.HasFieldOfKind("X", TypeKind.TKIND_int) && sType.HasFieldOfKind("Y", TypeKind.TKIND_int))
+            return (sType.HasFieldOfKind("X", TypeKind.INT) && sType.HasFieldOfKind("Y", TypeKind.INT))
                     ? GarmetraConversionMode.Native
                     : GarmetraConversionMode.NONE;
         }
 
         public GarmetraConversionMode CheckConversionTo(Garmetra.Type type)
         {
-            if (type.GetRootType().Kind != TypeKind.TKIND_struct)
+            if (type.GetRootType().Kind != TypeKind.STRUCT)
                 return GarmetraConversionMode.NONE;
             StructType sType = type.GetRootType().asStructType();
-            if (sType.HasFieldOfKind("X", TypeKind.TKIND_int) && sType.HasFieldOfKind("Y", TypeKind.TKIND_int))
+            if (sType.HasFieldOfKind("X", TypeKind.INT) && sType.HasFieldOfKind("Y", TypeKind.INT))
                 return GarmetraConversionMode.Native;
             // Float coordinates are writable because an int widens to float, reported as COPY.
-            if (sType.HasFieldOfKind("X", TypeKind.TKIND_float) && sType.HasFieldOfKind("Y", TypeKind.TKIND_float))
+            if (sType.HasFieldOfKind("X", TypeKind.FLOAT) && sType.HasFieldOfKind("Y", TypeKind.FLOAT))
                 return GarmetraConversionMode.COPY;
             return GarmetraConversionMode.NONE;
         }
@@ -67,10 +67,10 @@ namespace HMI.Data.Converters
         {
             switch (dst.GetRootType().Kind)
             {
-                case TypeKind.TKIND_int:
+                case TypeKind.INT:
                     dst.asInt().Value = src;
                     break;
-                case TypeKind.TKIND_float:
+                case TypeKind.FLOAT:
                     dst.asFloat().Value = (float)src;
                     break;
                     // never happens because of CheckConversionTo test

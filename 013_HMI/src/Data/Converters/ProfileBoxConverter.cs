@@ -29,11 +29,11 @@ namespace HMI.Data.Converters
 			{
 			// Scalars and known geometry structs are read in place. Lists of plain numbers are
 			// reported as COPY because they are copied into a new float buffer.
-			case TypeKind.TKIND_int:
-			case TypeKind.TKIND_float:
-			case TypeKind.TKIND_double:
+			case TypeKind.INT:
+			case TypeKind.FLOAT:
+			case TypeKind.DOUBLE:
 				return GarmetraConversionMode.Native;
-			case TypeKind.TKIND_struct:
+			case TypeKind.STRUCT:
 				switch (type.Name) {
 				case "Point2D":
 				case "Segment2D":
@@ -49,14 +49,14 @@ namespace HMI.Data.Converters
 				default:
 					return GarmetraConversionMode.NONE;
 				}
-			case TypeKind.TKIND_list:
+			case TypeKind.LIST:
 				switch (type.GetRootType().asListType().ItemsType.GetRootType().Kind)
 				{
-				case TypeKind.TKIND_float:
-				case TypeKind.TKIND_double:
-				case TypeKind.TKIND_int:
+				case TypeKind.FLOAT:
+				case TypeKind.DOUBLE:
+				case TypeKind.INT:
 					return GarmetraConversionMode.COPY;
-				case TypeKind.TKIND_struct:
+				case TypeKind.STRUCT:
 					switch (type.GetRootType().asListType().ItemsType.Name) {
 					case "Point2D":
 					case "Segment2D":
@@ -128,7 +128,7 @@ namespace HMI.Data.Converters
 			Garmetra.Type itemType = src.ItemType;
 			// Struct items are read by field position, not by name. The first fields must keep the
 			// order X, Y or Start, End or Center, Radius.
-			if (itemType.GetRootType().Kind == TypeKind.TKIND_struct)
+			if (itemType.GetRootType().Kind == TypeKind.STRUCT)
 			{
 			switch (itemType.Name)
 			{
@@ -200,19 +200,19 @@ namespace HMI.Data.Converters
                 float[] dataBuffer = new float[src.Count];
                 switch (itemType.GetRootType().Kind)
                 {
-                    case TypeKind.TKIND_double:
+                    case TypeKind.DOUBLE:
                         {
                             for (int i = 0; i < dataBuffer.Length; ++i)
                                 dataBuffer[i] = (float)src[i].asDouble().Value;
                             break;
                         }
-                    case TypeKind.TKIND_float:
+                    case TypeKind.FLOAT:
                         {
                             for (int i = 0; i < dataBuffer.Length; ++i)
                                 dataBuffer[i] = src[i].asFloat().Value;
                             break;
                         }
-                    case TypeKind.TKIND_int:
+                    case TypeKind.INT:
                         {
                             for (int i = 0; i < dataBuffer.Length; ++i)
                                 dataBuffer[i] = src[i].asInt().Value;
@@ -220,7 +220,7 @@ namespace HMI.Data.Converters
                         }
                     // Long lists are handled here even though CheckConversionFrom never reports
                     // list of long as convertible.
-                    case TypeKind.TKIND_long:
+                    case TypeKind.LONG:
                         {
                             for (int i = 0; i < dataBuffer.Length; ++i)
                                 dataBuffer[i] = src[i].asLong().Value;
@@ -275,32 +275,32 @@ namespace HMI.Data.Converters
 			ProfileBoxDataSlot dst = (ProfileBoxDataSlot)destinationData;
 			switch (sourceData.TypeKind)
 			{
-				case TypeKind.TKIND_int:
+				case TypeKind.INT:
 				{
 					dst.SetScalarValue(sourceData.asInt().Value);
 					break;
 				}
-				case TypeKind.TKIND_long:
+				case TypeKind.LONG:
 				{
 					dst.SetScalarValue(sourceData.asLong().Value);
 					break;
 				}
-				case TypeKind.TKIND_float:
+				case TypeKind.FLOAT:
 				{
 					dst.SetScalarValue(sourceData.asFloat().Value);
 					break;
 				}
-				case TypeKind.TKIND_double:
+				case TypeKind.DOUBLE:
 				{
 					dst.SetScalarValue(sourceData.asDouble().Value);
 					break;
 				}
-				case TypeKind.TKIND_struct:
+				case TypeKind.STRUCT:
 				{
 					ConvertFromStructPrimitive(sourceData.asStruct(), dst);
 					break;
 				}
-				case TypeKind.TKIND_list:
+				case TypeKind.LIST:
 				{
 					ConvertFromArray(sourceData.asList(), dst);
 					break;

@@ -23,22 +23,22 @@ namespace HMI.Data.Converters
 
         public GarmetraConversionMode CheckConversionFrom(Garmetra.Type type)
         {
-            if (type.GetRootType().Kind != TypeKind.TKIND_struct)
+            if (type.GetRootType().Kind != TypeKind.STRUCT)
                 return GarmetraConversionMode.NONE;
             StructType sType = type.GetRootType().asStructType();
             // All four of X, Y, Width and Height must be int fields. Reading and writing use the
             // same rule, so the mapping is symmetric.
-            return (sType.HasFieldOfKind("X", TypeKind.TKIND_int) && sType.HasFieldOfKind("Y", TypeKind.TKIND_int) && sType.HasFieldOfKind("Width", TypeKind.TKIND_int) && sType.HasFieldOfKind("Height", TypeKind.TKIND_int))
+            return (sType.HasFieldOfKind("X", TypeKind.INT) && sType.HasFieldOfKind("Y", TypeKind.INT) && sType.HasFieldOfKind("Width", TypeKind.INT) && sType.HasFieldOfKind("Height", TypeKind.INT))
                     ? GarmetraConversionMode.Native
                     : GarmetraConversionMode.NONE;
         }
 
         public GarmetraConversionMode CheckConversionTo(Garmetra.Type type)
         {
-            if (type.GetRootType().Kind != TypeKind.TKIND_struct)
+            if (type.GetRootType().Kind != TypeKind.STRUCT)
                 return GarmetraConversionMode.NONE;
             StructType sType = type.GetRootType().asStructType();
-            return (sType.HasFieldOfKind("X", TypeKind.TKIND_int) && sType.HasFieldOfKind("Y", TypeKind.TKIND_int) && sType.HasFieldOfKind("Width", TypeKind.TKIND_int) && sType.HasFieldOfKind("Height", TypeKind.TKIND_int))
+            return (sType.HasFieldOfKind("X", TypeKind.INT) && sType.HasFieldOfKind("Y", TypeKind.INT) && sType.HasFieldOfKind("Width", TypeKind.INT) && sType.HasFieldOfKind("Height", TypeKind.INT))
                     ? GarmetraConversionMode.Native
                     : GarmetraConversionMode.NONE;
         }

@@ -23,11 +23,11 @@ namespace HMI.Data.Converters
 
         private bool IsSizeGarmetraType(Garmetra.Type type)
         {
-            if (type.GetRootType().Kind != TypeKind.TKIND_struct)
+            if (type.GetRootType().Kind != TypeKind.STRUCT)
                 return false;
             StructType sType = type.GetRootType().asStructType();
             // Only int Width and Height fields qualify. Other fields in the struct are ignored.
-            return sType.HasFieldOfKind("Width", TypeKind.TKIND_int) && sType.HasFieldOfKind("Height", TypeKind.TKIND_int);
+            return sType.HasFieldOfKind("Width", TypeKind.INT) && sType.HasFieldOfKind("Height", TypeKind.INT);
         }
 
         public GarmetraConversionMode CheckConversionFrom(Garmetra.Type type)
@@ -58,7 +58,7 @@ namespace HMI.Data.Converters
             Size size = (Size)sourceData;
             // Writing is lenient. A non-struct destination or a missing field is skipped silently
             // instead of throwing.
-            if (destinationData.GetRootType().Kind == TypeKind.TKIND_struct)
+            if (destinationData.GetRootType().Kind == TypeKind.STRUCT)
             {
                 Garmetra.Struct data = destinationData.asStruct();
                 if (data.HasField("Width"))

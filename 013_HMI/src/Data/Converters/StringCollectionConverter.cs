@@ -23,20 +23,20 @@ namespace HMI.Data.Converters
         {
             switch (itemType.GetRootType().Kind)
             {
-                case TypeKind.tkString:
+                case TypeKind.STRING:
                     return GarmetraConversionMode.cmDirect;
 
-                case TypeKind.tkBool:
-                case TypeKind.tkInt:
-                case TypeKind.tkLong:
-                case TypeKind.tkFloat:
-                case TypeKind.tkDouble:
+                case TypeKind.BOOL:
+                case TypeKind.INT:
+                case TypeKind.LONG:
+                case TypeKind.FLOAT:
+                case TypeKind.DOUBLE:
                     return GarmetraConversionMode.cmIndirect;
 
-                case TypeKind.tkConditional:
+                case TypeKind.CONDITIONAL:
                     return CheckConversionFromItem(itemType.GetRootType().asConditionalType().ItemType);
 
-                case TypeKind.tkOptional:
+                case TypeKind.OPTIONAL:
                     return CheckConversionFromItem(itemType.GetRootType().asOptionalType().ItemType);
 
                 default:
@@ -50,7 +50,7 @@ namespace HMI.Data.Converters
         /// </summary>
         protected override GarmetraConversionMode CheckConversionToItem(Garmetra.Type itemType)
         {
-            return ConversionModeHelper.FromBool(itemType.GetRootType().Kind == TypeKind.tkString);
+            return ConversionModeHelper.FromBool(itemType.GetRootType().Kind == TypeKind.STRING);
         }
 
         /// <summary>
@@ -66,20 +66,20 @@ namespace HMI.Data.Converters
 
             switch (sourceData.TypeKind)
             {
-                case TypeKind.tkNil:
+                case TypeKind.NULL:
                     return "<nil>";
 
-                case TypeKind.tkString:
+                case TypeKind.STRING:
                     return sourceData.asString().Value;
 
-                case TypeKind.tkBool:
-                case TypeKind.tkInt:
-                case TypeKind.tkLong:
-                case TypeKind.tkFloat:
-                case TypeKind.tkDouble:
+                case TypeKind.BOOL:
+                case TypeKind.INT:
+                case TypeKind.LONG:
+                case TypeKind.FLOAT:
+                case TypeKind.DOUBLE:
                     return sourceData.ToString();
 
-                case TypeKind.tkConditional:
+                case TypeKind.CONDITIONAL:
                     {
                         if (sourceData.IsNil)
                         {
@@ -91,7 +91,7 @@ namespace HMI.Data.Converters
 
                 // For an optional value, nil means no explicit value was set, so it is shown as
                 // "<auto>" rather than "<nil>".
-                case TypeKind.tkOptional:
+                case TypeKind.OPTIONAL:
                     {
                         if (sourceData.IsNil)
                         {

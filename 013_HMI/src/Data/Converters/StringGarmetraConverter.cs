@@ -35,21 +35,21 @@ namespace HMI.Data.Converters
             // int reports the same mode as a plain int.
             switch (type.GetRootType().Kind)
             {
-                case TypeKind.tkString:
+                case TypeKind.STRING:
                     return GarmetraConversionMode.cmDirect;
 
-                case TypeKind.tkInt:
-                case TypeKind.tkLong:
-                case TypeKind.tkFloat:
-                case TypeKind.tkDouble:
+                case TypeKind.INT:
+                case TypeKind.LONG:
+                case TypeKind.FLOAT:
+                case TypeKind.DOUBLE:
                     // Numeric kinds are cmIndirect because they pass through text formatting or
                     // parsing rather than being taken as they are.
                     return GarmetraConversionMode.cmIndirect;
 
-                case TypeKind.tkConditional:
+                case TypeKind.CONDITIONAL:
                     return CheckConversionFrom(type.GetRootType().asConditionalType().ItemType);
 
-                case TypeKind.tkOptional:
+                case TypeKind.OPTIONAL:
                     return CheckConversionFrom(type.GetRootType().asOptionalType().ItemType);
 
                 default:
@@ -75,25 +75,25 @@ namespace HMI.Data.Converters
 
                 switch (sourceData.TypeKind)
                 {
-                    case TypeKind.tkInt:
+                    case TypeKind.INT:
                         // Numbers are formatted with the invariant culture, so 1.5 is always shown
                         // with a dot whatever the panel's locale.
                         destination = sourceData.asInt().Value.ToString(CultureInfo.InvariantCulture);
                         break;
 
-                    case TypeKind.tkLong:
+                    case TypeKind.LONG:
                         destination = sourceData.asLong().Value.ToString(CultureInfo.InvariantCulture);
                         break;
 
-                    case TypeKind.tkFloat:
+                    case TypeKind.FLOAT:
                         destination = sourceData.asFloat().Value.ToString(CultureInfo.InvariantCulture);
                         break;
 
-                    case TypeKind.tkDouble:
+                    case TypeKind.DOUBLE:
                         destination = sourceData.asDouble().Value.ToString(CultureInfo.InvariantCulture);
                         break;
 
-                    case TypeKind.tkString:
+                    case TypeKind.STRING:
                         destination = sourceData.asString().Value;
                         break;
 
@@ -188,23 +188,23 @@ namespace HMI.Data.Converters
             // text is parsed. Conditional or optional kinds reach the default case and throw.
             switch (destinationData.TypeKind)
             {
-                case TypeKind.tkInt:
+                case TypeKind.INT:
                     destinationData.asInt().Value = stringToInt(sourceData);
                     break;
 
-                case TypeKind.tkLong:
+                case TypeKind.LONG:
                     destinationData.asLong().Value = stringToLong(sourceData);
                     break;
 
-                case TypeKind.tkFloat:
+                case TypeKind.FLOAT:
                     destinationData.asFloat().Value = stringToFloat(sourceData);
                     break;
 
-                case TypeKind.tkDouble:
+                case TypeKind.DOUBLE:
                     destinationData.asDouble().Value = stringToDouble(sourceData);
                     break;
 
-                case TypeKind.tkString:
+                case TypeKind.STRING:
                     destinationData.asString().Value = (string)sourceData;
                     break;
 

@@ -74,7 +74,7 @@ namespace HMI.Data.Converters
         {
             // Only a structure registered under the exact name "Image" is accepted; other
             // structures with the same fields are not.
-            if (type.Name == "Image" && type.GetRootType().Kind == TypeKind.tkStructure)
+            if (type.Name == "Image" && type.GetRootType().Kind == TypeKind.STRUCT)
             {
                 return GarmetraConversionMode.cmDirect;
             }

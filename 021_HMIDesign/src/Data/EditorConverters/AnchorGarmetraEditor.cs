@@ -42,9 +42,9 @@ namespace HMI.Design.Data.EditorConverters
 			// name is rejected.
 			if(type.Name != "AnchorStyles")return false;
 			type = type.GetRootType();
-			if(type.Kind != Garmetra.TypeKind.Structure)return false;
+			if(type.Kind != Garmetra.TypeKind.STRUCT)return false;
 			Garmetra.StructType s = type.asStructType();
-			if(!s.HasFieldOfKind("Horizontal", Garmetra.TypeKind.Enum) || !s.HasFieldOfKind("Vertical", Garmetra.TypeKind.Enum))return false;
+			if(!s.HasFieldOfKind("Horizontal", Garmetra.TypeKind.ENUM) || !s.HasFieldOfKind("Vertical", Garmetra.TypeKind.ENUM))return false;
 			return true;
 		}
 

@@ -43,7 +43,7 @@ namespace HMI.Design.Data.EditorConverters
         {
             // Only the name and the struct kind are checked, not the fields, so a "Font" struct
             // without the expected fields passes here and fails at the field lookups below.
-            return (type.Name == "Font") && (type.GetRootType().Kind == Garmetra.TypeKind.Structure);
+            return (type.Name == "Font") && (type.GetRootType().Kind == Garmetra.TypeKind.STRUCT);
         }
 
         public HMI.Data.GarmetraConversionMode CheckConversionFrom(Garmetra.Type type)

@@ -105,7 +105,7 @@ namespace HMI.Design.Data.EditorConverters
 		/// </summary>
 		private bool IsGarmetraCompatible(Garmetra.Type garmetraType)
 		{
-			if(garmetraType.GetRootType().Kind != Garmetra.TypeKind.Structure)return false;
+			if(garmetraType.GetRootType().Kind != Garmetra.TypeKind.STRUCT)return false;
 			Garmetra.StructType garmetraStruct = garmetraType.GetRootType().asStructType();
 			foreach(Field f in classFields)
 			{
