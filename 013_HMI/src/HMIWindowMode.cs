@@ -12,6 +12,15 @@ namespace HMI
     WindowedFixedSize,
     Maximized,
     FullScreenStretch,
-    FullScreenCenter
+    FullScreenCenter,
+    // Names the window and the designer use for the same modes.
+    Window = WindowedSizeable,
+    HostedMode = WindowedSizeable,
+    FixedSize = WindowedFixedSize,
+    NotResizableFixedSize = WindowedFixedSize,
+    FullScreen = Maximized,
+    FullScreenNoBorder = FullScreenStretch,
+    FullScreenNoBorderNoTaskbar = FullScreenCenter,
+    ResizableCenterControls = FullScreenCenter
   }
 }

@@ -1,6 +1,5 @@
 using System.ComponentModel;
 using System.Drawing;
-using ZENLEVIO.Windows.Forms;
 
 using HMI;
 

@@ -6,8 +6,6 @@ using System.Windows.Forms;
 
 using HMI;
 using HMI.VirtualKeyboard;
-using ZENLEVIO.Diagnostics;
-using ZENLEVIO.Windows.Forms;
 
 namespace HMI.Controls
 {

@@ -1,5 +1,4 @@
 using System;
-using HMI.Application;
 
 namespace HMI.Data
 {

@@ -1,8 +1,6 @@
 using System;
 using System.Windows.Forms;
 using System.Drawing;
-using ZENLEVIO.Diagnostics;
-using ZENLEVIO.Windows.Forms;
 
 namespace HMI.VirtualKeyboard
 {

@@ -9,9 +9,9 @@ namespace HMI.Design.Data
 	using ZENLEVIO.Common;
 
 	using HMI.Data;
-	using HMI.Model;
 
 	using Garmetra;
+	using Type = System.Type;
 
 	/// <summary>
 	/// External property descriptor for designer components

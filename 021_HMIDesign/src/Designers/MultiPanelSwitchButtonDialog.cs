@@ -9,6 +9,8 @@ namespace HMI.Design.Designers
 	using ZENLEVIO.Common;
 
 	using HMI.Controls;
+	using Label = System.Windows.Forms.Label;
+	using ComboBox = System.Windows.Forms.ComboBox;
 
 	/// <summary>
 	/// Modal picker that sets a page-switch button's TargetPage from the pages found in the

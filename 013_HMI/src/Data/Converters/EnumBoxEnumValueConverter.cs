@@ -1,11 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
-using HMI.Controls.PropertyEditors;
 using HMI.Data;
-using HMI.Utilities;
 using Garmetra;
-using HMI.Controls.EnumBox;
 
 namespace HMI.Data.Converters
 {

@@ -3,7 +3,6 @@ using System.Drawing;
 using System.IO;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
-using HMI.Utilities;
 
 namespace HMI.Data.Converters
 {

@@ -1,5 +1,4 @@
 using Garmetra;
-using HMI.Controls.PasswordPanel;
 using System;
 using System.Collections.Generic;
 

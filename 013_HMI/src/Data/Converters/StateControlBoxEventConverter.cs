@@ -1,5 +1,4 @@
 using Garmetra;
-using HMI.Controls.StateControlBox;
 using System;
 using System.Collections.Generic;
 
