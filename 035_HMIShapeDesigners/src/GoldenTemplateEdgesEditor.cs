@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using WelreVio.Imaging;
-using HMI.Authorization;
 namespace HMI.ShapeDesigners
 {
     /// <summary>

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
 using WelreVio.Imaging;
-using HMI.Authorization;
 namespace HMI.ShapeDesigners
 {
 	/// <summary>
@@ -126,7 +125,7 @@ namespace HMI.ShapeDesigners
             base.FillAdditionalAttributes(container);
             // The enum name, StoredImage or ReferenceImage, is passed as text, so renaming a
             // member changes what the editor receives.
-            container.SetAttribute<string>("FIRST_PAGE_AT_LOAD", DefaultBackgroundImage.ToString(), null);
+            container.SetAttribute("FIRST_PAGE_AT_LOAD", DefaultBackgroundImage.ToString(), null);
         }
 
 

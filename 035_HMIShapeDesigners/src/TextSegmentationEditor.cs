@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using WelreVio.Imaging;
-using HMI.Authorization;
 namespace HMI.ShapeDesigners
 {
     /// <summary>
