@@ -470,7 +470,7 @@ namespace TallaRo.GridSearch
                     // Each property value was already checked on its own. This check applies
                     // whole-object rules, and a failing combination is dropped silently instead of
                     // being reported as an error.
-                    if (!(obj as BaseParameter).IsValid(ref errMsg))
+                    if (!(obj as BaseParameter).IsValid(ref errMsg, null))
                     {
                         // invalid permutation...
                         continue;

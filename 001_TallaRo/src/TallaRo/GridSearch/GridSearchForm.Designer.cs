@@ -267,7 +267,7 @@ namespace TallaRo.GridSearch
             this.modelsLocation.FileName = "";
             this.modelsLocation.Filter = "";
             this.modelsLocation.InitialDirectory = "";
-            this.modelsLocation.LoaderMode = ZENLEVIO.Controls.LoadFile.Mode.File;
+            this.modelsLocation.LoaderMode = ZENLEVIO.Controls.LoadFile.Mode.FileMode;
             this.modelsLocation.Location = new System.Drawing.Point(12, 74);
             this.modelsLocation.Name = "modelsLocation";
             this.modelsLocation.ReadOnly = false;

@@ -18,6 +18,7 @@ using WelreVio.GridSearch.Properties;
 using ZENLEVIO.Common;
 using ZENLEVIO.Forms;
 using MessageBox = ZENLEVIO.Forms.MessageBox;
+using Translator = TallaRo.Data.Dialogs.Translator;
 
 namespace TallaRo.GridSearch
 {
@@ -242,7 +243,7 @@ namespace TallaRo.GridSearch
             // any derived constructor body has run.
             InitializeComponent();
             modelsLocation.FileName = DefaultSaveDirectory;
-            modelsLocation.LoaderMode = ZENLEVIO.Controls.LoadFile.Mode.Folder;
+            modelsLocation.LoaderMode = ZENLEVIO.Controls.LoadFile.Mode.DirectoryMode;
             // A transparent 1x1 image shown in the status cell of the new-row placeholder, so it
             // shows no missing-image glyph.
             emptyImage = new Bitmap(1, 1);

@@ -43,7 +43,7 @@ namespace TallaRo.Data.Dialogs
             this.fileSelector.BrowseDialogDescription = "";
             this.fileSelector.FileName = "";
             this.fileSelector.Filter = "";
-            this.fileSelector.LoaderMode = ZENLEVIO.Controls.LoadFile.Mode.File;
+            this.fileSelector.LoaderMode = ZENLEVIO.Controls.LoadFile.Mode.FileMode;
             this.fileSelector.Location = new System.Drawing.Point(17, 37);
             this.fileSelector.Name = "fileSelector";
             this.fileSelector.PathButtonsEnabled = false;

@@ -135,7 +135,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Windows
 
 				var fileLoader = new ZENLEVIO.Controls.AdvancedLoadFile();
 				fileLoader.Dock = DockStyle.Top;
-				fileLoader.LoaderMode = ZENLEVIO.Controls.LoadFile.Mode.Folder;
+				fileLoader.LoaderMode = ZENLEVIO.Controls.LoadFile.Mode.DirectoryMode;
 				// The selector starts at the previous directory, so Paths returns it unchanged for
 				// rows the user leaves alone.
 				fileLoader.FileName = entry.Directory;

@@ -1,0 +1,37 @@
+using System.Collections.Generic;
+using TallaRo.GridSearch;
+using Xunit;
+
+namespace Program.Tests
+{
+    public class DialogsTests
+    {
+        // Grid search: per-property constraints, checked all together, messages under the mapped name.
+        public class GridParameters
+        {
+            [InRange(1, 64), IsDividable(8)]
+            public int BatchSize { get; set; }
+        }
+
+        [Theory]
+        [InlineData(16, true, 0)]
+        [InlineData(64, true, 0)]
+        [InlineData(0, false, 1)]
+        [InlineData(12, false, 1)]
+        [InlineData(70, false, 2)]
+        public void GridParameterConstraints(int value, bool valid, int errorCount)
+        {
+            var names = new Dictionary<string, FieldDescription> { ["BatchSize"] = new FieldDescription { Name = "Batch size" } };
+            Assert.Equal(valid, BaseParameter.IsPropertyValid(typeof(GridParameters), "BatchSize", names, value, out var errors));
+            Assert.Equal(errorCount, errors.Count);
+            Assert.All(errors, e => Assert.StartsWith("Batch size: ", e));
+        }
+
+        [Fact]
+        public void GridParameterUnknownPropertyIsInvalidWithoutErrors()
+        {
+            Assert.False(BaseParameter.IsPropertyValid(typeof(GridParameters), "Missing", null, 1, out var errors));
+            Assert.Empty(errors);
+        }
+    }
+}
