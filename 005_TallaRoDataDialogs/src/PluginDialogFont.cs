@@ -4,7 +4,6 @@ using System.Linq;
 using System.Drawing;
 using System.Windows.Forms;
 using WelreVio.Data;
-using WelreVio.Utils;
 using Garmetra;
 
 namespace TallaRo.Data.Dialogs

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows.Forms;
 using System.Runtime.InteropServices;
 using Garmetra;
-using Garmetra.DataSupport;
 
 using WelreVio.Data;
 

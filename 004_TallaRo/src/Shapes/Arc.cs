@@ -8,7 +8,6 @@ using System.Windows.Forms;
 
 using TallaRo.Controls;
 using TallaRo.Data;
-using TallaRo.Util;
 
 namespace TallaRo.Shapes {
     using WelreVio.Data;

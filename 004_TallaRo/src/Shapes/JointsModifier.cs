@@ -6,10 +6,7 @@ using System.Linq;
 using System.Windows.Forms;
 using TallaRo.Data;
 using TallaRo.Studio;
-using WelreVio.UI;
 using BravaRex.Kit;
-using ZENLEVIO.Common.CommonObjects;
-using ZENLEVIO.Controls.CustomControls;
 using TallaRo.Data.Dialogs;
 
 namespace TallaRo.Shapes

@@ -11,7 +11,6 @@ using WelreVio.Data;
 namespace TallaRo.Shapes
 {
     using Garmetra;
-    using Garmetra.Std;
     using BravaRex;
 
     [Browsable(true)]

@@ -4,7 +4,6 @@ using TallaRo.Data.Dialogs.Tools;
 using TallaRo.Shapes;
 using WelreVio;
 using WelreVio.Data;
-using WelreVio.Render;
 using Garmetra;
 using BravaRex;
 using BravaRexKit;

@@ -8,7 +8,6 @@ using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using System.Xml;
-using TallaRo.Data.Dialogs.GarmetraVisualization;
 using TallaRo.Data.Dialogs.Properties;
 using TallaRo.Data.Dialogs.TMEditor;
 using TallaRo.Studio;

@@ -1,6 +1,5 @@
 using BravaRex.Designers;
 using Garmetra;
-using Garmetra.Binary;
 
 using System;
 using System.Xml.Serialization;

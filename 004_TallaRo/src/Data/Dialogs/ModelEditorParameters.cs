@@ -3,11 +3,8 @@ using System.Drawing;
 using System.IO;
 using System.Xml;
 using System.Xml.Serialization;
-using Garmetra.Model;
-using Garmetra.Utils;
 using BravaRex;
 using BravaRex.Designers;
-using LocalizationSupport;
 
 namespace TallaRo.Data.Dialogs
 {

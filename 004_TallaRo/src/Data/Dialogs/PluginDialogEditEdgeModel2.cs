@@ -1,7 +1,6 @@
 using System.Windows.Forms;
 using TallaRo.Data.Dialogs.Properties;
 using ZENLEVIO.Controls;
-using FP.Draw;
 
 namespace TallaRo.Data.Dialogs
 {

@@ -1,5 +1,4 @@
 using Garmetra;
-using Garmetra.Binary;
 using WelreVio.Data;
 
 using System;

@@ -2,8 +2,6 @@ using System;
 using ZENLEVIO.Controls;
 using Garmetra;
 using ZENLEVIO.Controls.PropertyType;
-using ZENLEVIO.Controls.PropertyEditor;
-using ZENLEVIO.Controls.PropertyConverter;
 using TallaRo.Data.Dialogs.Properties;
 
 namespace TallaRo.Data.Dialogs

@@ -1,5 +1,4 @@
 using System;
-using TallaRo.Filters.Components;
 using BravaRex;
 using ZENLEVIO.Controls;
 using ZENLEVIO.Controls.PropertyType;
@@ -7,7 +6,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Drawing;
 using System.Reflection;
-using Garmetra.Type;
 using Enum = Garmetra.Enum;
 
 namespace TallaRo.Data.Dialogs

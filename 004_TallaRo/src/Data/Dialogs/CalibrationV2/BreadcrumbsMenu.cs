@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using TallaRo.Controls;
 using TallaRo.Data;
 using TallaRo.Data.Dialogs.Properties;
-using WelreVio.Dialogs.CalibrationV2;
 
 namespace TallaRo.Data.Dialogs.CalibrationV2
 {

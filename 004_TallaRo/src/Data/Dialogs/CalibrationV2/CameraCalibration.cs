@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using BravaRex;
-using ZENLEVIO.Common.CommonObjects;
 using BravaRexKit;
 using System.Threading;
 using System.Threading.Tasks;

@@ -2,7 +2,6 @@ using TallaRo.Controls;
 using TallaRo.Data;
 using TallaRo.Data.Dialogs;
 using TallaRo.Data.Dialogs.Properties;
-using TallaRo.Forms;
 using TallaRo.Shapes;
 using BravaRex;
 using ElementsPresenterControl;

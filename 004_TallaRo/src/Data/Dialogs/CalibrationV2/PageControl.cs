@@ -8,16 +8,9 @@ using System.Windows.Forms;
 using TallaRo.Controls;
 using TallaRo.Data.Dialogs.RegionEditor;
 using TallaRo.Data.Dialogs.Tools;
-using TallaRo.Data.Methods.Visualize;
 using TallaRo.Data.Properties;
 using TallaRo.Shapes;
 using BravaRex;
-using FP.Geometry;
-using FP.Imaging;
-using FP.Imaging.Drawing2D;
-using FP.Imaging.DrawingTools;
-using FP.Imaging.DrawingTools.Shapes;
-using Grid;
 using Translator = TallaRo.Controls.Translator;
 using ZENLEVIO.Controls;
 

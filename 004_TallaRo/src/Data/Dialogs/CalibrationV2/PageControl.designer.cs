@@ -1,7 +1,5 @@
 using System.Windows.Forms;
 using ZENLEVIO.Controls;
-using ZENLEVIO.Controls.CustomControls.ScaleComboBox;
-using ViewPanelLib;
 
 namespace TallaRo.Data.Dialogs.CalibrationV2
 {

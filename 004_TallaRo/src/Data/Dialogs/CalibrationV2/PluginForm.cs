@@ -1,10 +1,8 @@
 using System;
 using System.Linq;
 using TallaRo.Data.Dialogs.TrainingEditorBase;
-using TallaRo.Data.Dialogs.Translations;
 using System.IO;
 using System.Windows.Forms;
-using TallaRo.Data.Dialogs.UpdateMenager;
 
 namespace TallaRo.Data.Dialogs.CalibrationV2
 {

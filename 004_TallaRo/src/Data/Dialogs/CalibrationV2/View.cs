@@ -6,13 +6,11 @@ using System.Linq;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
-using TallaRo.Data.Dialogs.CalibrationV2.SubControls;
 using TallaRo.Data.Dialogs.TrainingEditorBase;
 using TallaRo.Studio;
 using WelreVio;
 using WelreVio.Data;
 using BravaRex;
-using DataSupport;
 using ZENLEVIO.Forms;
 
 namespace TallaRo.Data.Dialogs.CalibrationV2

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Avl.DL.Settings;
 using TallaRo.Data.Dialogs.DeepLearning.Config;
 
 namespace TallaRo.Data.Dialogs.DeepLearning

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using TallaRo.Controls;
-using TallaRo.Localization;
 using WelreVio.Controls;
 using BravaRex;
 using TallaRo.Data.Dialogs.DeepLearning.Config;

@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Linq;
 using TallaRo.Data.Dialogs.DeepLearning.Config;
 using BravaRex;
-using Common.CommonObjects;
 using ZENLEVIO.Forms;
 
 namespace TallaRo.Data.Dialogs.DeepLearning

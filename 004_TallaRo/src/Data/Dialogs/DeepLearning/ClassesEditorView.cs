@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using System.Drawing;
 using ZENLEVIO.Forms;
-using ZENLEVIO.Controls.CustomControls;
 
 namespace TallaRo.Data.Dialogs.DeepLearning
 {

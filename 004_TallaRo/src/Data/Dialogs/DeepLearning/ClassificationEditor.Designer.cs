@@ -3,7 +3,6 @@ using TallaRo.Data.Dialogs.DeepLearning;
 using TallaRo.Data.Dialogs.DeepLearning.Config;
 using TallaRo.Data.Dialogs.Properties;
 using TallaRo.Data.Dialogs.Tools;
-using TallaRo.Languages;
 using WelreVio.Data;
 using System;
 using System.Drawing;

@@ -3,7 +3,6 @@ using TallaRo.Data;
 using TallaRo.Data.Dialogs.DeepLearning;
 using TallaRo.Data.Dialogs.DeepLearning.Config;
 using TallaRo.Data.Dialogs.Properties;
-using TallaRo.Languages;
 using TallaRo.Shapes;
 using System.Drawing;
 

@@ -11,8 +11,6 @@ using TallaRo.Data.Dialogs.DeepLearning.Config;
 using TallaRo.Data.Dialogs.DeepLearning.Importers;
 using TallaRo.Data.Dialogs.DeepLearning.Importers.Zillin;
 using TallaRo.Data.Dialogs.DeepLearning.Windows;
-using TallaRo2.Data.VisionFlow;
-using TallaRo2.Data.VisionFlow.Metadata;
 using BravaRex;
 using BetterMessageBoxParameters = ZENLEVIO.Forms.MessageBoxParameters;
 using Newtonsoft.Json;

@@ -6,14 +6,9 @@ using System.Windows.Forms;
 using BravaRex.Garmetra;
 using BravaRex;
 using BravaRex.Forms;
-using ZENLEVIO.Application;
 using ZENLEVIO.Common;
-using LabelEditor.PrintReport;
-using ZENLEVIO.Applications.Data.Strings;
-using TallaRo.Data.Dialogs.DeepLearning.Error;
 using TallaRo.Data.Dialogs.DeepLearning.Config;
 using ThumbnailManager;
-using TaskLoader;
 using System.Threading;
 
 

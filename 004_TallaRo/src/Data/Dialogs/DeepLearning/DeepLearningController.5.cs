@@ -7,14 +7,7 @@ using JetBrains.Annotations;
 using TallaRo.Data.Dialogs.DeepLearning;
 using TallaRo.Data.Dialogs.DeepLearning.Config;
 using TallaRo.Data.Dialogs.DeepLearning.Windows;
-using ZENLEVIO.Controls.CustomControls.ProgressBar;
 using ZENLEVIO.Forms;
-using ZENLEVIO.Forms.MessageBox;
-using ZENLEVIO.Common.CommonObjects.Mathematics;
-using ZENLEVIO.Common.CommonObjects.Geometry;
-using ZENLEVIO.Common.CommonObjects.ImageContainers.Images;
-using ZENLEVIO.Controls.CustomControls.ImageView.ShapeTypes;
-using Avl.Forms;
 
 namespace TallaRo.Data.Dialogs.DeepLearning
 {

@@ -8,19 +8,14 @@ using System.Threading;
 using System.Windows.Forms;
 using TallaRo.Data.Dialogs.DeepLearning.Config;
 using TallaRo.Data.Dialogs.DeepLearning.Windows;
-using TallaRo.Data.Editors;
 using TallaRo.Data.Properties;
-using TallaRo.ProgramViewer;
 using ZENLEVIO.Common;
 using ZENLEVIO.Forms;
 using ThumbnailManager;
 using BravaRex;
 using Newtonsoft.Json;
-using UchwytPodwojny.TheNewUchwyt;
-using PropertiesControl;
 using RectangleF = System.Drawing.RectangleF;
 using Size = System.Drawing.Size;
-using TallaRo.ExtensionMethods;
 
 namespace TallaRo.Data.Dialogs.DeepLearning
 {

@@ -1,13 +1,8 @@
 namespace TallaRo.Data.Dialogs.DeepLearning
 {
     using TallaRo.Data.Dialogs.DeepLearning.Config;
-    using TallaRo.Data.Dialogs.DeepLearning.Exporter;
     using TallaRo.Data.Dialogs.DeepLearning.Importers;
-    using TallaRo.Data.Dialogs.DeepLearning.SolutionProviding;
-    using Avl.IO;
-    using ZENLEVIO.Common.Interfaces;
     using ZENLEVIO.Forms;
-    using ZENLEVIO.Forms.MessageBox;
     using System;
     using System.Collections.Generic;
     using System.Drawing;
@@ -16,7 +11,6 @@ namespace TallaRo.Data.Dialogs.DeepLearning
     using System.Runtime.InteropServices;
     using System.Text.RegularExpressions;
     using System.Windows.Forms;
-    using ZENLEVIO.Common.CommonObjects;
     using Newtonsoft.Json;
     using Newtonsoft.Json.Serialization;
     using TallaRo.Data.Dialogs.DeepLearning.Communication;

@@ -1,6 +1,5 @@
 using TallaRo.Controls;
 using TallaRo.Data.Dialogs.DeepLearning.Controls;
-using TallaRo.Studio.Controls;
 using ZENLEVIO.Controls;
 
 namespace TallaRo.Data.Dialogs.DeepLearning

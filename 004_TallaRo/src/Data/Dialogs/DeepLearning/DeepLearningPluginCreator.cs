@@ -1,5 +1,4 @@
 using TallaRo.Data.Dialogs.DeepLearning.Communication;
-using TallaRo.IPlugin.DeepLearning;
 
 namespace TallaRo.Data.Dialogs.DeepLearning
 {

@@ -9,8 +9,6 @@ using TallaRo.Controls;
 using TallaRo.Data.Dialogs.DeepLearning.Config;
 using TallaRo.Data.Dialogs.DeepLearning.Controls;
 using TallaRo.Data.Dialogs.DeepLearning.Controls.SampleEditor;
-using TallaRo.Data.Dialogs.DeepLearning.DataModel.Directory;
-using TallaRo.Data.Dialogs.DeepLearning.ResourceTypes;
 using TallaRo.Data.Dialogs.Properties;
 using TallaRo.Data.Dialogs.Tools;
 using WelreVio.Data;

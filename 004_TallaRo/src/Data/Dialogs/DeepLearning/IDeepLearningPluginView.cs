@@ -4,7 +4,6 @@ using TallaRo.Data.Dialogs.DeepLearning.Communication;
 using TallaRo.Data.Dialogs.DeepLearning.Config;
 using TallaRo.Data.Dialogs.DeepLearning.Controls;
 using TallaRo.Data.Dialogs.DeepLearning.Windows;
-using DataSupport;
 using ZENLEVIO.Forms;
 using System.Windows.Forms;
 using System.Threading;

@@ -5,8 +5,6 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Linq;
 using System.Windows.Forms;
-using TallaRo.Data.Garmetra;
-using TallaRo.Data.Dialogs.Controls;
 using TallaRo.Data.Dialogs.DeepLearning.Config;
 using TallaRo.Data.Dialogs.DeepLearning.Controls;
 using TallaRo.Data.Dialogs.Properties;
@@ -15,7 +13,6 @@ using TallaRo.Shapes;
 using BravaRex;
 using BravaRexKit;
 using ZENLEVIO.Controls;
-using ZENLEVIO.Forms.AbstractActionMessageBox;
 using TallaRo.Controls;
 
 using Path = BravaRex.Path;

@@ -1,6 +1,5 @@
 using TallaRo.Data.Dialogs.DeepLearning.Config;
 using TallaRo.Data.Dialogs.Tools;
-using TallaRo.Data.Dialogs.Utilities;
 using TallaRo.Studio;
 using System;
 using System.Collections.Generic;

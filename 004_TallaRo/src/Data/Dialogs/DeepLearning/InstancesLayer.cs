@@ -1,5 +1,4 @@
 using TallaRo.Data.Dialogs.DeepLearning.Config;
-using TallaRo.Data.Dialogs.Utilities;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

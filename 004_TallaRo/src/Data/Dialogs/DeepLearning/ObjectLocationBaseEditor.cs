@@ -5,10 +5,7 @@ using System.Linq;
 using System.Windows.Forms;
 using TallaRo.Data.Dialogs.DeepLearning.Config;
 using BravaRex;
-using ZENLEVIO.Controls.CustomControls;
-using ZENLEVIO.Controls.CustomControls.GraphicsDrawer;
-using ZENLEVIO.Forms.CustomSuccessMessageBox;
-using GridSearch;
+using TallaRo.GridSearch;
 
 namespace TallaRo.Data.Dialogs.DeepLearning
 {

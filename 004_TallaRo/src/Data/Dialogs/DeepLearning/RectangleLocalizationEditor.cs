@@ -9,8 +9,6 @@ using System.Windows.Forms;
 using TallaRo.Colors;
 using TallaRo.Controls;
 using TallaRo.Data.Dialogs.DeepLearning.Config;
-using TallaRo.Data.Dialogs.ClassSelection;
-using TallaRo.Data.Dialogs.ImageViewer;
 using TallaRo.Data.Dialogs.Properties;
 using TallaRo.Data.Dialogs.ShapesEditor.Tools;
 using TallaRo.Data.Dialogs.Tools;

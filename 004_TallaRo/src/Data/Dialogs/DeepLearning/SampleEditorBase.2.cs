@@ -6,7 +6,6 @@ using System.Linq;
 using System.Windows.Forms;
 using TallaRo.Colors;
 using TallaRo.Data.Dialogs.DeepLearning.Config;
-using TallaRo.Data.Dialogs.DeepLearning.Controls.Sample;
 using TallaRo.Data.Dialogs.DeepLearning.Controls.SampleEditor;
 using TallaRo.Data.Dialogs.DeepLearning.Controls.Shapes;
 using TallaRo.Data.Dialogs.DeepLearning.SampleEditor;

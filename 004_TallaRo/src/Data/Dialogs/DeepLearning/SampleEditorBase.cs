@@ -8,7 +8,6 @@ using TallaRo.Colors;
 using TallaRo.Controls;
 using TallaRo.Data.Dialogs.DeepLearning.Config;
 using TallaRo.Data.Dialogs.DeepLearning.Controls;
-using TallaRo.Data.Dialogs.DeepLearning.Controls.Sample;
 using TallaRo.Data.Dialogs.DeepLearning.Controls.SampleEditor;
 using TallaRo.Data.Dialogs.DeepLearning.SampleEditor;
 using TallaRo.Data.Dialogs.Tools;

@@ -10,7 +10,6 @@ using System.Threading;
 using System.Xml;
 using TallaRo.Data.Dialogs.DeepLearning.Communication;
 using TallaRo.Data.Dialogs.Properties;
-using TallaRo.Data.Halcon;
 using BravaRex.TcpIp.ProtocolSplit;
 using BravaRex.TcpIp.Transport;
 using Common;

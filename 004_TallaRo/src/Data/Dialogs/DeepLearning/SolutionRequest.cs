@@ -5,7 +5,6 @@ using System.Net.Sockets;
 using System.Threading;
 using TallaRo.Data.Dialogs.DeepLearning.Communication;
 using TallaRo.Data.Dialogs.DeepLearning.Config;
-using Avl.DL.Settings;
 using BravaRex;
 using Common;
 using Image = BravaRex.Image;

@@ -1,6 +1,5 @@
 using TallaRo.Data.Dialogs.TrainingEditorBase;
 using BravaRex;
-using ZENLEVIO.Forms.MessageBox;
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;

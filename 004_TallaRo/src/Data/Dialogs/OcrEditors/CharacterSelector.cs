@@ -7,7 +7,6 @@ using System.Drawing.Imaging;
 using System.Linq;
 using System.Windows.Forms;
 using TallaRo.Controls;
-using TallaRo.Util;
 using BravaRex;
 using OcrTrainerForm = TallaRo.Data.Dialogs.OcrEditors.OcrTrainerForm;
 using Convert = BravaRex.Garmetra.Convert;

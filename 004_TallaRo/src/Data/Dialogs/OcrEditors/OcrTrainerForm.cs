@@ -14,7 +14,6 @@ using TallaRo.Data.Dialogs.Tools;
 using BravaRex;
 using BravaRexKit;
 using ZENLEVIO.Controls;
-using TallaRo.Anvil;
 using TallaRo.Studio;
 using WelreVio;
 using WelreVio.Data;

@@ -7,7 +7,6 @@ using System.Linq;
 using System.Windows.Forms;
 using TallaRo.Data;
 using TallaRo.Data.Dialogs.Tools;
-using TallaRo.Presentation;
 using TallaRo.Shapes;
 using ZENLEVIO.Common;
 using ZENLEVIO.Controls;

@@ -8,7 +8,6 @@ namespace TallaRo.Data.Dialogs.TMEditor
     using BravaRex.Designers;
 
     using ZENLEVIO.Common;
-    using ZENLEVIO.Common.ToolTip;
     using ZENLEVIO.Controls;
 
     using TallaRo.Controls;

@@ -1,7 +1,5 @@
 using System;
 using System.Windows.Forms;
-using TallaRo.Data.Dialogs.Items;
-using WelreVio.Geometry;
 
 namespace TallaRo.Data.Dialogs.Tools
 {

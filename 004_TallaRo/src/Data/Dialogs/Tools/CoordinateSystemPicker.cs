@@ -4,9 +4,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 
-using TallaRo.Data.Dialogs.Items;
 using WelreVio.Data;
-using WelreVio.Geometry;
 
 namespace TallaRo.Data.Dialogs.Tools
 {

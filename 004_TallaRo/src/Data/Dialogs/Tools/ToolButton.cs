@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Forms;
-using TallaRo.Data.Dialogs.Items;
 using TallaRo.Data.Dialogs.RegionEditor;
 
 namespace TallaRo.Data.Dialogs.Tools

@@ -3,8 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using Studio = TallaRo.Data.Infrastructure.Studio;
-using WelreVio.Business;
-using TallaRo.Data.Dialogs.UI;
 
 namespace TallaRo.Data.Dialogs.TrainingEditorBase
 {

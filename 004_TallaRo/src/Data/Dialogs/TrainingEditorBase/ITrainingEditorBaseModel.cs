@@ -1,6 +1,5 @@
 using System;
 using BravaRex.Graphics;
-using ZENLEVIO.Common.Extensions;
 
 namespace TallaRo.Data.Dialogs.TrainingEditorBase
 {

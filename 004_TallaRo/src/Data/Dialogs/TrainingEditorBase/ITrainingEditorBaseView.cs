@@ -1,6 +1,4 @@
 using TallaRo.Data.Dialogs.GoldenTemplateV2;
-using TallaRo.Dialogs;
-using TallaRo.Plugin.Dialogs.GoldenTemplateV2;
 using TallaRo.Shapes;
 using WelreVio.Data;
 using BravaRex;
@@ -10,8 +8,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using BravaRex.Graphics;
 using IAvlPaletteNet = BravaRex.Graphics.IPalette;
-using ZENLEVIO.Forms.MessageBox;
-using TallaRo.Data.Dialogs.TrainingStatistics;
 
 namespace TallaRo.Data.Dialogs.TrainingEditorBase
 {

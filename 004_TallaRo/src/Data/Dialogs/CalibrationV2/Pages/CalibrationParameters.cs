@@ -2,8 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using WelreVio.Interface;
-using TallaRo.Data.Dialogs.Translations;
 using BravaRex;
 using ZENLEVIO.Controls;
 using Size = System.Drawing.Size;

@@ -1,5 +1,4 @@
 using System.Windows.Forms;
-using WelreVio.Data.Controls;
 
 namespace TallaRo.Data.Dialogs.CalibrationV2.Pages
 {

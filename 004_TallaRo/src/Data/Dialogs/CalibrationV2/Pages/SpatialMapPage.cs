@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using TallaRo.Data.Dialogs.CalibrationV2.Controls;
 using TallaRo.Data.Dialogs.Properties;
 using TallaRo.Shapes;
-using WelreVio.Data.Controls;
 using BravaRex;
 using ZENLEVIO.Forms;
 using Point = TallaRo.Shapes.Point;

@@ -1,13 +1,7 @@
-using TallaRo.Data.ParametersTypes;
-using TallaRo.Data.Plugins;
-using TallaRo.Data.Utils;
 using TallaRo.Controls;
 using TallaRo.Data.Dialogs.CalibrationV2.Controls;
-using TallaRo.Data.Dialogs.Controls;
-using TallaRo.Data.Dialogs.Designers;
 using TallaRo.Data.Dialogs.Properties;
 using TallaRo.Data.Dialogs.Tools;
-using TallaRo.Data.Dialogs.Utils;
 using TallaRo.Drawing;
 using TallaRo.Shapes;
 using BravaRex;

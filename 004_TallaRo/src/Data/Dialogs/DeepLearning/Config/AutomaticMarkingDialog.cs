@@ -2,14 +2,9 @@ using System;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 using TallaRo.Data.Dialogs.DeepLearning.Config;
-using TallaRo.Data.Configurators.Segmentation.Unsupervised;
 using TallaRo.Data.Dialogs.DeepLearning;
 using BravaRex;
 using BravaRex.Garmetra;
-using ZENLEVIO.Common.CommonObjects;
-using ZENLEVIO.Controls.CustomControls;
-using ZENLEVIO.Forms.MessageBox;
-using ZENLEVIO.Forms.Progress;
 
 namespace TallaRo.Data.Dialogs.DeepLearning.Config
 {

@@ -10,7 +10,6 @@ using BravaRexKit;
 using Common;
 using ZENLEVIO.Forms;
 using Newtonsoft.Json;
-using PropertiesControl;
 using Size = BravaRex.Size;
 using Image = BravaRex.Image;
 using Region = BravaRex.Region;
@@ -23,7 +22,6 @@ using System.Xml;
 using System.Xml.Serialization;
 using TallaRo.Data.Dialogs.DeepLearning.Communication;
 using BravaRexGarmetra;
-using ZENLEVIO.Common.CommonObjects;
 using ThumbnailManager;
 using TallaRo.Data.Dialogs.DeepLearning.Config.Classification;
 

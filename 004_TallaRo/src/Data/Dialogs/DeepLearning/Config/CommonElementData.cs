@@ -1,5 +1,3 @@
-using TallaRo.GarmetraInterfaces;
-using WelreVio.GarmetraLibrary;
 
 namespace TallaRo.Data.Dialogs.DeepLearning.Config
 {

@@ -1,4 +1,3 @@
-using FP.Data;
 using System.Diagnostics;
 using System.Xml.Serialization;
 

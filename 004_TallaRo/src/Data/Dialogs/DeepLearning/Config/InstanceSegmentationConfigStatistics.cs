@@ -1,5 +1,3 @@
-using TallaRo.Dialogs.DeepLearning.Config.User.Related;
-using TallaRo.Dialogs.DeepLearning.Config.User.Related.Statistics;
 using BravaRex;
 
 namespace TallaRo.Data.Dialogs.DeepLearning.Config

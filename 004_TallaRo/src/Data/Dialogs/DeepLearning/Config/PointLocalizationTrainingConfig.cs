@@ -11,7 +11,6 @@ using TallaRo.Data.Dialogs.DeepLearning.Importers;
 using TallaRo.Data.Dialogs.DeepLearning.Importers.Zillin;
 using BravaRex;
 using Common;
-using ZENLEVIO.Common.CommonObjects.Extensions;
 using ZENLEVIO.Forms;
 using ScoreType = TallaRo.Data.Dialogs.DeepLearning.ScoreType;
 

@@ -1,5 +1,3 @@
-using Avl.ImagingLibrary;
-using Avl;
 using BravaRex;
 using BravaRexKit;
 using System;

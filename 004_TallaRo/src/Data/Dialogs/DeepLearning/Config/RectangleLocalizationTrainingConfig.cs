@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using System.Globalization;
 using System.Xml;
 using System.Xml.Serialization;
-using Avl.ImagingLibrary;
 using TallaRo.Data.Dialogs.DeepLearning;
 using static TallaRo.Data.Dialogs.DeepLearning.ObjectDetectionStatsUtils<TallaRo.Data.Dialogs.DeepLearning.RectangleObject>;
 using TallaRo.Data.Dialogs.DeepLearning.Importers;

@@ -4,14 +4,8 @@ using System.Linq;
 using System.Windows.Forms;
 using System.Windows.Forms.DataVisualization.Charting;
 using System.Xml.Serialization;
-using DataSupport;
-using PropertiesControl;
 using BravaRex;
 using BravaRex.Segmentation;
-using TallaRo.Data.Configurators.Segmentation.Unsupervised;
-using ZENLEVIO.Forms.MessageBox;
-using TallaRo.Data.Configurators.Other;
-using ZENLEVIO.Common.Utils;
 
 namespace TallaRo.Data.Dialogs.DeepLearning.Config
 {

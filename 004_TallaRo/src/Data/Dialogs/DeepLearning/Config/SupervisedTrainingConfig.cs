@@ -11,7 +11,6 @@ using TallaRo.Data.Dialogs.DeepLearning.Importers.Zillin;
 using BravaRex;
 using BravaRexKit;
 using Common;
-using ZENLEVIO.Controls.CustomControls;
 using Path = System.IO.Path;
 
 namespace TallaRo.Data.Dialogs.DeepLearning.Config

@@ -1,9 +1,6 @@
 namespace TallaRo.Data.Dialogs.DeepLearning.Config
 {
     using BravaRex;
-    using DataSupport;
-    using ZENLEVIO.Forms.MessageBox;
-    using PropertiesControl;
     using System.Collections.Generic;
     using System.Windows.Forms;
     using System.Windows.Forms.DataVisualization.Charting;

@@ -1,4 +1,3 @@
-using FP.Data;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

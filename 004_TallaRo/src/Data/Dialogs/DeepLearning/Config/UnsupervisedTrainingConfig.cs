@@ -9,18 +9,12 @@ using System.Xml.Serialization;
 using TallaRo.Data.Dialogs.DeepLearning.Communication;
 using TallaRo.Data.Dialogs.DeepLearning.Config.Unsupervised;
 using TallaRo.Data.Dialogs.DeepLearning.Importers;
-using TallaRo.Data.Dialogs.DeepLearning.TrainInRam;
 using BravaRex.Garmetra;
 using BravaRex;
 using BravaRex.GarmetraDescriptions;
 using BravaRexKit;
 using Common;
-using Common.Raii;
 using ZENLEVIO.Common;
-using ZENLEVIO.Common.MessageBus;
-using ZENLEVIO.Common.Resources;
-using ZENLEVIO.Controls.CustomControls.ToolWindows;
-using ZENLEVIO.Forms.MessageBox;
 using Image = BravaRex.Image;
 
 namespace TallaRo.Data.Dialogs.DeepLearning.Config {

@@ -1,5 +1,4 @@
 using TallaRo.Data.Dialogs.DeepLearning.Config;
-using WelreVio.TemplateManager;
 using BravaRex;
 using BravaRexKit;
 using System.Drawing;

@@ -1,6 +1,5 @@
 using TallaRo.Colors;
 using TallaRo.Data.Dialogs.DeepLearning.Config;
-using WelreVio.TemplateManager;
 using BravaRex;
 using BravaRexKit;
 using System.Drawing;

@@ -1,5 +1,4 @@
 using TallaRo.Data.Dialogs.DeepLearning.Config;
-using WelreVio.TemplateManager;
 using System;
 using System.Configuration;
 using System.IO;

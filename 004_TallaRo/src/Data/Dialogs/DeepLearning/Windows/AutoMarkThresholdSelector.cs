@@ -6,7 +6,6 @@ using BravaRex;
 using BravaRexKit;
 using Y = BravaRex;
 using System.Xml.Serialization;
-using ZENLEVIO.Controls.CustomControls.Zooming;
 
 namespace TallaRo.Data.Dialogs.DeepLearning.Windows
 {

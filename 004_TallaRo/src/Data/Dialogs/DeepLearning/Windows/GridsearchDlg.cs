@@ -7,11 +7,8 @@ using WelreVio.GridSearch;
 using System.IO;
 using TallaRo.GridSearch;
 using System.Threading;
-using TallaRo.Remote;
 using System.Reflection;
 using System.ComponentModel;
-using TallaRo.Remote.GridSearch;
-using TallaRo.Licensing;
 using TallaRo.Controls;
 using Adec = TallaRo.Data.Dialogs.DeepLearning;
 
