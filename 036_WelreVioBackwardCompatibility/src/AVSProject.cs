@@ -1645,7 +1645,7 @@ namespace WelreVio.BackwardCompatibility
             for (int module = 0; module < program["Modules"].asList().Count; ++module)
             {
                 var modulePath = program["Modules"].asList()[module].asStruct()["Path"].asString();
-                var newPath = SystemTools.GetRelativePath(modulePath.Value, projectDirectory);
+                var newPath = SystemTools.GetRelativePath(projectDirectory + Path.DirectorySeparatorChar, modulePath.Value);
                 
                 // A module path that climbs above the project directory (contains "..") is
                 // flattened into the output directory root under its file name. Other paths keep

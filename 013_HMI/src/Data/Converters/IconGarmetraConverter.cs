@@ -3,7 +3,6 @@ using System.Drawing;
 using System.IO;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
-using HMI.Utilities;
 
 namespace HMI.Data.Converters
 {
@@ -41,7 +40,7 @@ namespace HMI.Data.Converters
 
 		bool IsIconGarmetra(Garmetra.Type type)
 		{
-			return type.Name == "HmiIcon" && type.GetRootType().Kind == Garmetra.TypeKind.BlobType;
+			return type.Name == "HmiIcon" && type.GetRootType().Kind == Garmetra.TypeKind.BLOB;
 		}
 
 		public GarmetraConversionMode CheckConversionFrom(Garmetra.Type type)
@@ -114,7 +113,7 @@ namespace HMI.Data.Converters
 		public bool ConvertFromGarmetra(Garmetra.Data sourceData, ref object destinationData)
 		{
 			HmiIcon dataValue;
-			if (sourceData.GetRootType().Kind == Garmetra.TypeKind.BlobType && sourceData.TypeName == "HmiIcon")
+			if (sourceData.GetRootType().Kind == Garmetra.TypeKind.BLOB && sourceData.TypeName == "HmiIcon")
 			{
 				dataValue = convertFromIconGarmetra(sourceData);
 			}
