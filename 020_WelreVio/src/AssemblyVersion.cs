@@ -1,3 +1,6 @@
+// The studio assembly carries the version this class reports; project files and programs are stamped with it.
+[assembly: System.Reflection.AssemblyVersion("5.1.11.29581")]
+
 internal static class AssemblyVersion
 {
     public static System.Version Version { get { return new System.Version("5.1.11.29581"); } }

@@ -1,0 +1,250 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using WelreVio;
+using WelreVio.BackwardCompatibility;
+using WelreVio.Expressions;
+using WelreVio.Program;
+using WelreVio.Repository;
+using WelreVio.SearchEngine;
+using Xunit;
+
+namespace Program.Tests
+{
+	public class ModelTests
+	{
+		private class EmptyRepository : IRepository
+		{
+			public IRepoItem FindItem(string name) => null;
+			public IEnumerable<IRepoItem> Items => Enumerable.Empty<IRepoItem>();
+		}
+
+		private static ProgramModel NewProgram() => new ProgramModel(new EmptyRepository());
+
+		private static string ExampleProject =>
+			Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../examples/BackwardCompatibility/Example.avproj");
+
+		private static int RunUpdater(params string[] args)
+		{
+			var program = Assembly.Load("WelreVio.BackwardCompatibility").GetType("WelreVio.BackwardCompatibility.Program");
+			return (int)program.GetMethod("Main").Invoke(null, new object[] { args });
+		}
+
+		#region Updater
+
+		[Theory]
+		[InlineData("")]
+		[InlineData("-l -p")]
+		[InlineData("-p no-such-project.avproj")]
+		public void UpdaterRejectsMissingOrUnknownProject(string commandLine)
+		{
+			Assert.Equal(1, RunUpdater(commandLine.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)));
+		}
+
+		[Fact]
+		public void UpdaterStopsAtTheExecutorInitialisation()
+		{
+			// The executor of the native engine refuses to start (no licence / no engine), so the
+			// update of a valid project ends as "initialisation failed".
+			Assert.Equal(2, RunUpdater("-p", Path.GetFullPath(ExampleProject), "-o", Path.GetTempPath()));
+		}
+
+		#endregion
+
+		#region Project file reading
+
+		[Theory]
+		[InlineData("<TallaRoProject Name=\"P\" Version=\"5.1.11\"><Files /></TallaRoProject>", typeof(UpgradeException))]
+		[InlineData("<TallaRoProject Name=\"P\"><Files><Program Path=\"P.avcode\" /></Files></TallaRoProject>", typeof(System.Xml.XmlException))]
+		public void ProjectFileNeedsVersionAndProgram(string content, Type error)
+		{
+			string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".avproj");
+			File.WriteAllText(path, content);
+			Assert.IsType(error, Record.Exception(() => ProgramUpdater.TestProjectVersion(path)));
+			// The updater's constructor keeps a project it cannot read as not loaded.
+			Assert.False(new ProgramUpdater(path, null, Path.GetTempPath()).IsLoaded);
+		}
+
+		#endregion
+
+		#region Ports and connections
+
+		[Fact]
+		public void NewProgramStartsInItsTaskMain()
+		{
+			var program = NewProgram();
+			Assert.Same(program.Main, program.StartMacrofilter);
+			Assert.True(program.Main.IsStartable);
+			Assert.True(program.Main.HasStartingInstance && program.Main.HasGhostInstance);
+			Assert.Single(program.Main.Variants);
+		}
+
+		[Fact]
+		public void MacrofilterPortNamesAreUniqueAndPortsMakeATaskUnstartable()
+		{
+			var program = NewProgram();
+			var macro = program.AddEmptyTaskMacrofilter("Worker", program.MainModule, MacroAccess.Public, false);
+			Assert.True(macro.IsStartable);
+
+			var input = macro.AddInput("inValue", new PinDataType("Integer"));
+			macro.AddOutput("outValue", new PinDataType("Integer"));
+
+			Assert.True(macro.IsMacroPortNameInUse("inValue"));
+			Assert.Throws<InvalidPortOperationException>(() => macro.AddOutput("inValue", new PinDataType("Integer")));
+			Assert.False(macro.IsStartable);
+
+			input.Remove();
+			Assert.Empty(macro.Inputs);
+			Assert.Single(macro.Outputs);
+		}
+
+		[Fact]
+		public void InputConnectsToOutputOfTheSameVariant()
+		{
+			var program = NewProgram();
+			var macro = program.AddEmptyStepMacrofilter("Step1", program.MainModule, MacroAccess.Public);
+			var input = macro.AddInput("inValue", new PinDataType("Integer"));
+			var output = macro.AddOutput("outValue", new PinDataType("Integer"));
+			var endPort = output.GetVariantPort(macro.Variants[0]);
+
+			Connection.MakeConnection(input.Port, endPort, program);
+
+			Assert.True(endPort.IsConnected);
+			Assert.Same(input.Port, endPort.Connection.SourcePort);
+			Assert.Contains(endPort.Connection, macro.AllConnections);
+		}
+
+		[Fact]
+		public void MacrofilterNamesMustBeValidAndUnique()
+		{
+			var program = NewProgram();
+			var macro = program.AddEmptyStepMacrofilter("Step1", program.MainModule, MacroAccess.Public);
+			Assert.ThrowsAny<Exception>(() => program.AddEmptyStepMacrofilter("Step1", program.MainModule, MacroAccess.Public));
+			Assert.ThrowsAny<Exception>(() => macro.SetName("Main"));
+			Assert.ThrowsAny<Exception>(() => program.Main.SetName("Other"));
+
+			Assert.True(macro.Remove());
+			Assert.Null(program.FindMacrofilter("Step1"));
+		}
+
+		#endregion
+
+		#region Undo
+
+		[Fact]
+		public void RenameIsUndoneAndRedone()
+		{
+			var program = NewProgram();
+			var macro = program.AddEmptyStepMacrofilter("Step1", program.MainModule, MacroAccess.Public);
+			var undo = new WelreVio.UndoEngine.UndoEngine();
+			program.ChangeService.UndoEngine = undo;
+
+			macro.SetName("Renamed");
+			Assert.True(undo.HasUndoActions);
+
+			Assert.True(undo.Undo());
+			Assert.Equal("Step1", macro.Name);
+			Assert.True(undo.Redo());
+			Assert.Equal("Renamed", macro.Name);
+		}
+
+		[Fact]
+		public void SuccessiveRenamesInOneTransactionUndoAsOneStep()
+		{
+			var program = NewProgram();
+			var macro = program.AddEmptyStepMacrofilter("Step1", program.MainModule, MacroAccess.Public);
+			var undo = new WelreVio.UndoEngine.UndoEngine();
+			program.ChangeService.UndoEngine = undo;
+
+			program.ChangeService.BeginTransaction();
+			macro.SetName("Step2");
+			macro.SetName("Step3");
+			program.ChangeService.EndTransaction();
+
+			Assert.True(undo.Undo());
+			Assert.Equal("Step1", macro.Name);
+			Assert.False(undo.HasUndoActions);
+		}
+
+		#endregion
+
+		#region Expressions
+
+		[Theory]
+		[InlineData("a + 1", "Integer")]
+		[InlineData("a * 1.5", "Real")]
+		[InlineData("(a > 2) and not b", "Bool")]
+		[InlineData("\"x\" + \"y\"", "String")]
+		public void FormulaResultTypeIsInferred(string formula, string type)
+		{
+			using (var context = new VerificationContext())
+			{
+				context.AddInputIdentifier("a", "Integer");
+				context.AddInputIdentifier("b", "Bool");
+				var results = context.VerifyFormula(formula);
+				Assert.True(results.IsValid);
+				Assert.Equal(type, results.ResultType);
+			}
+		}
+
+		[Theory]
+		[InlineData("c + 1")]
+		[InlineData("a and b")]
+		[InlineData("a +")]
+		[InlineData("sqrt(a)")]
+		public void InvalidFormulasReportErrors(string formula)
+		{
+			using (var context = new VerificationContext())
+			{
+				context.AddInputIdentifier("a", "Integer");
+				context.AddInputIdentifier("b", "Bool");
+				var results = context.VerifyFormula(formula);
+				Assert.False(results.IsValid);
+				Assert.NotEmpty(results.Errors);
+			}
+		}
+
+		[Fact]
+		public void FormulaUsesArePlacedAndPreviousValuesNoted()
+		{
+			using (var context = new VerificationContext())
+			{
+				context.AddInputIdentifier("a", "Integer");
+				context.AddGlobalIdentifier("g", "Integer");
+				context.AddOutputPrevIdentifier("out", "Integer");
+				var results = context.VerifyFormula("out", "a + g + prevout", "Real");
+
+				Assert.True(results.IsValid);
+				Assert.Equal(new[] { 0, 8 }, results.VariableUsePoints.Select(p => p.Start));
+				Assert.Equal("g", results.GlobalUsePoints.Single().Name);
+				Assert.True(context.HasUsedPrevVariables());
+				Assert.False(context.VerifyFormula("out", "a > 1", "Integer").IsValid);
+			}
+		}
+
+		#endregion
+
+		#region Search
+
+		[Fact]
+		public void SearchFindsMacrofiltersAndPortsByName()
+		{
+			var program = NewProgram();
+			var macro = program.AddEmptyStepMacrofilter("FindMe", program.MainModule, MacroAccess.Public);
+			macro.AddInput("inFindMeToo", new PinDataType("Integer"));
+			program.AddEmptyStepMacrofilter("Other", program.MainModule, MacroAccess.Public);
+
+			var tool = new SearchTool();
+			tool.Search("FindMe", new SearchParameters(), program);
+			Assert.Contains(tool.SearchResults, r => r.Type == ProgramElementType.Macrofilter && r.Macrofilter == macro);
+			Assert.DoesNotContain(tool.SearchResults, r => r.Type == ProgramElementType.Macrofilter && r.Macrofilter.Name == "Other");
+
+			tool.Search("FindMe", new SearchParameters { MatchWholeNames = true }, program);
+			Assert.Single(tool.SearchResults);
+		}
+
+		#endregion
+	}
+}
