@@ -89,8 +89,12 @@ namespace WelreVio.Program
 			IsCloning = true;
 			try
 			{
+				// The variants come before the end ports, which are cloned per variant.
 				foreach (var input in stencil.inputs)
 					inputs.Add(input.CloneDeep(this));
+				sectionInitialization = new MacrofilterInitializeSection(stencil.sectionInitialization, this);
+				foreach (var variant in stencil.variants)
+					variants.Add(variant.CloneDeepWithoutConnections(this));
 				foreach (var register in stencil.registers)
 					registers.Add(register.CloneDeep(this));
 				foreach (var property in stencil.startPortProperties)
@@ -100,10 +104,6 @@ namespace WelreVio.Program
 
 				if (stencil.fork != null)
 					fork = (IForkablePort)FindInput(stencil.fork.Name) ?? FindRegister(stencil.fork.Name);
-
-				sectionInitialization = new MacrofilterInitializeSection(stencil.sectionInitialization, this);
-				foreach (var variant in stencil.variants)
-					variants.Add(variant.CloneDeepWithoutConnections(this));
 			}
 			finally
 			{
