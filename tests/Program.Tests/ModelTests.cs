@@ -117,6 +117,23 @@ namespace Program.Tests
 		}
 
 		[Fact]
+		public void ProgramCopyKeepsMacrofiltersPortsAndConnections()
+		{
+			var program = NewProgram();
+			var macro = program.AddEmptyStepMacrofilter("Step1", program.MainModule, MacroAccess.Public);
+			var input = macro.AddInput("inValue", new PinDataType("Integer"));
+			var output = macro.AddOutput("outValue", new PinDataType("Integer"));
+			Connection.MakeConnection(input.Port, output.GetVariantPort(macro.Variants[0]), program);
+
+			var copy = program.CreateModelDeepCopy().FindMacrofilter("Step1");
+
+			Assert.NotSame(macro, copy);
+			var copiedEnd = copy.Outputs.Single().GetVariantPort(copy.Variants.Single());
+			Assert.True(copiedEnd.IsConnected);
+			Assert.Same(copy.Inputs.Single().Port, copiedEnd.Connection.SourcePort);
+		}
+
+		[Fact]
 		public void MacrofilterNamesMustBeValidAndUnique()
 		{
 			var program = NewProgram();
