@@ -113,7 +113,7 @@ namespace Program.Tests
             var dir = Path.Combine(Path.GetTempPath(), "foundation-log-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
             var added = new List<LogItem>();
-            EventHandler<LogItemEventArgs> handler = (s, e) => added.Add(e.LogItem);
+            EventHandler<LogItemEventArgs> handler = (s, e) => { if (e.LogItem.Message.StartsWith("foundation: ")) added.Add(e.LogItem); };
             Log.Instance.Update();
             Log.Instance.ItemAdded += handler;
             try
@@ -123,23 +123,23 @@ namespace Program.Tests
                 Log.Instance.SetLevel(LogLevel.Info);
                 var start = DateTime.Now.AddSeconds(-1);
 
-                Log.Instance.WriteMessage(LogLevel.Debug, "below the level");
-                Log.Warning("disk {0} is slow", "C");
-                Log.Instance.WriteMessage(LogLevel.Error, "camera lost", new ConsoleSelectionObject("camera"));
+                Log.Instance.WriteMessage(LogLevel.Debug, "foundation: below the level");
+                Log.Warning("foundation: disk {0} is slow", "C");
+                Log.Instance.WriteMessage(LogLevel.Error, "foundation: camera lost", new ConsoleSelectionObject("camera"));
                 Assert.Empty(added);
                 Assert.True(Log.HasThreadLoggedWarnings());
 
                 Log.Instance.Update();
 
                 Assert.False(Log.HasThreadLoggedWarnings());
-                Assert.Equal(new[] { "disk C is slow", "camera lost" }, added.Select(i => i.Message));
+                Assert.Equal(new[] { "foundation: disk C is slow", "foundation: camera lost" }, added.Select(i => i.Message));
                 Assert.Equal(LogLevel.Warning, added[0].Level);
                 Assert.Equal("camera", added[1].LogObject.SelectionObject);
-                Assert.Equal("camera lost", Log.Instance.GetLastError(start));
+                Assert.Equal("foundation: camera lost", Log.Instance.GetLastError(start, added[1].ThreadId));
                 var text = File.ReadAllText(Directory.GetFiles(dir).Single());
                 Assert.Contains("[WARNING]", text);
                 Assert.Contains("camera lost", text);
-                Assert.DoesNotContain("below the level", text);
+                Assert.DoesNotContain("foundation: below the level", text);
             }
             finally
             {
