@@ -11,22 +11,6 @@ using System.Threading;
 
 internal partial class Module1
 {
-	[DllImport("KERNEL32.dll", EntryPoint = "DecodePointer")]
-	[ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
-	[SuppressUnmanagedCodeSecurity]
-	[SecurityCritical]
-	public static unsafe extern void* DecodePointer(void* _Ptr);
-
-	[DllImport("KERNEL32.dll", EntryPoint = "EncodePointer")]
-	[ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
-	[SuppressUnmanagedCodeSecurity]
-	[SecurityCritical]
-	public static unsafe extern void* EncodePointer(void* _Ptr);
-
-	[DllImport("msvcr100.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
-	[MethodImpl(MethodImplOptions.Unmanaged)]
-	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe void* memmove(void* p0, void* p1, ulong p2);
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
@@ -634,16 +618,7 @@ internal partial class Module1
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe void* @new(ulong p0, std.nothrow_t* p1);
-
-	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe void ahd(void* p0, ulong p1);
-
-	[DllImport("msvcr100.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
-	[MethodImpl(MethodImplOptions.Unmanaged)]
-	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe void _CxxThrowException(void* p0, _s__ThrowInfo* p1);
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
@@ -735,14 +710,6 @@ internal partial class Module1
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe void delete(void* p0, ulong p1);
-
-	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe void delete(void* p0);
-
-	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe void ahy(atl.eb* p0, atl.av* p1, selriren.Image* p2);
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
@@ -769,38 +736,9 @@ internal partial class Module1
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe void aie(selriren.Image* p0, atl.av* p1, float p2, selriren.Image* p3);
 
-	[DllImport("msvcr100.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
-	[MethodImpl(MethodImplOptions.Unmanaged)]
-	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe void __CxxUnregisterExceptionObject(void* p0, int p1);
-
-	[DllImport("msvcr100.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
-	[MethodImpl(MethodImplOptions.Unmanaged)]
-	[SuppressUnmanagedCodeSecurity]
-	internal static extern int __CxxQueryExceptionSize();
-
-	[DllImport("msvcr100.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
-	[MethodImpl(MethodImplOptions.Unmanaged)]
-	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe int __CxxDetectRethrow(void* p0);
-
-	[DllImport("msvcr100.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
-	[MethodImpl(MethodImplOptions.Unmanaged)]
-	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe int __CxxRegisterExceptionObject(void* p0, void* p1);
-
-	[DllImport("msvcr100.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
-	[MethodImpl(MethodImplOptions.Unmanaged)]
-	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe int __CxxExceptionFilter(void* p0, void* p1, int p2, void* p3);
-
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe void aif(atl.ed* p0, selriren.Histogram* p1);
-
-	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe void* @new(ulong p0);
 
 	[DllImport("msvcr100.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
@@ -810,54 +748,7 @@ internal partial class Module1
 	[DllImport("msvcr100.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe void __std_exception_copy(__std_exception_data* p0, __std_exception_data* p1);
-
-	[DllImport("msvcr100.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
-	[MethodImpl(MethodImplOptions.Unmanaged)]
-	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe void __ExceptionPtrCopy(void* p0, void* p1);
-
-	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe void CopyMlpModel(selriren.MlpModel* p0, selriren.MlpModel* p1);
-
-	[DllImport("msvcr100.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
-	[MethodImpl(MethodImplOptions.Unmanaged)]
-	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe void __std_exception_destroy(__std_exception_data* p0);
-
-	[DllImport("msvcr100.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
-	[MethodImpl(MethodImplOptions.Unmanaged)]
-	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe int __FrameUnwindFilter(_EXCEPTION_POINTERS* p0);
-
-	[DllImport("msvcr100.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
-	[MethodImpl(MethodImplOptions.Unmanaged)]
-	[SuppressUnmanagedCodeSecurity]
-	internal static extern void terminate();
-
-	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe void* _getFiberPtrId();
-
-	[DllImport("msvcr100.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
-	[MethodImpl(MethodImplOptions.Unmanaged)]
-	[SuppressUnmanagedCodeSecurity]
-	internal static extern void _cexit();
-
-	[DllImport("KERNEL32.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
-	[MethodImpl(MethodImplOptions.Unmanaged)]
-	[SuppressUnmanagedCodeSecurity]
-	internal static extern void Sleep(uint p0);
-
-	[DllImport("msvcr100.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
-	[MethodImpl(MethodImplOptions.Unmanaged)]
-	[SuppressUnmanagedCodeSecurity]
-	internal static extern void abort();
-
-	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-	[SuppressUnmanagedCodeSecurity]
-	internal static extern void __security_init_cookie();
 
 	internal static unsafe void lp(atl.ay* native)
 	{
@@ -1908,17 +1799,9 @@ internal partial class Module1
 	internal static e.Progress kw;
 
 	[FixedAddressValueType]
-	internal static unsafe delegate*<void>* __onexitend_app_domain;
-
-	[FixedAddressValueType]
 	internal static unsafe void* lj;
 
 	[FixedAddressValueType]
 	internal static int lk;
 
-	[FixedAddressValueType]
-	internal static ulong __exit_list_size_app_domain;
-
-	[FixedAddressValueType]
-	internal static unsafe delegate*<void>* __onexitbegin_app_domain;
 }

@@ -5,7 +5,7 @@ using System.Runtime.InteropServices;
 namespace BravaRex
 {
     [DebuggerDisplay("SmoothingStdDev={SmoothingStdDev}, RidgeWidth={RidgeWidth}, RidgeMargin={RidgeMargin}, MinMagnitude={MinMagnitude}")]
-    public class RidgeScanParams3D
+    public partial class RidgeScanParams3D
     {
         #region Constructors
 
@@ -141,7 +141,7 @@ namespace BravaRex
     }
 
     [DebuggerDisplay("Radius1={Radius1}, Radius2={Radius2}, X={X}, Y={Y}, InnerRadius={InnerRadius}")]
-    public struct Ring2D
+    public partial struct Ring2D
     {
         #region Methods
         [return: MarshalAs(UnmanagedType.U1)]
@@ -870,7 +870,7 @@ namespace BravaRex
     }
 
     [DebuggerDisplay("X1={X1}, Y1={Y1}, Z1={Z1}, X2={X2}, Y2={Y2}")]
-    public class Segment3D
+    public partial class Segment3D
     {
         #region Constructors
 

@@ -9,7 +9,7 @@ namespace BravaRex
 	/// type, so copies share state unless op_Assign is used.
 	/// </summary>
 	[DebuggerDisplay("Width={Width}")]
-	public class ArcFittingField
+	public partial class ArcFittingField
 	{
 		private Arc2D m_axis;
 		private Single m_width;

@@ -5,7 +5,7 @@ using System.Runtime.InteropServices;
 
 namespace BravaRex
 {
-	public class ArcFittingMap : ArcFittingMapBase
+	public partial class ArcFittingMap : ArcFittingMapBase
 	{
 		/// <summary>
 		/// This instance disposes the inner map together with itself.

@@ -725,9 +725,9 @@ internal unsafe partial class Module1
             // 256 bytes hold 32 pointer entries of 8 bytes each, which is why the size is set to
             // 32. Begin equal to end marks an empty exit list. The list pointer is stored encoded.
             IntPtr ptr = Marshal.AllocHGlobal(256);
-            wl = (delegate*<void>*)EncodePointer(ptr.ToPointer());
-            wp = wl;
-            wm = 32uL;
+            __onexitbegin_m = (delegate*<void>*)EncodePointer(ptr.ToPointer());
+            __onexitend_m = __onexitbegin_m;
+            __exit_list_size = 32uL;
             num2 = 1;
         }
         // Returns 0 when the state could not be acquired. In that case no list is allocated.
@@ -829,6 +829,10 @@ namespace BravaRex
         public static NullableRef<T> Nil => new NullableRef<T>();
 
         protected string DebuggerDisplay => HasValue ? Value.ToString() : "Empty";
+
+        public NullableRef()
+        {
+        }
 
         /// <summary>
         /// Passing null produces an empty instance rather than throwing.

@@ -9,7 +9,7 @@ namespace BravaRex
 	/// This is a managed handle to native barcode grades that may own or borrow the native memory.
 	/// </summary>
 	[DebuggerDisplay("OverallGrade={OverallGrade}, Decode={Decode}, Rmax={Rmax}, Rmin={Rmin}, GlobalThreshold={GlobalThreshold}")]
-	public class BarcodeGrades : BarcodeGradesBase
+	public partial class BarcodeGrades : BarcodeGradesBase
 	{
 		/// <summary>
 		/// Provides a strong equality guarantee. The operator == can be less exact.

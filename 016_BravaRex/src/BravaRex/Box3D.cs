@@ -10,7 +10,7 @@ namespace BravaRex
     /// Класс, содержащий параметры трехмерного "параллелепипеда"
     /// </summary>
     [DebuggerDisplay("X={X}, Y={Y}, Z={Z}, XLength={XLength}, YLength={YLength}")]
-    public class Box3D
+    public partial class Box3D
     {
         private float m_x;
         private float m_y;

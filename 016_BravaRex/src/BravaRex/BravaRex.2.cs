@@ -11,7 +11,7 @@ public abstract class NativeHandle4:System.IDisposable {
 	/// <summary>
 	/// ptr is cleared in both cases so that a repeated call never releases the same object twice.
 	/// </summary>
-	unsafe void ReleaseNative () { selriren.PCAModel *oldPtr = this.ptr; if ((oldPtr != null) && this.isDataOwner) { selriren.PCAModel *ptrp = oldPtr; BravaRex.Module1.ajw (ptrp); BravaRex.Module1.delete (ptrp, 48ul); } this.ptr = null; }
+	unsafe void ReleaseNative () { selriren.PCAModel *oldPtr = this.ptr; if ((oldPtr != null) && this.isDataOwner) { selriren.PCAModel *ptrp = oldPtr; global::Module1.ajw (ptrp); global::Module1.delete (ptrp, 48ul); } this.ptr = null; }
 
 	protected void AssertDisposed () { if (this.disposed) { throw new System.ObjectDisposedException (this.GetType ().Name); } }
 
@@ -20,7 +20,7 @@ public abstract class NativeHandle4:System.IDisposable {
 	/// pointer keeps it alive. The old object is released only if it was owned and not null. After
 	/// that the ownership flag is replaced by owner.
 	/// </summary>
-	internal unsafe void SetPtr (selriren.PCAModel *new_ptr, [System.Runtime.InteropServices.MarshalAsAttribute (System.Runtime.InteropServices.UnmanagedType.U1)] bool owner) { this.AssertDisposed (); selriren.PCAModel *oldPtr = this.ptr; this.ptr = new_ptr; if ((this.isDataOwner && (unchecked ((nint) oldPtr) != unchecked ((nint) new_ptr))) && (oldPtr != null)) { BravaRex.Module1.ajw (oldPtr); BravaRex.Module1.delete (oldPtr, 48ul); } this.isDataOwner = owner; }
+	internal unsafe void SetPtr (selriren.PCAModel *new_ptr, [System.Runtime.InteropServices.MarshalAsAttribute (System.Runtime.InteropServices.UnmanagedType.U1)] bool owner) { this.AssertDisposed (); selriren.PCAModel *oldPtr = this.ptr; this.ptr = new_ptr; if ((this.isDataOwner && (unchecked ((nint) oldPtr) != unchecked ((nint) new_ptr))) && (oldPtr != null)) { global::Module1.ajw (oldPtr); global::Module1.delete (oldPtr, 48ul); } this.isDataOwner = owner; }
 
 	[System.ComponentModel.EditorBrowsableAttribute (System.ComponentModel.EditorBrowsableState.Never)]
 	public unsafe NativeHandle4 (System.IntPtr ptr, [System.Runtime.InteropServices.MarshalAsAttribute (System.Runtime.InteropServices.UnmanagedType.U1)] bool ownData) { System.IntPtr intPtr = ptr; this.ptr = (selriren.PCAModel *) intPtr.ToPointer (); this.disposed = false; this.isDataOwner = ownData; }
@@ -76,7 +76,7 @@ public abstract class NativeValueBase2:NativeHandleBase4 {
 	internal unsafe NativeValueBase2 (selriren.PCAModel *native) : base(native) {}
 
 	[return: System.Runtime.InteropServices.MarshalAsAttribute (System.Runtime.InteropServices.UnmanagedType.U1)]
-	public override unsafe bool Equals (object other) { this.AssertDisposed (); if (other == null) { return false; } BravaRex.NativeHandle4 otherHandle = other as BravaRex.NativeHandle4; if (otherHandle == null) { return false; } if ((this.GetNativePtr() == null) && (otherHandle.GetNativePtr() == null)) { return true; } if ((this.GetNativePtr() != null) && (otherHandle.GetNativePtr() != null)) { selriren.PCAModel *n = this.GetNativeRef(); selriren.PCAModel *o2 = otherHandle.GetNativeRef(); return BravaRex.Module1.aka (n, o2); } System.GC.KeepAlive (this); return false; }
+	public override unsafe bool Equals (object other) { this.AssertDisposed (); if (other == null) { return false; } BravaRex.NativeHandle4 otherHandle = other as BravaRex.NativeHandle4; if (otherHandle == null) { return false; } if ((this.GetNativePtr() == null) && (otherHandle.GetNativePtr() == null)) { return true; } if ((this.GetNativePtr() != null) && (otherHandle.GetNativePtr() != null)) { selriren.PCAModel *n = this.GetNativeRef(); selriren.PCAModel *o2 = otherHandle.GetNativeRef(); return global::Module1.aka (n, o2); } System.GC.KeepAlive (this); return false; }
 
 	/// <summary>
 	/// Every instance of one type returns the same hash. Equality is decided natively, so only the
@@ -89,7 +89,7 @@ public abstract class NativeValueBase2:NativeHandleBase4 {
 
 
 
-public class PCAModel:NativeValueBase2 {
+public partial class PCAModel:NativeValueBase2 {
 
 	readonly BravaRex.Matrix m_featureVector;
 
@@ -101,13 +101,13 @@ public class PCAModel:NativeValueBase2 {
 	public static bool Equals (BravaRex.PCAModel lhs, BravaRex.PCAModel rhs) { return (lhs == null) ? (rhs == null) : lhs.Equals (rhs); }
 
 	[return: System.Runtime.InteropServices.MarshalAsAttribute (System.Runtime.InteropServices.UnmanagedType.U1)]
-	public unsafe bool Equals (BravaRex.PCAModel other) { this.AssertDisposed (); if (other == null) { return false; } bool result; selriren.PCAModel *n = this.GetNativeRef(); bool o2 = BravaRex.Module1.aka (n, other.GetNativeRef()); System.GC.KeepAlive (this); System.GC.KeepAlive (other); result = o2; return result; }
+	public unsafe bool Equals (BravaRex.PCAModel other) { this.AssertDisposed (); if (other == null) { return false; } bool result; selriren.PCAModel *n = this.GetNativeRef(); bool o2 = global::Module1.aka (n, other.GetNativeRef()); System.GC.KeepAlive (this); System.GC.KeepAlive (other); result = o2; return result; }
 
 	[return: System.Runtime.InteropServices.MarshalAsAttribute (System.Runtime.InteropServices.UnmanagedType.U1)]
 	public override bool Equals (object obj) { this.AssertDisposed (); if (obj == null) { return false; } if (this.GetType () != obj.GetType ()) { return false; } return this.Equals ((PCAModel) obj); }
 
 	[System.Runtime.CompilerServices.SpecialNameAttribute ()]
-	public unsafe void op_Assign (BravaRex.PCAModel rhs) { this.AssertDisposed (); if (rhs.IsDataOwner) { selriren.PCAModel *o2 = rhs.GetNativeRef(); BravaRex.Module1.ajx (this.GetNativeRef(), o2); } else { this.SetPtr (rhs.GetNativePtr(), false); } }
+	public unsafe void op_Assign (BravaRex.PCAModel rhs) { this.AssertDisposed (); if (rhs.IsDataOwner) { selriren.PCAModel *o2 = rhs.GetNativeRef(); global::Module1.ajx (this.GetNativeRef(), o2); } else { this.SetPtr (rhs.GetNativePtr(), false); } }
 
 	public void ReservedNoOp () {}
 
@@ -122,7 +122,7 @@ public class PCAModel:NativeValueBase2 {
     "orCorrectionLevel}")]
 
 #pragma warning disable CS1591
-public class PDF417Code
+public partial class PDF417Code
 #pragma warning restore CS1591
 
 {
@@ -187,7 +187,7 @@ public class PDF417Code
     "e}")]
 
 #pragma warning disable CS1591
-public class PDF417CodeParams
+public partial class PDF417CodeParams
 #pragma warning restore CS1591
 
 {
@@ -258,7 +258,7 @@ public class PDF417CodeParams
     "SmoothingStdDev}")]
 
 #pragma warning disable CS1591
-public class PDF417DetectionParams
+public partial class PDF417DetectionParams
 #pragma warning restore CS1591
 
 {
@@ -323,7 +323,7 @@ public abstract class NativePixelLutHandle:System.IDisposable {
 	/// ptr is set to null even when the object is not owned, so a second release, or a release
 	/// after disposal, finds nothing to free.
 	/// </summary>
-	unsafe void ReleaseNative () { selriren.PixelLut *oldPtr = this.ptr; if ((oldPtr != null) && this.isDataOwner) { selriren.PixelLut *ptrp = oldPtr; BravaRex.Module1.DestructPixelLut (ptrp); BravaRex.Module1.delete (ptrp, 8ul); } this.ptr = null; }
+	unsafe void ReleaseNative () { selriren.PixelLut *oldPtr = this.ptr; if ((oldPtr != null) && this.isDataOwner) { selriren.PixelLut *ptrp = oldPtr; global::Module1.DestructPixelLut (ptrp); global::Module1.delete (ptrp, 8ul); } this.ptr = null; }
 
 	protected void AssertDisposed () { if (this.disposed) { throw new System.ObjectDisposedException (this.GetType ().Name); } }
 
@@ -332,7 +332,7 @@ public abstract class NativePixelLutHandle:System.IDisposable {
 	/// compared first. The old object is freed only if this handle owned it. The new owner flag is
 	/// stored after that, so the old flag decides the release.
 	/// </summary>
-	internal unsafe void SetPtr (selriren.PixelLut *new_ptr, [System.Runtime.InteropServices.MarshalAsAttribute (System.Runtime.InteropServices.UnmanagedType.U1)] bool owner) { this.AssertDisposed (); selriren.PixelLut *oldPtr = this.ptr; this.ptr = new_ptr; if ((this.isDataOwner && (unchecked ((nint) oldPtr) != unchecked ((nint) new_ptr))) && (oldPtr != null)) { BravaRex.Module1.DestructPixelLut (oldPtr); BravaRex.Module1.delete (oldPtr, 8ul); } this.isDataOwner = owner; }
+	internal unsafe void SetPtr (selriren.PixelLut *new_ptr, [System.Runtime.InteropServices.MarshalAsAttribute (System.Runtime.InteropServices.UnmanagedType.U1)] bool owner) { this.AssertDisposed (); selriren.PixelLut *oldPtr = this.ptr; this.ptr = new_ptr; if ((this.isDataOwner && (unchecked ((nint) oldPtr) != unchecked ((nint) new_ptr))) && (oldPtr != null)) { global::Module1.DestructPixelLut (oldPtr); global::Module1.delete (oldPtr, 8ul); } this.isDataOwner = owner; }
 
 	[System.ComponentModel.EditorBrowsableAttribute (System.ComponentModel.EditorBrowsableState.Never)]
 	public unsafe NativePixelLutHandle (System.IntPtr ptr, [System.Runtime.InteropServices.MarshalAsAttribute (System.Runtime.InteropServices.UnmanagedType.U1)] bool ownData) { System.IntPtr intPtr = ptr; this.ptr = (selriren.PixelLut *) intPtr.ToPointer (); this.disposed = false; this.isDataOwner = ownData; }
@@ -374,9 +374,9 @@ public abstract class NativePixelLutBase:NativePixelLutHandle {
 
 
 
-public class PixelLut:NativePixelLutBase {
+public partial class PixelLut:NativePixelLutBase {
 	[System.Runtime.CompilerServices.SpecialNameAttribute ()]
-	public unsafe void op_Assign (BravaRex.PixelLut rhs) { this.AssertDisposed (); if (rhs.IsDataOwner) { selriren.PixelLut *o2 = rhs.GetNativeRef(); selriren.PixelLut *p = this.GetNativeRef(); BravaRex.Module1.CopyPixelLut (o2, p); } else { this.SetPtr (rhs.GetNativePtr(), false); } }
+	public unsafe void op_Assign (BravaRex.PixelLut rhs) { this.AssertDisposed (); if (rhs.IsDataOwner) { selriren.PixelLut *o2 = rhs.GetNativeRef(); selriren.PixelLut *p = this.GetNativeRef(); global::Module1.CopyPixelLut (o2, p); } else { this.SetPtr (rhs.GetNativePtr(), false); } }
 
 }
 
@@ -392,7 +392,7 @@ public abstract class NativeGridHandle:System.IDisposable {
 	/// <summary>
 	/// ptr is cleared regardless of ownership, so a repeated release is a no-op.
 	/// </summary>
-	unsafe void ReleaseNative () { selriren.Point3DGrid *oldPtr = this.ptr; if ((oldPtr != null) && this.isDataOwner) { BravaRex.Module1.akk (oldPtr, 1u); } this.ptr = null; }
+	unsafe void ReleaseNative () { selriren.Point3DGrid *oldPtr = this.ptr; if ((oldPtr != null) && this.isDataOwner) { global::Module1.akk (oldPtr, 1u); } this.ptr = null; }
 
 	protected void AssertDisposed () { if (this.disposed) { throw new System.ObjectDisposedException (this.GetType ().Name); } }
 
@@ -400,7 +400,7 @@ public abstract class NativeGridHandle:System.IDisposable {
 	/// Same rule as the other handles: an unchanged pointer is never released, only an owned old
 	/// pointer is, and the owner flag is replaced afterwards.
 	/// </summary>
-	internal unsafe void SetPtr (selriren.Point3DGrid *new_ptr, [System.Runtime.InteropServices.MarshalAsAttribute (System.Runtime.InteropServices.UnmanagedType.U1)] bool owner) { this.AssertDisposed (); selriren.Point3DGrid *oldPtr = this.ptr; this.ptr = new_ptr; if ((this.isDataOwner && (unchecked ((nint) oldPtr) != unchecked ((nint) new_ptr))) && (oldPtr != null)) { BravaRex.Module1.akk (oldPtr, 1u); } this.isDataOwner = owner; }
+	internal unsafe void SetPtr (selriren.Point3DGrid *new_ptr, [System.Runtime.InteropServices.MarshalAsAttribute (System.Runtime.InteropServices.UnmanagedType.U1)] bool owner) { this.AssertDisposed (); selriren.Point3DGrid *oldPtr = this.ptr; this.ptr = new_ptr; if ((this.isDataOwner && (unchecked ((nint) oldPtr) != unchecked ((nint) new_ptr))) && (oldPtr != null)) { global::Module1.akk (oldPtr, 1u); } this.isDataOwner = owner; }
 
 	[System.ComponentModel.EditorBrowsableAttribute (System.ComponentModel.EditorBrowsableState.Never)]
 	public unsafe NativeGridHandle (System.IntPtr ptr, [System.Runtime.InteropServices.MarshalAsAttribute (System.Runtime.InteropServices.UnmanagedType.U1)] bool ownData) { System.IntPtr intPtr = ptr; this.ptr = (selriren.Point3DGrid *) intPtr.ToPointer (); this.disposed = false; this.isDataOwner = ownData; }
@@ -446,7 +446,7 @@ public abstract class NativeGridValueBase:NativeGridBase {
 	internal unsafe NativeGridValueBase (selriren.Point3DGrid *native) : base(native) {}
 
 	[return: System.Runtime.InteropServices.MarshalAsAttribute (System.Runtime.InteropServices.UnmanagedType.U1)]
-	public override unsafe bool Equals (object other) { this.AssertDisposed (); if (other == null) { return false; } BravaRex.NativeGridHandle otherHandle = other as BravaRex.NativeGridHandle; if (otherHandle == null) { return false; } if ((this.GetNativePtr() == null) && (otherHandle.GetNativePtr() == null)) { return true; } if ((this.GetNativePtr() != null) && (otherHandle.GetNativePtr() != null)) { selriren.Point3DGrid *n = this.GetNativeRef(); selriren.Point3DGrid *o2 = otherHandle.GetNativeRef(); return BravaRex.Module1.ako (n, o2); } System.GC.KeepAlive (this); return false; }
+	public override unsafe bool Equals (object other) { this.AssertDisposed (); if (other == null) { return false; } BravaRex.NativeGridHandle otherHandle = other as BravaRex.NativeGridHandle; if (otherHandle == null) { return false; } if ((this.GetNativePtr() == null) && (otherHandle.GetNativePtr() == null)) { return true; } if ((this.GetNativePtr() != null) && (otherHandle.GetNativePtr() != null)) { selriren.Point3DGrid *n = this.GetNativeRef(); selriren.Point3DGrid *o2 = otherHandle.GetNativeRef(); return global::Module1.ako (n, o2); } System.GC.KeepAlive (this); return false; }
 
 	/// <summary>
 	/// Hash is by type only, since equal grids can differ in every managed respect.

@@ -797,7 +797,7 @@ namespace BravaRex
     }
     
     [DebuggerDisplay("Begin={Begin}, End={End}, Center={Center}, Width={Width}")]
-    public struct Interval
+    public partial struct Interval
     {
         public Interval(
             float begin,

@@ -10,7 +10,7 @@ namespace BravaRex
 	/// Represents a vector in 3D space.
 	/// </summary>
 	[System.Diagnostics.DebuggerDisplay("DeltaX={DeltaX}, DeltaY={DeltaY}, DeltaZ={DeltaZ}, Length={Length}, Length2={Length2}")]
-	public struct Vector3D
+	public partial struct Vector3D
 	{
 		public Vector3D(int deltaX, int deltaY, int deltaZ)
 		{
@@ -123,7 +123,7 @@ namespace BravaRex
 	/// Represents a plane in 3D space.
 	/// </summary>
 	[System.Diagnostics.DebuggerDisplay("A={CoefficientA}, B={CoefficientB}, C={CoefficientC}, D={CoefficientD}")]
-	public struct Plane3D
+	public partial struct Plane3D
 	{
 		public float CoefficientA
 		{
@@ -232,7 +232,7 @@ namespace BravaRex
 	/// Represents a circle in 3D space.
 	/// </summary>
 	[System.Diagnostics.DebuggerDisplay("Radius={Radius}, X={X}, Y={Y}, Z={Z}")]
-	public class Circle3D
+	public partial class Circle3D
 	{
 		/// <summary>
 		/// This copies all fields by value into the existing instance, so references to this object
@@ -589,7 +589,7 @@ namespace BravaRex
 	/// Holds the name of a class and associated rectangle.
 	/// </summary>
 	[System.Diagnostics.DebuggerDisplay("ClassName={ClassName}, Score={Score}")]
-	public class ClassifiedRectangle
+	public partial class ClassifiedRectangle
 	{
 		[System.Runtime.CompilerServices.SpecialName]
 		public void op_Assign(ClassifiedRectangle rhs)
@@ -774,7 +774,7 @@ namespace BravaRex
 	/// Holds a model directory and target device.
 	/// </summary>
 	[System.Diagnostics.DebuggerDisplay("ModelDirectory={ModelDirectory}, TargetDevice={TargetDevice}")]
-	public class ClassifyObjectModelId
+	public partial class ClassifyObjectModelId
 	{
 		/// <summary>
 		/// A null target device is allowed and takes part in equality as "no device".

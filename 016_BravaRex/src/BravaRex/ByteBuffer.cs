@@ -213,7 +213,7 @@ namespace BravaRex
 
     [DebuggerDisplay("Size = {Size}")]
     [DebuggerTypeProxy(typeof(ByteBufferDebugView))]
-    public class ByteBuffer : NativeContentObject
+    public partial class ByteBuffer : NativeContentObject
     {
         unsafe public void Resize(int newSize)
         {

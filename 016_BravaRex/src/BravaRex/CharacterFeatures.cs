@@ -9,7 +9,7 @@ namespace BravaRex
     /// <summary>
     /// Holds one on/off flag per feature value, indexed by the enum's integer value.
     /// </summary>
-    public class CharacterFeatures
+    public partial class CharacterFeatures
     {
         private bool [] states;
 

@@ -1,6 +1,6 @@
 namespace BravaRex {
 	[System.Diagnostics.DebuggerDisplay("TruePositive={TruePositive}, FalsePositive={FalsePositive}, FalseNegative={FalseNegative}, TrueNegative={TrueNegative}, ConditionPositive={ConditionPositive}")]
-	public class ConfusionTable : ConfusionTableBase
+	public partial class ConfusionTable : ConfusionTableBase
 	{
 		[return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
 		public static bool Equals(BravaRex.ConfusionTable lhs, BravaRex.ConfusionTable rhs)

@@ -199,7 +199,7 @@ namespace BravaRex {
 	/// array.
 	/// </summary>
 	[DebuggerDisplay("Text={Text}, RowCount={RowCount}, ColumnCount={ColumnCount}, MinModuleSize={MinModuleSize}, MaxModuleSize={MaxModuleSize}")]
-	public class DataCode : NativeCodeBase
+	public partial class DataCode : NativeCodeBase
     {
 		readonly Path m_outline;
 		IReadOnlyList<Point2D> m_grid;

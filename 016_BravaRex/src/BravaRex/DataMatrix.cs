@@ -4,7 +4,7 @@ using System.Runtime.InteropServices;
 
 namespace BravaRex {
 	[DebuggerDisplay("Text={Text}")]
-	public class DataMatrix
+	public partial class DataMatrix
 	{
 		public DataMatrix(BravaRex.Rectangle2D position, string text, BravaRex.DataMatrixType type)
 		{

@@ -9,7 +9,7 @@ namespace BravaRex
     /// defined as A*x + B*y + C = 0.
     /// </summary>
     [DebuggerDisplay("A={CoefficientA}, B={CoefficientB}, C={CoefficientC}, Orientation={Orientation}")]
-    public struct Line2D
+    public partial struct Line2D
     {
         private float m_a;
 
@@ -126,7 +126,7 @@ namespace BravaRex
     /// (x, y, z) and a direction (deltaX, deltaY, deltaZ).
     /// </summary>
     [DebuggerDisplay("X={X}, Y={Y}, Z={Z}, DeltaX={DeltaX}, DeltaY={DeltaY}")]
-    public class Line3D
+    public partial class Line3D
     {
         private float m_x;
 
@@ -539,7 +539,7 @@ namespace BravaRex
     /// Data structure to ID for locating objects.
     /// </summary>
     [DebuggerDisplay("ModelDirectory={ModelDirectory}, TargetDevice={TargetDevice}")]
-    public class LocateObjectsModelId
+    public partial class LocateObjectsModelId
     {
         private String m_modelDirectory;
 
@@ -645,7 +645,7 @@ namespace BravaRex
     /// Data structure to ID for locating points.
     /// </summary>
     [DebuggerDisplay("ModelDirectory={ModelDirectory}, TargetDevice={TargetDevice}")]
-    public class LocatePointsModelId
+    public partial class LocatePointsModelId
     {
         private String m_modelDirectory;
 
@@ -749,7 +749,7 @@ namespace BravaRex
     /// This data structure wraps a native matrix.
     /// </summary>
     [DebuggerDisplay("RowCount={RowCount}, ColCount={ColCount}, Empty={Empty}")]
-    public class Matrix
+    public partial class Matrix
         : NativeMatrixBase
     {
         /// <summary>

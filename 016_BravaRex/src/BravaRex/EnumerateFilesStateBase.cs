@@ -8,7 +8,7 @@ namespace BravaRex
     /// passes the images to the subsequent actions.
     /// </summary>
     [DebuggerDisplay( "Directory={Directory}, Extensions={Extensions}, ProcessSubdirectories={ProcessSubdirectories}, CurrentIndex={CurrentIndex}, LastInvokeTime={LastInvokeTime}" )]
-    public class EnumerateFilesStateBase : NativeObjectBase2
+    public partial class EnumerateFilesStateBase : NativeObjectBase2
     {
         private IList<BravaRex.FileEnumItem>	m_enumeratedFiles;
         

@@ -7,7 +7,7 @@ namespace BravaRex
     /// Class represents feature class.
     /// </summary>
     [DebuggerDisplay( "Name={Name}, R={R}, G={G}, B={B}" )]
-    public class FeatureClass
+    public partial class FeatureClass
     {
         private string		  m_name;
         private Pixel		  m_color;

@@ -7,7 +7,7 @@ namespace BravaRex
     /// Class represents enumerated file item.
     /// </summary>
     [DebuggerDisplay( "Path={Path}, Name={Name}, Ext={Ext}, Size={Size}, Date={Date}" )]
-    public class FileEnumItem
+    public partial class FileEnumItem
     {
         private string		                      m_path;
         private string		                      m_name;

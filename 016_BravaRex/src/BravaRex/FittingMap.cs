@@ -7,7 +7,7 @@ namespace BravaRex
 	/// <summary>
 	/// This is the concrete FittingMap handle.
 	/// </summary>
-	public class FittingMap : FittingMapBase
+	public partial class FittingMap : FittingMapBase
 	{
 		/// <summary>
 		/// Provides a strong equality guarantee. The operator == can be less exact.

@@ -68,9 +68,16 @@ public unsafe partial class GoPointPlot: PointPlotModelBase
     }
 
     /// <summary>
-    ///XOffset set only
+    ///XOffset
     ///</summary>
     public float XOffset {
+        get
+        {
+            AssertDisposed();
+            float res = Module1.GetGoPointPlotXOffset(GetNativePtr());
+            GC.KeepAlive(this);
+            return res;
+        }
         // Writes straight to the native plot; the KeepAlive holds the wrapper until the call
         // returns.
         set 
@@ -82,9 +89,16 @@ public unsafe partial class GoPointPlot: PointPlotModelBase
     }
 
     /// <summary>
-    ///XScale set only
+    ///XScale
     ///</summary>
     public float XScale {
+        get
+        {
+            AssertDisposed();
+            float res = Module1.GetGoPointPlotXScale(GetNativePtr());
+            GC.KeepAlive(this);
+            return res;
+        }
         set 
         {
             AssertDisposed();
@@ -94,9 +108,16 @@ public unsafe partial class GoPointPlot: PointPlotModelBase
     }
 
     /// <summary>
-    ///YOffset set only
+    ///YOffset
     ///</summary>
     public float YOffset {
+        get
+        {
+            AssertDisposed();
+            float res = Module1.GetGoPointPlotYOffset(GetNativePtr());
+            GC.KeepAlive(this);
+            return res;
+        }
         set 
         {
             AssertDisposed();
@@ -106,9 +127,16 @@ public unsafe partial class GoPointPlot: PointPlotModelBase
     }
 
     /// <summary>
-    ///YScale set only
+    ///YScale
     ///</summary>
     public float YScale {
+        get
+        {
+            AssertDisposed();
+            float res = Module1.GetGoPointPlotYScale(GetNativePtr());
+            GC.KeepAlive(this);
+            return res;
+        }
         set 
         {
             AssertDisposed();

@@ -67,9 +67,16 @@ public unsafe partial class GoProfile: ProfileModelBase
     }
 
     /// <summary>
-    ///YOffset set only
+    ///YOffset
     ///</summary>
     public float YOffset {
+        get
+        {
+            AssertDisposed();
+            float res = Module1.GetGoProfileYOffset(GetNativePtr());
+            GC.KeepAlive(this);
+            return res;
+        }
         // Writes directly to the native profile; KeepAlive holds the wrapper for the duration of
         // the call.
         set 
@@ -81,9 +88,16 @@ public unsafe partial class GoProfile: ProfileModelBase
     }
 
     /// <summary>
-    ///YScale set only
+    ///YScale
     ///</summary>
     public float YScale {
+        get
+        {
+            AssertDisposed();
+            float res = Module1.GetGoProfileYScale(GetNativePtr());
+            GC.KeepAlive(this);
+            return res;
+        }
         set 
         {
             AssertDisposed();

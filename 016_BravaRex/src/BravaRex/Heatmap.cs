@@ -9,7 +9,7 @@ namespace BravaRex
     ///   Wrapper for selriren.Heatmap.
     /// </summary>
     [DebuggerDisplay("LowerThreshold={LowerThreshold}, MiddleThreshold={MiddleThreshold}, UpperThreshold={UpperThreshold}")]
-    public class Heatmap : BravaRex.NativeValueBase
+    public partial class Heatmap : BravaRex.NativeValueBase
     {
         #region Equality methods
         /// <summary> Returns true if lhs equals rhs. Is invoking member method Equals() internally. </summary>
@@ -30,7 +30,7 @@ namespace BravaRex
             if(null == ((object) other))
                 return(false);
             bool r;
-            r = global::BravaRex.UnsafeMethods.HeatmapEquals(
+            r = global::UnsafeMethods.HeatmapEquals(
                     GetNativeRef(),
                     other.GetNativeRef()
                 );

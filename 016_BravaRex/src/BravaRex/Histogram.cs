@@ -8,7 +8,7 @@ namespace BravaRex
     /// <summary> Wrapper for selriren.Histogram. </summary>
     [DebuggerDisplay( "Size={Size}, DomainStart={DomainStart}, BinSize={BinSize}, BinCount={BinCount}, DomainLength={DomainLength}" )]
     [DebuggerTypeProxy( typeof( HistogramDebugView ) )]
-    public class Histogram : HistogramValueBase
+    public partial class Histogram : HistogramValueBase
     {
         #region Equality methods
         /// <summary> Returns true if lhs equals rhs. Is invoking member method Equals() internally. </summary>
@@ -59,6 +59,13 @@ namespace BravaRex
 
         public unsafe int BinCount
         {
+        get
+        {
+            AssertDisposed();
+            int res = Module1.GetHistogramBinCount(GetNativePtr());
+            GC.KeepAlive(this);
+            return res;
+        }
             set
             {
                 AssertDisposed( );

@@ -7,7 +7,7 @@ namespace BravaRex
 {
     /// <summary> Properties of a hough Circle. </summary>
     [DebuggerDisplay("Score={Score}")]
-    public class HoughCircle
+    public partial class HoughCircle
     {
         #region Equality methods
         /// <summary> Returns true if lhs equals rhs. Is invoking member method Equals() internally. </summary>

@@ -1,7 +1,7 @@
 namespace BravaRex
 {
   [System.Diagnostics.DebuggerDisplay("K1={K1}, K2={K2}, P1={P1}, P2={P2}, K3={K3}")]
-  public class LensDistortion : NativeEquatableObject
+  public partial class LensDistortion : NativeEquatableObject
   {
     public static bool Equals(LensDistortion lhs, LensDistortion rhs) { return lhs == null ? rhs == null : lhs.Equals(rhs); }
     public unsafe bool Equals(LensDistortion other)

@@ -8,7 +8,7 @@ namespace BravaRex
     /// Data structure for locate command to access license manager information.
     /// </summary>
     [DebuggerDisplay("Name={Name}, Organization={Organization}, Version={Version}, ValidUntil={ValidUntil}, ProjectID={ProjectID}")]
-    public class License
+    public partial class License
         : NativeLicenseBase
     {
         /// <summary>

@@ -10,7 +10,7 @@ namespace BravaRex
     /// A class containing basic linescan camera parameters.
     /// </summary>
     [DebuggerDisplay("FocalLength={FocalLength}, PrincipalPointX={PrincipalPointX}, VelocityInvY={VelocityInvY}, SensorYaw={SensorYaw}, PlaneRoll={PlaneRoll}")]
-    public class LineScanCameraBasicParams
+    public partial class LineScanCameraBasicParams
     {
         /// <summary>
         /// A null focal length marks a camera model without focus support, as the FocalLength doc

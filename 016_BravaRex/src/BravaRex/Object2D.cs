@@ -3,7 +3,7 @@ using System.Diagnostics;
 using System.Drawing;
 namespace BravaRex {
     [DebuggerDisplay("Angle={Angle}, Scale={Scale}, Score={Score}")]
-    public class Object2D {
+    public partial class Object2D {
         private Rectangle2D m_match;
         private CoordinateSystem2D m_alignment;
         private Point2D m_point;

@@ -2,7 +2,7 @@ using System;
 using System.Diagnostics;
 namespace BravaRex {
     [DebuggerDisplay("Value={Value}, Score={Score}")]
-    public class OcrResult {
+    public partial class OcrResult {
         private Rectangle2D m_box;
         private string m_value;
         private float m_score;

@@ -6,7 +6,7 @@ using System.Runtime.InteropServices;
 
 namespace BravaRex
 {
-public class OcrSvmModel : OcrSvmModelBase
+public partial class OcrSvmModel : OcrSvmModelBase
 {
 
 	[return: MarshalAs(UnmanagedType.I1)]

@@ -9,7 +9,7 @@ namespace BravaRex
 /// <summary>
 /// Equality and assignment here work on the native OrganicModel contents.
 /// </summary>
-public class OrganicModel : OrganicModelBase
+public partial class OrganicModel : OrganicModelBase
 {
 
 	[return: MarshalAs(UnmanagedType.I1)]

@@ -9,7 +9,7 @@ namespace BravaRex
 /// This class represents the format of an output surface.
 /// </summary>
 [DebuggerDisplay("XScale={XScale}, YScale={YScale}, ZScale={ZScale}, ZOffset={ZOffset}")]
-public class OutputSurfaceFormat
+public partial class OutputSurfaceFormat
 {
 
 	/// <summary>

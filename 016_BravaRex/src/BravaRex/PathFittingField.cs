@@ -11,7 +11,7 @@ namespace BravaRex
 /// Equality compares native field contents, and disposal also releases the axis path.
 /// </summary>
 [DebuggerDisplay("Width={Width}")]
-public class PathFittingField : PathFittingFieldBase
+public partial class PathFittingField : PathFittingFieldBase
 {
 
 	[return: MarshalAs(UnmanagedType.I1)]

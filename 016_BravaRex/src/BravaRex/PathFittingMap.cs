@@ -3,7 +3,7 @@ using System.Runtime.InteropServices;
 
 namespace BravaRex
 {
-public class PathFittingMap : PathFittingMapBase
+public partial class PathFittingMap : PathFittingMapBase
 {
 
 	/// <summary>

@@ -9,7 +9,7 @@ namespace BravaRex
     /// A class containing basic pinhole camera parameters.
     /// </summary>
     [DebuggerDisplay("FocalLength={FocalLength}, PrincipalPointX={PrincipalPointX}, PrincipalPointY={PrincipalPointY}")]
-    public class PinholeCameraBasicParams
+    public partial class PinholeCameraBasicParams
     {
         private System.Nullable<double> m_focalLength;
         private System.Double m_principalPointX;

@@ -7,7 +7,7 @@ namespace BravaRex
     /// A value representing a point in 2D coordinate space (2D position).
     /// </summary>
     [DebuggerDisplay("X={X}, Y={Y}")]
-    public struct Point2D
+    public partial struct Point2D
     {
         private Single8 m_x;
         private Single8 m_y;

@@ -8,7 +8,7 @@ namespace BravaRex
     /// Структура, содержащая в себе координаты точки с плавающей точкой
     /// </summary>
     [DebuggerDisplay("X={X}, Y={Y}, Z={Z}")]
-    public struct Point3D
+    public partial struct Point3D
     {
         private float m_x;
         private float m_y;

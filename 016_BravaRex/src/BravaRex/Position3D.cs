@@ -8,7 +8,7 @@ namespace BravaRex {
 	/// Wrapper for selriren::Position3D.
 	/// </summary>
 	[DebuggerDisplay("X={X}, Y={Y}, Z={Z}, Phi={Phi}, Theta={Theta}")]
-	public class Position3D {
+	public partial class Position3D {
 
 		private float m_x;
 

@@ -11,7 +11,7 @@ namespace BravaRex
 #if !SelrirenDoesntDefineDebuggerDisplay
     [DebuggerDisplay("TargetDevice={TargetDevice}")]
 #endif
-    public class ReadCharactersModelId
+    public partial class ReadCharactersModelId
     {
         public ReadCharactersModelId(
                     NullableRef<string> modelDirectory,

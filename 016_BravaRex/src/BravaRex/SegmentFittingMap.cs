@@ -1,6 +1,6 @@
 namespace BravaRex
 {
-	public class SegmentFittingMap : NativeSegmentFittingWrapper
+	public partial class SegmentFittingMap : NativeSegmentFittingWrapper
 	{
 		private readonly FittingMap m_fittingMap;
 

@@ -4,7 +4,7 @@ using System.Diagnostics;
 namespace BravaRex
 {
 	[DebuggerDisplay("ModelDirectory={ModelDirectory}, TargetDevice={TargetDevice}")]
-	public class SegmentInstancesModelId
+	public partial class SegmentInstancesModelId
 	{
 		private string m_modelDirectory;
 		private DeviceType? m_targetDevice;

@@ -5,7 +5,7 @@ namespace BravaRex
 	/// <summary>
 	/// Value-compared by frame and mask; there are no getters, so callers only set the fields.
 	/// </summary>
-	public class ShapeRegionDeprecated
+	public partial class ShapeRegionDeprecated
 	{
 		private Rectangle2D m_frame;
 		private RectangularRoiMask m_mask;

@@ -4,7 +4,7 @@ using System.Diagnostics;
 namespace BravaRex
 {
 	[DebuggerDisplay("Width={Width}, Magnitude={Magnitude}, Position1={Position1}, Position2={Position2}")]
-	public class Stripe1D
+	public partial class Stripe1D
 	{
 		private Point2D m_point1;
 		private Point2D m_point2;

@@ -8,7 +8,7 @@ namespace BravaRex
 	/// them.
 	/// </summary>
 	[DebuggerDisplay("SmoothingStdDev={SmoothingStdDev}, MinMagnitude={MinMagnitude}, MaxInnerEdgeMagnitude={MaxInnerEdgeMagnitude}, MinStripeWidth={MinStripeWidth}, MaxStripeWidth={MaxStripeWidth}")]
-	public class StripeScanParams
+	public partial class StripeScanParams
 	{
 		private ProfileInterpolationMethod m_profileInterpolation;
 		private float m_smoothingStdDev;

@@ -9,7 +9,7 @@ namespace BravaRex
     /// Parameters for 3D stripe edge scanning.
     /// </summary>
     [DebuggerDisplay("SmoothingStdDev={SmoothingStdDev}, MinMagnitude={MinMagnitude}, MaxInnerEdgeMagnitude={MaxInnerEdgeMagnitude}, MinStripeWidth={MinStripeWidth}, MaxStripeWidth={MaxStripeWidth}")]
-    public class StripeScanParams3D
+    public partial class StripeScanParams3D
     {
         /// <summary>
         /// Equality and hashing include every field, so a field added later has to go into the

@@ -9,7 +9,7 @@ namespace BravaRex
     /// Coordinate transformation format (and format of other system parameters requiring coordinates).
     /// </summary>
     [DebuggerDisplay("XOffset={XOffset}, XScale={XScale}, YOffset={YOffset}, YScale={YScale}")]
-    public class SurfaceCoordinatesFormat
+    public partial class SurfaceCoordinatesFormat
     {
         /// <summary>
         /// A new field must be added to the constructor, Equals, GetHashCode and op_Assign

@@ -9,7 +9,7 @@ namespace BravaRex
     /// Format information pertaining to surface.
     /// </summary>
     [DebuggerDisplay("Width={Width}, Height={Height}, XOffset={XOffset}, XScale={XScale}, YOffset={YOffset}")]
-    public class SurfaceFormat
+    public partial class SurfaceFormat
     {
         /// <summary>
         /// As with the other value classes, a new field must be added to the constructor, Equals,

@@ -4,7 +4,7 @@ using System.Diagnostics;
 namespace BravaRex
 {
 	[DebuggerDisplay("Width={Width}, Magnitude={Magnitude}")]
-	public class SurfaceStripe1D
+	public partial class SurfaceStripe1D
 	{
 		private Point3D  m_point1;
 		private Point3D  m_point2;

@@ -9,7 +9,7 @@ namespace BravaRex
     /// A class containing basic telecentric camera parameters.
     /// </summary>
     [DebuggerDisplay("Magnification={Magnification}, PrincipalPointX={PrincipalPointX}, PrincipalPointY={PrincipalPointY}")]
-    public class TelecentricCameraBasicParams
+    public partial class TelecentricCameraBasicParams
     {
         private System.Double m_magnification;
         private System.Double m_principalPointX;

@@ -1,6 +1,6 @@
 namespace BravaRex
 {
-  public class TelecentricCameraModel : TelecentricCameraEquatableBase
+  public partial class TelecentricCameraModel : TelecentricCameraEquatableBase
   {
     private readonly LensDistortion m_distortion;
     public static bool Equals(TelecentricCameraModel lhs, TelecentricCameraModel rhs) { return lhs == null ? rhs == null : lhs.Equals(rhs); }
@@ -40,7 +40,7 @@ namespace BravaRex
         base.Dispose(false);
     }
   }
-  public class PinholeCameraModel : PinholeCameraEquatableBase
+  public partial class PinholeCameraModel : PinholeCameraEquatableBase
   {
     private readonly LensDistortion m_distortion;
     public static bool Equals(PinholeCameraModel lhs, PinholeCameraModel rhs) { return lhs == null ? rhs == null : lhs.Equals(rhs); }
@@ -79,7 +79,7 @@ namespace BravaRex
         base.Dispose(false);
     }
   }
-  public class LineScanCameraModel : LineScanCameraEquatableBase
+  public partial class LineScanCameraModel : LineScanCameraEquatableBase
   {
     private readonly LensDistortion m_distortion;
     public static bool Equals(LineScanCameraModel lhs, LineScanCameraModel rhs) { return lhs == null ? rhs == null : lhs.Equals(rhs); }
@@ -118,7 +118,7 @@ namespace BravaRex
         base.Dispose(false);
     }
   }
-  public class AnyCameraModel : AnyCameraEquatableBase
+  public partial class AnyCameraModel : AnyCameraEquatableBase
   {
     private readonly PinholeCameraModel m_pinholeCameraModel;
     private readonly TelecentricCameraModel m_telecentricCameraModel;

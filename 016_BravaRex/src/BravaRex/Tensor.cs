@@ -155,7 +155,7 @@ namespace BravaRex
 		}
 	}
 	
-    public class Tensor : TensorComparable
+    public partial class Tensor : TensorComparable
 	{
 		private readonly TensorFormat m_format;
 

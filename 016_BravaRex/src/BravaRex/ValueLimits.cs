@@ -11,7 +11,7 @@ namespace BravaRex
     /// A value type holding optional lower and upper float bounds; either bound may be null.
     /// </summary>
     [System.Diagnostics.DebuggerDisplay("MinValue="+"{" + "MinValue" + "}" + ", MaxValue="+"{" + "MaxValue" + "}" + ", IsEmptyInterval="+"{" + "IsEmptyInterval" + "}")]
-    public struct ValueLimits
+    public partial struct ValueLimits
     {
         private Nullable<float> m_minValue;
         private Nullable<float> m_maxValue;

@@ -10,7 +10,7 @@ namespace BravaRex {
 	/// Range of valid values
 	/// </summary>
 	[DebuggerDisplay("MinValue={MinValue}, MaxValue={MaxValue}, IsEmptyInterval={IsEmptyInterval}")]
-	public struct ValueLimits_f64 {
+	public partial struct ValueLimits_f64 {
 		/// <summary>
 		/// Nullable bounds: a missing value means that side of the range has no limit.
 		/// </summary>

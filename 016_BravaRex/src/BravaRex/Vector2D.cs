@@ -7,7 +7,7 @@ namespace BravaRex
     /// A value representing a difference between two points.
     /// </summary>
     [DebuggerDisplay("DeltaX={DeltaX}, DeltaY={DeltaY}, Length={Length}, Length2={Length2}, Direction={Direction}")]
-    public struct Vector2D
+    public partial struct Vector2D
     {
         private Single8 m_deltaX;
         private Single8 m_deltaY;

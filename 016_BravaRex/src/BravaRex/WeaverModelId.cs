@@ -11,7 +11,7 @@ namespace BravaRex
     /// Identifies a model file together with an optional target device; equality compares both.
     /// </summary>
     [System.Diagnostics.DebuggerDisplay("ModelFile="+"{" + "ModelFile" + "}" + ", TargetDevice="+"{" + "TargetDevice" + "}")]
-    public class WeaverModelId
+    public partial class WeaverModelId
     {
         private string m_modelFile;
         private Nullable<DeviceType> m_targetDevice;

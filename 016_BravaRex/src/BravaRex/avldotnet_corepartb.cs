@@ -230,7 +230,7 @@ namespace BravaRex
     /// </summary>
     /// 
     [DebuggerDisplay(@"MinRowCount={MinRowCount}, MaxRowCount={MaxRowCount}, MinColumnCount={MinColumnCount}, MaxColumnCount={MaxColumnCount}, MinModuleSize={MinModuleSize}")]
-    public class DataMatrixCodeParams : NativeParamsEquatable
+    public partial class DataMatrixCodeParams : NativeParamsEquatable
     {
 
         /// <summary>
@@ -515,7 +515,7 @@ namespace BravaRex
     /// </summary>
     /// 
     [DebuggerDisplay(@"ContrastThreshold={ContrastThreshold}, ContrastHysteresis={ContrastHysteresis}, ContrastPerturbations={ContrastPerturbations}, DynamicSNRatio={DynamicSNRatio}, NonBinarySegmentation={NonBinarySegmentation}")]
-    public class DataMatrixDetectionParams : DetectionParamsEquatable
+    public partial class DataMatrixDetectionParams : DetectionParamsEquatable
     {
 
         /// <summary>
@@ -596,7 +596,7 @@ namespace BravaRex
     /// </summary>
     /// 
     [DebuggerDisplay(@"ModelDirectory={ModelDirectory}, TargetDevice={TargetDevice}")]
-    public class DetectAnomalies1ModelId
+    public partial class DetectAnomalies1ModelId
     {
         string m_modelDirectory;
         DeviceType? m_targetDevice;
@@ -701,7 +701,7 @@ namespace BravaRex
     /// </summary>
     /// 
     [DebuggerDisplay(@"ModelDirectory={ModelDirectory}, TargetDevice={TargetDevice}")]
-    public class DetectAnomalies2ModelId
+    public partial class DetectAnomalies2ModelId
     {
         string m_modelDirectory;
         DeviceType? m_targetDevice;
@@ -802,7 +802,7 @@ namespace BravaRex
     /// </summary>
     /// 
     [DebuggerDisplay(@"ModelDirectory={ModelDirectory}, TargetDevice={TargetDevice}")]
-    public class DetectFeaturesModelId
+    public partial class DetectFeaturesModelId
     {
         string m_modelDirectory;
         DeviceType? m_targetDevice;
@@ -903,7 +903,7 @@ namespace BravaRex
     /// </summary>
     /// 
     [DebuggerDisplay(@"Opacity={Opacity}, Thickness={Thickness}, Filled={Filled}, PointShape={PointShape}, PointSize={PointSize}")]
-    public class DrawingStyle
+    public partial class DrawingStyle
     {
         DrawingMode m_drawingMode;
         float m_opacity, m_thickness;
@@ -1084,7 +1084,7 @@ namespace BravaRex
     /// </summary>
     /// 
     [DebuggerDisplay(@"Radius={Radius}, MinRelativeValue={MinRelativeValue}, MaxRelativeValue={MaxRelativeValue}, Hysteresis={Hysteresis}")]
-    public class DynamicThresholdParams
+    public partial class DynamicThresholdParams
     {
         int m_radius;
         float? m_minRelativeValue, m_maxRelativeValue;

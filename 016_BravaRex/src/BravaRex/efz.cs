@@ -146,8 +146,8 @@ namespace BravaRex
                 {
                     // The array contents are destroyed before the 16-byte block holding the record
                     // is freed; reversing the order would touch freed memory.
-                    BravaRex.Module1.delete_ARRAY(a);
-                    BravaRex.Module1.delete(a,16);
+                    global::Module1.delete_ARRAY(a);
+                    global::Module1.delete(a,16);
                 }
             }
 

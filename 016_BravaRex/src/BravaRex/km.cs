@@ -163,7 +163,7 @@ namespace BravaRex
 			return base.GetType().GetHashCode();
 		}
 	}
-    public class SvmModel : SvmModelComparable
+    public partial class SvmModel : SvmModelComparable
 	{
 		public static bool Equals(SvmModel lhs, SvmModel rhs)
 		{

@@ -132,7 +132,7 @@ namespace BravaRex
 	}
 	
 	[DebuggerDisplay("Count={Count}, ByteSize={ByteSize}")]
-    public class TensorFormat : TensorFormatComparable
+    public partial class TensorFormat : TensorFormatComparable
     {
 		private IReadOnlyList<int> m_dimensions;
         private IReadOnlyList<int> m_padding;

@@ -396,7 +396,7 @@ namespace BravaRex
     /// read back only through equality and op_Assign.
     /// </summary>
     [System.Diagnostics.DebuggerDisplay("ChromaAmount={ChromaAmount}, MaxDifference={MaxDifference}, Hysteresis={Hysteresis}")]
-    public class ColorThresholdParams
+    public partial class ColorThresholdParams
     {
         /// <summary>
         /// Default is an all-zero pixel, which the constructor always overwrites.
@@ -523,8 +523,8 @@ namespace BravaRex
             // pointer is cleared whatever the ownership.
             if (p != null && isDataOwner == true)
             {
-                BravaRex.Module1.DestructCOMModel(p);
-                BravaRex.Module1.delete(p , 8);
+                global::Module1.DestructCOMModel(p);
+                global::Module1.delete(p , 8);
             }
             ptr = null;
         }
@@ -551,8 +551,8 @@ namespace BravaRex
                 old_ptr != new_ptr &&
                 old_ptr != null)
             {
-                BravaRex.Module1.DestructCOMModel(old_ptr);
-                BravaRex.Module1.delete(old_ptr, 8);
+                global::Module1.DestructCOMModel(old_ptr);
+                global::Module1.delete(old_ptr, 8);
             }
             // Ownership is updated last so the old pointer's release follows the old ownership
             // flag, not the new one.
@@ -724,7 +724,7 @@ namespace BravaRex
                     var thisPtr =  this.GetNativeRef();
                     var thatPtr = that.GetNativeRef();
 
-                    return BravaRex.Module1.TestCOMModelEqual(thisPtr,thatPtr);
+                    return global::Module1.TestCOMModelEqual(thisPtr,thatPtr);
                 }
                 else
                 {
@@ -772,7 +772,7 @@ namespace BravaRex
                 selriren.COMModel* thisPtr =  this.GetNativeRef();
                 selriren.COMModel* otherPtr = other.GetNativeRef();
 
-                result = BravaRex.Module1.TestCOMModelEqual(thisPtr, otherPtr);
+                result = global::Module1.TestCOMModelEqual(thisPtr, otherPtr);
             }
             GC.KeepAlive(this);
 			if ( other != null)
@@ -809,7 +809,7 @@ namespace BravaRex
             {
                 var rhsPtr = rhs.GetNativeRef();
                 var thisPtr = this.GetNativeRef();
-                BravaRex.Module1.CopyCOMModel(rhsPtr, thisPtr);
+                global::Module1.CopyCOMModel(rhsPtr, thisPtr);
             }
             else
             {
@@ -836,8 +836,8 @@ namespace BravaRex
             // model.
             if (p != null && isDataOwner == true)
             {
-                BravaRex.Module1.DestructCOMModelFull(p);
-                BravaRex.Module1.delete(p , 8);
+                global::Module1.DestructCOMModelFull(p);
+                global::Module1.delete(p , 8);
             }
             ptr = null;
         }
@@ -864,8 +864,8 @@ namespace BravaRex
                 old_ptr != new_ptr &&
                 old_ptr != null)
             {
-                BravaRex.Module1.DestructCOMModelFull(old_ptr);
-                BravaRex.Module1.delete(old_ptr, 8);
+                global::Module1.DestructCOMModelFull(old_ptr);
+                global::Module1.delete(old_ptr, 8);
             }
             this.isDataOwner = owner;
         }
@@ -1015,7 +1015,7 @@ namespace BravaRex
                     var thisPtr =  this.GetNativeRef();
                     var thatPtr = that.GetNativeRef();
 
-                    return BravaRex.Module1.TestCOMModelFullEqual(thisPtr,thatPtr);
+                    return global::Module1.TestCOMModelFullEqual(thisPtr,thatPtr);
                 }
                 else
                 {
@@ -1056,7 +1056,7 @@ namespace BravaRex
                 selriren.COMModelFull* thisPtr =  this.GetNativeRef();
                 selriren.COMModelFull* otherPtr = other.GetNativeRef();
 
-                result = BravaRex.Module1.TestCOMModelFullEqual(thisPtr, otherPtr);
+                result = global::Module1.TestCOMModelFullEqual(thisPtr, otherPtr);
             }
             GC.KeepAlive(this);
 			if ( other != null)
@@ -1093,7 +1093,7 @@ namespace BravaRex
             {
                 var rhsPtr = rhs.GetNativeRef();
                 var thisPtr = this.GetNativeRef();
-                BravaRex.Module1.CopyCOMModelFull(rhsPtr, thisPtr);
+                global::Module1.CopyCOMModelFull(rhsPtr, thisPtr);
             }
             else
             {
@@ -1120,7 +1120,7 @@ namespace BravaRex
             if (p != null && isDataOwner == true)
             {
                 
-                BravaRex.Module1.delete(p , 328);
+                global::Module1.delete(p , 328);
             }
             ptr = null;
         }
@@ -1146,7 +1146,7 @@ namespace BravaRex
             if (this.isDataOwner &&
                 old_ptr != new_ptr)
             {
-                BravaRex.Module1.delete(old_ptr, 328);
+                global::Module1.delete(old_ptr, 328);
             }
             this.isDataOwner = owner;
         }
@@ -1298,7 +1298,7 @@ namespace BravaRex
                     var thisPtr =  this.GetNativeRef();
                     var thatPtr = that.GetNativeRef();
 
-                    return BravaRex.Module1.ConfusionTableIsEqual(thisPtr,thatPtr);
+                    return global::Module1.ConfusionTableIsEqual(thisPtr,thatPtr);
                 }
                 else
                 {
