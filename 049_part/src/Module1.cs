@@ -821,9 +821,9 @@ internal partial class Module1
 		{
 			// An exact type match on the wrapper means it already holds a native nullable, so its
 			// 8-byte contents are copied as is instead of going through Value.
-			if (((object)value).GetType() == typeof(BravaRex.i))
+			if (((object)value).GetType() == typeof(BravaRex.NullableImage))
 			{
-				atl.aq* nullable = ((object)value as BravaRex.i).NativeNullable;
+				atl.aq* nullable = ((object)value as BravaRex.NullableImage).NativeNullable;
 				*(long*)native = *(long*)nullable;
 				return native;
 			}
@@ -834,7 +834,7 @@ internal partial class Module1
 			{
 				throw new ArgumentNullException("value");
 			}
-			*(long*)native = (long)((BravaRex.__n37b98156fca5dae0af923b2c)image).GetNativeRef();
+			*(long*)native = (long)((BravaRex.NativeImageResource)image).GetNativeRef();
 			return native;
 		}
 		*(long*)native = 0L;
@@ -851,9 +851,9 @@ internal partial class Module1
 		{
 			// The exact type test means a subclass of that wrapper does not take the fast copy
 			// path and goes through Value instead.
-			if (((object)value).GetType() == typeof(BravaRex.l))
+			if (((object)value).GetType() == typeof(BravaRex.NullableAnyCameraModel))
 			{
-				atl.au* nullable = ((object)value as BravaRex.l).NativeNullable;
+				atl.au* nullable = ((object)value as BravaRex.NullableAnyCameraModel).NativeNullable;
 				*(long*)native = *(long*)nullable;
 				return native;
 			}
@@ -862,7 +862,7 @@ internal partial class Module1
 			{
 				throw new ArgumentNullException("value");
 			}
-			*(long*)native = (long)((BravaRex.__nf196f3d6417f7dc88b14ff1f)cameraModel).GetNativeRef();
+			*(long*)native = (long)((BravaRex.AnyNativeObject)cameraModel).GetNativeRef();
 			return native;
 		}
 		*(long*)native = 0L;
@@ -877,9 +877,9 @@ internal partial class Module1
 	{
 		if ((object)value != null && value.HasValue)
 		{
-			if (((object)value).GetType() == typeof(BravaRex.m))
+			if (((object)value).GetType() == typeof(BravaRex.NullableRegion))
 			{
-				atl.av* nullable = ((object)value as BravaRex.m).NativeNullable;
+				atl.av* nullable = (atl.av*)((object)value as BravaRex.NullableRegion).NativeNullable;
 				*(long*)native = *(long*)nullable;
 				return native;
 			}
@@ -888,7 +888,7 @@ internal partial class Module1
 			{
 				throw new ArgumentNullException("value");
 			}
-			*(long*)native = (long)((BravaRex.__n7b1b3f7729f23cbb3109b790)region).GetNativeRef();
+			*(long*)native = (long)((BravaRex.RegionHandleBase)region).GetNativeRef();
 			return native;
 		}
 		*(long*)native = 0L;
@@ -962,7 +962,7 @@ internal partial class Module1
 		{
 			throw new ArgumentNullException("managed");
 		}
-		selriren.EdgeModel2* ptr = (selriren.EdgeModel2*)((BravaRex.__nfeccc602146fbbef9b5889a0)@managed).GetNativeRef();
+		selriren.EdgeModel2* ptr = (selriren.EdgeModel2*)((BravaRex.NativeEdgeModel2Handle)@managed).GetNativeRef();
 		// The old pointer is read before the managed slot is overwritten. Reversing these two
 		// steps would lose it and leak it.
 		selriren.EdgeModel2Impl* impl = (selriren.EdgeModel2Impl*)*(long*)ptr;
@@ -980,7 +980,7 @@ internal partial class Module1
 		{
 			throw new ArgumentNullException("managed");
 		}
-		selriren.EdgeModel* ptr = (selriren.EdgeModel*)((BravaRex.__n9226a30ea323bf45642f1352)@managed).GetNativeRef();
+		selriren.EdgeModel* ptr = (selriren.EdgeModel*)((BravaRex.NativeEdgeModelHandle)@managed).GetNativeRef();
 		selriren.EdgeModelImpl* impl = (selriren.EdgeModelImpl*)*(long*)ptr;
 		*(long*)ptr = *(long*)value;
 		*(long*)value = (long)impl;
@@ -1002,7 +1002,7 @@ internal partial class Module1
 		{
 			throw new ArgumentNullException("managed");
 		}
-		tz((selriren.Image*)((BravaRex.__n37b98156fca5dae0af923b2c)image).GetNativeRef(), num);
+		tz((selriren.Image*)((BravaRex.NativeImageResource)image).GetNativeRef(), num);
 	}
 
 	/// <summary>
@@ -1016,7 +1016,7 @@ internal partial class Module1
 		{
 			throw new ArgumentNullException("managed");
 		}
-		tz((selriren.Image*)((BravaRex.__n37b98156fca5dae0af923b2c)image).GetNativeRef(), num);
+		tz((selriren.Image*)((BravaRex.NativeImageResource)image).GetNativeRef(), num);
 	}
 
 	/// <summary>
@@ -1242,7 +1242,7 @@ internal partial class Module1
 	/// </summary>
 	internal static void dummyFunction()
 	{
-		BravaRexKit.SELRIREN.AddToImage((BravaRex.Image)null, 0f, (BravaRex.Image)null);
+		BravaRexKit.AVL.AddToImage((BravaRex.Image)null, 0f, (BravaRex.Image)null);
 		BravaRexKit.ProcessHelper.ResetIsCurrentWorkCancelled();
 		BravaRexKit.Settings.IsDiagnosticModeEnabled = false;
 		using (BravaRexKit.Blob blob = new BravaRexKit.Blob())
@@ -1392,416 +1392,5 @@ internal partial class Module1
 	{
 		return false;
 	}
-
-	/// <summary>
-	/// Raised when cleanup after a failed load throws again. Both exceptions are kept so the first
-	/// cause is not lost.
-	/// </summary>
-	internal static void zm(Exception innerException, Exception nestedException)
-	{
-		throw new e.ModuleLoadExceptionHandlerException("A nested exception occurred after the primary exception that caused the C++ module to fail to load.\n", innerException, nestedException);
-	}
-
-	internal static void zn(string errorMessage)
-	{
-		throw new e.ModuleLoadException(errorMessage);
-	}
-
-	internal static void zn(string errorMessage, Exception innerException)
-	{
-		throw new e.ModuleLoadException(errorMessage, innerException);
-	}
-
-	internal static void zo(EventHandler handler)
-	{
-		e.ModuleUninitializer._ModuleUninitializer.AddHandler(handler);
-	}
-
-	[SecuritySafeCritical]
-	internal static unsafe int zs(void* cookie)
-	{
-		// KeepAlive on a boxed constant has no effect on any object. The method always returns 0.
-		GC.KeepAlive(int.MaxValue);
-		return 0;
-	}
-
-	[SecuritySafeCritical]
-	[return: MarshalAs(UnmanagedType.U1)]
-	internal static bool zv()
-	{
-		// Native initialisation should run only when it has not already happened. The first test
-		// is the path marked by kp. The second is the path marked by kv, taken only while the
-		// native startup state is still at its default, zero.
-		return (zt() && !kp) || (zu() && !kv && (int)__scrt_current_native_startup_state == 0);
-	}
-
-	[return: MarshalAs(UnmanagedType.U1)]
-	internal static bool zw()
-	{
-		return kn;
-	}
-
-	internal static void zy()
-	{
-		kr = 0;
-	}
-
-	internal static void zz()
-	{
-		ki = 0;
-	}
-
-	internal static void aaa()
-	{
-		kt = false;
-	}
-
-	internal static void aab()
-	{
-		ku = default(e.Progress);
-	}
-
-	internal static void aac()
-	{
-		kk = default(e.Progress);
-	}
-
-	internal static void aad()
-	{
-		kw = default(e.Progress);
-	}
-
-	internal static void aae()
-	{
-		km = default(e.Progress);
-	}
-
-	[SecuritySafeCritical]
-	internal static unsafe void aag(e.LanguageSupport* languageSupport)
-	{
-		aav((NativeHandle*)languageSupport, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
-		zx();
-	}
-
-	[SecurityCritical]
-	[DebuggerStepThrough]
-	internal static unsafe void aak(e.LanguageSupport* languageSupport)
-	{
-		aav((NativeHandle*)languageSupport, "The C++ module failed to load during registration for the unload events.\n");
-		zo(new EventHandler(aap));
-	}
-
-	[SecurityCritical]
-	internal static void aam()
-	{
-		_app_exit_callback();
-	}
-
-	/// <summary>
-	/// Exit callback for process shutdown. The per-domain exit list runs first; the C runtime exit
-	/// runs only if this module performed native startup (ks). The startup state and the flags are
-	/// then reset, so a later check sees the module as uninitialised.
-	/// </summary>
-	[SecurityCritical]
-	internal static unsafe int aan(void* cookie)
-	{
-		_exit_callback();
-		kp = false;
-		if (ks)
-		{
-			_cexit();
-			__scrt_current_native_startup_state = default(__scrt_native_startup_state);
-			ks = false;
-		}
-		kv = false;
-		return 0;
-	}
-
-	/// <summary>
-	/// Domain unload or process exit handler. The kr check and the atomic exchange on ki let only
-	/// the first call do the work, even when both events fire or they run on different threads.
-	/// </summary>
-	[SecurityCritical]
-	[PrePrepareMethod]
-	[ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
-	internal static void aap(object sender, EventArgs e)
-	{
-		if (kr != 0 && Interlocked.Exchange(ref ki, 1) == 0)
-		{
-			// The module counter kq is decremented once per domain. Only the domain that brings it
-			// to zero runs the process-wide teardown, after its own domain exits have run.
-			bool isLast = Interlocked.Decrement(ref kq) == 0;
-			aam();
-			if (isLast)
-			{
-				aao();
-			}
-		}
-	}
-
-	/// <summary>
-	/// Undoes the kq increment after a failed load and runs the same exit steps. Any failure during
-	/// this cleanup is rethrown together with the original load failure.
-	/// </summary>
-	[DebuggerStepThrough]
-	[ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
-	[SecurityCritical]
-	internal static unsafe void aaq(e.LanguageSupport* languageSupport, Exception innerException)
-	{
-		try
-		{
-			bool isLast = Interlocked.Decrement(ref kq) == 0;
-			aam();
-			if (isLast)
-			{
-				aao();
-			}
-		}
-		catch (Exception nestedException)
-		{
-			zm(innerException, nestedException);
-		}
-		catch
-		{
-			zm(innerException, null);
-		}
-	}
-
-	[SecurityCritical]
-	internal static unsafe e.LanguageSupport* aar(e.LanguageSupport* languageSupport)
-	{
-		aax((NativeHandle*)languageSupport);
-		return languageSupport;
-	}
-
-	[SecurityCritical]
-	internal static unsafe void aas(e.LanguageSupport* languageSupport)
-	{
-		aaw((NativeHandle*)languageSupport);
-	}
-
-	/// <summary>
-	/// Module load sequence. The message in the handle is updated before each stage, so a failure
-	/// reports the stage that was running.
-	/// </summary>
-	[DebuggerStepThrough]
-	[ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
-	[SecurityCritical]
-	internal static unsafe void aat(e.LanguageSupport* languageSupport)
-	{
-		bool registered = false;
-		RuntimeHelpers.PrepareConstrainedRegions();
-		try
-		{
-			aav((NativeHandle*)languageSupport, "The C++ module failed to load.\n");
-			// The increment sits in a finally inside a constrained region, so a thread abort
-			// cannot separate the increment from setting registered; cleanup then decrements kq
-			// exactly when it was incremented.
-			RuntimeHelpers.PrepareConstrainedRegions();
-			try
-			{
-			}
-			finally
-			{
-				Interlocked.Increment(ref kq);
-				registered = true;
-			}
-			aal(languageSupport);
-		}
-		catch (Exception innerException)
-		{
-			// The counter is rolled back only if it was actually incremented. Otherwise a failure
-			// before registration would wrongly lower the count for other domains.
-			if (registered)
-			{
-				aaq(languageSupport, innerException);
-			}
-			// zn always throws, so these catch blocks never fall through.
-			zn(aau((NativeHandle*)languageSupport), innerException);
-		}
-		catch
-		{
-			if (registered)
-			{
-				aaq(languageSupport, null);
-			}
-			zn(aau((NativeHandle*)languageSupport), (Exception)null);
-		}
-	}
-
-	/// <summary>
-	/// The holder's first 8 bytes are a GCHandle that keeps the current stage message. It must have
-	/// been set up by aax before this is called.
-	/// </summary>
-	[SecuritySafeCritical]
-	internal static unsafe string aau(NativeHandle* handleHolder)
-	{
-		IntPtr intPtr = new IntPtr(*(long*)handleHolder);
-		GCHandle handle = GCHandle.FromIntPtr(intPtr);
-		return (string)handle.Target;
-	}
-
-	[SecurityCritical]
-	[DebuggerStepThrough]
-	internal static unsafe NativeHandle* aav(NativeHandle* handleHolder, string text)
-	{
-		IntPtr intPtr = new IntPtr(*(long*)handleHolder);
-		GCHandle handle = GCHandle.FromIntPtr(intPtr);
-		handle.Target = text;
-		return handleHolder;
-	}
-
-	/// <summary>
-	/// Frees the handle and then zeroes the slot, so a stale value is not freed twice through the
-	/// same holder.
-	/// </summary>
-	[DebuggerStepThrough]
-	[SecurityCritical]
-	internal static unsafe void aaw(NativeHandle* handleHolder)
-	{
-		IntPtr intPtr = new IntPtr(*(long*)handleHolder);
-		GCHandle handle = GCHandle.FromIntPtr(intPtr);
-		handle.Free();
-		*(long*)handleHolder = 0L;
-	}
-
-	/// <summary>
-	/// Allocates a normal handle with no target; aav fills in the message later. Each holder must
-	/// be paired with one aaw, or the handle leaks.
-	/// </summary>
-	[DebuggerStepThrough]
-	[SecuritySafeCritical]
-	internal static unsafe NativeHandle* aax(NativeHandle* handleHolder)
-	{
-		IntPtr intPtr = GCHandle.ToIntPtr(GCHandle.Alloc(null));
-		*(long*)handleHolder = (long)intPtr.ToPointer();
-		return handleHolder;
-	}
-
-	[DebuggerStepThrough]
-	[SecurityCritical]
-	internal static unsafe ValueType aay()
-	{
-		if (lj != null)
-		{
-			IntPtr intPtr = new IntPtr(lj);
-			return (ValueType)GCHandle.FromIntPtr(intPtr);
-		}
-		return null;
-	}
-
-	[SecurityCritical]
-	[DebuggerStepThrough]
-	internal static unsafe void aaz(object value)
-	{
-		lj = null;
-		aba(value);
-	}
-
-	[DebuggerStepThrough]
-	[SecurityCritical]
-	[return: MarshalAs(UnmanagedType.U1)]
-	internal static bool abd()
-	{
-		return abb() != null;
-	}
-
-	/// <summary>
-	/// Nested acquire: the first call creates the tracking object and sets the count to zero, and
-	/// every call then adds one. For example, two calls leave lk at 2.
-	/// </summary>
-	[DebuggerStepThrough]
-	[SecurityCritical]
-	internal static void abe()
-	{
-		if (!abd())
-		{
-			aaz(new object());
-			lk = 0;
-		}
-		lk = lk + 1;
-	}
-
-	/// <summary>
-	/// Must be balanced with abe; the matching release that brings lk to 0 clears the tracking
-	/// object.
-	/// </summary>
-	[SecurityCritical]
-	[DebuggerStepThrough]
-	internal static void abf()
-	{
-		lk = lk - 1;
-		if (lk == 0)
-		{
-			abc();
-		}
-	}
-
-	[SecurityCritical]
-	[DebuggerStepThrough]
-	[return: MarshalAs(UnmanagedType.U1)]
-	internal static bool abg()
-	{
-		abe();
-		return abd();
-	}
-
-	[SecurityCritical]
-	[DebuggerStepThrough]
-	internal static void abh()
-	{
-		abf();
-	}
-
-	[DebuggerStepThrough]
-	internal static ModuleHandle abi()
-	{
-		return typeof(e.ThisModule).Module.ModuleHandle;
-	}
-
-	/// <summary>
-	/// The argument is a metadata token carried in a pointer-typed value, not a real address. It is
-	/// resolved against this module and turned into a callable entry point.
-	/// </summary>
-	[DebuggerStepThrough]
-	[SecurityCritical]
-	internal static unsafe delegate*<void*> abj(delegate*<void*> methodToken)
-	{
-		ModuleHandle moduleHandle = abi();
-		RuntimeMethodHandle runtimeMethodHandle = moduleHandle.ResolveMethodHandle((int)(long)(void*)methodToken);
-		IntPtr functionPointer = runtimeMethodHandle.GetFunctionPointer();
-		return (delegate*<void*>)functionPointer.ToPointer();
-	}
-
-	/// <summary>
-	/// Fixed-address statics keep one location per domain that native code can reference; ki is the
-	/// once-only guard used by the unload handler.
-	/// </summary>
-	[FixedAddressValueType]
-	internal static int ki;
-
-	[FixedAddressValueType]
-	internal static e.Progress kk;
-
-	[FixedAddressValueType]
-	internal static e.Progress km;
-
-	[FixedAddressValueType]
-	internal static int kr;
-
-	[FixedAddressValueType]
-	internal static bool kt;
-
-	[FixedAddressValueType]
-	internal static e.Progress ku;
-
-	[FixedAddressValueType]
-	internal static e.Progress kw;
-
-	[FixedAddressValueType]
-	internal static unsafe void* lj;
-
-	[FixedAddressValueType]
-	internal static int lk;
 
 }

@@ -80,6 +80,7 @@ namespace BravaRex
 
         public float MinMagnitude
         {
+            get { return m_minMagnitude; }
             set { m_minMagnitude = value; }
         }
 
@@ -100,31 +101,37 @@ namespace BravaRex
 
         public ProfileInterpolationMethod ProfileInterpolation
         {
+            get { return m_profileInterpolation; }
             set { m_profileInterpolation = value; }
         }
 
         public float RidgeMargin
         {
+            get { return m_ridgeMargin; }
             set { m_ridgeMargin = value; }
         }
 
         public RidgeOperator RidgeOperator
         {
+            get { return m_ridgeOperator; }
             set { m_ridgeOperator = value; }
         }
 
         public SurfaceRidgePolarity RidgePolarity
         {
+            get { return m_ridgePolarity; }
             set { m_ridgePolarity = value; }
         }
 
         public float RidgeWidth
         {
+            get { return m_ridgeWidth; }
             set { m_ridgeWidth = value; }
         }
 
         public float SmoothingStdDev
         {
+            get { return m_smoothingStdDev; }
             set { m_smoothingStdDev = value; }
         }
         #endregion
@@ -931,11 +938,13 @@ namespace BravaRex
 
         public Point3D Point1
         {
+            get { return m_point1; }
             set { m_point1 = value; }
         }
 
         public Point3D Point2
         {
+            get { return m_point2; }
             set { m_point2 = value; }
         }
 

@@ -69,12 +69,12 @@ namespace BravaRex
         }
         #endregion // Object Overrides
         #region Setters
-        /// <summary>
-        /// Point and Annotation are write-only here, so callers read them only through ToString or
-        /// equality.
-        /// </summary>
         public Point2D Annotation
         {
+            get
+            {
+            	return m_annotation;
+            }
             set
             {
                 m_annotation = value; 
@@ -96,6 +96,10 @@ namespace BravaRex
         #region Setters
         public Point2D Point
         {
+            get
+            {
+            	return m_point;
+            }
             set
             {
                 m_point = value; 

@@ -60,21 +60,25 @@ namespace BravaRex
 
 		public Point2D Center
 		{
+			get { return m_center; }
 			set { m_center = value; }
 		}
 
 		public Single Radius
 		{
+			get { return m_radius; }
 			set { m_radius = value; }
 		}
 
 		public Single StartAngle
 		{
+			get { return m_startAngle; }
 			set { m_startAngle = value; }
 		}
 
 		public Single SweepAngle
 		{
+			get { return m_sweepAngle; }
 			set { m_sweepAngle = value; }
 		}
 

@@ -62,11 +62,13 @@ namespace BravaRex
 
 		public Arc2D Axis
 		{
+			get { return m_axis; }
 			set { m_axis = value; }
 		}
 
 		public Single Width
 		{
+			get { return m_width; }
 			set { m_width = value; }
 		}
 

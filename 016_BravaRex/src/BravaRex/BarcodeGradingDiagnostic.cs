@@ -63,11 +63,13 @@ namespace BravaRex
 
 		public String Description
 		{
+			get { return m_description; }
 			set { m_description = value; }
 		}
 
 		public BarcodeGradingError GradingError
 		{
+			get { return m_gradingError; }
 			set { m_gradingError = value; }
 		}
 

@@ -165,17 +165,17 @@ public partial class PDF417Code
 	/// <summary>
 	/// Setters only: the values are read back through Equals, GetHashCode and the debugger display.
 	/// </summary>
-	public BravaRex.Rectangle2D Outline { set { m_outline = value; } }
+	public BravaRex.Rectangle2D Outline { get { return m_outline; } set { m_outline = value; } }
 
-	public string Text { set { m_text = value; } }
+	public string Text { get { return m_text; } set { m_text = value; } }
 
-	public int RowCount { set { m_rowCount = value; } }
+	public int RowCount { get { return m_rowCount; } set { m_rowCount = value; } }
 
-	public int DataColumnCount { set { m_dataColumnCount = value; } }
+	public int DataColumnCount { get { return m_dataColumnCount; } set { m_dataColumnCount = value; } }
 
-	public int ErrorCorrectionLevel { set { m_errorCorrectionLevel = value; } }
+	public int ErrorCorrectionLevel { get { return m_errorCorrectionLevel; } set { m_errorCorrectionLevel = value; } }
 
-	public BravaRex.Point2D Center { set { m_center = value; } }
+	public BravaRex.Point2D Center { get { return m_center; } set { m_center = value; } }
 
 #pragma warning restore CS1591
 }
@@ -232,21 +232,21 @@ public partial class PDF417CodeParams
 	public void op_Assign (BravaRex.PDF417CodeParams rhs) { this.m_minRowCount = rhs.m_minRowCount; this.m_maxRowCount = rhs.m_maxRowCount; this.m_minDataColumnCount = rhs.m_minDataColumnCount; this.m_maxDataColumnCount = rhs.m_maxDataColumnCount; this.m_minModuleSize = rhs.m_minModuleSize; this.m_maxModuleSize = rhs.m_maxModuleSize; this.m_minAspectRatio = rhs.m_minAspectRatio; this.m_maxAspectRatio = rhs.m_maxAspectRatio; }
 
 #pragma warning disable CS1591
-	public int MinRowCount { set { m_minRowCount = value; } }
+	public int MinRowCount { get { return m_minRowCount; } set { m_minRowCount = value; } }
 
-	public int MaxRowCount { set { m_maxRowCount = value; } }
+	public int MaxRowCount { get { return m_maxRowCount; } set { m_maxRowCount = value; } }
 
-	public int MinDataColumnCount { set { m_minDataColumnCount = value; } }
+	public int MinDataColumnCount { get { return m_minDataColumnCount; } set { m_minDataColumnCount = value; } }
 
-	public int MaxDataColumnCount { set { m_maxDataColumnCount = value; } }
+	public int MaxDataColumnCount { get { return m_maxDataColumnCount; } set { m_maxDataColumnCount = value; } }
 
-	public float MinModuleSize { set { m_minModuleSize = value; } }
+	public float MinModuleSize { get { return m_minModuleSize; } set { m_minModuleSize = value; } }
 
-	public float MaxModuleSize { set { m_maxModuleSize = value; } }
+	public float MaxModuleSize { get { return m_maxModuleSize; } set { m_maxModuleSize = value; } }
 
-	public float MinAspectRatio { set { m_minAspectRatio = value; } }
+	public float MinAspectRatio { get { return m_minAspectRatio; } set { m_minAspectRatio = value; } }
 
-	public float? MaxAspectRatio { set { m_maxAspectRatio = value; } }
+	public float? MaxAspectRatio { get { return m_maxAspectRatio; } set { m_maxAspectRatio = value; } }
 
 #pragma warning restore CS1591
 }
@@ -295,17 +295,17 @@ public partial class PDF417DetectionParams
 	public void op_Assign (BravaRex.PDF417DetectionParams rhs) { this.m_contrastThreshold = rhs.m_contrastThreshold; this.m_contrastHysteresis = rhs.m_contrastHysteresis; this.m_detectionScanCount = rhs.m_detectionScanCount; this.m_scanWidth = rhs.m_scanWidth; this.m_smoothingStdDev = rhs.m_smoothingStdDev; this.m_minEdgeMagnitude = rhs.m_minEdgeMagnitude; }
 
 #pragma warning disable CS1591
-	public float ContrastThreshold { set { m_contrastThreshold = value; } }
+	public float ContrastThreshold { get { return m_contrastThreshold; } set { m_contrastThreshold = value; } }
 
-	public float ContrastHysteresis { set { m_contrastHysteresis = value; } }
+	public float ContrastHysteresis { get { return m_contrastHysteresis; } set { m_contrastHysteresis = value; } }
 
-	public int DetectionScanCount { set { m_detectionScanCount = value; } }
+	public int DetectionScanCount { get { return m_detectionScanCount; } set { m_detectionScanCount = value; } }
 
-	public int ScanWidth { set { m_scanWidth = value; } }
+	public int ScanWidth { get { return m_scanWidth; } set { m_scanWidth = value; } }
 
-	public float SmoothingStdDev { set { m_smoothingStdDev = value; } }
+	public float SmoothingStdDev { get { return m_smoothingStdDev; } set { m_smoothingStdDev = value; } }
 
-	public float MinEdgeMagnitude { set { m_minEdgeMagnitude = value; } }
+	public float MinEdgeMagnitude { get { return m_minEdgeMagnitude; } set { m_minEdgeMagnitude = value; } }
 
 #pragma warning restore CS1591
 }

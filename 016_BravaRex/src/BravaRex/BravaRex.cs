@@ -248,6 +248,10 @@ namespace BravaRex
 
 		public Point3D Center
 		{
+			get
+			{
+				return m_center;
+			}
 			set
 			{
 				m_center = value;
@@ -256,6 +260,10 @@ namespace BravaRex
 
 		public Plane3D Plane
 		{
+			get
+			{
+				return m_plane;
+			}
 			set
 			{
 				m_plane = value;
@@ -264,6 +272,10 @@ namespace BravaRex
 
 		public float Radius
 		{
+			get
+			{
+				return m_radius;
+			}
 			set
 			{
 				m_radius = value;
@@ -608,6 +620,10 @@ namespace BravaRex
 
 		public string ClassName
 		{
+			get
+			{
+				return m_className;
+			}
 			set
 			{
 				m_className = value;
@@ -616,6 +632,10 @@ namespace BravaRex
 
 		public Rectangle2D Rectangle
 		{
+			get
+			{
+				return m_rectangle;
+			}
 			set
 			{
 				m_rectangle = value;
@@ -624,6 +644,10 @@ namespace BravaRex
 
 		public float Score
 		{
+			get
+			{
+				return m_score;
+			}
 			set
 			{
 				m_score = value;
@@ -787,6 +811,10 @@ namespace BravaRex
 
 		public string ModelDirectory
 		{
+			get
+			{
+				return m_modelDirectory;
+			}
 			set
 			{
 				m_modelDirectory = value;
@@ -795,6 +823,10 @@ namespace BravaRex
 
 		public DeviceType? TargetDevice
 		{
+			get
+			{
+				return m_targetDevice;
+			}
 			set
 			{
 				m_targetDevice = value;

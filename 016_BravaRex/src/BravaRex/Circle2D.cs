@@ -61,11 +61,13 @@ namespace BravaRex
 
 		public Point2D Center
 		{
+			get { return m_center; }
 			set { m_center = value; }
 		}
 
 		public Single Radius
 		{
+			get { return m_radius; }
 			set { m_radius = value; }
 		}
 

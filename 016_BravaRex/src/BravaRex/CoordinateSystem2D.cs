@@ -51,6 +51,10 @@ namespace BravaRex {
 
 		public float Angle
 		{
+			get
+			{
+				return m_angle;
+			}
 			set
 			{
 				m_angle = value;
@@ -70,6 +74,10 @@ namespace BravaRex {
 
 		public BravaRex.Point2D Origin
 		{
+			get
+			{
+				return m_origin;
+			}
 			set
 			{
 				m_origin = value;
@@ -78,6 +86,10 @@ namespace BravaRex {
 
 		public float Scale
 		{
+			get
+			{
+				return m_scale;
+			}
 			set
 			{
 				m_scale = value;

@@ -51,6 +51,10 @@ namespace BravaRex {
 
 		public BravaRex.Rectangle2D Position
 		{
+			get
+			{
+				return m_position;
+			}
 			set
 			{
 				m_position = value;
@@ -59,6 +63,10 @@ namespace BravaRex {
 
 		public string Text
 		{
+			get
+			{
+				return m_text;
+			}
 			set
 			{
 				m_text = value;
@@ -67,6 +75,10 @@ namespace BravaRex {
 
 		public BravaRex.DataMatrixType Type
 		{
+			get
+			{
+				return m_type;
+			}
 			set
 			{
 				m_type = value;

@@ -215,32 +215,32 @@ namespace BravaRex
         /// <summary>
         /// Direction component along x.
         /// </summary>
-        public Single DeltaX { set { m_deltaX = value; } }
+        public Single DeltaX { get { return m_deltaX; } set { m_deltaX = value; } }
 
         /// <summary>
         /// Direction component along y.
         /// </summary>
-        public Single DeltaY { set { m_deltaY = value; } }
+        public Single DeltaY { get { return m_deltaY; } set { m_deltaY = value; } }
 
         /// <summary>
         /// Direction component along z.
         /// </summary>
-        public Single DeltaZ { set { m_deltaZ = value; } }
+        public Single DeltaZ { get { return m_deltaZ; } set { m_deltaZ = value; } }
 
         /// <summary>
         /// x coordinate of the point.
         /// </summary>
-        public Single X { set { m_x = value; } }
+        public Single X { get { return m_x; } set { m_x = value; } }
 
         /// <summary>
         /// y coordinate of the point.
         /// </summary>
-        public Single Y { set { m_y = value; } }
+        public Single Y { get { return m_y; } set { m_y = value; } }
 
         /// <summary>
         /// z coordinate of the point.
         /// </summary>
-        public Single Z { set { m_z = value; } }
+        public Single Z { get { return m_z; } set { m_z = value; } }
 
         /// <summary>
         /// Performs copy constructing on members of <paramref name="rhs"/> to this object.
@@ -623,7 +623,7 @@ namespace BravaRex
         /// <summary>
         /// Model Directory.
         /// </summary>
-        public String ModelDirectory { set { m_modelDirectory = value; } }
+        public String ModelDirectory { get { return m_modelDirectory; } set { m_modelDirectory = value; } }
 
         /// <summary>
         /// Device to run with optimized algorithms.
@@ -727,7 +727,7 @@ namespace BravaRex
         /// <summary>
         /// Model Directory.
         /// </summary>
-        public String ModelDirectory { set { m_modelDirectory = value; } }
+        public String ModelDirectory { get { return m_modelDirectory; } set { m_modelDirectory = value; } }
 
         /// <summary>
         /// Device to run with optimized algorithms.

@@ -95,6 +95,7 @@ namespace BravaRex
         
         public SurfaceEdgeTransition EdgeTransition
         {
+            get { return m_edgeTransition; }
             set { m_edgeTransition = value; }
         }
         
@@ -109,16 +110,19 @@ namespace BravaRex
         
         public float MinMagnitude
         {
+            get { return m_minMagnitude; }
             set { m_minMagnitude = value; }
         }
         
         public ProfileInterpolationMethod ProfileInterpolation
         {
+            get { return m_profileInterpolation; }
             set { m_profileInterpolation = value; }
         }
         
         public float SmoothingStdDev
         {
+            get { return m_smoothingStdDev; }
             set { m_smoothingStdDev = value; }
         }
 

@@ -81,16 +81,19 @@ namespace BravaRex
         
         public float Angle
         {
+            get { return m_angle; }
             set { m_angle = value; }
         }
         
         public Point2D Center
         {
+            get { return m_center; }
             set { m_center = value; }
         }
         
         public float Height
         {
+            get { return m_height; }
             set { m_height = value; }
         }
         
@@ -102,6 +105,7 @@ namespace BravaRex
         
         public float Width
         {
+            get { return m_width; }
             set { m_width = value; }
         }
         

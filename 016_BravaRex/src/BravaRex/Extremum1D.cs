@@ -77,6 +77,7 @@ namespace BravaRex
         
         public int Index
         {
+            get { return m_index; }
             set { m_index = value; }
         }
         
@@ -91,16 +92,19 @@ namespace BravaRex
         
         public float Point
         {
+            get { return m_point; }
             set { m_point = value; }
         }
         
         public ExtremumType Type
         {
+            get { return m_type; }
             set { m_type = value; }
         }
         
         public float Value
         {
+            get { return m_value; }
             set { m_value = value; }
         }
 

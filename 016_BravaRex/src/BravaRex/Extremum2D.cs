@@ -83,16 +83,19 @@ namespace BravaRex
         
         public Point2D Point
         {
+            get { return m_point; }
             set { m_point = value; }
         }
         
         public Polarity Polarity
         {
+            get { return m_polarity; }
             set { m_polarity = value; }
         }
         
         public float Value
         {
+            get { return m_value; }
             set { m_value = value; }
         }
 

@@ -64,11 +64,13 @@ namespace BravaRex
         
         public Pixel Color
         {
+            get { return m_color; }
             set { m_color = value; }
         }
         
         public string Name
         {
+            get { return m_name; }
             set { m_name = value; }
         }
         

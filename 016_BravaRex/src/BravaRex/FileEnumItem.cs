@@ -29,26 +29,31 @@ namespace BravaRex
         
         public ulong Date
         {
+            get { return m_date; }
             set { m_date = value; }
         }
         
         public string Ext
         {
+            get { return m_ext; }
             set { m_ext = value; }
         }
         
         public string Name
         {
+            get { return m_name; }
             set { m_name = value; }
         }
         
         public string Path
         {
+            get { return m_path; }
             set { m_path = value; }
         }
         
         public ulong Size
         {
+            get { return m_size; }
             set { m_size = value; }
         }
 

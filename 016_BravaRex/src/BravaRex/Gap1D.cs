@@ -82,16 +82,19 @@ namespace BravaRex
         
         public Point2D Point1
         {
+            get { return m_point1; }
             set { m_point1 = value; }
         }
         
         public Point2D Point2
         {
+            get { return m_point2; }
             set { m_point2 = value; }
         }
 
         public float Width
         {
+            get { return m_width; }
             set { m_width = value; }
         }
 

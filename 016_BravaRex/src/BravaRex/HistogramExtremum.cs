@@ -101,6 +101,7 @@ namespace BravaRex
         #region Properties
         public int Index
         {
+            get { return m_index; }
             set { m_index = value; }
         }
         public bool IsDefault
@@ -118,10 +119,12 @@ namespace BravaRex
         /// </summary>
         public float Point
         {
+            get { return m_point; }
             set { m_point = value; }
         }
         public BravaRex.ExtremumType Type
         {
+            get { return m_type; }
             set { m_type = value; }
         }
         /// <summary>
@@ -129,6 +132,7 @@ namespace BravaRex
         /// </summary>
         public double Value
         {
+            get { return m_value; }
             set { m_value = value; }
         }
         #endregion

@@ -90,6 +90,7 @@ namespace BravaRex
         /// </summary>
         public BravaRex.Point2D Center
         {
+            get { return m_center; }
             set { m_center = value; }
         }
         /// <summary>
@@ -97,6 +98,7 @@ namespace BravaRex
         /// </summary>
         public BravaRex.Circle2D Circle
         {
+            get { return m_circle; }
             set { m_circle = value; }
         }
         /// <summary>
@@ -104,6 +106,7 @@ namespace BravaRex
         /// </summary>
         public float Score
         {
+            get { return m_score; }
             set { m_score = value; }
         }
         #endregion

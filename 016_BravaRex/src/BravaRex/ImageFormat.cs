@@ -105,15 +105,16 @@ namespace BravaRex
 
         #region Properties
         /// <summary>
-        /// The properties are write-only here; each setter changes one field, so copies of the
-        /// struct keep the old value.
+        /// Each setter changes one field, so copies of the struct keep the old value.
         /// </summary>
         public int Depth
         {
+            get { return m_depth; }
             set { m_depth = value; }
         }
         public int Height
         {
+            get { return m_height; }
             set { m_height = value; }
         }
         public bool IsDefault
@@ -127,14 +128,17 @@ namespace BravaRex
         }
         public int PitchAlignment
         {
+            get { return m_pitchAlignment; }
             set { m_pitchAlignment = value; }
         }
         public BravaRex.PlainType Type
         {
+            get { return m_type; }
             set { m_type = value; }
         }
         public int Width
         {
+            get { return m_width; }
             set { m_width = value; }
         }
         #endregion

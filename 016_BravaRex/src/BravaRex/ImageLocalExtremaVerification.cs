@@ -107,6 +107,7 @@ namespace BravaRex
         /// </summary>
         public float MinDifference
         {
+            get { return m_minDifference; }
             set { m_minDifference = value; }
         }
         /// <summary>
@@ -114,6 +115,7 @@ namespace BravaRex
         /// </summary>
         public int PointCount
         {
+            get { return m_pointCount; }
             set { m_pointCount = value; }
         }
         /// <summary>
@@ -121,6 +123,7 @@ namespace BravaRex
         /// </summary>
         public float Radius
         {
+            get { return m_radius; }
             set { m_radius = value; }
         }
         #endregion

@@ -102,6 +102,10 @@ namespace BravaRex
 		/// </summary>
         public System.Nullable<double> FocalLength
         {
+            get
+            {
+            	return m_focalLength;
+            }
             set
             {
                 m_focalLength = value; 
@@ -115,6 +119,10 @@ namespace BravaRex
 		/// </summary>
         public System.Double PlaneDistance
         {
+            get
+            {
+            	return m_planeDistance;
+            }
             set
             {
                 m_planeDistance = value; 
@@ -128,6 +136,10 @@ namespace BravaRex
 		/// </summary>
         public System.Double PlaneRoll
         {
+            get
+            {
+            	return m_planeRoll;
+            }
             set
             {
                 m_planeRoll = value; 
@@ -141,6 +153,10 @@ namespace BravaRex
 		/// </summary>
         public System.Double PrincipalPointX
         {
+            get
+            {
+            	return m_principalPointX;
+            }
             set
             {
                 m_principalPointX = value; 
@@ -154,6 +170,10 @@ namespace BravaRex
 		/// </summary>
         public System.Double SensorYaw
         {
+            get
+            {
+            	return m_sensorYaw;
+            }
             set
             {
                 m_sensorYaw = value; 
@@ -167,6 +187,10 @@ namespace BravaRex
 		/// </summary>
         public System.Double VelocityInvY
         {
+            get
+            {
+            	return m_velocityInvY;
+            }
             set
             {
                 m_velocityInvY = value; 

@@ -69,11 +69,11 @@ namespace BravaRex {
         /// The properties can only be written; values are read back through the constructor
         /// arguments and equality.
         /// </summary>
-        public CoordinateSystem2D Alignment { set { m_alignment = value; } }
-        public float Angle { set { m_angle = value; } }
-        public Rectangle2D Match { set { m_match = value; } }
-        public Point2D Point { set { m_point = value; } }
-        public float Scale { set { m_scale = value; } }
-        public float Score { set { m_score = value; } }
+        public CoordinateSystem2D Alignment { get { return m_alignment; } set { m_alignment = value; } }
+        public float Angle { get { return m_angle; } set { m_angle = value; } }
+        public Rectangle2D Match { get { return m_match; } set { m_match = value; } }
+        public Point2D Point { get { return m_point; } set { m_point = value; } }
+        public float Scale { get { return m_scale; } set { m_scale = value; } }
+        public float Score { get { return m_score; } set { m_score = value; } }
     }
 }

@@ -53,8 +53,8 @@ namespace BravaRex {
         /// The properties can only be written; values are read back through the constructor
         /// arguments and equality.
         /// </summary>
-        public Rectangle2D Box { set { m_box = value; } }
-        public float Score { set { m_score = value; } }
-        public string Value { set { m_value = value; } }
+        public Rectangle2D Box { get { return m_box; } set { m_box = value; } }
+        public float Score { get { return m_score; } set { m_score = value; } }
+        public string Value { get { return m_value; } set { m_value = value; } }
     }
 }

@@ -94,32 +94,32 @@ public partial class OutputSurfaceFormat
 	/// <summary>
 	/// The multipoint height.
 	/// </summary>
-	public SurfaceMultipointHeight MultipointHeight { set { m_multipointHeight = value; } }
+	public SurfaceMultipointHeight MultipointHeight { get { return m_multipointHeight; } set { m_multipointHeight = value; } }
 
 	/// <summary>
 	/// The type.
 	/// </summary>
-	public PlainType PointType { set { m_pointType = value; } }
+	public PlainType PointType { get { return m_pointType; } set { m_pointType = value; } }
 
 	/// <summary>
 	/// The coordinate scale in x.
 	/// </summary>
-	public double XScale { set { m_xScale = value; } }
+	public double XScale { get { return m_xScale; } set { m_xScale = value; } }
 
 	/// <summary>
 	/// The coordinate scale in y.
 	/// </summary>
-	public double YScale { set { m_yScale = value; } }
+	public double YScale { get { return m_yScale; } set { m_yScale = value; } }
 
 	/// <summary>
 	/// The coordinate offset in z.
 	/// </summary>
-	public double ZOffset { set { m_zOffset = value; } }
+	public double ZOffset { get { return m_zOffset; } set { m_zOffset = value; } }
 
 	/// <summary>
 	/// The coordinate scale in z.
 	/// </summary>
-	public double ZScale { set { m_zScale = value; } }
+	public double ZScale { get { return m_zScale; } set { m_zScale = value; } }
 
 	/// <summary>
 	/// Copies every field into this instance, so holders of this reference see the change; rhs must

@@ -82,6 +82,10 @@ namespace BravaRex
 		/// </summary>
         public System.Nullable<double> FocalLength
         {
+            get
+            {
+            	return m_focalLength;
+            }
             set
             {
                 m_focalLength = value; 
@@ -95,6 +99,10 @@ namespace BravaRex
 		/// </summary>
         public System.Double PrincipalPointX
         {
+            get
+            {
+            	return m_principalPointX;
+            }
             set
             {
                 m_principalPointX = value; 
@@ -108,6 +116,10 @@ namespace BravaRex
 		/// </summary>
         public System.Double PrincipalPointY
         {
+            get
+            {
+            	return m_principalPointY;
+            }
             set
             {
                 m_principalPointY = value; 

@@ -62,8 +62,8 @@ namespace BravaRex
         {
             return (((m_pretrainedModel.GetHashCode() ^ m_modelDirectory.GetHashCode())) ^ m_targetDevice.GetHashCode());
         }
-        public OcrPretrainedModel PretrainedModel { set { m_pretrainedModel = value; } }
-        public Nullable<DeviceType> TargetDevice { set { m_targetDevice = value; } }
+        public OcrPretrainedModel PretrainedModel { get { return m_pretrainedModel; } set { m_pretrainedModel = value; } }
+        public Nullable<DeviceType> TargetDevice { get { return m_targetDevice; } set { m_targetDevice = value; } }
         [SpecialName]
         public void op_Assign(ReadCharactersModelId rhs)
         {

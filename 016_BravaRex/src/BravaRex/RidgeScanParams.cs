@@ -107,6 +107,7 @@ namespace BravaRex
 
         public float MinMagnitude
         {
+            get { return m_minMagnitude; }
             set { m_minMagnitude = value; }
         }
 
@@ -127,31 +128,37 @@ namespace BravaRex
 
         public ProfileInterpolationMethod ProfileInterpolation
         {
+            get { return m_profileInterpolation; }
             set { m_profileInterpolation = value; }
         }
 
         public float RidgeMargin
         {
+            get { return m_ridgeMargin; }
             set { m_ridgeMargin = value; }
         }
 
         public RidgeOperator RidgeOperator
         {
+            get { return m_ridgeOperator; }
             set { m_ridgeOperator = value; }
         }
 
         public Polarity RidgePolarity
         {
+            get { return m_ridgePolarity; }
             set { m_ridgePolarity = value; }
         }
 
         public float RidgeWidth
         {
+            get { return m_ridgeWidth; }
             set { m_ridgeWidth = value; }
         }
 
         public float SmoothingStdDev
         {
+            get { return m_smoothingStdDev; }
             set { m_smoothingStdDev = value; }
         }
         #endregion

@@ -54,6 +54,10 @@ namespace BravaRex {
 
 		public BravaRex.Point2D Point1
 		{
+			get
+			{
+				return m_point1;
+			}
 			set
 			{
 				m_point1 = value;
@@ -62,6 +66,10 @@ namespace BravaRex {
 
 		public BravaRex.Point2D Point2
 		{
+			get
+			{
+				return m_point2;
+			}
 			set
 			{
 				m_point2 = value;

@@ -58,11 +58,13 @@ namespace BravaRex
 
 		public string ModelDirectory
 		{
+			get { return m_modelDirectory; }
 			set { m_modelDirectory = value; }
 		}
 
 		public DeviceType? TargetDevice
 		{
+			get { return m_targetDevice; }
 			set { m_targetDevice = value; }
 		}
 	}

@@ -3,7 +3,7 @@ using System;
 namespace BravaRex
 {
 	/// <summary>
-	/// Value-compared by frame and mask; there are no getters, so callers only set the fields.
+	/// Value-compared by frame and mask.
 	/// </summary>
 	public partial class ShapeRegionDeprecated
 	{
@@ -54,11 +54,13 @@ namespace BravaRex
 
 		public Rectangle2D Frame
 		{
+			get { return m_frame; }
 			set { m_frame = value; }
 		}
 
 		public RectangularRoiMask Mask
 		{
+			get { return m_mask; }
 			set { m_mask = value; }
 		}
 	}

@@ -66,6 +66,7 @@ namespace BravaRex
 
 		public string Text
 		{
+			get { return m_text; }
 			set { m_text = value; }
 		}
 	}

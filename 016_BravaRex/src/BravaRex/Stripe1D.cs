@@ -74,36 +74,43 @@ namespace BravaRex
 
 		public float Magnitude
 		{
+			get { return m_magnitude; }
 			set { m_magnitude = value; }
 		}
 
 		public Point2D Point1
 		{
+			get { return m_point1; }
 			set { m_point1 = value; }
 		}
 
 		public Point2D Point2
 		{
+			get { return m_point2; }
 			set { m_point2 = value; }
 		}
 
 		public Polarity Polarity
 		{
+			get { return m_polarity; }
 			set { m_polarity = value; }
 		}
 
 		public float Position1
 		{
+			get { return m_position1; }
 			set { m_position1 = value; }
 		}
 
 		public float Position2
 		{
+			get { return m_position2; }
 			set { m_position2 = value; }
 		}
 
 		public float Width
 		{
+			get { return m_width; }
 			set { m_width = value; }
 		}
 	}

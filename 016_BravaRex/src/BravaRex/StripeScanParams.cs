@@ -82,36 +82,43 @@ namespace BravaRex
 
 		public float? MaxInnerEdgeMagnitude
 		{
+			get { return m_maxInnerEdgeMagnitude; }
 			set { m_maxInnerEdgeMagnitude = value; }
 		}
 
 		public float? MaxStripeWidth
 		{
+			get { return m_maxStripeWidth; }
 			set { m_maxStripeWidth = value; }
 		}
 
 		public float MinMagnitude
 		{
+			get { return m_minMagnitude; }
 			set { m_minMagnitude = value; }
 		}
 
 		public float MinStripeWidth
 		{
+			get { return m_minStripeWidth; }
 			set { m_minStripeWidth = value; }
 		}
 
 		public ProfileInterpolationMethod ProfileInterpolation
 		{
+			get { return m_profileInterpolation; }
 			set { m_profileInterpolation = value; }
 		}
 
 		public float SmoothingStdDev
 		{
+			get { return m_smoothingStdDev; }
 			set { m_smoothingStdDev = value; }
 		}
 
 		public Polarity StripePolarity
 		{
+			get { return m_stripePolarity; }
 			set { m_stripePolarity = value; }
 		}
 	}

@@ -182,27 +182,27 @@ namespace BravaRex
         /// <summary>
         /// Interpolation type used during smoothing.
         /// </summary>
-        public ProfileInterpolationMethod ProfileInterpolation { set { m_profileInterpolation = value; } }
+        public ProfileInterpolationMethod ProfileInterpolation { get { return m_profileInterpolation; } set { m_profileInterpolation = value; } }
 
         /// <summary>
         /// Standard deviation (in pixels) of the Gaussian smoothing filter along a stripe profile.
         /// </summary>
-        public float SmoothingStdDev { set { m_smoothingStdDev = value; } }
+        public float SmoothingStdDev { get { return m_smoothingStdDev; } set { m_smoothingStdDev = value; } }
 
         /// <summary>
         /// Minimum edge magnitude (in world coords) for an edge to be accepted.
         /// </summary>
-        public float MinMagnitude { set { m_minMagnitude = value; } }
+        public float MinMagnitude { get { return m_minMagnitude; } set { m_minMagnitude = value; } }
 
         /// <summary>
         /// Maximum inner edge magnitude (in world coords) for an edge to be accepted.
         /// </summary>
-        public float? MaxInnerEdgeMagnitude { set { m_maxInnerEdgeMagnitude = value; } }
+        public float? MaxInnerEdgeMagnitude { get { return m_maxInnerEdgeMagnitude; } set { m_maxInnerEdgeMagnitude = value; } }
 
         /// <summary>
         /// Polarity of a surface stripe to be scanned.
         /// </summary>
-        public SurfaceStripePolarity StripePolarity { set { m_stripePolarity = value; } }
+        public SurfaceStripePolarity StripePolarity { get { return m_stripePolarity; } set { m_stripePolarity = value; } }
 
         /// <summary>
         /// Minimal expected width of the scanned surface stripe. Specified in world coordinates.
@@ -211,7 +211,7 @@ namespace BravaRex
         /// the outer edge point. The minimal width is then subtracted from the location of the inner edge in
         /// the stripe width direction.
         /// </summary>
-        public float MinStripeWidth { set { m_minStripeWidth = value; } }
+        public float MinStripeWidth { get { return m_minStripeWidth; } set { m_minStripeWidth = value; } }
 
         /// <summary>
         /// Maximal expected width of the scanned surface stripe. Specified in world coordinates.
@@ -220,6 +220,6 @@ namespace BravaRex
         /// (missing data).
         /// If left null (default), large distances are accepted.
         /// </summary>
-        public float? MaxStripeWidth { set { m_maxStripeWidth = value; } }
+        public float? MaxStripeWidth { get { return m_maxStripeWidth; } set { m_maxStripeWidth = value; } }
     }
 }

@@ -110,17 +110,17 @@ namespace BravaRex
         /// <summary>
         /// Edge position.
         /// </summary>
-        public Point3D Point { set { m_point = value; } }
+        public Point3D Point { get { return m_point; } set { m_point = value; } }
 
         /// <summary>
         /// Edge magnitude.
         /// </summary>
-        public float Magnitude { set { m_magnitude = value; } }
+        public float Magnitude { get { return m_magnitude; } set { m_magnitude = value; } }
 
         /// <summary>
         /// Edge type.
         /// </summary>
-        public SurfaceEdgeTransition Transition { set { m_transition = value; } }
+        public SurfaceEdgeTransition Transition { get { return m_transition; } set { m_transition = value; } }
 
 
         /// <summary>

@@ -104,12 +104,12 @@ namespace BravaRex
         /// <summary>
         /// Extremum point.
         /// </summary>
-        public Point3D Point { set { m_point = value; } }
+        public Point3D Point { get { return m_point; } set { m_point = value; } }
 
         /// <summary>
         /// Extremum position in surface coordinates.
         /// </summary>
-        public Point2D Position { set { m_position = value; } }
+        public Point2D Position { get { return m_position; } set { m_position = value; } }
 
         /// <summary>
         /// Implements equality comparison operator.

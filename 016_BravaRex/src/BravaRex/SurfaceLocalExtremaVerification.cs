@@ -113,17 +113,17 @@ namespace BravaRex
         /// <summary>
         /// Number of points to test along x axis around potential maximum.
         /// </summary>
-        public int PointCount { set { m_pointCount = value; } }
+        public int PointCount { get { return m_pointCount; } set { m_pointCount = value; } }
 
         /// <summary>
         /// Sampling radius.
         /// </summary>
-        public float Radius { set { m_radius = value; } }
+        public float Radius { get { return m_radius; } set { m_radius = value; } }
 
         /// <summary>
         /// The minimal difference value.
         /// </summary>
-        public float MinDifference { set { m_minDifference = value; } }
+        public float MinDifference { get { return m_minDifference; } set { m_minDifference = value; } }
 
         /// <summary>
         /// Implements equality comparison operator.

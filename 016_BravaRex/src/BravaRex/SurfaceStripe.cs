@@ -69,11 +69,11 @@ namespace BravaRex
 			return hash3.GetHashCode() ^ (hash2 ^ hash1_1);
 		}
 
-		public float Magnitude { set { m_magnitude = value; } }
-		public Point3D Point1 { set { m_point1 = value; } }
-		public Point3D Point2 { set { m_point2 = value; } }
-		public SurfaceStripePolarity Polarity { set { m_polarity = value; } }
-		public float Width { set { m_width = value; } }
+		public float Magnitude { get { return m_magnitude; } set { m_magnitude = value; } }
+		public Point3D Point1 { get { return m_point1; } set { m_point1 = value; } }
+		public Point3D Point2 { get { return m_point2; } set { m_point2 = value; } }
+		public SurfaceStripePolarity Polarity { get { return m_polarity; } set { m_polarity = value; } }
+		public float Width { get { return m_width; } set { m_width = value; } }
 
 		/// <summary>
 		/// Copies every field by value from rhs into this instance; a null rhs throws

@@ -88,6 +88,10 @@ namespace BravaRex
 		/// </summary>
         public System.Double Magnification
         {
+            get
+            {
+            	return m_magnification;
+            }
             set
             {
                 m_magnification = value; 
@@ -101,6 +105,10 @@ namespace BravaRex
 		/// </summary>
         public System.Double PrincipalPointX
         {
+            get
+            {
+            	return m_principalPointX;
+            }
             set
             {
                 m_principalPointX = value; 
@@ -114,6 +122,10 @@ namespace BravaRex
 		/// </summary>
         public System.Double PrincipalPointY
         {
+            get
+            {
+            	return m_principalPointY;
+            }
             set
             {
                 m_principalPointY = value; 

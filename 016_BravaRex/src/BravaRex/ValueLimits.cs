@@ -84,9 +84,9 @@ namespace BravaRex
         /// The bounds are write-only from outside; they can only be read back through Equals,
         /// ToString or the debugger display.
         /// </summary>
-        public Nullable<float> MaxValue { set { m_maxValue = value; } }
+        public Nullable<float> MaxValue { get { return m_maxValue; } set { m_maxValue = value; } }
 
-        public Nullable<float> MinValue { set { m_minValue = value; } }
+        public Nullable<float> MinValue { get { return m_minValue; } set { m_minValue = value; } }
 
         public static bool operator==(ValueLimits lhs, ValueLimits rhs)
         {

@@ -73,9 +73,9 @@ namespace BravaRex
             return returnData;
         }
 
-        public string ModelFile { set { m_modelFile = value; } }
+        public string ModelFile { get { return m_modelFile; } set { m_modelFile = value; } }
 
-        public Nullable<DeviceType> TargetDevice { set { m_targetDevice = value; } }
+        public Nullable<DeviceType> TargetDevice { get { return m_targetDevice; } set { m_targetDevice = value; } }
 
         /// <summary>
         /// Copies both fields into this instance, so later changes to rhs do not reach it; a null

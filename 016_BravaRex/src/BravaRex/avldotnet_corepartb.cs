@@ -667,6 +667,10 @@ namespace BravaRex
         /// 
         public string ModelDirectory
         {
+            get
+            {
+            	return m_modelDirectory;
+            }
             set
             {
                 m_modelDirectory = value;
@@ -679,6 +683,10 @@ namespace BravaRex
         /// 
         public DeviceType? TargetDevice
         {
+            get
+            {
+            	return m_targetDevice;
+            }
             set
             {
                 m_targetDevice = value;
@@ -768,6 +776,10 @@ namespace BravaRex
         /// 
         public string ModelDirectory
         {
+            get
+            {
+            	return m_modelDirectory;
+            }
             set
             {
                 m_modelDirectory = value;
@@ -780,6 +792,10 @@ namespace BravaRex
         /// 
         public DeviceType? TargetDevice
         {
+            get
+            {
+            	return m_targetDevice;
+            }
             set
             {
                 m_targetDevice = value;
@@ -869,6 +885,10 @@ namespace BravaRex
         /// 
         public string ModelDirectory
         {
+            get
+            {
+            	return m_modelDirectory;
+            }
             set
             {
                 m_modelDirectory = value;
@@ -881,6 +901,10 @@ namespace BravaRex
         /// 
         public DeviceType? TargetDevice
         {
+            get
+            {
+            	return m_targetDevice;
+            }
             set
             {
                 m_targetDevice = value;
@@ -998,6 +1022,10 @@ namespace BravaRex
         /// 
         public DrawingMode DrawingMode
         {
+            get
+            {
+            	return m_drawingMode;
+            }
             set
             {
                 m_drawingMode = value;
@@ -1010,6 +1038,10 @@ namespace BravaRex
         /// 
         public bool Filled
         {
+            get
+            {
+            	return m_filled;
+            }
             set
             {
                 m_filled = value;
@@ -1022,6 +1054,10 @@ namespace BravaRex
         /// 
         public float Opacity
         {
+            get
+            {
+            	return m_opacity;
+            }
             set
             {
                 m_opacity = value;
@@ -1034,6 +1070,10 @@ namespace BravaRex
         /// 
         public PointShape? PointShape
         {
+            get
+            {
+            	return m_pointShape;
+            }
             set
             {
                 m_pointShape = value;
@@ -1046,6 +1086,10 @@ namespace BravaRex
         /// 
         public float PointSize
         {
+            get
+            {
+            	return m_pointSize;
+            }
             set
             {
                 m_pointSize = value;
@@ -1058,6 +1102,10 @@ namespace BravaRex
         /// 
         public float Thickness
         {
+            get
+            {
+            	return m_thickness;
+            }
             set
             {
                 m_thickness = value;
@@ -1167,6 +1215,10 @@ namespace BravaRex
         /// 
         public float Hysteresis
         {
+            get
+            {
+            	return m_hysteresis;
+            }
             set
             {
                 m_hysteresis = value;
@@ -1179,6 +1231,10 @@ namespace BravaRex
         /// 
         public float? MaxRelativeValue
         {
+            get
+            {
+            	return m_maxRelativeValue;
+            }
             set
             {
                 m_maxRelativeValue = value;
@@ -1191,6 +1247,10 @@ namespace BravaRex
         /// 
         public float? MinRelativeValue
         {
+            get
+            {
+            	return m_minRelativeValue;
+            }
             set
             {
                 m_minRelativeValue = value;
@@ -1203,6 +1263,10 @@ namespace BravaRex
         /// 
         public int Radius
         {
+            get
+            {
+            	return m_radius;
+            }
             set
             {
                 m_radius = value;

@@ -464,6 +464,10 @@ namespace BravaRex
 
         public float ChromaAmount
         {
+            get
+            {
+            	return m_chromaAmount;
+            }
             set
             {
                 this.m_chromaAmount = value;
@@ -472,6 +476,10 @@ namespace BravaRex
 
         public float Hysteresis
         {
+            get
+            {
+            	return m_hysteresis;
+            }
             set
             {
                 this.m_hysteresis = value;
@@ -480,6 +488,10 @@ namespace BravaRex
 
         public float MaxDifference
         {
+            get
+            {
+            	return m_maxDifference;
+            }
             set
             {
                 this.m_maxDifference = value;
@@ -488,6 +500,10 @@ namespace BravaRex
 
         public BravaRex.Pixel RgbColor
         {
+            get
+            {
+            	return m_rgbColor;
+            }
             set
             {
                 this.m_rgbColor = value;
