@@ -2030,4 +2030,12 @@ internal partial class Module1
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe void CopyMlpModel(selriren.MlpModel* p0, selriren.MlpModel* p1);
+
+	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe void ReadNative(selriren.Pixel* p0, ref BravaRex.Pixel p1);
+
+	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe void WriteNative(BravaRex.Pixel p0, selriren.Pixel* p1);
 }

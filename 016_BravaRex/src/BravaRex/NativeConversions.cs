@@ -1312,4 +1312,18 @@ namespace BravaRex
             Module1.WriteNative(this, native);
         }
     }
+
+    public partial struct Pixel
+    {
+        internal unsafe Pixel(selriren.Pixel* native)
+            : this()
+        {
+            Module1.ReadNative(native, ref this);
+        }
+
+        internal unsafe void Marshal(selriren.Pixel* native)
+        {
+            Module1.WriteNative(this, native);
+        }
+    }
 }

@@ -9,7 +9,7 @@ namespace BravaRex
     /// A on a 0 to 255 scale.
     /// </summary>
     [System.Diagnostics.DebuggerDisplay("X={X}, Y={Y}, Z={Z}, W={W}")]
-    public struct Pixel
+    public partial struct Pixel
     {
         private float x;
         private float y;

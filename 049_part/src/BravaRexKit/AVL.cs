@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
@@ -8,11 +9,21 @@ namespace BravaRexKit
 {
 	/// <summary>
 	/// The functions of the native vision library that the studio calls, with the managed types
-	/// of their arguments. The library is a host that does not run here: these are its declared
-	/// entry points.
+	/// of their arguments. Where one native import of Module1 fits the arguments, the function
+	/// converts them and calls it; the others are declared entry points of the library, which is
+	/// a host that does not run here.
 	/// </summary>
 	public static class AVL
 	{
+		private static unsafe selriren.Region* RegionRef(Region region)
+		{
+			if ((object)region == null)
+			{
+				throw new ArgumentNullException("region");
+			}
+			return ((RegionHandleBase)region).GetNativeRef();
+		}
+
 		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 		[SuppressUnmanagedCodeSecurity]
 		public static extern void AddHistograms_OfArray(List<Histogram> p0, Histogram p1);
@@ -89,9 +100,13 @@ namespace BravaRexKit
 		[SuppressUnmanagedCodeSecurity]
 		public static extern void CorrectGamma(Image p0, float p1, Image p2);
 
-		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-		[SuppressUnmanagedCodeSecurity]
-		public static extern void CreateBoxRegion(Box p0, int p1, int p2, Region p3);
+		public static unsafe void CreateBoxRegion(Box inBox, int inFrameWidth, int inFrameHeight, Region outRegion)
+		{
+			selriren.Box box;
+			inBox.Marshal(&box);
+			Module1.ahk(&box, inFrameWidth, inFrameHeight, RegionRef(outRegion));
+			GC.KeepAlive(outRegion);
+		}
 
 		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 		[SuppressUnmanagedCodeSecurity]
@@ -185,9 +200,16 @@ namespace BravaRexKit
 		[SuppressUnmanagedCodeSecurity]
 		public static extern void CropHistogram(Histogram p0, int p1, int p2, Histogram p3);
 
-		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-		[SuppressUnmanagedCodeSecurity]
-		public static extern void CropImage(Image source, Box crop, Pixel padding, Image result);
+		public static unsafe void CropImage(Image source, Box crop, Pixel padding, Image result)
+		{
+			selriren.Box box;
+			crop.Marshal(&box);
+			selriren.Pixel pixel;
+			padding.Marshal(&pixel);
+			Module1.agm(Module1.GetImageNativeRef(source), &box, &pixel, Module1.GetImageNativeRef(result));
+			GC.KeepAlive(source);
+			GC.KeepAlive(result);
+		}
 
 		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 		[SuppressUnmanagedCodeSecurity]
@@ -197,9 +219,14 @@ namespace BravaRexKit
 		[SuppressUnmanagedCodeSecurity]
 		public static extern void CropImageToRectangle(Image p0, Rectangle2D p1, CoordinateSystem2D? p2, CropScaleMode p3, InterpolationMethod p4, float p5, Pixel p6, Image p7);
 
-		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-		[SuppressUnmanagedCodeSecurity]
-		public static extern void CropRegion(Region p0, Box p1, Region p2);
+		public static unsafe void CropRegion(Region inRegion, Box inBox, Region outRegion)
+		{
+			selriren.Box box;
+			inBox.Marshal(&box);
+			Module1.agk(RegionRef(inRegion), &box, RegionRef(outRegion));
+			GC.KeepAlive(inRegion);
+			GC.KeepAlive(outRegion);
+		}
 
 		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 		[SuppressUnmanagedCodeSecurity]
@@ -281,9 +308,10 @@ namespace BravaRexKit
 		[SuppressUnmanagedCodeSecurity]
 		public static extern void DilateRegion(Region p0, KernelShape p1, int p2, Region p3);
 
-		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-		[SuppressUnmanagedCodeSecurity]
-		public static extern void DischargeAVLImageMemoryPools();
+		public static unsafe void DischargeAVLImageMemoryPools()
+		{
+			Module1.DischargeSELRIRENImageMemoryPools();
+		}
 
 		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 		[SuppressUnmanagedCodeSecurity]
@@ -309,13 +337,21 @@ namespace BravaRexKit
 		[SuppressUnmanagedCodeSecurity]
 		public static extern void DrawRegion(Image p0, Region p1, Pixel p2, float p3);
 
-		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-		[SuppressUnmanagedCodeSecurity]
-		public static extern void EdgeModel2ByteSize(EdgeModel2 p0, ref long p1);
+		public static unsafe void EdgeModel2ByteSize(EdgeModel2 inModel, ref long outSize)
+		{
+			long size;
+			Module1.afj(((NativeEdgeModel2Handle)inModel).GetNativeRef(), &size);
+			outSize = size;
+			GC.KeepAlive(inModel);
+		}
 
-		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-		[SuppressUnmanagedCodeSecurity]
-		public static extern void EdgeModelByteSize(EdgeModel p0, ref long p1);
+		public static unsafe void EdgeModelByteSize(EdgeModel inModel, ref long outSize)
+		{
+			long size;
+			Module1.afi(((NativeEdgeModelHandle)inModel).GetNativeRef(), &size);
+			outSize = size;
+			GC.KeepAlive(inModel);
+		}
 
 		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 		[SuppressUnmanagedCodeSecurity]
@@ -341,13 +377,18 @@ namespace BravaRexKit
 		[SuppressUnmanagedCodeSecurity]
 		public static extern void FindMatchingRegions_IoU(IList<Region> p0, List<int> p1, IList<Region> p2, List<int> p3, double p4, List<int?> p5, List<NullableRef<Region>> p6, List<double?> p7);
 
-		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-		[SuppressUnmanagedCodeSecurity]
-		public static extern void GetParallelComputingThreadsCount();
+		public static unsafe int GetParallelComputingThreadsCount()
+		{
+			return Module1.GetParallelComputingThreadsCount();
+		}
 
-		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-		[SuppressUnmanagedCodeSecurity]
-		public static extern void GrayModelByteSize(GrayModel p0, ref long p1);
+		public static unsafe void GrayModelByteSize(GrayModel inModel, ref long outSize)
+		{
+			long size;
+			Module1.aey(Module1.GetGrayModelNativeRef(inModel), &size);
+			outSize = size;
+			GC.KeepAlive(inModel);
+		}
 
 		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 		[SuppressUnmanagedCodeSecurity]
@@ -357,9 +398,13 @@ namespace BravaRexKit
 		[SuppressUnmanagedCodeSecurity]
 		public static extern void HistogramMinimum(Histogram p0, HistogramInterpolationMethod p1, out int p2, out float p3, out double p4);
 
-		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-		[SuppressUnmanagedCodeSecurity]
-		public static extern void HistogramSum(Histogram p0, ref double p1);
+		public static unsafe void HistogramSum(Histogram inHistogram, ref double outSum)
+		{
+			double sum;
+			Module1.aeu(Module1.GetHistogramNativeRef(inHistogram), &sum);
+			outSum = sum;
+			GC.KeepAlive(inHistogram);
+		}
 
 		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 		[SuppressUnmanagedCodeSecurity]
@@ -369,13 +414,37 @@ namespace BravaRexKit
 		[SuppressUnmanagedCodeSecurity]
 		public static extern void ImageProfileAlongPath(ScanMapState p0, Image p1, Path p2, int p3, SamplingParams p4, int p5, AccumulationMode p6, Profile p7, Path p8);
 
-		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-		[SuppressUnmanagedCodeSecurity]
-		public static extern void LineThroughPoints(Point2D p0, Point2D p1, ref Line2D p2);
+		public static unsafe void LineThroughPoints(Point2D inPoint1, Point2D inPoint2, ref Line2D outLine)
+		{
+			selriren.Point2D point1, point2;
+			inPoint1.Marshal(&point1);
+			inPoint2.Marshal(&point2);
+			selriren.Line2D line;
+			Module1.aeo(&point1, &point2, &line);
+			outLine = new Line2D(&line);
+		}
 
-		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-		[SuppressUnmanagedCodeSecurity]
-		public static extern void LoadImage(string p0, [MarshalAs(UnmanagedType.U1)] bool p1, Image p2);
+		/// <summary>
+		/// Reads the image file at the path into outImage; ignoreOrientation skips the file's
+		/// orientation tag.
+		/// </summary>
+		public static unsafe void LoadImage(string inFile, bool inIgnoreOrientation, Image outImage)
+		{
+			selriren.Image* image = Module1.GetImageNativeRef(outImage);
+			IntPtr path = Marshal.StringToHGlobalAnsi(inFile);
+			atl.String file;
+			Module1.xh(&file, (sbyte*)path.ToPointer());
+			try
+			{
+				Module1.aen(&file, inIgnoreOrientation, image);
+			}
+			finally
+			{
+				Module1.xc(&file);
+				Marshal.FreeHGlobal(path);
+			}
+			GC.KeepAlive(outImage);
+		}
 
 		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 		[SuppressUnmanagedCodeSecurity]
@@ -409,13 +478,20 @@ namespace BravaRexKit
 		[SuppressUnmanagedCodeSecurity]
 		public static extern void OpenRegion(Region p0, KernelShape p1, int p2, Region p3);
 
-		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-		[SuppressUnmanagedCodeSecurity]
-		public static extern void PathBoundingBox(Path p0, ref Box p1);
+		public static unsafe void PathBoundingBox(Path inPath, ref Box outBoundingBox)
+		{
+			selriren.Box box;
+			Module1.aed(Module1.GetPathNativeRef(inPath), &box);
+			outBoundingBox = new Box(&box);
+			GC.KeepAlive(inPath);
+		}
 
-		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-		[SuppressUnmanagedCodeSecurity]
-		public static extern void PinholeCameraModelToAnyCameraModel(PinholeCameraModel p0, AnyCameraModel p1);
+		public static unsafe void PinholeCameraModelToAnyCameraModel(PinholeCameraModel inCameraModel, AnyCameraModel outCameraModel)
+		{
+			Module1.aeb(((PinholeNativeObject)inCameraModel).GetNativeRef(), ((AnyNativeObject)outCameraModel).GetNativeRef());
+			GC.KeepAlive(inCameraModel);
+			GC.KeepAlive(outCameraModel);
+		}
 
 		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 		[SuppressUnmanagedCodeSecurity]
@@ -425,9 +501,14 @@ namespace BravaRexKit
 		[SuppressUnmanagedCodeSecurity]
 		public static extern void ReadText(Region[] p0, OcrModel p1, int p2, out string p3, List<NullableRef<string>> p4, List<float> p5, [MarshalAs(UnmanagedType.U1)] out bool p6);
 
-		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-		[SuppressUnmanagedCodeSecurity]
-		public static extern void RectangleBoundingBox(Rectangle2D p0, out Box p1);
+		public static unsafe void RectangleBoundingBox(Rectangle2D inRectangle, out Box outBoundingBox)
+		{
+			selriren.Rectangle2D rectangle;
+			inRectangle.Marshal(&rectangle);
+			selriren.Box box;
+			Module1.ady(&rectangle, &box);
+			outBoundingBox = new Box(&box);
+		}
 
 		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 		[SuppressUnmanagedCodeSecurity]
@@ -437,25 +518,44 @@ namespace BravaRexKit
 		[SuppressUnmanagedCodeSecurity]
 		public static extern void RectangleCharacteristicPoints(Rectangle2D p0, NullableValue<Point2D> p1, NullableValue<Point2D> p2, NullableValue<Point2D> p3, NullableValue<Point2D> p4, NullableValue<Point2D> p5, NullableValue<Point2D> p6, NullableValue<Point2D> p7, NullableValue<Point2D> p8, NullableValue<Point2D> p9, IList<Point2D> p10);
 
-		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-		[SuppressUnmanagedCodeSecurity]
-		public static extern void RectangleCorners(Rectangle2D p0, out Point2D p1, out Point2D p2, out Point2D p3, out Point2D p4);
+		public static unsafe void RectangleCorners(Rectangle2D inRectangle, out Point2D outTopLeft, out Point2D outTopRight, out Point2D outBottomRight, out Point2D outBottomLeft)
+		{
+			selriren.Rectangle2D rectangle;
+			inRectangle.Marshal(&rectangle);
+			selriren.Point2D topLeft, topRight, bottomRight, bottomLeft;
+			Module1.adv(&rectangle, &topLeft, &topRight, &bottomRight, &bottomLeft);
+			outTopLeft = new Point2D(&topLeft);
+			outTopRight = new Point2D(&topRight);
+			outBottomRight = new Point2D(&bottomRight);
+			outBottomLeft = new Point2D(&bottomLeft);
+		}
 
 		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 		[SuppressUnmanagedCodeSecurity]
 		public static extern void ReducePath(Path p0, float p1, Path p2);
 
-		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-		[SuppressUnmanagedCodeSecurity]
-		public static extern void RegionArea(Region p0, out int p1);
+		public static unsafe void RegionArea(Region inRegion, out int outArea)
+		{
+			int area;
+			Module1.adt(RegionRef(inRegion), &area);
+			outArea = area;
+			GC.KeepAlive(inRegion);
+		}
 
-		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-		[SuppressUnmanagedCodeSecurity]
-		public static extern void RegionBoundingBox(Region p0, out Box p1);
+		public static unsafe void RegionBoundingBox(Region inRegion, out Box outBoundingBox)
+		{
+			selriren.Box box;
+			Module1.ads(RegionRef(inRegion), &box);
+			outBoundingBox = new Box(&box);
+			GC.KeepAlive(inRegion);
+		}
 
-		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-		[SuppressUnmanagedCodeSecurity]
-		public static extern void RegionComplement(Region p0, Region p1);
+		public static unsafe void RegionComplement(Region inRegion, Region outRegion)
+		{
+			Module1.adr(RegionRef(inRegion), RegionRef(outRegion));
+			GC.KeepAlive(inRegion);
+			GC.KeepAlive(outRegion);
+		}
 
 		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 		[SuppressUnmanagedCodeSecurity]
@@ -485,9 +585,12 @@ namespace BravaRexKit
 		[SuppressUnmanagedCodeSecurity]
 		public static extern void RegionSymmetricDifference_OfArray(List<Region> p0, Region p1);
 
-		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-		[SuppressUnmanagedCodeSecurity]
-		public static extern void RegionToImage(Region p0, Image p1);
+		public static unsafe void RegionToImage(Region inRegion, Image outImage)
+		{
+			Module1.adi(RegionRef(inRegion), Module1.GetImageNativeRef(outImage));
+			GC.KeepAlive(inRegion);
+			GC.KeepAlive(outImage);
+		}
 
 		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 		[SuppressUnmanagedCodeSecurity]
@@ -537,13 +640,17 @@ namespace BravaRexKit
 		[SuppressUnmanagedCodeSecurity]
 		public static extern void SegmentOrientation(Segment2D p0, AngleRange p1, out float p2);
 
-		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-		[SuppressUnmanagedCodeSecurity]
-		public static extern void SelectChannel(Image p0, int p1, Image p2);
+		public static unsafe void SelectChannel(Image inImage, int inIndex, Image outMonoImage)
+		{
+			Module1.afn(Module1.GetImageNativeRef(inImage), inIndex, Module1.GetImageNativeRef(outMonoImage));
+			GC.KeepAlive(inImage);
+			GC.KeepAlive(outMonoImage);
+		}
 
-		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-		[SuppressUnmanagedCodeSecurity]
-		public static extern void SetParallelComputing([MarshalAs(UnmanagedType.U1)] bool p0, int p1);
+		public static unsafe void SetParallelComputing(bool inEnabled, int inMaximumThreadsCount)
+		{
+			Module1.SetParallelComputing(inEnabled, inMaximumThreadsCount);
+		}
 
 		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 		[SuppressUnmanagedCodeSecurity]
@@ -569,25 +676,47 @@ namespace BravaRexKit
 		[SuppressUnmanagedCodeSecurity]
 		public static extern void SurfaceValidPointsRegion(Surface p0, Region p1, Region p2);
 
-		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-		[SuppressUnmanagedCodeSecurity]
-		public static extern void TableOfConfusion_Basic(int truePositive, int trueNegative, int falsePositive, int falseNegative, ConfusionTable result);
+		public static unsafe void TableOfConfusion_Basic(int truePositive, int trueNegative, int falsePositive, int falseNegative, ConfusionTable result)
+		{
+			Module1.ace(truePositive, trueNegative, falsePositive, falseNegative, ((NativeTableHandle)result).GetNativeRef());
+			GC.KeepAlive(result);
+		}
 
-		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-		[SuppressUnmanagedCodeSecurity]
-		public static extern void TableOfConfusion_Histograms(Histogram p0, Histogram p1, float p2, ConfusionTable p3);
+		public static unsafe void TableOfConfusion_Histograms(Histogram inPositives, Histogram inNegatives, float inThreshold, ConfusionTable outTable)
+		{
+			Module1.acd(Module1.GetHistogramNativeRef(inPositives), Module1.GetHistogramNativeRef(inNegatives), inThreshold, ((NativeTableHandle)outTable).GetNativeRef());
+			GC.KeepAlive(inPositives);
+			GC.KeepAlive(inNegatives);
+			GC.KeepAlive(outTable);
+		}
 
-		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-		[SuppressUnmanagedCodeSecurity]
-		public static extern void TelecentricCameraModelToAnyCameraModel(TelecentricCameraModel p0, AnyCameraModel p1);
+		public static unsafe void TelecentricCameraModelToAnyCameraModel(TelecentricCameraModel inCameraModel, AnyCameraModel outCameraModel)
+		{
+			Module1.acb(((NativeObject2)inCameraModel).GetNativeRef(), ((AnyNativeObject)outCameraModel).GetNativeRef());
+			GC.KeepAlive(inCameraModel);
+			GC.KeepAlive(outCameraModel);
+		}
 
-		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-		[SuppressUnmanagedCodeSecurity]
-		public static extern void TestPointInRectangle(Point2D p0, Rectangle2D p1, [MarshalAs(UnmanagedType.U1)] out bool p2);
+		public static unsafe void TestPointInRectangle(Point2D inPoint, Rectangle2D inRectangle, out bool outIsContained)
+		{
+			selriren.Point2D point;
+			inPoint.Marshal(&point);
+			selriren.Rectangle2D rectangle;
+			inRectangle.Marshal(&rectangle);
+			bool contained;
+			Module1.aca(&point, &rectangle, &contained);
+			outIsContained = contained;
+		}
 
-		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-		[SuppressUnmanagedCodeSecurity]
-		public static extern void TestPointInRegion(Point2D p0, Region p1, [MarshalAs(UnmanagedType.U1)] out bool p2);
+		public static unsafe void TestPointInRegion(Point2D inPoint, Region inRegion, out bool outIsContained)
+		{
+			selriren.Point2D point;
+			inPoint.Marshal(&point);
+			bool contained;
+			Module1.abz(&point, RegionRef(inRegion), &contained);
+			outIsContained = contained;
+			GC.KeepAlive(inRegion);
+		}
 
 		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 		[SuppressUnmanagedCodeSecurity]
@@ -613,9 +742,14 @@ namespace BravaRexKit
 		[SuppressUnmanagedCodeSecurity]
 		public static extern void TrimLine(Line2D p0, Box p1, out Segment2D? p2);
 
-		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-		[SuppressUnmanagedCodeSecurity]
-		public static extern void UncropImage(Image source, Box crop, int fullWidth, int fullHeight, Image result);
+		public static unsafe void UncropImage(Image source, Box crop, int fullWidth, int fullHeight, Image result)
+		{
+			selriren.Box box;
+			crop.Marshal(&box);
+			Module1.abr(Module1.GetImageNativeRef(source), &box, fullWidth, fullHeight, Module1.GetImageNativeRef(result));
+			GC.KeepAlive(source);
+			GC.KeepAlive(result);
+		}
 
 		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 		[SuppressUnmanagedCodeSecurity]
@@ -637,9 +771,12 @@ namespace BravaRexKit
 		[SuppressUnmanagedCodeSecurity]
 		public static extern void VisualizeHeatmapABGR_Internal(Heatmap p0, ColorPalette p1, float? p2, [MarshalAs(UnmanagedType.U1)] bool p3, int p4, Image p5);
 
-		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-		[SuppressUnmanagedCodeSecurity]
-		public static extern void VisualizeSpatialMap(SpatialMap p0, Image p1);
+		public static unsafe void VisualizeSpatialMap(SpatialMap inSpatialMap, Image outImage)
+		{
+			Module1.abl(Module1.GetSpatialMapNativeRef(inSpatialMap), Module1.GetImageNativeRef(outImage));
+			GC.KeepAlive(inSpatialMap);
+			GC.KeepAlive(outImage);
+		}
 
 		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 		[SuppressUnmanagedCodeSecurity]

@@ -5,7 +5,7 @@ using System.Runtime.InteropServices;
 using System.Security;
 
 /// <summary>
-/// Imports of the native vision library that the serializer calls through NativeModule.
+/// Imports of the native vision library that the serializer calls to write and read its objects.
 /// </summary>
 internal static partial class NativeModule
 {

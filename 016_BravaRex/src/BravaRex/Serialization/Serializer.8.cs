@@ -1295,15 +1295,5 @@ namespace BravaRex.Serialization
 			Module1.ayt((NativeAtl.BinaryReader*)reader, ref value);
 		}
 		#endregion
-		
-		/// <summary>
-		/// Values are fixed at 0, 1 and 2; renumbering them changes the integer each kind maps to.
-		/// </summary>
-		private enum TypeKind
-		{
-			Root = 0,
-			Array = 1,
-			Optional = 2,
-		}
 	}
 }
