@@ -1,11 +1,9 @@
-using BravaRex.Utils;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Garmetra;
-using Garmetra.Service;
-using Garmetra.Type;
+using static Garmetra.Type;
 using BravaRex.Garmetra;
 
 internal partial class Module1

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using Garmetra;
-using Garmetra.Type;
+using static Garmetra.Type;
 using BravaRex;
 using BravaRex.Garmetra;
 using BravaRex.Serialization;

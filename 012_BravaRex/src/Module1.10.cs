@@ -1,5 +1,5 @@
 using Garmetra;
-using Garmetra.Type;
+using static Garmetra.Type;
 using BravaRex;
 using BravaRex.Garmetra;
 using System;

@@ -4,7 +4,7 @@ using System.Runtime.InteropServices;
 using BravaRex;
 using BravaRex.Garmetra;
 using BravaRex.Serialization;
-using Env = Garmetra.Type.Env;
+using static Garmetra.Type;
 using IBinaryReader = Garmetra.IBinaryReader;
 using IBinaryWriter = Garmetra.IBinaryWriter;
 

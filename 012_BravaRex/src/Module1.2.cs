@@ -1,5 +1,5 @@
 using System;
-using Garmetra.Type;
+using static Garmetra.Type;
 using BravaRex;
 using BravaRex.Serialization;
 using System.Collections.Generic;

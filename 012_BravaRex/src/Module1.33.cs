@@ -1,7 +1,7 @@
 using BravaRex;
 using BravaRex.Garmetra;
 using Garmetra;
-using Garmetra.Type;
+using static Garmetra.Type;
 using System.Collections.Generic;
 using System;
 

@@ -2,7 +2,7 @@ using BravaRex;
 using BravaRex.Garmetra;
 using BravaRex.Serialization;
 using Garmetra;
-using Garmetra.Type;
+using static Garmetra.Type;
 using System;
 using System.Collections.Generic;
 

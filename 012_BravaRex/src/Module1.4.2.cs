@@ -5,7 +5,7 @@ using BravaRex;
 using BravaRex.Garmetra;
 using BravaRex.Serialization;
 using Garmetra;
-using Garmetra.Type;
+using static Garmetra.Type;
 
 internal unsafe partial class Module1
 {

@@ -3,7 +3,6 @@ using System.Runtime.InteropServices;
 using System.Collections;
 using System.Collections.Generic;
 using System.Drawing;
-using BravaRex.TS;
 using Garmetra;
 
 namespace BravaRex {

@@ -4,7 +4,7 @@ using System;
 
 namespace BravaRex.Garmetra
 {
-    public class BinaryReader : NativeReaderObject, global::Garmetra.IBinaryReader
+    public partial class BinaryReader : NativeReaderObject, global::Garmetra.IBinaryReader
     {
         /// <summary>
         /// The pointer is passed through unchanged to the base class.

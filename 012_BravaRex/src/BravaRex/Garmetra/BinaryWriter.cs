@@ -2,7 +2,7 @@ using System;
 
 namespace BravaRex.Garmetra
 {
-    public class BinaryWriter : NativeWriterBase, global::Garmetra.IBinaryWriter
+    public partial class BinaryWriter : NativeWriterBase, global::Garmetra.IBinaryWriter
     {
         /// <summary>
         /// Goes through GetNativePtr, so reading this after disposal throws

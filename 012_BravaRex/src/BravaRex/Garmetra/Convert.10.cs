@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using Garmetra;
-using GarmetraLibrary;
-using Selriren.Utility;
 
 namespace BravaRex.Garmetra
 {
@@ -198,7 +196,7 @@ namespace BravaRex.Garmetra
 		/// The image group has only list forms, with no single-image converter here. The Data and
 		/// byte array overloads share Module1.DeserializeImages.
 		/// </summary>
-		public static void ToImageList(Data data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<BravaRex.Garmetra.Image> collection)
+		public static void ToImageList(Data data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<BravaRex.Image> collection)
 		{
 			Module1.DeserializeImages(data, deepCopy, collection);
 		}
@@ -206,14 +204,14 @@ namespace BravaRex.Garmetra
 		/// Pointer overload for image lists. It uses the same reader lifetime and deepCopy mapping
 		/// as the other pointer overloads.
 		/// </summary>
-		public static void ToImageList(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<BravaRex.Garmetra.Image> collection)
+		public static void ToImageList(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<BravaRex.Image> collection)
 		{
 			using (BinaryReader reader = new BinaryReader(data, (!deepCopy) ? BinaryMode.ReadCopy : BinaryMode.Copy, int.MaxValue))
 			{
 				Module1.ReadImageList(reader, collection);
 			}
 		}
-		public static void ToImageList(byte[] data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<BravaRex.Garmetra.Image> collection)
+		public static void ToImageList(byte[] data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<BravaRex.Image> collection)
 		{
 			Module1.DeserializeImages(data, deepCopy, collection);
 		}

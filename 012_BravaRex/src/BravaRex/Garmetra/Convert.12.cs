@@ -17,7 +17,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		/// <param name="data">Instance of BravaRex.Garmetra.MlpModel in native memory.</param>
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
-		public static BravaRex.Garmetra.MlpModel ToMlpModel(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
+		public static BravaRex.MlpModel ToMlpModel(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
         {	using ( var reader = new BinaryReader ( data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ByReference, int.MaxValue ) )
 				return global::Module1.ReadMlpModel ( reader );
 		}
@@ -28,7 +28,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		/// <param name="data">Binary serialized BravaRex.Garmetra.MlpModel instance.</param>
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
-		public static BravaRex.Garmetra.MlpModel ToMlpModel(byte[] data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
+		public static BravaRex.MlpModel ToMlpModel(byte[] data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
         {	return global::Module1.DeserializeMlpModel(data, deepCopy);
 		}
 		
@@ -38,7 +38,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		/// <param name="data">Binary serialized BravaRex.Garmetra.MlpModel instance.</param>
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
-		public static BravaRex.Garmetra.MlpModel ToMlpModel(global::Garmetra.Data data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
+		public static BravaRex.MlpModel ToMlpModel(global::Garmetra.Data data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
         {	return global::Module1.DeserializeMlpModel(data, deepCopy);
 		}
 
@@ -48,7 +48,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		/// <param name="data">Binary serialized BravaRex.Garmetra.MlpModel instance.</param>
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
-		public static void ToMlpModelList(global::Garmetra.Data data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<BravaRex.Garmetra.MlpModel> collection)
+		public static void ToMlpModelList(global::Garmetra.Data data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<BravaRex.MlpModel> collection)
         {	global::Module1.DeserializeMlpModels ( data, deepCopy, collection );
 		}
 
@@ -59,7 +59,7 @@ namespace BravaRex.Garmetra
 		/// <param name="data">Native array of BravaRex.Garmetra.MlpModel in native memory.</param>
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
 		/// <param name="collection">List to be filled.</param>
-		public static void ToMlpModelList ( IntPtr data, [MarshalAs(UnmanagedType.U1)]bool deepCopy, IList<BravaRex.Garmetra.MlpModel> collection )
+		public static void ToMlpModelList ( IntPtr data, [MarshalAs(UnmanagedType.U1)]bool deepCopy, IList<BravaRex.MlpModel> collection )
         {	using ( var reader = new BinaryReader ( data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ByReference, int.MaxValue ) )
 				global::Module1.ReadMlpModels ( reader, collection );
 		}
@@ -71,7 +71,7 @@ namespace BravaRex.Garmetra
 		/// <param name="data">Binary serialized BravaRex.Garmetra.MlpModel[] instance.</param>
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
 		/// <param name="collection">List to be filled.</param>
-		public static void ToMlpModelList ( byte[] data, [MarshalAs(UnmanagedType.U1)]bool deepCopy, IList<BravaRex.Garmetra.MlpModel> collection )
+		public static void ToMlpModelList ( byte[] data, [MarshalAs(UnmanagedType.U1)]bool deepCopy, IList<BravaRex.MlpModel> collection )
         {	global::Module1.DeserializeMlpModels ( data, deepCopy, collection );
 		}
 		
@@ -82,7 +82,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		/// <param name="data">Instance of BravaRex.Garmetra.Object2D in native memory.</param>
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
-		public static BravaRex.Garmetra.Object2D ToObject2D(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
+		public static BravaRex.Object2D ToObject2D(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
         {	using ( var reader = new BinaryReader ( data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ByReference, int.MaxValue ) )
 				return global::Module1.ReadObject2D ( reader );
 		}
@@ -93,7 +93,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		/// <param name="data">Binary serialized BravaRex.Garmetra.Object2D instance.</param>
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
-		public static BravaRex.Garmetra.Object2D ToObject2D(byte[] data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
+		public static BravaRex.Object2D ToObject2D(byte[] data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
         {	return global::Module1.ConvertDataToObject2D(data, deepCopy);
 		}
 		
@@ -103,7 +103,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		/// <param name="data">Binary serialized BravaRex.Garmetra.Object2D instance.</param>
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
-		public static BravaRex.Garmetra.Object2D ToObject2D(global::Garmetra.Data data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
+		public static BravaRex.Object2D ToObject2D(global::Garmetra.Data data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
         {	return global::Module1.ConvertDataToObject2D(data, deepCopy);
 		}
 
@@ -113,7 +113,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		/// <param name="data">Binary serialized BravaRex.Garmetra.Object2D instance.</param>
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
-		public static void ToObject2DList(global::Garmetra.Data data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<BravaRex.Garmetra.Object2D> collection)
+		public static void ToObject2DList(global::Garmetra.Data data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<BravaRex.Object2D> collection)
         {	global::Module1.ReadDataIntoObject2DList ( data, deepCopy, collection );
 		}
 
@@ -124,7 +124,7 @@ namespace BravaRex.Garmetra
 		/// <param name="data">Native array of BravaRex.Garmetra.Object2D in native memory.</param>
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
 		/// <param name="collection">List to be filled.</param>
-		public static void ToObject2DList ( IntPtr data, [MarshalAs(UnmanagedType.U1)]bool deepCopy, IList<BravaRex.Garmetra.Object2D> collection )
+		public static void ToObject2DList ( IntPtr data, [MarshalAs(UnmanagedType.U1)]bool deepCopy, IList<BravaRex.Object2D> collection )
         {	using ( var reader = new BinaryReader ( data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ByReference, int.MaxValue ) )
 				global::Module1.ReadObject2DList ( reader, collection );
 		}
@@ -136,7 +136,7 @@ namespace BravaRex.Garmetra
 		/// <param name="data">Binary serialized BravaRex.Garmetra.Object2D[] instance.</param>
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
 		/// <param name="collection">List to be filled.</param>
-		public static void ToObject2DList ( byte[] data, [MarshalAs(UnmanagedType.U1)]bool deepCopy, IList<BravaRex.Garmetra.Object2D> collection )
+		public static void ToObject2DList ( byte[] data, [MarshalAs(UnmanagedType.U1)]bool deepCopy, IList<BravaRex.Object2D> collection )
         {	global::Module1.ReadDataIntoObject2DList ( data, deepCopy, collection );
 		}
 		
@@ -147,7 +147,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		/// <param name="data">Instance of BravaRex.Garmetra.OcrCandidate in native memory.</param>
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
-		public static BravaRex.Garmetra.OcrCandidate ToOcrCandidate(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
+		public static BravaRex.OcrCandidate ToOcrCandidate(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
         {	using ( var reader = new BinaryReader ( data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ByReference, int.MaxValue ) )
 				return global::Module1.ReadOcrCandidate ( reader );
 		}
@@ -158,7 +158,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		/// <param name="data">Binary serialized BravaRex.Garmetra.OcrCandidate instance.</param>
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
-		public static BravaRex.Garmetra.OcrCandidate ToOcrCandidate(byte[] data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
+		public static BravaRex.OcrCandidate ToOcrCandidate(byte[] data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
         {	return global::Module1.ConvertDataToOcrCandidate(data, deepCopy);
 		}
 		
@@ -168,7 +168,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		/// <param name="data">Binary serialized BravaRex.Garmetra.OcrCandidate instance.</param>
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
-		public static BravaRex.Garmetra.OcrCandidate ToOcrCandidate(global::Garmetra.Data data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
+		public static BravaRex.OcrCandidate ToOcrCandidate(global::Garmetra.Data data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
         {	return global::Module1.ConvertDataToOcrCandidate(data, deepCopy);
 		}
 
@@ -178,7 +178,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		/// <param name="data">Binary serialized BravaRex.Garmetra.OcrCandidate instance.</param>
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
-		public static void ToOcrCandidateList(global::Garmetra.Data data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<BravaRex.Garmetra.OcrCandidate> collection)
+		public static void ToOcrCandidateList(global::Garmetra.Data data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<BravaRex.OcrCandidate> collection)
         {	global::Module1.ReadDataIntoOcrCandidateList ( data, deepCopy, collection );
 		}
 
@@ -189,7 +189,7 @@ namespace BravaRex.Garmetra
 		/// <param name="data">Native array of BravaRex.Garmetra.OcrCandidate in native memory.</param>
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
 		/// <param name="collection">List to be filled.</param>
-		public static void ToOcrCandidateList ( IntPtr data, [MarshalAs(UnmanagedType.U1)]bool deepCopy, IList<BravaRex.Garmetra.OcrCandidate> collection )
+		public static void ToOcrCandidateList ( IntPtr data, [MarshalAs(UnmanagedType.U1)]bool deepCopy, IList<BravaRex.OcrCandidate> collection )
         {	using ( var reader = new BinaryReader ( data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ByReference, int.MaxValue ) )
 				global::Module1.ReadOcrCandidates ( reader, collection );
 		}
@@ -201,7 +201,7 @@ namespace BravaRex.Garmetra
 		/// <param name="data">Binary serialized BravaRex.Garmetra.OcrCandidate[] instance.</param>
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
 		/// <param name="collection">List to be filled.</param>
-		public static void ToOcrCandidateList ( byte[] data, [MarshalAs(UnmanagedType.U1)]bool deepCopy, IList<BravaRex.Garmetra.OcrCandidate> collection )
+		public static void ToOcrCandidateList ( byte[] data, [MarshalAs(UnmanagedType.U1)]bool deepCopy, IList<BravaRex.OcrCandidate> collection )
         {	global::Module1.ReadDataIntoOcrCandidateList ( data, deepCopy, collection );
 		}
 		
@@ -212,7 +212,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		/// <param name="data">Instance of BravaRex.Garmetra.OcrDeployHint in native memory.</param>
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
-		public static BravaRex.Garmetra.OcrDeployHint ToOcrDeployHint(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
+		public static BravaRex.OcrDeployHint ToOcrDeployHint(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
         {	using ( var reader = new BinaryReader ( data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ByReference, int.MaxValue ) )
 				return global::Module1.ReadOcrDeployHint ( reader );
 		}
@@ -223,7 +223,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		/// <param name="data">Binary serialized BravaRex.Garmetra.OcrDeployHint instance.</param>
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
-		public static BravaRex.Garmetra.OcrDeployHint ToOcrDeployHint(byte[] data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
+		public static BravaRex.OcrDeployHint ToOcrDeployHint(byte[] data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
         {	return global::Module1.ConvertDataToOcrDeployHint(data, deepCopy);
 		}
 		
@@ -233,7 +233,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		/// <param name="data">Binary serialized BravaRex.Garmetra.OcrDeployHint instance.</param>
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
-		public static BravaRex.Garmetra.OcrDeployHint ToOcrDeployHint(global::Garmetra.Data data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
+		public static BravaRex.OcrDeployHint ToOcrDeployHint(global::Garmetra.Data data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
         {	return global::Module1.ConvertDataToOcrDeployHint(data, deepCopy);
 		}
 
@@ -243,7 +243,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		/// <param name="data">Binary serialized BravaRex.Garmetra.OcrDeployHint instance.</param>
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
-		public static void ToOcrDeployHintList(global::Garmetra.Data data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<BravaRex.Garmetra.OcrDeployHint> collection)
+		public static void ToOcrDeployHintList(global::Garmetra.Data data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<BravaRex.OcrDeployHint> collection)
         {	global::Module1.ReadDataIntoOcrDeployHintList ( data, deepCopy, collection );
 		}
 
@@ -254,7 +254,7 @@ namespace BravaRex.Garmetra
 		/// <param name="data">Native array of BravaRex.Garmetra.OcrDeployHint in native memory.</param>
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
 		/// <param name="collection">List to be filled.</param>
-		public static void ToOcrDeployHintList ( IntPtr data, [MarshalAs(UnmanagedType.U1)]bool deepCopy, IList<BravaRex.Garmetra.OcrDeployHint> collection )
+		public static void ToOcrDeployHintList ( IntPtr data, [MarshalAs(UnmanagedType.U1)]bool deepCopy, IList<BravaRex.OcrDeployHint> collection )
         {	using ( var reader = new BinaryReader ( data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ByReference, int.MaxValue ) )
 				global::Module1.ReadOcrDeployHints ( reader, collection );
 		}
@@ -266,7 +266,7 @@ namespace BravaRex.Garmetra
 		/// <param name="data">Binary serialized BravaRex.Garmetra.OcrDeployHint[] instance.</param>
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
 		/// <param name="collection">List to be filled.</param>
-		public static void ToOcrDeployHintList ( byte[] data, [MarshalAs(UnmanagedType.U1)]bool deepCopy, IList<BravaRex.Garmetra.OcrDeployHint> collection )
+		public static void ToOcrDeployHintList ( byte[] data, [MarshalAs(UnmanagedType.U1)]bool deepCopy, IList<BravaRex.OcrDeployHint> collection )
         {	global::Module1.ReadDataIntoOcrDeployHintList ( data, deepCopy, collection );
 		}
 		
@@ -277,7 +277,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		/// <param name="data">Instance of BravaRex.Garmetra.OcrMlpModel in native memory.</param>
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
-		public static BravaRex.Garmetra.OcrMlpModel ToOcrMlpModel(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
+		public static BravaRex.OcrMlpModel ToOcrMlpModel(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
         {	using ( var reader = new BinaryReader ( data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ByReference, int.MaxValue ) )
 				return global::Module1.ReadOcrMlpModel ( reader );
 		}
@@ -288,7 +288,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		/// <param name="data">Binary serialized BravaRex.Garmetra.OcrMlpModel instance.</param>
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
-		public static BravaRex.Garmetra.OcrMlpModel ToOcrMlpModel(byte[] data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
+		public static BravaRex.OcrMlpModel ToOcrMlpModel(byte[] data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
         {	return global::Module1.ConvertDataToMlpModel(data, deepCopy);
 		}
 		
@@ -298,7 +298,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		/// <param name="data">Binary serialized BravaRex.Garmetra.OcrMlpModel instance.</param>
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
-		public static BravaRex.Garmetra.OcrMlpModel ToOcrMlpModel(global::Garmetra.Data data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
+		public static BravaRex.OcrMlpModel ToOcrMlpModel(global::Garmetra.Data data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
         {	return global::Module1.ConvertDataToMlpModel(data, deepCopy);
 		}
 
@@ -308,7 +308,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		/// <param name="data">Binary serialized BravaRex.Garmetra.OcrMlpModel instance.</param>
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
-		public static void ToOcrMlpModelList(global::Garmetra.Data data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<BravaRex.Garmetra.OcrMlpModel> collection)
+		public static void ToOcrMlpModelList(global::Garmetra.Data data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<BravaRex.OcrMlpModel> collection)
         {	global::Module1.FillMlpModels ( data, deepCopy, collection );
 		}
 
@@ -319,7 +319,7 @@ namespace BravaRex.Garmetra
 		/// <param name="data">Native array of BravaRex.Garmetra.OcrMlpModel in native memory.</param>
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
 		/// <param name="collection">List to be filled.</param>
-		public static void ToOcrMlpModelList ( IntPtr data, [MarshalAs(UnmanagedType.U1)]bool deepCopy, IList<BravaRex.Garmetra.OcrMlpModel> collection )
+		public static void ToOcrMlpModelList ( IntPtr data, [MarshalAs(UnmanagedType.U1)]bool deepCopy, IList<BravaRex.OcrMlpModel> collection )
         {	using ( var reader = new BinaryReader ( data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ByReference, int.MaxValue ) )
 				global::Module1.ReadOcrMlpModels ( reader, collection );
 		}
@@ -331,7 +331,7 @@ namespace BravaRex.Garmetra
 		/// <param name="data">Binary serialized BravaRex.Garmetra.OcrMlpModel[] instance.</param>
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
 		/// <param name="collection">List to be filled.</param>
-		public static void ToOcrMlpModelList ( byte[] data, [MarshalAs(UnmanagedType.U1)]bool deepCopy, IList<BravaRex.Garmetra.OcrMlpModel> collection )
+		public static void ToOcrMlpModelList ( byte[] data, [MarshalAs(UnmanagedType.U1)]bool deepCopy, IList<BravaRex.OcrMlpModel> collection )
         {	global::Module1.FillMlpModels ( data, deepCopy, collection );
 		}
 		
@@ -342,7 +342,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		/// <param name="data">Instance of BravaRex.Garmetra.OcrModel in native memory.</param>
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
-		public static BravaRex.Garmetra.OcrModel ToOcrModel(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
+		public static BravaRex.OcrModel ToOcrModel(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
         {	using ( var reader = new BinaryReader ( data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ByReference, int.MaxValue ) )
 				return global::Module1.ReadOcrModel ( reader );
 		}
@@ -353,7 +353,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		/// <param name="data">Binary serialized BravaRex.Garmetra.OcrModel instance.</param>
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
-		public static BravaRex.Garmetra.OcrModel ToOcrModel(byte[] data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
+		public static BravaRex.OcrModel ToOcrModel(byte[] data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
         {	return global::Module1.ConvertDataToOcrModel(data, deepCopy);
 		}
 		
@@ -363,7 +363,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		/// <param name="data">Binary serialized BravaRex.Garmetra.OcrModel instance.</param>
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
-		public static BravaRex.Garmetra.OcrModel ToOcrModel(global::Garmetra.Data data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
+		public static BravaRex.OcrModel ToOcrModel(global::Garmetra.Data data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
         {	return global::Module1.ConvertDataToOcrModel(data, deepCopy);
 		}
 
@@ -373,7 +373,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		/// <param name="data">Binary serialized BravaRex.Garmetra.OcrModel instance.</param>
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
-		public static void ToOcrModelList(global::Garmetra.Data data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<BravaRex.Garmetra.OcrModel> collection)
+		public static void ToOcrModelList(global::Garmetra.Data data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<BravaRex.OcrModel> collection)
         {	global::Module1.FillOcrModels ( data, deepCopy, collection );
 		}
 
@@ -384,7 +384,7 @@ namespace BravaRex.Garmetra
 		/// <param name="data">Native array of BravaRex.Garmetra.OcrModel in native memory.</param>
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
 		/// <param name="collection">List to be filled.</param>
-		public static void ToOcrModelList ( IntPtr data, [MarshalAs(UnmanagedType.U1)]bool deepCopy, IList<BravaRex.Garmetra.OcrModel> collection )
+		public static void ToOcrModelList ( IntPtr data, [MarshalAs(UnmanagedType.U1)]bool deepCopy, IList<BravaRex.OcrModel> collection )
         {	using ( var reader = new BinaryReader ( data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ByReference, int.MaxValue ) )
 				global::Module1.ReadOcrModels ( reader, collection );
 		}
@@ -396,7 +396,7 @@ namespace BravaRex.Garmetra
 		/// <param name="data">Binary serialized BravaRex.Garmetra.OcrModel[] instance.</param>
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
 		/// <param name="collection">List to be filled.</param>
-		public static void ToOcrModelList ( byte[] data, [MarshalAs(UnmanagedType.U1)]bool deepCopy, IList<BravaRex.Garmetra.OcrModel> collection )
+		public static void ToOcrModelList ( byte[] data, [MarshalAs(UnmanagedType.U1)]bool deepCopy, IList<BravaRex.OcrModel> collection )
         {	global::Module1.FillOcrModels ( data, deepCopy, collection );
 		}
 		
@@ -407,7 +407,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		/// <param name="data">Instance of BravaRex.Garmetra.OcrResult in native memory.</param>
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
-		public static BravaRex.Garmetra.OcrResult ToOcrResult(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
+		public static BravaRex.OcrResult ToOcrResult(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
         {	using ( var reader = new BinaryReader ( data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ByReference, int.MaxValue ) )
 				return global::Module1.ReadOcrResult ( reader );
 		}
@@ -418,7 +418,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		/// <param name="data">Binary serialized BravaRex.Garmetra.OcrResult instance.</param>
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
-		public static BravaRex.Garmetra.OcrResult ToOcrResult(byte[] data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
+		public static BravaRex.OcrResult ToOcrResult(byte[] data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
         {	return global::Module1.ConvertDataToOcrResult(data, deepCopy);
 		}
 		
@@ -428,7 +428,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		/// <param name="data">Binary serialized BravaRex.Garmetra.OcrResult instance.</param>
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
-		public static BravaRex.Garmetra.OcrResult ToOcrResult(global::Garmetra.Data data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
+		public static BravaRex.OcrResult ToOcrResult(global::Garmetra.Data data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
         {	return global::Module1.ConvertDataToOcrResult(data, deepCopy);
 		}
 
@@ -438,7 +438,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		/// <param name="data">Binary serialized BravaRex.Garmetra.OcrResult instance.</param>
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
-		public static void ToOcrResultList(global::Garmetra.Data data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<BravaRex.Garmetra.OcrResult> collection)
+		public static void ToOcrResultList(global::Garmetra.Data data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<BravaRex.OcrResult> collection)
         {	global::Module1.FillOcrResults ( data, deepCopy, collection );
 		}
 
@@ -449,7 +449,7 @@ namespace BravaRex.Garmetra
 		/// <param name="data">Native array of BravaRex.Garmetra.OcrResult in native memory.</param>
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
 		/// <param name="collection">List to be filled.</param>
-		public static void ToOcrResultList ( IntPtr data, [MarshalAs(UnmanagedType.U1)]bool deepCopy, IList<BravaRex.Garmetra.OcrResult> collection )
+		public static void ToOcrResultList ( IntPtr data, [MarshalAs(UnmanagedType.U1)]bool deepCopy, IList<BravaRex.OcrResult> collection )
         {	using ( var reader = new BinaryReader ( data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ByReference, int.MaxValue ) )
 				global::Module1.ReadOcrResults ( reader, collection );
 		}
@@ -461,7 +461,7 @@ namespace BravaRex.Garmetra
 		/// <param name="data">Binary serialized BravaRex.Garmetra.OcrResult[] instance.</param>
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
 		/// <param name="collection">List to be filled.</param>
-		public static void ToOcrResultList ( byte[] data, [MarshalAs(UnmanagedType.U1)]bool deepCopy, IList<BravaRex.Garmetra.OcrResult> collection )
+		public static void ToOcrResultList ( byte[] data, [MarshalAs(UnmanagedType.U1)]bool deepCopy, IList<BravaRex.OcrResult> collection )
         {	global::Module1.FillOcrResults ( data, deepCopy, collection );
 		}
 		
@@ -472,7 +472,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		/// <param name="data">Instance of BravaRex.Garmetra.OcrSvmModel in native memory.</param>
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
-		public static BravaRex.Garmetra.OcrSvmModel ToOcrSvmModel(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
+		public static BravaRex.OcrSvmModel ToOcrSvmModel(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
         {	using ( var reader = new BinaryReader ( data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ByReference, int.MaxValue ) )
 				return global::Module1.ReadOcrSvmModel ( reader );
 		}
@@ -483,7 +483,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		/// <param name="data">Binary serialized BravaRex.Garmetra.OcrSvmModel instance.</param>
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
-		public static BravaRex.Garmetra.OcrSvmModel ToOcrSvmModel(byte[] data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
+		public static BravaRex.OcrSvmModel ToOcrSvmModel(byte[] data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
         {	return global::Module1.ConvertDataToOcrSvmModel(data, deepCopy);
 		}
 		
@@ -493,7 +493,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		/// <param name="data">Binary serialized BravaRex.Garmetra.OcrSvmModel instance.</param>
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
-		public static BravaRex.Garmetra.OcrSvmModel ToOcrSvmModel(global::Garmetra.Data data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
+		public static BravaRex.OcrSvmModel ToOcrSvmModel(global::Garmetra.Data data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
         {	return global::Module1.ConvertDataToOcrSvmModel(data, deepCopy);
 		}
 
@@ -503,7 +503,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		/// <param name="data">Binary serialized BravaRex.Garmetra.OcrSvmModel instance.</param>
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
-		public static void ToOcrSvmModelList(global::Garmetra.Data data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<BravaRex.Garmetra.OcrSvmModel> collection)
+		public static void ToOcrSvmModelList(global::Garmetra.Data data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<BravaRex.OcrSvmModel> collection)
         {	global::Module1.FillOcrSvmModels ( data, deepCopy, collection );
 		}
 
@@ -514,7 +514,7 @@ namespace BravaRex.Garmetra
 		/// <param name="data">Native array of BravaRex.Garmetra.OcrSvmModel in native memory.</param>
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
 		/// <param name="collection">List to be filled.</param>
-		public static void ToOcrSvmModelList ( IntPtr data, [MarshalAs(UnmanagedType.U1)]bool deepCopy, IList<BravaRex.Garmetra.OcrSvmModel> collection )
+		public static void ToOcrSvmModelList ( IntPtr data, [MarshalAs(UnmanagedType.U1)]bool deepCopy, IList<BravaRex.OcrSvmModel> collection )
         {	using ( var reader = new BinaryReader ( data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ByReference, int.MaxValue ) )
 				global::Module1.ReadOcrSvmModelList ( reader, collection );
 		}
@@ -526,7 +526,7 @@ namespace BravaRex.Garmetra
 		/// <param name="data">Binary serialized BravaRex.Garmetra.OcrSvmModel[] instance.</param>
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
 		/// <param name="collection">List to be filled.</param>
-		public static void ToOcrSvmModelList ( byte[] data, [MarshalAs(UnmanagedType.U1)]bool deepCopy, IList<BravaRex.Garmetra.OcrSvmModel> collection )
+		public static void ToOcrSvmModelList ( byte[] data, [MarshalAs(UnmanagedType.U1)]bool deepCopy, IList<BravaRex.OcrSvmModel> collection )
         {	global::Module1.FillOcrSvmModels ( data, deepCopy, collection );
 		}
 		
@@ -537,7 +537,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		/// <param name="data">Instance of BravaRex.Garmetra.OrganicModel in native memory.</param>
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
-		public static BravaRex.Garmetra.OrganicModel ToOrganicModel(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
+		public static BravaRex.OrganicModel ToOrganicModel(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
         {	using ( var reader = new BinaryReader ( data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ByReference, int.MaxValue ) )
 				return global::Module1.ReadOrganicModel ( reader );
 		}
@@ -548,7 +548,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		/// <param name="data">Binary serialized BravaRex.Garmetra.OrganicModel instance.</param>
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
-		public static BravaRex.Garmetra.OrganicModel ToOrganicModel(byte[] data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
+		public static BravaRex.OrganicModel ToOrganicModel(byte[] data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
         {	return global::Module1.DeserializeOrganicModel(data, deepCopy);
 		}
 		
@@ -558,7 +558,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		/// <param name="data">Binary serialized BravaRex.Garmetra.OrganicModel instance.</param>
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
-		public static BravaRex.Garmetra.OrganicModel ToOrganicModel(global::Garmetra.Data data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
+		public static BravaRex.OrganicModel ToOrganicModel(global::Garmetra.Data data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
         {	return global::Module1.DeserializeOrganicModel(data, deepCopy);
 		}
 
@@ -568,7 +568,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		/// <param name="data">Binary serialized BravaRex.Garmetra.OrganicModel instance.</param>
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
-		public static void ToOrganicModelList(global::Garmetra.Data data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<BravaRex.Garmetra.OrganicModel> collection)
+		public static void ToOrganicModelList(global::Garmetra.Data data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<BravaRex.OrganicModel> collection)
         {	global::Module1.FillOrganicModelList ( data, deepCopy, collection );
 		}
 
@@ -579,7 +579,7 @@ namespace BravaRex.Garmetra
 		/// <param name="data">Native array of BravaRex.Garmetra.OrganicModel in native memory.</param>
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
 		/// <param name="collection">List to be filled.</param>
-		public static void ToOrganicModelList ( IntPtr data, [MarshalAs(UnmanagedType.U1)]bool deepCopy, IList<BravaRex.Garmetra.OrganicModel> collection )
+		public static void ToOrganicModelList ( IntPtr data, [MarshalAs(UnmanagedType.U1)]bool deepCopy, IList<BravaRex.OrganicModel> collection )
         {	using ( var reader = new BinaryReader ( data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ByReference, int.MaxValue ) )
 				global::Module1.ReadOrganicModelList ( reader, collection );
 		}
@@ -591,7 +591,7 @@ namespace BravaRex.Garmetra
 		/// <param name="data">Binary serialized BravaRex.Garmetra.OrganicModel[] instance.</param>
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
 		/// <param name="collection">List to be filled.</param>
-		public static void ToOrganicModelList ( byte[] data, [MarshalAs(UnmanagedType.U1)]bool deepCopy, IList<BravaRex.Garmetra.OrganicModel> collection )
+		public static void ToOrganicModelList ( byte[] data, [MarshalAs(UnmanagedType.U1)]bool deepCopy, IList<BravaRex.OrganicModel> collection )
         {	global::Module1.FillOrganicModelList ( data, deepCopy, collection );
 		}
 		
@@ -602,7 +602,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		/// <param name="data">Instance of BravaRex.Garmetra.OutputSurfaceFormat in native memory.</param>
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
-		public static BravaRex.Garmetra.OutputSurfaceFormat ToOutputSurfaceFormat(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
+		public static BravaRex.OutputSurfaceFormat ToOutputSurfaceFormat(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
         {	using ( var reader = new BinaryReader ( data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ByReference, int.MaxValue ) )
 				return global::Module1.ReadOutputSurfaceFormat ( reader );
 		}
@@ -613,7 +613,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		/// <param name="data">Binary serialized BravaRex.Garmetra.OutputSurfaceFormat instance.</param>
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
-		public static BravaRex.Garmetra.OutputSurfaceFormat ToOutputSurfaceFormat(byte[] data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
+		public static BravaRex.OutputSurfaceFormat ToOutputSurfaceFormat(byte[] data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
         {	return global::Module1.DeserializeOutputSurfaceFormat(data, deepCopy);
 		}
 		
@@ -623,7 +623,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		/// <param name="data">Binary serialized BravaRex.Garmetra.OutputSurfaceFormat instance.</param>
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
-		public static BravaRex.Garmetra.OutputSurfaceFormat ToOutputSurfaceFormat(global::Garmetra.Data data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
+		public static BravaRex.OutputSurfaceFormat ToOutputSurfaceFormat(global::Garmetra.Data data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
         {	return global::Module1.DeserializeOutputSurfaceFormat(data, deepCopy);
 		}
 
@@ -633,7 +633,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		/// <param name="data">Binary serialized BravaRex.Garmetra.OutputSurfaceFormat instance.</param>
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
-		public static void ToOutputSurfaceFormatList(global::Garmetra.Data data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<BravaRex.Garmetra.OutputSurfaceFormat> collection)
+		public static void ToOutputSurfaceFormatList(global::Garmetra.Data data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<BravaRex.OutputSurfaceFormat> collection)
         {	global::Module1.FillOutputSurfaceFormatList ( data, deepCopy, collection );
 		}
 
@@ -644,7 +644,7 @@ namespace BravaRex.Garmetra
 		/// <param name="data">Native array of BravaRex.Garmetra.OutputSurfaceFormat in native memory.</param>
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
 		/// <param name="collection">List to be filled.</param>
-		public static void ToOutputSurfaceFormatList ( IntPtr data, [MarshalAs(UnmanagedType.U1)]bool deepCopy, IList<BravaRex.Garmetra.OutputSurfaceFormat> collection )
+		public static void ToOutputSurfaceFormatList ( IntPtr data, [MarshalAs(UnmanagedType.U1)]bool deepCopy, IList<BravaRex.OutputSurfaceFormat> collection )
         {	using ( var reader = new BinaryReader ( data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ByReference, int.MaxValue ) )
 				global::Module1.ReadOutputSurfaceFormatList ( reader, collection );
 		}
@@ -656,7 +656,7 @@ namespace BravaRex.Garmetra
 		/// <param name="data">Binary serialized BravaRex.Garmetra.OutputSurfaceFormat[] instance.</param>
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
 		/// <param name="collection">List to be filled.</param>
-		public static void ToOutputSurfaceFormatList ( byte[] data, [MarshalAs(UnmanagedType.U1)]bool deepCopy, IList<BravaRex.Garmetra.OutputSurfaceFormat> collection )
+		public static void ToOutputSurfaceFormatList ( byte[] data, [MarshalAs(UnmanagedType.U1)]bool deepCopy, IList<BravaRex.OutputSurfaceFormat> collection )
         {	global::Module1.FillOutputSurfaceFormatList ( data, deepCopy, collection );
 		}
 		
@@ -667,7 +667,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		/// <param name="data">Instance of BravaRex.Garmetra.Path in native memory.</param>
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
-		public static BravaRex.Garmetra.Path ToPath(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
+		public static BravaRex.Path ToPath(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
         {	using ( var reader = new BinaryReader ( data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ByReference, int.MaxValue ) )
 				return global::Module1.ReadPath ( reader );
 		}
@@ -678,7 +678,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		/// <param name="data">Binary serialized BravaRex.Garmetra.Path instance.</param>
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
-		public static BravaRex.Garmetra.Path ToPath(byte[] data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
+		public static BravaRex.Path ToPath(byte[] data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
         {	return global::Module1.DeserializePath(data, deepCopy);
 		}
 		
@@ -688,7 +688,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		/// <param name="data">Binary serialized BravaRex.Garmetra.Path instance.</param>
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
-		public static BravaRex.Garmetra.Path ToPath(global::Garmetra.Data data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
+		public static BravaRex.Path ToPath(global::Garmetra.Data data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
         {	return global::Module1.DeserializePath(data, deepCopy);
 		}
 
@@ -698,7 +698,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		/// <param name="data">Binary serialized BravaRex.Garmetra.Path instance.</param>
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
-		public static void ToPathList(global::Garmetra.Data data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<BravaRex.Garmetra.Path> collection)
+		public static void ToPathList(global::Garmetra.Data data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<BravaRex.Path> collection)
         {	global::Module1.FillPathList ( data, deepCopy, collection );
 		}
 
@@ -709,7 +709,7 @@ namespace BravaRex.Garmetra
 		/// <param name="data">Native array of BravaRex.Garmetra.Path in native memory.</param>
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
 		/// <param name="collection">List to be filled.</param>
-		public static void ToPathList ( IntPtr data, [MarshalAs(UnmanagedType.U1)]bool deepCopy, IList<BravaRex.Garmetra.Path> collection )
+		public static void ToPathList ( IntPtr data, [MarshalAs(UnmanagedType.U1)]bool deepCopy, IList<BravaRex.Path> collection )
         {	using ( var reader = new BinaryReader ( data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ByReference, int.MaxValue ) )
 				global::Module1.ReadPathList ( reader, collection );
 		}
@@ -721,7 +721,7 @@ namespace BravaRex.Garmetra
 		/// <param name="data">Binary serialized BravaRex.Garmetra.Path[] instance.</param>
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
 		/// <param name="collection">List to be filled.</param>
-		public static void ToPathList ( byte[] data, [MarshalAs(UnmanagedType.U1)]bool deepCopy, IList<BravaRex.Garmetra.Path> collection )
+		public static void ToPathList ( byte[] data, [MarshalAs(UnmanagedType.U1)]bool deepCopy, IList<BravaRex.Path> collection )
         {	global::Module1.FillPathList ( data, deepCopy, collection );
 		}
 		
@@ -732,7 +732,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		/// <param name="data">Instance of BravaRex.Garmetra.PathFittingField in native memory.</param>
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
-		public static BravaRex.Garmetra.PathFittingField ToPathFittingField(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
+		public static BravaRex.PathFittingField ToPathFittingField(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
         {	using ( var reader = new BinaryReader ( data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ByReference, int.MaxValue ) )
 				return global::Module1.ReadPathFittingField ( reader );
 		}
@@ -743,7 +743,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		/// <param name="data">Binary serialized BravaRex.Garmetra.PathFittingField instance.</param>
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
-		public static BravaRex.Garmetra.PathFittingField ToPathFittingField(byte[] data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
+		public static BravaRex.PathFittingField ToPathFittingField(byte[] data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
         {	return global::Module1.DeserializePathFittingField(data, deepCopy);
 		}
 		
@@ -753,7 +753,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		/// <param name="data">Binary serialized BravaRex.Garmetra.PathFittingField instance.</param>
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
-		public static BravaRex.Garmetra.PathFittingField ToPathFittingField(global::Garmetra.Data data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
+		public static BravaRex.PathFittingField ToPathFittingField(global::Garmetra.Data data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
         {	return global::Module1.DeserializePathFittingField(data, deepCopy);
 		}
 
@@ -763,7 +763,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		/// <param name="data">Binary serialized BravaRex.Garmetra.PathFittingField instance.</param>
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
-		public static void ToPathFittingFieldList(global::Garmetra.Data data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<BravaRex.Garmetra.PathFittingField> collection)
+		public static void ToPathFittingFieldList(global::Garmetra.Data data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<BravaRex.PathFittingField> collection)
         {	global::Module1.FillPathFittingFieldsFromData ( data, deepCopy, collection );
 		}
 
@@ -774,7 +774,7 @@ namespace BravaRex.Garmetra
 		/// <param name="data">Native array of BravaRex.Garmetra.PathFittingField in native memory.</param>
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
 		/// <param name="collection">List to be filled.</param>
-		public static void ToPathFittingFieldList ( IntPtr data, [MarshalAs(UnmanagedType.U1)]bool deepCopy, IList<BravaRex.Garmetra.PathFittingField> collection )
+		public static void ToPathFittingFieldList ( IntPtr data, [MarshalAs(UnmanagedType.U1)]bool deepCopy, IList<BravaRex.PathFittingField> collection )
         {	using ( var reader = new BinaryReader ( data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ByReference, int.MaxValue ) )
 				global::Module1.ReadPathFittingFieldList ( reader, collection );
 		}
@@ -786,7 +786,7 @@ namespace BravaRex.Garmetra
 		/// <param name="data">Binary serialized BravaRex.Garmetra.PathFittingField[] instance.</param>
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
 		/// <param name="collection">List to be filled.</param>
-		public static void ToPathFittingFieldList ( byte[] data, [MarshalAs(UnmanagedType.U1)]bool deepCopy, IList<BravaRex.Garmetra.PathFittingField> collection )
+		public static void ToPathFittingFieldList ( byte[] data, [MarshalAs(UnmanagedType.U1)]bool deepCopy, IList<BravaRex.PathFittingField> collection )
         {	global::Module1.FillPathFittingFieldsFromData ( data, deepCopy, collection );
 		}
 		
@@ -797,7 +797,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		/// <param name="data">Instance of BravaRex.Garmetra.PCAModel in native memory.</param>
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
-		public static BravaRex.Garmetra.PCAModel ToPCAModel(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
+		public static BravaRex.PCAModel ToPCAModel(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
         {	using ( var reader = new BinaryReader ( data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ByReference, int.MaxValue ) )
 				return global::Module1.ReadPCAModel ( reader );
 		}

@@ -7,7 +7,7 @@ namespace BravaRex.Garmetra {
     /// string, so the conversion itself lives in Module1 and this class holds just the mapping from
     /// C# type to helper and tag.
     /// </summary>
-    public class Convert {
+    public partial class Convert {
         /// <summary>
         /// Single items are tagged with the bare type name and lists with that name plus "Array".
         /// Each tag is a literal that has to be edited by hand, so renaming a type or an overload

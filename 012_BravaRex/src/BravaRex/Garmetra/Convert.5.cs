@@ -11,7 +11,7 @@ namespace BravaRex.Garmetra
     /// thing that tells the formats apart at this level. deepCopy is always forwarded unchanged and
     /// is never interpreted here.
     /// </summary>
-    public class Convert
+    public partial class Convert
     {
         //------------------------------------------------------
         // Conversion functions

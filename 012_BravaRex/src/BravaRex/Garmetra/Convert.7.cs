@@ -1,7 +1,6 @@
 using System; // this is needed for the IntPtr class
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
-using BravaRex.TS;
 
 namespace BravaRex.Garmetra {
 /// <summary>
@@ -10,7 +9,7 @@ namespace BravaRex.Garmetra {
 /// Garmetra.Data object. Only the pointer overloads build a reader here. The byte-array and Data
 /// overloads pass deepCopy straight to Module1 without changing it.
 /// </summary>
-public class Convert {
+public partial class Convert {
     /// <summary>
     /// Deserializes the Circle3D from the given data
     /// </summary>
