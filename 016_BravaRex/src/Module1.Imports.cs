@@ -2038,4 +2038,20 @@ internal partial class Module1
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe void WriteNative(BravaRex.Pixel p0, selriren.Pixel* p1);
+
+	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe void EraseArrayElement(NativeAtl.NativeRecordC* p0, int p1);
+
+	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe int GetArraySize(NativeAtl.NativeRecordC* p0);
+
+	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe void InsertArrayElement(NativeAtl.NativeRecordC* p0, int p1, BravaRex.FileEnumItem p2);
+
+	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe void SetArrayElement(NativeAtl.NativeRecordC* p0, int p1, BravaRex.FileEnumItem p2);
 }

@@ -17,9 +17,27 @@ namespace BravaRex
             this.nativeArray = nativeArray;
         }
         
-        public virtual BravaRex.FileEnumItem this[ int index ] { get; set; }
+        public virtual BravaRex.FileEnumItem this[ int index ]
+        {
+            get {
+                if( index < 0 || index >= Count ) {
+                    throw new ArgumentOutOfRangeException( "index" );
+                }
+                // Items are 136 bytes apart from the address stored at the start of the record.
+                return new BravaRex.FileEnumItem( (long) index * 136L + *(long*)nativeArray );
+            }
+            set {
+                if( index < 0 || index >= Count ) {
+                    throw new ArgumentOutOfRangeException( "index" );
+                }
+                Module1.SetArrayElement( nativeArray, index, value );
+            }
+        }
 
-        public virtual int Count { get; }
+        public virtual int Count
+        {
+            get { return Module1.GetArraySize( nativeArray ); }
+        }
         
         public virtual bool IsReadOnly
         {

@@ -5,7 +5,7 @@ using System.Runtime.InteropServices;
 
 namespace BravaRex
 {
-    internal unsafe class NativeFileEnumerator : IEnumerator<FileEnumItem>
+    internal unsafe partial class NativeFileEnumerator : IEnumerator<FileEnumItem>
     {
         private int						    index;
         private NativeAtl.NativeRecordC*			        nativeArray;

@@ -610,4 +610,75 @@ namespace BravaRex
             }
         }
     }
+
+    internal unsafe partial class NativeFileEnumList
+    {
+        public virtual void Add(BravaRex.FileEnumItem value)
+        {
+            Module1.InsertArrayElement(nativeArray, Count, value);
+        }
+
+        public virtual void Insert(int index, BravaRex.FileEnumItem value)
+        {
+            if (index < 0 || index > Count)
+            {
+                throw new ArgumentOutOfRangeException("index");
+            }
+            Module1.InsertArrayElement(nativeArray, index, value);
+        }
+
+        public virtual void RemoveAt(int index)
+        {
+            if (index < 0 || index >= Count)
+            {
+                throw new ArgumentOutOfRangeException("index");
+            }
+            Module1.EraseArrayElement(nativeArray, index);
+        }
+
+        public virtual int IndexOf(BravaRex.FileEnumItem value)
+        {
+            int count = Count;
+            for (int i = 0; i < count; ++i)
+            {
+                if (Equals(this[i], value))
+                {
+                    return i;
+                }
+            }
+            return -1;
+        }
+    }
+
+    internal unsafe partial class NativeFileEnumerator
+    {
+        /// <summary>
+        /// Reads the next item of the native array; false once the index passes its end.
+        /// </summary>
+        public virtual bool MoveNext()
+        {
+            if (isDisposed)
+            {
+                throw new ObjectDisposedException("Enumerator");
+            }
+            if (index + 1 >= Module1.GetArraySize(nativeArray))
+            {
+                return false;
+            }
+            ++index;
+            current = new FileEnumItem((long)index * 136L + *(long*)nativeArray);
+            return true;
+        }
+    }
+
+    public partial class FileEnumItem
+    {
+        /// <summary>
+        /// Reads the native item stored at the given address.
+        /// </summary>
+        internal unsafe FileEnumItem(long address)
+            : this((selriren.FileEnumItem*)address)
+        {
+        }
+    }
 }

@@ -3,9 +3,9 @@ using System.Runtime.InteropServices;
 namespace selriren
 {
     /// <summary>
-    /// Opaque native block; the wrappers only pass it by pointer, so its length is not known here.
+    /// Opaque 136-byte native block; Size sets the length, the field only alignment.
     /// </summary>
-    [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Auto, Size = 8)]
+    [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Auto, Size = 136)]
     public struct FileEnumItem
     {
         private long storage;
