@@ -1,6 +1,9 @@
 using System.Reflection;
 using Xunit;
 
+// WinForms under Mono (libgdiplus, fontconfig) is not thread-safe: run the tests one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Program.Tests
 {
     public class BuildTests
