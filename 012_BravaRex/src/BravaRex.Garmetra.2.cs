@@ -22,7 +22,7 @@ internal partial class Module1
             // The binary mode is chosen from deepCopy here and in every method of this class;
             // bytes produced in EdgeComplex mode are meant to be read back in that mode, so
             // callers must pass the same deepCopy flag on both sides of a round trip.
-            global::BravaRex.Garmetra.BinaryWriter writer = new global::BravaRex.Garmetra.BinaryWriter(deepCopy ? global::BravaRex.Garmetra.BinaryMode.EdgeComplex : global::BravaRex.Garmetra.BinaryMode.Standard);
+            global::BravaRex.Garmetra.BinaryWriter writer = new global::BravaRex.Garmetra.BinaryWriter(deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal);
             try
             {
                 // The writer is assigned to com only inside the try, so the finally below always
@@ -51,7 +51,7 @@ internal partial class Module1
         global::BravaRex.Garmetra.BinaryWriter com = default;
         {
             global::Garmetra.Data data = SerializeEdgeGoldenTemplateList(value, deepCopy, typeName);
-            global::BravaRex.Garmetra.BinaryWriter writer = new global::BravaRex.Garmetra.BinaryWriter(deepCopy ? global::BravaRex.Garmetra.BinaryMode.EdgeComplex : global::BravaRex.Garmetra.BinaryMode.Standard);
+            global::BravaRex.Garmetra.BinaryWriter writer = new global::BravaRex.Garmetra.BinaryWriter(deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal);
             try
             {
                 com = writer;
@@ -82,14 +82,14 @@ internal partial class Module1
             throw new System.ArgumentNullException(nameof(data));
         }
 
-        global::BravaRex.Garmetra.BinaryWriter writer = new global::BravaRex.Garmetra.BinaryWriter(deepCopy ? global::BravaRex.Garmetra.BinaryMode.EdgeComplex : global::BravaRex.Garmetra.BinaryMode.Standard);
+        global::BravaRex.Garmetra.BinaryWriter writer = new global::BravaRex.Garmetra.BinaryWriter(deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal);
         try
         {
             com = writer;
             data.Type.WriteDataToBinary((global::Garmetra.IBinaryWriter)com, data);
             // The reader wraps the writer's Buffer rather than an exported copy, so it has to be
             // disposed before the writer; the nested try/finally blocks guarantee that order.
-            global::BravaRex.Garmetra.BinaryReader reader = new global::BravaRex.Garmetra.BinaryReader(com.Buffer, deepCopy ? global::BravaRex.Garmetra.BinaryMode.EdgeComplex : global::BravaRex.Garmetra.BinaryMode.Standard);
+            global::BravaRex.Garmetra.BinaryReader reader = new global::BravaRex.Garmetra.BinaryReader(com.Buffer, deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal);
             try
             {
                 com2 = reader;
@@ -131,12 +131,12 @@ internal partial class Module1
             throw new System.ArgumentNullException(nameof(value));
         }
 
-        global::BravaRex.Garmetra.BinaryWriter writer = new global::BravaRex.Garmetra.BinaryWriter(deepCopy ? global::BravaRex.Garmetra.BinaryMode.EdgeComplex : global::BravaRex.Garmetra.BinaryMode.Standard);
+        global::BravaRex.Garmetra.BinaryWriter writer = new global::BravaRex.Garmetra.BinaryWriter(deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal);
         try
         {
             com = writer;
             data.Type.WriteDataToBinary((global::Garmetra.IBinaryWriter)com, data);
-            global::BravaRex.Garmetra.BinaryReader reader = new global::BravaRex.Garmetra.BinaryReader(com.Buffer, deepCopy ? global::BravaRex.Garmetra.BinaryMode.EdgeComplex : global::BravaRex.Garmetra.BinaryMode.Standard);
+            global::BravaRex.Garmetra.BinaryReader reader = new global::BravaRex.Garmetra.BinaryReader(com.Buffer, deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal);
             try
             {
                 com2 = reader;
@@ -164,7 +164,7 @@ internal partial class Module1
     {
         global::BravaRex.Garmetra.BinaryWriter com = default;
         global::BravaRex.Garmetra.BinaryReader com2 = default;
-        global::BravaRex.Garmetra.BinaryWriter writer = new global::BravaRex.Garmetra.BinaryWriter(deepCopy ? global::BravaRex.Garmetra.BinaryMode.EdgeComplex : global::BravaRex.Garmetra.BinaryMode.Standard);
+        global::BravaRex.Garmetra.BinaryWriter writer = new global::BravaRex.Garmetra.BinaryWriter(deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal);
         try
         {
             com = writer;
@@ -174,7 +174,7 @@ internal partial class Module1
             global::BravaRex.Serialization.Serializer.Write(ptr, value);
             // The reader is built after the native write has finished, so it sees the full buffer;
             // reordering these two lines would give the reader an empty or partial buffer.
-            global::BravaRex.Garmetra.BinaryReader reader = new global::BravaRex.Garmetra.BinaryReader(com.Buffer, deepCopy ? global::BravaRex.Garmetra.BinaryMode.EdgeComplex : global::BravaRex.Garmetra.BinaryMode.Standard);
+            global::BravaRex.Garmetra.BinaryReader reader = new global::BravaRex.Garmetra.BinaryReader(com.Buffer, deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal);
             try
             {
                 com2 = reader;
@@ -201,12 +201,12 @@ internal partial class Module1
     {
         global::BravaRex.Garmetra.BinaryWriter com = default;
         global::BravaRex.Garmetra.BinaryReader com2 = default;
-        global::BravaRex.Garmetra.BinaryWriter writer = new global::BravaRex.Garmetra.BinaryWriter(deepCopy ? global::BravaRex.Garmetra.BinaryMode.EdgeComplex : global::BravaRex.Garmetra.BinaryMode.Standard);
+        global::BravaRex.Garmetra.BinaryWriter writer = new global::BravaRex.Garmetra.BinaryWriter(deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal);
         try
         {
             com = writer;
             WriteEdgeModelList(com, value);
-            global::BravaRex.Garmetra.BinaryReader reader = new global::BravaRex.Garmetra.BinaryReader(com.Buffer, deepCopy ? global::BravaRex.Garmetra.BinaryMode.EdgeComplex : global::BravaRex.Garmetra.BinaryMode.Standard);
+            global::BravaRex.Garmetra.BinaryReader reader = new global::BravaRex.Garmetra.BinaryReader(com.Buffer, deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal);
             try
             {
                 com2 = reader;
@@ -237,7 +237,7 @@ internal partial class Module1
             // The first stage opens and disposes its own writer and reader before this writer is
             // created, so only one pair of native buffers is alive at a time.
             global::Garmetra.Data data = ModelToData(value, deepCopy, typeName);
-            global::BravaRex.Garmetra.BinaryWriter writer = new global::BravaRex.Garmetra.BinaryWriter(deepCopy ? global::BravaRex.Garmetra.BinaryMode.EdgeComplex : global::BravaRex.Garmetra.BinaryMode.Standard);
+            global::BravaRex.Garmetra.BinaryWriter writer = new global::BravaRex.Garmetra.BinaryWriter(deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal);
             try
             {
                 com = writer;
@@ -261,7 +261,7 @@ internal partial class Module1
         global::BravaRex.Garmetra.BinaryWriter com = default;
         {
             global::Garmetra.Data data = ModelsToData(value, deepCopy, typeName);
-            global::BravaRex.Garmetra.BinaryWriter writer = new global::BravaRex.Garmetra.BinaryWriter(deepCopy ? global::BravaRex.Garmetra.BinaryMode.EdgeComplex : global::BravaRex.Garmetra.BinaryMode.Standard);
+            global::BravaRex.Garmetra.BinaryWriter writer = new global::BravaRex.Garmetra.BinaryWriter(deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal);
             try
             {
                 com = writer;
@@ -289,12 +289,12 @@ internal partial class Module1
             throw new System.ArgumentNullException(nameof(data));
         }
 
-        global::BravaRex.Garmetra.BinaryWriter writer = new global::BravaRex.Garmetra.BinaryWriter(deepCopy ? global::BravaRex.Garmetra.BinaryMode.EdgeComplex : global::BravaRex.Garmetra.BinaryMode.Standard);
+        global::BravaRex.Garmetra.BinaryWriter writer = new global::BravaRex.Garmetra.BinaryWriter(deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal);
         try
         {
             com = writer;
             data.Type.WriteDataToBinary((global::Garmetra.IBinaryWriter)com, data);
-            global::BravaRex.Garmetra.BinaryReader reader = new global::BravaRex.Garmetra.BinaryReader(com.Buffer, deepCopy ? global::BravaRex.Garmetra.BinaryMode.EdgeComplex : global::BravaRex.Garmetra.BinaryMode.Standard);
+            global::BravaRex.Garmetra.BinaryReader reader = new global::BravaRex.Garmetra.BinaryReader(com.Buffer, deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal);
             try
             {
                 com2 = reader;
@@ -331,12 +331,12 @@ internal partial class Module1
             throw new System.ArgumentNullException(nameof(value));
         }
 
-        global::BravaRex.Garmetra.BinaryWriter writer = new global::BravaRex.Garmetra.BinaryWriter(deepCopy ? global::BravaRex.Garmetra.BinaryMode.EdgeComplex : global::BravaRex.Garmetra.BinaryMode.Standard);
+        global::BravaRex.Garmetra.BinaryWriter writer = new global::BravaRex.Garmetra.BinaryWriter(deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal);
         try
         {
             com = writer;
             data.Type.WriteDataToBinary((global::Garmetra.IBinaryWriter)com, data);
-            global::BravaRex.Garmetra.BinaryReader reader = new global::BravaRex.Garmetra.BinaryReader(com.Buffer, deepCopy ? global::BravaRex.Garmetra.BinaryMode.EdgeComplex : global::BravaRex.Garmetra.BinaryMode.Standard);
+            global::BravaRex.Garmetra.BinaryReader reader = new global::BravaRex.Garmetra.BinaryReader(com.Buffer, deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal);
             try
             {
                 com2 = reader;
@@ -363,13 +363,13 @@ internal partial class Module1
     {
         global::BravaRex.Garmetra.BinaryWriter com = default;
         global::BravaRex.Garmetra.BinaryReader com2 = default;
-        global::BravaRex.Garmetra.BinaryWriter writer = new global::BravaRex.Garmetra.BinaryWriter(deepCopy ? global::BravaRex.Garmetra.BinaryMode.EdgeComplex : global::BravaRex.Garmetra.BinaryMode.Standard);
+        global::BravaRex.Garmetra.BinaryWriter writer = new global::BravaRex.Garmetra.BinaryWriter(deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal);
         try
         {
             com = writer;
             void* ptr = com.NativeWriter.ToPointer();
             global::BravaRex.Serialization.Serializer.Write(ptr, value);
-            global::BravaRex.Garmetra.BinaryReader reader = new global::BravaRex.Garmetra.BinaryReader(com.Buffer, deepCopy ? global::BravaRex.Garmetra.BinaryMode.EdgeComplex : global::BravaRex.Garmetra.BinaryMode.Standard);
+            global::BravaRex.Garmetra.BinaryReader reader = new global::BravaRex.Garmetra.BinaryReader(com.Buffer, deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal);
             try
             {
                 com2 = reader;
@@ -396,12 +396,12 @@ internal partial class Module1
     {
         global::BravaRex.Garmetra.BinaryWriter com = default;
         global::BravaRex.Garmetra.BinaryReader com2 = default;
-        global::BravaRex.Garmetra.BinaryWriter writer = new global::BravaRex.Garmetra.BinaryWriter(deepCopy ? global::BravaRex.Garmetra.BinaryMode.EdgeComplex : global::BravaRex.Garmetra.BinaryMode.Standard);
+        global::BravaRex.Garmetra.BinaryWriter writer = new global::BravaRex.Garmetra.BinaryWriter(deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal);
         try
         {
             com = writer;
             WriteEdgeModel2List(com, value);
-            global::BravaRex.Garmetra.BinaryReader reader = new global::BravaRex.Garmetra.BinaryReader(com.Buffer, deepCopy ? global::BravaRex.Garmetra.BinaryMode.EdgeComplex : global::BravaRex.Garmetra.BinaryMode.Standard);
+            global::BravaRex.Garmetra.BinaryReader reader = new global::BravaRex.Garmetra.BinaryReader(com.Buffer, deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal);
             try
             {
                 com2 = reader;
@@ -429,7 +429,7 @@ internal partial class Module1
         global::BravaRex.Garmetra.BinaryWriter com = default;
         {
             global::Garmetra.Data data = Model2ToData(value, deepCopy, typeName);
-            global::BravaRex.Garmetra.BinaryWriter writer = new global::BravaRex.Garmetra.BinaryWriter(deepCopy ? global::BravaRex.Garmetra.BinaryMode.EdgeComplex : global::BravaRex.Garmetra.BinaryMode.Standard);
+            global::BravaRex.Garmetra.BinaryWriter writer = new global::BravaRex.Garmetra.BinaryWriter(deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal);
             try
             {
                 com = writer;
@@ -453,7 +453,7 @@ internal partial class Module1
         global::BravaRex.Garmetra.BinaryWriter com = default;
         {
             global::Garmetra.Data data = Models2ToData(value, deepCopy, typeName);
-            global::BravaRex.Garmetra.BinaryWriter writer = new global::BravaRex.Garmetra.BinaryWriter(deepCopy ? global::BravaRex.Garmetra.BinaryMode.EdgeComplex : global::BravaRex.Garmetra.BinaryMode.Standard);
+            global::BravaRex.Garmetra.BinaryWriter writer = new global::BravaRex.Garmetra.BinaryWriter(deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal);
             try
             {
                 com = writer;
@@ -481,12 +481,12 @@ internal partial class Module1
             throw new System.ArgumentNullException(nameof(data));
         }
 
-        global::BravaRex.Garmetra.BinaryWriter writer = new global::BravaRex.Garmetra.BinaryWriter(deepCopy ? global::BravaRex.Garmetra.BinaryMode.EdgeComplex : global::BravaRex.Garmetra.BinaryMode.Standard);
+        global::BravaRex.Garmetra.BinaryWriter writer = new global::BravaRex.Garmetra.BinaryWriter(deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal);
         try
         {
             com = writer;
             data.Type.WriteDataToBinary((global::Garmetra.IBinaryWriter)com, data);
-            global::BravaRex.Garmetra.BinaryReader reader = new global::BravaRex.Garmetra.BinaryReader(com.Buffer, deepCopy ? global::BravaRex.Garmetra.BinaryMode.EdgeComplex : global::BravaRex.Garmetra.BinaryMode.Standard);
+            global::BravaRex.Garmetra.BinaryReader reader = new global::BravaRex.Garmetra.BinaryReader(com.Buffer, deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal);
             try
             {
                 com2 = reader;
@@ -522,12 +522,12 @@ internal partial class Module1
             throw new System.ArgumentNullException(nameof(value));
         }
 
-        global::BravaRex.Garmetra.BinaryWriter writer = new global::BravaRex.Garmetra.BinaryWriter(deepCopy ? global::BravaRex.Garmetra.BinaryMode.EdgeComplex : global::BravaRex.Garmetra.BinaryMode.Standard);
+        global::BravaRex.Garmetra.BinaryWriter writer = new global::BravaRex.Garmetra.BinaryWriter(deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal);
         try
         {
             com = writer;
             data.Type.WriteDataToBinary((global::Garmetra.IBinaryWriter)com, data);
-            global::BravaRex.Garmetra.BinaryReader reader = new global::BravaRex.Garmetra.BinaryReader(com.Buffer, deepCopy ? global::BravaRex.Garmetra.BinaryMode.EdgeComplex : global::BravaRex.Garmetra.BinaryMode.Standard);
+            global::BravaRex.Garmetra.BinaryReader reader = new global::BravaRex.Garmetra.BinaryReader(com.Buffer, deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal);
             try
             {
                 com2 = reader;
@@ -554,13 +554,13 @@ internal partial class Module1
     {
         global::BravaRex.Garmetra.BinaryWriter com = default;
         global::BravaRex.Garmetra.BinaryReader com2 = default;
-        global::BravaRex.Garmetra.BinaryWriter writer = new global::BravaRex.Garmetra.BinaryWriter(deepCopy ? global::BravaRex.Garmetra.BinaryMode.EdgeComplex : global::BravaRex.Garmetra.BinaryMode.Standard);
+        global::BravaRex.Garmetra.BinaryWriter writer = new global::BravaRex.Garmetra.BinaryWriter(deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal);
         try
         {
             com = writer;
             void* ptr = com.NativeWriter.ToPointer();
             global::BravaRex.Serialization.Serializer.Write(ptr, value);
-            global::BravaRex.Garmetra.BinaryReader reader = new global::BravaRex.Garmetra.BinaryReader(com.Buffer, deepCopy ? global::BravaRex.Garmetra.BinaryMode.EdgeComplex : global::BravaRex.Garmetra.BinaryMode.Standard);
+            global::BravaRex.Garmetra.BinaryReader reader = new global::BravaRex.Garmetra.BinaryReader(com.Buffer, deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal);
             try
             {
                 com2 = reader;
@@ -587,12 +587,12 @@ internal partial class Module1
     {
         global::BravaRex.Garmetra.BinaryWriter com = default;
         global::BravaRex.Garmetra.BinaryReader com2 = default;
-        global::BravaRex.Garmetra.BinaryWriter writer = new global::BravaRex.Garmetra.BinaryWriter(deepCopy ? global::BravaRex.Garmetra.BinaryMode.EdgeComplex : global::BravaRex.Garmetra.BinaryMode.Standard);
+        global::BravaRex.Garmetra.BinaryWriter writer = new global::BravaRex.Garmetra.BinaryWriter(deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal);
         try
         {
             com = writer;
             WriteEdgeScanParamsList(com, value);
-            global::BravaRex.Garmetra.BinaryReader reader = new global::BravaRex.Garmetra.BinaryReader(com.Buffer, deepCopy ? global::BravaRex.Garmetra.BinaryMode.EdgeComplex : global::BravaRex.Garmetra.BinaryMode.Standard);
+            global::BravaRex.Garmetra.BinaryReader reader = new global::BravaRex.Garmetra.BinaryReader(com.Buffer, deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal);
             try
             {
                 com2 = reader;
@@ -620,7 +620,7 @@ internal partial class Module1
         global::BravaRex.Garmetra.BinaryWriter com = default;
         {
             global::Garmetra.Data data = ScanParamsToData(value, deepCopy, typeName);
-            global::BravaRex.Garmetra.BinaryWriter writer = new global::BravaRex.Garmetra.BinaryWriter(deepCopy ? global::BravaRex.Garmetra.BinaryMode.EdgeComplex : global::BravaRex.Garmetra.BinaryMode.Standard);
+            global::BravaRex.Garmetra.BinaryWriter writer = new global::BravaRex.Garmetra.BinaryWriter(deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal);
             try
             {
                 com = writer;
@@ -644,7 +644,7 @@ internal partial class Module1
         global::BravaRex.Garmetra.BinaryWriter com = default;
         {
             global::Garmetra.Data data = ScanParamsListToData(value, deepCopy, typeName);
-            global::BravaRex.Garmetra.BinaryWriter writer = new global::BravaRex.Garmetra.BinaryWriter(deepCopy ? global::BravaRex.Garmetra.BinaryMode.EdgeComplex : global::BravaRex.Garmetra.BinaryMode.Standard);
+            global::BravaRex.Garmetra.BinaryWriter writer = new global::BravaRex.Garmetra.BinaryWriter(deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal);
             try
             {
                 com = writer;
@@ -672,12 +672,12 @@ internal partial class Module1
             throw new System.ArgumentNullException(nameof(data));
         }
 
-        global::BravaRex.Garmetra.BinaryWriter writer = new global::BravaRex.Garmetra.BinaryWriter(deepCopy ? global::BravaRex.Garmetra.BinaryMode.EdgeComplex : global::BravaRex.Garmetra.BinaryMode.Standard);
+        global::BravaRex.Garmetra.BinaryWriter writer = new global::BravaRex.Garmetra.BinaryWriter(deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal);
         try
         {
             com = writer;
             data.Type.WriteDataToBinary((global::Garmetra.IBinaryWriter)com, data);
-            global::BravaRex.Garmetra.BinaryReader reader = new global::BravaRex.Garmetra.BinaryReader(com.Buffer, deepCopy ? global::BravaRex.Garmetra.BinaryMode.EdgeComplex : global::BravaRex.Garmetra.BinaryMode.Standard);
+            global::BravaRex.Garmetra.BinaryReader reader = new global::BravaRex.Garmetra.BinaryReader(com.Buffer, deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal);
             try
             {
                 com2 = reader;
@@ -714,12 +714,12 @@ internal partial class Module1
             throw new System.ArgumentNullException(nameof(value));
         }
 
-        global::BravaRex.Garmetra.BinaryWriter writer = new global::BravaRex.Garmetra.BinaryWriter(deepCopy ? global::BravaRex.Garmetra.BinaryMode.EdgeComplex : global::BravaRex.Garmetra.BinaryMode.Standard);
+        global::BravaRex.Garmetra.BinaryWriter writer = new global::BravaRex.Garmetra.BinaryWriter(deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal);
         try
         {
             com = writer;
             data.Type.WriteDataToBinary((global::Garmetra.IBinaryWriter)com, data);
-            global::BravaRex.Garmetra.BinaryReader reader = new global::BravaRex.Garmetra.BinaryReader(com.Buffer, deepCopy ? global::BravaRex.Garmetra.BinaryMode.EdgeComplex : global::BravaRex.Garmetra.BinaryMode.Standard);
+            global::BravaRex.Garmetra.BinaryReader reader = new global::BravaRex.Garmetra.BinaryReader(com.Buffer, deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal);
             try
             {
                 com2 = reader;

@@ -11,13 +11,13 @@ internal static partial class Module1
 		// A generic Data is built by writing the list to a binary buffer and reading it back
 		// through the named type, so the list encoding and the target type's encoding have to
 		// agree byte for byte.
-		using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy))
+		using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 		{
 			WriteGoPointPlotList(writer, value);
 			// The reader is built over the writer's own buffer, so it must be created after all
 			// writing is done; the same copy mode is used on both sides so that what is written
 			// shallow is read shallow.
-			using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy))
+			using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 			{
 				// The type is looked up by name on every call, so typeName must name a type
 				// registered in Garmetra.Type.Env whose binary layout matches what WriteGoPointPlotList
@@ -33,7 +33,7 @@ internal static partial class Module1
 		// type, so the bytes returned follow the type's own layout rather than the plot
 		// serializer's.
 		Data data = GoPointPlotToData(value, deepCopy, typeName);
-		using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy))
+		using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 		{
 			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary((IBinaryWriter)writer, data);
 			// ExportData is taken before the writer is disposed at the end of the using block.
@@ -44,7 +44,7 @@ internal static partial class Module1
 	internal static byte[] PlotListToBytes(IList<BravaRex.GoPointPlot> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
 	{
 		Data data = PlotListToData(value, deepCopy, typeName);
-		using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy))
+		using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 		{
 			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary((IBinaryWriter)writer, data);
 			return writer.ExportData();
@@ -62,10 +62,10 @@ internal static partial class Module1
 		{
 			throw new ArgumentNullException("data");
 		}
-		using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy))
+		using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 		{
 			data.Type.WriteDataToBinary((IBinaryWriter)writer, data);
-			using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy))
+			using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 			{
 				return ReadGoProfile(reader);
 			}
@@ -86,10 +86,10 @@ internal static partial class Module1
 		{
 			throw new ArgumentNullException("value");
 		}
-		using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy))
+		using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 		{
 			data.Type.WriteDataToBinary((IBinaryWriter)writer, data);
-			using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy))
+			using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 			{
 				// Items are read into value; whether existing entries are kept or cleared depends
 				// on ReadGoProfileList.
@@ -103,14 +103,14 @@ internal static partial class Module1
 	/// </summary>
 	internal static unsafe Data ProfileToData(BravaRex.GoProfile value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
 	{
-		using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy))
+		using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 		{
 			IntPtr nativeWriter = writer.NativeWriter;
 			// The native serializer writes straight into this writer's buffer, so the reader below
 			// sees those bytes without a managed round trip; the writer must stay undisposed until
 			// the read finishes, which the nested using blocks ensure.
 			BravaRex.Serialization.Serializer.Write(nativeWriter.ToPointer(), value);
-			using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy))
+			using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 			{
 				return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary((IBinaryReader)reader);
 			}
@@ -123,10 +123,10 @@ internal static partial class Module1
 	/// </summary>
 	internal static Data ProfileListToData(IList<BravaRex.GoProfile> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
 	{
-		using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy))
+		using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 		{
 			WriteGoProfileList(writer, value);
-			using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy))
+			using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 			{
 				return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary((IBinaryReader)reader);
 			}
@@ -140,7 +140,7 @@ internal static partial class Module1
 	internal static byte[] ProfileToBytes(BravaRex.GoProfile value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
 	{
 		Data data = ProfileToData(value, deepCopy, typeName);
-		using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy))
+		using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 		{
 			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary((IBinaryWriter)writer, data);
 			return writer.ExportData();
@@ -150,7 +150,7 @@ internal static partial class Module1
 	internal static byte[] ProfileListToBytes(IList<BravaRex.GoProfile> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
 	{
 		Data data = ProfileListToData(value, deepCopy, typeName);
-		using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy))
+		using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 		{
 			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary((IBinaryWriter)writer, data);
 			return writer.ExportData();
@@ -166,10 +166,10 @@ internal static partial class Module1
 		{
 			throw new ArgumentNullException("data");
 		}
-		using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy))
+		using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 		{
 			data.Type.WriteDataToBinary((IBinaryWriter)writer, data);
-			using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy))
+			using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 			{
 				return ReadGrayGoldenTemplate(reader);
 			}
@@ -189,10 +189,10 @@ internal static partial class Module1
 		{
 			throw new ArgumentNullException("value");
 		}
-		using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy))
+		using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 		{
 			data.Type.WriteDataToBinary((IBinaryWriter)writer, data);
-			using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy))
+			using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 			{
 				ReadGrayGoldenTemplateList(reader, value);
 			}
@@ -205,11 +205,11 @@ internal static partial class Module1
 	/// </summary>
 	internal static unsafe Data TemplateToData(BravaRex.GrayGoldenTemplate value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
 	{
-		using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy))
+		using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 		{
 			IntPtr nativeWriter = writer.NativeWriter;
 			BravaRex.Serialization.Serializer.Write(nativeWriter.ToPointer(), value);
-			using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy))
+			using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 			{
 				return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary((IBinaryReader)reader);
 			}
@@ -218,10 +218,10 @@ internal static partial class Module1
 
 	internal static Data TemplateListToData(IList<BravaRex.GrayGoldenTemplate> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
 	{
-		using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy))
+		using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 		{
 			WriteGrayGoldenTemplateList(writer, value);
-			using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy))
+			using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 			{
 				return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary((IBinaryReader)reader);
 			}
@@ -231,7 +231,7 @@ internal static partial class Module1
 	internal static byte[] TemplateToBytes(BravaRex.GrayGoldenTemplate value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
 	{
 		Data data = TemplateToData(value, deepCopy, typeName);
-		using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy))
+		using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 		{
 			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary((IBinaryWriter)writer, data);
 			return writer.ExportData();
@@ -241,7 +241,7 @@ internal static partial class Module1
 	internal static byte[] TemplateListToBytes(IList<BravaRex.GrayGoldenTemplate> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
 	{
 		Data data = TemplateListToData(value, deepCopy, typeName);
-		using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy))
+		using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 		{
 			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary((IBinaryWriter)writer, data);
 			return writer.ExportData();
@@ -257,10 +257,10 @@ internal static partial class Module1
 		{
 			throw new ArgumentNullException("data");
 		}
-		using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy))
+		using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 		{
 			data.Type.WriteDataToBinary((IBinaryWriter)writer, data);
-			using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy))
+			using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 			{
 				return ReadGrayModel(reader);
 			}
@@ -280,10 +280,10 @@ internal static partial class Module1
 		{
 			throw new ArgumentNullException("value");
 		}
-		using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy))
+		using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 		{
 			data.Type.WriteDataToBinary((IBinaryWriter)writer, data);
-			using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy))
+			using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 			{
 				ReadGrayModelList(reader, value);
 			}
@@ -295,11 +295,11 @@ internal static partial class Module1
 	/// </summary>
 	internal static unsafe Data ModelToData(BravaRex.GrayModel value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
 	{
-		using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy))
+		using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 		{
 			IntPtr nativeWriter = writer.NativeWriter;
 			BravaRex.Serialization.Serializer.Write(nativeWriter.ToPointer(), value);
-			using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy))
+			using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 			{
 				return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary((IBinaryReader)reader);
 			}
@@ -311,10 +311,10 @@ internal static partial class Module1
 	/// </summary>
 	internal static Data ModelListToData2(IList<BravaRex.GrayModel> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
 	{
-		using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy))
+		using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 		{
 			WriteGrayModelList(writer, value);
-			using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy))
+			using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 			{
 				return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary((IBinaryReader)reader);
 			}
@@ -324,7 +324,7 @@ internal static partial class Module1
 	internal static byte[] ModelToBytes(BravaRex.GrayModel value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
 	{
 		Data data = ModelToData(value, deepCopy, typeName);
-		using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy))
+		using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 		{
 			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary((IBinaryWriter)writer, data);
 			return writer.ExportData();
@@ -334,7 +334,7 @@ internal static partial class Module1
 	internal static byte[] ModelListToBytes2(IList<BravaRex.GrayModel> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
 	{
 		Data data = ModelListToData2(value, deepCopy, typeName);
-		using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy))
+		using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 		{
 			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary((IBinaryWriter)writer, data);
 			return writer.ExportData();
@@ -351,10 +351,10 @@ internal static partial class Module1
 		{
 			throw new ArgumentNullException("data");
 		}
-		using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy))
+		using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 		{
 			data.Type.WriteDataToBinary((IBinaryWriter)writer, data);
-			using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy))
+			using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 			{
 				return ReadHash(reader);
 			}

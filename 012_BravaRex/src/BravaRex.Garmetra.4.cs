@@ -20,12 +20,12 @@ internal partial class Module1
         }
         // The source value is written out with its own type and read back as an Interval, so the
         // data's binary layout must match what ReadInterval expects.
-        using (BinaryWriter binaryWriter = new BinaryWriter(deepCopy ? BinaryMode.DeepCopy : BinaryMode.ByRef))
+        using (BinaryWriter binaryWriter = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             data.Type.WriteDataToBinary(binaryWriter, data);
             // The reader is built on the writer's own buffer and nested inside it, so it is
             // disposed before the writer; the value must be fully read before either block ends.
-            using (BinaryReader binaryReader = new BinaryReader(binaryWriter.Buffer, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ByRef))
+            using (BinaryReader binaryReader = new BinaryReader(binaryWriter.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
             {
                 return ReadInterval(binaryReader);
             }
@@ -46,10 +46,10 @@ internal partial class Module1
         {
             throw new ArgumentNullException("value");
         }
-        using (BinaryWriter binaryWriter = new BinaryWriter(deepCopy ? BinaryMode.DeepCopy : BinaryMode.ByRef))
+        using (BinaryWriter binaryWriter = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             data.Type.WriteDataToBinary(binaryWriter, data);
-            using (BinaryReader binaryReader = new BinaryReader(binaryWriter.Buffer, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ByRef))
+            using (BinaryReader binaryReader = new BinaryReader(binaryWriter.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
             {
                 // Results go into the caller's list rather than a new one.
                 ReadIntervals(binaryReader, value);
@@ -59,12 +59,12 @@ internal partial class Module1
 
     internal static unsafe Garmetra.Data IntervalToData(BravaRex.Interval value, bool deepCopy, string typeName)
     {
-        using (BinaryWriter binaryWriter = new BinaryWriter(deepCopy ? BinaryMode.DeepCopy : BinaryMode.ByRef))
+        using (BinaryWriter binaryWriter = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             // The native serializer writes straight through the writer's native handle, so the
             // bytes land in the same buffer the reader below is built on.
             Serializer.Write(binaryWriter.NativeWriter.ToPointer(), value);
-            using (BinaryReader binaryReader = new BinaryReader(binaryWriter.Buffer, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ByRef))
+            using (BinaryReader binaryReader = new BinaryReader(binaryWriter.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
             {
                 // The type is looked up by name, so typeName must name a type whose binary layout
                 // matches a serialized Interval.
@@ -79,10 +79,10 @@ internal partial class Module1
     /// </summary>
     internal static Garmetra.Data IntervalsToData(IList<BravaRex.Interval> value, bool deepCopy, string typeName)
     {
-        using (BinaryWriter binaryWriter = new BinaryWriter(deepCopy ? BinaryMode.DeepCopy : BinaryMode.ByRef))
+        using (BinaryWriter binaryWriter = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             WriteIntervalList(binaryWriter, value);
-            using (BinaryReader binaryReader = new BinaryReader(binaryWriter.Buffer, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ByRef))
+            using (BinaryReader binaryReader = new BinaryReader(binaryWriter.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
             {
                 return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(binaryReader);
             }
@@ -94,7 +94,7 @@ internal partial class Module1
         // This is a two-pass path: the value is first turned into Data of the named type, then
         // that Data is written out again with the same type.
         Garmetra.Data data = IntervalToData(value, deepCopy, typeName);
-        using (BinaryWriter binaryWriter = new BinaryWriter(deepCopy ? BinaryMode.DeepCopy : BinaryMode.ByRef))
+        using (BinaryWriter binaryWriter = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(binaryWriter, data);
             // The bytes are exported while the writer is still open, so the returned array is
@@ -106,7 +106,7 @@ internal partial class Module1
     internal static byte[] IntervalsToBytes(IList<BravaRex.Interval> value, bool deepCopy, string typeName)
     {
         Garmetra.Data data = IntervalsToData(value, deepCopy, typeName);
-        using (BinaryWriter binaryWriter = new BinaryWriter(deepCopy ? BinaryMode.DeepCopy : BinaryMode.ByRef))
+        using (BinaryWriter binaryWriter = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(binaryWriter, data);
             return binaryWriter.ExportData();
@@ -122,10 +122,10 @@ internal partial class Module1
         {
             throw new ArgumentNullException("data");
         }
-        using (BinaryWriter binaryWriter = new BinaryWriter(deepCopy ? BinaryMode.DeepCopy : BinaryMode.ByRef))
+        using (BinaryWriter binaryWriter = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             data.Type.WriteDataToBinary(binaryWriter, data);
-            using (BinaryReader binaryReader = new BinaryReader(binaryWriter.Buffer, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ByRef))
+            using (BinaryReader binaryReader = new BinaryReader(binaryWriter.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
             {
                 return ReadKNNModel(binaryReader);
             }
@@ -146,10 +146,10 @@ internal partial class Module1
         {
             throw new ArgumentNullException("value");
         }
-        using (BinaryWriter binaryWriter = new BinaryWriter(deepCopy ? BinaryMode.DeepCopy : BinaryMode.ByRef))
+        using (BinaryWriter binaryWriter = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             data.Type.WriteDataToBinary(binaryWriter, data);
-            using (BinaryReader binaryReader = new BinaryReader(binaryWriter.Buffer, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ByRef))
+            using (BinaryReader binaryReader = new BinaryReader(binaryWriter.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
             {
                 ReadKnnModels(binaryReader, value);
             }
@@ -158,12 +158,12 @@ internal partial class Module1
 
     internal static unsafe Garmetra.Data KnnModelToData(BravaRex.KNNModel value, bool deepCopy, string typeName)
     {
-        using (BinaryWriter binaryWriter = new BinaryWriter(deepCopy ? BinaryMode.DeepCopy : BinaryMode.ByRef))
+        using (BinaryWriter binaryWriter = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             // The model is serialized through the native writer pointer, so the named type must
             // read the same layout.
             Serializer.Write(binaryWriter.NativeWriter.ToPointer(), value);
-            using (BinaryReader binaryReader = new BinaryReader(binaryWriter.Buffer, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ByRef))
+            using (BinaryReader binaryReader = new BinaryReader(binaryWriter.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
             {
                 return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(binaryReader);
             }
@@ -172,10 +172,10 @@ internal partial class Module1
 
     internal static Garmetra.Data KnnModelsToData(IList<BravaRex.KNNModel> value, bool deepCopy, string typeName)
     {
-        using (BinaryWriter binaryWriter = new BinaryWriter(deepCopy ? BinaryMode.DeepCopy : BinaryMode.ByRef))
+        using (BinaryWriter binaryWriter = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             WriteKnnModels(binaryWriter, value);
-            using (BinaryReader binaryReader = new BinaryReader(binaryWriter.Buffer, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ByRef))
+            using (BinaryReader binaryReader = new BinaryReader(binaryWriter.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
             {
                 return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(binaryReader);
             }
@@ -187,7 +187,7 @@ internal partial class Module1
         // The model goes through Data of the named type first, so any conversion that type applies
         // is kept in the exported bytes.
         Garmetra.Data data = KnnModelToData(value, deepCopy, typeName);
-        using (BinaryWriter binaryWriter = new BinaryWriter(deepCopy ? BinaryMode.DeepCopy : BinaryMode.ByRef))
+        using (BinaryWriter binaryWriter = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(binaryWriter, data);
             return binaryWriter.ExportData();
@@ -197,7 +197,7 @@ internal partial class Module1
     internal static byte[] KnnModelsToBytes(IList<BravaRex.KNNModel> value, bool deepCopy, string typeName)
     {
         Garmetra.Data data = KnnModelsToData(value, deepCopy, typeName);
-        using (BinaryWriter binaryWriter = new BinaryWriter(deepCopy ? BinaryMode.DeepCopy : BinaryMode.ByRef))
+        using (BinaryWriter binaryWriter = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(binaryWriter, data);
             return binaryWriter.ExportData();
@@ -213,10 +213,10 @@ internal partial class Module1
         {
             throw new ArgumentNullException("data");
         }
-        using (BinaryWriter binaryWriter = new BinaryWriter(deepCopy ? BinaryMode.DeepCopy : BinaryMode.ByRef))
+        using (BinaryWriter binaryWriter = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             data.Type.WriteDataToBinary(binaryWriter, data);
-            using (BinaryReader binaryReader = new BinaryReader(binaryWriter.Buffer, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ByRef))
+            using (BinaryReader binaryReader = new BinaryReader(binaryWriter.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
             {
                 return ReadLabeledPoint2D(binaryReader);
             }
@@ -236,10 +236,10 @@ internal partial class Module1
         {
             throw new ArgumentNullException("value");
         }
-        using (BinaryWriter binaryWriter = new BinaryWriter(deepCopy ? BinaryMode.DeepCopy : BinaryMode.ByRef))
+        using (BinaryWriter binaryWriter = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             data.Type.WriteDataToBinary(binaryWriter, data);
-            using (BinaryReader binaryReader = new BinaryReader(binaryWriter.Buffer, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ByRef))
+            using (BinaryReader binaryReader = new BinaryReader(binaryWriter.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
             {
                 ReadLabeledPoint2Ds(binaryReader, value);
             }
@@ -248,10 +248,10 @@ internal partial class Module1
 
     internal static unsafe Garmetra.Data LabeledPoint2DToData(BravaRex.LabeledPoint2D value, bool deepCopy, string typeName)
     {
-        using (BinaryWriter binaryWriter = new BinaryWriter(deepCopy ? BinaryMode.DeepCopy : BinaryMode.ByRef))
+        using (BinaryWriter binaryWriter = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             Serializer.Write(binaryWriter.NativeWriter.ToPointer(), value);
-            using (BinaryReader binaryReader = new BinaryReader(binaryWriter.Buffer, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ByRef))
+            using (BinaryReader binaryReader = new BinaryReader(binaryWriter.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
             {
                 return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(binaryReader);
             }
@@ -260,12 +260,12 @@ internal partial class Module1
 
     internal static Garmetra.Data LabeledPoints2DToData(IList<BravaRex.LabeledPoint2D> value, bool deepCopy, string typeName)
     {
-        using (BinaryWriter binaryWriter = new BinaryWriter(deepCopy ? BinaryMode.DeepCopy : BinaryMode.ByRef))
+        using (BinaryWriter binaryWriter = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             // The list layout comes from WriteLabeledPoint2Ds and must match what the named type
             // reads.
             WriteLabeledPoint2Ds(binaryWriter, value);
-            using (BinaryReader binaryReader = new BinaryReader(binaryWriter.Buffer, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ByRef))
+            using (BinaryReader binaryReader = new BinaryReader(binaryWriter.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
             {
                 return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(binaryReader);
             }
@@ -275,7 +275,7 @@ internal partial class Module1
     internal static byte[] LabeledPoint2DToBytes(BravaRex.LabeledPoint2D value, bool deepCopy, string typeName)
     {
         Garmetra.Data data = LabeledPoint2DToData(value, deepCopy, typeName);
-        using (BinaryWriter binaryWriter = new BinaryWriter(deepCopy ? BinaryMode.DeepCopy : BinaryMode.ByRef))
+        using (BinaryWriter binaryWriter = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(binaryWriter, data);
             return binaryWriter.ExportData();
@@ -285,7 +285,7 @@ internal partial class Module1
     internal static byte[] LabeledPoints2DToBytes(IList<BravaRex.LabeledPoint2D> value, bool deepCopy, string typeName)
     {
         Garmetra.Data data = LabeledPoints2DToData(value, deepCopy, typeName);
-        using (BinaryWriter binaryWriter = new BinaryWriter(deepCopy ? BinaryMode.DeepCopy : BinaryMode.ByRef))
+        using (BinaryWriter binaryWriter = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(binaryWriter, data);
             return binaryWriter.ExportData();
@@ -302,10 +302,10 @@ internal partial class Module1
         {
             throw new ArgumentNullException("data");
         }
-        using (BinaryWriter binaryWriter = new BinaryWriter(deepCopy ? BinaryMode.DeepCopy : BinaryMode.ByRef))
+        using (BinaryWriter binaryWriter = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             data.Type.WriteDataToBinary(binaryWriter, data);
-            using (BinaryReader binaryReader = new BinaryReader(binaryWriter.Buffer, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ByRef))
+            using (BinaryReader binaryReader = new BinaryReader(binaryWriter.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
             {
                 return ReadLensDistortion(binaryReader);
             }
@@ -325,10 +325,10 @@ internal partial class Module1
         {
             throw new ArgumentNullException("value");
         }
-        using (BinaryWriter binaryWriter = new BinaryWriter(deepCopy ? BinaryMode.DeepCopy : BinaryMode.ByRef))
+        using (BinaryWriter binaryWriter = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             data.Type.WriteDataToBinary(binaryWriter, data);
-            using (BinaryReader binaryReader = new BinaryReader(binaryWriter.Buffer, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ByRef))
+            using (BinaryReader binaryReader = new BinaryReader(binaryWriter.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
             {
                 ReadLensDistortions(binaryReader, value);
             }
@@ -337,12 +337,12 @@ internal partial class Module1
 
     internal static unsafe Garmetra.Data LensDistortionToData(BravaRex.LensDistortion value, bool deepCopy, string typeName)
     {
-        using (BinaryWriter binaryWriter = new BinaryWriter(deepCopy ? BinaryMode.DeepCopy : BinaryMode.ByRef))
+        using (BinaryWriter binaryWriter = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             // The distortion model is written in native form and then read back as the type named
             // by typeName.
             Serializer.Write(binaryWriter.NativeWriter.ToPointer(), value);
-            using (BinaryReader binaryReader = new BinaryReader(binaryWriter.Buffer, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ByRef))
+            using (BinaryReader binaryReader = new BinaryReader(binaryWriter.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
             {
                 return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(binaryReader);
             }

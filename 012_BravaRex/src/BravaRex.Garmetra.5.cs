@@ -35,15 +35,15 @@ internal partial class Module1
       // Converting from Data goes through a binary round trip: the runtime type writes the value
       // out, and the typed reader rebuilds it from the same bytes. The same BinaryMode must be
       // passed to both writer and reader so they agree on whether the buffer is copied or shared.
-      using ( writer = new BinaryWriter( deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy ) ) {
+      using ( writer = new BinaryWriter( deepCopy ? BinaryMode.External : BinaryMode.Internal ) ) {
         data.Type.WriteDataToBinary( writer, data );
 
         // The reader is opened over the writer's own buffer, so the writer must stay undisposed
         // until the read finishes; that is why this using block sits inside the writer's block.
-        using ( reader = new BinaryReader( writer.Buffer, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy ) ) {
+        using ( reader = new BinaryReader( writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal ) ) {
           // The result is assigned inside both using blocks but returned only after both are
           // disposed. With a shallow copy, any part of the result that still points into the
-          // buffer depends on how BinaryMode.ShallowCopy treats disposal, so callers who keep the
+          // buffer depends on how BinaryMode.Internal treats disposal, so callers who keep the
           // result should pass deepCopy = true.
           result = ReadPoint3DGrid( reader );
         }
@@ -73,10 +73,10 @@ internal partial class Module1
       BinaryWriter writer = null;
       BinaryReader reader = null;
 
-      using ( writer = new BinaryWriter( deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy ) ) {
+      using ( writer = new BinaryWriter( deepCopy ? BinaryMode.External : BinaryMode.Internal ) ) {
         data.Type.WriteDataToBinary( writer, data );
 
-        using ( reader = new BinaryReader( writer.Buffer, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy ) ) {
+        using ( reader = new BinaryReader( writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal ) ) {
           // Read items go into the caller's list and are not returned, so the list decides what
           // happens to any entries it already holds; this method never clears it first.
           ReadPoint3DGridList( reader, value );
@@ -95,12 +95,12 @@ internal partial class Module1
     /// </param>
     unsafe internal static Data Point3DGridToData( BravaRex.Point3DGrid value, bool deepCopy, string typeName )
     {
-      using ( BinaryWriter writer = new BinaryWriter( deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy ) ) {
+      using ( BinaryWriter writer = new BinaryWriter( deepCopy ? BinaryMode.External : BinaryMode.Internal ) ) {
         // The grid is serialized straight into the writer's native buffer, so the bytes must
         // already be in the layout that the type named by typeName reads back on the next line.
         BravaRex.Serialization.Serializer.Write( writer.NativeWriter.ToPointer(), value );
 
-        using ( BinaryReader reader = new BinaryReader( writer.Buffer, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy ) ) {
+        using ( BinaryReader reader = new BinaryReader( writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal ) ) {
           // Env.GetType is looked up anew on each call; typeName must name a type whose binary
           // reader matches the serializer's output for this value.
           return Env.GetType( typeName ).ReadDataFromBinary( reader );
@@ -119,12 +119,12 @@ internal partial class Module1
     /// </param>
     unsafe internal static Data Point3DGridsToData( IList<BravaRex.Point3DGrid> value, bool deepCopy, string typeName )
     {
-      using ( BinaryWriter writer = new BinaryWriter( deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy ) ) {
+      using ( BinaryWriter writer = new BinaryWriter( deepCopy ? BinaryMode.External : BinaryMode.Internal ) ) {
         // A list is written with its own list writer, not with Serializer.Write, so the type named
         // by typeName must be a list type that can read that list layout.
         WritePoint3DGridList( writer, value );
 
-        using ( BinaryReader reader = new BinaryReader( writer.Buffer, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy ) ) {
+        using ( BinaryReader reader = new BinaryReader( writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal ) ) {
           return Env.GetType( typeName ).ReadDataFromBinary( reader );
         }
       }
@@ -146,7 +146,7 @@ internal partial class Module1
       // layout, not the serializer's raw layout.
       Data data = Point3DGridToData( value, deepCopy, typeName );
 
-      using ( BinaryWriter writer = new BinaryWriter( deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy ) ) {
+      using ( BinaryWriter writer = new BinaryWriter( deepCopy ? BinaryMode.External : BinaryMode.Internal ) ) {
         Env.GetType( typeName ).WriteDataToBinary( writer, data );
         // ExportData is called before the writer is disposed, because the buffer belongs to the
         // writer and the returned array must outlive it.
@@ -168,7 +168,7 @@ internal partial class Module1
       // Same two-pass path as the single-value case, but through the list conversion.
       Data data = Point3DGridsToData( value, deepCopy, typeName );
 
-      using ( BinaryWriter writer = new BinaryWriter( deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy ) ) {
+      using ( BinaryWriter writer = new BinaryWriter( deepCopy ? BinaryMode.External : BinaryMode.Internal ) ) {
         Env.GetType( typeName ).WriteDataToBinary( writer, data );
         return writer.ExportData();
       }
@@ -193,12 +193,12 @@ internal partial class Module1
 
       BravaRex.PointCloudCoordinateTransform result;
 
-      using ( writer = new BinaryWriter( deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy ) ) {
+      using ( writer = new BinaryWriter( deepCopy ? BinaryMode.External : BinaryMode.Internal ) ) {
         // The same round trip as for grids: the runtime type serializes the data, then the typed
         // reader parses it, so data.Type must produce a transform layout.
         data.Type.WriteDataToBinary( writer, data );
 
-        using ( reader = new BinaryReader( writer.Buffer, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy ) ) {
+        using ( reader = new BinaryReader( writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal ) ) {
           // The result is read while the writer's buffer is still alive; it is returned only after
           // both scopes close.
           result = ReadPointCloudCoordinateTransform( reader );
@@ -227,10 +227,10 @@ internal partial class Module1
       BinaryWriter writer = null;
       BinaryReader reader = null;
 
-      using ( writer = new BinaryWriter( deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy ) ) {
+      using ( writer = new BinaryWriter( deepCopy ? BinaryMode.External : BinaryMode.Internal ) ) {
         data.Type.WriteDataToBinary( writer, data );
 
-        using ( reader = new BinaryReader( writer.Buffer, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy ) ) {
+        using ( reader = new BinaryReader( writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal ) ) {
           // Items are added to the caller's list; entries already in it are left as they are.
           ReadPointCloudCoordinateTransformList( reader, value );
         }
@@ -248,12 +248,12 @@ internal partial class Module1
     /// </param>
     unsafe internal static Data CoordinateTransformToData( BravaRex.PointCloudCoordinateTransform value, bool deepCopy, string typeName )
     {
-      using ( BinaryWriter writer = new BinaryWriter( deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy ) ) {
+      using ( BinaryWriter writer = new BinaryWriter( deepCopy ? BinaryMode.External : BinaryMode.Internal ) ) {
         // The transform is written into the writer's native buffer; typeName's reader must accept
         // this layout.
         BravaRex.Serialization.Serializer.Write( writer.NativeWriter.ToPointer(), value );
 
-        using ( BinaryReader reader = new BinaryReader( writer.Buffer, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy ) ) {
+        using ( BinaryReader reader = new BinaryReader( writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal ) ) {
           return Env.GetType( typeName ).ReadDataFromBinary( reader );
         }
       }
@@ -270,11 +270,11 @@ internal partial class Module1
     /// </param>
     unsafe internal static Data CoordinateTransformsToData( IList<BravaRex.PointCloudCoordinateTransform> value, bool deepCopy, string typeName )
     {
-      using ( BinaryWriter writer = new BinaryWriter( deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy ) ) {
+      using ( BinaryWriter writer = new BinaryWriter( deepCopy ? BinaryMode.External : BinaryMode.Internal ) ) {
         // List layout from the list writer; typeName must name a matching list type.
         WritePointCloudCoordinateTransformList( writer, value );
 
-        using ( BinaryReader reader = new BinaryReader( writer.Buffer, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy ) ) {
+        using ( BinaryReader reader = new BinaryReader( writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal ) ) {
           return Env.GetType( typeName ).ReadDataFromBinary( reader );
         }
       }
@@ -294,7 +294,7 @@ internal partial class Module1
       // Value to Data to bytes, so the bytes follow the runtime type's own layout.
       Data data = CoordinateTransformToData( value, deepCopy, typeName );
 
-      using ( BinaryWriter writer = new BinaryWriter( deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy ) ) {
+      using ( BinaryWriter writer = new BinaryWriter( deepCopy ? BinaryMode.External : BinaryMode.Internal ) ) {
         Env.GetType( typeName ).WriteDataToBinary( writer, data );
         return writer.ExportData();
       }
@@ -313,7 +313,7 @@ internal partial class Module1
     {
       Data data = CoordinateTransformsToData( value, deepCopy, typeName );
 
-      using ( BinaryWriter writer = new BinaryWriter( deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy ) ) {
+      using ( BinaryWriter writer = new BinaryWriter( deepCopy ? BinaryMode.External : BinaryMode.Internal ) ) {
         Env.GetType( typeName ).WriteDataToBinary( writer, data );
         return writer.ExportData();
       }
@@ -338,11 +338,11 @@ internal partial class Module1
 
       BravaRex.Position3D result;
 
-      using ( writer = new BinaryWriter( deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy ) ) {
+      using ( writer = new BinaryWriter( deepCopy ? BinaryMode.External : BinaryMode.Internal ) ) {
         // Round trip through data.Type's binary form, then parsed as a 3D position.
         data.Type.WriteDataToBinary( writer, data );
 
-        using ( reader = new BinaryReader( writer.Buffer, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy ) ) {
+        using ( reader = new BinaryReader( writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal ) ) {
           result = ReadPosition3D( reader );
         }
       }
@@ -369,10 +369,10 @@ internal partial class Module1
       BinaryWriter writer = null;
       BinaryReader reader = null;
 
-      using ( writer = new BinaryWriter( deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy ) ) {
+      using ( writer = new BinaryWriter( deepCopy ? BinaryMode.External : BinaryMode.Internal ) ) {
         data.Type.WriteDataToBinary( writer, data );
 
-        using ( reader = new BinaryReader( writer.Buffer, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy ) ) {
+        using ( reader = new BinaryReader( writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal ) ) {
           // Positions are added to the caller's list, which is not cleared first.
           ReadPosition3DList( reader, value );
         }
@@ -390,11 +390,11 @@ internal partial class Module1
     /// </param>
     unsafe internal static Data Position3DToData( BravaRex.Position3D value, bool deepCopy, string typeName )
     {
-      using ( BinaryWriter writer = new BinaryWriter( deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy ) ) {
+      using ( BinaryWriter writer = new BinaryWriter( deepCopy ? BinaryMode.External : BinaryMode.Internal ) ) {
         // The position is serialized into the native buffer and then read back as typeName.
         BravaRex.Serialization.Serializer.Write( writer.NativeWriter.ToPointer(), value );
 
-        using ( BinaryReader reader = new BinaryReader( writer.Buffer, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy ) ) {
+        using ( BinaryReader reader = new BinaryReader( writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal ) ) {
           return Env.GetType( typeName ).ReadDataFromBinary( reader );
         }
       }
@@ -411,11 +411,11 @@ internal partial class Module1
     /// </param>
     unsafe internal static Data Position3DsToData( IList<BravaRex.Position3D> value, bool deepCopy, string typeName )
     {
-      using ( BinaryWriter writer = new BinaryWriter( deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy ) ) {
+      using ( BinaryWriter writer = new BinaryWriter( deepCopy ? BinaryMode.External : BinaryMode.Internal ) ) {
         // Written with the list writer, so typeName must be a list type.
         WritePosition3DList( writer, value );
 
-        using ( BinaryReader reader = new BinaryReader( writer.Buffer, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy ) ) {
+        using ( BinaryReader reader = new BinaryReader( writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal ) ) {
           return Env.GetType( typeName ).ReadDataFromBinary( reader );
         }
       }
@@ -435,7 +435,7 @@ internal partial class Module1
       // Two passes, to Data and then to bytes under the same typeName.
       Data data = Position3DToData( value, deepCopy, typeName );
 
-      using ( BinaryWriter writer = new BinaryWriter( deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy ) ) {
+      using ( BinaryWriter writer = new BinaryWriter( deepCopy ? BinaryMode.External : BinaryMode.Internal ) ) {
         Env.GetType( typeName ).WriteDataToBinary( writer, data );
         return writer.ExportData();
       }
@@ -454,7 +454,7 @@ internal partial class Module1
     {
       Data data = Position3DsToData( value, deepCopy, typeName );
 
-      using ( BinaryWriter writer = new BinaryWriter( deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy ) ) {
+      using ( BinaryWriter writer = new BinaryWriter( deepCopy ? BinaryMode.External : BinaryMode.Internal ) ) {
         Env.GetType( typeName ).WriteDataToBinary( writer, data );
         return writer.ExportData();
       }
@@ -479,11 +479,11 @@ internal partial class Module1
 
       BravaRex.Profile result;
 
-      using ( writer = new BinaryWriter( deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy ) ) {
+      using ( writer = new BinaryWriter( deepCopy ? BinaryMode.External : BinaryMode.Internal ) ) {
         // Round trip through data.Type's binary form, then parsed as a profile.
         data.Type.WriteDataToBinary( writer, data );
 
-        using ( reader = new BinaryReader( writer.Buffer, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy ) ) {
+        using ( reader = new BinaryReader( writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal ) ) {
           result = ReadProfile( reader );
         }
       }
@@ -510,10 +510,10 @@ internal partial class Module1
       BinaryWriter writer = null;
       BinaryReader reader = null;
 
-      using ( writer = new BinaryWriter( deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy ) ) {
+      using ( writer = new BinaryWriter( deepCopy ? BinaryMode.External : BinaryMode.Internal ) ) {
         data.Type.WriteDataToBinary( writer, data );
 
-        using ( reader = new BinaryReader( writer.Buffer, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy ) ) {
+        using ( reader = new BinaryReader( writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal ) ) {
           // Profiles are added to the caller's list; existing entries stay.
           ReadProfileList( reader, value );
         }
@@ -531,12 +531,12 @@ internal partial class Module1
     /// </param>
     unsafe internal static Data ProfileToData( BravaRex.Profile value, bool deepCopy, string typeName )
     {
-      using ( BinaryWriter writer = new BinaryWriter( deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy ) ) {
+      using ( BinaryWriter writer = new BinaryWriter( deepCopy ? BinaryMode.External : BinaryMode.Internal ) ) {
         // The profile is serialized into the writer's native buffer; the reader below shares that
         // buffer, so the writer must stay open until the read completes.
         BravaRex.Serialization.Serializer.Write( writer.NativeWriter.ToPointer(), value );
 
-        using ( BinaryReader reader = new BinaryReader( writer.Buffer, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy ) ) {
+        using ( BinaryReader reader = new BinaryReader( writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal ) ) {
           return Env.GetType( typeName ).ReadDataFromBinary( reader );
         }
       }

@@ -19,7 +19,7 @@ internal partial class Module1
         {
             throw new ArgumentNullException("value");
         }
-        using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy))
+        using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
             // The source layout comes from data.Type, so any typed value whose binary form matches
             // what ReadStringList expects can be converted. No type name is needed on this path.
@@ -27,7 +27,7 @@ internal partial class Module1
             // The reader is created only after WriteDataToBinary has finished, so it sees the
             // complete buffer. It must use the same copy mode as the writer, or a shallow write
             // could be read back as a deep one, or the other way round.
-            using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy))
+            using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
             {
                 ReadStringList(reader, value);
             }
@@ -41,7 +41,7 @@ internal partial class Module1
     /// </summary>
     internal static unsafe Garmetra.Data StringToData(string value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
     {
-        using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy))
+        using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
             IntPtr nativeWriter = writer.NativeWriter;
             // The raw pointer is only used while the writer's using block is still open, because
@@ -49,7 +49,7 @@ internal partial class Module1
             // serialized straight into that native writer, so the bytes must already be in the
             // layout that the type named by typeName expects to read.
             BravaRex.Serialization.Serializer.Write(nativeWriter.ToPointer(), value);
-            using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy))
+            using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
             {
                 // The type is looked up by name every time. A name that does not match the
                 // serialized layout fails here, when the data is read, not when it is written.
@@ -64,10 +64,10 @@ internal partial class Module1
     /// </summary>
     internal static Garmetra.Data StringListToData(IList<string> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
     {
-        using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy))
+        using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
             WriteStringList(writer, value);
-            using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy))
+            using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
             {
                 return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
             }
@@ -82,7 +82,7 @@ internal partial class Module1
     internal static byte[] StringToBytes(string value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
     {
         Garmetra.Data data = StringToData(value, deepCopy, typeName);
-        using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy))
+        using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer, data);
             // ExportData is called before the using block ends, because the buffer is not
@@ -97,7 +97,7 @@ internal partial class Module1
     internal static byte[] StringListToBytes(IList<string> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
     {
         Garmetra.Data data = StringListToData(value, deepCopy, typeName);
-        using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy))
+        using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer, data);
             return writer.ExportData();
@@ -114,10 +114,10 @@ internal partial class Module1
         {
             throw new ArgumentNullException("data");
         }
-        using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy))
+        using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
             data.Type.WriteDataToBinary(writer, data);
-            using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy))
+            using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
             {
                 return ReadStringLabel(reader);
             }
@@ -137,10 +137,10 @@ internal partial class Module1
         {
             throw new ArgumentNullException("value");
         }
-        using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy))
+        using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
             data.Type.WriteDataToBinary(writer, data);
-            using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy))
+            using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
             {
                 ReadStringLabelList(reader, value);
             }
@@ -153,11 +153,11 @@ internal partial class Module1
     /// </summary>
     internal static unsafe Garmetra.Data StringLabelToData(BravaRex.StringLabel value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
     {
-        using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy))
+        using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
             IntPtr nativeWriter = writer.NativeWriter;
             BravaRex.Serialization.Serializer.Write(nativeWriter.ToPointer(), value);
-            using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy))
+            using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
             {
                 return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
             }
@@ -169,10 +169,10 @@ internal partial class Module1
     /// </summary>
     internal static Garmetra.Data StringLabelListToData(IList<BravaRex.StringLabel> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
     {
-        using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy))
+        using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
             WriteStringLabelList(writer, value);
-            using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy))
+            using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
             {
                 return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
             }
@@ -186,7 +186,7 @@ internal partial class Module1
     internal static byte[] StringLabelToBytes(BravaRex.StringLabel value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
     {
         Garmetra.Data data = StringLabelToData(value, deepCopy, typeName);
-        using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy))
+        using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer, data);
             return writer.ExportData();
@@ -200,7 +200,7 @@ internal partial class Module1
     internal static byte[] StringLabelListToBytes(IList<BravaRex.StringLabel> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
     {
         Garmetra.Data data = StringLabelListToData(value, deepCopy, typeName);
-        using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy))
+        using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer, data);
             return writer.ExportData();
@@ -216,10 +216,10 @@ internal partial class Module1
         {
             throw new ArgumentNullException("data");
         }
-        using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy))
+        using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
             data.Type.WriteDataToBinary(writer, data);
-            using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy))
+            using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
             {
                 return ReadStripe1D(reader);
             }
@@ -239,10 +239,10 @@ internal partial class Module1
         {
             throw new ArgumentNullException("value");
         }
-        using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy))
+        using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
             data.Type.WriteDataToBinary(writer, data);
-            using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy))
+            using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
             {
                 ReadStripe1DList(reader, value);
             }
@@ -255,11 +255,11 @@ internal partial class Module1
     /// </summary>
     internal static unsafe Garmetra.Data Stripe1DToData(BravaRex.Stripe1D value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
     {
-        using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy))
+        using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
             IntPtr nativeWriter = writer.NativeWriter;
             BravaRex.Serialization.Serializer.Write(nativeWriter.ToPointer(), value);
-            using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy))
+            using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
             {
                 return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
             }
@@ -271,10 +271,10 @@ internal partial class Module1
     /// </summary>
     internal static Garmetra.Data Stripe1DListToData(IList<BravaRex.Stripe1D> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
     {
-        using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy))
+        using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
             WriteStripe1DList(writer, value);
-            using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy))
+            using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
             {
                 return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
             }
@@ -288,7 +288,7 @@ internal partial class Module1
     internal static byte[] Stripe1DToBytes(BravaRex.Stripe1D value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
     {
         Garmetra.Data data = Stripe1DToData(value, deepCopy, typeName);
-        using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy))
+        using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer, data);
             return writer.ExportData();
@@ -301,7 +301,7 @@ internal partial class Module1
     internal static byte[] Stripe1DListToBytes(IList<BravaRex.Stripe1D> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
     {
         Garmetra.Data data = Stripe1DListToData(value, deepCopy, typeName);
-        using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy))
+        using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer, data);
             return writer.ExportData();
@@ -317,10 +317,10 @@ internal partial class Module1
         {
             throw new ArgumentNullException("data");
         }
-        using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy))
+        using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
             data.Type.WriteDataToBinary(writer, data);
-            using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy))
+            using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
             {
                 return ReadStripeScanParams(reader);
             }
@@ -340,10 +340,10 @@ internal partial class Module1
         {
             throw new ArgumentNullException("value");
         }
-        using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy))
+        using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
             data.Type.WriteDataToBinary(writer, data);
-            using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy))
+            using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
             {
                 ReadStripeScanParamsList(reader, value);
             }
@@ -356,11 +356,11 @@ internal partial class Module1
     /// </summary>
     internal static unsafe Garmetra.Data StripeScanParamsToData(BravaRex.StripeScanParams value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
     {
-        using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy))
+        using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
             IntPtr nativeWriter = writer.NativeWriter;
             BravaRex.Serialization.Serializer.Write(nativeWriter.ToPointer(), value);
-            using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy))
+            using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
             {
                 return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
             }
@@ -372,10 +372,10 @@ internal partial class Module1
     /// </summary>
     internal static Garmetra.Data StripeScanParamsListToData(IList<BravaRex.StripeScanParams> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
     {
-        using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy))
+        using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
             WriteStripeScanParamsList(writer, value);
-            using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy))
+            using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
             {
                 return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
             }
@@ -389,7 +389,7 @@ internal partial class Module1
     internal static byte[] StripeScanParamsToBytes(BravaRex.StripeScanParams value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
     {
         Garmetra.Data data = StripeScanParamsToData(value, deepCopy, typeName);
-        using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy))
+        using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer, data);
             return writer.ExportData();

@@ -15,14 +15,14 @@ internal partial class Module1
         // In View mode the reader sees the writer's buffer, so the Data returned from the inner
         // using can still reference memory owned by a writer that is disposed on return; pass true
         // when the result must outlive this call.
-        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(!deepCopy ? BravaRex.Garmetra.BinaryMode.View : BravaRex.Garmetra.BinaryMode.Copy))
+        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(!deepCopy ? BravaRex.Garmetra.BinaryMode.Internal : BravaRex.Garmetra.BinaryMode.External))
         {
             IntPtr nativeWriter = writer.NativeWriter;
             // Serializes the pixel straight into the native writer, bypassing the runtime type, so
             // typeName must name a type whose binary layout matches what Serializer.Write emits
             // for a Pixel.
             BravaRex.Serialization.Serializer.Write(nativeWriter.ToPointer(), value);
-            using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, !deepCopy ? BravaRex.Garmetra.BinaryMode.View : BravaRex.Garmetra.BinaryMode.Copy))
+            using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, !deepCopy ? BravaRex.Garmetra.BinaryMode.Internal : BravaRex.Garmetra.BinaryMode.External))
             {
                 // The named type parses the bytes just written; if no type with that name is
                 // registered or the layouts differ, the failure comes from this read rather than
@@ -38,12 +38,12 @@ internal partial class Module1
     /// </summary>
     internal static Garmetra.Data ConvertPixelListToData(IList<BravaRex.Pixel> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
     {
-        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(!deepCopy ? BravaRex.Garmetra.BinaryMode.View : BravaRex.Garmetra.BinaryMode.Copy))
+        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(!deepCopy ? BravaRex.Garmetra.BinaryMode.Internal : BravaRex.Garmetra.BinaryMode.External))
         {
             // The null and empty handling of value is whatever WritePixelList does; this method
             // adds no check of its own.
             WritePixelList(writer, value);
-            using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, !deepCopy ? BravaRex.Garmetra.BinaryMode.View : BravaRex.Garmetra.BinaryMode.Copy))
+            using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, !deepCopy ? BravaRex.Garmetra.BinaryMode.Internal : BravaRex.Garmetra.BinaryMode.External))
             {
                 return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
             }
@@ -57,7 +57,7 @@ internal partial class Module1
     internal static byte[] PixelToBytes(BravaRex.Pixel value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
     {
         Garmetra.Data data = ConvertPixelToData(value, deepCopy, typeName);
-        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(!deepCopy ? BravaRex.Garmetra.BinaryMode.View : BravaRex.Garmetra.BinaryMode.Copy))
+        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(!deepCopy ? BravaRex.Garmetra.BinaryMode.Internal : BravaRex.Garmetra.BinaryMode.External))
         {
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer, data);
             // ExportData returns a managed array, which is handed back after the writer is
@@ -72,7 +72,7 @@ internal partial class Module1
     internal static byte[] PixelListToBytes(IList<BravaRex.Pixel> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
     {
         Garmetra.Data data = ConvertPixelListToData(value, deepCopy, typeName);
-        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(!deepCopy ? BravaRex.Garmetra.BinaryMode.View : BravaRex.Garmetra.BinaryMode.Copy))
+        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(!deepCopy ? BravaRex.Garmetra.BinaryMode.Internal : BravaRex.Garmetra.BinaryMode.External))
         {
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer, data);
             return writer.ExportData();
@@ -90,12 +90,12 @@ internal partial class Module1
         {
             throw new ArgumentNullException("data");
         }
-        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(!deepCopy ? BravaRex.Garmetra.BinaryMode.View : BravaRex.Garmetra.BinaryMode.Copy))
+        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(!deepCopy ? BravaRex.Garmetra.BinaryMode.Internal : BravaRex.Garmetra.BinaryMode.External))
         {
             // The data's own type is used here, not a looked-up name, so any type whose binary
             // form matches a plane is accepted.
             data.Type.WriteDataToBinary(writer, data);
-            using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, !deepCopy ? BravaRex.Garmetra.BinaryMode.View : BravaRex.Garmetra.BinaryMode.Copy))
+            using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, !deepCopy ? BravaRex.Garmetra.BinaryMode.Internal : BravaRex.Garmetra.BinaryMode.External))
             {
                 return ReadPlane3D(reader);
             }
@@ -118,10 +118,10 @@ internal partial class Module1
         {
             throw new ArgumentNullException("value");
         }
-        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(!deepCopy ? BravaRex.Garmetra.BinaryMode.View : BravaRex.Garmetra.BinaryMode.Copy))
+        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(!deepCopy ? BravaRex.Garmetra.BinaryMode.Internal : BravaRex.Garmetra.BinaryMode.External))
         {
             data.Type.WriteDataToBinary(writer, data);
-            using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, !deepCopy ? BravaRex.Garmetra.BinaryMode.View : BravaRex.Garmetra.BinaryMode.Copy))
+            using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, !deepCopy ? BravaRex.Garmetra.BinaryMode.Internal : BravaRex.Garmetra.BinaryMode.External))
             {
                 ReadPlane3DList(reader, value);
             }
@@ -134,11 +134,11 @@ internal partial class Module1
     /// </summary>
     internal static unsafe Garmetra.Data ConvertPlane3DToData(BravaRex.Plane3D value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
     {
-        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(!deepCopy ? BravaRex.Garmetra.BinaryMode.View : BravaRex.Garmetra.BinaryMode.Copy))
+        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(!deepCopy ? BravaRex.Garmetra.BinaryMode.Internal : BravaRex.Garmetra.BinaryMode.External))
         {
             IntPtr nativeWriter = writer.NativeWriter;
             BravaRex.Serialization.Serializer.Write(nativeWriter.ToPointer(), value);
-            using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, !deepCopy ? BravaRex.Garmetra.BinaryMode.View : BravaRex.Garmetra.BinaryMode.Copy))
+            using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, !deepCopy ? BravaRex.Garmetra.BinaryMode.Internal : BravaRex.Garmetra.BinaryMode.External))
             {
                 return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
             }
@@ -150,10 +150,10 @@ internal partial class Module1
     /// </summary>
     internal static Garmetra.Data ConvertPlane3DListToData(IList<BravaRex.Plane3D> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
     {
-        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(!deepCopy ? BravaRex.Garmetra.BinaryMode.View : BravaRex.Garmetra.BinaryMode.Copy))
+        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(!deepCopy ? BravaRex.Garmetra.BinaryMode.Internal : BravaRex.Garmetra.BinaryMode.External))
         {
             WritePlane3DList(writer, value);
-            using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, !deepCopy ? BravaRex.Garmetra.BinaryMode.View : BravaRex.Garmetra.BinaryMode.Copy))
+            using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, !deepCopy ? BravaRex.Garmetra.BinaryMode.Internal : BravaRex.Garmetra.BinaryMode.External))
             {
                 return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
             }
@@ -166,7 +166,7 @@ internal partial class Module1
     internal static byte[] Plane3DToBytes(BravaRex.Plane3D value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
     {
         Garmetra.Data data = ConvertPlane3DToData(value, deepCopy, typeName);
-        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(!deepCopy ? BravaRex.Garmetra.BinaryMode.View : BravaRex.Garmetra.BinaryMode.Copy))
+        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(!deepCopy ? BravaRex.Garmetra.BinaryMode.Internal : BravaRex.Garmetra.BinaryMode.External))
         {
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer, data);
             return writer.ExportData();
@@ -179,7 +179,7 @@ internal partial class Module1
     internal static byte[] Plane3DListToBytes(IList<BravaRex.Plane3D> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
     {
         Garmetra.Data data = ConvertPlane3DListToData(value, deepCopy, typeName);
-        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(!deepCopy ? BravaRex.Garmetra.BinaryMode.View : BravaRex.Garmetra.BinaryMode.Copy))
+        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(!deepCopy ? BravaRex.Garmetra.BinaryMode.Internal : BravaRex.Garmetra.BinaryMode.External))
         {
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer, data);
             return writer.ExportData();
@@ -196,10 +196,10 @@ internal partial class Module1
         {
             throw new ArgumentNullException("data");
         }
-        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(!deepCopy ? BravaRex.Garmetra.BinaryMode.View : BravaRex.Garmetra.BinaryMode.Copy))
+        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(!deepCopy ? BravaRex.Garmetra.BinaryMode.Internal : BravaRex.Garmetra.BinaryMode.External))
         {
             data.Type.WriteDataToBinary(writer, data);
-            using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, !deepCopy ? BravaRex.Garmetra.BinaryMode.View : BravaRex.Garmetra.BinaryMode.Copy))
+            using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, !deepCopy ? BravaRex.Garmetra.BinaryMode.Internal : BravaRex.Garmetra.BinaryMode.External))
             {
                 return ReadPoint2D(reader);
             }
@@ -219,10 +219,10 @@ internal partial class Module1
         {
             throw new ArgumentNullException("value");
         }
-        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(!deepCopy ? BravaRex.Garmetra.BinaryMode.View : BravaRex.Garmetra.BinaryMode.Copy))
+        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(!deepCopy ? BravaRex.Garmetra.BinaryMode.Internal : BravaRex.Garmetra.BinaryMode.External))
         {
             data.Type.WriteDataToBinary(writer, data);
-            using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, !deepCopy ? BravaRex.Garmetra.BinaryMode.View : BravaRex.Garmetra.BinaryMode.Copy))
+            using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, !deepCopy ? BravaRex.Garmetra.BinaryMode.Internal : BravaRex.Garmetra.BinaryMode.External))
             {
                 ReadPoint2DList(reader, value);
             }
@@ -234,11 +234,11 @@ internal partial class Module1
     /// </summary>
     internal static unsafe Garmetra.Data ConvertPoint2DToData(BravaRex.Point2D value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
     {
-        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(!deepCopy ? BravaRex.Garmetra.BinaryMode.View : BravaRex.Garmetra.BinaryMode.Copy))
+        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(!deepCopy ? BravaRex.Garmetra.BinaryMode.Internal : BravaRex.Garmetra.BinaryMode.External))
         {
             IntPtr nativeWriter = writer.NativeWriter;
             BravaRex.Serialization.Serializer.Write(nativeWriter.ToPointer(), value);
-            using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, !deepCopy ? BravaRex.Garmetra.BinaryMode.View : BravaRex.Garmetra.BinaryMode.Copy))
+            using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, !deepCopy ? BravaRex.Garmetra.BinaryMode.Internal : BravaRex.Garmetra.BinaryMode.External))
             {
                 return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
             }
@@ -250,10 +250,10 @@ internal partial class Module1
     /// </summary>
     internal static Garmetra.Data ConvertPoint2DListToData(IList<BravaRex.Point2D> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
     {
-        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(!deepCopy ? BravaRex.Garmetra.BinaryMode.View : BravaRex.Garmetra.BinaryMode.Copy))
+        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(!deepCopy ? BravaRex.Garmetra.BinaryMode.Internal : BravaRex.Garmetra.BinaryMode.External))
         {
             WritePoint2DList(writer, value);
-            using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, !deepCopy ? BravaRex.Garmetra.BinaryMode.View : BravaRex.Garmetra.BinaryMode.Copy))
+            using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, !deepCopy ? BravaRex.Garmetra.BinaryMode.Internal : BravaRex.Garmetra.BinaryMode.External))
             {
                 return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
             }
@@ -266,7 +266,7 @@ internal partial class Module1
     internal static byte[] Point2DToBytes(BravaRex.Point2D value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
     {
         Garmetra.Data data = ConvertPoint2DToData(value, deepCopy, typeName);
-        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(!deepCopy ? BravaRex.Garmetra.BinaryMode.View : BravaRex.Garmetra.BinaryMode.Copy))
+        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(!deepCopy ? BravaRex.Garmetra.BinaryMode.Internal : BravaRex.Garmetra.BinaryMode.External))
         {
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer, data);
             return writer.ExportData();
@@ -279,7 +279,7 @@ internal partial class Module1
     internal static byte[] Point2DListToBytes(IList<BravaRex.Point2D> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
     {
         Garmetra.Data data = ConvertPoint2DListToData(value, deepCopy, typeName);
-        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(!deepCopy ? BravaRex.Garmetra.BinaryMode.View : BravaRex.Garmetra.BinaryMode.Copy))
+        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(!deepCopy ? BravaRex.Garmetra.BinaryMode.Internal : BravaRex.Garmetra.BinaryMode.External))
         {
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer, data);
             return writer.ExportData();
@@ -295,10 +295,10 @@ internal partial class Module1
         {
             throw new ArgumentNullException("data");
         }
-        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(!deepCopy ? BravaRex.Garmetra.BinaryMode.View : BravaRex.Garmetra.BinaryMode.Copy))
+        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(!deepCopy ? BravaRex.Garmetra.BinaryMode.Internal : BravaRex.Garmetra.BinaryMode.External))
         {
             data.Type.WriteDataToBinary(writer, data);
-            using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, !deepCopy ? BravaRex.Garmetra.BinaryMode.View : BravaRex.Garmetra.BinaryMode.Copy))
+            using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, !deepCopy ? BravaRex.Garmetra.BinaryMode.Internal : BravaRex.Garmetra.BinaryMode.External))
             {
                 return ReadPoint3D(reader);
             }
@@ -318,10 +318,10 @@ internal partial class Module1
         {
             throw new ArgumentNullException("value");
         }
-        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(!deepCopy ? BravaRex.Garmetra.BinaryMode.View : BravaRex.Garmetra.BinaryMode.Copy))
+        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(!deepCopy ? BravaRex.Garmetra.BinaryMode.Internal : BravaRex.Garmetra.BinaryMode.External))
         {
             data.Type.WriteDataToBinary(writer, data);
-            using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, !deepCopy ? BravaRex.Garmetra.BinaryMode.View : BravaRex.Garmetra.BinaryMode.Copy))
+            using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, !deepCopy ? BravaRex.Garmetra.BinaryMode.Internal : BravaRex.Garmetra.BinaryMode.External))
             {
                 ReadPoint3DList(reader, value);
             }
@@ -333,11 +333,11 @@ internal partial class Module1
     /// </summary>
     internal static unsafe Garmetra.Data ConvertPoint3DToData(BravaRex.Point3D value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
     {
-        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(!deepCopy ? BravaRex.Garmetra.BinaryMode.View : BravaRex.Garmetra.BinaryMode.Copy))
+        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(!deepCopy ? BravaRex.Garmetra.BinaryMode.Internal : BravaRex.Garmetra.BinaryMode.External))
         {
             IntPtr nativeWriter = writer.NativeWriter;
             BravaRex.Serialization.Serializer.Write(nativeWriter.ToPointer(), value);
-            using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, !deepCopy ? BravaRex.Garmetra.BinaryMode.View : BravaRex.Garmetra.BinaryMode.Copy))
+            using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, !deepCopy ? BravaRex.Garmetra.BinaryMode.Internal : BravaRex.Garmetra.BinaryMode.External))
             {
                 return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
             }
@@ -349,10 +349,10 @@ internal partial class Module1
     /// </summary>
     internal static Garmetra.Data ConvertPoint3DListToData(IList<BravaRex.Point3D> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
     {
-        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(!deepCopy ? BravaRex.Garmetra.BinaryMode.View : BravaRex.Garmetra.BinaryMode.Copy))
+        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(!deepCopy ? BravaRex.Garmetra.BinaryMode.Internal : BravaRex.Garmetra.BinaryMode.External))
         {
             WritePoint3DList(writer, value);
-            using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, !deepCopy ? BravaRex.Garmetra.BinaryMode.View : BravaRex.Garmetra.BinaryMode.Copy))
+            using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, !deepCopy ? BravaRex.Garmetra.BinaryMode.Internal : BravaRex.Garmetra.BinaryMode.External))
             {
                 return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
             }
@@ -365,7 +365,7 @@ internal partial class Module1
     internal static byte[] Point3DToBytes(BravaRex.Point3D value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
     {
         Garmetra.Data data = ConvertPoint3DToData(value, deepCopy, typeName);
-        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(!deepCopy ? BravaRex.Garmetra.BinaryMode.View : BravaRex.Garmetra.BinaryMode.Copy))
+        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(!deepCopy ? BravaRex.Garmetra.BinaryMode.Internal : BravaRex.Garmetra.BinaryMode.External))
         {
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer, data);
             return writer.ExportData();
@@ -378,7 +378,7 @@ internal partial class Module1
     internal static byte[] Point3DListToBytes(IList<BravaRex.Point3D> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
     {
         Garmetra.Data data = ConvertPoint3DListToData(value, deepCopy, typeName);
-        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(!deepCopy ? BravaRex.Garmetra.BinaryMode.View : BravaRex.Garmetra.BinaryMode.Copy))
+        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(!deepCopy ? BravaRex.Garmetra.BinaryMode.Internal : BravaRex.Garmetra.BinaryMode.External))
         {
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer, data);
             return writer.ExportData();

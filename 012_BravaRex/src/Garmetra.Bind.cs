@@ -19,14 +19,14 @@ internal unsafe partial class Module1
         // deepCopy picks Copy over Reference for both ends of the round trip. The flag is passed
         // through unchanged, so the caller decides whether the result shares anything with the
         // source.
-        bw = new BravaRex.Garmetra.BinaryWriter ((deepCopy ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.Reference));
+        bw = new BravaRex.Garmetra.BinaryWriter ((deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal));
         try
         {
             BravaRex.Serialization.Serializer.Write ((void*) bw.NativeWriter, value);
             // The reader wraps the writer's own buffer, so it has to be created after the write
             // finishes and while bw is still alive. It must use the same BinaryMode as the writer,
             // because a buffer written in one mode is only read back here in that same mode.
-            br = new BravaRex.Garmetra.BinaryReader (bw.Buffer, (deepCopy ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.Reference));
+            br = new BravaRex.Garmetra.BinaryReader (bw.Buffer, (deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal));
             try
             {
                 d = Garmetra.Type.Env.GetType (typeName).ReadDataFromBinary (br);
@@ -51,11 +51,11 @@ internal unsafe partial class Module1
         BravaRex.Garmetra.BinaryWriter bw = null;
         BravaRex.Garmetra.BinaryReader br = null;
         Garmetra.Data d;
-        bw = new BravaRex.Garmetra.BinaryWriter ((deepCopy ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.Reference));
+        bw = new BravaRex.Garmetra.BinaryWriter ((deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal));
         try
         {
             WriteAnyCameraModelList (bw, value);
-            br = new BravaRex.Garmetra.BinaryReader (bw.Buffer, (deepCopy ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.Reference));
+            br = new BravaRex.Garmetra.BinaryReader (bw.Buffer, (deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal));
             try
             {
                 d = Garmetra.Type.Env.GetType (typeName).ReadDataFromBinary (br);
@@ -83,7 +83,7 @@ internal unsafe partial class Module1
         var d = CameraModelToData(value, deepCopy, typeName);
         // A fresh writer is needed because the one used inside CameraModelToData has already been
         // disposed by the time it returns.
-        using (bw = new BravaRex.Garmetra.BinaryWriter ((deepCopy ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.Reference)))
+        using (bw = new BravaRex.Garmetra.BinaryWriter ((deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
         {
             // The type is looked up by name again instead of from d.Type. This only gives the same
             // layout while typeName resolves to the type that built d.
@@ -99,7 +99,7 @@ internal unsafe partial class Module1
         BravaRex.Garmetra.BinaryWriter bw = null;
         byte[] a;
         var d = CameraModelListToData2(value, deepCopy, typeName);
-        using (bw = new BravaRex.Garmetra.BinaryWriter ((deepCopy ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.Reference)))
+        using (bw = new BravaRex.Garmetra.BinaryWriter ((deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
         {
             Garmetra.Type.Env.GetType (typeName).WriteDataToBinary (bw, d);
             a = bw.ExportData ();
@@ -119,13 +119,13 @@ internal unsafe partial class Module1
 
         if (data == null) throw new ArgumentNullException ("data");
 
-        bw = new BravaRex.Garmetra.BinaryWriter ((deepCopy ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.Reference));
+        bw = new BravaRex.Garmetra.BinaryWriter ((deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal));
         try
         {
             // The data writes itself in its own type's format, and ReadArc2D then expects that
             // format. Passing data of an unrelated type gives a bad read, not an argument error.
             data.Type.WriteDataToBinary (bw, data);
-            br = new BravaRex.Garmetra.BinaryReader (bw.Buffer, (deepCopy ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.Reference));
+            br = new BravaRex.Garmetra.BinaryReader (bw.Buffer, (deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal));
             try
             {
                 // Returning from inside the try still runs both finally blocks. They run after
@@ -154,11 +154,11 @@ internal unsafe partial class Module1
         if (data == null) throw new ArgumentNullException ("data");
         if (value == null) throw new ArgumentNullException ("value");
 
-        bw = new BravaRex.Garmetra.BinaryWriter ((deepCopy ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.Reference));
+        bw = new BravaRex.Garmetra.BinaryWriter ((deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal));
         try
         {
             data.Type.WriteDataToBinary (bw, data);
-            br = new BravaRex.Garmetra.BinaryReader (bw.Buffer, (deepCopy ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.Reference));
+            br = new BravaRex.Garmetra.BinaryReader (bw.Buffer, (deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal));
             try
             {
                          // ReadArc2DList fills value in place, so what the caller's list holds
@@ -184,11 +184,11 @@ internal unsafe partial class Module1
         BravaRex.Garmetra.BinaryWriter bw = null;
         BravaRex.Garmetra.BinaryReader br = null;
         Garmetra.Data d;
-        bw = new BravaRex.Garmetra.BinaryWriter ((deepCopy ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.Reference));
+        bw = new BravaRex.Garmetra.BinaryWriter ((deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal));
         try
         {
             BravaRex.Serialization.Serializer.Write ((void*) bw.NativeWriter, value);
-            br = new BravaRex.Garmetra.BinaryReader (bw.Buffer, (deepCopy ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.Reference));
+            br = new BravaRex.Garmetra.BinaryReader (bw.Buffer, (deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal));
             try
             {
                 d = Garmetra.Type.Env.GetType (typeName).ReadDataFromBinary (br);
@@ -213,11 +213,11 @@ internal unsafe partial class Module1
         BravaRex.Garmetra.BinaryWriter bw = null;
         BravaRex.Garmetra.BinaryReader br = null;
         Garmetra.Data d;
-        bw = new BravaRex.Garmetra.BinaryWriter ((deepCopy ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.Reference));
+        bw = new BravaRex.Garmetra.BinaryWriter ((deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal));
         try
         {
             WriteArc2DList (bw, value);
-            br = new BravaRex.Garmetra.BinaryReader (bw.Buffer, (deepCopy ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.Reference));
+            br = new BravaRex.Garmetra.BinaryReader (bw.Buffer, (deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal));
             try
             {
                 d = Garmetra.Type.Env.GetType (typeName).ReadDataFromBinary (br);
@@ -242,7 +242,7 @@ internal unsafe partial class Module1
         BravaRex.Garmetra.BinaryWriter bw = null;
         byte[] a;
         var d = Arc2DToData(value, deepCopy, typeName);
-        using (bw = new BravaRex.Garmetra.BinaryWriter ((deepCopy ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.Reference)))
+        using (bw = new BravaRex.Garmetra.BinaryWriter ((deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
         {
             Garmetra.Type.Env.GetType (typeName).WriteDataToBinary (bw, d);
             a = bw.ExportData ();
@@ -258,7 +258,7 @@ internal unsafe partial class Module1
         BravaRex.Garmetra.BinaryWriter bw = null;
         byte[] a;
         var d = Arc2DListToData(value, deepCopy, typeName);
-        using (bw = new BravaRex.Garmetra.BinaryWriter ((deepCopy ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.Reference)))
+        using (bw = new BravaRex.Garmetra.BinaryWriter ((deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
         {
             Garmetra.Type.Env.GetType (typeName).WriteDataToBinary (bw, d);
             a = bw.ExportData ();
@@ -277,11 +277,11 @@ internal unsafe partial class Module1
 
         if (data == null) throw new ArgumentNullException ("data");
 
-        bw = new BravaRex.Garmetra.BinaryWriter ((deepCopy ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.Reference));
+        bw = new BravaRex.Garmetra.BinaryWriter ((deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal));
         try
         {
             data.Type.WriteDataToBinary (bw, data);
-            br = new BravaRex.Garmetra.BinaryReader (bw.Buffer, (deepCopy ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.Reference));
+            br = new BravaRex.Garmetra.BinaryReader (bw.Buffer, (deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal));
             try
             {
                 return	ReadArcFittingField (br);
@@ -307,11 +307,11 @@ internal unsafe partial class Module1
         if (data == null) throw new ArgumentNullException ("data");
         if (value == null) throw new ArgumentNullException ("value");
 
-        bw = new BravaRex.Garmetra.BinaryWriter ((deepCopy ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.Reference));
+        bw = new BravaRex.Garmetra.BinaryWriter ((deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal));
         try
         {
             data.Type.WriteDataToBinary (bw, data);
-            br = new BravaRex.Garmetra.BinaryReader (bw.Buffer, (deepCopy ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.Reference));
+            br = new BravaRex.Garmetra.BinaryReader (bw.Buffer, (deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal));
             try
             {
                          ReadArcFittingFieldList (br, value);
@@ -335,11 +335,11 @@ internal unsafe partial class Module1
         BravaRex.Garmetra.BinaryWriter bw = null;
         BravaRex.Garmetra.BinaryReader br = null;
         Garmetra.Data d;
-        bw = new BravaRex.Garmetra.BinaryWriter ((deepCopy ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.Reference));
+        bw = new BravaRex.Garmetra.BinaryWriter ((deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal));
         try
         {
             BravaRex.Serialization.Serializer.Write ((void*) bw.NativeWriter, value);
-            br = new BravaRex.Garmetra.BinaryReader (bw.Buffer, (deepCopy ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.Reference));
+            br = new BravaRex.Garmetra.BinaryReader (bw.Buffer, (deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal));
             try
             {
                 d = Garmetra.Type.Env.GetType (typeName).ReadDataFromBinary (br);
@@ -364,11 +364,11 @@ internal unsafe partial class Module1
         BravaRex.Garmetra.BinaryWriter bw = null;
         BravaRex.Garmetra.BinaryReader br = null;
         Garmetra.Data d;
-        bw = new BravaRex.Garmetra.BinaryWriter ((deepCopy ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.Reference));
+        bw = new BravaRex.Garmetra.BinaryWriter ((deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal));
         try
         {
             WriteArcFittingFieldList (bw, value);
-            br = new BravaRex.Garmetra.BinaryReader (bw.Buffer, (deepCopy ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.Reference));
+            br = new BravaRex.Garmetra.BinaryReader (bw.Buffer, (deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal));
             try
             {
                 d = Garmetra.Type.Env.GetType (typeName).ReadDataFromBinary (br);
@@ -393,7 +393,7 @@ internal unsafe partial class Module1
         BravaRex.Garmetra.BinaryWriter bw = null;
         byte[] a;
         var d = ArcFittingFieldToData(value, deepCopy, typeName);
-        using (bw = new BravaRex.Garmetra.BinaryWriter ((deepCopy ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.Reference)))
+        using (bw = new BravaRex.Garmetra.BinaryWriter ((deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
         {
             Garmetra.Type.Env.GetType (typeName).WriteDataToBinary (bw, d);
             a = bw.ExportData ();
@@ -409,7 +409,7 @@ internal unsafe partial class Module1
         BravaRex.Garmetra.BinaryWriter bw = null;
         byte[] a;
         var d = ArcFittingFieldListToData(value, deepCopy, typeName);
-        using (bw = new BravaRex.Garmetra.BinaryWriter ((deepCopy ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.Reference)))
+        using (bw = new BravaRex.Garmetra.BinaryWriter ((deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
         {
             Garmetra.Type.Env.GetType (typeName).WriteDataToBinary (bw, d);
             a = bw.ExportData ();
@@ -428,11 +428,11 @@ internal unsafe partial class Module1
 
         if (data == null) throw new ArgumentNullException ("data");
 
-        bw = new BravaRex.Garmetra.BinaryWriter ((deepCopy ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.Reference));
+        bw = new BravaRex.Garmetra.BinaryWriter ((deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal));
         try
         {
             data.Type.WriteDataToBinary (bw, data);
-            br = new BravaRex.Garmetra.BinaryReader (bw.Buffer, (deepCopy ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.Reference));
+            br = new BravaRex.Garmetra.BinaryReader (bw.Buffer, (deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal));
             try
             {
                 return	ReadBarcodeGrades (br);
@@ -458,11 +458,11 @@ internal unsafe partial class Module1
         if (data == null) throw new ArgumentNullException ("data");
         if (value == null) throw new ArgumentNullException ("value");
 
-        bw = new BravaRex.Garmetra.BinaryWriter ((deepCopy ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.Reference));
+        bw = new BravaRex.Garmetra.BinaryWriter ((deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal));
         try
         {
             data.Type.WriteDataToBinary (bw, data);
-            br = new BravaRex.Garmetra.BinaryReader (bw.Buffer, (deepCopy ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.Reference));
+            br = new BravaRex.Garmetra.BinaryReader (bw.Buffer, (deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal));
             try
             {
                          ReadBarcodeGradesList (br, value);
@@ -486,11 +486,11 @@ internal unsafe partial class Module1
         BravaRex.Garmetra.BinaryWriter bw = null;
         BravaRex.Garmetra.BinaryReader br = null;
         Garmetra.Data d;
-        bw = new BravaRex.Garmetra.BinaryWriter ((deepCopy ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.Reference));
+        bw = new BravaRex.Garmetra.BinaryWriter ((deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal));
         try
         {
             BravaRex.Serialization.Serializer.Write ((void*) bw.NativeWriter, value);
-            br = new BravaRex.Garmetra.BinaryReader (bw.Buffer, (deepCopy ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.Reference));
+            br = new BravaRex.Garmetra.BinaryReader (bw.Buffer, (deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal));
             try
             {
                 d = Garmetra.Type.Env.GetType (typeName).ReadDataFromBinary (br);
@@ -515,11 +515,11 @@ internal unsafe partial class Module1
         BravaRex.Garmetra.BinaryWriter bw = null;
         BravaRex.Garmetra.BinaryReader br = null;
         Garmetra.Data d;
-        bw = new BravaRex.Garmetra.BinaryWriter ((deepCopy ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.Reference));
+        bw = new BravaRex.Garmetra.BinaryWriter ((deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal));
         try
         {
             WriteBarcodeGradesList (bw, value);
-            br = new BravaRex.Garmetra.BinaryReader (bw.Buffer, (deepCopy ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.Reference));
+            br = new BravaRex.Garmetra.BinaryReader (bw.Buffer, (deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal));
             try
             {
                 d = Garmetra.Type.Env.GetType (typeName).ReadDataFromBinary (br);
@@ -544,7 +544,7 @@ internal unsafe partial class Module1
         BravaRex.Garmetra.BinaryWriter bw = null;
         byte[] a;
         var d = BarcodeGradesToData(value, deepCopy, typeName);
-        using (bw = new BravaRex.Garmetra.BinaryWriter ((deepCopy ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.Reference)))
+        using (bw = new BravaRex.Garmetra.BinaryWriter ((deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
         {
             Garmetra.Type.Env.GetType (typeName).WriteDataToBinary (bw, d);
             a = bw.ExportData ();
@@ -560,7 +560,7 @@ internal unsafe partial class Module1
         BravaRex.Garmetra.BinaryWriter bw = null;
         byte[] a;
         var d = BarcodeGradesListToData(value, deepCopy, typeName);
-        using (bw = new BravaRex.Garmetra.BinaryWriter ((deepCopy ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.Reference)))
+        using (bw = new BravaRex.Garmetra.BinaryWriter ((deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
         {
             Garmetra.Type.Env.GetType (typeName).WriteDataToBinary (bw, d);
             a = bw.ExportData ();

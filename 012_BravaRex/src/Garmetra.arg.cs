@@ -26,7 +26,7 @@ internal partial class Module1
         
         // The binary mode must be the same for writer and reader so the reader parses what the
         // writer produced; deepCopy true selects NativeDeepCopy, false selects ArgsDeepCopy.
-        wr = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.NativeDeepCopy : BravaRex.Garmetra.BinaryMode.ArgsDeepCopy);
+        wr = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal);
         try{
 
             // The runtime object is written by its own type, so the buffer layout follows
@@ -36,7 +36,7 @@ internal partial class Module1
 
             // The reader is built over the writer's buffer, so it must be created after the write
             // has finished and disposed before the writer that owns the buffer.
-            rd = new BravaRex.Garmetra.BinaryReader(wr.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.NativeDeepCopy : BravaRex.Garmetra.BinaryMode.ArgsDeepCopy );
+            rd = new BravaRex.Garmetra.BinaryReader(wr.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal );
             try{
 
                 // Items are added to the caller's list; the list is not replaced, so its existing
@@ -62,14 +62,14 @@ internal partial class Module1
         BravaRex.Garmetra.BinaryWriter wr = null;
         BravaRex.Garmetra.BinaryReader rd = null;
         
-        wr = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.NativeDeepCopy : BravaRex.Garmetra.BinaryMode.ArgsDeepCopy);
+        wr = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal);
         try{
 
             // The value goes through the native writer pointer, so this method is unsafe and the
             // pointer is only used while wr is alive inside this try.
             Serializer.Write(wr.NativeWriter.ToPointer(), value);
 
-            rd = new BravaRex.Garmetra.BinaryReader(wr.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.NativeDeepCopy : BravaRex.Garmetra.BinaryMode.ArgsDeepCopy );
+            rd = new BravaRex.Garmetra.BinaryReader(wr.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal );
             try{
 
                 // Reading happens after the reader is positioned at the start of the buffer just
@@ -95,12 +95,12 @@ internal partial class Module1
         BravaRex.Garmetra.BinaryWriter wr = null;
         BravaRex.Garmetra.BinaryReader rd = null;
         
-        wr = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.NativeDeepCopy : BravaRex.Garmetra.BinaryMode.ArgsDeepCopy);
+        wr = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal);
         try{
 
             WriteDrawingStyleList(wr, value);
 
-            rd = new BravaRex.Garmetra.BinaryReader(wr.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.NativeDeepCopy : BravaRex.Garmetra.BinaryMode.ArgsDeepCopy );
+            rd = new BravaRex.Garmetra.BinaryReader(wr.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal );
             try{
 
                 Garmetra.Data rio_args = Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(rd);            
@@ -127,7 +127,7 @@ internal partial class Module1
         
         // A new writer is needed because the one inside SerializeDrawingStyle is already disposed
         // when it returns.
-        wr = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.NativeDeepCopy : BravaRex.Garmetra.BinaryMode.ArgsDeepCopy);
+        wr = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal);
         try{
 
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(wr, rio_args);
@@ -150,7 +150,7 @@ internal partial class Module1
         
         Garmetra.Data rio_args = SerializeDrawingStyleList(value, deepCopy, typeName);
         
-        wr = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.NativeDeepCopy : BravaRex.Garmetra.BinaryMode.ArgsDeepCopy);
+        wr = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal);
         try{
 
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(wr, rio_args);
@@ -176,12 +176,12 @@ internal partial class Module1
         }
         
         
-        wr = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.NativeDeepCopy : BravaRex.Garmetra.BinaryMode.ArgsDeepCopy);
+        wr = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal);
         try{
 
             data.Type.WriteDataToBinary(wr, data);
             
-            rd = new BravaRex.Garmetra.BinaryReader(wr.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.NativeDeepCopy : BravaRex.Garmetra.BinaryMode.ArgsDeepCopy );
+            rd = new BravaRex.Garmetra.BinaryReader(wr.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal );
             try{
 
                 return ReadDynamicThresholdParams(rd);
@@ -210,12 +210,12 @@ internal partial class Module1
             throw new ArgumentNullException("value");
         }
         
-        wr = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.NativeDeepCopy : BravaRex.Garmetra.BinaryMode.ArgsDeepCopy);
+        wr = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal);
         try{
 
             data.Type.WriteDataToBinary(wr, data);
 
-            rd = new BravaRex.Garmetra.BinaryReader(wr.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.NativeDeepCopy : BravaRex.Garmetra.BinaryMode.ArgsDeepCopy );
+            rd = new BravaRex.Garmetra.BinaryReader(wr.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal );
             try{
 
                 ReadDynamicThresholdParamsList(rd, value);
@@ -238,12 +238,12 @@ internal partial class Module1
         BravaRex.Garmetra.BinaryWriter wr = null;
         BravaRex.Garmetra.BinaryReader rd = null;
         
-        wr = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.NativeDeepCopy : BravaRex.Garmetra.BinaryMode.ArgsDeepCopy);
+        wr = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal);
         try{
 
             Serializer.Write(wr.NativeWriter.ToPointer(), value);
 
-            rd = new BravaRex.Garmetra.BinaryReader(wr.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.NativeDeepCopy : BravaRex.Garmetra.BinaryMode.ArgsDeepCopy );
+            rd = new BravaRex.Garmetra.BinaryReader(wr.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal );
             try{
 
                 Garmetra.Data rio_args = Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(rd);            
@@ -266,12 +266,12 @@ internal partial class Module1
         BravaRex.Garmetra.BinaryWriter wr = null;
         BravaRex.Garmetra.BinaryReader rd = null;
         
-        wr = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.NativeDeepCopy : BravaRex.Garmetra.BinaryMode.ArgsDeepCopy);
+        wr = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal);
         try{
 
             WriteDynamicThresholdParamsList(wr, value);
 
-            rd = new BravaRex.Garmetra.BinaryReader(wr.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.NativeDeepCopy : BravaRex.Garmetra.BinaryMode.ArgsDeepCopy );
+            rd = new BravaRex.Garmetra.BinaryReader(wr.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal );
             try{
 
                 Garmetra.Data rio_args = Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(rd);            
@@ -295,7 +295,7 @@ internal partial class Module1
         
         Garmetra.Data rio_args = SerializeDynamicThresholdParams(value, deepCopy, typeName);
         
-        wr = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.NativeDeepCopy : BravaRex.Garmetra.BinaryMode.ArgsDeepCopy);
+        wr = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal);
         try{
 
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(wr, rio_args);
@@ -316,7 +316,7 @@ internal partial class Module1
         
         Garmetra.Data rio_args = SerializeDynamicThresholdParamsList(value, deepCopy, typeName);
         
-        wr = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.NativeDeepCopy : BravaRex.Garmetra.BinaryMode.ArgsDeepCopy);
+        wr = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal);
         try{
 
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(wr, rio_args);
@@ -341,12 +341,12 @@ internal partial class Module1
         }
         
         
-        wr = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.NativeDeepCopy : BravaRex.Garmetra.BinaryMode.ArgsDeepCopy);
+        wr = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal);
         try{
 
             data.Type.WriteDataToBinary(wr, data);
             
-            rd = new BravaRex.Garmetra.BinaryReader(wr.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.NativeDeepCopy : BravaRex.Garmetra.BinaryMode.ArgsDeepCopy );
+            rd = new BravaRex.Garmetra.BinaryReader(wr.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal );
             try{
 
                 return ReadEdge1D(rd);
@@ -374,12 +374,12 @@ internal partial class Module1
             throw new ArgumentNullException("value");
         }
         
-        wr = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.NativeDeepCopy : BravaRex.Garmetra.BinaryMode.ArgsDeepCopy);
+        wr = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal);
         try{
 
             data.Type.WriteDataToBinary(wr, data);
 
-            rd = new BravaRex.Garmetra.BinaryReader(wr.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.NativeDeepCopy : BravaRex.Garmetra.BinaryMode.ArgsDeepCopy );
+            rd = new BravaRex.Garmetra.BinaryReader(wr.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal );
             try{
 
                 ReadEdge1DList(rd, value);
@@ -402,12 +402,12 @@ internal partial class Module1
         BravaRex.Garmetra.BinaryWriter wr = null;
         BravaRex.Garmetra.BinaryReader rd = null;
         
-        wr = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.NativeDeepCopy : BravaRex.Garmetra.BinaryMode.ArgsDeepCopy);
+        wr = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal);
         try{
 
             Serializer.Write(wr.NativeWriter.ToPointer(), value);
 
-            rd = new BravaRex.Garmetra.BinaryReader(wr.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.NativeDeepCopy : BravaRex.Garmetra.BinaryMode.ArgsDeepCopy );
+            rd = new BravaRex.Garmetra.BinaryReader(wr.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal );
             try{
 
                 Garmetra.Data rio_args = Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(rd);            
@@ -429,12 +429,12 @@ internal partial class Module1
         BravaRex.Garmetra.BinaryWriter wr = null;
         BravaRex.Garmetra.BinaryReader rd = null;
         
-        wr = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.NativeDeepCopy : BravaRex.Garmetra.BinaryMode.ArgsDeepCopy);
+        wr = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal);
         try{
 
             WriteEdge1DList(wr, value);
 
-            rd = new BravaRex.Garmetra.BinaryReader(wr.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.NativeDeepCopy : BravaRex.Garmetra.BinaryMode.ArgsDeepCopy );
+            rd = new BravaRex.Garmetra.BinaryReader(wr.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal );
             try{
 
                 Garmetra.Data rio_args = Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(rd);            
@@ -458,7 +458,7 @@ internal partial class Module1
         
         Garmetra.Data rio_args = SerializeEdge1D(value, deepCopy, typeName);
         
-        wr = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.NativeDeepCopy : BravaRex.Garmetra.BinaryMode.ArgsDeepCopy);
+        wr = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal);
         try{
 
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(wr, rio_args);
@@ -479,7 +479,7 @@ internal partial class Module1
         
         Garmetra.Data rio_args = SerializeEdge1DList(value, deepCopy, typeName);
         
-        wr = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.NativeDeepCopy : BravaRex.Garmetra.BinaryMode.ArgsDeepCopy);
+        wr = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal);
         try{
 
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(wr, rio_args);
@@ -503,12 +503,12 @@ internal partial class Module1
         }
         
         
-        wr = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.NativeDeepCopy : BravaRex.Garmetra.BinaryMode.ArgsDeepCopy);
+        wr = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal);
         try{
 
             data.Type.WriteDataToBinary(wr, data);
             
-            rd = new BravaRex.Garmetra.BinaryReader(wr.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.NativeDeepCopy : BravaRex.Garmetra.BinaryMode.ArgsDeepCopy );
+            rd = new BravaRex.Garmetra.BinaryReader(wr.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal );
             try{
 
                 return ReadEdgeGoldenTemplate(rd);
@@ -537,12 +537,12 @@ internal partial class Module1
             throw new ArgumentNullException("value");
         }
         
-        wr = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.NativeDeepCopy : BravaRex.Garmetra.BinaryMode.ArgsDeepCopy);
+        wr = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal);
         try{
 
             data.Type.WriteDataToBinary(wr, data);
 
-            rd = new BravaRex.Garmetra.BinaryReader(wr.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.NativeDeepCopy : BravaRex.Garmetra.BinaryMode.ArgsDeepCopy );
+            rd = new BravaRex.Garmetra.BinaryReader(wr.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal );
             try{
 
                 ReadEdgeGoldenTemplateList(rd, value);
@@ -565,12 +565,12 @@ internal partial class Module1
         BravaRex.Garmetra.BinaryWriter wr = null;
         BravaRex.Garmetra.BinaryReader rd = null;
         
-        wr = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.NativeDeepCopy : BravaRex.Garmetra.BinaryMode.ArgsDeepCopy);
+        wr = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal);
         try{
 
             Serializer.Write(wr.NativeWriter.ToPointer(), value);
 
-            rd = new BravaRex.Garmetra.BinaryReader(wr.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.NativeDeepCopy : BravaRex.Garmetra.BinaryMode.ArgsDeepCopy );
+            rd = new BravaRex.Garmetra.BinaryReader(wr.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal );
             try{
 
                 Garmetra.Data rio_args = Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(rd);            
@@ -593,12 +593,12 @@ internal partial class Module1
         BravaRex.Garmetra.BinaryWriter wr = null;
         BravaRex.Garmetra.BinaryReader rd = null;
         
-        wr = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.NativeDeepCopy : BravaRex.Garmetra.BinaryMode.ArgsDeepCopy);
+        wr = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal);
         try{
 
             WriteEdgeGoldenTemplateList(wr, value);
 
-            rd = new BravaRex.Garmetra.BinaryReader(wr.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.NativeDeepCopy : BravaRex.Garmetra.BinaryMode.ArgsDeepCopy );
+            rd = new BravaRex.Garmetra.BinaryReader(wr.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal );
             try{
 
                 Garmetra.Data rio_args = Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(rd);            

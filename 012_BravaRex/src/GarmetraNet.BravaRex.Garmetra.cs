@@ -34,7 +34,7 @@ internal partial class Module1
 			// The same mode is passed to the writer and to the reader made from its buffer. If the
 			// two modes differ, the bytes may be read under rules other than those they were
 			// written under.
-			var createdWriter = new BinaryWriter((deepCopy ? BinaryMode.DeepCopy : BinaryMode.Serialization));
+			var createdWriter = new BinaryWriter((deepCopy ? BinaryMode.External : BinaryMode.Internal));
 			// writerDone is set only after every step inside the try has finished. The finally
 			// block therefore disposes the writer only on the failure path, and the normal path
 			// disposes it once, after the block.
@@ -45,7 +45,7 @@ internal partial class Module1
 				data.Type.WriteDataToBinary(binaryWriter, data);
 				// The reader is built over the writer's own buffer, so the writer must stay alive
 				// until reading ends. This is why the reader is always disposed before the writer.
-				binaryReader2 = new BinaryReader(binaryWriter.Buffer, (deepCopy ? BinaryMode.DeepCopy : BinaryMode.Serialization));
+				binaryReader2 = new BinaryReader(binaryWriter.Buffer, (deepCopy ? BinaryMode.External : BinaryMode.Internal));
 				// Works the same way as writerDone. If reading throws, the finally block disposes
 				// the reader; otherwise the reader is disposed once, just after the inner try.
 				bool readerDone = false;
@@ -87,7 +87,7 @@ internal partial class Module1
 			BinaryReader binaryReader = default(BinaryReader);
 			BinaryReader binaryReader2;
 			Garmetra.Data result;
-			var createdWriter = new BinaryWriter((deepCopy ? BinaryMode.DeepCopy : BinaryMode.Serialization));
+			var createdWriter = new BinaryWriter((deepCopy ? BinaryMode.External : BinaryMode.Internal));
 			bool writerDone = false;
 			try
 			{
@@ -95,7 +95,7 @@ internal partial class Module1
 				// Serializer.Write takes the raw native writer pointer, which is why this method
 				// is unsafe. The pointer is valid only while binaryWriter has not been disposed.
 				Serializer.Write(binaryWriter.NativeWriter.ToPointer(), value);
-				binaryReader2 = new BinaryReader(binaryWriter.Buffer, (deepCopy ? BinaryMode.DeepCopy : BinaryMode.Serialization));
+				binaryReader2 = new BinaryReader(binaryWriter.Buffer, (deepCopy ? BinaryMode.External : BinaryMode.Internal));
 				bool readerDone = false;
 				try
 				{
@@ -136,13 +136,13 @@ internal partial class Module1
 			BinaryReader binaryReader = default(BinaryReader);
 			BinaryReader binaryReader2;
 			Garmetra.Data result;
-			var createdWriter = new BinaryWriter((deepCopy ? BinaryMode.DeepCopy : BinaryMode.Serialization));
+			var createdWriter = new BinaryWriter((deepCopy ? BinaryMode.External : BinaryMode.Internal));
 			bool writerDone = false;
 			try
 			{
 				binaryWriter = createdWriter;
 				WriteCircle2DList(binaryWriter, value);
-				binaryReader2 = new BinaryReader(binaryWriter.Buffer, (deepCopy ? BinaryMode.DeepCopy : BinaryMode.Serialization));
+				binaryReader2 = new BinaryReader(binaryWriter.Buffer, (deepCopy ? BinaryMode.External : BinaryMode.Internal));
 				bool readerDone = false;
 				try
 				{
@@ -182,7 +182,7 @@ internal partial class Module1
 			var data = ConvertCircle2DToData(value, deepCopy, typeName);
 			// The second writer uses the same mode as the conversion, so deepCopy decides both
 			// passes.
-			var createdWriter = new BinaryWriter((deepCopy ? BinaryMode.DeepCopy : BinaryMode.Serialization));
+			var createdWriter = new BinaryWriter((deepCopy ? BinaryMode.External : BinaryMode.Internal));
 			bool writerDone = false;
 			try
 			{
@@ -211,7 +211,7 @@ internal partial class Module1
 			BinaryWriter binaryWriter = default(BinaryWriter);
 			byte[] bytes;
 			var data = ConvertCircle2DListToData(value, deepCopy, typeName);
-			var createdWriter = new BinaryWriter((deepCopy ? BinaryMode.DeepCopy : BinaryMode.Serialization));
+			var createdWriter = new BinaryWriter((deepCopy ? BinaryMode.External : BinaryMode.Internal));
 			bool writerDone = false;
 			try
 			{
@@ -245,13 +245,13 @@ internal partial class Module1
 			}
 			BinaryReader binaryReader2;
 			Circle3D result;
-			var createdWriter = new BinaryWriter((deepCopy ? BinaryMode.DeepCopy : BinaryMode.Serialization));
+			var createdWriter = new BinaryWriter((deepCopy ? BinaryMode.External : BinaryMode.Internal));
 			bool writerDone = false;
 			try
 			{
 				binaryWriter = createdWriter;
 				data.Type.WriteDataToBinary(binaryWriter, data);
-				binaryReader2 = new BinaryReader(binaryWriter.Buffer, (deepCopy ? BinaryMode.DeepCopy : BinaryMode.Serialization));
+				binaryReader2 = new BinaryReader(binaryWriter.Buffer, (deepCopy ? BinaryMode.External : BinaryMode.Internal));
 				bool readerDone = false;
 				try
 				{
@@ -296,13 +296,13 @@ internal partial class Module1
 				throw new ArgumentNullException("value");
 			}
 			BinaryReader binaryReader2;
-			var createdWriter = new BinaryWriter((deepCopy ? BinaryMode.DeepCopy : BinaryMode.Serialization));
+			var createdWriter = new BinaryWriter((deepCopy ? BinaryMode.External : BinaryMode.Internal));
 			bool writerDone = false;
 			try
 			{
 				binaryWriter = createdWriter;
 				data.Type.WriteDataToBinary(binaryWriter, data);
-				binaryReader2 = new BinaryReader(binaryWriter.Buffer, (deepCopy ? BinaryMode.DeepCopy : BinaryMode.Serialization));
+				binaryReader2 = new BinaryReader(binaryWriter.Buffer, (deepCopy ? BinaryMode.External : BinaryMode.Internal));
 				bool readerDone = false;
 				try
 				{
@@ -339,13 +339,13 @@ internal partial class Module1
 			BinaryReader binaryReader = default(BinaryReader);
 			BinaryReader binaryReader2;
 			Garmetra.Data result;
-			var createdWriter = new BinaryWriter((deepCopy ? BinaryMode.DeepCopy : BinaryMode.Serialization));
+			var createdWriter = new BinaryWriter((deepCopy ? BinaryMode.External : BinaryMode.Internal));
 			bool writerDone = false;
 			try
 			{
 				binaryWriter = createdWriter;
 				Serializer.Write(binaryWriter.NativeWriter.ToPointer(), value);
-				binaryReader2 = new BinaryReader(binaryWriter.Buffer, (deepCopy ? BinaryMode.DeepCopy : BinaryMode.Serialization));
+				binaryReader2 = new BinaryReader(binaryWriter.Buffer, (deepCopy ? BinaryMode.External : BinaryMode.Internal));
 				bool readerDone = false;
 				try
 				{
@@ -383,13 +383,13 @@ internal partial class Module1
 			BinaryReader binaryReader = default(BinaryReader);
 			BinaryReader binaryReader2;
 			Garmetra.Data result;
-			var createdWriter = new BinaryWriter((deepCopy ? BinaryMode.DeepCopy : BinaryMode.Serialization));
+			var createdWriter = new BinaryWriter((deepCopy ? BinaryMode.External : BinaryMode.Internal));
 			bool writerDone = false;
 			try
 			{
 				binaryWriter = createdWriter;
 				WriteCircle3DList(binaryWriter, value);
-				binaryReader2 = new BinaryReader(binaryWriter.Buffer, (deepCopy ? BinaryMode.DeepCopy : BinaryMode.Serialization));
+				binaryReader2 = new BinaryReader(binaryWriter.Buffer, (deepCopy ? BinaryMode.External : BinaryMode.Internal));
 				bool readerDone = false;
 				try
 				{
@@ -426,7 +426,7 @@ internal partial class Module1
 			BinaryWriter binaryWriter = default(BinaryWriter);
 			byte[] bytes;
 			var data = ConvertCircle3DToData(value, deepCopy, typeName);
-			var createdWriter = new BinaryWriter((deepCopy ? BinaryMode.DeepCopy : BinaryMode.Serialization));
+			var createdWriter = new BinaryWriter((deepCopy ? BinaryMode.External : BinaryMode.Internal));
 			bool writerDone = false;
 			try
 			{
@@ -453,7 +453,7 @@ internal partial class Module1
 			BinaryWriter binaryWriter = default(BinaryWriter);
 			byte[] bytes;
 			var data = ConvertCircle3DListToData(value, deepCopy, typeName);
-			var createdWriter = new BinaryWriter((deepCopy ? BinaryMode.DeepCopy : BinaryMode.Serialization));
+			var createdWriter = new BinaryWriter((deepCopy ? BinaryMode.External : BinaryMode.Internal));
 			bool writerDone = false;
 			try
 			{
@@ -486,13 +486,13 @@ internal partial class Module1
 			}
 			BinaryReader binaryReader2;
 			CircleFittingField result;
-			var createdWriter = new BinaryWriter((deepCopy ? BinaryMode.DeepCopy : BinaryMode.Serialization));
+			var createdWriter = new BinaryWriter((deepCopy ? BinaryMode.External : BinaryMode.Internal));
 			bool writerDone = false;
 			try
 			{
 				binaryWriter = createdWriter;
 				data.Type.WriteDataToBinary(binaryWriter, data);
-				binaryReader2 = new BinaryReader(binaryWriter.Buffer, (deepCopy ? BinaryMode.DeepCopy : BinaryMode.Serialization));
+				binaryReader2 = new BinaryReader(binaryWriter.Buffer, (deepCopy ? BinaryMode.External : BinaryMode.Internal));
 				bool readerDone = false;
 				try
 				{
@@ -537,13 +537,13 @@ internal partial class Module1
 				throw new ArgumentNullException("value");
 			}
 			BinaryReader binaryReader2;
-			var createdWriter = new BinaryWriter((deepCopy ? BinaryMode.DeepCopy : BinaryMode.Serialization));
+			var createdWriter = new BinaryWriter((deepCopy ? BinaryMode.External : BinaryMode.Internal));
 			bool writerDone = false;
 			try
 			{
 				binaryWriter = createdWriter;
 				data.Type.WriteDataToBinary(binaryWriter, data);
-				binaryReader2 = new BinaryReader(binaryWriter.Buffer, (deepCopy ? BinaryMode.DeepCopy : BinaryMode.Serialization));
+				binaryReader2 = new BinaryReader(binaryWriter.Buffer, (deepCopy ? BinaryMode.External : BinaryMode.Internal));
 				bool readerDone = false;
 				try
 				{
@@ -580,13 +580,13 @@ internal partial class Module1
 			BinaryReader binaryReader = default(BinaryReader);
 			BinaryReader binaryReader2;
 			Garmetra.Data result;
-			var createdWriter = new BinaryWriter((deepCopy ? BinaryMode.DeepCopy : BinaryMode.Serialization));
+			var createdWriter = new BinaryWriter((deepCopy ? BinaryMode.External : BinaryMode.Internal));
 			bool writerDone = false;
 			try
 			{
 				binaryWriter = createdWriter;
 				Serializer.Write(binaryWriter.NativeWriter.ToPointer(), value);
-				binaryReader2 = new BinaryReader(binaryWriter.Buffer, (deepCopy ? BinaryMode.DeepCopy : BinaryMode.Serialization));
+				binaryReader2 = new BinaryReader(binaryWriter.Buffer, (deepCopy ? BinaryMode.External : BinaryMode.Internal));
 				bool readerDone = false;
 				try
 				{
@@ -624,13 +624,13 @@ internal partial class Module1
 			BinaryReader binaryReader = default(BinaryReader);
 			BinaryReader binaryReader2;
 			Garmetra.Data result;
-			var createdWriter = new BinaryWriter((deepCopy ? BinaryMode.DeepCopy : BinaryMode.Serialization));
+			var createdWriter = new BinaryWriter((deepCopy ? BinaryMode.External : BinaryMode.Internal));
 			bool writerDone = false;
 			try
 			{
 				binaryWriter = createdWriter;
 				WriteCircleFittingFieldList(binaryWriter, value);
-				binaryReader2 = new BinaryReader(binaryWriter.Buffer, (deepCopy ? BinaryMode.DeepCopy : BinaryMode.Serialization));
+				binaryReader2 = new BinaryReader(binaryWriter.Buffer, (deepCopy ? BinaryMode.External : BinaryMode.Internal));
 				bool readerDone = false;
 				try
 				{
@@ -666,7 +666,7 @@ internal partial class Module1
 			BinaryWriter binaryWriter = default(BinaryWriter);
 			byte[] bytes;
 			var data = ConvertCircleFittingFieldToData(value, deepCopy, typeName);
-			var createdWriter = new BinaryWriter((deepCopy ? BinaryMode.DeepCopy : BinaryMode.Serialization));
+			var createdWriter = new BinaryWriter((deepCopy ? BinaryMode.External : BinaryMode.Internal));
 			bool writerDone = false;
 			try
 			{
@@ -693,7 +693,7 @@ internal partial class Module1
 			BinaryWriter binaryWriter = default(BinaryWriter);
 			byte[] bytes;
 			var data = ConvertCircleFittingFieldListToData(value, deepCopy, typeName);
-			var createdWriter = new BinaryWriter((deepCopy ? BinaryMode.DeepCopy : BinaryMode.Serialization));
+			var createdWriter = new BinaryWriter((deepCopy ? BinaryMode.External : BinaryMode.Internal));
 			bool writerDone = false;
 			try
 			{
@@ -726,13 +726,13 @@ internal partial class Module1
 			}
 			BinaryReader binaryReader2;
 			ClassConfidence result;
-			var createdWriter = new BinaryWriter((deepCopy ? BinaryMode.DeepCopy : BinaryMode.Serialization));
+			var createdWriter = new BinaryWriter((deepCopy ? BinaryMode.External : BinaryMode.Internal));
 			bool writerDone = false;
 			try
 			{
 				binaryWriter = createdWriter;
 				data.Type.WriteDataToBinary(binaryWriter, data);
-				binaryReader2 = new BinaryReader(binaryWriter.Buffer, (deepCopy ? BinaryMode.DeepCopy : BinaryMode.Serialization));
+				binaryReader2 = new BinaryReader(binaryWriter.Buffer, (deepCopy ? BinaryMode.External : BinaryMode.Internal));
 				bool readerDone = false;
 				try
 				{
@@ -777,13 +777,13 @@ internal partial class Module1
 				throw new ArgumentNullException("value");
 			}
 			BinaryReader binaryReader2;
-			var createdWriter = new BinaryWriter((deepCopy ? BinaryMode.DeepCopy : BinaryMode.Serialization));
+			var createdWriter = new BinaryWriter((deepCopy ? BinaryMode.External : BinaryMode.Internal));
 			bool writerDone = false;
 			try
 			{
 				binaryWriter = createdWriter;
 				data.Type.WriteDataToBinary(binaryWriter, data);
-				binaryReader2 = new BinaryReader(binaryWriter.Buffer, (deepCopy ? BinaryMode.DeepCopy : BinaryMode.Serialization));
+				binaryReader2 = new BinaryReader(binaryWriter.Buffer, (deepCopy ? BinaryMode.External : BinaryMode.Internal));
 				bool readerDone = false;
 				try
 				{
@@ -820,13 +820,13 @@ internal partial class Module1
 			BinaryReader binaryReader = default(BinaryReader);
 			BinaryReader binaryReader2;
 			Garmetra.Data result;
-			var createdWriter = new BinaryWriter((deepCopy ? BinaryMode.DeepCopy : BinaryMode.Serialization));
+			var createdWriter = new BinaryWriter((deepCopy ? BinaryMode.External : BinaryMode.Internal));
 			bool writerDone = false;
 			try
 			{
 				binaryWriter = createdWriter;
 				Serializer.Write(binaryWriter.NativeWriter.ToPointer(), value);
-				binaryReader2 = new BinaryReader(binaryWriter.Buffer, (deepCopy ? BinaryMode.DeepCopy : BinaryMode.Serialization));
+				binaryReader2 = new BinaryReader(binaryWriter.Buffer, (deepCopy ? BinaryMode.External : BinaryMode.Internal));
 				bool readerDone = false;
 				try
 				{
@@ -864,13 +864,13 @@ internal partial class Module1
 			BinaryReader binaryReader = default(BinaryReader);
 			BinaryReader binaryReader2;
 			Garmetra.Data result;
-			var createdWriter = new BinaryWriter((deepCopy ? BinaryMode.DeepCopy : BinaryMode.Serialization));
+			var createdWriter = new BinaryWriter((deepCopy ? BinaryMode.External : BinaryMode.Internal));
 			bool writerDone = false;
 			try
 			{
 				binaryWriter = createdWriter;
 				WriteClassConfidenceList(binaryWriter, value);
-				binaryReader2 = new BinaryReader(binaryWriter.Buffer, (deepCopy ? BinaryMode.DeepCopy : BinaryMode.Serialization));
+				binaryReader2 = new BinaryReader(binaryWriter.Buffer, (deepCopy ? BinaryMode.External : BinaryMode.Internal));
 				bool readerDone = false;
 				try
 				{

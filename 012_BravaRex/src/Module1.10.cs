@@ -20,7 +20,7 @@ internal partial class Module1
             // The list is first turned into Data of typeName. Its bytes are then produced by that
             // same runtime type, so the output layout is the one typeName defines.
             Data tmp = DeserializeHistogramExtremumListToData(value, deepCopy, typeName);
-            binaryWriter = new BinaryWriter((deepCopy == false) ? BinaryMode.NoDeepCopy : BinaryMode.DeepCopy);
+            binaryWriter = new BinaryWriter((deepCopy == false) ? BinaryMode.Internal : BinaryMode.External);
             Env.GetType(typeName).WriteDataToBinary(binaryWriter, tmp);
             return binaryWriter.ExportData();
         }
@@ -51,11 +51,11 @@ internal partial class Module1
                 // Data has no direct path to a HoughCircle here, so it is written to a binary
                 // buffer through its own runtime type and read back as a circle. The writer stays
                 // assigned outside the call so the outer finally can dispose it.
-                data.Type.WriteDataToBinary(binaryWriter = new BinaryWriter((deepCopy == false) ? BinaryMode.NoDeepCopy : BinaryMode.DeepCopy), data);
+                data.Type.WriteDataToBinary(binaryWriter = new BinaryWriter((deepCopy == false) ? BinaryMode.Internal : BinaryMode.External), data);
                 // The reader is built over the writer's buffer in the same mode the writer used.
                 // If the modes differed, the bytes just written could be read with a different
                 // layout.
-                return ReadHoughCircle(binaryReader = new BinaryReader(binaryWriter.Buffer, (deepCopy == false) ? BinaryMode.NoDeepCopy : BinaryMode.DeepCopy));
+                return ReadHoughCircle(binaryReader = new BinaryReader(binaryWriter.Buffer, (deepCopy == false) ? BinaryMode.Internal : BinaryMode.External));
             }
             finally
             {
@@ -90,10 +90,10 @@ internal partial class Module1
             BinaryReader binaryReader = default(BinaryReader);
             try
             {
-                data.Type.WriteDataToBinary(binaryWriter = new BinaryWriter((deepCopy == false) ? BinaryMode.NoDeepCopy : BinaryMode.DeepCopy), data);
+                data.Type.WriteDataToBinary(binaryWriter = new BinaryWriter((deepCopy == false) ? BinaryMode.Internal : BinaryMode.External), data);
                 // Read results go into the caller's list, so the caller owns the list and decides
                 // whether it starts out empty.
-                ReadHoughCircleList(binaryReader = new BinaryReader(binaryWriter.Buffer, (deepCopy == false) ? BinaryMode.NoDeepCopy : BinaryMode.DeepCopy), value);
+                ReadHoughCircleList(binaryReader = new BinaryReader(binaryWriter.Buffer, (deepCopy == false) ? BinaryMode.Internal : BinaryMode.External), value);
             }
             finally
             {
@@ -118,7 +118,7 @@ internal partial class Module1
             BinaryReader binaryReader = default(BinaryReader);
             try
             {
-                binaryWriter = new BinaryWriter((deepCopy == false) ? BinaryMode.NoDeepCopy : BinaryMode.DeepCopy);
+                binaryWriter = new BinaryWriter((deepCopy == false) ? BinaryMode.Internal : BinaryMode.External);
                 // This pointer is valid only while binaryWriter is alive. It is used once and
                 // never stored.
                 IntPtr nativeWriter = binaryWriter.NativeWriter;
@@ -128,7 +128,7 @@ internal partial class Module1
                 BravaRex.Serialization.Serializer.Write(nativeWriter.ToPointer(), value);
                 // The bytes are read back as the runtime type named by typeName, so the value's
                 // binary layout has to match that type.
-                return Env.GetType(typeName).ReadDataFromBinary(binaryReader = new BinaryReader(binaryWriter.Buffer, (deepCopy == false) ? BinaryMode.NoDeepCopy : BinaryMode.DeepCopy));
+                return Env.GetType(typeName).ReadDataFromBinary(binaryReader = new BinaryReader(binaryWriter.Buffer, (deepCopy == false) ? BinaryMode.Internal : BinaryMode.External));
             }
             finally
             {
@@ -155,8 +155,8 @@ internal partial class Module1
             {
                 // The whole list is written in one pass, so ReadDataFromBinary below must see a
                 // list type named by typeName.
-                WriteHoughCircleList(binaryWriter = new BinaryWriter((deepCopy == false) ? BinaryMode.NoDeepCopy : BinaryMode.DeepCopy), value);
-                return Env.GetType(typeName).ReadDataFromBinary(binaryReader = new BinaryReader(binaryWriter.Buffer, (deepCopy == false) ? BinaryMode.NoDeepCopy : BinaryMode.DeepCopy));
+                WriteHoughCircleList(binaryWriter = new BinaryWriter((deepCopy == false) ? BinaryMode.Internal : BinaryMode.External), value);
+                return Env.GetType(typeName).ReadDataFromBinary(binaryReader = new BinaryReader(binaryWriter.Buffer, (deepCopy == false) ? BinaryMode.Internal : BinaryMode.External));
             }
             finally
             {
@@ -181,7 +181,7 @@ internal partial class Module1
             // The typed value is turned into Data first, using its own writer and reader. Only
             // then is the separate writer below created, so two writers never share a buffer.
             Data tmp = HoughCircleToData(value, deepCopy, typeName);
-            binaryWriter = new BinaryWriter((deepCopy == false) ? BinaryMode.NoDeepCopy : BinaryMode.DeepCopy);
+            binaryWriter = new BinaryWriter((deepCopy == false) ? BinaryMode.Internal : BinaryMode.External);
             Env.GetType(typeName).WriteDataToBinary(binaryWriter, tmp);
             // ExportData is called before the finally disposes the writer, so the returned array
             // is taken while the buffer is still valid.
@@ -199,7 +199,7 @@ internal partial class Module1
         try
         {
             Data tmp = HoughCirclesToData(value, deepCopy, typeName);
-            binaryWriter = new BinaryWriter((deepCopy == false) ? BinaryMode.NoDeepCopy : BinaryMode.DeepCopy);
+            binaryWriter = new BinaryWriter((deepCopy == false) ? BinaryMode.Internal : BinaryMode.External);
             Env.GetType(typeName).WriteDataToBinary(binaryWriter, tmp);
             return binaryWriter.ExportData();
         }
@@ -225,8 +225,8 @@ internal partial class Module1
             BinaryReader binaryReader = default(BinaryReader);
             try
             {
-                data.Type.WriteDataToBinary(binaryWriter = new BinaryWriter((deepCopy == false) ? BinaryMode.NoDeepCopy : BinaryMode.DeepCopy), data);
-                return ReadImage(binaryReader = new BinaryReader(binaryWriter.Buffer, (deepCopy == false) ? BinaryMode.NoDeepCopy : BinaryMode.DeepCopy));
+                data.Type.WriteDataToBinary(binaryWriter = new BinaryWriter((deepCopy == false) ? BinaryMode.Internal : BinaryMode.External), data);
+                return ReadImage(binaryReader = new BinaryReader(binaryWriter.Buffer, (deepCopy == false) ? BinaryMode.Internal : BinaryMode.External));
             }
             finally
             {
@@ -258,8 +258,8 @@ internal partial class Module1
             BinaryReader binaryReader = default(BinaryReader);
             try
             {
-                data.Type.WriteDataToBinary(binaryWriter = new BinaryWriter((deepCopy == false) ? BinaryMode.NoDeepCopy : BinaryMode.DeepCopy), data);
-                ReadImageList(binaryReader = new BinaryReader(binaryWriter.Buffer, (deepCopy == false) ? BinaryMode.NoDeepCopy : BinaryMode.DeepCopy), value);
+                data.Type.WriteDataToBinary(binaryWriter = new BinaryWriter((deepCopy == false) ? BinaryMode.Internal : BinaryMode.External), data);
+                ReadImageList(binaryReader = new BinaryReader(binaryWriter.Buffer, (deepCopy == false) ? BinaryMode.Internal : BinaryMode.External), value);
             }
             finally
             {
@@ -283,12 +283,12 @@ internal partial class Module1
             BinaryReader binaryReader = default(BinaryReader);
             try
             {
-                binaryWriter = new BinaryWriter((deepCopy == false) ? BinaryMode.NoDeepCopy : BinaryMode.DeepCopy);
+                binaryWriter = new BinaryWriter((deepCopy == false) ? BinaryMode.Internal : BinaryMode.External);
                 IntPtr nativeWriter = binaryWriter.NativeWriter;
                 // The native serializer writes the image through the writer's raw pointer. The
                 // writer stays alive until the read below has finished.
                 BravaRex.Serialization.Serializer.Write(nativeWriter.ToPointer(), value);
-                return Env.GetType(typeName).ReadDataFromBinary(binaryReader = new BinaryReader(binaryWriter.Buffer, (deepCopy == false) ? BinaryMode.NoDeepCopy : BinaryMode.DeepCopy));
+                return Env.GetType(typeName).ReadDataFromBinary(binaryReader = new BinaryReader(binaryWriter.Buffer, (deepCopy == false) ? BinaryMode.Internal : BinaryMode.External));
             }
             finally
             {
@@ -312,8 +312,8 @@ internal partial class Module1
             BinaryReader binaryReader = default(BinaryReader);
             try
             {
-                WriteImageList(binaryWriter = new BinaryWriter((deepCopy == false) ? BinaryMode.NoDeepCopy : BinaryMode.DeepCopy), value);
-                return Env.GetType(typeName).ReadDataFromBinary(binaryReader = new BinaryReader(binaryWriter.Buffer, (deepCopy == false) ? BinaryMode.NoDeepCopy : BinaryMode.DeepCopy));
+                WriteImageList(binaryWriter = new BinaryWriter((deepCopy == false) ? BinaryMode.Internal : BinaryMode.External), value);
+                return Env.GetType(typeName).ReadDataFromBinary(binaryReader = new BinaryReader(binaryWriter.Buffer, (deepCopy == false) ? BinaryMode.Internal : BinaryMode.External));
             }
             finally
             {
@@ -335,7 +335,7 @@ internal partial class Module1
         try
         {
             Data tmp = ImageToData(value, deepCopy, typeName);
-            binaryWriter = new BinaryWriter((deepCopy == false) ? BinaryMode.NoDeepCopy : BinaryMode.DeepCopy);
+            binaryWriter = new BinaryWriter((deepCopy == false) ? BinaryMode.Internal : BinaryMode.External);
             Env.GetType(typeName).WriteDataToBinary(binaryWriter, tmp);
             return binaryWriter.ExportData();
         }
@@ -354,7 +354,7 @@ internal partial class Module1
         try
         {
             Data tmp = ImagesToData(value, deepCopy, typeName);
-            binaryWriter = new BinaryWriter((deepCopy == false) ? BinaryMode.NoDeepCopy : BinaryMode.DeepCopy);
+            binaryWriter = new BinaryWriter((deepCopy == false) ? BinaryMode.Internal : BinaryMode.External);
             Env.GetType(typeName).WriteDataToBinary(binaryWriter, tmp);
             return binaryWriter.ExportData();
         }
@@ -379,8 +379,8 @@ internal partial class Module1
             BinaryReader binaryReader = default(BinaryReader);
             try
             {
-                data.Type.WriteDataToBinary(binaryWriter = new BinaryWriter((deepCopy == false) ? BinaryMode.NoDeepCopy : BinaryMode.DeepCopy), data);
-                return ReadImageFormat(binaryReader = new BinaryReader(binaryWriter.Buffer, (deepCopy == false) ? BinaryMode.NoDeepCopy : BinaryMode.DeepCopy));
+                data.Type.WriteDataToBinary(binaryWriter = new BinaryWriter((deepCopy == false) ? BinaryMode.Internal : BinaryMode.External), data);
+                return ReadImageFormat(binaryReader = new BinaryReader(binaryWriter.Buffer, (deepCopy == false) ? BinaryMode.Internal : BinaryMode.External));
             }
             finally
             {
@@ -412,8 +412,8 @@ internal partial class Module1
             BinaryReader binaryReader = default(BinaryReader);
             try
             {
-                data.Type.WriteDataToBinary(binaryWriter = new BinaryWriter((deepCopy == false) ? BinaryMode.NoDeepCopy : BinaryMode.DeepCopy), data);
-                ReadImageFormatList(binaryReader = new BinaryReader(binaryWriter.Buffer, (deepCopy == false) ? BinaryMode.NoDeepCopy : BinaryMode.DeepCopy), value);
+                data.Type.WriteDataToBinary(binaryWriter = new BinaryWriter((deepCopy == false) ? BinaryMode.Internal : BinaryMode.External), data);
+                ReadImageFormatList(binaryReader = new BinaryReader(binaryWriter.Buffer, (deepCopy == false) ? BinaryMode.Internal : BinaryMode.External), value);
             }
             finally
             {
@@ -437,12 +437,12 @@ internal partial class Module1
             BinaryReader binaryReader = default(BinaryReader);
             try
             {
-                binaryWriter = new BinaryWriter((deepCopy == false) ? BinaryMode.NoDeepCopy : BinaryMode.DeepCopy);
+                binaryWriter = new BinaryWriter((deepCopy == false) ? BinaryMode.Internal : BinaryMode.External);
                 IntPtr nativeWriter = binaryWriter.NativeWriter;
                 // The native serializer writes through the writer's raw pointer, so the writer
                 // must outlive this call and the read that follows.
                 BravaRex.Serialization.Serializer.Write(nativeWriter.ToPointer(), value);
-                return Env.GetType(typeName).ReadDataFromBinary(binaryReader = new BinaryReader(binaryWriter.Buffer, (deepCopy == false) ? BinaryMode.NoDeepCopy : BinaryMode.DeepCopy));
+                return Env.GetType(typeName).ReadDataFromBinary(binaryReader = new BinaryReader(binaryWriter.Buffer, (deepCopy == false) ? BinaryMode.Internal : BinaryMode.External));
             }
             finally
             {
@@ -466,8 +466,8 @@ internal partial class Module1
             BinaryReader binaryReader = default(BinaryReader);
             try
             {
-                WriteImageFormatList(binaryWriter = new BinaryWriter((deepCopy == false) ? BinaryMode.NoDeepCopy : BinaryMode.DeepCopy), value);
-                return Env.GetType(typeName).ReadDataFromBinary(binaryReader = new BinaryReader(binaryWriter.Buffer, (deepCopy == false) ? BinaryMode.NoDeepCopy : BinaryMode.DeepCopy));
+                WriteImageFormatList(binaryWriter = new BinaryWriter((deepCopy == false) ? BinaryMode.Internal : BinaryMode.External), value);
+                return Env.GetType(typeName).ReadDataFromBinary(binaryReader = new BinaryReader(binaryWriter.Buffer, (deepCopy == false) ? BinaryMode.Internal : BinaryMode.External));
             }
             finally
             {
@@ -489,7 +489,7 @@ internal partial class Module1
         try
         {
             Data tmp = ImageFormatToData(value, deepCopy, typeName);
-            binaryWriter = new BinaryWriter((deepCopy == false) ? BinaryMode.NoDeepCopy : BinaryMode.DeepCopy);
+            binaryWriter = new BinaryWriter((deepCopy == false) ? BinaryMode.Internal : BinaryMode.External);
             Env.GetType(typeName).WriteDataToBinary(binaryWriter, tmp);
             return binaryWriter.ExportData();
         }
@@ -508,7 +508,7 @@ internal partial class Module1
         try
         {
             Data tmp = ImageFormatsToData(value, deepCopy, typeName);
-            binaryWriter = new BinaryWriter((deepCopy == false) ? BinaryMode.NoDeepCopy : BinaryMode.DeepCopy);
+            binaryWriter = new BinaryWriter((deepCopy == false) ? BinaryMode.Internal : BinaryMode.External);
             Env.GetType(typeName).WriteDataToBinary(binaryWriter, tmp);
             return binaryWriter.ExportData();
         }
@@ -534,8 +534,8 @@ internal partial class Module1
             BinaryReader binaryReader = default(BinaryReader);
             try
             {
-                data.Type.WriteDataToBinary(binaryWriter = new BinaryWriter((deepCopy == false) ? BinaryMode.NoDeepCopy : BinaryMode.DeepCopy), data);
-                return ReadImageLocalExtremaVerification(binaryReader = new BinaryReader(binaryWriter.Buffer, (deepCopy == false) ? BinaryMode.NoDeepCopy : BinaryMode.DeepCopy));
+                data.Type.WriteDataToBinary(binaryWriter = new BinaryWriter((deepCopy == false) ? BinaryMode.Internal : BinaryMode.External), data);
+                return ReadImageLocalExtremaVerification(binaryReader = new BinaryReader(binaryWriter.Buffer, (deepCopy == false) ? BinaryMode.Internal : BinaryMode.External));
             }
             finally
             {
@@ -568,8 +568,8 @@ internal partial class Module1
             BinaryReader binaryReader = default(BinaryReader);
             try
             {
-                data.Type.WriteDataToBinary(binaryWriter = new BinaryWriter((deepCopy == false) ? BinaryMode.NoDeepCopy : BinaryMode.DeepCopy), data);
-                ReadImageLocalExtremaVerificationList(binaryReader = new BinaryReader(binaryWriter.Buffer, (deepCopy == false) ? BinaryMode.NoDeepCopy : BinaryMode.DeepCopy), value);
+                data.Type.WriteDataToBinary(binaryWriter = new BinaryWriter((deepCopy == false) ? BinaryMode.Internal : BinaryMode.External), data);
+                ReadImageLocalExtremaVerificationList(binaryReader = new BinaryReader(binaryWriter.Buffer, (deepCopy == false) ? BinaryMode.Internal : BinaryMode.External), value);
             }
             finally
             {

@@ -18,16 +18,16 @@ internal unsafe partial class Module1
     {
         if (data == null)
             throw new ArgumentNullException("data");
-        // deepCopy false selects BinaryMode.Default, true selects BinaryMode.Normal; every writer
+        // deepCopy false selects BinaryMode.Internal, true selects BinaryMode.External; every writer
         // and reader in this method repeats that choice.
-        using (var writer = new BinaryWriter(deepCopy == false ? BinaryMode.Default : BinaryMode.Normal))
+        using (var writer = new BinaryWriter(deepCopy == false ? BinaryMode.Internal : BinaryMode.External))
         {
             // The object's own type serializes it, so no type name is needed in this direction.
             data.Type.WriteDataToBinary(writer, data);
 
             // The reader is created inside the writer's using block because it reads
             // writer.Buffer, which is only valid until the writer is disposed.
-            using (var reader = new BinaryReader(writer.Buffer, deepCopy == false ? BinaryMode.Default : BinaryMode.Normal))
+            using (var reader = new BinaryReader(writer.Buffer, deepCopy == false ? BinaryMode.Internal : BinaryMode.External))
                 return ReadImageLocationCoordinateTransform(reader);
         }
     }
@@ -42,11 +42,11 @@ internal unsafe partial class Module1
             throw new ArgumentNullException("data");
         if (value == null)
             throw new ArgumentNullException("value");
-        using (var writer = new BinaryWriter(deepCopy == false ? BinaryMode.Default : BinaryMode.Normal))
+        using (var writer = new BinaryWriter(deepCopy == false ? BinaryMode.Internal : BinaryMode.External))
         {
             data.Type.WriteDataToBinary(writer, data);
 
-            using (var reader = new BinaryReader(writer.Buffer, deepCopy == false ? BinaryMode.Default : BinaryMode.Normal))
+            using (var reader = new BinaryReader(writer.Buffer, deepCopy == false ? BinaryMode.Internal : BinaryMode.External))
                 ReadImageLocationCoordinateTransformList(reader, value);
         }
     }
@@ -57,22 +57,22 @@ internal unsafe partial class Module1
     /// </summary>
     internal static unsafe Garmetra.Data CopyCoordinateTransformToData(BravaRex.ImageLocationCoordinateTransform value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
     {
-        using (var writer = new BinaryWriter(deepCopy == false ? BinaryMode.Default : BinaryMode.Normal))
+        using (var writer = new BinaryWriter(deepCopy == false ? BinaryMode.Internal : BinaryMode.External))
         {
             Serializer.Write((void*)writer.NativeWriter, value);
 
-            using (var reader = new BinaryReader(writer.Buffer, deepCopy == false ? BinaryMode.Default : BinaryMode.Normal))
+            using (var reader = new BinaryReader(writer.Buffer, deepCopy == false ? BinaryMode.Internal : BinaryMode.External))
                 return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
         }
     }
 
     internal static Garmetra.Data CopyCoordinateTransformListToData(IList<BravaRex.ImageLocationCoordinateTransform> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
     {
-        using (var writer = new BinaryWriter(deepCopy == false ? BinaryMode.Default : BinaryMode.Normal))
+        using (var writer = new BinaryWriter(deepCopy == false ? BinaryMode.Internal : BinaryMode.External))
         {
             WriteImageLocationCoordinateTransformList(writer, value);
 
-            using (var reader = new BinaryReader(writer.Buffer, deepCopy == false ? BinaryMode.Default : BinaryMode.Normal))
+            using (var reader = new BinaryReader(writer.Buffer, deepCopy == false ? BinaryMode.Internal : BinaryMode.External))
                 return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
         }
     }
@@ -85,7 +85,7 @@ internal unsafe partial class Module1
     {
         var data = CopyCoordinateTransformToData(value, deepCopy, typeName);
 
-        using (var writer = new BinaryWriter(deepCopy == false ? BinaryMode.Default : BinaryMode.Normal))
+        using (var writer = new BinaryWriter(deepCopy == false ? BinaryMode.Internal : BinaryMode.External))
         {
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer, data);
             // The exported array is taken before the writer is disposed, since the buffer does not
@@ -101,7 +101,7 @@ internal unsafe partial class Module1
     {
         var data = CopyCoordinateTransformListToData(value, deepCopy, typeName);
 
-        using (var writer = new BinaryWriter(deepCopy == false ? BinaryMode.Default : BinaryMode.Normal))
+        using (var writer = new BinaryWriter(deepCopy == false ? BinaryMode.Internal : BinaryMode.External))
         {
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer, data);
             return writer.ExportData();

@@ -20,10 +20,10 @@ internal partial class Module1
     {
         // Every conversion in this class runs the same round trip. Values go into a BinaryWriter,
         // then a BinaryReader is opened over that writer's Buffer and the runtime type parses
-        // them. When deepCopy is true both sides use BinaryMode.ManagedMemory; otherwise both use
-        // NativeMemory. The writer and reader must always be given the same mode, so the reader
+        // them. When deepCopy is true both sides use BinaryMode.External; otherwise both use
+        // Internal. The writer and reader must always be given the same mode, so the reader
         // reads the buffer the way the writer produced it.
-        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.ManagedMemory : BinaryMode.NativeMemory))
+        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             // The whole list must be written before the reader is created below, because the
             // reader takes writer.Buffer as it stands at that moment.
@@ -32,7 +32,7 @@ internal partial class Module1
             // The reader is nested inside the writer's using block, so writer.Buffer stays alive
             // for the whole of ReadDataFromBinary and is released only after the data object has
             // been returned.
-            using (var reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.ManagedMemory : BinaryMode.NativeMemory))
+            using (var reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
             {
                 // The runtime type named by typeName decides how the bytes are parsed. The bytes
                 // written above must therefore match that type's layout, and the name must be one
@@ -53,7 +53,7 @@ internal partial class Module1
         // again by the same runtime type, so the returned bytes are in the type's own binary form
         // rather than the raw output of the writer.
         var data = LensDistortionToData(value, deepCopy, typeName);
-        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.ManagedMemory : BinaryMode.NativeMemory))
+        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             // The type is looked up by name a second time here. It is the same name used to build
             // data, so the writer and the type agree on the layout.
@@ -74,7 +74,7 @@ internal partial class Module1
         // This follows the same two-step path as the single-value version: the list becomes a data
         // object, and that object is then serialized by its runtime type.
         var data = LensDistortionListToData(value, deepCopy, typeName);
-        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.ManagedMemory : BinaryMode.NativeMemory))
+        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             // WriteDataToBinary must receive the data object built from the same typeName, or the
             // layout it writes would not match the object passed in.
@@ -101,13 +101,13 @@ internal partial class Module1
 
         // The data object is written back to binary so the typed reader can pull a Line2D out of
         // it. deepCopy only chooses the memory mode used for this intermediate buffer.
-        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.ManagedMemory : BinaryMode.NativeMemory))
+        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             // data.Type is used here rather than a type name, so any runtime type whose binary
             // layout ReadLine2D can parse is accepted.
             data.Type.WriteDataToBinary(writer, data);
 
-            using (var reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.ManagedMemory : BinaryMode.NativeMemory))
+            using (var reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
             {
                 // ReadLine2D must consume the bytes in the order the runtime type wrote them. A
                 // mismatched type shows up only as a wrong read, not as a type check here.
@@ -132,11 +132,11 @@ internal partial class Module1
         if (value == null)
             throw new ArgumentNullException(nameof(value));
 
-        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.ManagedMemory : BinaryMode.NativeMemory))
+        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             data.Type.WriteDataToBinary(writer, data);
 
-            using (var reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.ManagedMemory : BinaryMode.NativeMemory))
+            using (var reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
             {
                 // The results go into the caller's list instead of being returned, so the caller
                 // keeps control of the list instance.
@@ -156,7 +156,7 @@ internal partial class Module1
     {
         // Single Line2D values skip the typed writer helpers and are serialized straight into the
         // writer's native buffer. This is the reason the method is marked unsafe.
-        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.ManagedMemory : BinaryMode.NativeMemory))
+        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             // NativeWriter gives a raw handle to the writer's memory. It is taken only after the
             // writer exists and must not be used after the using block ends.
@@ -167,7 +167,7 @@ internal partial class Module1
 
             // The reader sees whatever Serializer.Write placed in writer.Buffer, which makes the
             // write above and this read one ordered pair.
-            using (var reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.ManagedMemory : BinaryMode.NativeMemory))
+            using (var reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
             {
                 return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
             }
@@ -181,13 +181,13 @@ internal partial class Module1
     /// <returns>The new data object of type <paramref name="typeName"/>.</returns>
     internal static Garmetra.Data Line2DListToData(IList<Line2D> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
     {
-        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.ManagedMemory : BinaryMode.NativeMemory))
+        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             // WriteLine2Ds writes the whole list first, and then the reader below parses it as
             // typeName.
             WriteLine2Ds(writer, value);
 
-            using (var reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.ManagedMemory : BinaryMode.NativeMemory))
+            using (var reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
             {
                 return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
             }
@@ -204,7 +204,7 @@ internal partial class Module1
         // This builds the data object through the pointer-based writer, then re-serializes it with
         // the type's own writer to produce the returned bytes.
         var data = Line2DToData(value, deepCopy, typeName);
-        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.ManagedMemory : BinaryMode.NativeMemory))
+        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer, data);
             return writer.ExportData();
@@ -221,7 +221,7 @@ internal partial class Module1
         // The list is converted to data first so that the returned bytes come from the runtime
         // type's serializer.
         var data = Line2DListToData(value, deepCopy, typeName);
-        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.ManagedMemory : BinaryMode.NativeMemory))
+        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer, data);
             return writer.ExportData();
@@ -242,11 +242,11 @@ internal partial class Module1
         if (data == null)
             throw new ArgumentNullException(nameof(data));
 
-        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.ManagedMemory : BinaryMode.NativeMemory))
+        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             data.Type.WriteDataToBinary(writer, data);
 
-            using (var reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.ManagedMemory : BinaryMode.NativeMemory))
+            using (var reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
             {
                 // ReadLine3D parses the bytes that data.Type produced, so the two layouts must
                 // agree.
@@ -268,11 +268,11 @@ internal partial class Module1
         if (value == null)
             throw new ArgumentNullException(nameof(value));
 
-        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.ManagedMemory : BinaryMode.NativeMemory))
+        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             data.Type.WriteDataToBinary(writer, data);
 
-            using (var reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.ManagedMemory : BinaryMode.NativeMemory))
+            using (var reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
             {
                 ReadLine3Ds(reader, value);
             }
@@ -288,7 +288,7 @@ internal partial class Module1
     /// <returns>The new data object of type <paramref name="typeName"/>.</returns>
     internal static unsafe Garmetra.Data Line3DToData(Line3D value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
     {
-        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.ManagedMemory : BinaryMode.NativeMemory))
+        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             // As in the Line2D path, this takes the writer's raw native memory for a direct write.
             var buffer = writer.NativeWriter;
@@ -296,7 +296,7 @@ internal partial class Module1
             // must match typeName.
             BravaRex.Serialization.Serializer.Write(buffer.ToPointer(), value);
 
-            using (var reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.ManagedMemory : BinaryMode.NativeMemory))
+            using (var reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
             {
                 return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
             }
@@ -310,12 +310,12 @@ internal partial class Module1
     /// <returns>The new data object of type <paramref name="typeName"/>.</returns>
     internal static Garmetra.Data Line3DListToData(IList<Line3D> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
     {
-        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.ManagedMemory : BinaryMode.NativeMemory))
+        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             // The list must be completely written before the reader below takes the buffer.
             WriteLine3Ds(writer, value);
 
-            using (var reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.ManagedMemory : BinaryMode.NativeMemory))
+            using (var reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
             {
                 return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
             }
@@ -331,7 +331,7 @@ internal partial class Module1
     {
         // This goes through the data object so the result carries the runtime type's binary form.
         var data = Line3DToData(value, deepCopy, typeName);
-        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.ManagedMemory : BinaryMode.NativeMemory))
+        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer, data);
             return writer.ExportData();
@@ -346,7 +346,7 @@ internal partial class Module1
     internal static byte[] Line3DListToBytes(IList<Line3D> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
     {
         var data = Line3DListToData(value, deepCopy, typeName);
-        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.ManagedMemory : BinaryMode.NativeMemory))
+        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer, data);
             return writer.ExportData();
@@ -367,11 +367,11 @@ internal partial class Module1
         if (data == null)
             throw new ArgumentNullException(nameof(data));
 
-        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.ManagedMemory : BinaryMode.NativeMemory))
+        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             data.Type.WriteDataToBinary(writer, data);
 
-            using (var reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.ManagedMemory : BinaryMode.NativeMemory))
+            using (var reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
             {
                 // ReadLinearFunction relies on data.Type having written the fields in the order it
                 // reads them.
@@ -393,11 +393,11 @@ internal partial class Module1
         if (value == null)
             throw new ArgumentNullException(nameof(value));
 
-        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.ManagedMemory : BinaryMode.NativeMemory))
+        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             data.Type.WriteDataToBinary(writer, data);
 
-            using (var reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.ManagedMemory : BinaryMode.NativeMemory))
+            using (var reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
             {
                 ReadLinearFunctions(reader, value);
             }
@@ -413,7 +413,7 @@ internal partial class Module1
     /// <returns>The new data object of type <paramref name="typeName"/>.</returns>
     internal static unsafe Garmetra.Data LinearFunctionToData(LinearFunction value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
     {
-        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.ManagedMemory : BinaryMode.NativeMemory))
+        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             // This is a direct write into native writer memory, as in the Line2D and Line3D paths.
             var buffer = writer.NativeWriter;
@@ -421,7 +421,7 @@ internal partial class Module1
             // typeName has to accept that layout.
             BravaRex.Serialization.Serializer.Write(buffer.ToPointer(), value);
 
-            using (var reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.ManagedMemory : BinaryMode.NativeMemory))
+            using (var reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
             {
                 return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
             }
@@ -435,11 +435,11 @@ internal partial class Module1
     /// <returns>The new data object of type <paramref name="typeName"/>.</returns>
     internal static Garmetra.Data LinearFunctionListToData(IList<LinearFunction> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
     {
-        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.ManagedMemory : BinaryMode.NativeMemory))
+        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             WriteLinearFunctions(writer, value);
 
-            using (var reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.ManagedMemory : BinaryMode.NativeMemory))
+            using (var reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
             {
                 return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
             }
@@ -456,7 +456,7 @@ internal partial class Module1
         // The value is converted to a typed data object first, and its type then produces the
         // exported bytes.
         var data = LinearFunctionToData(value, deepCopy, typeName);
-        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.ManagedMemory : BinaryMode.NativeMemory))
+        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer, data);
             return writer.ExportData();
@@ -471,7 +471,7 @@ internal partial class Module1
     internal static byte[] LinearFunctionListToBytes(IList<LinearFunction> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
     {
         var data = LinearFunctionListToData(value, deepCopy, typeName);
-        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.ManagedMemory : BinaryMode.NativeMemory))
+        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer, data);
             return writer.ExportData();
@@ -493,13 +493,13 @@ internal partial class Module1
         if (data == null)
             throw new ArgumentNullException(nameof(data));
 
-        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.ManagedMemory : BinaryMode.NativeMemory))
+        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             // The runtime type writes its own binary form, and the reader then maps it to
             // LineScanCameraBasicParams.
             data.Type.WriteDataToBinary(writer, data);
 
-            using (var reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.ManagedMemory : BinaryMode.NativeMemory))
+            using (var reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
             {
                 // Only the basic parameter set is read here, so the bytes from data.Type must
                 // match what ReadLineScanCameraBasicParams expects.

@@ -25,7 +25,7 @@ internal static void LineScanCameraBasicParamsListFromData(Garmetra.Data data, [
 	// Every FromData method round-trips through bytes: the Data's own type writes it out, and a
 	// typed reader rebuilds the managed value. The deepCopy flag picks Copy or NoCopy for both
 	// writer and reader, so with NoCopy the result may share memory with the buffer.
-	using (var writer = new BravaRex.Garmetra.BinaryWriter((deepCopy ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.NoCopy)))
+	using (var writer = new BravaRex.Garmetra.BinaryWriter((deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
 	{
 		// data.Type, not a type looked up by name, drives the write, so the bytes match whatever
 		// type the Data actually carries.
@@ -34,7 +34,7 @@ internal static void LineScanCameraBasicParamsListFromData(Garmetra.Data data, [
 		// The reader wraps the same buffer the writer just filled, so it must be created and
 		// consumed before the writer is disposed; the nesting of the using blocks keeps that
 		// order.
-		using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, (deepCopy ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.NoCopy)))
+		using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, (deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
 		{
 			ReadLineScanCameraBasicParamsList(reader, value);
 		}
@@ -47,14 +47,14 @@ internal static void LineScanCameraBasicParamsListFromData(Garmetra.Data data, [
 /// </summary>
 internal static unsafe Garmetra.Data LineScanCameraBasicParamsToData(BravaRex.LineScanCameraBasicParams value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
 {
-	using (var mput = new BravaRex.Garmetra.BinaryWriter((deepCopy ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.NoCopy)))
+	using (var mput = new BravaRex.Garmetra.BinaryWriter((deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
 	{
 		#pragma warning disable 612,618
 		// Serializer.Write is handed the writer's native pointer directly, so the bytes it emits
 		// land in mput.Buffer; the method is unsafe only for this pointer conversion.
 		BravaRex.Serialization.Serializer.Write(mput.NativeWriter.ToPointer(), value);
 		#pragma warning restore 612,618
-		using (var m = new BravaRex.Garmetra.BinaryReader(mput.Buffer, (deepCopy ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.NoCopy)))
+		using (var m = new BravaRex.Garmetra.BinaryReader(mput.Buffer, (deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
 		{
 			// The Data is built inside both using blocks; with NoCopy it may still refer to memory
 			// owned by the writer, so deepCopy matters when the result outlives this call.
@@ -69,10 +69,10 @@ internal static unsafe Garmetra.Data LineScanCameraBasicParamsToData(BravaRex.Li
 /// </summary>
 internal static Garmetra.Data LineScanCameraBasicParamsListToData(System.Collections.Generic.IList<BravaRex.LineScanCameraBasicParams> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
 {
-	using (var mput = new BravaRex.Garmetra.BinaryWriter((deepCopy ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.NoCopy)))
+	using (var mput = new BravaRex.Garmetra.BinaryWriter((deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
 	{
 		WriteLineScanCameraBasicParamsList(mput, value);
-		using (var m = new BravaRex.Garmetra.BinaryReader(mput.Buffer, (deepCopy ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.NoCopy)))
+		using (var m = new BravaRex.Garmetra.BinaryReader(mput.Buffer, (deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
 		{
 			return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(m);
 		}
@@ -85,7 +85,7 @@ internal static Garmetra.Data LineScanCameraBasicParamsListToData(System.Collect
 internal static byte[] LineScanCameraBasicParamsToBytes(BravaRex.LineScanCameraBasicParams value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
 {
 	Garmetra.Data data = LineScanCameraBasicParamsToData(value, deepCopy, typeName);
-	using (var b = new BravaRex.Garmetra.BinaryWriter((deepCopy ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.NoCopy)))
+	using (var b = new BravaRex.Garmetra.BinaryWriter((deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
 	{
 		Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(b, data);
 		// ExportData is taken before the writer is disposed, giving the caller a byte array that
@@ -96,7 +96,7 @@ internal static byte[] LineScanCameraBasicParamsToBytes(BravaRex.LineScanCameraB
 internal static byte[] LineScanCameraBasicParamsListToBytes(System.Collections.Generic.IList<BravaRex.LineScanCameraBasicParams> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
 {
 	Garmetra.Data data = LineScanCameraBasicParamsListToData(value, deepCopy, typeName);
-	using (var b = new BravaRex.Garmetra.BinaryWriter((deepCopy ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.NoCopy)))
+	using (var b = new BravaRex.Garmetra.BinaryWriter((deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
 	{
 		Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(b, data);
 		return b.ExportData();
@@ -112,11 +112,11 @@ internal static BravaRex.LineScanCameraModel LineScanCameraModelFromData(Garmetr
 		throw new ArgumentNullException("data");
 	}
 
-	using (var writer = new BravaRex.Garmetra.BinaryWriter((deepCopy ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.NoCopy)))
+	using (var writer = new BravaRex.Garmetra.BinaryWriter((deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
 	{
 		data.Type.WriteDataToBinary(writer, data);
 
-		using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, (deepCopy ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.NoCopy)))
+		using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, (deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
 		{
 			return ReadLineScanCameraModel(reader);
 		}
@@ -137,11 +137,11 @@ internal static void LineScanCameraModelListFromData(Garmetra.Data data, [Marsha
 		throw new ArgumentNullException("value");
 	}
 
-	using (var writer = new BravaRex.Garmetra.BinaryWriter((deepCopy ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.NoCopy)))
+	using (var writer = new BravaRex.Garmetra.BinaryWriter((deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
 	{
 		data.Type.WriteDataToBinary(writer, data);
 
-		using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, (deepCopy ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.NoCopy)))
+		using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, (deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
 		{
 			ReadLineScanCameraModels(reader, value);
 		}
@@ -152,12 +152,12 @@ internal static void LineScanCameraModelListFromData(Garmetra.Data data, [Marsha
 /// </summary>
 internal static unsafe Garmetra.Data LineScanCameraModelToData(BravaRex.LineScanCameraModel value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
 {
-	using (var mput = new BravaRex.Garmetra.BinaryWriter((deepCopy ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.NoCopy)))
+	using (var mput = new BravaRex.Garmetra.BinaryWriter((deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
 	{
 		#pragma warning disable 612,618
 		BravaRex.Serialization.Serializer.Write(mput.NativeWriter.ToPointer(), value);
 		#pragma warning restore 612,618
-		using (var m = new BravaRex.Garmetra.BinaryReader(mput.Buffer, (deepCopy ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.NoCopy)))
+		using (var m = new BravaRex.Garmetra.BinaryReader(mput.Buffer, (deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
 		{
 			return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(m);
 		}
@@ -166,10 +166,10 @@ internal static unsafe Garmetra.Data LineScanCameraModelToData(BravaRex.LineScan
 
 internal static Garmetra.Data LineScanCameraModelListToData(System.Collections.Generic.IList<BravaRex.LineScanCameraModel> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
 {
-	using (var mput = new BravaRex.Garmetra.BinaryWriter((deepCopy ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.NoCopy)))
+	using (var mput = new BravaRex.Garmetra.BinaryWriter((deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
 	{
 		WriteLineScanCameraModels(mput, value);
-		using (var m = new BravaRex.Garmetra.BinaryReader(mput.Buffer, (deepCopy ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.NoCopy)))
+		using (var m = new BravaRex.Garmetra.BinaryReader(mput.Buffer, (deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
 		{
 			return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(m);
 		}
@@ -182,7 +182,7 @@ internal static Garmetra.Data LineScanCameraModelListToData(System.Collections.G
 internal static byte[] LineScanCameraModelToBytes(BravaRex.LineScanCameraModel value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
 {
 	Garmetra.Data data = LineScanCameraModelToData(value, deepCopy, typeName);
-	using (var b = new BravaRex.Garmetra.BinaryWriter((deepCopy ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.NoCopy)))
+	using (var b = new BravaRex.Garmetra.BinaryWriter((deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
 	{
 		Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(b, data);
 		return b.ExportData();
@@ -191,7 +191,7 @@ internal static byte[] LineScanCameraModelToBytes(BravaRex.LineScanCameraModel v
 internal static byte[] LineScanCameraModelListToBytes(System.Collections.Generic.IList<BravaRex.LineScanCameraModel> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
 {
 	Garmetra.Data data = LineScanCameraModelListToData(value, deepCopy, typeName);
-	using (var b = new BravaRex.Garmetra.BinaryWriter((deepCopy ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.NoCopy)))
+	using (var b = new BravaRex.Garmetra.BinaryWriter((deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
 	{
 		Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(b, data);
 		return b.ExportData();
@@ -207,11 +207,11 @@ internal static BravaRex.LocalBlindness LocalBlindnessFromData(Garmetra.Data dat
 		throw new ArgumentNullException("data");
 	}
 
-	using (var writer = new BravaRex.Garmetra.BinaryWriter((deepCopy ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.NoCopy)))
+	using (var writer = new BravaRex.Garmetra.BinaryWriter((deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
 	{
 		data.Type.WriteDataToBinary(writer, data);
 
-		using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, (deepCopy ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.NoCopy)))
+		using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, (deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
 		{
 			return ReadLocalBlindness(reader);
 		}
@@ -228,11 +228,11 @@ internal static void LocalBlindnessListFromData(Garmetra.Data data, [MarshalAs(U
 		throw new ArgumentNullException("value");
 	}
 
-	using (var writer = new BravaRex.Garmetra.BinaryWriter((deepCopy ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.NoCopy)))
+	using (var writer = new BravaRex.Garmetra.BinaryWriter((deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
 	{
 		data.Type.WriteDataToBinary(writer, data);
 
-		using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, (deepCopy ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.NoCopy)))
+		using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, (deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
 		{
 			ReadLocalBlindnesses(reader, value);
 		}
@@ -244,12 +244,12 @@ internal static void LocalBlindnessListFromData(Garmetra.Data data, [MarshalAs(U
 /// </summary>
 internal static unsafe Garmetra.Data LocalBlindnessToData(BravaRex.LocalBlindness value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
 {
-	using (var mput = new BravaRex.Garmetra.BinaryWriter((deepCopy ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.NoCopy)))
+	using (var mput = new BravaRex.Garmetra.BinaryWriter((deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
 	{
 		#pragma warning disable 612,618
 		BravaRex.Serialization.Serializer.Write(mput.NativeWriter.ToPointer(), value);
 		#pragma warning restore 612,618
-		using (var m = new BravaRex.Garmetra.BinaryReader(mput.Buffer, (deepCopy ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.NoCopy)))
+		using (var m = new BravaRex.Garmetra.BinaryReader(mput.Buffer, (deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
 		{
 			return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(m);
 		}
@@ -261,10 +261,10 @@ internal static unsafe Garmetra.Data LocalBlindnessToData(BravaRex.LocalBlindnes
 /// </summary>
 internal static Garmetra.Data LocalBlindnessListToData(System.Collections.Generic.IList<BravaRex.LocalBlindness> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
 {
-	using (var mput = new BravaRex.Garmetra.BinaryWriter((deepCopy ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.NoCopy)))
+	using (var mput = new BravaRex.Garmetra.BinaryWriter((deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
 	{
 		WriteLocalBlindnesses(mput, value);
-		using (var m = new BravaRex.Garmetra.BinaryReader(mput.Buffer, (deepCopy ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.NoCopy)))
+		using (var m = new BravaRex.Garmetra.BinaryReader(mput.Buffer, (deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
 		{
 			return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(m);
 		}
@@ -273,7 +273,7 @@ internal static Garmetra.Data LocalBlindnessListToData(System.Collections.Generi
 internal static byte[] LocalBlindnessToBytes(BravaRex.LocalBlindness value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
 {
 	Garmetra.Data data = LocalBlindnessToData(value, deepCopy, typeName);
-	using (var b = new BravaRex.Garmetra.BinaryWriter((deepCopy ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.NoCopy)))
+	using (var b = new BravaRex.Garmetra.BinaryWriter((deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
 	{
 		Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(b, data);
 		return b.ExportData();
@@ -282,7 +282,7 @@ internal static byte[] LocalBlindnessToBytes(BravaRex.LocalBlindness value, [Mar
 internal static byte[] LocalBlindnessListToBytes(System.Collections.Generic.IList<BravaRex.LocalBlindness> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
 {
 	Garmetra.Data data = LocalBlindnessListToData(value, deepCopy, typeName);
-	using (var b = new BravaRex.Garmetra.BinaryWriter((deepCopy ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.NoCopy)))
+	using (var b = new BravaRex.Garmetra.BinaryWriter((deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
 	{
 		Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(b, data);
 		return b.ExportData();
@@ -298,11 +298,11 @@ internal static BravaRex.LocateObjectsModelId LocateObjectsModelIdFromData(Garme
 		throw new ArgumentNullException("data");
 	}
 
-	using (var writer = new BravaRex.Garmetra.BinaryWriter((deepCopy ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.NoCopy)))
+	using (var writer = new BravaRex.Garmetra.BinaryWriter((deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
 	{
 		data.Type.WriteDataToBinary(writer, data);
 
-		using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, (deepCopy ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.NoCopy)))
+		using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, (deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
 		{
 			return ReadLocateObjectsModelId(reader);
 		}
@@ -319,11 +319,11 @@ internal static void LocateObjectsModelIdListFromData(Garmetra.Data data, [Marsh
 		throw new ArgumentNullException("value");
 	}
 
-	using (var writer = new BravaRex.Garmetra.BinaryWriter((deepCopy ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.NoCopy)))
+	using (var writer = new BravaRex.Garmetra.BinaryWriter((deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
 	{
 		data.Type.WriteDataToBinary(writer, data);
 
-		using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, (deepCopy ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.NoCopy)))
+		using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, (deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
 		{
 			ReadLocateObjectsModelIds(reader, value);
 		}
@@ -334,12 +334,12 @@ internal static void LocateObjectsModelIdListFromData(Garmetra.Data data, [Marsh
 /// </summary>
 internal static unsafe Garmetra.Data LocateObjectsModelIdToData(BravaRex.LocateObjectsModelId value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
 {
-	using (var mput = new BravaRex.Garmetra.BinaryWriter((deepCopy ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.NoCopy)))
+	using (var mput = new BravaRex.Garmetra.BinaryWriter((deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
 	{
 		#pragma warning disable 612,618
 		BravaRex.Serialization.Serializer.Write(mput.NativeWriter.ToPointer(), value);
 		#pragma warning restore 612,618
-		using (var m = new BravaRex.Garmetra.BinaryReader(mput.Buffer, (deepCopy ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.NoCopy)))
+		using (var m = new BravaRex.Garmetra.BinaryReader(mput.Buffer, (deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
 		{
 			return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(m);
 		}
@@ -351,10 +351,10 @@ internal static unsafe Garmetra.Data LocateObjectsModelIdToData(BravaRex.LocateO
 /// </summary>
 internal static Garmetra.Data LocateObjectsModelIdListToData(System.Collections.Generic.IList<BravaRex.LocateObjectsModelId> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
 {
-	using (var mput = new BravaRex.Garmetra.BinaryWriter((deepCopy ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.NoCopy)))
+	using (var mput = new BravaRex.Garmetra.BinaryWriter((deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
 	{
 		WriteLocateObjectsModelIds(mput, value);
-		using (var m = new BravaRex.Garmetra.BinaryReader(mput.Buffer, (deepCopy ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.NoCopy)))
+		using (var m = new BravaRex.Garmetra.BinaryReader(mput.Buffer, (deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
 		{
 			return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(m);
 		}

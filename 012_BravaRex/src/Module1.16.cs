@@ -27,7 +27,7 @@ internal partial class Module1
         // The writer must outlive the reader, because the reader is built over writer.Buffer. That
         // is why the writer's try/finally encloses the reader's, so the reader is always disposed
         // before the writer.
-        writer = new BinaryWriter(deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy);
+        writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal);
         try
         {
             // The container serializes itself through its own Type, so this works for whatever
@@ -37,7 +37,7 @@ internal partial class Module1
             // The reader takes the writer's buffer directly rather than an exported copy. This
             // must happen after WriteDataToBinary has finished, or the reader would see an
             // incomplete buffer.
-            reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy);
+            reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal);
             try
             {
                 return ReadOcrMlpModel(reader);
@@ -70,11 +70,11 @@ internal partial class Module1
         {
             throw new ArgumentNullException("value");
         }
-        writer = new BinaryWriter(deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy);
+        writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal);
         try
         {
             data.Type.WriteDataToBinary(writer, data);
-            reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy);
+            reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal);
             try
             {
                 ReadOcrMlpModels(reader, value);
@@ -100,13 +100,13 @@ internal partial class Module1
     {
         BinaryWriter writer = null;
         BinaryReader reader = null;
-        writer = new BinaryWriter(deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy);
+        writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal);
         try
         {
             // Writes through the native writer pointer, so this path uses the native serializer
             // rather than a container Type. That is why the method is unsafe.
             Serializer.Write(writer.NativeWriter.ToPointer(), value);
-            reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy);
+            reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal);
             try
             {
                 // The container is built by typeName's Type from bytes that the native serializer
@@ -133,11 +133,11 @@ internal partial class Module1
     {
         BinaryWriter writer = null;
         BinaryReader reader = null;
-        writer = new BinaryWriter(deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy);
+        writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal);
         try
         {
             WriteOcrMlpModels(writer, value);
-            reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy);
+            reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal);
             try
             {
                 return Env.GetType(typeName).ReadDataFromBinary(reader);
@@ -163,7 +163,7 @@ internal partial class Module1
     {
         BinaryWriter writer = null;
         var data = ConvertMlpModelToData(value, deepCopy, typeName);
-        writer = new BinaryWriter(deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy);
+        writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal);
         try
         {
             Env.GetType(typeName).WriteDataToBinary(writer, data);
@@ -184,7 +184,7 @@ internal partial class Module1
     {
         BinaryWriter writer = null;
         var data = ConvertMlpModelsToData(value, deepCopy, typeName);
-        writer = new BinaryWriter(deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy);
+        writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal);
         try
         {
             Env.GetType(typeName).WriteDataToBinary(writer, data);
@@ -207,11 +207,11 @@ internal partial class Module1
         {
             throw new ArgumentNullException("data");
         }
-        writer = new BinaryWriter(deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy);
+        writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal);
         try
         {
             data.Type.WriteDataToBinary(writer, data);
-            reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy);
+            reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal);
             try
             {
                 return ReadOcrModel(reader);
@@ -242,11 +242,11 @@ internal partial class Module1
         {
             throw new ArgumentNullException("value");
         }
-        writer = new BinaryWriter(deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy);
+        writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal);
         try
         {
             data.Type.WriteDataToBinary(writer, data);
-            reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy);
+            reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal);
             try
             {
                 ReadOcrModels(reader, value);
@@ -270,11 +270,11 @@ internal partial class Module1
     {
         BinaryWriter writer = null;
         BinaryReader reader = null;
-        writer = new BinaryWriter(deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy);
+        writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal);
         try
         {
             Serializer.Write(writer.NativeWriter.ToPointer(), value);
-            reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy);
+            reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal);
             try
             {
                 return Env.GetType(typeName).ReadDataFromBinary(reader);
@@ -298,11 +298,11 @@ internal partial class Module1
     {
         BinaryWriter writer = null;
         BinaryReader reader = null;
-        writer = new BinaryWriter(deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy);
+        writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal);
         try
         {
             WriteOcrModels(writer, value);
-            reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy);
+            reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal);
             try
             {
                 return Env.GetType(typeName).ReadDataFromBinary(reader);
@@ -325,7 +325,7 @@ internal partial class Module1
     {
         BinaryWriter writer = null;
         var data = ConvertOcrModelToData(value, deepCopy, typeName);
-        writer = new BinaryWriter(deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy);
+        writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal);
         try
         {
             Env.GetType(typeName).WriteDataToBinary(writer, data);
@@ -344,7 +344,7 @@ internal partial class Module1
     {
         BinaryWriter writer = null;
         var data = ConvertOcrModelsToData(value, deepCopy, typeName);
-        writer = new BinaryWriter(deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy);
+        writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal);
         try
         {
             Env.GetType(typeName).WriteDataToBinary(writer, data);
@@ -367,11 +367,11 @@ internal partial class Module1
         {
             throw new ArgumentNullException("data");
         }
-        writer = new BinaryWriter(deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy);
+        writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal);
         try
         {
             data.Type.WriteDataToBinary(writer, data);
-            reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy);
+            reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal);
             try
             {
                 return ReadOcrResult(reader);
@@ -402,11 +402,11 @@ internal partial class Module1
         {
             throw new ArgumentNullException("value");
         }
-        writer = new BinaryWriter(deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy);
+        writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal);
         try
         {
             data.Type.WriteDataToBinary(writer, data);
-            reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy);
+            reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal);
             try
             {
                 ReadOcrResults(reader, value);
@@ -430,11 +430,11 @@ internal partial class Module1
     {
         BinaryWriter writer = null;
         BinaryReader reader = null;
-        writer = new BinaryWriter(deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy);
+        writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal);
         try
         {
             Serializer.Write(writer.NativeWriter.ToPointer(), value);
-            reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy);
+            reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal);
             try
             {
                 return Env.GetType(typeName).ReadDataFromBinary(reader);
@@ -457,11 +457,11 @@ internal partial class Module1
     {
         BinaryWriter writer = null;
         BinaryReader reader = null;
-        writer = new BinaryWriter(deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy);
+        writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal);
         try
         {
             WriteOcrResults(writer, value);
-            reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy);
+            reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal);
             try
             {
                 return Env.GetType(typeName).ReadDataFromBinary(reader);
@@ -484,7 +484,7 @@ internal partial class Module1
     {
         BinaryWriter writer = null;
         var data = ConvertOcrResultToData(value, deepCopy, typeName);
-        writer = new BinaryWriter(deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy);
+        writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal);
         try
         {
             Env.GetType(typeName).WriteDataToBinary(writer, data);
@@ -503,7 +503,7 @@ internal partial class Module1
     {
         BinaryWriter writer = null;
         var data = ConvertOcrResultsToData(value, deepCopy, typeName);
-        writer = new BinaryWriter(deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy);
+        writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal);
         try
         {
             Env.GetType(typeName).WriteDataToBinary(writer, data);
@@ -526,11 +526,11 @@ internal partial class Module1
         {
             throw new ArgumentNullException("data");
         }
-        writer = new BinaryWriter(deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy);
+        writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal);
         try
         {
             data.Type.WriteDataToBinary(writer, data);
-            reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy);
+            reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal);
             try
             {
                 return ReadOcrSvmModel(reader);
@@ -561,11 +561,11 @@ internal partial class Module1
         {
             throw new ArgumentNullException("value");
         }
-        writer = new BinaryWriter(deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy);
+        writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal);
         try
         {
             data.Type.WriteDataToBinary(writer, data);
-            reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy);
+            reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal);
             try
             {
                 ReadOcrSvmModelList(reader, value);
@@ -589,11 +589,11 @@ internal partial class Module1
     {
         BinaryWriter writer = null;
         BinaryReader reader = null;
-        writer = new BinaryWriter(deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy);
+        writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal);
         try
         {
             Serializer.Write(writer.NativeWriter.ToPointer(), value);
-            reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy);
+            reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal);
             try
             {
                 return Env.GetType(typeName).ReadDataFromBinary(reader);

@@ -14,13 +14,13 @@ internal partial class Module1
     /// </summary>
     internal static Data RoundTripOcrModelList(IList<OcrSvmModel> value, bool deepCopy, string typeName)
     {
-        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.DataCopy : BravaRex.Garmetra.BinaryMode.DataReference)) {
+        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)) {
             Module1.WriteOcrSvmModels(writer, value);
 
             // The reader is nested inside the writer's using block because it reads from
             // writer.Buffer; with DataReference the buffer may be referenced rather than copied,
             // so the writer must stay alive until ReadDataFromBinary has finished.
-            using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.DataCopy : BravaRex.Garmetra.BinaryMode.DataReference)) {
+            using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)) {
                 // typeName selects the registered type that decodes the bytes; it must describe a
                 // list whose layout matches what WriteOcrSvmModels produced, or the read goes out
                 // of step with the buffer.
@@ -38,7 +38,7 @@ internal partial class Module1
     {
         Data data = Module1.ConvertOcrSvmModelToData(value, deepCopy, typeName);
 
-        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.DataCopy : BravaRex.Garmetra.BinaryMode.DataReference)) {
+        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)) {
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer, data);
 
             // ExportData is called before the writer is disposed; once the using block ends the
@@ -53,7 +53,7 @@ internal partial class Module1
         // element type.
         Data data = Module1.RoundTripOcrModelList(value, deepCopy, typeName);
 
-        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.DataCopy : BravaRex.Garmetra.BinaryMode.DataReference)) {
+        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)) {
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer, data);
 
             return writer.ExportData();
@@ -71,12 +71,12 @@ internal partial class Module1
         {
             throw new ArgumentNullException("data");
         }
-        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.DataCopy : BravaRex.Garmetra.BinaryMode.DataReference)) {
+        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)) {
             // data.Type is used here rather than a name lookup, so the bytes always match the
             // layout that data itself carries.
             data.Type.WriteDataToBinary(writer, data);
 
-            using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.DataCopy : BravaRex.Garmetra.BinaryMode.DataReference)) {
+            using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)) {
                 return Module1.ReadOrganicModel(reader);
             }
         }
@@ -98,10 +98,10 @@ internal partial class Module1
             throw new ArgumentNullException("value");
         }
 
-        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.DataCopy : BravaRex.Garmetra.BinaryMode.DataReference)) {
+        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)) {
             data.Type.WriteDataToBinary(writer, data);
 
-            using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.DataCopy : BravaRex.Garmetra.BinaryMode.DataReference)) {
+            using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)) {
                 // Whether value is cleared first or appended to is decided by
                 // ReadOrganicModelList, not here.
                 Module1.ReadOrganicModelList(reader, value);
@@ -114,13 +114,13 @@ internal partial class Module1
     /// </summary>
     internal static unsafe Data OrganicModelToData(OrganicModel value, bool deepCopy, string typeName)
     {
-        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.DataCopy : BravaRex.Garmetra.BinaryMode.DataReference)) {
+        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)) {
             // The native serializer writes straight into the writer's buffer, so the reader below
             // must be opened only after this call returns; reading first would see an empty
             // buffer.
             BravaRex.Serialization.Serializer.Write(((IntPtr)writer.NativeWriter).ToPointer(), value);
 
-            using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.DataCopy : BravaRex.Garmetra.BinaryMode.DataReference)) {
+            using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)) {
                 return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
             }
         }
@@ -132,10 +132,10 @@ internal partial class Module1
     /// </summary>
     internal static Data OrganicModelListToData(IList<OrganicModel> value, bool deepCopy, string typeName)
     {
-        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.DataCopy : BravaRex.Garmetra.BinaryMode.DataReference)) {
+        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)) {
             Module1.WriteOrganicModelList(writer, value);
 
-            using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.DataCopy : BravaRex.Garmetra.BinaryMode.DataReference)) {
+            using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)) {
                 return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
             }
         }
@@ -149,7 +149,7 @@ internal partial class Module1
     {
         Data data = Module1.OrganicModelToData(value, deepCopy, typeName);
 
-        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.DataCopy : BravaRex.Garmetra.BinaryMode.DataReference)) {
+        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)) {
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer, data);
 
             return writer.ExportData();
@@ -160,7 +160,7 @@ internal partial class Module1
     {
         Data data = Module1.OrganicModelListToData(value, deepCopy, typeName);
 
-        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.DataCopy : BravaRex.Garmetra.BinaryMode.DataReference)) {
+        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)) {
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer, data);
 
             return writer.ExportData();
@@ -176,10 +176,10 @@ internal partial class Module1
         {
             throw new ArgumentNullException("data");
         }
-        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.DataCopy : BravaRex.Garmetra.BinaryMode.DataReference)) {
+        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)) {
             data.Type.WriteDataToBinary(writer, data);
 
-            using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.DataCopy : BravaRex.Garmetra.BinaryMode.DataReference)) {
+            using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)) {
                 return Module1.ReadOutputSurfaceFormat(reader);
             }
         }
@@ -200,10 +200,10 @@ internal partial class Module1
             throw new ArgumentNullException("value");
         }
 
-        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.DataCopy : BravaRex.Garmetra.BinaryMode.DataReference)) {
+        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)) {
             data.Type.WriteDataToBinary(writer, data);
 
-            using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.DataCopy : BravaRex.Garmetra.BinaryMode.DataReference)) {
+            using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)) {
                 Module1.ReadOutputSurfaceFormatList(reader, value);
             }
         }
@@ -211,12 +211,12 @@ internal partial class Module1
 
     internal static unsafe Data OutputSurfaceFormatToData(OutputSurfaceFormat value, bool deepCopy, string typeName)
     {
-        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.DataCopy : BravaRex.Garmetra.BinaryMode.DataReference)) {
+        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)) {
             // As with organic models, the native serializer must finish writing before the reader
             // opens writer.Buffer.
             BravaRex.Serialization.Serializer.Write(((IntPtr)writer.NativeWriter).ToPointer(), value);
 
-            using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.DataCopy : BravaRex.Garmetra.BinaryMode.DataReference)) {
+            using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)) {
                 return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
             }
         }
@@ -224,10 +224,10 @@ internal partial class Module1
 
     internal static Data OutputSurfaceFormatListToData(IList<OutputSurfaceFormat> value, bool deepCopy, string typeName)
     {
-        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.DataCopy : BravaRex.Garmetra.BinaryMode.DataReference)) {
+        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)) {
             Module1.WriteOutputSurfaceFormatList(writer, value);
 
-            using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.DataCopy : BravaRex.Garmetra.BinaryMode.DataReference)) {
+            using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)) {
                 return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
             }
         }
@@ -237,7 +237,7 @@ internal partial class Module1
     {
         Data data = Module1.OutputSurfaceFormatToData(value, deepCopy, typeName);
 
-        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.DataCopy : BravaRex.Garmetra.BinaryMode.DataReference)) {
+        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)) {
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer, data);
 
             return writer.ExportData();
@@ -248,7 +248,7 @@ internal partial class Module1
     {
         Data data = Module1.OutputSurfaceFormatListToData(value, deepCopy, typeName);
 
-        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.DataCopy : BravaRex.Garmetra.BinaryMode.DataReference)) {
+        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)) {
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer, data);
 
             return writer.ExportData();
@@ -264,10 +264,10 @@ internal partial class Module1
         {
             throw new ArgumentNullException("data");
         }
-        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.DataCopy : BravaRex.Garmetra.BinaryMode.DataReference)) {
+        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)) {
             data.Type.WriteDataToBinary(writer, data);
 
-            using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.DataCopy : BravaRex.Garmetra.BinaryMode.DataReference)) {
+            using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)) {
                 return Module1.ReadPath(reader);
             }
         }
@@ -288,10 +288,10 @@ internal partial class Module1
             throw new ArgumentNullException("value");
         }
 
-        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.DataCopy : BravaRex.Garmetra.BinaryMode.DataReference)) {
+        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)) {
             data.Type.WriteDataToBinary(writer, data);
 
-            using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.DataCopy : BravaRex.Garmetra.BinaryMode.DataReference)) {
+            using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)) {
                 Module1.ReadPathList(reader, value);
             }
         }
@@ -303,10 +303,10 @@ internal partial class Module1
     /// </summary>
     internal static unsafe Data PathToData(BravaRex.Path value, bool deepCopy, string typeName)
     {
-        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.DataCopy : BravaRex.Garmetra.BinaryMode.DataReference)) {
+        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)) {
             BravaRex.Serialization.Serializer.Write(((IntPtr)writer.NativeWriter).ToPointer(), value);
 
-            using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.DataCopy : BravaRex.Garmetra.BinaryMode.DataReference)) {
+            using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)) {
                 return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
             }
         }
@@ -314,10 +314,10 @@ internal partial class Module1
 
     internal static Data PathListToData(IList<BravaRex.Path> value, bool deepCopy, string typeName)
     {
-        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.DataCopy : BravaRex.Garmetra.BinaryMode.DataReference)) {
+        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)) {
             Module1.WritePathList(writer, value);
 
-            using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.DataCopy : BravaRex.Garmetra.BinaryMode.DataReference)) {
+            using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)) {
                 return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
             }
         }
@@ -327,7 +327,7 @@ internal partial class Module1
     {
         Data data = Module1.PathToData(value, deepCopy, typeName);
 
-        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.DataCopy : BravaRex.Garmetra.BinaryMode.DataReference)) {
+        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)) {
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer, data);
 
             return writer.ExportData();
@@ -342,7 +342,7 @@ internal partial class Module1
     {
         Data data = Module1.PathListToData(value, deepCopy, typeName);
 
-        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.DataCopy : BravaRex.Garmetra.BinaryMode.DataReference)) {
+        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)) {
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer, data);
 
             return writer.ExportData();
@@ -358,10 +358,10 @@ internal partial class Module1
         {
             throw new ArgumentNullException("data");
         }
-        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.DataCopy : BravaRex.Garmetra.BinaryMode.DataReference)) {
+        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)) {
             data.Type.WriteDataToBinary(writer, data);
 
-            using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.DataCopy : BravaRex.Garmetra.BinaryMode.DataReference)) {
+            using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)) {
                 return Module1.ReadPathFittingField(reader);
             }
         }

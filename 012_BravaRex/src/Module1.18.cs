@@ -24,12 +24,12 @@ internal partial class Module1
         // The data value is round-tripped through a binary buffer so the list reader can parse it;
         // deepCopy picks Owned or Referenced mode for both the writer and the reader over the same
         // buffer.
-        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.Owned : BinaryMode.Referenced))
+        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             data.Type.WriteDataToBinary(writer, data);
             // The reader wraps writer.Buffer directly, so it must be created and used before the
             // writer is disposed at the end of the outer using block.
-            using (var readable = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.Owned : BinaryMode.Referenced))
+            using (var readable = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
             {
                 // Items are read into the list the caller passed in; what happens to entries
                 // already in that list depends on ReadPathFittingFieldList.
@@ -45,12 +45,12 @@ internal partial class Module1
     /// </summary>
     internal unsafe static Garmetra.Data ConvertPathFittingFieldToData(PathFittingField value, bool deepCopy, string typeName)
     {
-        using (var writer1 = new BinaryWriter(deepCopy ? BinaryMode.Owned : BinaryMode.Referenced))
+        using (var writer1 = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             // The native serializer writes through the raw writer pointer, which is why this
             // method is unsafe; the pointer is valid only inside this using block.
             Serializer.Write(writer1.NativeWriter.ToPointer(), value);
-            using (var readable = new BinaryReader(writer1.Buffer, deepCopy ? BinaryMode.Owned : BinaryMode.Referenced))
+            using (var readable = new BinaryReader(writer1.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
             {
                 // typeName is looked up in the runtime type environment on every call, and the
                 // layout that type expects must match what was just written.
@@ -65,10 +65,10 @@ internal partial class Module1
     /// </summary>
     internal static Garmetra.Data ConvertPathFittingFieldsToData(IList<PathFittingField> value, bool deepCopy, string typeName)
     {
-        using (var writer1 = new BinaryWriter(deepCopy ? BinaryMode.Owned : BinaryMode.Referenced))
+        using (var writer1 = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             WritePathFittingFieldList(writer1, value);
-            using (var readable = new BinaryReader(writer1.Buffer, deepCopy ? BinaryMode.Owned : BinaryMode.Referenced))
+            using (var readable = new BinaryReader(writer1.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
             {
                 return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(readable);
             }
@@ -83,7 +83,7 @@ internal partial class Module1
     internal static byte[] SerializePathFittingField(PathFittingField value, bool deepCopy, string typeName)
     {
         Garmetra.Data dat = ConvertPathFittingFieldToData(value, deepCopy, typeName);
-        using (var writer1 = new BinaryWriter(deepCopy ? BinaryMode.Owned : BinaryMode.Referenced))
+        using (var writer1 = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer1, dat);
             // The bytes are exported before the writer is disposed, so the array that is returned
@@ -95,7 +95,7 @@ internal partial class Module1
     internal static byte[] SerializePathFittingFields(IList<PathFittingField> value, bool deepCopy, string typeName)
     {
         Garmetra.Data dat = ConvertPathFittingFieldsToData(value, deepCopy, typeName);
-        using (var writer1 = new BinaryWriter(deepCopy ? BinaryMode.Owned : BinaryMode.Referenced))
+        using (var writer1 = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer1, dat);
             return writer1.ExportData();
@@ -112,12 +112,12 @@ internal partial class Module1
         {
             throw new System.ArgumentNullException(nameof(data));
         }
-        using (var writer1 = new BinaryWriter(deepCopy ? BinaryMode.Owned : BinaryMode.Referenced))
+        using (var writer1 = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             // data.Type is used here, not a looked-up type name, so the bytes always follow the
             // value's own type.
             data.Type.WriteDataToBinary(writer1, data);
-            using (var readable = new BinaryReader(writer1.Buffer, deepCopy ? BinaryMode.Owned : BinaryMode.Referenced))
+            using (var readable = new BinaryReader(writer1.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
             {
                 return ReadPCAModel(readable);
             }
@@ -137,10 +137,10 @@ internal partial class Module1
         {
             throw new System.ArgumentNullException(nameof(value));
         }
-        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.Owned : BinaryMode.Referenced))
+        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             data.Type.WriteDataToBinary(writer, data);
-            using (var readable = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.Owned : BinaryMode.Referenced))
+            using (var readable = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
             {
                 ReadPCAModelList(readable, value);
             }
@@ -153,10 +153,10 @@ internal partial class Module1
     /// </summary>
     internal unsafe static Garmetra.Data ConvertPcaModelToData(BravaRex.PCAModel value, bool deepCopy, string typeName)
     {
-        using (var writer1 = new BinaryWriter(deepCopy ? BinaryMode.Owned : BinaryMode.Referenced))
+        using (var writer1 = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             Serializer.Write(writer1.NativeWriter.ToPointer(), value);
-            using (var readable = new BinaryReader(writer1.Buffer, deepCopy ? BinaryMode.Owned : BinaryMode.Referenced))
+            using (var readable = new BinaryReader(writer1.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
             {
                 return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(readable);
             }
@@ -165,10 +165,10 @@ internal partial class Module1
 
     internal static Garmetra.Data ConvertPcaModelsToData(IList<BravaRex.PCAModel> value, bool deepCopy, string typeName)
     {
-        using (var writer1 = new BinaryWriter(deepCopy ? BinaryMode.Owned : BinaryMode.Referenced))
+        using (var writer1 = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             WritePCAModelList(writer1, value);
-            using (var readable = new BinaryReader(writer1.Buffer, deepCopy ? BinaryMode.Owned : BinaryMode.Referenced))
+            using (var readable = new BinaryReader(writer1.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
             {
                 return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(readable);
             }
@@ -182,7 +182,7 @@ internal partial class Module1
     internal static byte[] SerializePcaModel(BravaRex.PCAModel value, bool deepCopy, string typeName)
     {
         Garmetra.Data dat = ConvertPcaModelToData(value, deepCopy, typeName);
-        using (var writer1 = new BinaryWriter(deepCopy ? BinaryMode.Owned : BinaryMode.Referenced))
+        using (var writer1 = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer1, dat);
             return writer1.ExportData();
@@ -192,7 +192,7 @@ internal partial class Module1
     internal static byte[] SerializePcaModels(IList<BravaRex.PCAModel> value, bool deepCopy, string typeName)
     {
         Garmetra.Data dat = ConvertPcaModelsToData(value, deepCopy, typeName);
-        using (var writer1 = new BinaryWriter(deepCopy ? BinaryMode.Owned : BinaryMode.Referenced))
+        using (var writer1 = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer1, dat);
             return writer1.ExportData();
@@ -208,10 +208,10 @@ internal partial class Module1
         {
             throw new System.ArgumentNullException(nameof(data));
         }
-        using (var writer1 = new BinaryWriter(deepCopy ? BinaryMode.Owned : BinaryMode.Referenced))
+        using (var writer1 = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             data.Type.WriteDataToBinary(writer1, data);
-            using (var readable = new BinaryReader(writer1.Buffer, deepCopy ? BinaryMode.Owned : BinaryMode.Referenced))
+            using (var readable = new BinaryReader(writer1.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
             {
                 return ReadPDF417Code(readable);
             }
@@ -228,10 +228,10 @@ internal partial class Module1
         {
             throw new System.ArgumentNullException(nameof(value));
         }
-        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.Owned : BinaryMode.Referenced))
+        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             data.Type.WriteDataToBinary(writer, data);
-            using (var readable = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.Owned : BinaryMode.Referenced))
+            using (var readable = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
             {
                 ReadPDF417CodeList(readable, value);
             }
@@ -243,10 +243,10 @@ internal partial class Module1
     /// </summary>
     internal unsafe static Garmetra.Data ConvertPdf417CodeToData(BravaRex.PDF417Code value, bool deepCopy, string typeName)
     {
-        using (var writer1 = new BinaryWriter(deepCopy ? BinaryMode.Owned : BinaryMode.Referenced))
+        using (var writer1 = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             Serializer.Write(writer1.NativeWriter.ToPointer(), value);
-            using (var readable = new BinaryReader(writer1.Buffer, deepCopy ? BinaryMode.Owned : BinaryMode.Referenced))
+            using (var readable = new BinaryReader(writer1.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
             {
                 return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(readable);
             }
@@ -255,10 +255,10 @@ internal partial class Module1
 
     internal static Garmetra.Data ConvertPdf417CodesToData(IList<BravaRex.PDF417Code> value, bool deepCopy, string typeName)
     {
-        using (var writer1 = new BinaryWriter(deepCopy ? BinaryMode.Owned : BinaryMode.Referenced))
+        using (var writer1 = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             WritePDF417CodeList(writer1, value);
-            using (var readable = new BinaryReader(writer1.Buffer, deepCopy ? BinaryMode.Owned : BinaryMode.Referenced))
+            using (var readable = new BinaryReader(writer1.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
             {
                 return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(readable);
             }
@@ -268,7 +268,7 @@ internal partial class Module1
     internal static byte[] SerializePdf417Code(BravaRex.PDF417Code value, bool deepCopy, string typeName)
     {
         Garmetra.Data dat = ConvertPdf417CodeToData(value, deepCopy, typeName);
-        using (var writer1 = new BinaryWriter(deepCopy ? BinaryMode.Owned : BinaryMode.Referenced))
+        using (var writer1 = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer1, dat);
             return writer1.ExportData();
@@ -278,7 +278,7 @@ internal partial class Module1
     internal static byte[] SerializePdf417Codes(IList<BravaRex.PDF417Code> value, bool deepCopy, string typeName)
     {
         Garmetra.Data dat = ConvertPdf417CodesToData(value, deepCopy, typeName);
-        using (var writer1 = new BinaryWriter(deepCopy ? BinaryMode.Owned : BinaryMode.Referenced))
+        using (var writer1 = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer1, dat);
             return writer1.ExportData();
@@ -294,10 +294,10 @@ internal partial class Module1
         {
             throw new System.ArgumentNullException(nameof(data));
         }
-        using (var writer1 = new BinaryWriter(deepCopy ? BinaryMode.Owned : BinaryMode.Referenced))
+        using (var writer1 = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             data.Type.WriteDataToBinary(writer1, data);
-            using (var readable = new BinaryReader(writer1.Buffer, deepCopy ? BinaryMode.Owned : BinaryMode.Referenced))
+            using (var readable = new BinaryReader(writer1.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
             {
                 return ReadPDF417CodeParams(readable);
             }
@@ -318,10 +318,10 @@ internal partial class Module1
         {
             throw new System.ArgumentNullException(nameof(value));
         }
-        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.Owned : BinaryMode.Referenced))
+        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             data.Type.WriteDataToBinary(writer, data);
-            using (var readable = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.Owned : BinaryMode.Referenced))
+            using (var readable = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
             {
                 ReadPDF417CodeParamsList(readable, value);
             }
@@ -330,10 +330,10 @@ internal partial class Module1
 
     internal unsafe static Garmetra.Data ConvertPdf417CodeParamsToData(BravaRex.PDF417CodeParams value, bool deepCopy, string typeName)
     {
-        using (var writer1 = new BinaryWriter(deepCopy ? BinaryMode.Owned : BinaryMode.Referenced))
+        using (var writer1 = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             Serializer.Write(writer1.NativeWriter.ToPointer(), value);
-            using (var readable = new BinaryReader(writer1.Buffer, deepCopy ? BinaryMode.Owned : BinaryMode.Referenced))
+            using (var readable = new BinaryReader(writer1.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
             {
                 return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(readable);
             }
@@ -346,10 +346,10 @@ internal partial class Module1
     /// </summary>
     internal static Garmetra.Data ConvertPdf417CodeParamsListToData(IList<BravaRex.PDF417CodeParams> value, bool deepCopy, string typeName)
     {
-        using (var writer1 = new BinaryWriter(deepCopy ? BinaryMode.Owned : BinaryMode.Referenced))
+        using (var writer1 = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             WritePDF417CodeParamsList(writer1, value);
-            using (var readable = new BinaryReader(writer1.Buffer, deepCopy ? BinaryMode.Owned : BinaryMode.Referenced))
+            using (var readable = new BinaryReader(writer1.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
             {
                 return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(readable);
             }

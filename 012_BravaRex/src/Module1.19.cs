@@ -7,7 +7,7 @@ internal partial class Module1
     /// </summary>
     internal static byte[] SerializeCodeParams(BravaRex.PDF417CodeParams value, bool deepCopy, string typeName)
     {
-        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Aggregate : BravaRex.Garmetra.BinaryMode.Reference))
+        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
             // This data is built before the type lookup, so a bad typeName may surface either here
             // or in GetType below.
@@ -22,7 +22,7 @@ internal partial class Module1
 
     internal static byte[] SerializeCodeParamsList(System.Collections.Generic.IList<BravaRex.PDF417CodeParams> value, bool deepCopy, string typeName)
     {
-        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Aggregate : BravaRex.Garmetra.BinaryMode.Reference))
+        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
             var data = ConvertPdf417CodeParamsListToData(value, deepCopy, typeName);
             var type = Garmetra.Type.Env.GetType(typeName);
@@ -40,12 +40,12 @@ internal partial class Module1
     {
         if (data == null)
             throw new System.ArgumentNullException("data");
-        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Aggregate : BravaRex.Garmetra.BinaryMode.Reference))
+        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
             // data.Type, not a caller-supplied name, decides the binary layout the reader below
             // must accept.
             data.Type.WriteDataToBinary(writer, data);
-            using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.Aggregate : BravaRex.Garmetra.BinaryMode.Reference))
+            using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
             {
                 return ReadPDF417DetectionParams(reader);
             }
@@ -62,10 +62,10 @@ internal partial class Module1
             throw new System.ArgumentNullException("data");
         if (value == null)
             throw new System.ArgumentNullException("value");
-        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Aggregate : BravaRex.Garmetra.BinaryMode.Reference))
+        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
             data.Type.WriteDataToBinary(writer, data);
-            using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.Aggregate : BravaRex.Garmetra.BinaryMode.Reference))
+            using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
             {
                 ReadPDF417DetectionParamsList(reader, value);
             }
@@ -78,7 +78,7 @@ internal partial class Module1
     /// </summary>
     internal static unsafe Garmetra.Data SerializeDetectionParamsToData(BravaRex.PDF417DetectionParams value, bool deepCopy, string typeName)
     {
-        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Aggregate : BravaRex.Garmetra.BinaryMode.Reference))
+        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
             // The raw pointer is only meaningful while the writer is alive, so it is used inside
             // this using block and never stored.
@@ -88,7 +88,7 @@ internal partial class Module1
             // stay undisposed until reading ends. The reader's mode is chosen from the same
             // deepCopy flag as the writer's. Changing one without the other would read the buffer
             // in a different mode than it was written.
-            using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.Aggregate : BravaRex.Garmetra.BinaryMode.Reference))
+            using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
             {
                 var type = Garmetra.Type.Env.GetType(typeName);
                 return type.ReadDataFromBinary(reader);
@@ -102,10 +102,10 @@ internal partial class Module1
     /// </summary>
     internal static Garmetra.Data SerializeDetectionParamsListToData(System.Collections.Generic.IList<BravaRex.PDF417DetectionParams> value, bool deepCopy, string typeName)
     {
-        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Aggregate : BravaRex.Garmetra.BinaryMode.Reference))
+        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
             WritePDF417DetectionParamsList(writer, value);
-            using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.Aggregate : BravaRex.Garmetra.BinaryMode.Reference))
+            using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
             {
                 var type = Garmetra.Type.Env.GetType(typeName);
                 return type.ReadDataFromBinary(reader);
@@ -119,7 +119,7 @@ internal partial class Module1
     /// </summary>
     internal static byte[] SerializeDetectionParams(BravaRex.PDF417DetectionParams value, bool deepCopy, string typeName)
     {
-        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Aggregate : BravaRex.Garmetra.BinaryMode.Reference))
+        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
             var data = SerializeDetectionParamsToData(value, deepCopy, typeName);
             var type = Garmetra.Type.Env.GetType(typeName);
@@ -133,7 +133,7 @@ internal partial class Module1
     /// </summary>
     internal static byte[] SerializeDetectionParamsList(System.Collections.Generic.IList<BravaRex.PDF417DetectionParams> value, bool deepCopy, string typeName)
     {
-        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Aggregate : BravaRex.Garmetra.BinaryMode.Reference))
+        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
             var data = SerializeDetectionParamsListToData(value, deepCopy, typeName);
             var type = Garmetra.Type.Env.GetType(typeName);
@@ -149,10 +149,10 @@ internal partial class Module1
     {
         if (data == null)
             throw new System.ArgumentNullException("data");
-        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Aggregate : BravaRex.Garmetra.BinaryMode.Reference))
+        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
             data.Type.WriteDataToBinary(writer, data);
-            using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.Aggregate : BravaRex.Garmetra.BinaryMode.Reference))
+            using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
             {
                 return ReadPinholeCameraBasicParams(reader);
             }
@@ -168,10 +168,10 @@ internal partial class Module1
             throw new System.ArgumentNullException("data");
         if (value == null)
             throw new System.ArgumentNullException("value");
-        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Aggregate : BravaRex.Garmetra.BinaryMode.Reference))
+        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
             data.Type.WriteDataToBinary(writer, data);
-            using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.Aggregate : BravaRex.Garmetra.BinaryMode.Reference))
+            using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
             {
                 ReadPinholeCameraBasicParamsList(reader, value);
             }
@@ -184,12 +184,12 @@ internal partial class Module1
     /// </summary>
     internal static unsafe Garmetra.Data SerializeBasicCameraParamsToData(BravaRex.PinholeCameraBasicParams value, bool deepCopy, string typeName)
     {
-        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Aggregate : BravaRex.Garmetra.BinaryMode.Reference))
+        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
             // The pointer is valid only inside this using block.
             var ptr = writer.NativeWriter;
             BravaRex.Serialization.Serializer.Write(ptr.ToPointer(), value);
-            using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.Aggregate : BravaRex.Garmetra.BinaryMode.Reference))
+            using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
             {
                 var type = Garmetra.Type.Env.GetType(typeName);
                 return type.ReadDataFromBinary(reader);
@@ -202,10 +202,10 @@ internal partial class Module1
     /// </summary>
     internal static Garmetra.Data SerializeBasicCameraParamsListToData(System.Collections.Generic.IList<BravaRex.PinholeCameraBasicParams> value, bool deepCopy, string typeName)
     {
-        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Aggregate : BravaRex.Garmetra.BinaryMode.Reference))
+        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
             WritePinholeCameraBasicParamsList(writer, value);
-            using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.Aggregate : BravaRex.Garmetra.BinaryMode.Reference))
+            using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
             {
                 var type = Garmetra.Type.Env.GetType(typeName);
                 return type.ReadDataFromBinary(reader);
@@ -218,7 +218,7 @@ internal partial class Module1
     /// </summary>
     internal static byte[] SerializeBasicCameraParams(BravaRex.PinholeCameraBasicParams value, bool deepCopy, string typeName)
     {
-        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Aggregate : BravaRex.Garmetra.BinaryMode.Reference))
+        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
             var data = SerializeBasicCameraParamsToData(value, deepCopy, typeName);
             var type = Garmetra.Type.Env.GetType(typeName);
@@ -232,7 +232,7 @@ internal partial class Module1
     /// </summary>
     internal static byte[] SerializeBasicCameraParamsList(System.Collections.Generic.IList<BravaRex.PinholeCameraBasicParams> value, bool deepCopy, string typeName)
     {
-        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Aggregate : BravaRex.Garmetra.BinaryMode.Reference))
+        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
             var data = SerializeBasicCameraParamsListToData(value, deepCopy, typeName);
             var type = Garmetra.Type.Env.GetType(typeName);
@@ -248,10 +248,10 @@ internal partial class Module1
     {
         if (data == null)
             throw new System.ArgumentNullException("data");
-        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Aggregate : BravaRex.Garmetra.BinaryMode.Reference))
+        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
             data.Type.WriteDataToBinary(writer, data);
-            using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.Aggregate : BravaRex.Garmetra.BinaryMode.Reference))
+            using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
             {
                 return ReadPinholeCameraModel(reader);
             }
@@ -267,10 +267,10 @@ internal partial class Module1
             throw new System.ArgumentNullException("data");
         if (value == null)
             throw new System.ArgumentNullException("value");
-        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Aggregate : BravaRex.Garmetra.BinaryMode.Reference))
+        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
             data.Type.WriteDataToBinary(writer, data);
-            using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.Aggregate : BravaRex.Garmetra.BinaryMode.Reference))
+            using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
             {
                 ReadPinholeCameraModelList(reader, value);
             }
@@ -282,12 +282,12 @@ internal partial class Module1
     /// </summary>
     internal static unsafe Garmetra.Data SerializePinholeCameraModelToData(BravaRex.PinholeCameraModel value, bool deepCopy, string typeName)
     {
-        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Aggregate : BravaRex.Garmetra.BinaryMode.Reference))
+        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
             // The pointer is valid only inside this using block.
             var ptr = writer.NativeWriter;
             BravaRex.Serialization.Serializer.Write(ptr.ToPointer(), value);
-            using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.Aggregate : BravaRex.Garmetra.BinaryMode.Reference))
+            using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
             {
                 var type = Garmetra.Type.Env.GetType(typeName);
                 return type.ReadDataFromBinary(reader);
@@ -300,10 +300,10 @@ internal partial class Module1
     /// </summary>
     internal static Garmetra.Data SerializePinholeCameraModelListToData(System.Collections.Generic.IList<BravaRex.PinholeCameraModel> value, bool deepCopy, string typeName)
     {
-        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Aggregate : BravaRex.Garmetra.BinaryMode.Reference))
+        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
             WritePinholeCameraModelList(writer, value);
-            using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.Aggregate : BravaRex.Garmetra.BinaryMode.Reference))
+            using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
             {
                 var type = Garmetra.Type.Env.GetType(typeName);
                 return type.ReadDataFromBinary(reader);
@@ -316,7 +316,7 @@ internal partial class Module1
     /// </summary>
     internal static byte[] SerializePinholeCameraModel(BravaRex.PinholeCameraModel value, bool deepCopy, string typeName)
     {
-        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Aggregate : BravaRex.Garmetra.BinaryMode.Reference))
+        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
             var data = SerializePinholeCameraModelToData(value, deepCopy, typeName);
             var type = Garmetra.Type.Env.GetType(typeName);
@@ -330,7 +330,7 @@ internal partial class Module1
     /// </summary>
     internal static byte[] SerializePinholeCameraModelList(System.Collections.Generic.IList<BravaRex.PinholeCameraModel> value, bool deepCopy, string typeName)
     {
-        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Aggregate : BravaRex.Garmetra.BinaryMode.Reference))
+        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
             var data = SerializePinholeCameraModelListToData(value, deepCopy, typeName);
             var type = Garmetra.Type.Env.GetType(typeName);
@@ -346,10 +346,10 @@ internal partial class Module1
     {
         if (data == null)
             throw new System.ArgumentNullException("data");
-        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Aggregate : BravaRex.Garmetra.BinaryMode.Reference))
+        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
             data.Type.WriteDataToBinary(writer, data);
-            using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.Aggregate : BravaRex.Garmetra.BinaryMode.Reference))
+            using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
             {
                 return ReadPixel(reader);
             }
@@ -365,10 +365,10 @@ internal partial class Module1
             throw new System.ArgumentNullException("data");
         if (value == null)
             throw new System.ArgumentNullException("value");
-        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Aggregate : BravaRex.Garmetra.BinaryMode.Reference))
+        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
             data.Type.WriteDataToBinary(writer, data);
-            using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.Aggregate : BravaRex.Garmetra.BinaryMode.Reference))
+            using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
             {
                 ReadPixelList(reader, value);
             }

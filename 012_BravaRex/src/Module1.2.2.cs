@@ -15,13 +15,13 @@ internal unsafe partial class Module1
     /// </summary>
     internal static unsafe Garmetra.Data CopyLocalExtremaToData(BravaRex.ImageLocalExtremaVerification value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
     {
-        using (var writer = new BinaryWriter(deepCopy == false ? BinaryMode.Default : BinaryMode.Normal))
+        using (var writer = new BinaryWriter(deepCopy == false ? BinaryMode.Internal : BinaryMode.External))
         {
             Serializer.Write((void*)writer.NativeWriter, value);
 
             // The reader shares writer.Buffer, so it must be finished before the outer writer is
             // disposed.
-            using (var reader = new BinaryReader(writer.Buffer, deepCopy == false ? BinaryMode.Default : BinaryMode.Normal))
+            using (var reader = new BinaryReader(writer.Buffer, deepCopy == false ? BinaryMode.Internal : BinaryMode.External))
                 return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
         }
     }
@@ -32,11 +32,11 @@ internal unsafe partial class Module1
     /// </summary>
     internal static Garmetra.Data CopyLocalExtremaListToData(IList<BravaRex.ImageLocalExtremaVerification> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
     {
-        using (var writer = new BinaryWriter(deepCopy == false ? BinaryMode.Default : BinaryMode.Normal))
+        using (var writer = new BinaryWriter(deepCopy == false ? BinaryMode.Internal : BinaryMode.External))
         {
             WriteImageLocalExtremaVerificationList(writer, value);
 
-            using (var reader = new BinaryReader(writer.Buffer, deepCopy == false ? BinaryMode.Default : BinaryMode.Normal))
+            using (var reader = new BinaryReader(writer.Buffer, deepCopy == false ? BinaryMode.Internal : BinaryMode.External))
                 return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
         }
     }
@@ -49,7 +49,7 @@ internal unsafe partial class Module1
     {
         var data = CopyLocalExtremaToData(value, deepCopy, typeName);
 
-        using (var writer = new BinaryWriter(deepCopy == false ? BinaryMode.Default : BinaryMode.Normal))
+        using (var writer = new BinaryWriter(deepCopy == false ? BinaryMode.Internal : BinaryMode.External))
         {
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer, data);
             // Export happens inside the using block while the writer still owns its buffer.
@@ -61,7 +61,7 @@ internal unsafe partial class Module1
     {
         var data = CopyLocalExtremaListToData(value, deepCopy, typeName);
 
-        using (var writer = new BinaryWriter(deepCopy == false ? BinaryMode.Default : BinaryMode.Normal))
+        using (var writer = new BinaryWriter(deepCopy == false ? BinaryMode.Internal : BinaryMode.External))
         {
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer, data);
             return writer.ExportData();

@@ -21,10 +21,10 @@ partial class Module1
 
         // One deepCopy flag sets the mode of both writer and reader, so the whole round trip
         // either copies or shares the buffer.
-        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.Copy : BinaryMode.NoCopy))
+        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             data.Type.WriteDataToBinary(writer, data);
-            using (var reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.Copy : BinaryMode.NoCopy))
+            using (var reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
             {
                 return ReadSurfaceStripe1D(reader);
             }
@@ -47,10 +47,10 @@ partial class Module1
             throw new ArgumentNullException(nameof(value));
         }
 
-        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.Copy : BinaryMode.NoCopy))
+        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             data.Type.WriteDataToBinary(writer, data);
-            using (var reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.Copy : BinaryMode.NoCopy))
+            using (var reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
             {
                 ReadSurfaceStripe1DList(reader, value);
             }
@@ -63,11 +63,11 @@ partial class Module1
     /// </summary>
     internal static unsafe Garmetra.Data SerializeSurfaceStripe1DToData(SurfaceStripe1D value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
     {
-        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.Copy : BinaryMode.NoCopy))
+        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             var to = writer.NativeWriter;
             global::BravaRex.Serialization.Serializer.Write(to.ToPointer(), value);
-            using (var reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.Copy : BinaryMode.NoCopy))
+            using (var reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
             {
                 var targetType = Garmetra.Type.Env.GetType(typeName);
                 return targetType.ReadDataFromBinary(reader);
@@ -81,10 +81,10 @@ partial class Module1
     /// </summary>
     internal static Garmetra.Data SerializeSurfaceStripe1DListToData(IList<SurfaceStripe1D> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
     {
-        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.Copy : BinaryMode.NoCopy))
+        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             WriteSurfaceStripe1DList(writer, value);
-            using (var reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.Copy : BinaryMode.NoCopy))
+            using (var reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
             {
                 var targetType = Garmetra.Type.Env.GetType(typeName);
                 return targetType.ReadDataFromBinary(reader);
@@ -99,7 +99,7 @@ partial class Module1
     internal static byte[] SerializeSurfaceStripe1DToBytes(SurfaceStripe1D value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
     {
         var inMemory = SerializeSurfaceStripe1DToData(value, deepCopy, typeName);
-        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.Copy : BinaryMode.NoCopy))
+        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             var targetType = Garmetra.Type.Env.GetType(typeName);
             targetType.WriteDataToBinary(writer, inMemory);
@@ -110,7 +110,7 @@ partial class Module1
     internal static byte[] SerializeSurfaceStripe1DListToBytes(IList<SurfaceStripe1D> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
     {
         var inMemory = SerializeSurfaceStripe1DListToData(value, deepCopy, typeName);
-        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.Copy : BinaryMode.NoCopy))
+        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             var targetType = Garmetra.Type.Env.GetType(typeName);
             targetType.WriteDataToBinary(writer, inMemory);

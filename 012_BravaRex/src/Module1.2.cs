@@ -23,7 +23,7 @@ static partial class Module1
         // buffer, then a reader parses that same buffer as the typed value. The deepCopy flag
         // picks DeepCopy or Inplace for both writer and reader, so the two sides always agree on
         // the mode.
-        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.DeepCopy) : (BravaRex.Garmetra.BinaryMode.Inplace)))
+        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.External) : (BravaRex.Garmetra.BinaryMode.Internal)))
         {
             // data.Type writes the bytes, so the layout follows the container's own type. That
             // type must match the layout ReadBarcodeGradingDiagnostic expects, or the read
@@ -31,7 +31,7 @@ static partial class Module1
             data.Type.WriteDataToBinary(((Garmetra.IBinaryWriter)(writer)), data);
             // The reader is opened inside the writer's using block because it reads writer.Buffer.
             // It has to finish before the writer is disposed at the end of the outer block.
-            using (BravaRex.Garmetra.BinaryReader r = new BravaRex.Garmetra.BinaryReader(writer.Buffer, ((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.DeepCopy) : (BravaRex.Garmetra.BinaryMode.Inplace)))
+            using (BravaRex.Garmetra.BinaryReader r = new BravaRex.Garmetra.BinaryReader(writer.Buffer, ((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.External) : (BravaRex.Garmetra.BinaryMode.Internal)))
             {
                 // The result is returned from inside both using blocks, so the read is complete
                 // before the reader and the writer are disposed.
@@ -53,10 +53,10 @@ static partial class Module1
         {
             throw new System.ArgumentNullException("value");
         }
-        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.DeepCopy) : (BravaRex.Garmetra.BinaryMode.Inplace)))
+        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.External) : (BravaRex.Garmetra.BinaryMode.Internal)))
         {
             data.Type.WriteDataToBinary(((Garmetra.IBinaryWriter)(writer)), data);
-            using (BravaRex.Garmetra.BinaryReader r = new BravaRex.Garmetra.BinaryReader(writer.Buffer, ((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.DeepCopy) : (BravaRex.Garmetra.BinaryMode.Inplace)))
+            using (BravaRex.Garmetra.BinaryReader r = new BravaRex.Garmetra.BinaryReader(writer.Buffer, ((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.External) : (BravaRex.Garmetra.BinaryMode.Internal)))
             {
                 // Decoded items go into the caller's list rather than a new one. What happens to
                 // items already in the list is decided by ReadBarcodeGradingDiagnosticList.
@@ -71,13 +71,13 @@ static partial class Module1
         // This is the reverse direction. The typed value is serialized first, then parsed by the
         // runtime type registered under typeName. Only the mode flag is shared with the other
         // direction.
-        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.DeepCopy) : (BravaRex.Garmetra.BinaryMode.Inplace)))
+        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.External) : (BravaRex.Garmetra.BinaryMode.Internal)))
         {
             // Serializer.Write takes a raw pointer to the native writer, which is why the method
             // is unsafe. The pointer is only used while the writer is alive inside this block.
             void* ptr = writer.NativeWriter.ToPointer();
             Serializer.Write(ptr, value);
-            using (BravaRex.Garmetra.BinaryReader r = new BravaRex.Garmetra.BinaryReader(writer.Buffer, ((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.DeepCopy) : (BravaRex.Garmetra.BinaryMode.Inplace)))
+            using (BravaRex.Garmetra.BinaryReader r = new BravaRex.Garmetra.BinaryReader(writer.Buffer, ((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.External) : (BravaRex.Garmetra.BinaryMode.Internal)))
             {
                 // typeName is looked up on every call. The named type must read the layout
                 // Serializer.Write produced for this value. value and typeName are not
@@ -90,12 +90,12 @@ static partial class Module1
     /// <summary>从私有类型创建Amr.Data</summary>
     internal static unsafe Garmetra.Data /* mscorlib,GarmetraLibrary */ DiagnosticListToData(IList<BarcodeGradingDiagnostic> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, String typeName)
     {
-        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.DeepCopy) : (BravaRex.Garmetra.BinaryMode.Inplace)))
+        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.External) : (BravaRex.Garmetra.BinaryMode.Internal)))
         {
             // Lists are written by WriteBarcodeGradingDiagnosticList instead of Serializer.Write,
             // so typeName must name a list type whose layout matches that helper's output.
             WriteBarcodeGradingDiagnosticList(writer, value);
-            using (BravaRex.Garmetra.BinaryReader r = new BravaRex.Garmetra.BinaryReader(writer.Buffer, ((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.DeepCopy) : (BravaRex.Garmetra.BinaryMode.Inplace)))
+            using (BravaRex.Garmetra.BinaryReader r = new BravaRex.Garmetra.BinaryReader(writer.Buffer, ((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.External) : (BravaRex.Garmetra.BinaryMode.Internal)))
             {
                 return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(((Garmetra.IBinaryReader)(r)));
             }
@@ -111,7 +111,7 @@ static partial class Module1
         Garmetra.Data /* mscorlib,GarmetraLibrary */ obj = DiagnosticToData(value, deepCopy, typeName);
         // A fresh writer is used because the buffer from the first pass was released when
         // DiagnosticToData returned.
-        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.DeepCopy) : (BravaRex.Garmetra.BinaryMode.Inplace)))
+        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.External) : (BravaRex.Garmetra.BinaryMode.Internal)))
         {
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(((Garmetra.IBinaryWriter)(writer)), obj);
             // ExportData runs before the writer is disposed. The returned array is what the caller
@@ -125,7 +125,7 @@ static partial class Module1
     {
         // Same two-pass path as the single-value case, through the list conversion.
         Garmetra.Data /* mscorlib,GarmetraLibrary */ obj = DiagnosticListToData(value, deepCopy, typeName);
-        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.DeepCopy) : (BravaRex.Garmetra.BinaryMode.Inplace)))
+        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.External) : (BravaRex.Garmetra.BinaryMode.Internal)))
         {
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(((Garmetra.IBinaryWriter)(writer)), obj);
             return writer.ExportData();
@@ -141,10 +141,10 @@ static partial class Module1
             throw new System.ArgumentNullException("data");
         }
         // Same write-then-read round trip. Both ends use the mode chosen by deepCopy.
-        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.DeepCopy) : (BravaRex.Garmetra.BinaryMode.Inplace)))
+        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.External) : (BravaRex.Garmetra.BinaryMode.Internal)))
         {
             data.Type.WriteDataToBinary(((Garmetra.IBinaryWriter)(writer)), data);
-            using (BravaRex.Garmetra.BinaryReader r = new BravaRex.Garmetra.BinaryReader(writer.Buffer, ((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.DeepCopy) : (BravaRex.Garmetra.BinaryMode.Inplace)))
+            using (BravaRex.Garmetra.BinaryReader r = new BravaRex.Garmetra.BinaryReader(writer.Buffer, ((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.External) : (BravaRex.Garmetra.BinaryMode.Internal)))
             {
                 return ReadBlobSplittingParams(r);
             }
@@ -163,10 +163,10 @@ static partial class Module1
         {
             throw new System.ArgumentNullException("value");
         }
-        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.DeepCopy) : (BravaRex.Garmetra.BinaryMode.Inplace)))
+        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.External) : (BravaRex.Garmetra.BinaryMode.Internal)))
         {
             data.Type.WriteDataToBinary(((Garmetra.IBinaryWriter)(writer)), data);
-            using (BravaRex.Garmetra.BinaryReader r = new BravaRex.Garmetra.BinaryReader(writer.Buffer, ((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.DeepCopy) : (BravaRex.Garmetra.BinaryMode.Inplace)))
+            using (BravaRex.Garmetra.BinaryReader r = new BravaRex.Garmetra.BinaryReader(writer.Buffer, ((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.External) : (BravaRex.Garmetra.BinaryMode.Internal)))
             {
                 // Decoded items go into the caller-supplied list.
                 ReadBlobSplittingParamsList(r, value);
@@ -177,12 +177,12 @@ static partial class Module1
     /// <summary>从私有类型创建Amr.Data</summary>
     internal static unsafe Garmetra.Data /* mscorlib,GarmetraLibrary */ BlobParamsToData(BlobSplittingParams value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, String typeName)
     {
-        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.DeepCopy) : (BravaRex.Garmetra.BinaryMode.Inplace)))
+        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.External) : (BravaRex.Garmetra.BinaryMode.Internal)))
         {
             // The raw native-writer pointer is only valid inside this using block.
             void* ptr = writer.NativeWriter.ToPointer();
             Serializer.Write(ptr, value);
-            using (BravaRex.Garmetra.BinaryReader r = new BravaRex.Garmetra.BinaryReader(writer.Buffer, ((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.DeepCopy) : (BravaRex.Garmetra.BinaryMode.Inplace)))
+            using (BravaRex.Garmetra.BinaryReader r = new BravaRex.Garmetra.BinaryReader(writer.Buffer, ((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.External) : (BravaRex.Garmetra.BinaryMode.Internal)))
             {
                 // The typeName type must parse the layout Serializer.Write produces for
                 // BlobSplittingParams.
@@ -194,11 +194,11 @@ static partial class Module1
     /// <summary>从私有类型创建Amr.Data</summary>
     internal static unsafe Garmetra.Data /* mscorlib,GarmetraLibrary */ BlobParamsListToData(IList<BlobSplittingParams> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, String typeName)
     {
-        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.DeepCopy) : (BravaRex.Garmetra.BinaryMode.Inplace)))
+        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.External) : (BravaRex.Garmetra.BinaryMode.Internal)))
         {
             // typeName must name a list type matching WriteBlobSplittingParamsList's layout.
             WriteBlobSplittingParamsList(writer, value);
-            using (BravaRex.Garmetra.BinaryReader r = new BravaRex.Garmetra.BinaryReader(writer.Buffer, ((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.DeepCopy) : (BravaRex.Garmetra.BinaryMode.Inplace)))
+            using (BravaRex.Garmetra.BinaryReader r = new BravaRex.Garmetra.BinaryReader(writer.Buffer, ((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.External) : (BravaRex.Garmetra.BinaryMode.Internal)))
             {
                 return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(((Garmetra.IBinaryReader)(r)));
             }
@@ -210,7 +210,7 @@ static partial class Module1
     {
         // Two passes: build the container, then write it again with the typeName type.
         Garmetra.Data /* mscorlib,GarmetraLibrary */ obj = BlobParamsToData(value, deepCopy, typeName);
-        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.DeepCopy) : (BravaRex.Garmetra.BinaryMode.Inplace)))
+        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.External) : (BravaRex.Garmetra.BinaryMode.Internal)))
         {
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(((Garmetra.IBinaryWriter)(writer)), obj);
             return writer.ExportData();
@@ -223,7 +223,7 @@ static partial class Module1
         // The list goes through BlobParamsListToData first, then is written again with the same
         // type.
         Garmetra.Data /* mscorlib,GarmetraLibrary */ obj = BlobParamsListToData(value, deepCopy, typeName);
-        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.DeepCopy) : (BravaRex.Garmetra.BinaryMode.Inplace)))
+        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.External) : (BravaRex.Garmetra.BinaryMode.Internal)))
         {
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(((Garmetra.IBinaryWriter)(writer)), obj);
             return writer.ExportData();
@@ -239,10 +239,10 @@ static partial class Module1
             throw new System.ArgumentNullException("data");
         }
         // Round trip through one buffer, with writer and reader on the same mode.
-        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.DeepCopy) : (BravaRex.Garmetra.BinaryMode.Inplace)))
+        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.External) : (BravaRex.Garmetra.BinaryMode.Internal)))
         {
             data.Type.WriteDataToBinary(((Garmetra.IBinaryWriter)(writer)), data);
-            using (BravaRex.Garmetra.BinaryReader r = new BravaRex.Garmetra.BinaryReader(writer.Buffer, ((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.DeepCopy) : (BravaRex.Garmetra.BinaryMode.Inplace)))
+            using (BravaRex.Garmetra.BinaryReader r = new BravaRex.Garmetra.BinaryReader(writer.Buffer, ((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.External) : (BravaRex.Garmetra.BinaryMode.Internal)))
             {
                 return ReadBox(r);
             }
@@ -261,10 +261,10 @@ static partial class Module1
         {
             throw new System.ArgumentNullException("value");
         }
-        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.DeepCopy) : (BravaRex.Garmetra.BinaryMode.Inplace)))
+        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.External) : (BravaRex.Garmetra.BinaryMode.Internal)))
         {
             data.Type.WriteDataToBinary(((Garmetra.IBinaryWriter)(writer)), data);
-            using (BravaRex.Garmetra.BinaryReader r = new BravaRex.Garmetra.BinaryReader(writer.Buffer, ((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.DeepCopy) : (BravaRex.Garmetra.BinaryMode.Inplace)))
+            using (BravaRex.Garmetra.BinaryReader r = new BravaRex.Garmetra.BinaryReader(writer.Buffer, ((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.External) : (BravaRex.Garmetra.BinaryMode.Internal)))
             {
                 // ReadBoxList fills the caller's list.
                 ReadBoxList(r, value);
@@ -275,12 +275,12 @@ static partial class Module1
     /// <summary>从私有类型创建Amr.Data</summary>
     internal static unsafe Garmetra.Data /* mscorlib,GarmetraLibrary */ BoxToData(BravaRex.Box value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, String typeName)
     {
-        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.DeepCopy) : (BravaRex.Garmetra.BinaryMode.Inplace)))
+        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.External) : (BravaRex.Garmetra.BinaryMode.Internal)))
         {
             // The pointer is used only while the writer is alive.
             void* ptr = writer.NativeWriter.ToPointer();
             Serializer.Write(ptr, value);
-            using (BravaRex.Garmetra.BinaryReader r = new BravaRex.Garmetra.BinaryReader(writer.Buffer, ((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.DeepCopy) : (BravaRex.Garmetra.BinaryMode.Inplace)))
+            using (BravaRex.Garmetra.BinaryReader r = new BravaRex.Garmetra.BinaryReader(writer.Buffer, ((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.External) : (BravaRex.Garmetra.BinaryMode.Internal)))
             {
                 // The typeName type must match the Box layout that Serializer.Write produces.
                 return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(((Garmetra.IBinaryReader)(r)));
@@ -291,11 +291,11 @@ static partial class Module1
     /// <summary>从私有类型创建Amr.Data</summary>
     internal static unsafe Garmetra.Data /* mscorlib,GarmetraLibrary */ BoxListToData(IList<BravaRex.Box> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, String typeName)
     {
-        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.DeepCopy) : (BravaRex.Garmetra.BinaryMode.Inplace)))
+        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.External) : (BravaRex.Garmetra.BinaryMode.Internal)))
         {
             // typeName must name a list type matching WriteBoxList's layout.
             WriteBoxList(writer, value);
-            using (BravaRex.Garmetra.BinaryReader r = new BravaRex.Garmetra.BinaryReader(writer.Buffer, ((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.DeepCopy) : (BravaRex.Garmetra.BinaryMode.Inplace)))
+            using (BravaRex.Garmetra.BinaryReader r = new BravaRex.Garmetra.BinaryReader(writer.Buffer, ((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.External) : (BravaRex.Garmetra.BinaryMode.Internal)))
             {
                 return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(((Garmetra.IBinaryReader)(r)));
             }
@@ -307,7 +307,7 @@ static partial class Module1
     {
         // Two passes: build the container, then re-serialize it with the typeName type.
         Garmetra.Data /* mscorlib,GarmetraLibrary */ obj = BoxToData(value, deepCopy, typeName);
-        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.DeepCopy) : (BravaRex.Garmetra.BinaryMode.Inplace)))
+        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.External) : (BravaRex.Garmetra.BinaryMode.Internal)))
         {
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(((Garmetra.IBinaryWriter)(writer)), obj);
             return writer.ExportData();
@@ -319,7 +319,7 @@ static partial class Module1
     {
         // The list goes through BoxListToData, then is written again with the same type.
         Garmetra.Data /* mscorlib,GarmetraLibrary */ obj = BoxListToData(value, deepCopy, typeName);
-        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.DeepCopy) : (BravaRex.Garmetra.BinaryMode.Inplace)))
+        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.External) : (BravaRex.Garmetra.BinaryMode.Internal)))
         {
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(((Garmetra.IBinaryWriter)(writer)), obj);
             return writer.ExportData();
@@ -335,10 +335,10 @@ static partial class Module1
             throw new System.ArgumentNullException("data");
         }
         // Round trip through one buffer, with writer and reader on the same mode.
-        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.DeepCopy) : (BravaRex.Garmetra.BinaryMode.Inplace)))
+        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.External) : (BravaRex.Garmetra.BinaryMode.Internal)))
         {
             data.Type.WriteDataToBinary(((Garmetra.IBinaryWriter)(writer)), data);
-            using (BravaRex.Garmetra.BinaryReader r = new BravaRex.Garmetra.BinaryReader(writer.Buffer, ((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.DeepCopy) : (BravaRex.Garmetra.BinaryMode.Inplace)))
+            using (BravaRex.Garmetra.BinaryReader r = new BravaRex.Garmetra.BinaryReader(writer.Buffer, ((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.External) : (BravaRex.Garmetra.BinaryMode.Internal)))
             {
                 return ReadBox3D(r);
             }
@@ -357,10 +357,10 @@ static partial class Module1
         {
             throw new System.ArgumentNullException("value");
         }
-        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.DeepCopy) : (BravaRex.Garmetra.BinaryMode.Inplace)))
+        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.External) : (BravaRex.Garmetra.BinaryMode.Internal)))
         {
             data.Type.WriteDataToBinary(((Garmetra.IBinaryWriter)(writer)), data);
-            using (BravaRex.Garmetra.BinaryReader r = new BravaRex.Garmetra.BinaryReader(writer.Buffer, ((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.DeepCopy) : (BravaRex.Garmetra.BinaryMode.Inplace)))
+            using (BravaRex.Garmetra.BinaryReader r = new BravaRex.Garmetra.BinaryReader(writer.Buffer, ((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.External) : (BravaRex.Garmetra.BinaryMode.Internal)))
             {
                 // ReadBox3DList fills the caller's list.
                 ReadBox3DList(r, value);
@@ -371,12 +371,12 @@ static partial class Module1
     /// <summary>从私有类型创建Amr.Data</summary>
     internal static unsafe Garmetra.Data /* mscorlib,GarmetraLibrary */ Box3DToData(BravaRex.Box3D value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, String typeName)
     {
-        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.DeepCopy) : (BravaRex.Garmetra.BinaryMode.Inplace)))
+        using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.External) : (BravaRex.Garmetra.BinaryMode.Internal)))
         {
             // The pointer is valid only inside this writer's using block.
             void* ptr = writer.NativeWriter.ToPointer();
             Serializer.Write(ptr, value);
-            using (BravaRex.Garmetra.BinaryReader r = new BravaRex.Garmetra.BinaryReader(writer.Buffer, ((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.DeepCopy) : (BravaRex.Garmetra.BinaryMode.Inplace)))
+            using (BravaRex.Garmetra.BinaryReader r = new BravaRex.Garmetra.BinaryReader(writer.Buffer, ((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.External) : (BravaRex.Garmetra.BinaryMode.Internal)))
             {
                 // The typeName type must parse the Box3D layout that Serializer.Write produces.
                 return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(((Garmetra.IBinaryReader)(r)));

@@ -10,13 +10,13 @@ internal partial class Module1
 	/// </summary>
 	internal static Garmetra.Data ProfilesToData(System.Collections.Generic.IList<BravaRex.Profile> value,[MarshalAs(UnmanagedType.U1)] bool deepCopy,string typeName)
 	{
-		using(BravaRex.Garmetra.BinaryWriter dataWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Deep : BravaRex.Garmetra.BinaryMode.Fast))
+		using(BravaRex.Garmetra.BinaryWriter dataWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 		{
 			// The list goes through the managed list writer, then the same bytes are read back as
 			// the named generic type, so that type must describe a list layout.
 			WriteProfileList(dataWriter, value);
 
-			using(var dataReader = new BravaRex.Garmetra.BinaryReader(dataWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.Deep : BravaRex.Garmetra.BinaryMode.Fast))
+			using(var dataReader = new BravaRex.Garmetra.BinaryReader(dataWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 			{
 				// GetType is resolved on every call, so typeName must name a type registered in
 				// Garmetra.Type.Env.
@@ -30,7 +30,7 @@ internal partial class Module1
 		// binary form, not the raw serializer output.
 		Garmetra.Data garmetraData = ProfileToData(value, deepCopy, typeName);
 
-		using(BravaRex.Garmetra.BinaryWriter dataWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Deep : BravaRex.Garmetra.BinaryMode.Fast))
+		using(BravaRex.Garmetra.BinaryWriter dataWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 		{
 			// Writer and reader in every method use the same mode, taken from deepCopy; mixing
 			// Deep and Fast between the two ends would read the buffer differently from how it was
@@ -46,7 +46,7 @@ internal partial class Module1
 	{
 		Garmetra.Data garmetraData = ProfilesToData(value, deepCopy, typeName);
 
-		using(BravaRex.Garmetra.BinaryWriter dataWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Deep : BravaRex.Garmetra.BinaryMode.Fast))
+		using(BravaRex.Garmetra.BinaryWriter dataWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 		{
 			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(dataWriter, garmetraData);
 
@@ -63,14 +63,14 @@ internal partial class Module1
 		if(data == null)
 			throw new ArgumentNullException("data");
 
-		using(BravaRex.Garmetra.BinaryWriter dataWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Deep : BravaRex.Garmetra.BinaryMode.Fast))
+		using(BravaRex.Garmetra.BinaryWriter dataWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 		{
 			// The data is turned back into bytes using its own Type rather than a type name, so
 			// any Data instance can be read here as long as its binary layout matches what
 			// ReadProfileEdge reads.
 			data.Type.WriteDataToBinary(dataWriter, data);
 
-			using(var dataReader = new BravaRex.Garmetra.BinaryReader(dataWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.Deep : BravaRex.Garmetra.BinaryMode.Fast))
+			using(var dataReader = new BravaRex.Garmetra.BinaryReader(dataWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 			{
 				return ReadProfileEdge(dataReader);
 			}
@@ -87,14 +87,14 @@ internal partial class Module1
 		if(value == null)
 			throw new ArgumentNullException("value");
 
-		using(BravaRex.Garmetra.BinaryWriter dataWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Deep : BravaRex.Garmetra.BinaryMode.Fast))
+		using(BravaRex.Garmetra.BinaryWriter dataWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 		{
 			// The data is written with its own Type and read back as a list, so it must have been
 			// produced from a list, for example by ProfileEdgesToData, or the reader will not line
 			// up.
 			data.Type.WriteDataToBinary(dataWriter, data);
 
-			using(var dataReader = new BravaRex.Garmetra.BinaryReader(dataWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.Deep : BravaRex.Garmetra.BinaryMode.Fast))
+			using(var dataReader = new BravaRex.Garmetra.BinaryReader(dataWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 			{
 				// Items are added to the caller's list; this method does not clear it first, so
 				// any entries already there stay in front.
@@ -110,7 +110,7 @@ internal partial class Module1
 		// using block.
 		unsafe
 		{
-			using(BravaRex.Garmetra.BinaryWriter dataWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Deep : BravaRex.Garmetra.BinaryMode.Fast))
+			using(BravaRex.Garmetra.BinaryWriter dataWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 			{
 				// NativeWriter is fetched after construction and not stored, because it belongs to
 				// this writer and is invalid once the writer is disposed.
@@ -123,7 +123,7 @@ internal partial class Module1
 				// The reader wraps the same buffer the writer just filled, so it has to be created
 				// after the write and disposed before the writer; the nested using blocks keep
 				// that order.
-				using(var dataReader = new BravaRex.Garmetra.BinaryReader(dataWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.Deep : BravaRex.Garmetra.BinaryMode.Fast))
+				using(var dataReader = new BravaRex.Garmetra.BinaryReader(dataWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 				{
 					return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(dataReader);
 				}
@@ -132,11 +132,11 @@ internal partial class Module1
 	}
 	internal static Garmetra.Data ProfileEdgesToData(System.Collections.Generic.IList<BravaRex.ProfileEdge> value,[MarshalAs(UnmanagedType.U1)] bool deepCopy,string typeName)
 	{
-		using(BravaRex.Garmetra.BinaryWriter dataWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Deep : BravaRex.Garmetra.BinaryMode.Fast))
+		using(BravaRex.Garmetra.BinaryWriter dataWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 		{
 			WriteProfileEdgeList(dataWriter, value);
 
-			using(var dataReader = new BravaRex.Garmetra.BinaryReader(dataWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.Deep : BravaRex.Garmetra.BinaryMode.Fast))
+			using(var dataReader = new BravaRex.Garmetra.BinaryReader(dataWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 			{
 				return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(dataReader);
 			}
@@ -150,7 +150,7 @@ internal partial class Module1
 	{
 		Garmetra.Data garmetraData = ProfileEdgeToData(value, deepCopy, typeName);
 
-		using(BravaRex.Garmetra.BinaryWriter dataWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Deep : BravaRex.Garmetra.BinaryMode.Fast))
+		using(BravaRex.Garmetra.BinaryWriter dataWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 		{
 			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(dataWriter, garmetraData);
 
@@ -161,7 +161,7 @@ internal partial class Module1
 	{
 		Garmetra.Data garmetraData = ProfileEdgesToData(value, deepCopy, typeName);
 
-		using(BravaRex.Garmetra.BinaryWriter dataWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Deep : BravaRex.Garmetra.BinaryMode.Fast))
+		using(BravaRex.Garmetra.BinaryWriter dataWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 		{
 			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(dataWriter, garmetraData);
 
@@ -174,11 +174,11 @@ internal partial class Module1
 		if(data == null)
 			throw new ArgumentNullException("data");
 
-		using(BravaRex.Garmetra.BinaryWriter dataWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Deep : BravaRex.Garmetra.BinaryMode.Fast))
+		using(BravaRex.Garmetra.BinaryWriter dataWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 		{
 			data.Type.WriteDataToBinary(dataWriter, data);
 
-			using(var dataReader = new BravaRex.Garmetra.BinaryReader(dataWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.Deep : BravaRex.Garmetra.BinaryMode.Fast))
+			using(var dataReader = new BravaRex.Garmetra.BinaryReader(dataWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 			{
 				return ReadProfileRidge(dataReader);
 			}
@@ -191,11 +191,11 @@ internal partial class Module1
 		if(value == null)
 			throw new ArgumentNullException("value");
 
-		using(BravaRex.Garmetra.BinaryWriter dataWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Deep : BravaRex.Garmetra.BinaryMode.Fast))
+		using(BravaRex.Garmetra.BinaryWriter dataWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 		{
 			data.Type.WriteDataToBinary(dataWriter, data);
 
-			using(var dataReader = new BravaRex.Garmetra.BinaryReader(dataWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.Deep : BravaRex.Garmetra.BinaryMode.Fast))
+			using(var dataReader = new BravaRex.Garmetra.BinaryReader(dataWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 			{
 				// Items are appended to the given list; existing entries are kept.
 				ReadProfileRidgeList(dataReader, value);
@@ -207,14 +207,14 @@ internal partial class Module1
 	{
 		unsafe
 		{
-			using(BravaRex.Garmetra.BinaryWriter dataWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Deep : BravaRex.Garmetra.BinaryMode.Fast))
+			using(BravaRex.Garmetra.BinaryWriter dataWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 			{
 				IntPtr pDataWriter = dataWriter.NativeWriter;
 				// Same native path as for edges: the ridge goes straight into the writer's buffer
 				// and is then read back as generic data of the type named by typeName.
 				BravaRex.Serialization.Serializer.Write(pDataWriter.ToPointer(), value);
 
-				using(var dataReader = new BravaRex.Garmetra.BinaryReader(dataWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.Deep : BravaRex.Garmetra.BinaryMode.Fast))
+				using(var dataReader = new BravaRex.Garmetra.BinaryReader(dataWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 				{
 					return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(dataReader);
 				}
@@ -223,11 +223,11 @@ internal partial class Module1
 	}
 	internal static Garmetra.Data ProfileRidgesToData(System.Collections.Generic.IList<BravaRex.ProfileRidge> value,[MarshalAs(UnmanagedType.U1)] bool deepCopy,string typeName)
 	{
-		using(BravaRex.Garmetra.BinaryWriter dataWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Deep : BravaRex.Garmetra.BinaryMode.Fast))
+		using(BravaRex.Garmetra.BinaryWriter dataWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 		{
 			WriteProfileRidgeList(dataWriter, value);
 
-			using(var dataReader = new BravaRex.Garmetra.BinaryReader(dataWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.Deep : BravaRex.Garmetra.BinaryMode.Fast))
+			using(var dataReader = new BravaRex.Garmetra.BinaryReader(dataWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 			{
 				return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(dataReader);
 			}
@@ -237,7 +237,7 @@ internal partial class Module1
 	{
 		Garmetra.Data garmetraData = ProfileRidgeToData(value, deepCopy, typeName);
 
-		using(BravaRex.Garmetra.BinaryWriter dataWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Deep : BravaRex.Garmetra.BinaryMode.Fast))
+		using(BravaRex.Garmetra.BinaryWriter dataWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 		{
 			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(dataWriter, garmetraData);
 
@@ -248,7 +248,7 @@ internal partial class Module1
 	{
 		Garmetra.Data garmetraData = ProfileRidgesToData(value, deepCopy, typeName);
 
-		using(BravaRex.Garmetra.BinaryWriter dataWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Deep : BravaRex.Garmetra.BinaryMode.Fast))
+		using(BravaRex.Garmetra.BinaryWriter dataWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 		{
 			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(dataWriter, garmetraData);
 
@@ -261,11 +261,11 @@ internal partial class Module1
 		if(data == null)
 			throw new ArgumentNullException("data");
 
-		using(BravaRex.Garmetra.BinaryWriter dataWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Deep : BravaRex.Garmetra.BinaryMode.Fast))
+		using(BravaRex.Garmetra.BinaryWriter dataWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 		{
 			data.Type.WriteDataToBinary(dataWriter, data);
 
-			using(var dataReader = new BravaRex.Garmetra.BinaryReader(dataWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.Deep : BravaRex.Garmetra.BinaryMode.Fast))
+			using(var dataReader = new BravaRex.Garmetra.BinaryReader(dataWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 			{
 				return ReadProfileSection(dataReader);
 			}
@@ -278,11 +278,11 @@ internal partial class Module1
 		if(value == null)
 			throw new ArgumentNullException("value");
 
-		using(BravaRex.Garmetra.BinaryWriter dataWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Deep : BravaRex.Garmetra.BinaryMode.Fast))
+		using(BravaRex.Garmetra.BinaryWriter dataWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 		{
 			data.Type.WriteDataToBinary(dataWriter, data);
 
-			using(var dataReader = new BravaRex.Garmetra.BinaryReader(dataWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.Deep : BravaRex.Garmetra.BinaryMode.Fast))
+			using(var dataReader = new BravaRex.Garmetra.BinaryReader(dataWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 			{
 				// Items are appended to the given list; existing entries are kept.
 				ReadProfileSectionList(dataReader, value);
@@ -294,14 +294,14 @@ internal partial class Module1
 	{
 		unsafe
 		{
-			using(BravaRex.Garmetra.BinaryWriter dataWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Deep : BravaRex.Garmetra.BinaryMode.Fast))
+			using(BravaRex.Garmetra.BinaryWriter dataWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 			{
 				IntPtr pDataWriter = dataWriter.NativeWriter;
 				// Same native path as for edges: the section goes straight into the writer's
 				// buffer and is then read back as generic data of the type named by typeName.
 				BravaRex.Serialization.Serializer.Write(pDataWriter.ToPointer(), value);
 
-				using(var dataReader = new BravaRex.Garmetra.BinaryReader(dataWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.Deep : BravaRex.Garmetra.BinaryMode.Fast))
+				using(var dataReader = new BravaRex.Garmetra.BinaryReader(dataWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 				{
 					return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(dataReader);
 				}
@@ -310,11 +310,11 @@ internal partial class Module1
 	}
 	internal static Garmetra.Data ProfileSectionsToData(System.Collections.Generic.IList<BravaRex.ProfileSection> value,[MarshalAs(UnmanagedType.U1)] bool deepCopy,string typeName)
 	{
-		using(BravaRex.Garmetra.BinaryWriter dataWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Deep : BravaRex.Garmetra.BinaryMode.Fast))
+		using(BravaRex.Garmetra.BinaryWriter dataWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 		{
 			WriteProfileSectionList(dataWriter, value);
 
-			using(var dataReader = new BravaRex.Garmetra.BinaryReader(dataWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.Deep : BravaRex.Garmetra.BinaryMode.Fast))
+			using(var dataReader = new BravaRex.Garmetra.BinaryReader(dataWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 			{
 				return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(dataReader);
 			}
@@ -324,7 +324,7 @@ internal partial class Module1
 	{
 		Garmetra.Data garmetraData = ProfileSectionToData(value, deepCopy, typeName);
 
-		using(BravaRex.Garmetra.BinaryWriter dataWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Deep : BravaRex.Garmetra.BinaryMode.Fast))
+		using(BravaRex.Garmetra.BinaryWriter dataWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 		{
 			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(dataWriter, garmetraData);
 
@@ -335,7 +335,7 @@ internal partial class Module1
 	{
 		Garmetra.Data garmetraData = ProfileSectionsToData(value, deepCopy, typeName);
 
-		using(BravaRex.Garmetra.BinaryWriter dataWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Deep : BravaRex.Garmetra.BinaryMode.Fast))
+		using(BravaRex.Garmetra.BinaryWriter dataWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 		{
 			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(dataWriter, garmetraData);
 
@@ -352,11 +352,11 @@ internal partial class Module1
 		if(data == null)
 			throw new ArgumentNullException("data");
 
-		using(BravaRex.Garmetra.BinaryWriter dataWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Deep : BravaRex.Garmetra.BinaryMode.Fast))
+		using(BravaRex.Garmetra.BinaryWriter dataWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 		{
 			data.Type.WriteDataToBinary(dataWriter, data);
 
-			using(var dataReader = new BravaRex.Garmetra.BinaryReader(dataWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.Deep : BravaRex.Garmetra.BinaryMode.Fast))
+			using(var dataReader = new BravaRex.Garmetra.BinaryReader(dataWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 			{
 				return ReadProfileStripe(dataReader);
 			}

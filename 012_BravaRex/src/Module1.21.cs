@@ -22,7 +22,7 @@ partial class Module1
 		if (value == null) {
 			throw new ArgumentNullException("value");
 		}
-		using (binWr = new global::BravaRex.Garmetra.BinaryWriter((deepCopy ? global::BravaRex.Garmetra.BinaryMode.Copy : global::BravaRex.Garmetra.BinaryMode.View))) {
+		using (binWr = new global::BravaRex.Garmetra.BinaryWriter((deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal))) {
 			// The data is first written out through its own runtime type, then read back with the
 			// stripe-list reader; the round trip through one binary buffer is how a runtime object
 			// becomes a managed list.
@@ -30,7 +30,7 @@ partial class Module1
 			// The reader is built over the writer's buffer and lives inside the writer's using
 			// block, so in View mode it must be finished before the writer is disposed; moving the
 			// read outside this block would read a released buffer.
-			using (binRd = new global::BravaRex.Garmetra.BinaryReader(binWr.Buffer, (deepCopy ? global::BravaRex.Garmetra.BinaryMode.Copy : global::BravaRex.Garmetra.BinaryMode.View))) {
+			using (binRd = new global::BravaRex.Garmetra.BinaryReader(binWr.Buffer, (deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal))) {
 				ReadProfileStripeList(binRd, value);
 			}
 		}
@@ -46,12 +46,12 @@ partial class Module1
 		Garmetra.Data functionReturnValue = default(Garmetra.Data);
 		global::BravaRex.Garmetra.BinaryWriter binWr = null;
 		global::BravaRex.Garmetra.BinaryReader binRd = null;
-		using (binWr = new global::BravaRex.Garmetra.BinaryWriter((deepCopy ? global::BravaRex.Garmetra.BinaryMode.Copy : global::BravaRex.Garmetra.BinaryMode.View))) {
+		using (binWr = new global::BravaRex.Garmetra.BinaryWriter((deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal))) {
 			// The native writer pointer is only valid while binWr is alive, so the serializer call
 			// must stay inside this using block.
 			IntPtr ptr_binWr = binWr.NativeWriter;
 			global::BravaRex.Serialization.Serializer.Write(ptr_binWr.ToPointer(), value);
-			using (binRd = new global::BravaRex.Garmetra.BinaryReader(binWr.Buffer, (deepCopy ? global::BravaRex.Garmetra.BinaryMode.Copy : global::BravaRex.Garmetra.BinaryMode.View))) {
+			using (binRd = new global::BravaRex.Garmetra.BinaryReader(binWr.Buffer, (deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal))) {
 				// typeName is looked up in the runtime type environment on every call; an unknown
 				// name fails here, after the value has already been serialized.
 				functionReturnValue = Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(binRd);
@@ -69,9 +69,9 @@ partial class Module1
 		Garmetra.Data functionReturnValue = default(Garmetra.Data);
 		global::BravaRex.Garmetra.BinaryWriter binWr = null;
 		global::BravaRex.Garmetra.BinaryReader binRd = null;
-		using (binWr = new global::BravaRex.Garmetra.BinaryWriter((deepCopy ? global::BravaRex.Garmetra.BinaryMode.Copy : global::BravaRex.Garmetra.BinaryMode.View))) {
+		using (binWr = new global::BravaRex.Garmetra.BinaryWriter((deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal))) {
 			WriteProfileStripeList(binWr, value);
-			using (binRd = new global::BravaRex.Garmetra.BinaryReader(binWr.Buffer, (deepCopy ? global::BravaRex.Garmetra.BinaryMode.Copy : global::BravaRex.Garmetra.BinaryMode.View))) {
+			using (binRd = new global::BravaRex.Garmetra.BinaryReader(binWr.Buffer, (deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal))) {
 				functionReturnValue = Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(binRd);
 			}
 		}
@@ -88,7 +88,7 @@ partial class Module1
 		byte[] functionReturnValue = null;
 		global::BravaRex.Garmetra.BinaryWriter binWr = null;
 		Garmetra.Data data = ProfileStripeToData(value, deepCopy, typeName);
-		using (binWr = new global::BravaRex.Garmetra.BinaryWriter((deepCopy ? global::BravaRex.Garmetra.BinaryMode.Copy : global::BravaRex.Garmetra.BinaryMode.View))) {
+		using (binWr = new global::BravaRex.Garmetra.BinaryWriter((deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal))) {
 			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(binWr, data);
 			// Exporting must happen before the writer is disposed at the end of the using block;
 			// the returned array is what outlives it.
@@ -102,7 +102,7 @@ partial class Module1
 		byte[] functionReturnValue = null;
 		global::BravaRex.Garmetra.BinaryWriter binWr = null;
 		Garmetra.Data data = ProfileStripesToData(value, deepCopy, typeName);
-		using (binWr = new global::BravaRex.Garmetra.BinaryWriter((deepCopy ? global::BravaRex.Garmetra.BinaryMode.Copy : global::BravaRex.Garmetra.BinaryMode.View))) {
+		using (binWr = new global::BravaRex.Garmetra.BinaryWriter((deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal))) {
 			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(binWr, data);
 			functionReturnValue = binWr.ExportData();
 		}
@@ -122,9 +122,9 @@ partial class Module1
 		if (data == null) {
 			throw new ArgumentNullException("data");
 		}
-		using (binWr = new global::BravaRex.Garmetra.BinaryWriter((deepCopy ? global::BravaRex.Garmetra.BinaryMode.Copy : global::BravaRex.Garmetra.BinaryMode.View))) {
+		using (binWr = new global::BravaRex.Garmetra.BinaryWriter((deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal))) {
 			data.Type.WriteDataToBinary(binWr, data);
-			using (binRd = new global::BravaRex.Garmetra.BinaryReader(binWr.Buffer, (deepCopy ? global::BravaRex.Garmetra.BinaryMode.Copy : global::BravaRex.Garmetra.BinaryMode.View))) {
+			using (binRd = new global::BravaRex.Garmetra.BinaryReader(binWr.Buffer, (deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal))) {
 				functionReturnValue = ReadQRCode(binRd);
 			}
 		}
@@ -144,9 +144,9 @@ partial class Module1
 		if (value == null) {
 			throw new ArgumentNullException("value");
 		}
-		using (binWr = new global::BravaRex.Garmetra.BinaryWriter((deepCopy ? global::BravaRex.Garmetra.BinaryMode.Copy : global::BravaRex.Garmetra.BinaryMode.View))) {
+		using (binWr = new global::BravaRex.Garmetra.BinaryWriter((deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal))) {
 			data.Type.WriteDataToBinary(binWr, data);
-			using (binRd = new global::BravaRex.Garmetra.BinaryReader(binWr.Buffer, (deepCopy ? global::BravaRex.Garmetra.BinaryMode.Copy : global::BravaRex.Garmetra.BinaryMode.View))) {
+			using (binRd = new global::BravaRex.Garmetra.BinaryReader(binWr.Buffer, (deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal))) {
 				ReadQRCodeList(binRd, value);
 			}
 		}
@@ -161,10 +161,10 @@ partial class Module1
 		Garmetra.Data functionReturnValue = default(Garmetra.Data);
 		global::BravaRex.Garmetra.BinaryWriter binWr = null;
 		global::BravaRex.Garmetra.BinaryReader binRd = null;
-		using (binWr = new global::BravaRex.Garmetra.BinaryWriter((deepCopy ? global::BravaRex.Garmetra.BinaryMode.Copy : global::BravaRex.Garmetra.BinaryMode.View))) {
+		using (binWr = new global::BravaRex.Garmetra.BinaryWriter((deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal))) {
 			IntPtr ptr_binWr = binWr.NativeWriter;
 			global::BravaRex.Serialization.Serializer.Write(ptr_binWr.ToPointer(), value);
-			using (binRd = new global::BravaRex.Garmetra.BinaryReader(binWr.Buffer, (deepCopy ? global::BravaRex.Garmetra.BinaryMode.Copy : global::BravaRex.Garmetra.BinaryMode.View))) {
+			using (binRd = new global::BravaRex.Garmetra.BinaryReader(binWr.Buffer, (deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal))) {
 				functionReturnValue = Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(binRd);
 			}
 		}
@@ -180,9 +180,9 @@ partial class Module1
 		Garmetra.Data functionReturnValue = default(Garmetra.Data);
 		global::BravaRex.Garmetra.BinaryWriter binWr = null;
 		global::BravaRex.Garmetra.BinaryReader binRd = null;
-		using (binWr = new global::BravaRex.Garmetra.BinaryWriter((deepCopy ? global::BravaRex.Garmetra.BinaryMode.Copy : global::BravaRex.Garmetra.BinaryMode.View))) {
+		using (binWr = new global::BravaRex.Garmetra.BinaryWriter((deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal))) {
 			WriteQRCodeList(binWr, value);
-			using (binRd = new global::BravaRex.Garmetra.BinaryReader(binWr.Buffer, (deepCopy ? global::BravaRex.Garmetra.BinaryMode.Copy : global::BravaRex.Garmetra.BinaryMode.View))) {
+			using (binRd = new global::BravaRex.Garmetra.BinaryReader(binWr.Buffer, (deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal))) {
 				functionReturnValue = Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(binRd);
 			}
 		}
@@ -198,7 +198,7 @@ partial class Module1
 		byte[] functionReturnValue = null;
 		global::BravaRex.Garmetra.BinaryWriter binWr = null;
 		Garmetra.Data data = QRCodeToData(value, deepCopy, typeName);
-		using (binWr = new global::BravaRex.Garmetra.BinaryWriter((deepCopy ? global::BravaRex.Garmetra.BinaryMode.Copy : global::BravaRex.Garmetra.BinaryMode.View))) {
+		using (binWr = new global::BravaRex.Garmetra.BinaryWriter((deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal))) {
 			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(binWr, data);
 			functionReturnValue = binWr.ExportData();
 		}
@@ -210,7 +210,7 @@ partial class Module1
 		byte[] functionReturnValue = null;
 		global::BravaRex.Garmetra.BinaryWriter binWr = null;
 		Garmetra.Data data = QRCodesToData(value, deepCopy, typeName);
-		using (binWr = new global::BravaRex.Garmetra.BinaryWriter((deepCopy ? global::BravaRex.Garmetra.BinaryMode.Copy : global::BravaRex.Garmetra.BinaryMode.View))) {
+		using (binWr = new global::BravaRex.Garmetra.BinaryWriter((deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal))) {
 			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(binWr, data);
 			functionReturnValue = binWr.ExportData();
 		}
@@ -229,9 +229,9 @@ partial class Module1
 		if (data == null) {
 			throw new ArgumentNullException("data");
 		}
-		using (binWr = new global::BravaRex.Garmetra.BinaryWriter((deepCopy ? global::BravaRex.Garmetra.BinaryMode.Copy : global::BravaRex.Garmetra.BinaryMode.View))) {
+		using (binWr = new global::BravaRex.Garmetra.BinaryWriter((deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal))) {
 			data.Type.WriteDataToBinary(binWr, data);
-			using (binRd = new global::BravaRex.Garmetra.BinaryReader(binWr.Buffer, (deepCopy ? global::BravaRex.Garmetra.BinaryMode.Copy : global::BravaRex.Garmetra.BinaryMode.View))) {
+			using (binRd = new global::BravaRex.Garmetra.BinaryReader(binWr.Buffer, (deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal))) {
 				functionReturnValue = ReadQuadraticFunction(binRd);
 			}
 		}
@@ -252,9 +252,9 @@ partial class Module1
 		if (value == null) {
 			throw new ArgumentNullException("value");
 		}
-		using (binWr = new global::BravaRex.Garmetra.BinaryWriter((deepCopy ? global::BravaRex.Garmetra.BinaryMode.Copy : global::BravaRex.Garmetra.BinaryMode.View))) {
+		using (binWr = new global::BravaRex.Garmetra.BinaryWriter((deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal))) {
 			data.Type.WriteDataToBinary(binWr, data);
-			using (binRd = new global::BravaRex.Garmetra.BinaryReader(binWr.Buffer, (deepCopy ? global::BravaRex.Garmetra.BinaryMode.Copy : global::BravaRex.Garmetra.BinaryMode.View))) {
+			using (binRd = new global::BravaRex.Garmetra.BinaryReader(binWr.Buffer, (deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal))) {
 				ReadQuadraticFunctionList(binRd, value);
 			}
 		}
@@ -269,10 +269,10 @@ partial class Module1
 		Garmetra.Data functionReturnValue = default(Garmetra.Data);
 		global::BravaRex.Garmetra.BinaryWriter binWr = null;
 		global::BravaRex.Garmetra.BinaryReader binRd = null;
-		using (binWr = new global::BravaRex.Garmetra.BinaryWriter((deepCopy ? global::BravaRex.Garmetra.BinaryMode.Copy : global::BravaRex.Garmetra.BinaryMode.View))) {
+		using (binWr = new global::BravaRex.Garmetra.BinaryWriter((deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal))) {
 			IntPtr ptr_binWr = binWr.NativeWriter;
 			global::BravaRex.Serialization.Serializer.Write(ptr_binWr.ToPointer(), value);
-			using (binRd = new global::BravaRex.Garmetra.BinaryReader(binWr.Buffer, (deepCopy ? global::BravaRex.Garmetra.BinaryMode.Copy : global::BravaRex.Garmetra.BinaryMode.View))) {
+			using (binRd = new global::BravaRex.Garmetra.BinaryReader(binWr.Buffer, (deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal))) {
 				functionReturnValue = Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(binRd);
 			}
 		}
@@ -288,9 +288,9 @@ partial class Module1
 		Garmetra.Data functionReturnValue = default(Garmetra.Data);
 		global::BravaRex.Garmetra.BinaryWriter binWr = null;
 		global::BravaRex.Garmetra.BinaryReader binRd = null;
-		using (binWr = new global::BravaRex.Garmetra.BinaryWriter((deepCopy ? global::BravaRex.Garmetra.BinaryMode.Copy : global::BravaRex.Garmetra.BinaryMode.View))) {
+		using (binWr = new global::BravaRex.Garmetra.BinaryWriter((deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal))) {
 			WriteQuadraticFunctionList(binWr, value);
-			using (binRd = new global::BravaRex.Garmetra.BinaryReader(binWr.Buffer, (deepCopy ? global::BravaRex.Garmetra.BinaryMode.Copy : global::BravaRex.Garmetra.BinaryMode.View))) {
+			using (binRd = new global::BravaRex.Garmetra.BinaryReader(binWr.Buffer, (deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal))) {
 				functionReturnValue = Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(binRd);
 			}
 		}
@@ -306,7 +306,7 @@ partial class Module1
 		byte[] functionReturnValue = null;
 		global::BravaRex.Garmetra.BinaryWriter binWr = null;
 		Garmetra.Data data = QuadraticFunctionToData(value, deepCopy, typeName);
-		using (binWr = new global::BravaRex.Garmetra.BinaryWriter((deepCopy ? global::BravaRex.Garmetra.BinaryMode.Copy : global::BravaRex.Garmetra.BinaryMode.View))) {
+		using (binWr = new global::BravaRex.Garmetra.BinaryWriter((deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal))) {
 			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(binWr, data);
 			functionReturnValue = binWr.ExportData();
 		}
@@ -318,7 +318,7 @@ partial class Module1
 		byte[] functionReturnValue = null;
 		global::BravaRex.Garmetra.BinaryWriter binWr = null;
 		Garmetra.Data data = QuadraticFunctionsToData(value, deepCopy, typeName);
-		using (binWr = new global::BravaRex.Garmetra.BinaryWriter((deepCopy ? global::BravaRex.Garmetra.BinaryMode.Copy : global::BravaRex.Garmetra.BinaryMode.View))) {
+		using (binWr = new global::BravaRex.Garmetra.BinaryWriter((deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal))) {
 			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(binWr, data);
 			functionReturnValue = binWr.ExportData();
 		}
@@ -337,9 +337,9 @@ partial class Module1
 		if (data == null) {
 			throw new ArgumentNullException("data");
 		}
-		using (binWr = new global::BravaRex.Garmetra.BinaryWriter((deepCopy ? global::BravaRex.Garmetra.BinaryMode.Copy : global::BravaRex.Garmetra.BinaryMode.View))) {
+		using (binWr = new global::BravaRex.Garmetra.BinaryWriter((deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal))) {
 			data.Type.WriteDataToBinary(binWr, data);
-			using (binRd = new global::BravaRex.Garmetra.BinaryReader(binWr.Buffer, (deepCopy ? global::BravaRex.Garmetra.BinaryMode.Copy : global::BravaRex.Garmetra.BinaryMode.View))) {
+			using (binRd = new global::BravaRex.Garmetra.BinaryReader(binWr.Buffer, (deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal))) {
 				functionReturnValue = ReadRange(binRd);
 			}
 		}
@@ -359,9 +359,9 @@ partial class Module1
 		if (value == null) {
 			throw new ArgumentNullException("value");
 		}
-		using (binWr = new global::BravaRex.Garmetra.BinaryWriter((deepCopy ? global::BravaRex.Garmetra.BinaryMode.Copy : global::BravaRex.Garmetra.BinaryMode.View))) {
+		using (binWr = new global::BravaRex.Garmetra.BinaryWriter((deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal))) {
 			data.Type.WriteDataToBinary(binWr, data);
-			using (binRd = new global::BravaRex.Garmetra.BinaryReader(binWr.Buffer, (deepCopy ? global::BravaRex.Garmetra.BinaryMode.Copy : global::BravaRex.Garmetra.BinaryMode.View))) {
+			using (binRd = new global::BravaRex.Garmetra.BinaryReader(binWr.Buffer, (deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal))) {
 				ReadRangeList(binRd, value);
 			}
 		}
@@ -376,10 +376,10 @@ partial class Module1
 		Garmetra.Data functionReturnValue = default(Garmetra.Data);
 		global::BravaRex.Garmetra.BinaryWriter binWr = null;
 		global::BravaRex.Garmetra.BinaryReader binRd = null;
-		using (binWr = new global::BravaRex.Garmetra.BinaryWriter((deepCopy ? global::BravaRex.Garmetra.BinaryMode.Copy : global::BravaRex.Garmetra.BinaryMode.View))) {
+		using (binWr = new global::BravaRex.Garmetra.BinaryWriter((deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal))) {
 			IntPtr ptr_binWr = binWr.NativeWriter;
 			global::BravaRex.Serialization.Serializer.Write(ptr_binWr.ToPointer(), value);
-			using (binRd = new global::BravaRex.Garmetra.BinaryReader(binWr.Buffer, (deepCopy ? global::BravaRex.Garmetra.BinaryMode.Copy : global::BravaRex.Garmetra.BinaryMode.View))) {
+			using (binRd = new global::BravaRex.Garmetra.BinaryReader(binWr.Buffer, (deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal))) {
 				functionReturnValue = Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(binRd);
 			}
 		}
@@ -395,9 +395,9 @@ partial class Module1
 		Garmetra.Data functionReturnValue = default(Garmetra.Data);
 		global::BravaRex.Garmetra.BinaryWriter binWr = null;
 		global::BravaRex.Garmetra.BinaryReader binRd = null;
-		using (binWr = new global::BravaRex.Garmetra.BinaryWriter((deepCopy ? global::BravaRex.Garmetra.BinaryMode.Copy : global::BravaRex.Garmetra.BinaryMode.View))) {
+		using (binWr = new global::BravaRex.Garmetra.BinaryWriter((deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal))) {
 			WriteRangeList(binWr, value);
-			using (binRd = new global::BravaRex.Garmetra.BinaryReader(binWr.Buffer, (deepCopy ? global::BravaRex.Garmetra.BinaryMode.Copy : global::BravaRex.Garmetra.BinaryMode.View))) {
+			using (binRd = new global::BravaRex.Garmetra.BinaryReader(binWr.Buffer, (deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal))) {
 				functionReturnValue = Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(binRd);
 			}
 		}
@@ -413,7 +413,7 @@ partial class Module1
 		byte[] functionReturnValue = null;
 		global::BravaRex.Garmetra.BinaryWriter binWr = null;
 		Garmetra.Data data = RangeToData(value, deepCopy, typeName);
-		using (binWr = new global::BravaRex.Garmetra.BinaryWriter((deepCopy ? global::BravaRex.Garmetra.BinaryMode.Copy : global::BravaRex.Garmetra.BinaryMode.View))) {
+		using (binWr = new global::BravaRex.Garmetra.BinaryWriter((deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal))) {
 			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(binWr, data);
 			functionReturnValue = binWr.ExportData();
 		}

@@ -13,7 +13,7 @@ internal partial class Module1
         // When deepCopy is true the writer runs in Copy mode, and NoCopy mode otherwise. The same
         // flag picks the mode for every writer and reader in this file, so the two ends of one
         // round trip always agree.
-        using (var writer = new BravaRex.Garmetra.BinaryWriter((deepCopy == true ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.NoCopy)))
+        using (var writer = new BravaRex.Garmetra.BinaryWriter((deepCopy == true ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
         {
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer, output);
             // The bytes are exported before the using block disposes the writer. The returned
@@ -34,13 +34,13 @@ internal partial class Module1
         if ((object)data == null)
             throw new ArgumentNullException(@"data");
 
-        using (var writer = new BravaRex.Garmetra.BinaryWriter((deepCopy == true ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.NoCopy)))
+        using (var writer = new BravaRex.Garmetra.BinaryWriter((deepCopy == true ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
         {
             data.Type.WriteDataToBinary(writer, data);
             // The reader is built on writer.Buffer, so it must be created and used while the
             // writer is still alive. Returning from inside both using blocks keeps the read within
             // that lifetime.
-            using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, (deepCopy == true ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.NoCopy)))
+            using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, (deepCopy == true ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
                 return ReadReadCharactersModelId(reader);
         }
     }
@@ -59,10 +59,10 @@ internal partial class Module1
         if (value == null)
             throw new ArgumentNullException("value");
 
-        using (var writer = new BravaRex.Garmetra.BinaryWriter((deepCopy == true ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.NoCopy)))
+        using (var writer = new BravaRex.Garmetra.BinaryWriter((deepCopy == true ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
         {
             data.Type.WriteDataToBinary(writer, data);
-            using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, (deepCopy == true ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.NoCopy)))
+            using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, (deepCopy == true ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
                 ReadReadCharactersModelIdList(reader, value);
         }
     }
@@ -74,12 +74,12 @@ internal partial class Module1
     /// </summary>
     internal static unsafe Garmetra.Data ToDataFromCharactersModelId(BravaRex.ReadCharactersModelId value, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool deepCopy, string typeName)
     {
-        using (var writer = new BravaRex.Garmetra.BinaryWriter((deepCopy == true ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.NoCopy)))
+        using (var writer = new BravaRex.Garmetra.BinaryWriter((deepCopy == true ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
         {
             // NativeWriter is turned into a raw pointer that is only valid while the writer is
             // alive. The whole write and read happen inside this using block.
             BravaRex.Serialization.Serializer.Write(writer.NativeWriter.ToPointer(), value);
-            using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, (deepCopy == true ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.NoCopy)))
+            using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, (deepCopy == true ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
                 return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
         }
     }
@@ -91,10 +91,10 @@ internal partial class Module1
     /// </summary>
     internal static Garmetra.Data ToDataFromCharactersModelIdList(System.Collections.Generic.IList<BravaRex.ReadCharactersModelId> value, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool deepCopy, string typeName)
     {
-        using (var writer = new BravaRex.Garmetra.BinaryWriter((deepCopy == true ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.NoCopy)))
+        using (var writer = new BravaRex.Garmetra.BinaryWriter((deepCopy == true ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
         {
             WriteReadCharactersModelIdList(writer, value);
-            using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, (deepCopy == true ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.NoCopy)))
+            using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, (deepCopy == true ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
                 return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
         }
     }
@@ -108,7 +108,7 @@ internal partial class Module1
         // typeName is looked up again below, so the same type both builds the data object and
         // writes it out.
         var output = ToDataFromCharactersModelId(value, deepCopy, typeName);
-        using (var writer = new BravaRex.Garmetra.BinaryWriter((deepCopy == true ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.NoCopy)))
+        using (var writer = new BravaRex.Garmetra.BinaryWriter((deepCopy == true ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
         {
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer, output);
             return writer.ExportData();
@@ -118,7 +118,7 @@ internal partial class Module1
     internal static byte[] ExportCharactersModelIdListBytes(System.Collections.Generic.IList<BravaRex.ReadCharactersModelId> value, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool deepCopy, string typeName)
     {
         var output = ToDataFromCharactersModelIdList(value, deepCopy, typeName);
-        using (var writer = new BravaRex.Garmetra.BinaryWriter((deepCopy == true ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.NoCopy)))
+        using (var writer = new BravaRex.Garmetra.BinaryWriter((deepCopy == true ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
         {
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer, output);
             return writer.ExportData();
@@ -133,10 +133,10 @@ internal partial class Module1
         if ((object)data == null)
             throw new ArgumentNullException(@"data");
 
-        using (var writer = new BravaRex.Garmetra.BinaryWriter((deepCopy == true ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.NoCopy)))
+        using (var writer = new BravaRex.Garmetra.BinaryWriter((deepCopy == true ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
         {
             data.Type.WriteDataToBinary(writer, data);
-            using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, (deepCopy == true ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.NoCopy)))
+            using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, (deepCopy == true ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
                 return ReadRectangle2D(reader);
         }
     }
@@ -152,10 +152,10 @@ internal partial class Module1
         if (value == null)
             throw new ArgumentNullException("value");
 
-        using (var writer = new BravaRex.Garmetra.BinaryWriter((deepCopy == true ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.NoCopy)))
+        using (var writer = new BravaRex.Garmetra.BinaryWriter((deepCopy == true ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
         {
             data.Type.WriteDataToBinary(writer, data);
-            using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, (deepCopy == true ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.NoCopy)))
+            using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, (deepCopy == true ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
                 ReadRectangle2DList(reader, value);
         }
     }
@@ -166,10 +166,10 @@ internal partial class Module1
     /// </summary>
     internal static unsafe Garmetra.Data ToDataFromRectangle2D(BravaRex.Rectangle2D value, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool deepCopy, string typeName)
     {
-        using (var writer = new BravaRex.Garmetra.BinaryWriter((deepCopy == true ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.NoCopy)))
+        using (var writer = new BravaRex.Garmetra.BinaryWriter((deepCopy == true ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
         {
             BravaRex.Serialization.Serializer.Write(writer.NativeWriter.ToPointer(), value);
-            using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, (deepCopy == true ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.NoCopy)))
+            using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, (deepCopy == true ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
                 return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
         }
     }
@@ -179,10 +179,10 @@ internal partial class Module1
     /// </summary>
     internal static Garmetra.Data ToDataFromRectangle2DList(System.Collections.Generic.IList<BravaRex.Rectangle2D> value, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool deepCopy, string typeName)
     {
-        using (var writer = new BravaRex.Garmetra.BinaryWriter((deepCopy == true ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.NoCopy)))
+        using (var writer = new BravaRex.Garmetra.BinaryWriter((deepCopy == true ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
         {
             WriteRectangle2DList(writer, value);
-            using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, (deepCopy == true ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.NoCopy)))
+            using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, (deepCopy == true ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
                 return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
         }
     }
@@ -193,7 +193,7 @@ internal partial class Module1
     internal static byte[] ExportRectangle2DBytes(BravaRex.Rectangle2D value, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool deepCopy, string typeName)
     {
         var output = ToDataFromRectangle2D(value, deepCopy, typeName);
-        using (var writer = new BravaRex.Garmetra.BinaryWriter((deepCopy == true ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.NoCopy)))
+        using (var writer = new BravaRex.Garmetra.BinaryWriter((deepCopy == true ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
         {
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer, output);
             return writer.ExportData();
@@ -203,7 +203,7 @@ internal partial class Module1
     internal static byte[] ExportRectangle2DListBytes(System.Collections.Generic.IList<BravaRex.Rectangle2D> value, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool deepCopy, string typeName)
     {
         var output = ToDataFromRectangle2DList(value, deepCopy, typeName);
-        using (var writer = new BravaRex.Garmetra.BinaryWriter((deepCopy == true ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.NoCopy)))
+        using (var writer = new BravaRex.Garmetra.BinaryWriter((deepCopy == true ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
         {
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer, output);
             return writer.ExportData();
@@ -219,10 +219,10 @@ internal partial class Module1
         if ((object)data == null)
             throw new ArgumentNullException(@"data");
 
-        using (var writer = new BravaRex.Garmetra.BinaryWriter((deepCopy == true ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.NoCopy)))
+        using (var writer = new BravaRex.Garmetra.BinaryWriter((deepCopy == true ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
         {
             data.Type.WriteDataToBinary(writer, data);
-            using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, (deepCopy == true ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.NoCopy)))
+            using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, (deepCopy == true ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
                 return ReadRectificationMap(reader);
         }
     }
@@ -238,10 +238,10 @@ internal partial class Module1
         if (value == null)
             throw new ArgumentNullException("value");
 
-        using (var writer = new BravaRex.Garmetra.BinaryWriter((deepCopy == true ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.NoCopy)))
+        using (var writer = new BravaRex.Garmetra.BinaryWriter((deepCopy == true ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
         {
             data.Type.WriteDataToBinary(writer, data);
-            using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, (deepCopy == true ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.NoCopy)))
+            using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, (deepCopy == true ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
                 ReadRectificationMapList(reader, value);
         }
     }
@@ -252,10 +252,10 @@ internal partial class Module1
     /// </summary>
     internal static unsafe Garmetra.Data ToDataFromRectificationMap(BravaRex.RectificationMap value, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool deepCopy, string typeName)
     {
-        using (var writer = new BravaRex.Garmetra.BinaryWriter((deepCopy == true ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.NoCopy)))
+        using (var writer = new BravaRex.Garmetra.BinaryWriter((deepCopy == true ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
         {
             BravaRex.Serialization.Serializer.Write(writer.NativeWriter.ToPointer(), value);
-            using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, (deepCopy == true ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.NoCopy)))
+            using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, (deepCopy == true ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
                 return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
         }
     }
@@ -265,10 +265,10 @@ internal partial class Module1
     /// </summary>
     internal static Garmetra.Data ToDataFromRectificationMapList(System.Collections.Generic.IList<BravaRex.RectificationMap> value, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool deepCopy, string typeName)
     {
-        using (var writer = new BravaRex.Garmetra.BinaryWriter((deepCopy == true ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.NoCopy)))
+        using (var writer = new BravaRex.Garmetra.BinaryWriter((deepCopy == true ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
         {
             WriteRectificationMapList(writer, value);
-            using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, (deepCopy == true ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.NoCopy)))
+            using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, (deepCopy == true ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
                 return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
         }
     }
@@ -279,7 +279,7 @@ internal partial class Module1
     internal static byte[] ExportRectificationMapBytes(BravaRex.RectificationMap value, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool deepCopy, string typeName)
     {
         var output = ToDataFromRectificationMap(value, deepCopy, typeName);
-        using (var writer = new BravaRex.Garmetra.BinaryWriter((deepCopy == true ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.NoCopy)))
+        using (var writer = new BravaRex.Garmetra.BinaryWriter((deepCopy == true ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
         {
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer, output);
             return writer.ExportData();
@@ -289,7 +289,7 @@ internal partial class Module1
     internal static byte[] ExportRectificationMapListBytes(System.Collections.Generic.IList<BravaRex.RectificationMap> value, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool deepCopy, string typeName)
     {
         var output = ToDataFromRectificationMapList(value, deepCopy, typeName);
-        using (var writer = new BravaRex.Garmetra.BinaryWriter((deepCopy == true ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.NoCopy)))
+        using (var writer = new BravaRex.Garmetra.BinaryWriter((deepCopy == true ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
         {
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer, output);
             return writer.ExportData();
@@ -304,10 +304,10 @@ internal partial class Module1
         if ((object)data == null)
             throw new ArgumentNullException(@"data");
 
-        using (var writer = new BravaRex.Garmetra.BinaryWriter((deepCopy == true ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.NoCopy)))
+        using (var writer = new BravaRex.Garmetra.BinaryWriter((deepCopy == true ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
         {
             data.Type.WriteDataToBinary(writer, data);
-            using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, (deepCopy == true ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.NoCopy)))
+            using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, (deepCopy == true ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
                 return ReadRectificationTransform(reader);
         }
     }
@@ -323,10 +323,10 @@ internal partial class Module1
         if (value == null)
             throw new ArgumentNullException("value");
 
-        using (var writer = new BravaRex.Garmetra.BinaryWriter((deepCopy == true ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.NoCopy)))
+        using (var writer = new BravaRex.Garmetra.BinaryWriter((deepCopy == true ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
         {
             data.Type.WriteDataToBinary(writer, data);
-            using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, (deepCopy == true ? BravaRex.Garmetra.BinaryMode.Copy : BravaRex.Garmetra.BinaryMode.NoCopy)))
+            using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, (deepCopy == true ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
                 ReadRectificationTransformList(reader, value);
         }
     }

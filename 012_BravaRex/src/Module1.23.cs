@@ -10,13 +10,13 @@ partial class Module1 {
     /// they were written in.
     /// </summary>
     internal static unsafe Garmetra.Data RectificationTransformToData(BravaRex.RectificationTransform value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName) {
-        using (var nativeWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Portable : BravaRex.Garmetra.BinaryMode.Native)) {
+        using (var nativeWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)) {
             // The raw pointer is valid only while nativeWriter is alive. It must not outlive this
             // using block.
             BravaRex.Serialization.Serializer.Write(nativeWriter.NativeWriter.ToPointer(), value);
             // The reader is built on nativeWriter.Buffer. It has to be created and used before the
             // writer is disposed, which is why it is nested inside the writer's using block.
-            using (var binaryReader = new BravaRex.Garmetra.BinaryReader(nativeWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.Portable : BravaRex.Garmetra.BinaryMode.Native))
+            using (var binaryReader = new BravaRex.Garmetra.BinaryReader(nativeWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
                 return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(binaryReader);
         }
     }
@@ -26,9 +26,9 @@ partial class Module1 {
     /// list.
     /// </summary>
     internal static Garmetra.Data RectificationTransformListToData(IList<BravaRex.RectificationTransform> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName) {
-        using (var binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Portable : BravaRex.Garmetra.BinaryMode.Native)) {
+        using (var binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)) {
             WriteRectificationTransformList(binaryWriter, value);
-            using (var binaryReader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.Portable : BravaRex.Garmetra.BinaryMode.Native))
+            using (var binaryReader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
                 return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(binaryReader);
         }
     }
@@ -41,7 +41,7 @@ partial class Module1 {
         Garmetra.Data data = RectificationTransformToData(value, deepCopy, typeName);
         // A fresh writer is needed here. The writer used inside RectificationTransformToData has
         // already been disposed when that call returns.
-        using (var binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Portable : BravaRex.Garmetra.BinaryMode.Native)) {
+        using (var binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)) {
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(binaryWriter, data);
             // ExportData is called before the writer is disposed. The returned array therefore has
             // to be independent of the writer's buffer.
@@ -50,7 +50,7 @@ partial class Module1 {
     }
     internal static byte[] RectificationTransformListToBytes(IList<BravaRex.RectificationTransform> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName) {
         Garmetra.Data data = RectificationTransformListToData(value, deepCopy, typeName);
-        using (var binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Portable : BravaRex.Garmetra.BinaryMode.Native)) {
+        using (var binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)) {
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(binaryWriter, data);
             return binaryWriter.ExportData();
         }
@@ -65,9 +65,9 @@ partial class Module1 {
         // parameter name.
         if (data == null)
             throw new System.ArgumentNullException("data");
-        using (var binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Portable : BravaRex.Garmetra.BinaryMode.Native)) {
+        using (var binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)) {
             data.Type.WriteDataToBinary(binaryWriter, data);
-            using (var binaryReader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.Portable : BravaRex.Garmetra.BinaryMode.Native))
+            using (var binaryReader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
                 return ReadRegion(binaryReader);
         }
     }
@@ -80,9 +80,9 @@ partial class Module1 {
             throw new System.ArgumentNullException("data");
         if (value == null)
             throw new System.ArgumentNullException("value");
-        using (var binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Portable : BravaRex.Garmetra.BinaryMode.Native)) {
+        using (var binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)) {
             data.Type.WriteDataToBinary(binaryWriter, data);
-            using (var binaryReader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.Portable : BravaRex.Garmetra.BinaryMode.Native))
+            using (var binaryReader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
                 ReadRegionList(binaryReader, value);
         }
     }
@@ -91,9 +91,9 @@ partial class Module1 {
     /// serialized into the writer's buffer and then read back in the same mode.
     /// </summary>
     internal static unsafe Garmetra.Data RegionToData(BravaRex.Region value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName) {
-        using (var nativeWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Portable : BravaRex.Garmetra.BinaryMode.Native)) {
+        using (var nativeWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)) {
             BravaRex.Serialization.Serializer.Write(nativeWriter.NativeWriter.ToPointer(), value);
-            using (var binaryReader = new BravaRex.Garmetra.BinaryReader(nativeWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.Portable : BravaRex.Garmetra.BinaryMode.Native))
+            using (var binaryReader = new BravaRex.Garmetra.BinaryReader(nativeWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
                 return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(binaryReader);
         }
     }
@@ -102,9 +102,9 @@ partial class Module1 {
     /// by typeName reads.
     /// </summary>
     internal static Garmetra.Data RegionListToData(IList<BravaRex.Region> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName) {
-        using (var binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Portable : BravaRex.Garmetra.BinaryMode.Native)) {
+        using (var binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)) {
             WriteRegionList(binaryWriter, value);
-            using (var binaryReader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.Portable : BravaRex.Garmetra.BinaryMode.Native))
+            using (var binaryReader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
                 return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(binaryReader);
         }
     }
@@ -114,14 +114,14 @@ partial class Module1 {
     /// </summary>
     internal static byte[] RegionToBytes(BravaRex.Region value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName) {
         Garmetra.Data data = RegionToData(value, deepCopy, typeName);
-        using (var binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Portable : BravaRex.Garmetra.BinaryMode.Native)) {
+        using (var binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)) {
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(binaryWriter, data);
             return binaryWriter.ExportData();
         }
     }
     internal static byte[] RegionListToBytes(IList<BravaRex.Region> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName) {
         Garmetra.Data data = RegionListToData(value, deepCopy, typeName);
-        using (var binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Portable : BravaRex.Garmetra.BinaryMode.Native)) {
+        using (var binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)) {
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(binaryWriter, data);
             return binaryWriter.ExportData();
         }
@@ -133,9 +133,9 @@ partial class Module1 {
     internal static BravaRex.RegionProcessingParams DataToRegionProcessingParams(Garmetra.Data data, [MarshalAs(UnmanagedType.U1)] bool deepCopy) {
         if (data == null)
             throw new System.ArgumentNullException("data");
-        using (var binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Portable : BravaRex.Garmetra.BinaryMode.Native)) {
+        using (var binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)) {
             data.Type.WriteDataToBinary(binaryWriter, data);
-            using (var binaryReader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.Portable : BravaRex.Garmetra.BinaryMode.Native))
+            using (var binaryReader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
                 return ReadRegionProcessingParams(binaryReader);
         }
     }
@@ -148,9 +148,9 @@ partial class Module1 {
             throw new System.ArgumentNullException("data");
         if (value == null)
             throw new System.ArgumentNullException("value");
-        using (var binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Portable : BravaRex.Garmetra.BinaryMode.Native)) {
+        using (var binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)) {
             data.Type.WriteDataToBinary(binaryWriter, data);
-            using (var binaryReader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.Portable : BravaRex.Garmetra.BinaryMode.Native))
+            using (var binaryReader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
                 ReadRegionProcessingParamsList(binaryReader, value);
         }
     }
@@ -159,16 +159,16 @@ partial class Module1 {
     /// consumes the same buffer.
     /// </summary>
     internal static unsafe Garmetra.Data RegionProcessingParamsToData(BravaRex.RegionProcessingParams value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName) {
-        using (var nativeWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Portable : BravaRex.Garmetra.BinaryMode.Native)) {
+        using (var nativeWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)) {
             BravaRex.Serialization.Serializer.Write(nativeWriter.NativeWriter.ToPointer(), value);
-            using (var binaryReader = new BravaRex.Garmetra.BinaryReader(nativeWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.Portable : BravaRex.Garmetra.BinaryMode.Native))
+            using (var binaryReader = new BravaRex.Garmetra.BinaryReader(nativeWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
                 return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(binaryReader);
         }
     }
     internal static Garmetra.Data RegionProcessingParamsListToData(IList<BravaRex.RegionProcessingParams> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName) {
-        using (var binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Portable : BravaRex.Garmetra.BinaryMode.Native)) {
+        using (var binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)) {
             WriteRegionProcessingParamsList(binaryWriter, value);
-            using (var binaryReader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.Portable : BravaRex.Garmetra.BinaryMode.Native))
+            using (var binaryReader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
                 return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(binaryReader);
         }
     }
@@ -178,14 +178,14 @@ partial class Module1 {
     /// </summary>
     internal static byte[] RegionProcessingParamsToBytes(BravaRex.RegionProcessingParams value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName) {
         Garmetra.Data data = RegionProcessingParamsToData(value, deepCopy, typeName);
-        using (var binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Portable : BravaRex.Garmetra.BinaryMode.Native)) {
+        using (var binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)) {
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(binaryWriter, data);
             return binaryWriter.ExportData();
         }
     }
     internal static byte[] RegionProcessingParamsListToBytes(IList<BravaRex.RegionProcessingParams> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName) {
         Garmetra.Data data = RegionProcessingParamsListToData(value, deepCopy, typeName);
-        using (var binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Portable : BravaRex.Garmetra.BinaryMode.Native)) {
+        using (var binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)) {
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(binaryWriter, data);
             return binaryWriter.ExportData();
         }
@@ -197,9 +197,9 @@ partial class Module1 {
     internal static BravaRex.Ridge1D DataToRidge1D(Garmetra.Data data, [MarshalAs(UnmanagedType.U1)] bool deepCopy) {
         if (data == null)
             throw new System.ArgumentNullException("data");
-        using (var binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Portable : BravaRex.Garmetra.BinaryMode.Native)) {
+        using (var binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)) {
             data.Type.WriteDataToBinary(binaryWriter, data);
-            using (var binaryReader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.Portable : BravaRex.Garmetra.BinaryMode.Native))
+            using (var binaryReader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
                 return ReadRidge1D(binaryReader);
         }
     }
@@ -212,9 +212,9 @@ partial class Module1 {
             throw new System.ArgumentNullException("data");
         if (value == null)
             throw new System.ArgumentNullException("value");
-        using (var binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Portable : BravaRex.Garmetra.BinaryMode.Native)) {
+        using (var binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)) {
             data.Type.WriteDataToBinary(binaryWriter, data);
-            using (var binaryReader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.Portable : BravaRex.Garmetra.BinaryMode.Native))
+            using (var binaryReader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
                 ReadRidge1DList(binaryReader, value);
         }
     }
@@ -223,16 +223,16 @@ partial class Module1 {
     /// back in the same mode before disposal.
     /// </summary>
     internal static unsafe Garmetra.Data Ridge1DToData(BravaRex.Ridge1D value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName) {
-        using (var nativeWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Portable : BravaRex.Garmetra.BinaryMode.Native)) {
+        using (var nativeWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)) {
             BravaRex.Serialization.Serializer.Write(nativeWriter.NativeWriter.ToPointer(), value);
-            using (var binaryReader = new BravaRex.Garmetra.BinaryReader(nativeWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.Portable : BravaRex.Garmetra.BinaryMode.Native))
+            using (var binaryReader = new BravaRex.Garmetra.BinaryReader(nativeWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
                 return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(binaryReader);
         }
     }
     internal static Garmetra.Data Ridge1DListToData(IList<BravaRex.Ridge1D> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName) {
-        using (var binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Portable : BravaRex.Garmetra.BinaryMode.Native)) {
+        using (var binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)) {
             WriteRidge1DList(binaryWriter, value);
-            using (var binaryReader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.Portable : BravaRex.Garmetra.BinaryMode.Native))
+            using (var binaryReader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
                 return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(binaryReader);
         }
     }
@@ -242,14 +242,14 @@ partial class Module1 {
     /// </summary>
     internal static byte[] Ridge1DToBytes(BravaRex.Ridge1D value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName) {
         Garmetra.Data data = Ridge1DToData(value, deepCopy, typeName);
-        using (var binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Portable : BravaRex.Garmetra.BinaryMode.Native)) {
+        using (var binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)) {
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(binaryWriter, data);
             return binaryWriter.ExportData();
         }
     }
     internal static byte[] Ridge1DListToBytes(IList<BravaRex.Ridge1D> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName) {
         Garmetra.Data data = Ridge1DListToData(value, deepCopy, typeName);
-        using (var binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Portable : BravaRex.Garmetra.BinaryMode.Native)) {
+        using (var binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)) {
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(binaryWriter, data);
             return binaryWriter.ExportData();
         }

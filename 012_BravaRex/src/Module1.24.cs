@@ -22,7 +22,7 @@ internal static partial class Module1
 		// Both the writer and the reader take the same mode, picked from deepCopy: Persistent when
 		// deepCopy is true, Volatile otherwise. The reader is built over the writer's buffer, so
 		// the two modes have to stay matched for the read to see what was written.
-		using (BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Persistent : BravaRex.Garmetra.BinaryMode.Volatile))
+		using (BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 		{
 			// The Data value is serialised through its own runtime type, so the writer needs no
 			// type name. The buffer then holds exactly the layout that ReadRidgeScanParams expects
@@ -31,7 +31,7 @@ internal static partial class Module1
 			// The reader is nested inside the writer's using block because it reads
 			// binaryWriter.Buffer. Moving it outside would leave it reading a buffer that the
 			// writer has already disposed.
-			using (BravaRex.Garmetra.BinaryReader binaryReader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.Persistent : BravaRex.Garmetra.BinaryMode.Volatile))
+			using (BravaRex.Garmetra.BinaryReader binaryReader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 			{
 				result = ReadRidgeScanParams(binaryReader);
 			}
@@ -53,10 +53,10 @@ internal static partial class Module1
 		{
 			throw new ArgumentNullException("value");
 		}
-		using (BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Persistent : BravaRex.Garmetra.BinaryMode.Volatile))
+		using (BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 		{
 			data.Type.WriteDataToBinary(binaryWriter, data);
-			using (BravaRex.Garmetra.BinaryReader binaryReader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.Persistent : BravaRex.Garmetra.BinaryMode.Volatile))
+			using (BravaRex.Garmetra.BinaryReader binaryReader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 			{
 				ReadRidgeScanParamsList(binaryReader, value);
 			}
@@ -70,13 +70,13 @@ internal static partial class Module1
 	/// </summary>
 	internal unsafe static Data RidgeScanParamsToData(RidgeScanParams value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
 	{
-		using (BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Persistent : BravaRex.Garmetra.BinaryMode.Volatile))
+		using (BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 		{
 			// The native serializer takes a raw pointer to the writer. That is why this method is
 			// unsafe, and the pointer is used only while the writer is alive.
 			BravaRex.Serialization.Serializer.Write(binaryWriter.NativeWriter.ToPointer(), value);
 			Data result;
-			using (BravaRex.Garmetra.BinaryReader binaryReader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.Persistent : BravaRex.Garmetra.BinaryMode.Volatile))
+			using (BravaRex.Garmetra.BinaryReader binaryReader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 			{
 				result = Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(binaryReader);
 			}
@@ -93,11 +93,11 @@ internal static partial class Module1
 	/// </summary>
 	internal static Data RidgeScanParamsListToData(IList<RidgeScanParams> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
 	{
-		using (BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Persistent : BravaRex.Garmetra.BinaryMode.Volatile))
+		using (BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 		{
 			WriteRidgeScanParamsList(binaryWriter, value);
 			Data result;
-			using (BravaRex.Garmetra.BinaryReader binaryReader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.Persistent : BravaRex.Garmetra.BinaryMode.Volatile))
+			using (BravaRex.Garmetra.BinaryReader binaryReader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 			{
 				result = Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(binaryReader);
 			}
@@ -114,7 +114,7 @@ internal static partial class Module1
 	{
 		Data data = RidgeScanParamsToData(value, deepCopy, typeName);
 		byte[] result;
-		using (BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Persistent : BravaRex.Garmetra.BinaryMode.Volatile))
+		using (BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 		{
 			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(binaryWriter, data);
 			// ExportData is called while the writer is still open. Reading the buffer after the
@@ -132,7 +132,7 @@ internal static partial class Module1
 	{
 		Data data = RidgeScanParamsListToData(value, deepCopy, typeName);
 		byte[] result;
-		using (BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Persistent : BravaRex.Garmetra.BinaryMode.Volatile))
+		using (BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 		{
 			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(binaryWriter, data);
 			result = binaryWriter.ExportData();
@@ -151,10 +151,10 @@ internal static partial class Module1
 			throw new ArgumentNullException("data");
 		}
 		RidgeScanParams3D result;
-		using (BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Persistent : BravaRex.Garmetra.BinaryMode.Volatile))
+		using (BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 		{
 			data.Type.WriteDataToBinary(binaryWriter, data);
-			using (BravaRex.Garmetra.BinaryReader binaryReader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.Persistent : BravaRex.Garmetra.BinaryMode.Volatile))
+			using (BravaRex.Garmetra.BinaryReader binaryReader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 			{
 				result = ReadRidgeScanParams3D(binaryReader);
 			}
@@ -176,10 +176,10 @@ internal static partial class Module1
 		{
 			throw new ArgumentNullException("value");
 		}
-		using (BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Persistent : BravaRex.Garmetra.BinaryMode.Volatile))
+		using (BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 		{
 			data.Type.WriteDataToBinary(binaryWriter, data);
-			using (BravaRex.Garmetra.BinaryReader binaryReader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.Persistent : BravaRex.Garmetra.BinaryMode.Volatile))
+			using (BravaRex.Garmetra.BinaryReader binaryReader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 			{
 				ReadRidgeScanParams3DList(binaryReader, value);
 			}
@@ -192,11 +192,11 @@ internal static partial class Module1
 	/// </summary>
 	internal unsafe static Data RidgeScanParams3DToData(RidgeScanParams3D value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
 	{
-		using (BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Persistent : BravaRex.Garmetra.BinaryMode.Volatile))
+		using (BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 		{
 			BravaRex.Serialization.Serializer.Write(binaryWriter.NativeWriter.ToPointer(), value);
 			Data result;
-			using (BravaRex.Garmetra.BinaryReader binaryReader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.Persistent : BravaRex.Garmetra.BinaryMode.Volatile))
+			using (BravaRex.Garmetra.BinaryReader binaryReader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 			{
 				result = Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(binaryReader);
 			}
@@ -206,11 +206,11 @@ internal static partial class Module1
 
 	internal static Data RidgeScanParams3DListToData(IList<RidgeScanParams3D> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
 	{
-		using (BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Persistent : BravaRex.Garmetra.BinaryMode.Volatile))
+		using (BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 		{
 			WriteRidgeScanParams3DList(binaryWriter, value);
 			Data result;
-			using (BravaRex.Garmetra.BinaryReader binaryReader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.Persistent : BravaRex.Garmetra.BinaryMode.Volatile))
+			using (BravaRex.Garmetra.BinaryReader binaryReader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 			{
 				result = Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(binaryReader);
 			}
@@ -226,7 +226,7 @@ internal static partial class Module1
 	{
 		Data data = RidgeScanParams3DToData(value, deepCopy, typeName);
 		byte[] result;
-		using (BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Persistent : BravaRex.Garmetra.BinaryMode.Volatile))
+		using (BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 		{
 			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(binaryWriter, data);
 			result = binaryWriter.ExportData();
@@ -238,7 +238,7 @@ internal static partial class Module1
 	{
 		Data data = RidgeScanParams3DListToData(value, deepCopy, typeName);
 		byte[] result;
-		using (BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Persistent : BravaRex.Garmetra.BinaryMode.Volatile))
+		using (BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 		{
 			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(binaryWriter, data);
 			result = binaryWriter.ExportData();
@@ -257,10 +257,10 @@ internal static partial class Module1
 			throw new ArgumentNullException("data");
 		}
 		Ring2D result;
-		using (BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Persistent : BravaRex.Garmetra.BinaryMode.Volatile))
+		using (BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 		{
 			data.Type.WriteDataToBinary(binaryWriter, data);
-			using (BravaRex.Garmetra.BinaryReader binaryReader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.Persistent : BravaRex.Garmetra.BinaryMode.Volatile))
+			using (BravaRex.Garmetra.BinaryReader binaryReader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 			{
 				result = ReadRing2D(binaryReader);
 			}
@@ -281,10 +281,10 @@ internal static partial class Module1
 		{
 			throw new ArgumentNullException("value");
 		}
-		using (BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Persistent : BravaRex.Garmetra.BinaryMode.Volatile))
+		using (BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 		{
 			data.Type.WriteDataToBinary(binaryWriter, data);
-			using (BravaRex.Garmetra.BinaryReader binaryReader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.Persistent : BravaRex.Garmetra.BinaryMode.Volatile))
+			using (BravaRex.Garmetra.BinaryReader binaryReader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 			{
 				ReadRing2DList(binaryReader, value);
 			}
@@ -296,11 +296,11 @@ internal static partial class Module1
 	/// </summary>
 	internal unsafe static Data Ring2DToData(Ring2D value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
 	{
-		using (BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Persistent : BravaRex.Garmetra.BinaryMode.Volatile))
+		using (BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 		{
 			BravaRex.Serialization.Serializer.Write(binaryWriter.NativeWriter.ToPointer(), value);
 			Data result;
-			using (BravaRex.Garmetra.BinaryReader binaryReader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.Persistent : BravaRex.Garmetra.BinaryMode.Volatile))
+			using (BravaRex.Garmetra.BinaryReader binaryReader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 			{
 				result = Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(binaryReader);
 			}
@@ -310,11 +310,11 @@ internal static partial class Module1
 
 	internal static Data Ring2DListToData(IList<Ring2D> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
 	{
-		using (BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Persistent : BravaRex.Garmetra.BinaryMode.Volatile))
+		using (BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 		{
 			WriteRing2DList(binaryWriter, value);
 			Data result;
-			using (BravaRex.Garmetra.BinaryReader binaryReader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.Persistent : BravaRex.Garmetra.BinaryMode.Volatile))
+			using (BravaRex.Garmetra.BinaryReader binaryReader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 			{
 				result = Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(binaryReader);
 			}
@@ -326,7 +326,7 @@ internal static partial class Module1
 	{
 		Data data = Ring2DToData(value, deepCopy, typeName);
 		byte[] result;
-		using (BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Persistent : BravaRex.Garmetra.BinaryMode.Volatile))
+		using (BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 		{
 			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(binaryWriter, data);
 			result = binaryWriter.ExportData();
@@ -338,7 +338,7 @@ internal static partial class Module1
 	{
 		Data data = Ring2DListToData(value, deepCopy, typeName);
 		byte[] result;
-		using (BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Persistent : BravaRex.Garmetra.BinaryMode.Volatile))
+		using (BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 		{
 			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(binaryWriter, data);
 			result = binaryWriter.ExportData();
@@ -357,10 +357,10 @@ internal static partial class Module1
 			throw new ArgumentNullException("data");
 		}
 		SamplingParams result;
-		using (BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Persistent : BravaRex.Garmetra.BinaryMode.Volatile))
+		using (BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 		{
 			data.Type.WriteDataToBinary(binaryWriter, data);
-			using (BravaRex.Garmetra.BinaryReader binaryReader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.Persistent : BravaRex.Garmetra.BinaryMode.Volatile))
+			using (BravaRex.Garmetra.BinaryReader binaryReader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 			{
 				result = ReadSamplingParams(binaryReader);
 			}
@@ -382,10 +382,10 @@ internal static partial class Module1
 		{
 			throw new ArgumentNullException("value");
 		}
-		using (BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Persistent : BravaRex.Garmetra.BinaryMode.Volatile))
+		using (BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 		{
 			data.Type.WriteDataToBinary(binaryWriter, data);
-			using (BravaRex.Garmetra.BinaryReader binaryReader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.Persistent : BravaRex.Garmetra.BinaryMode.Volatile))
+			using (BravaRex.Garmetra.BinaryReader binaryReader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 			{
 				ReadSamplingParamsList(binaryReader, value);
 			}
@@ -398,11 +398,11 @@ internal static partial class Module1
 	/// </summary>
 	internal unsafe static Data SamplingParamsToData(SamplingParams value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
 	{
-		using (BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Persistent : BravaRex.Garmetra.BinaryMode.Volatile))
+		using (BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 		{
 			BravaRex.Serialization.Serializer.Write(binaryWriter.NativeWriter.ToPointer(), value);
 			Data result;
-			using (BravaRex.Garmetra.BinaryReader binaryReader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.Persistent : BravaRex.Garmetra.BinaryMode.Volatile))
+			using (BravaRex.Garmetra.BinaryReader binaryReader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 			{
 				result = Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(binaryReader);
 			}

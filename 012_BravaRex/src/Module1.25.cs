@@ -19,12 +19,12 @@ internal partial class Module1
 	{
 		// Both the writer and the reader are disposed before returning, so the returned Data must
 		// not depend on the intermediate buffer staying alive.
-		using (var writer = new BinaryWriter(deepCopy ? BinaryMode.BinaryWithNativeBuffer : BinaryMode.Binary))
+		using (var writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
 		{
 			WriteSamplingParamsList(writer, value);
 			// The reader is opened on the writer's own buffer and must use the same binary mode as
 			// the writer, or it will not read back what was just written.
-			using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BinaryMode.BinaryWithNativeBuffer : BinaryMode.Binary))
+			using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
 			{
 				// The list is written in the buffer's raw layout and then parsed back by the named
 				// type, so the helper's layout must match what that type expects to read; a type
@@ -45,7 +45,7 @@ internal partial class Module1
 	{
 		// This outer writer is separate from the buffers used inside the conversion call; each
 		// buffer is opened with the same mode flag and disposed on its own.
-		using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BinaryMode.BinaryWithNativeBuffer : BinaryMode.Binary))
+		using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
 		{
 			// The value is first turned into Garmetra.Data of the named type and then written again
 			// through that type, so the bytes come out in the type's canonical binary form rather
@@ -66,7 +66,7 @@ internal partial class Module1
 	/// <returns>Serialized bytes.</returns>
 	internal static byte[] WriteBinaryIListOfSamplingParams(IList<SamplingParams> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
 	{
-		using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BinaryMode.BinaryWithNativeBuffer : BinaryMode.Binary))
+		using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
 		{
 			// The list goes through the same two steps, conversion to Data and then writing
 			// through the type, so the bytes for a list and for a single value use one scheme.
@@ -87,13 +87,13 @@ internal partial class Module1
 		// below would throw a less specific exception.
 		if (data == null)
 			throw new ArgumentNullException("data");
-		using (var writer = new BinaryWriter(deepCopy ? BinaryMode.BinaryWithNativeBuffer : BinaryMode.Binary))
+		using (var writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
 		{
 			// The data is written with its own type rather than a named one, so the bytes follow
 			// whatever type the Data actually carries, and GarmetraToSegment2D must be able to read
 			// that layout.
 			data.Type.WriteDataToBinary(writer, data);
-			using (var reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.BinaryWithNativeBuffer : BinaryMode.Binary))
+			using (var reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
 			{
 				// The result is built from the buffer before the reader and writer are disposed.
 				return GarmetraToSegment2D(reader);
@@ -115,10 +115,10 @@ internal partial class Module1
 			throw new ArgumentNullException("data");
 		if (value == null)
 			throw new ArgumentNullException("value");
-		using (var writer = new BinaryWriter(deepCopy ? BinaryMode.BinaryWithNativeBuffer : BinaryMode.Binary))
+		using (var writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
 		{
 			data.Type.WriteDataToBinary(writer, data);
-			using (var reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.BinaryWithNativeBuffer : BinaryMode.Binary))
+			using (var reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
 			{
 				// Items are read into the list the caller passes in; this method creates no list
 				// and returns none.
@@ -136,7 +136,7 @@ internal partial class Module1
 	/// <returns>Serialized data.</returns>
 	internal static unsafe Data SerializeGarmetraSegment2D(BravaRex.Segment2D value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
 	{
-		using (var writer = new BinaryWriter(deepCopy ? BinaryMode.BinaryWithNativeBuffer : BinaryMode.Binary))
+		using (var writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
 		{
 			// The value is written straight into the native writer behind the Garmetra writer, so it
 			// lands in the same buffer that the reader below reads back.
@@ -144,7 +144,7 @@ internal partial class Module1
 			// ToPointer hands a raw pointer to the native serializer, which is why this method is
 			// marked unsafe; the writer has to stay undisposed for the whole call.
 			BravaRex.Serialization.Serializer.Write(root.ToPointer(), value);
-			using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BinaryMode.BinaryWithNativeBuffer : BinaryMode.Binary))
+			using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
 			{
 				// The type is read from bytes laid out by the native serializer, so the named type
 				// must match the layout of Segment2D.
@@ -162,12 +162,12 @@ internal partial class Module1
 	/// <returns>Serialized data.</returns>
 	internal static Data SerializeGarmetraIListOfSegment2D(IList<BravaRex.Segment2D> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
 	{
-		using (var writer = new BinaryWriter(deepCopy ? BinaryMode.BinaryWithNativeBuffer : BinaryMode.Binary))
+		using (var writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
 		{
 			// The list helper writes into the managed writer, while the single-value path goes
 			// through the native writer; both feed the same reader.
 			WriteSegment2DList(writer, value);
-			using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BinaryMode.BinaryWithNativeBuffer : BinaryMode.Binary))
+			using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
 			{
 				return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
 			}
@@ -183,7 +183,7 @@ internal partial class Module1
 	/// <returns>Serialized bytes.</returns>
 	internal static byte[] WriteBinarySegment2D(BravaRex.Segment2D value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
 	{
-		using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BinaryMode.BinaryWithNativeBuffer : BinaryMode.Binary))
+		using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
 		{
 			// The single value is first built as Data of the named type and then written back
 			// through that same type.
@@ -201,7 +201,7 @@ internal partial class Module1
 	/// <returns>Serialized bytes.</returns>
 	internal static byte[] WriteBinaryIListOfSegment2D(IList<BravaRex.Segment2D> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
 	{
-		using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BinaryMode.BinaryWithNativeBuffer : BinaryMode.Binary))
+		using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
 		{
 			// The list is handled the same way as the single value, through
 			// SerializeGarmetraIListOfSegment2D and then through the named type.
@@ -220,12 +220,12 @@ internal partial class Module1
 	{
 		if (data == null)
 			throw new ArgumentNullException("data");
-		using (var writer = new BinaryWriter(deepCopy ? BinaryMode.BinaryWithNativeBuffer : BinaryMode.Binary))
+		using (var writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
 		{
 			// The data is written with its own type, so GarmetraToSegment3D has to accept the layout of
 			// that type.
 			data.Type.WriteDataToBinary(writer, data);
-			using (var reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.BinaryWithNativeBuffer : BinaryMode.Binary))
+			using (var reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
 			{
 				return GarmetraToSegment3D(reader);
 			}
@@ -244,10 +244,10 @@ internal partial class Module1
 			throw new ArgumentNullException("data");
 		if (value == null)
 			throw new ArgumentNullException("value");
-		using (var writer = new BinaryWriter(deepCopy ? BinaryMode.BinaryWithNativeBuffer : BinaryMode.Binary))
+		using (var writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
 		{
 			data.Type.WriteDataToBinary(writer, data);
-			using (var reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.BinaryWithNativeBuffer : BinaryMode.Binary))
+			using (var reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
 			{
 				// Segments are read into the list the caller supplies.
 				ReadSegment3DList(reader, value);
@@ -264,13 +264,13 @@ internal partial class Module1
 	/// <returns>Serialized data.</returns>
 	internal static unsafe Data SerializeGarmetraSegment3D(BravaRex.Segment3D value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
 	{
-		using (var writer = new BinaryWriter(deepCopy ? BinaryMode.BinaryWithNativeBuffer : BinaryMode.Binary))
+		using (var writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
 		{
 			var root = writer.NativeWriter;
 			// The native serializer writes through a raw pointer into the writer's buffer, so the
 			// writer must not be disposed before this call returns.
 			BravaRex.Serialization.Serializer.Write(root.ToPointer(), value);
-			using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BinaryMode.BinaryWithNativeBuffer : BinaryMode.Binary))
+			using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
 			{
 				// The named type must match the native layout of Segment3D.
 				return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
@@ -287,10 +287,10 @@ internal partial class Module1
 	/// <returns>Serialized data.</returns>
 	internal static Data SerializeGarmetraIListOfSegment3D(IList<BravaRex.Segment3D> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
 	{
-		using (var writer = new BinaryWriter(deepCopy ? BinaryMode.BinaryWithNativeBuffer : BinaryMode.Binary))
+		using (var writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
 		{
 			WriteSegment3DList(writer, value);
-			using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BinaryMode.BinaryWithNativeBuffer : BinaryMode.Binary))
+			using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
 			{
 				return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
 			}
@@ -306,7 +306,7 @@ internal partial class Module1
 	/// <returns>Serialized bytes.</returns>
 	internal static byte[] WriteBinarySegment3D(BravaRex.Segment3D value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
 	{
-		using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BinaryMode.BinaryWithNativeBuffer : BinaryMode.Binary))
+		using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
 		{
 			// The 3D value goes through Data of the named type before its final bytes are written.
 			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer, SerializeGarmetraSegment3D(value, deepCopy, typeName));
@@ -323,7 +323,7 @@ internal partial class Module1
 	/// <returns>Serialized bytes.</returns>
 	internal static byte[] WriteBinaryIListOfSegment3D(IList<BravaRex.Segment3D> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
 	{
-		using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BinaryMode.BinaryWithNativeBuffer : BinaryMode.Binary))
+		using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
 		{
 			// The list path goes through SerializeGarmetraIListOfSegment3D and then through the named
 			// type.
@@ -342,12 +342,12 @@ internal partial class Module1
 	{
 		if (data == null)
 			throw new ArgumentNullException("data");
-		using (var writer = new BinaryWriter(deepCopy ? BinaryMode.BinaryWithNativeBuffer : BinaryMode.Binary))
+		using (var writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
 		{
 			// The data is written with its own type, so GarmetraToSegmentFittingField reads bytes laid
 			// out by that type.
 			data.Type.WriteDataToBinary(writer, data);
-			using (var reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.BinaryWithNativeBuffer : BinaryMode.Binary))
+			using (var reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
 			{
 				return GarmetraToSegmentFittingField(reader);
 			}
@@ -366,10 +366,10 @@ internal partial class Module1
 			throw new ArgumentNullException("data");
 		if (value == null)
 			throw new ArgumentNullException("value");
-		using (var writer = new BinaryWriter(deepCopy ? BinaryMode.BinaryWithNativeBuffer : BinaryMode.Binary))
+		using (var writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
 		{
 			data.Type.WriteDataToBinary(writer, data);
-			using (var reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.BinaryWithNativeBuffer : BinaryMode.Binary))
+			using (var reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
 			{
 				// Fields are read into the list the caller supplies.
 				ReadSegmentFittingFieldList(reader, value);
@@ -386,13 +386,13 @@ internal partial class Module1
 	/// <returns>Serialized data.</returns>
 	internal static unsafe Data SerializeGarmetraSegmentFittingField(BravaRex.SegmentFittingField value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
 	{
-		using (var writer = new BinaryWriter(deepCopy ? BinaryMode.BinaryWithNativeBuffer : BinaryMode.Binary))
+		using (var writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
 		{
 			var root = writer.NativeWriter;
 			// The native serializer writes into the writer's buffer through a raw pointer, so the
 			// writer has to stay alive for the whole call.
 			BravaRex.Serialization.Serializer.Write(root.ToPointer(), value);
-			using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BinaryMode.BinaryWithNativeBuffer : BinaryMode.Binary))
+			using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
 			{
 				// The named type must match the native layout of SegmentFittingField.
 				return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
@@ -409,10 +409,10 @@ internal partial class Module1
 	/// <returns>Serialized data.</returns>
 	internal static Data SerializeGarmetraIListOfSegmentFittingField(IList<BravaRex.SegmentFittingField> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
 	{
-		using (var writer = new BinaryWriter(deepCopy ? BinaryMode.BinaryWithNativeBuffer : BinaryMode.Binary))
+		using (var writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
 		{
 			WriteSegmentFittingFieldList(writer, value);
-			using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BinaryMode.BinaryWithNativeBuffer : BinaryMode.Binary))
+			using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
 			{
 				return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
 			}
@@ -428,7 +428,7 @@ internal partial class Module1
 	/// <returns>Serialized bytes.</returns>
 	internal static byte[] WriteBinarySegmentFittingField(BravaRex.SegmentFittingField value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
 	{
-		using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BinaryMode.BinaryWithNativeBuffer : BinaryMode.Binary))
+		using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
 		{
 			// The value is turned into Data and then written again through the named type.
 			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer, SerializeGarmetraSegmentFittingField(value, deepCopy, typeName));
@@ -445,7 +445,7 @@ internal partial class Module1
 	/// <returns>Serialized bytes.</returns>
 	internal static byte[] WriteBinaryIListOfSegmentFittingField(IList<BravaRex.SegmentFittingField> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
 	{
-		using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BinaryMode.BinaryWithNativeBuffer : BinaryMode.Binary))
+		using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
 		{
 			// The list goes through SerializeGarmetraIListOfSegmentFittingField and then through the
 			// named type.
@@ -464,12 +464,12 @@ internal partial class Module1
 	{
 		if (data == null)
 			throw new ArgumentNullException("data");
-		using (var writer = new BinaryWriter(deepCopy ? BinaryMode.BinaryWithNativeBuffer : BinaryMode.Binary))
+		using (var writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
 		{
 			// The data is written with its own type; GarmetraToSegmentInstancesModelId then reads that
 			// layout before the buffers are disposed.
 			data.Type.WriteDataToBinary(writer, data);
-			using (var reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.BinaryWithNativeBuffer : BinaryMode.Binary))
+			using (var reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
 			{
 				return GarmetraToSegmentInstancesModelId(reader);
 			}

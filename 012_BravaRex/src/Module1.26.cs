@@ -26,14 +26,14 @@ internal partial class Module1
 		// Writer and reader must use the same mode, because the reader parses the buffer this
 		// writer produced; in ReadOnlyDirectAccess mode the result may reference that buffer
 		// rather than own a copy.
-		binaryWriter = new BinaryWriter((!deepCopy) ? BinaryMode.ReadOnlyDirectAccess : BinaryMode.DeepCopy);
+		binaryWriter = new BinaryWriter((!deepCopy) ? BinaryMode.Internal : BinaryMode.External);
 		try
 		{
 			// The data's own type does the writing, so no type name is needed here; the bytes must
 			// match the layout the list reader expects, or the read fails.
 			data.Type.WriteDataToBinary(binaryWriter, data);
 			// The reader is created only after writing finishes, so it sees the complete buffer.
-			binaryReader = new BinaryReader(binaryWriter.Buffer, (!deepCopy) ? BinaryMode.ReadOnlyDirectAccess : BinaryMode.DeepCopy);
+			binaryReader = new BinaryReader(binaryWriter.Buffer, (!deepCopy) ? BinaryMode.Internal : BinaryMode.External);
 			try
 			{
 				// Items are placed into the list the caller passed; nothing is returned.
@@ -61,7 +61,7 @@ internal partial class Module1
 		BinaryWriter binaryWriter = default(BinaryWriter);
 		BinaryReader binaryReader = default(BinaryReader);
 		Garmetra.Data result = default(Garmetra.Data);
-		BinaryMode mode = (!deepCopy) ? BinaryMode.ReadOnlyDirectAccess : BinaryMode.DeepCopy;
+		BinaryMode mode = (!deepCopy) ? BinaryMode.Internal : BinaryMode.External;
 		binaryWriter = new BinaryWriter(mode);
 		try
 		{
@@ -69,7 +69,7 @@ internal partial class Module1
 			// call sits inside the try that disposes the writer.
 			IntPtr nativeWriter = binaryWriter.NativeWriter;
 			BravaRex.Serialization.Serializer.Write(nativeWriter.ToPointer(), value);
-			BinaryMode mode2 = (!deepCopy) ? BinaryMode.ReadOnlyDirectAccess : BinaryMode.DeepCopy;
+			BinaryMode mode2 = (!deepCopy) ? BinaryMode.Internal : BinaryMode.External;
 			binaryReader = new BinaryReader(binaryWriter.Buffer, mode2);
 			try
 			{
@@ -98,12 +98,12 @@ internal partial class Module1
 		BinaryWriter binaryWriter = default(BinaryWriter);
 		BinaryReader binaryReader = default(BinaryReader);
 		Garmetra.Data result = default(Garmetra.Data);
-		BinaryMode mode = (!deepCopy) ? BinaryMode.ReadOnlyDirectAccess : BinaryMode.DeepCopy;
+		BinaryMode mode = (!deepCopy) ? BinaryMode.Internal : BinaryMode.External;
 		binaryWriter = new BinaryWriter(mode);
 		try
 		{
 			WriteSegmentInstancesModelIdList(binaryWriter, value);
-			BinaryMode mode2 = (!deepCopy) ? BinaryMode.ReadOnlyDirectAccess : BinaryMode.DeepCopy;
+			BinaryMode mode2 = (!deepCopy) ? BinaryMode.Internal : BinaryMode.External;
 			binaryReader = new BinaryReader(binaryWriter.Buffer, mode2);
 			try
 			{
@@ -131,7 +131,7 @@ internal partial class Module1
 		BinaryWriter binaryWriter = default(BinaryWriter);
 		byte[] result = default(byte[]);
 		Garmetra.Data value2 = SegmentInstancesModelIdToData(value, deepCopy, typeName);
-		BinaryMode mode = (!deepCopy) ? BinaryMode.ReadOnlyDirectAccess : BinaryMode.DeepCopy;
+		BinaryMode mode = (!deepCopy) ? BinaryMode.Internal : BinaryMode.External;
 		binaryWriter = new BinaryWriter(mode);
 		try
 		{
@@ -155,7 +155,7 @@ internal partial class Module1
 		BinaryWriter binaryWriter = default(BinaryWriter);
 		byte[] result = default(byte[]);
 		Garmetra.Data value2 = SegmentInstancesModelIdListToData(value, deepCopy, typeName);
-		BinaryMode mode = (!deepCopy) ? BinaryMode.ReadOnlyDirectAccess : BinaryMode.DeepCopy;
+		BinaryMode mode = (!deepCopy) ? BinaryMode.Internal : BinaryMode.External;
 		binaryWriter = new BinaryWriter(mode);
 		try
 		{
@@ -181,11 +181,11 @@ internal partial class Module1
 		{
 			throw new ArgumentNullException("data");
 		}
-		binaryWriter = new BinaryWriter((!deepCopy) ? BinaryMode.ReadOnlyDirectAccess : BinaryMode.DeepCopy);
+		binaryWriter = new BinaryWriter((!deepCopy) ? BinaryMode.Internal : BinaryMode.External);
 		try
 		{
 			data.Type.WriteDataToBinary(binaryWriter, data);
-			binaryReader = new BinaryReader(binaryWriter.Buffer, (!deepCopy) ? BinaryMode.ReadOnlyDirectAccess : BinaryMode.DeepCopy);
+			binaryReader = new BinaryReader(binaryWriter.Buffer, (!deepCopy) ? BinaryMode.Internal : BinaryMode.External);
 			try
 			{
 				// The result is returned from inside both try blocks, so the reader and then the
@@ -220,11 +220,11 @@ internal partial class Module1
 		{
 			throw new ArgumentNullException("value");
 		}
-		binaryWriter = new BinaryWriter((!deepCopy) ? BinaryMode.ReadOnlyDirectAccess : BinaryMode.DeepCopy);
+		binaryWriter = new BinaryWriter((!deepCopy) ? BinaryMode.Internal : BinaryMode.External);
 		try
 		{
 			data.Type.WriteDataToBinary(binaryWriter, data);
-			binaryReader = new BinaryReader(binaryWriter.Buffer, (!deepCopy) ? BinaryMode.ReadOnlyDirectAccess : BinaryMode.DeepCopy);
+			binaryReader = new BinaryReader(binaryWriter.Buffer, (!deepCopy) ? BinaryMode.Internal : BinaryMode.External);
 			try
 			{
 				ReadSegmentScanFieldList(binaryReader, value);
@@ -249,13 +249,13 @@ internal partial class Module1
 		BinaryWriter binaryWriter = default(BinaryWriter);
 		BinaryReader binaryReader = default(BinaryReader);
 		Garmetra.Data result = default(Garmetra.Data);
-		BinaryMode mode = (!deepCopy) ? BinaryMode.ReadOnlyDirectAccess : BinaryMode.DeepCopy;
+		BinaryMode mode = (!deepCopy) ? BinaryMode.Internal : BinaryMode.External;
 		binaryWriter = new BinaryWriter(mode);
 		try
 		{
 			IntPtr nativeWriter = binaryWriter.NativeWriter;
 			BravaRex.Serialization.Serializer.Write(nativeWriter.ToPointer(), value);
-			BinaryMode mode2 = (!deepCopy) ? BinaryMode.ReadOnlyDirectAccess : BinaryMode.DeepCopy;
+			BinaryMode mode2 = (!deepCopy) ? BinaryMode.Internal : BinaryMode.External;
 			binaryReader = new BinaryReader(binaryWriter.Buffer, mode2);
 			try
 			{
@@ -281,12 +281,12 @@ internal partial class Module1
 		BinaryWriter binaryWriter = default(BinaryWriter);
 		BinaryReader binaryReader = default(BinaryReader);
 		Garmetra.Data result = default(Garmetra.Data);
-		BinaryMode mode = (!deepCopy) ? BinaryMode.ReadOnlyDirectAccess : BinaryMode.DeepCopy;
+		BinaryMode mode = (!deepCopy) ? BinaryMode.Internal : BinaryMode.External;
 		binaryWriter = new BinaryWriter(mode);
 		try
 		{
 			WriteSegmentScanFieldList(binaryWriter, value);
-			BinaryMode mode2 = (!deepCopy) ? BinaryMode.ReadOnlyDirectAccess : BinaryMode.DeepCopy;
+			BinaryMode mode2 = (!deepCopy) ? BinaryMode.Internal : BinaryMode.External;
 			binaryReader = new BinaryReader(binaryWriter.Buffer, mode2);
 			try
 			{
@@ -313,7 +313,7 @@ internal partial class Module1
 		BinaryWriter binaryWriter = default(BinaryWriter);
 		byte[] result = default(byte[]);
 		Garmetra.Data value2 = SegmentScanFieldToData(value, deepCopy, typeName);
-		BinaryMode mode = (!deepCopy) ? BinaryMode.ReadOnlyDirectAccess : BinaryMode.DeepCopy;
+		BinaryMode mode = (!deepCopy) ? BinaryMode.Internal : BinaryMode.External;
 		binaryWriter = new BinaryWriter(mode);
 		try
 		{
@@ -335,7 +335,7 @@ internal partial class Module1
 		BinaryWriter binaryWriter = default(BinaryWriter);
 		byte[] result = default(byte[]);
 		Garmetra.Data value2 = SegmentScanFieldListToData(value, deepCopy, typeName);
-		BinaryMode mode = (!deepCopy) ? BinaryMode.ReadOnlyDirectAccess : BinaryMode.DeepCopy;
+		BinaryMode mode = (!deepCopy) ? BinaryMode.Internal : BinaryMode.External;
 		binaryWriter = new BinaryWriter(mode);
 		try
 		{
@@ -360,11 +360,11 @@ internal partial class Module1
 		{
 			throw new ArgumentNullException("data");
 		}
-		binaryWriter = new BinaryWriter((!deepCopy) ? BinaryMode.ReadOnlyDirectAccess : BinaryMode.DeepCopy);
+		binaryWriter = new BinaryWriter((!deepCopy) ? BinaryMode.Internal : BinaryMode.External);
 		try
 		{
 			data.Type.WriteDataToBinary(binaryWriter, data);
-			binaryReader = new BinaryReader(binaryWriter.Buffer, (!deepCopy) ? BinaryMode.ReadOnlyDirectAccess : BinaryMode.DeepCopy);
+			binaryReader = new BinaryReader(binaryWriter.Buffer, (!deepCopy) ? BinaryMode.Internal : BinaryMode.External);
 			try
 			{
 				BravaRex.ShapeRegion result = ReadShapeRegionFromBinary(binaryReader);
@@ -396,11 +396,11 @@ internal partial class Module1
 		{
 			throw new ArgumentNullException("value");
 		}
-		binaryWriter = new BinaryWriter((!deepCopy) ? BinaryMode.ReadOnlyDirectAccess : BinaryMode.DeepCopy);
+		binaryWriter = new BinaryWriter((!deepCopy) ? BinaryMode.Internal : BinaryMode.External);
 		try
 		{
 			data.Type.WriteDataToBinary(binaryWriter, data);
-			binaryReader = new BinaryReader(binaryWriter.Buffer, (!deepCopy) ? BinaryMode.ReadOnlyDirectAccess : BinaryMode.DeepCopy);
+			binaryReader = new BinaryReader(binaryWriter.Buffer, (!deepCopy) ? BinaryMode.Internal : BinaryMode.External);
 			try
 			{
 				ReadShapeRegionList(binaryReader, value);
@@ -424,13 +424,13 @@ internal partial class Module1
 		BinaryWriter binaryWriter = default(BinaryWriter);
 		BinaryReader binaryReader = default(BinaryReader);
 		Garmetra.Data result = default(Garmetra.Data);
-		BinaryMode mode = (!deepCopy) ? BinaryMode.ReadOnlyDirectAccess : BinaryMode.DeepCopy;
+		BinaryMode mode = (!deepCopy) ? BinaryMode.Internal : BinaryMode.External;
 		binaryWriter = new BinaryWriter(mode);
 		try
 		{
 			IntPtr nativeWriter = binaryWriter.NativeWriter;
 			BravaRex.Serialization.Serializer.Write(nativeWriter.ToPointer(), value);
-			BinaryMode mode2 = (!deepCopy) ? BinaryMode.ReadOnlyDirectAccess : BinaryMode.DeepCopy;
+			BinaryMode mode2 = (!deepCopy) ? BinaryMode.Internal : BinaryMode.External;
 			binaryReader = new BinaryReader(binaryWriter.Buffer, mode2);
 			try
 			{
@@ -456,12 +456,12 @@ internal partial class Module1
 		BinaryWriter binaryWriter = default(BinaryWriter);
 		BinaryReader binaryReader = default(BinaryReader);
 		Garmetra.Data result = default(Garmetra.Data);
-		BinaryMode mode = (!deepCopy) ? BinaryMode.ReadOnlyDirectAccess : BinaryMode.DeepCopy;
+		BinaryMode mode = (!deepCopy) ? BinaryMode.Internal : BinaryMode.External;
 		binaryWriter = new BinaryWriter(mode);
 		try
 		{
 			WriteShapeRegionList(binaryWriter, value);
-			BinaryMode mode2 = (!deepCopy) ? BinaryMode.ReadOnlyDirectAccess : BinaryMode.DeepCopy;
+			BinaryMode mode2 = (!deepCopy) ? BinaryMode.Internal : BinaryMode.External;
 			binaryReader = new BinaryReader(binaryWriter.Buffer, mode2);
 			try
 			{
@@ -487,7 +487,7 @@ internal partial class Module1
 		BinaryWriter binaryWriter = default(BinaryWriter);
 		byte[] result = default(byte[]);
 		Garmetra.Data value2 = ShapeRegionToData(value, deepCopy, typeName);
-		BinaryMode mode = (!deepCopy) ? BinaryMode.ReadOnlyDirectAccess : BinaryMode.DeepCopy;
+		BinaryMode mode = (!deepCopy) ? BinaryMode.Internal : BinaryMode.External;
 		binaryWriter = new BinaryWriter(mode);
 		try
 		{
@@ -509,7 +509,7 @@ internal partial class Module1
 		BinaryWriter binaryWriter = default(BinaryWriter);
 		byte[] result = default(byte[]);
 		Garmetra.Data value2 = ShapeRegionListToData(value, deepCopy, typeName);
-		BinaryMode mode = (!deepCopy) ? BinaryMode.ReadOnlyDirectAccess : BinaryMode.DeepCopy;
+		BinaryMode mode = (!deepCopy) ? BinaryMode.Internal : BinaryMode.External;
 		binaryWriter = new BinaryWriter(mode);
 		try
 		{
@@ -535,11 +535,11 @@ internal partial class Module1
 		{
 			throw new ArgumentNullException("data");
 		}
-		binaryWriter = new BinaryWriter((!deepCopy) ? BinaryMode.ReadOnlyDirectAccess : BinaryMode.DeepCopy);
+		binaryWriter = new BinaryWriter((!deepCopy) ? BinaryMode.Internal : BinaryMode.External);
 		try
 		{
 			data.Type.WriteDataToBinary(binaryWriter, data);
-			binaryReader = new BinaryReader(binaryWriter.Buffer, (!deepCopy) ? BinaryMode.ReadOnlyDirectAccess : BinaryMode.DeepCopy);
+			binaryReader = new BinaryReader(binaryWriter.Buffer, (!deepCopy) ? BinaryMode.Internal : BinaryMode.External);
 			try
 			{
 				BravaRex.ShapeRegionDeprecated result = ReadShapeRegionDeprecatedFromBinary(binaryReader);
@@ -571,11 +571,11 @@ internal partial class Module1
 		{
 			throw new ArgumentNullException("value");
 		}
-		binaryWriter = new BinaryWriter((!deepCopy) ? BinaryMode.ReadOnlyDirectAccess : BinaryMode.DeepCopy);
+		binaryWriter = new BinaryWriter((!deepCopy) ? BinaryMode.Internal : BinaryMode.External);
 		try
 		{
 			data.Type.WriteDataToBinary(binaryWriter, data);
-			binaryReader = new BinaryReader(binaryWriter.Buffer, (!deepCopy) ? BinaryMode.ReadOnlyDirectAccess : BinaryMode.DeepCopy);
+			binaryReader = new BinaryReader(binaryWriter.Buffer, (!deepCopy) ? BinaryMode.Internal : BinaryMode.External);
 			try
 			{
 				ReadShapeRegionDeprecatedList(binaryReader, value);
@@ -600,13 +600,13 @@ internal partial class Module1
 		BinaryWriter binaryWriter = default(BinaryWriter);
 		BinaryReader binaryReader = default(BinaryReader);
 		Garmetra.Data result = default(Garmetra.Data);
-		BinaryMode mode = (!deepCopy) ? BinaryMode.ReadOnlyDirectAccess : BinaryMode.DeepCopy;
+		BinaryMode mode = (!deepCopy) ? BinaryMode.Internal : BinaryMode.External;
 		binaryWriter = new BinaryWriter(mode);
 		try
 		{
 			IntPtr nativeWriter = binaryWriter.NativeWriter;
 			BravaRex.Serialization.Serializer.Write(nativeWriter.ToPointer(), value);
-			BinaryMode mode2 = (!deepCopy) ? BinaryMode.ReadOnlyDirectAccess : BinaryMode.DeepCopy;
+			BinaryMode mode2 = (!deepCopy) ? BinaryMode.Internal : BinaryMode.External;
 			binaryReader = new BinaryReader(binaryWriter.Buffer, mode2);
 			try
 			{
@@ -632,12 +632,12 @@ internal partial class Module1
 		BinaryWriter binaryWriter = default(BinaryWriter);
 		BinaryReader binaryReader = default(BinaryReader);
 		Garmetra.Data result = default(Garmetra.Data);
-		BinaryMode mode = (!deepCopy) ? BinaryMode.ReadOnlyDirectAccess : BinaryMode.DeepCopy;
+		BinaryMode mode = (!deepCopy) ? BinaryMode.Internal : BinaryMode.External;
 		binaryWriter = new BinaryWriter(mode);
 		try
 		{
 			WriteShapeRegionDeprecatedList(binaryWriter, value);
-			BinaryMode mode2 = (!deepCopy) ? BinaryMode.ReadOnlyDirectAccess : BinaryMode.DeepCopy;
+			BinaryMode mode2 = (!deepCopy) ? BinaryMode.Internal : BinaryMode.External;
 			binaryReader = new BinaryReader(binaryWriter.Buffer, mode2);
 			try
 			{

@@ -22,7 +22,7 @@ internal partial class Module1
 
 		// deepCopy picks the binary mode. Recursive writes nested values too, and TopLevel writes
 		// only the outer level. Readers of the exported bytes must use the same mode.
-		global::BravaRex.Garmetra.BinaryWriter ownedWriter = new global::BravaRex.Garmetra.BinaryWriter(deepCopy ? global::BravaRex.Garmetra.BinaryMode.Recursive : global::BravaRex.Garmetra.BinaryMode.TopLevel);
+		global::BravaRex.Garmetra.BinaryWriter ownedWriter = new global::BravaRex.Garmetra.BinaryWriter(deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal);
 		try
 		{
 			binaryWriter = ownedWriter;
@@ -63,7 +63,7 @@ internal partial class Module1
 		global::BravaRex.StripeScanParams3D returnValue;
 		global::BravaRex.Garmetra.BinaryWriter binaryWriter = null;
 		// Statements
-		global::BravaRex.Garmetra.BinaryWriter ownedWriter = new global::BravaRex.Garmetra.BinaryWriter(deepCopy ? global::BravaRex.Garmetra.BinaryMode.Recursive : global::BravaRex.Garmetra.BinaryMode.TopLevel);
+		global::BravaRex.Garmetra.BinaryWriter ownedWriter = new global::BravaRex.Garmetra.BinaryWriter(deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal);
 		try
 		{
 			binaryWriter = ownedWriter;
@@ -73,7 +73,7 @@ internal partial class Module1
 
 			// The reader is built over the writer's live buffer, so it must be used and disposed
 			// before the writer. The nested finally blocks keep that order.
-			global::BravaRex.Garmetra.BinaryReader binaryReader = new global::BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? global::BravaRex.Garmetra.BinaryMode.Recursive : global::BravaRex.Garmetra.BinaryMode.TopLevel);
+			global::BravaRex.Garmetra.BinaryReader binaryReader = new global::BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal);
 			try
 			{
 				returnValue = ReadStripeScanParams3D(binaryReader);
@@ -113,14 +113,14 @@ internal partial class Module1
 		// Local Variables
 		global::BravaRex.Garmetra.BinaryWriter binaryWriter = null;
 		// Statements
-		global::BravaRex.Garmetra.BinaryWriter ownedWriter = new global::BravaRex.Garmetra.BinaryWriter(deepCopy ? global::BravaRex.Garmetra.BinaryMode.Recursive : global::BravaRex.Garmetra.BinaryMode.TopLevel);
+		global::BravaRex.Garmetra.BinaryWriter ownedWriter = new global::BravaRex.Garmetra.BinaryWriter(deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal);
 		try
 		{
 			binaryWriter = ownedWriter;
 
 			data.Type.WriteDataToBinary(binaryWriter, data);
 
-			global::BravaRex.Garmetra.BinaryReader binaryReader = new global::BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? global::BravaRex.Garmetra.BinaryMode.Recursive : global::BravaRex.Garmetra.BinaryMode.TopLevel);
+			global::BravaRex.Garmetra.BinaryReader binaryReader = new global::BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal);
 			try
 			{
 				// The caller's list is filled in place. If reading fails part way, elements read
@@ -153,7 +153,7 @@ internal partial class Module1
 		global::BravaRex.Garmetra.BinaryWriter binaryWriter = null;
 		global::BravaRex.Garmetra.BinaryReader binaryReader = null;
 		// Statements
-		global::BravaRex.Garmetra.BinaryWriter ownedWriter = new global::BravaRex.Garmetra.BinaryWriter(deepCopy ? global::BravaRex.Garmetra.BinaryMode.Recursive : global::BravaRex.Garmetra.BinaryMode.TopLevel);
+		global::BravaRex.Garmetra.BinaryWriter ownedWriter = new global::BravaRex.Garmetra.BinaryWriter(deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal);
 		try
 		{
 			binaryWriter = ownedWriter;
@@ -165,7 +165,7 @@ internal partial class Module1
 			global::BravaRex.Serialization.Serializer.Write(ptr, value);
 
 
-			global::BravaRex.Garmetra.BinaryReader ownedReader = new global::BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? global::BravaRex.Garmetra.BinaryMode.Recursive : global::BravaRex.Garmetra.BinaryMode.TopLevel);
+			global::BravaRex.Garmetra.BinaryReader ownedReader = new global::BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal);
 			try
 			{
 				binaryReader = ownedReader;
@@ -201,7 +201,7 @@ internal partial class Module1
 		global::BravaRex.Garmetra.BinaryWriter binaryWriter = null;
 		global::BravaRex.Garmetra.BinaryReader binaryReader = null;
 		// Statements
-		global::BravaRex.Garmetra.BinaryWriter ownedWriter = new global::BravaRex.Garmetra.BinaryWriter(deepCopy ? global::BravaRex.Garmetra.BinaryMode.Recursive : global::BravaRex.Garmetra.BinaryMode.TopLevel);
+		global::BravaRex.Garmetra.BinaryWriter ownedWriter = new global::BravaRex.Garmetra.BinaryWriter(deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal);
 		try
 		{
 			binaryWriter = ownedWriter;
@@ -211,7 +211,7 @@ internal partial class Module1
 			Module1.WriteStripeScanParams3DList(binaryWriter, value);
 
 
-			global::BravaRex.Garmetra.BinaryReader ownedReader = new global::BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? global::BravaRex.Garmetra.BinaryMode.Recursive : global::BravaRex.Garmetra.BinaryMode.TopLevel);
+			global::BravaRex.Garmetra.BinaryReader ownedReader = new global::BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal);
 			try
 			{
 				binaryReader = ownedReader;
@@ -247,7 +247,7 @@ internal partial class Module1
 		// Statements
 		data = ConvertScanParams3DToData(value, deepCopy, typeName);
 
-		global::BravaRex.Garmetra.BinaryWriter ownedWriter = new global::BravaRex.Garmetra.BinaryWriter(deepCopy ? global::BravaRex.Garmetra.BinaryMode.Recursive : global::BravaRex.Garmetra.BinaryMode.TopLevel);
+		global::BravaRex.Garmetra.BinaryWriter ownedWriter = new global::BravaRex.Garmetra.BinaryWriter(deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal);
 		try
 		{
 			binaryWriter = ownedWriter;
@@ -277,7 +277,7 @@ internal partial class Module1
 		// Statements
 		data = ConvertScanParams3DListToData(value, deepCopy, typeName);
 
-		global::BravaRex.Garmetra.BinaryWriter ownedWriter = new global::BravaRex.Garmetra.BinaryWriter(deepCopy ? global::BravaRex.Garmetra.BinaryMode.Recursive : global::BravaRex.Garmetra.BinaryMode.TopLevel);
+		global::BravaRex.Garmetra.BinaryWriter ownedWriter = new global::BravaRex.Garmetra.BinaryWriter(deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal);
 		try
 		{
 			binaryWriter = ownedWriter;
@@ -311,14 +311,14 @@ internal partial class Module1
 		global::BravaRex.Surface returnValue;
 		global::BravaRex.Garmetra.BinaryWriter binaryWriter = null;
 		// Statements
-		global::BravaRex.Garmetra.BinaryWriter ownedWriter = new global::BravaRex.Garmetra.BinaryWriter(deepCopy ? global::BravaRex.Garmetra.BinaryMode.Recursive : global::BravaRex.Garmetra.BinaryMode.TopLevel);
+		global::BravaRex.Garmetra.BinaryWriter ownedWriter = new global::BravaRex.Garmetra.BinaryWriter(deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal);
 		try
 		{
 			binaryWriter = ownedWriter;
 
 			data.Type.WriteDataToBinary(binaryWriter, data);
 
-			global::BravaRex.Garmetra.BinaryReader binaryReader = new global::BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? global::BravaRex.Garmetra.BinaryMode.Recursive : global::BravaRex.Garmetra.BinaryMode.TopLevel);
+			global::BravaRex.Garmetra.BinaryReader binaryReader = new global::BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal);
 			try
 			{
 				returnValue = ReadSurface(binaryReader);
@@ -357,14 +357,14 @@ internal partial class Module1
 		// Local Variables
 		global::BravaRex.Garmetra.BinaryWriter binaryWriter = null;
 		// Statements
-		global::BravaRex.Garmetra.BinaryWriter ownedWriter = new global::BravaRex.Garmetra.BinaryWriter(deepCopy ? global::BravaRex.Garmetra.BinaryMode.Recursive : global::BravaRex.Garmetra.BinaryMode.TopLevel);
+		global::BravaRex.Garmetra.BinaryWriter ownedWriter = new global::BravaRex.Garmetra.BinaryWriter(deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal);
 		try
 		{
 			binaryWriter = ownedWriter;
 
 			data.Type.WriteDataToBinary(binaryWriter, data);
 
-			global::BravaRex.Garmetra.BinaryReader binaryReader = new global::BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? global::BravaRex.Garmetra.BinaryMode.Recursive : global::BravaRex.Garmetra.BinaryMode.TopLevel);
+			global::BravaRex.Garmetra.BinaryReader binaryReader = new global::BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal);
 			try
 			{
 				ReadSurfaceList(binaryReader, value);
@@ -394,7 +394,7 @@ internal partial class Module1
 		global::BravaRex.Garmetra.BinaryWriter binaryWriter = null;
 		global::BravaRex.Garmetra.BinaryReader binaryReader = null;
 		// Statements
-		global::BravaRex.Garmetra.BinaryWriter ownedWriter = new global::BravaRex.Garmetra.BinaryWriter(deepCopy ? global::BravaRex.Garmetra.BinaryMode.Recursive : global::BravaRex.Garmetra.BinaryMode.TopLevel);
+		global::BravaRex.Garmetra.BinaryWriter ownedWriter = new global::BravaRex.Garmetra.BinaryWriter(deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal);
 		try
 		{
 			binaryWriter = ownedWriter;
@@ -404,7 +404,7 @@ internal partial class Module1
 			global::BravaRex.Serialization.Serializer.Write(ptr, value);
 
 
-			global::BravaRex.Garmetra.BinaryReader ownedReader = new global::BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? global::BravaRex.Garmetra.BinaryMode.Recursive : global::BravaRex.Garmetra.BinaryMode.TopLevel);
+			global::BravaRex.Garmetra.BinaryReader ownedReader = new global::BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal);
 			try
 			{
 				binaryReader = ownedReader;
@@ -437,7 +437,7 @@ internal partial class Module1
 		global::BravaRex.Garmetra.BinaryWriter binaryWriter = null;
 		global::BravaRex.Garmetra.BinaryReader binaryReader = null;
 		// Statements
-		global::BravaRex.Garmetra.BinaryWriter ownedWriter = new global::BravaRex.Garmetra.BinaryWriter(deepCopy ? global::BravaRex.Garmetra.BinaryMode.Recursive : global::BravaRex.Garmetra.BinaryMode.TopLevel);
+		global::BravaRex.Garmetra.BinaryWriter ownedWriter = new global::BravaRex.Garmetra.BinaryWriter(deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal);
 		try
 		{
 			binaryWriter = ownedWriter;
@@ -445,7 +445,7 @@ internal partial class Module1
 			Module1.WriteSurfaceList(binaryWriter, value);
 
 
-			global::BravaRex.Garmetra.BinaryReader ownedReader = new global::BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? global::BravaRex.Garmetra.BinaryMode.Recursive : global::BravaRex.Garmetra.BinaryMode.TopLevel);
+			global::BravaRex.Garmetra.BinaryReader ownedReader = new global::BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal);
 			try
 			{
 				binaryReader = ownedReader;
@@ -481,7 +481,7 @@ internal partial class Module1
 		// Statements
 		data = ConvertSurfaceToData(value, deepCopy, typeName);
 
-		global::BravaRex.Garmetra.BinaryWriter ownedWriter = new global::BravaRex.Garmetra.BinaryWriter(deepCopy ? global::BravaRex.Garmetra.BinaryMode.Recursive : global::BravaRex.Garmetra.BinaryMode.TopLevel);
+		global::BravaRex.Garmetra.BinaryWriter ownedWriter = new global::BravaRex.Garmetra.BinaryWriter(deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal);
 		try
 		{
 			binaryWriter = ownedWriter;
@@ -511,7 +511,7 @@ internal partial class Module1
 		// Statements
 		data = ConvertSurfaceListToData(value, deepCopy, typeName);
 
-		global::BravaRex.Garmetra.BinaryWriter ownedWriter = new global::BravaRex.Garmetra.BinaryWriter(deepCopy ? global::BravaRex.Garmetra.BinaryMode.Recursive : global::BravaRex.Garmetra.BinaryMode.TopLevel);
+		global::BravaRex.Garmetra.BinaryWriter ownedWriter = new global::BravaRex.Garmetra.BinaryWriter(deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal);
 		try
 		{
 			binaryWriter = ownedWriter;
@@ -544,14 +544,14 @@ internal partial class Module1
 		global::BravaRex.SurfaceCoordinatesFormat returnValue;
 		global::BravaRex.Garmetra.BinaryWriter binaryWriter = null;
 		// Statements
-		global::BravaRex.Garmetra.BinaryWriter ownedWriter = new global::BravaRex.Garmetra.BinaryWriter(deepCopy ? global::BravaRex.Garmetra.BinaryMode.Recursive : global::BravaRex.Garmetra.BinaryMode.TopLevel);
+		global::BravaRex.Garmetra.BinaryWriter ownedWriter = new global::BravaRex.Garmetra.BinaryWriter(deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal);
 		try
 		{
 			binaryWriter = ownedWriter;
 
 			data.Type.WriteDataToBinary(binaryWriter, data);
 
-			global::BravaRex.Garmetra.BinaryReader binaryReader = new global::BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? global::BravaRex.Garmetra.BinaryMode.Recursive : global::BravaRex.Garmetra.BinaryMode.TopLevel);
+			global::BravaRex.Garmetra.BinaryReader binaryReader = new global::BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal);
 			try
 			{
 				returnValue = ReadSurfaceCoordinatesFormat(binaryReader);
@@ -590,14 +590,14 @@ internal partial class Module1
 		// Local Variables
 		global::BravaRex.Garmetra.BinaryWriter binaryWriter = null;
 		// Statements
-		global::BravaRex.Garmetra.BinaryWriter ownedWriter = new global::BravaRex.Garmetra.BinaryWriter(deepCopy ? global::BravaRex.Garmetra.BinaryMode.Recursive : global::BravaRex.Garmetra.BinaryMode.TopLevel);
+		global::BravaRex.Garmetra.BinaryWriter ownedWriter = new global::BravaRex.Garmetra.BinaryWriter(deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal);
 		try
 		{
 			binaryWriter = ownedWriter;
 
 			data.Type.WriteDataToBinary(binaryWriter, data);
 
-			global::BravaRex.Garmetra.BinaryReader binaryReader = new global::BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? global::BravaRex.Garmetra.BinaryMode.Recursive : global::BravaRex.Garmetra.BinaryMode.TopLevel);
+			global::BravaRex.Garmetra.BinaryReader binaryReader = new global::BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal);
 			try
 			{
 				ReadSurfaceCoordinatesFormatList(binaryReader, value);
@@ -626,7 +626,7 @@ internal partial class Module1
 		global::BravaRex.Garmetra.BinaryWriter binaryWriter = null;
 		global::BravaRex.Garmetra.BinaryReader binaryReader = null;
 		// Statements
-		global::BravaRex.Garmetra.BinaryWriter ownedWriter = new global::BravaRex.Garmetra.BinaryWriter(deepCopy ? global::BravaRex.Garmetra.BinaryMode.Recursive : global::BravaRex.Garmetra.BinaryMode.TopLevel);
+		global::BravaRex.Garmetra.BinaryWriter ownedWriter = new global::BravaRex.Garmetra.BinaryWriter(deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal);
 		try
 		{
 			binaryWriter = ownedWriter;
@@ -636,7 +636,7 @@ internal partial class Module1
 			global::BravaRex.Serialization.Serializer.Write(ptr, value);
 
 
-			global::BravaRex.Garmetra.BinaryReader ownedReader = new global::BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? global::BravaRex.Garmetra.BinaryMode.Recursive : global::BravaRex.Garmetra.BinaryMode.TopLevel);
+			global::BravaRex.Garmetra.BinaryReader ownedReader = new global::BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal);
 			try
 			{
 				binaryReader = ownedReader;
@@ -670,7 +670,7 @@ internal partial class Module1
 		global::BravaRex.Garmetra.BinaryWriter binaryWriter = null;
 		global::BravaRex.Garmetra.BinaryReader binaryReader = null;
 		// Statements
-		global::BravaRex.Garmetra.BinaryWriter ownedWriter = new global::BravaRex.Garmetra.BinaryWriter(deepCopy ? global::BravaRex.Garmetra.BinaryMode.Recursive : global::BravaRex.Garmetra.BinaryMode.TopLevel);
+		global::BravaRex.Garmetra.BinaryWriter ownedWriter = new global::BravaRex.Garmetra.BinaryWriter(deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal);
 		try
 		{
 			binaryWriter = ownedWriter;
@@ -678,7 +678,7 @@ internal partial class Module1
 			Module1.WriteSurfaceCoordinatesFormatList(binaryWriter, value);
 
 
-			global::BravaRex.Garmetra.BinaryReader ownedReader = new global::BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? global::BravaRex.Garmetra.BinaryMode.Recursive : global::BravaRex.Garmetra.BinaryMode.TopLevel);
+			global::BravaRex.Garmetra.BinaryReader ownedReader = new global::BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal);
 			try
 			{
 				binaryReader = ownedReader;
@@ -713,7 +713,7 @@ internal partial class Module1
 		// Statements
 		data = ConvertSurfaceCoordinatesFormatToData(value, deepCopy, typeName);
 
-		global::BravaRex.Garmetra.BinaryWriter ownedWriter = new global::BravaRex.Garmetra.BinaryWriter(deepCopy ? global::BravaRex.Garmetra.BinaryMode.Recursive : global::BravaRex.Garmetra.BinaryMode.TopLevel);
+		global::BravaRex.Garmetra.BinaryWriter ownedWriter = new global::BravaRex.Garmetra.BinaryWriter(deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal);
 		try
 		{
 			binaryWriter = ownedWriter;
@@ -743,7 +743,7 @@ internal partial class Module1
 		// Statements
 		data = ConvertSurfaceCoordinatesFormatListToData(value, deepCopy, typeName);
 
-		global::BravaRex.Garmetra.BinaryWriter ownedWriter = new global::BravaRex.Garmetra.BinaryWriter(deepCopy ? global::BravaRex.Garmetra.BinaryMode.Recursive : global::BravaRex.Garmetra.BinaryMode.TopLevel);
+		global::BravaRex.Garmetra.BinaryWriter ownedWriter = new global::BravaRex.Garmetra.BinaryWriter(deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal);
 		try
 		{
 			binaryWriter = ownedWriter;
@@ -776,14 +776,14 @@ internal partial class Module1
 		global::BravaRex.SurfaceEdge1D returnValue;
 		global::BravaRex.Garmetra.BinaryWriter binaryWriter = null;
 		// Statements
-		global::BravaRex.Garmetra.BinaryWriter ownedWriter = new global::BravaRex.Garmetra.BinaryWriter(deepCopy ? global::BravaRex.Garmetra.BinaryMode.Recursive : global::BravaRex.Garmetra.BinaryMode.TopLevel);
+		global::BravaRex.Garmetra.BinaryWriter ownedWriter = new global::BravaRex.Garmetra.BinaryWriter(deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal);
 		try
 		{
 			binaryWriter = ownedWriter;
 
 			data.Type.WriteDataToBinary(binaryWriter, data);
 
-			global::BravaRex.Garmetra.BinaryReader binaryReader = new global::BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? global::BravaRex.Garmetra.BinaryMode.Recursive : global::BravaRex.Garmetra.BinaryMode.TopLevel);
+			global::BravaRex.Garmetra.BinaryReader binaryReader = new global::BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal);
 			try
 			{
 				returnValue = ReadSurfaceEdge1D(binaryReader);
@@ -823,14 +823,14 @@ internal partial class Module1
 		// Local Variables
 		global::BravaRex.Garmetra.BinaryWriter binaryWriter = null;
 		// Statements
-		global::BravaRex.Garmetra.BinaryWriter ownedWriter = new global::BravaRex.Garmetra.BinaryWriter(deepCopy ? global::BravaRex.Garmetra.BinaryMode.Recursive : global::BravaRex.Garmetra.BinaryMode.TopLevel);
+		global::BravaRex.Garmetra.BinaryWriter ownedWriter = new global::BravaRex.Garmetra.BinaryWriter(deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal);
 		try
 		{
 			binaryWriter = ownedWriter;
 
 			data.Type.WriteDataToBinary(binaryWriter, data);
 
-			global::BravaRex.Garmetra.BinaryReader binaryReader = new global::BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? global::BravaRex.Garmetra.BinaryMode.Recursive : global::BravaRex.Garmetra.BinaryMode.TopLevel);
+			global::BravaRex.Garmetra.BinaryReader binaryReader = new global::BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal);
 			try
 			{
 				ReadSurfaceEdge1DList(binaryReader, value);

@@ -17,15 +17,15 @@ internal unsafe partial class Module1
     {
         if (data == null)
             throw new ArgumentNullException("data");
-        // deepCopy false gives BinaryMode.Default, true gives BinaryMode.Normal; a mismatched mode
+        // deepCopy false gives BinaryMode.Internal, true gives BinaryMode.External; a mismatched mode
         // between write and read could misread the stream.
-        using (var writer = new BinaryWriter(deepCopy == false ? BinaryMode.Default : BinaryMode.Normal))
+        using (var writer = new BinaryWriter(deepCopy == false ? BinaryMode.Internal : BinaryMode.External))
         {
             // The data's own type writes it, so no type name is passed in this direction.
             data.Type.WriteDataToBinary(writer, data);
 
             // Reads writer.Buffer, so the reader must stay inside the writer's using block.
-            using (var reader = new BinaryReader(writer.Buffer, deepCopy == false ? BinaryMode.Default : BinaryMode.Normal))
+            using (var reader = new BinaryReader(writer.Buffer, deepCopy == false ? BinaryMode.Internal : BinaryMode.External))
                 return ReadImageValueCoordinateTransform(reader);
         }
     }
@@ -39,11 +39,11 @@ internal unsafe partial class Module1
             throw new ArgumentNullException("data");
         if (value == null)
             throw new ArgumentNullException("value");
-        using (var writer = new BinaryWriter(deepCopy == false ? BinaryMode.Default : BinaryMode.Normal))
+        using (var writer = new BinaryWriter(deepCopy == false ? BinaryMode.Internal : BinaryMode.External))
         {
             data.Type.WriteDataToBinary(writer, data);
 
-            using (var reader = new BinaryReader(writer.Buffer, deepCopy == false ? BinaryMode.Default : BinaryMode.Normal))
+            using (var reader = new BinaryReader(writer.Buffer, deepCopy == false ? BinaryMode.Internal : BinaryMode.External))
                 ReadImageValueCoordinateTransformList(reader, value);
         }
     }
@@ -54,22 +54,22 @@ internal unsafe partial class Module1
     /// </summary>
     internal static unsafe Garmetra.Data CopyValueCoordinateTransformToData(BravaRex.ImageValueCoordinateTransform value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
     {
-        using (var writer = new BinaryWriter(deepCopy == false ? BinaryMode.Default : BinaryMode.Normal))
+        using (var writer = new BinaryWriter(deepCopy == false ? BinaryMode.Internal : BinaryMode.External))
         {
             Serializer.Write((void*)writer.NativeWriter, value);
 
-            using (var reader = new BinaryReader(writer.Buffer, deepCopy == false ? BinaryMode.Default : BinaryMode.Normal))
+            using (var reader = new BinaryReader(writer.Buffer, deepCopy == false ? BinaryMode.Internal : BinaryMode.External))
                 return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
         }
     }
 
     internal static Garmetra.Data CopyValueCoordinateTransformListToData(IList<BravaRex.ImageValueCoordinateTransform> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
     {
-        using (var writer = new BinaryWriter(deepCopy == false ? BinaryMode.Default : BinaryMode.Normal))
+        using (var writer = new BinaryWriter(deepCopy == false ? BinaryMode.Internal : BinaryMode.External))
         {
             WriteImageValueCoordinateTransformList(writer, value);
 
-            using (var reader = new BinaryReader(writer.Buffer, deepCopy == false ? BinaryMode.Default : BinaryMode.Normal))
+            using (var reader = new BinaryReader(writer.Buffer, deepCopy == false ? BinaryMode.Internal : BinaryMode.External))
                 return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
         }
     }
@@ -81,7 +81,7 @@ internal unsafe partial class Module1
     {
         var data = CopyValueCoordinateTransformToData(value, deepCopy, typeName);
 
-        using (var writer = new BinaryWriter(deepCopy == false ? BinaryMode.Default : BinaryMode.Normal))
+        using (var writer = new BinaryWriter(deepCopy == false ? BinaryMode.Internal : BinaryMode.External))
         {
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer, data);
             // The bytes are exported before the writer is disposed.
@@ -97,7 +97,7 @@ internal unsafe partial class Module1
     {
         var data = CopyValueCoordinateTransformListToData(value, deepCopy, typeName);
 
-        using (var writer = new BinaryWriter(deepCopy == false ? BinaryMode.Default : BinaryMode.Normal))
+        using (var writer = new BinaryWriter(deepCopy == false ? BinaryMode.Internal : BinaryMode.External))
         {
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer, data);
             return writer.ExportData();

@@ -21,10 +21,10 @@ partial class Module1
 
         // The writer and reader share one mode from deepCopy, so both either copy the buffer or
         // refer to it.
-        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.Copy : BinaryMode.NoCopy))
+        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             data.Type.WriteDataToBinary(writer, data);
-            using (var reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.Copy : BinaryMode.NoCopy))
+            using (var reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
             {
                 return ReadSvmModel(reader);
             }
@@ -47,10 +47,10 @@ partial class Module1
             throw new ArgumentNullException(nameof(value));
         }
 
-        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.Copy : BinaryMode.NoCopy))
+        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             data.Type.WriteDataToBinary(writer, data);
-            using (var reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.Copy : BinaryMode.NoCopy))
+            using (var reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
             {
                 ReadSvmModelList(reader, value);
             }
@@ -63,11 +63,11 @@ partial class Module1
     /// </summary>
     internal static unsafe Garmetra.Data SerializeSvmModelToData(SvmModel value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
     {
-        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.Copy : BinaryMode.NoCopy))
+        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             var to = writer.NativeWriter;
             global::BravaRex.Serialization.Serializer.Write(to.ToPointer(), value);
-            using (var reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.Copy : BinaryMode.NoCopy))
+            using (var reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
             {
                 var targetType = Garmetra.Type.Env.GetType(typeName);
                 return targetType.ReadDataFromBinary(reader);
@@ -77,10 +77,10 @@ partial class Module1
 
     internal static Garmetra.Data SerializeSvmModelListToData(IList<SvmModel> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
     {
-        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.Copy : BinaryMode.NoCopy))
+        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             WriteSvmModelList(writer, value);
-            using (var reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.Copy : BinaryMode.NoCopy))
+            using (var reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
             {
                 var targetType = Garmetra.Type.Env.GetType(typeName);
                 return targetType.ReadDataFromBinary(reader);
@@ -95,7 +95,7 @@ partial class Module1
     internal static byte[] SerializeSvmModelToBytes(SvmModel value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
     {
         var inMemory = SerializeSvmModelToData(value, deepCopy, typeName);
-        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.Copy : BinaryMode.NoCopy))
+        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             var targetType = Garmetra.Type.Env.GetType(typeName);
             targetType.WriteDataToBinary(writer, inMemory);
@@ -109,7 +109,7 @@ partial class Module1
     internal static byte[] SerializeSvmModelListToBytes(IList<SvmModel> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
     {
         var inMemory = SerializeSvmModelListToData(value, deepCopy, typeName);
-        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.Copy : BinaryMode.NoCopy))
+        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             var targetType = Garmetra.Type.Env.GetType(typeName);
             targetType.WriteDataToBinary(writer, inMemory);

@@ -15,7 +15,7 @@ internal partial class Module1
 		Garmetra.Data data = ConvertClassConfidenceToData(value, deepCopy, typeName);
 		// The buffer is written with the same copy/reference mode that was used to build the data,
 		// so a shallow call never mixes a deep-copied intermediate with a reference-mode export.
-		using (BinaryWriter binaryWriter = new BinaryWriter((deepCopy ? BinaryMode.ExportCopy : BinaryMode.ExportRef)))
+		using (BinaryWriter binaryWriter = new BinaryWriter((deepCopy ? BinaryMode.External : BinaryMode.Internal)))
 		{
 			// The type is looked up by name again rather than taken from data.Type, so typeName
 			// must name a type registered in Garmetra.Type.Env both times it is resolved.
@@ -28,7 +28,7 @@ internal partial class Module1
 	internal static byte[] SerializeClassConfidenceList(IList<ClassConfidence> value, bool deepCopy, string typeName)
 	{
 		Garmetra.Data data = ConvertClassConfidenceListToData(value, deepCopy, typeName);
-		using (BinaryWriter binaryWriter = new BinaryWriter((deepCopy ? BinaryMode.ExportCopy : BinaryMode.ExportRef)))
+		using (BinaryWriter binaryWriter = new BinaryWriter((deepCopy ? BinaryMode.External : BinaryMode.Internal)))
 		{
 			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(binaryWriter, data);
 			return binaryWriter.ExportData();
@@ -43,12 +43,12 @@ internal partial class Module1
 		// Deserialising round-trips through binary: the data is written in its own type's layout,
 		// then read back by the typed reader, so the data must have a type whose layout matches
 		// what ReadClassifiedRectangle expects.
-		using (BinaryWriter binaryWriter = new BinaryWriter((deepCopy ? BinaryMode.ExportCopy : BinaryMode.ExportRef)))
+		using (BinaryWriter binaryWriter = new BinaryWriter((deepCopy ? BinaryMode.External : BinaryMode.Internal)))
 		{
 			data.Type.WriteDataToBinary(binaryWriter, data);
 			// The reader wraps the writer's live buffer, so it must be disposed before the writer;
 			// the nested using blocks keep that order.
-			using (BinaryReader binaryReader = new BinaryReader(binaryWriter.Buffer, (deepCopy ? BinaryMode.ExportCopy : BinaryMode.ExportRef)))
+			using (BinaryReader binaryReader = new BinaryReader(binaryWriter.Buffer, (deepCopy ? BinaryMode.External : BinaryMode.Internal)))
 			{
 				return ReadClassifiedRectangle(binaryReader);
 			}
@@ -68,10 +68,10 @@ internal partial class Module1
 		{
 			throw new ArgumentNullException("value");
 		}
-		using (BinaryWriter binaryWriter = new BinaryWriter((deepCopy ? BinaryMode.ExportCopy : BinaryMode.ExportRef)))
+		using (BinaryWriter binaryWriter = new BinaryWriter((deepCopy ? BinaryMode.External : BinaryMode.Internal)))
 		{
 			data.Type.WriteDataToBinary(binaryWriter, data);
-			using (BinaryReader binaryReader = new BinaryReader(binaryWriter.Buffer, (deepCopy ? BinaryMode.ExportCopy : BinaryMode.ExportRef)))
+			using (BinaryReader binaryReader = new BinaryReader(binaryWriter.Buffer, (deepCopy ? BinaryMode.External : BinaryMode.Internal)))
 			{
 				ReadClassifiedRectangleList(binaryReader, value);
 			}
@@ -84,7 +84,7 @@ internal partial class Module1
 	/// </summary>
 	internal unsafe static Garmetra.Data ConvertClassifiedRectangleToData(ClassifiedRectangle value, bool deepCopy, string typeName)
 	{
-		using (BinaryWriter binaryWriter = new BinaryWriter((deepCopy ? BinaryMode.ExportCopy : BinaryMode.ExportRef)))
+		using (BinaryWriter binaryWriter = new BinaryWriter((deepCopy ? BinaryMode.External : BinaryMode.Internal)))
 		{
 			// The native pointer is only valid while binaryWriter is alive, which is why it is
 			// used inside the using block and not kept.
@@ -92,7 +92,7 @@ internal partial class Module1
 			Serializer.Write(nativeWriter.ToPointer(), value);
 			// The reader must be created after Serializer.Write has finished, so that it sees the
 			// whole buffer.
-			using (BinaryReader binaryReader = new BinaryReader(binaryWriter.Buffer, (deepCopy ? BinaryMode.ExportCopy : BinaryMode.ExportRef)))
+			using (BinaryReader binaryReader = new BinaryReader(binaryWriter.Buffer, (deepCopy ? BinaryMode.External : BinaryMode.Internal)))
 			{
 				return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(binaryReader);
 			}
@@ -104,10 +104,10 @@ internal partial class Module1
 	/// </summary>
 	internal static Garmetra.Data ConvertClassifiedRectangleListToData(IList<ClassifiedRectangle> value, bool deepCopy, string typeName)
 	{
-		using (BinaryWriter binaryWriter = new BinaryWriter((deepCopy ? BinaryMode.ExportCopy : BinaryMode.ExportRef)))
+		using (BinaryWriter binaryWriter = new BinaryWriter((deepCopy ? BinaryMode.External : BinaryMode.Internal)))
 		{
 			WriteClassifiedRectangleList(binaryWriter, value);
-			using (BinaryReader binaryReader = new BinaryReader(binaryWriter.Buffer, (deepCopy ? BinaryMode.ExportCopy : BinaryMode.ExportRef)))
+			using (BinaryReader binaryReader = new BinaryReader(binaryWriter.Buffer, (deepCopy ? BinaryMode.External : BinaryMode.Internal)))
 			{
 				return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(binaryReader);
 			}
@@ -120,7 +120,7 @@ internal partial class Module1
 	internal static byte[] SerializeClassifiedRectangle(ClassifiedRectangle value, bool deepCopy, string typeName)
 	{
 		Garmetra.Data data = ConvertClassifiedRectangleToData(value, deepCopy, typeName);
-		using (BinaryWriter binaryWriter = new BinaryWriter((deepCopy ? BinaryMode.ExportCopy : BinaryMode.ExportRef)))
+		using (BinaryWriter binaryWriter = new BinaryWriter((deepCopy ? BinaryMode.External : BinaryMode.Internal)))
 		{
 			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(binaryWriter, data);
 			return binaryWriter.ExportData();
@@ -129,7 +129,7 @@ internal partial class Module1
 	internal static byte[] SerializeClassifiedRectangleList(IList<ClassifiedRectangle> value, bool deepCopy, string typeName)
 	{
 		Garmetra.Data data = ConvertClassifiedRectangleListToData(value, deepCopy, typeName);
-		using (BinaryWriter binaryWriter = new BinaryWriter((deepCopy ? BinaryMode.ExportCopy : BinaryMode.ExportRef)))
+		using (BinaryWriter binaryWriter = new BinaryWriter((deepCopy ? BinaryMode.External : BinaryMode.Internal)))
 		{
 			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(binaryWriter, data);
 			return binaryWriter.ExportData();
@@ -145,10 +145,10 @@ internal partial class Module1
 		{
 			throw new ArgumentNullException("data");
 		}
-		using (BinaryWriter binaryWriter = new BinaryWriter((deepCopy ? BinaryMode.ExportCopy : BinaryMode.ExportRef)))
+		using (BinaryWriter binaryWriter = new BinaryWriter((deepCopy ? BinaryMode.External : BinaryMode.Internal)))
 		{
 			data.Type.WriteDataToBinary(binaryWriter, data);
-			using (BinaryReader binaryReader = new BinaryReader(binaryWriter.Buffer, (deepCopy ? BinaryMode.ExportCopy : BinaryMode.ExportRef)))
+			using (BinaryReader binaryReader = new BinaryReader(binaryWriter.Buffer, (deepCopy ? BinaryMode.External : BinaryMode.Internal)))
 			{
 				return ReadClassifyObjectModelId(binaryReader);
 			}
@@ -164,10 +164,10 @@ internal partial class Module1
 		{
 			throw new ArgumentNullException("value");
 		}
-		using (BinaryWriter binaryWriter = new BinaryWriter((deepCopy ? BinaryMode.ExportCopy : BinaryMode.ExportRef)))
+		using (BinaryWriter binaryWriter = new BinaryWriter((deepCopy ? BinaryMode.External : BinaryMode.Internal)))
 		{
 			data.Type.WriteDataToBinary(binaryWriter, data);
-			using (BinaryReader binaryReader = new BinaryReader(binaryWriter.Buffer, (deepCopy ? BinaryMode.ExportCopy : BinaryMode.ExportRef)))
+			using (BinaryReader binaryReader = new BinaryReader(binaryWriter.Buffer, (deepCopy ? BinaryMode.External : BinaryMode.Internal)))
 			{
 				ReadClassifyObjectModelIdList(binaryReader, value);
 			}
@@ -179,11 +179,11 @@ internal partial class Module1
 	/// </summary>
 	internal unsafe static Garmetra.Data ConvertClassifyObjectModelIdToData(ClassifyObjectModelId value, bool deepCopy, string typeName)
 	{
-		using (BinaryWriter binaryWriter = new BinaryWriter((deepCopy ? BinaryMode.ExportCopy : BinaryMode.ExportRef)))
+		using (BinaryWriter binaryWriter = new BinaryWriter((deepCopy ? BinaryMode.External : BinaryMode.Internal)))
 		{
 			IntPtr nativeWriter = binaryWriter.NativeWriter;
 			Serializer.Write(nativeWriter.ToPointer(), value);
-			using (BinaryReader binaryReader = new BinaryReader(binaryWriter.Buffer, (deepCopy ? BinaryMode.ExportCopy : BinaryMode.ExportRef)))
+			using (BinaryReader binaryReader = new BinaryReader(binaryWriter.Buffer, (deepCopy ? BinaryMode.External : BinaryMode.Internal)))
 			{
 				return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(binaryReader);
 			}
@@ -191,10 +191,10 @@ internal partial class Module1
 	}
 	internal static Garmetra.Data ConvertClassifyObjectModelIdListToData(IList<ClassifyObjectModelId> value, bool deepCopy, string typeName)
 	{
-		using (BinaryWriter binaryWriter = new BinaryWriter((deepCopy ? BinaryMode.ExportCopy : BinaryMode.ExportRef)))
+		using (BinaryWriter binaryWriter = new BinaryWriter((deepCopy ? BinaryMode.External : BinaryMode.Internal)))
 		{
 			WriteClassifyObjectModelIdList(binaryWriter, value);
-			using (BinaryReader binaryReader = new BinaryReader(binaryWriter.Buffer, (deepCopy ? BinaryMode.ExportCopy : BinaryMode.ExportRef)))
+			using (BinaryReader binaryReader = new BinaryReader(binaryWriter.Buffer, (deepCopy ? BinaryMode.External : BinaryMode.Internal)))
 			{
 				return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(binaryReader);
 			}
@@ -203,7 +203,7 @@ internal partial class Module1
 	internal static byte[] SerializeClassifyObjectModelId(ClassifyObjectModelId value, bool deepCopy, string typeName)
 	{
 		Garmetra.Data data = ConvertClassifyObjectModelIdToData(value, deepCopy, typeName);
-		using (BinaryWriter binaryWriter = new BinaryWriter((deepCopy ? BinaryMode.ExportCopy : BinaryMode.ExportRef)))
+		using (BinaryWriter binaryWriter = new BinaryWriter((deepCopy ? BinaryMode.External : BinaryMode.Internal)))
 		{
 			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(binaryWriter, data);
 			return binaryWriter.ExportData();
@@ -212,7 +212,7 @@ internal partial class Module1
 	internal static byte[] SerializeClassifyObjectModelIdList(IList<ClassifyObjectModelId> value, bool deepCopy, string typeName)
 	{
 		Garmetra.Data data = ConvertClassifyObjectModelIdListToData(value, deepCopy, typeName);
-		using (BinaryWriter binaryWriter = new BinaryWriter((deepCopy ? BinaryMode.ExportCopy : BinaryMode.ExportRef)))
+		using (BinaryWriter binaryWriter = new BinaryWriter((deepCopy ? BinaryMode.External : BinaryMode.Internal)))
 		{
 			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(binaryWriter, data);
 			return binaryWriter.ExportData();
@@ -228,10 +228,10 @@ internal partial class Module1
 		{
 			throw new ArgumentNullException("data");
 		}
-		using (BinaryWriter binaryWriter = new BinaryWriter((deepCopy ? BinaryMode.ExportCopy : BinaryMode.ExportRef)))
+		using (BinaryWriter binaryWriter = new BinaryWriter((deepCopy ? BinaryMode.External : BinaryMode.Internal)))
 		{
 			data.Type.WriteDataToBinary(binaryWriter, data);
-			using (BinaryReader binaryReader = new BinaryReader(binaryWriter.Buffer, (deepCopy ? BinaryMode.ExportCopy : BinaryMode.ExportRef)))
+			using (BinaryReader binaryReader = new BinaryReader(binaryWriter.Buffer, (deepCopy ? BinaryMode.External : BinaryMode.Internal)))
 			{
 				return ReadColorThresholdParams(binaryReader);
 			}
@@ -247,10 +247,10 @@ internal partial class Module1
 		{
 			throw new ArgumentNullException("value");
 		}
-		using (BinaryWriter binaryWriter = new BinaryWriter((deepCopy ? BinaryMode.ExportCopy : BinaryMode.ExportRef)))
+		using (BinaryWriter binaryWriter = new BinaryWriter((deepCopy ? BinaryMode.External : BinaryMode.Internal)))
 		{
 			data.Type.WriteDataToBinary(binaryWriter, data);
-			using (BinaryReader binaryReader = new BinaryReader(binaryWriter.Buffer, (deepCopy ? BinaryMode.ExportCopy : BinaryMode.ExportRef)))
+			using (BinaryReader binaryReader = new BinaryReader(binaryWriter.Buffer, (deepCopy ? BinaryMode.External : BinaryMode.Internal)))
 			{
 				ReadColorThresholdParamsList(binaryReader, value);
 			}
@@ -262,11 +262,11 @@ internal partial class Module1
 	/// </summary>
 	internal unsafe static Garmetra.Data ConvertColorThresholdParamsToData(ColorThresholdParams value, bool deepCopy, string typeName)
 	{
-		using (BinaryWriter binaryWriter = new BinaryWriter((deepCopy ? BinaryMode.ExportCopy : BinaryMode.ExportRef)))
+		using (BinaryWriter binaryWriter = new BinaryWriter((deepCopy ? BinaryMode.External : BinaryMode.Internal)))
 		{
 			IntPtr nativeWriter = binaryWriter.NativeWriter;
 			Serializer.Write(nativeWriter.ToPointer(), value);
-			using (BinaryReader binaryReader = new BinaryReader(binaryWriter.Buffer, (deepCopy ? BinaryMode.ExportCopy : BinaryMode.ExportRef)))
+			using (BinaryReader binaryReader = new BinaryReader(binaryWriter.Buffer, (deepCopy ? BinaryMode.External : BinaryMode.Internal)))
 			{
 				return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(binaryReader);
 			}
@@ -274,10 +274,10 @@ internal partial class Module1
 	}
 	internal static Garmetra.Data ConvertColorThresholdParamsListToData(IList<ColorThresholdParams> value, bool deepCopy, string typeName)
 	{
-		using (BinaryWriter binaryWriter = new BinaryWriter((deepCopy ? BinaryMode.ExportCopy : BinaryMode.ExportRef)))
+		using (BinaryWriter binaryWriter = new BinaryWriter((deepCopy ? BinaryMode.External : BinaryMode.Internal)))
 		{
 			WriteColorThresholdParamsList(binaryWriter, value);
-			using (BinaryReader binaryReader = new BinaryReader(binaryWriter.Buffer, (deepCopy ? BinaryMode.ExportCopy : BinaryMode.ExportRef)))
+			using (BinaryReader binaryReader = new BinaryReader(binaryWriter.Buffer, (deepCopy ? BinaryMode.External : BinaryMode.Internal)))
 			{
 				return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(binaryReader);
 			}
@@ -286,7 +286,7 @@ internal partial class Module1
 	internal static byte[] SerializeColorThresholdParams(ColorThresholdParams value, bool deepCopy, string typeName)
 	{
 		Garmetra.Data data = ConvertColorThresholdParamsToData(value, deepCopy, typeName);
-		using (BinaryWriter binaryWriter = new BinaryWriter((deepCopy ? BinaryMode.ExportCopy : BinaryMode.ExportRef)))
+		using (BinaryWriter binaryWriter = new BinaryWriter((deepCopy ? BinaryMode.External : BinaryMode.Internal)))
 		{
 			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(binaryWriter, data);
 			return binaryWriter.ExportData();
@@ -295,7 +295,7 @@ internal partial class Module1
 	internal static byte[] SerializeColorThresholdParamsList(IList<ColorThresholdParams> value, bool deepCopy, string typeName)
 	{
 		Garmetra.Data data = ConvertColorThresholdParamsListToData(value, deepCopy, typeName);
-		using (BinaryWriter binaryWriter = new BinaryWriter((deepCopy ? BinaryMode.ExportCopy : BinaryMode.ExportRef)))
+		using (BinaryWriter binaryWriter = new BinaryWriter((deepCopy ? BinaryMode.External : BinaryMode.Internal)))
 		{
 			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(binaryWriter, data);
 			return binaryWriter.ExportData();
@@ -311,10 +311,10 @@ internal partial class Module1
 		{
 			throw new ArgumentNullException("data");
 		}
-		using (BinaryWriter binaryWriter = new BinaryWriter((deepCopy ? BinaryMode.ExportCopy : BinaryMode.ExportRef)))
+		using (BinaryWriter binaryWriter = new BinaryWriter((deepCopy ? BinaryMode.External : BinaryMode.Internal)))
 		{
 			data.Type.WriteDataToBinary(binaryWriter, data);
-			using (BinaryReader binaryReader = new BinaryReader(binaryWriter.Buffer, (deepCopy ? BinaryMode.ExportCopy : BinaryMode.ExportRef)))
+			using (BinaryReader binaryReader = new BinaryReader(binaryWriter.Buffer, (deepCopy ? BinaryMode.External : BinaryMode.Internal)))
 			{
 				return ReadCOMModel(binaryReader);
 			}
@@ -334,10 +334,10 @@ internal partial class Module1
 		{
 			throw new ArgumentNullException("value");
 		}
-		using (BinaryWriter binaryWriter = new BinaryWriter((deepCopy ? BinaryMode.ExportCopy : BinaryMode.ExportRef)))
+		using (BinaryWriter binaryWriter = new BinaryWriter((deepCopy ? BinaryMode.External : BinaryMode.Internal)))
 		{
 			data.Type.WriteDataToBinary(binaryWriter, data);
-			using (BinaryReader binaryReader = new BinaryReader(binaryWriter.Buffer, (deepCopy ? BinaryMode.ExportCopy : BinaryMode.ExportRef)))
+			using (BinaryReader binaryReader = new BinaryReader(binaryWriter.Buffer, (deepCopy ? BinaryMode.External : BinaryMode.Internal)))
 			{
 				ReadCOMModelList(binaryReader, value);
 			}

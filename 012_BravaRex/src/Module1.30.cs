@@ -21,12 +21,12 @@ partial class Module1
 
         // The writer and the reader take the same mode, so deepCopy decides for both whether the
         // buffer is copied.
-        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.Copy : BinaryMode.NoCopy))
+        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             data.Type.WriteDataToBinary(writer, data);
             // The reader sits on the writer's buffer and is disposed first, so it never outlives
             // the buffer it reads.
-            using (var reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.Copy : BinaryMode.NoCopy))
+            using (var reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
             {
                 return ReadSurfaceRidge1D(reader);
             }
@@ -49,10 +49,10 @@ partial class Module1
             throw new ArgumentNullException(nameof(value));
         }
 
-        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.Copy : BinaryMode.NoCopy))
+        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             data.Type.WriteDataToBinary(writer, data);
-            using (var reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.Copy : BinaryMode.NoCopy))
+            using (var reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
             {
                 ReadSurfaceRidge1DList(reader, value);
             }
@@ -65,11 +65,11 @@ partial class Module1
     /// </summary>
     internal static unsafe Garmetra.Data SerializeSurfaceRidge1DToData(SurfaceRidge1D value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
     {
-        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.Copy : BinaryMode.NoCopy))
+        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             var to = writer.NativeWriter;
             global::BravaRex.Serialization.Serializer.Write(to.ToPointer(), value);
-            using (var reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.Copy : BinaryMode.NoCopy))
+            using (var reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
             {
                 var targetType = Garmetra.Type.Env.GetType(typeName);
                 return targetType.ReadDataFromBinary(reader);
@@ -79,10 +79,10 @@ partial class Module1
 
     internal static Garmetra.Data SerializeSurfaceRidge1DListToData(IList<SurfaceRidge1D> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
     {
-        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.Copy : BinaryMode.NoCopy))
+        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             WriteSurfaceRidge1DList(writer, value);
-            using (var reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.Copy : BinaryMode.NoCopy))
+            using (var reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
             {
                 var targetType = Garmetra.Type.Env.GetType(typeName);
                 return targetType.ReadDataFromBinary(reader);
@@ -97,7 +97,7 @@ partial class Module1
     internal static byte[] SerializeSurfaceRidge1DToBytes(SurfaceRidge1D value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
     {
         var inMemory = SerializeSurfaceRidge1DToData(value, deepCopy, typeName);
-        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.Copy : BinaryMode.NoCopy))
+        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             var targetType = Garmetra.Type.Env.GetType(typeName);
             targetType.WriteDataToBinary(writer, inMemory);
@@ -111,7 +111,7 @@ partial class Module1
     internal static byte[] SerializeSurfaceRidge1DListToBytes(IList<SurfaceRidge1D> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
     {
         var inMemory = SerializeSurfaceRidge1DListToData(value, deepCopy, typeName);
-        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.Copy : BinaryMode.NoCopy))
+        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             var targetType = Garmetra.Type.Env.GetType(typeName);
             targetType.WriteDataToBinary(writer, inMemory);

@@ -18,12 +18,12 @@ internal partial class Module1
         BinaryReader r = default;
         try
         {
-            var mode = deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy;
+            var mode = deepCopy ? BinaryMode.External : BinaryMode.Internal;
             w = new BinaryWriter(mode);
             WriteTelecentricCameraBasicParamsList(w, value);
             // Writer and reader take the same mode: a shallow reader may reference memory in
             // w.Buffer, so the returned Data can share storage only when both sides are shallow.
-            var dmode = deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy;
+            var dmode = deepCopy ? BinaryMode.External : BinaryMode.Internal;
             r = new BinaryReader(w.Buffer, dmode);
             return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(r);
         }
@@ -45,7 +45,7 @@ internal partial class Module1
         try
         {
             var data = SerializeTelecentricCameraBasicParamsToData(value, deepCopy, typeName);
-            var mode = deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy;
+            var mode = deepCopy ? BinaryMode.External : BinaryMode.Internal;
             w = new BinaryWriter(mode);
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(w, data);
 
@@ -69,7 +69,7 @@ internal partial class Module1
         try
         {
             var data = BasicParamsListToData(value, deepCopy, typeName);
-            var mode = deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy;
+            var mode = deepCopy ? BinaryMode.External : BinaryMode.Internal;
             w = new BinaryWriter(mode);
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(w, data);
             return w.ExportData();
@@ -98,10 +98,10 @@ internal partial class Module1
 
         try
         {
-            var mode = deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy;
+            var mode = deepCopy ? BinaryMode.External : BinaryMode.Internal;
             w = new BinaryWriter(mode);
             data.Type.WriteDataToBinary(w, data);
-            var dmode = deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy;
+            var dmode = deepCopy ? BinaryMode.External : BinaryMode.Internal;
             // The reader wraps the writer's own buffer, so it must be created after the write is
             // finished and disposed before the writer (see the finally order), or it would read a
             // buffer that is no longer valid.
@@ -139,10 +139,10 @@ internal partial class Module1
 
         try
         {
-            var mode = deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy;
+            var mode = deepCopy ? BinaryMode.External : BinaryMode.Internal;
             w = new BinaryWriter(mode);
             data.Type.WriteDataToBinary(w, data);
-            var dmode = deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy;
+            var dmode = deepCopy ? BinaryMode.External : BinaryMode.Internal;
             r = new BinaryReader(w.Buffer, dmode);
             ReadTelecentricCameraModelList(r, value);
         }
@@ -163,7 +163,7 @@ internal partial class Module1
         BinaryReader r = default;
         try
         {
-            var mode = deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy;
+            var mode = deepCopy ? BinaryMode.External : BinaryMode.Internal;
             w = new BinaryWriter(mode);
             // The native writer is only reachable through an unsafe pointer, which is why this
             // method is marked unsafe.
@@ -172,7 +172,7 @@ internal partial class Module1
             // helpers. The pointer is valid only while w is alive, so it must not be kept past
             // this call.
             BravaRex.Serialization.Serializer.Write(ptr.ToPointer(), value);
-            var dmode = deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy;
+            var dmode = deepCopy ? BinaryMode.External : BinaryMode.Internal;
             r = new BinaryReader(w.Buffer, dmode);
             return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(r);
         }
@@ -189,10 +189,10 @@ internal partial class Module1
         BinaryReader r = default;
         try
         {
-            var mode = deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy;
+            var mode = deepCopy ? BinaryMode.External : BinaryMode.Internal;
             w = new BinaryWriter(mode);
             WriteTelecentricCameraModelList(w, value);
-            var dmode = deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy;
+            var dmode = deepCopy ? BinaryMode.External : BinaryMode.Internal;
             r = new BinaryReader(w.Buffer, dmode);
             return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(r);
         }
@@ -213,7 +213,7 @@ internal partial class Module1
         try
         {
             var data = CameraModelToData(value, deepCopy, typeName);
-            var mode = deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy;
+            var mode = deepCopy ? BinaryMode.External : BinaryMode.Internal;
             w = new BinaryWriter(mode);
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(w, data);
 
@@ -231,7 +231,7 @@ internal partial class Module1
         try
         {
             var data = CameraModelListToData(value, deepCopy, typeName);
-            var mode = deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy;
+            var mode = deepCopy ? BinaryMode.External : BinaryMode.Internal;
             w = new BinaryWriter(mode);
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(w, data);
             return w.ExportData();
@@ -258,10 +258,10 @@ internal partial class Module1
 
         try
         {
-            var mode = deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy;
+            var mode = deepCopy ? BinaryMode.External : BinaryMode.Internal;
             w = new BinaryWriter(mode);
             data.Type.WriteDataToBinary(w, data);
-            var dmode = deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy;
+            var dmode = deepCopy ? BinaryMode.External : BinaryMode.Internal;
             r = new BinaryReader(w.Buffer, dmode);
             return ReadTensor(r);
         }
@@ -291,10 +291,10 @@ internal partial class Module1
 
         try
         {
-            var mode = deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy;
+            var mode = deepCopy ? BinaryMode.External : BinaryMode.Internal;
             w = new BinaryWriter(mode);
             data.Type.WriteDataToBinary(w, data);
-            var dmode = deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy;
+            var dmode = deepCopy ? BinaryMode.External : BinaryMode.Internal;
             r = new BinaryReader(w.Buffer, dmode);
             ReadTensorList(r, value);
         }
@@ -315,11 +315,11 @@ internal partial class Module1
         BinaryReader r = default;
         try
         {
-            var mode = deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy;
+            var mode = deepCopy ? BinaryMode.External : BinaryMode.Internal;
             w = new BinaryWriter(mode);
             var ptr = w.NativeWriter;
             BravaRex.Serialization.Serializer.Write(ptr.ToPointer(), value);
-            var dmode = deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy;
+            var dmode = deepCopy ? BinaryMode.External : BinaryMode.Internal;
             r = new BinaryReader(w.Buffer, dmode);
             return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(r);
         }
@@ -336,10 +336,10 @@ internal partial class Module1
         BinaryReader r = default;
         try
         {
-            var mode = deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy;
+            var mode = deepCopy ? BinaryMode.External : BinaryMode.Internal;
             w = new BinaryWriter(mode);
             WriteTensorList(w, value);
-            var dmode = deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy;
+            var dmode = deepCopy ? BinaryMode.External : BinaryMode.Internal;
             r = new BinaryReader(w.Buffer, dmode);
             return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(r);
         }
@@ -356,7 +356,7 @@ internal partial class Module1
         try
         {
             var data = TensorToData(value, deepCopy, typeName);
-            var mode = deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy;
+            var mode = deepCopy ? BinaryMode.External : BinaryMode.Internal;
             w = new BinaryWriter(mode);
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(w, data);
 
@@ -377,7 +377,7 @@ internal partial class Module1
         try
         {
             var data = TensorListToData(value, deepCopy, typeName);
-            var mode = deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy;
+            var mode = deepCopy ? BinaryMode.External : BinaryMode.Internal;
             w = new BinaryWriter(mode);
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(w, data);
             return w.ExportData();
@@ -403,10 +403,10 @@ internal partial class Module1
 
         try
         {
-            var mode = deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy;
+            var mode = deepCopy ? BinaryMode.External : BinaryMode.Internal;
             w = new BinaryWriter(mode);
             data.Type.WriteDataToBinary(w, data);
-            var dmode = deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy;
+            var dmode = deepCopy ? BinaryMode.External : BinaryMode.Internal;
             r = new BinaryReader(w.Buffer, dmode);
             return ReadTensorFormat(r);
         }
@@ -433,10 +433,10 @@ internal partial class Module1
 
         try
         {
-            var mode = deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy;
+            var mode = deepCopy ? BinaryMode.External : BinaryMode.Internal;
             w = new BinaryWriter(mode);
             data.Type.WriteDataToBinary(w, data);
-            var dmode = deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy;
+            var dmode = deepCopy ? BinaryMode.External : BinaryMode.Internal;
             r = new BinaryReader(w.Buffer, dmode);
             ReadTensorFormatList(r, value);
         }
@@ -457,11 +457,11 @@ internal partial class Module1
         BinaryReader r = default;
         try
         {
-            var mode = deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy;
+            var mode = deepCopy ? BinaryMode.External : BinaryMode.Internal;
             w = new BinaryWriter(mode);
             var ptr = w.NativeWriter;
             BravaRex.Serialization.Serializer.Write(ptr.ToPointer(), value);
-            var dmode = deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy;
+            var dmode = deepCopy ? BinaryMode.External : BinaryMode.Internal;
             r = new BinaryReader(w.Buffer, dmode);
             return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(r);
         }
@@ -478,10 +478,10 @@ internal partial class Module1
         BinaryReader r = default;
         try
         {
-            var mode = deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy;
+            var mode = deepCopy ? BinaryMode.External : BinaryMode.Internal;
             w = new BinaryWriter(mode);
             WriteTensorFormatList(w, value);
-            var dmode = deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy;
+            var dmode = deepCopy ? BinaryMode.External : BinaryMode.Internal;
             r = new BinaryReader(w.Buffer, dmode);
             return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(r);
         }
@@ -498,7 +498,7 @@ internal partial class Module1
         try
         {
             var data = TensorFormatToData(value, deepCopy, typeName);
-            var mode = deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy;
+            var mode = deepCopy ? BinaryMode.External : BinaryMode.Internal;
             w = new BinaryWriter(mode);
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(w, data);
 
@@ -516,7 +516,7 @@ internal partial class Module1
         try
         {
             var data = TensorFormatListToData(value, deepCopy, typeName);
-            var mode = deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy;
+            var mode = deepCopy ? BinaryMode.External : BinaryMode.Internal;
             w = new BinaryWriter(mode);
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(w, data);
             return w.ExportData();
@@ -542,10 +542,10 @@ internal partial class Module1
 
         try
         {
-            var mode = deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy;
+            var mode = deepCopy ? BinaryMode.External : BinaryMode.Internal;
             w = new BinaryWriter(mode);
             data.Type.WriteDataToBinary(w, data);
-            var dmode = deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy;
+            var dmode = deepCopy ? BinaryMode.External : BinaryMode.Internal;
             r = new BinaryReader(w.Buffer, dmode);
             return ReadTexemModel(r);
         }

@@ -17,14 +17,14 @@ internal partial class Module1
         // The same BinaryMode is used for the writer and the reader built on its buffer; a
         // mismatch would make the reader interpret the buffer under a different copy rule than it
         // was written with.
-        using (BinaryWriter writer = new BinaryWriter(deepCopy ? BinaryMode.DeepCopy : BinaryMode.Care))
+        using (BinaryWriter writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             // The data is first written out by its own type, so whatever type it carries
             // determines the layout that ReadTexemModelList must then parse.
             data.Type.WriteDataToBinary(writer, data);
             // The reader must be created after the write has finished, because it takes the
             // writer's buffer as it stands at that point.
-            using (BinaryReader reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.DeepCopy : BinaryMode.Care))
+            using (BinaryReader reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
             {
                 ReadTexemModelList(reader, value);
             }
@@ -37,10 +37,10 @@ internal partial class Module1
     /// </summary>
     internal unsafe static Garmetra.Data WrapTexemModelAsData(TexemModel value, bool deepCopy, string typeName)
     {
-        using (BinaryWriter writer = new BinaryWriter(deepCopy ? BinaryMode.DeepCopy : BinaryMode.Care))
+        using (BinaryWriter writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             BravaRex.Serialization.Serializer.Write(writer.NativeWriter.ToPointer(), value);
-            using (BinaryReader reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.DeepCopy : BinaryMode.Care))
+            using (BinaryReader reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
             {
                 // The type is looked up by name on every call, so an unknown typeName fails here
                 // only after the value has already been serialized.
@@ -55,10 +55,10 @@ internal partial class Module1
     /// </summary>
     internal static Garmetra.Data WrapTexemModelsAsData(IList<TexemModel> value, bool deepCopy, string typeName)
     {
-        using (BinaryWriter writer = new BinaryWriter(deepCopy ? BinaryMode.DeepCopy : BinaryMode.Care))
+        using (BinaryWriter writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             WriteTexemModelList(writer, value);
-            using (BinaryReader reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.DeepCopy : BinaryMode.Care))
+            using (BinaryReader reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
             {
                 return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
             }
@@ -74,7 +74,7 @@ internal partial class Module1
         Garmetra.Data data = WrapTexemModelAsData(value, deepCopy, typeName);
         // A second writer is needed because the buffer from the wrap step was consumed by its
         // reader, and ExportData has to run over a buffer that holds only this type's output.
-        using (BinaryWriter writer = new BinaryWriter(deepCopy ? BinaryMode.DeepCopy : BinaryMode.Care))
+        using (BinaryWriter writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer, data);
             // The export happens inside the using block, since the writer's buffer is released
@@ -86,7 +86,7 @@ internal partial class Module1
     internal static byte[] ExportTexemModelListBytes(IList<TexemModel> value, bool deepCopy, string typeName)
     {
         Garmetra.Data data = WrapTexemModelsAsData(value, deepCopy, typeName);
-        using (BinaryWriter writer = new BinaryWriter(deepCopy ? BinaryMode.DeepCopy : BinaryMode.Care))
+        using (BinaryWriter writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer, data);
             return writer.ExportData();
@@ -101,10 +101,10 @@ internal partial class Module1
     {
         if (data == null) throw new ArgumentNullException(nameof(data));
 
-        using (BinaryWriter writer = new BinaryWriter(deepCopy ? BinaryMode.DeepCopy : BinaryMode.Care))
+        using (BinaryWriter writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             data.Type.WriteDataToBinary(writer, data);
-            using (BinaryReader reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.DeepCopy : BinaryMode.Care))
+            using (BinaryReader reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
             {
                 return bgd(reader);
             }
@@ -120,10 +120,10 @@ internal partial class Module1
         if (data == null) throw new ArgumentNullException(nameof(data));
         if (value == null) throw new ArgumentNullException(nameof(value));
 
-        using (BinaryWriter writer = new BinaryWriter(deepCopy ? BinaryMode.DeepCopy : BinaryMode.Care))
+        using (BinaryWriter writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             data.Type.WriteDataToBinary(writer, data);
-            using (BinaryReader reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.DeepCopy : BinaryMode.Care))
+            using (BinaryReader reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
             {
                 ReadTextSegmentationList(reader, value);
             }
@@ -136,10 +136,10 @@ internal partial class Module1
     /// </summary>
     internal unsafe static Garmetra.Data WrapTextSegmentationAsData(TextSegmentation value, bool deepCopy, string typeName)
     {
-        using (BinaryWriter writer = new BinaryWriter(deepCopy ? BinaryMode.DeepCopy : BinaryMode.Care))
+        using (BinaryWriter writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             BravaRex.Serialization.Serializer.Write(writer.NativeWriter.ToPointer(), value);
-            using (BinaryReader reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.DeepCopy : BinaryMode.Care))
+            using (BinaryReader reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
             {
                 return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
             }
@@ -148,10 +148,10 @@ internal partial class Module1
 
     internal static Garmetra.Data WrapTextSegmentationsAsData(IList<TextSegmentation> value, bool deepCopy, string typeName)
     {
-        using (BinaryWriter writer = new BinaryWriter(deepCopy ? BinaryMode.DeepCopy : BinaryMode.Care))
+        using (BinaryWriter writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             WriteTextSegmentationList(writer, value);
-            using (BinaryReader reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.DeepCopy : BinaryMode.Care))
+            using (BinaryReader reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
             {
                 return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
             }
@@ -165,7 +165,7 @@ internal partial class Module1
     internal static byte[] ExportTextSegmentationBytes(TextSegmentation value, bool deepCopy, string typeName)
     {
         Garmetra.Data data = WrapTextSegmentationAsData(value, deepCopy, typeName);
-        using (BinaryWriter writer = new BinaryWriter(deepCopy ? BinaryMode.DeepCopy : BinaryMode.Care))
+        using (BinaryWriter writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer, data);
             return writer.ExportData();
@@ -175,7 +175,7 @@ internal partial class Module1
     internal static byte[] ExportTextSegmentationListBytes(IList<TextSegmentation> value, bool deepCopy, string typeName)
     {
         Garmetra.Data data = WrapTextSegmentationsAsData(value, deepCopy, typeName);
-        using (BinaryWriter writer = new BinaryWriter(deepCopy ? BinaryMode.DeepCopy : BinaryMode.Care))
+        using (BinaryWriter writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer, data);
             return writer.ExportData();
@@ -190,10 +190,10 @@ internal partial class Module1
     {
         if (data == null) throw new ArgumentNullException(nameof(data));
 
-        using (BinaryWriter writer = new BinaryWriter(deepCopy ? BinaryMode.DeepCopy : BinaryMode.Care))
+        using (BinaryWriter writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             data.Type.WriteDataToBinary(writer, data);
-            using (BinaryReader reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.DeepCopy : BinaryMode.Care))
+            using (BinaryReader reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
             {
                 return bge(reader);
             }
@@ -209,10 +209,10 @@ internal partial class Module1
         if (data == null) throw new ArgumentNullException(nameof(data));
         if (value == null) throw new ArgumentNullException(nameof(value));
 
-        using (BinaryWriter writer = new BinaryWriter(deepCopy ? BinaryMode.DeepCopy : BinaryMode.Care))
+        using (BinaryWriter writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             data.Type.WriteDataToBinary(writer, data);
-            using (BinaryReader reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.DeepCopy : BinaryMode.Care))
+            using (BinaryReader reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
             {
                 ReadTextSegmentationMethodList(reader, value);
             }
@@ -221,10 +221,10 @@ internal partial class Module1
 
     internal unsafe static Garmetra.Data WrapTextSegmentationMethodAsData(TextSegmentationMethod value, bool deepCopy, string typeName)
     {
-        using (BinaryWriter writer = new BinaryWriter(deepCopy ? BinaryMode.DeepCopy : BinaryMode.Care))
+        using (BinaryWriter writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             BravaRex.Serialization.Serializer.Write(writer.NativeWriter.ToPointer(), value);
-            using (BinaryReader reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.DeepCopy : BinaryMode.Care))
+            using (BinaryReader reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
             {
                 return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
             }
@@ -233,10 +233,10 @@ internal partial class Module1
 
     internal static Garmetra.Data WrapTextSegmentationMethodsAsData(IList<TextSegmentationMethod> value, bool deepCopy, string typeName)
     {
-        using (BinaryWriter writer = new BinaryWriter(deepCopy ? BinaryMode.DeepCopy : BinaryMode.Care))
+        using (BinaryWriter writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             WriteTextSegmentationMethodList(writer, value);
-            using (BinaryReader reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.DeepCopy : BinaryMode.Care))
+            using (BinaryReader reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
             {
                 return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
             }
@@ -246,7 +246,7 @@ internal partial class Module1
     internal static byte[] ExportTextSegmentationMethodBytes(TextSegmentationMethod value, bool deepCopy, string typeName)
     {
         Garmetra.Data data = WrapTextSegmentationMethodAsData(value, deepCopy, typeName);
-        using (BinaryWriter writer = new BinaryWriter(deepCopy ? BinaryMode.DeepCopy : BinaryMode.Care))
+        using (BinaryWriter writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer, data);
             return writer.ExportData();
@@ -256,7 +256,7 @@ internal partial class Module1
     internal static byte[] ExportTextSegmentationMethodListBytes(IList<TextSegmentationMethod> value, bool deepCopy, string typeName)
     {
         Garmetra.Data data = WrapTextSegmentationMethodsAsData(value, deepCopy, typeName);
-        using (BinaryWriter writer = new BinaryWriter(deepCopy ? BinaryMode.DeepCopy : BinaryMode.Care))
+        using (BinaryWriter writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer, data);
             return writer.ExportData();
@@ -271,10 +271,10 @@ internal partial class Module1
     {
         if (data == null) throw new ArgumentNullException(nameof(data));
 
-        using (BinaryWriter writer = new BinaryWriter(deepCopy ? BinaryMode.DeepCopy : BinaryMode.Care))
+        using (BinaryWriter writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             data.Type.WriteDataToBinary(writer, data);
-            using (BinaryReader reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.DeepCopy : BinaryMode.Care))
+            using (BinaryReader reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
             {
                 return bgf(reader);
             }
@@ -290,10 +290,10 @@ internal partial class Module1
         if (data == null) throw new ArgumentNullException(nameof(data));
         if (value == null) throw new ArgumentNullException(nameof(value));
 
-        using (BinaryWriter writer = new BinaryWriter(deepCopy ? BinaryMode.DeepCopy : BinaryMode.Care))
+        using (BinaryWriter writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             data.Type.WriteDataToBinary(writer, data);
-            using (BinaryReader reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.DeepCopy : BinaryMode.Care))
+            using (BinaryReader reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
             {
                 ReadTextThresholdingMethodList(reader, value);
             }
@@ -306,10 +306,10 @@ internal partial class Module1
     /// </summary>
     internal unsafe static Garmetra.Data WrapTextThresholdingMethodAsData(TextThresholdingMethod value, bool deepCopy, string typeName)
     {
-        using (BinaryWriter writer = new BinaryWriter(deepCopy ? BinaryMode.DeepCopy : BinaryMode.Care))
+        using (BinaryWriter writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             BravaRex.Serialization.Serializer.Write(writer.NativeWriter.ToPointer(), value);
-            using (BinaryReader reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.DeepCopy : BinaryMode.Care))
+            using (BinaryReader reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
             {
                 return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
             }
@@ -322,10 +322,10 @@ internal partial class Module1
     /// </summary>
     internal static Garmetra.Data WrapTextThresholdingMethodsAsData(IList<TextThresholdingMethod> value, bool deepCopy, string typeName)
     {
-        using (BinaryWriter writer = new BinaryWriter(deepCopy ? BinaryMode.DeepCopy : BinaryMode.Care))
+        using (BinaryWriter writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             WriteTextThresholdingMethodList(writer, value);
-            using (BinaryReader reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.DeepCopy : BinaryMode.Care))
+            using (BinaryReader reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
             {
                 return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
             }

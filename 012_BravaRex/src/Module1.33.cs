@@ -28,7 +28,7 @@ internal partial class Module1
             var data = WrapTextThresholdingMethodAsData(value, deepCopy, typeName);
             // The copy mode here matches the one used to wrap the value, so both steps treat
             // shared content the same way.
-            writer = new BinaryWriter(deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy);
+            writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal);
             // The type looked up by typeName decides the byte layout. It should be the same name
             // that was used to wrap the value, or the bytes will not match the Data.
             Env.GetType(typeName).WriteDataToBinary(writer, data);
@@ -51,7 +51,7 @@ internal partial class Module1
             // This is the list form of the path above. The whole list becomes one Data object of
             // the type named by typeName, not one object per element.
             var data = WrapTextThresholdingMethodsAsData(value, deepCopy, typeName);
-            writer = new BinaryWriter(deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy);
+            writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal);
             Env.GetType(typeName).WriteDataToBinary(writer, data);
             return writer.ExportData();
         }
@@ -77,11 +77,11 @@ internal partial class Module1
         {
             // The Data is serialized with its own type, then read back as a ValueLimits. For this
             // to work, data.Type must have the same binary layout that ReadValueLimits expects.
-            dataWriter = new BinaryWriter(deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy);
+            dataWriter = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal);
             data.Type.WriteDataToBinary(dataWriter, data);
             // The reader reads straight from the writer's buffer and uses the same copy mode. The
             // writer must stay alive while reading, so the reader is disposed first.
-            dataReader = new BinaryReader(dataWriter.Buffer, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy);
+            dataReader = new BinaryReader(dataWriter.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal);
             return ReadValueLimits(dataReader);
         }
         finally
@@ -112,9 +112,9 @@ internal partial class Module1
 
         try
         {
-            dataWriter = new BinaryWriter(deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy);
+            dataWriter = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal);
             data.Type.WriteDataToBinary(dataWriter, data);
-            dataReader = new BinaryReader(dataWriter.Buffer, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy);
+            dataReader = new BinaryReader(dataWriter.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal);
             // This call does the read step. The method has no return value, so the caller sees the
             // result only through the list it passed in.
             ReadValueLimitsList(dataReader, value);
@@ -137,7 +137,7 @@ internal partial class Module1
 
         try
         {
-            writer = new BinaryWriter(deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy);
+            writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal);
             // The serializer writes through the writer's native handle, not through the managed
             // API. That is why the method is marked unsafe and why the writer must outlive this
             // call.
@@ -145,7 +145,7 @@ internal partial class Module1
             BravaRex.Serialization.Serializer.Write(pointer.ToPointer(), value);
             // The reader wraps the bytes that were just written. Its copy mode must match the
             // writer's so that shared content is handled the same way on both sides.
-            reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy);
+            reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal);
             // The bytes come from the ValueLimits serializer. typeName must name a type whose
             // binary form matches that layout.
             return Env.GetType(typeName).ReadDataFromBinary(reader);
@@ -166,11 +166,11 @@ internal partial class Module1
 
         try
         {
-            writer = new BinaryWriter(deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy);
+            writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal);
             // The list is written through the same writer that the reader below will read from, so
             // the list layout has to match the type named by typeName.
             WriteValueLimitsList(writer, value);
-            reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy);
+            reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal);
             return Env.GetType(typeName).ReadDataFromBinary(reader);
         }
         finally
@@ -191,7 +191,7 @@ internal partial class Module1
             var data = ValueLimitsToData(value, deepCopy, typeName);
             // This writer is separate from the one used inside ValueLimitsToData. That one has
             // already been disposed by the time this line runs.
-            writer = new BinaryWriter(deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy);
+            writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal);
             Env.GetType(typeName).WriteDataToBinary(writer, data);
             return writer.ExportData();
         }
@@ -208,7 +208,7 @@ internal partial class Module1
         try
         {
             var data = ValueLimitsListToData(value, deepCopy, typeName);
-            writer = new BinaryWriter(deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy);
+            writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal);
             Env.GetType(typeName).WriteDataToBinary(writer, data);
             return writer.ExportData();
         }
@@ -234,9 +234,9 @@ internal partial class Module1
 
         try
         {
-            dataWriter = new BinaryWriter(deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy);
+            dataWriter = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal);
             data.Type.WriteDataToBinary(dataWriter, data);
-            dataReader = new BinaryReader(dataWriter.Buffer, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy);
+            dataReader = new BinaryReader(dataWriter.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal);
             return ReadValueLimitsF64(dataReader);
         }
         finally
@@ -266,9 +266,9 @@ internal partial class Module1
 
         try
         {
-            dataWriter = new BinaryWriter(deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy);
+            dataWriter = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal);
             data.Type.WriteDataToBinary(dataWriter, data);
-            dataReader = new BinaryReader(dataWriter.Buffer, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy);
+            dataReader = new BinaryReader(dataWriter.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal);
             ReadValueLimitsF64List(dataReader, value);
         }
         finally
@@ -289,10 +289,10 @@ internal partial class Module1
 
         try
         {
-            writer = new BinaryWriter(deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy);
+            writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal);
             var pointer = writer.NativeWriter;
             BravaRex.Serialization.Serializer.Write(pointer.ToPointer(), value);
-            reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy);
+            reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal);
             return Env.GetType(typeName).ReadDataFromBinary(reader);
         }
         finally
@@ -312,9 +312,9 @@ internal partial class Module1
 
         try
         {
-            writer = new BinaryWriter(deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy);
+            writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal);
             WriteValueLimitsF64List(writer, value);
-            reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy);
+            reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal);
             return Env.GetType(typeName).ReadDataFromBinary(reader);
         }
         finally
@@ -335,7 +335,7 @@ internal partial class Module1
         try
         {
             var data = ValueLimitsF64ToData(value, deepCopy, typeName);
-            writer = new BinaryWriter(deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy);
+            writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal);
             Env.GetType(typeName).WriteDataToBinary(writer, data);
             return writer.ExportData();
         }
@@ -352,7 +352,7 @@ internal partial class Module1
         try
         {
             var data = ValueLimitsF64ListToData(value, deepCopy, typeName);
-            writer = new BinaryWriter(deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy);
+            writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal);
             Env.GetType(typeName).WriteDataToBinary(writer, data);
             return writer.ExportData();
         }
@@ -378,9 +378,9 @@ internal partial class Module1
 
         try
         {
-            dataWriter = new BinaryWriter(deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy);
+            dataWriter = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal);
             data.Type.WriteDataToBinary(dataWriter, data);
-            dataReader = new BinaryReader(dataWriter.Buffer, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy);
+            dataReader = new BinaryReader(dataWriter.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal);
             return ReadVector2D(dataReader);
         }
         finally
@@ -410,9 +410,9 @@ internal partial class Module1
 
         try
         {
-            dataWriter = new BinaryWriter(deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy);
+            dataWriter = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal);
             data.Type.WriteDataToBinary(dataWriter, data);
-            dataReader = new BinaryReader(dataWriter.Buffer, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy);
+            dataReader = new BinaryReader(dataWriter.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal);
             ReadVector2DList(dataReader, value);
         }
         finally
@@ -433,10 +433,10 @@ internal partial class Module1
 
         try
         {
-            writer = new BinaryWriter(deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy);
+            writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal);
             var pointer = writer.NativeWriter;
             BravaRex.Serialization.Serializer.Write(pointer.ToPointer(), value);
-            reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy);
+            reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal);
             return Env.GetType(typeName).ReadDataFromBinary(reader);
         }
         finally
@@ -453,9 +453,9 @@ internal partial class Module1
 
         try
         {
-            writer = new BinaryWriter(deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy);
+            writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal);
             WriteVector2DList(writer, value);
-            reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy);
+            reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal);
             return Env.GetType(typeName).ReadDataFromBinary(reader);
         }
         finally
@@ -476,7 +476,7 @@ internal partial class Module1
         try
         {
             var data = Vector2DToData(value, deepCopy, typeName);
-            writer = new BinaryWriter(deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy);
+            writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal);
             Env.GetType(typeName).WriteDataToBinary(writer, data);
             return writer.ExportData();
         }
@@ -493,7 +493,7 @@ internal partial class Module1
         try
         {
             var data = Vector2DListToData(value, deepCopy, typeName);
-            writer = new BinaryWriter(deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy);
+            writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal);
             Env.GetType(typeName).WriteDataToBinary(writer, data);
             return writer.ExportData();
         }
@@ -519,9 +519,9 @@ internal partial class Module1
 
         try
         {
-            dataWriter = new BinaryWriter(deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy);
+            dataWriter = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal);
             data.Type.WriteDataToBinary(dataWriter, data);
-            dataReader = new BinaryReader(dataWriter.Buffer, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy);
+            dataReader = new BinaryReader(dataWriter.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal);
             return ReadVector3D(dataReader);
         }
         finally
@@ -551,9 +551,9 @@ internal partial class Module1
 
         try
         {
-            dataWriter = new BinaryWriter(deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy);
+            dataWriter = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal);
             data.Type.WriteDataToBinary(dataWriter, data);
-            dataReader = new BinaryReader(dataWriter.Buffer, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy);
+            dataReader = new BinaryReader(dataWriter.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal);
             ReadVector3DList(dataReader, value);
         }
         finally

@@ -17,14 +17,14 @@ internal unsafe partial class Module1
     {
         if (data == null)
             throw new ArgumentNullException("data");
-        // deepCopy false selects BinaryMode.Default, true selects BinaryMode.Normal, and the
+        // deepCopy false selects BinaryMode.Internal, true selects BinaryMode.External, and the
         // reader below uses the same choice.
-        using (var writer = new BinaryWriter(deepCopy == false ? BinaryMode.Default : BinaryMode.Normal))
+        using (var writer = new BinaryWriter(deepCopy == false ? BinaryMode.Internal : BinaryMode.External))
         {
             data.Type.WriteDataToBinary(writer, data);
 
             // The reader borrows writer.Buffer, so it lives inside the writer's using block.
-            using (var reader = new BinaryReader(writer.Buffer, deepCopy == false ? BinaryMode.Default : BinaryMode.Normal))
+            using (var reader = new BinaryReader(writer.Buffer, deepCopy == false ? BinaryMode.Internal : BinaryMode.External))
                 return ReadIntensityThresholdParams(reader);
         }
     }
@@ -39,11 +39,11 @@ internal unsafe partial class Module1
             throw new ArgumentNullException("data");
         if (value == null)
             throw new ArgumentNullException("value");
-        using (var writer = new BinaryWriter(deepCopy == false ? BinaryMode.Default : BinaryMode.Normal))
+        using (var writer = new BinaryWriter(deepCopy == false ? BinaryMode.Internal : BinaryMode.External))
         {
             data.Type.WriteDataToBinary(writer, data);
 
-            using (var reader = new BinaryReader(writer.Buffer, deepCopy == false ? BinaryMode.Default : BinaryMode.Normal))
+            using (var reader = new BinaryReader(writer.Buffer, deepCopy == false ? BinaryMode.Internal : BinaryMode.External))
                 ReadIntensityThresholdParamsList(reader, value);
         }
     }
@@ -54,22 +54,22 @@ internal unsafe partial class Module1
     /// </summary>
     internal static unsafe Garmetra.Data CopyIntensityThresholdParamsToData(BravaRex.IntensityThresholdParams value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
     {
-        using (var writer = new BinaryWriter(deepCopy == false ? BinaryMode.Default : BinaryMode.Normal))
+        using (var writer = new BinaryWriter(deepCopy == false ? BinaryMode.Internal : BinaryMode.External))
         {
             Serializer.Write((void*)writer.NativeWriter, value);
 
-            using (var reader = new BinaryReader(writer.Buffer, deepCopy == false ? BinaryMode.Default : BinaryMode.Normal))
+            using (var reader = new BinaryReader(writer.Buffer, deepCopy == false ? BinaryMode.Internal : BinaryMode.External))
                 return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
         }
     }
 
     internal static Garmetra.Data CopyIntensityThresholdParamsListToData(IList<BravaRex.IntensityThresholdParams> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
     {
-        using (var writer = new BinaryWriter(deepCopy == false ? BinaryMode.Default : BinaryMode.Normal))
+        using (var writer = new BinaryWriter(deepCopy == false ? BinaryMode.Internal : BinaryMode.External))
         {
             WriteIntensityThresholdParamsList(writer, value);
 
-            using (var reader = new BinaryReader(writer.Buffer, deepCopy == false ? BinaryMode.Default : BinaryMode.Normal))
+            using (var reader = new BinaryReader(writer.Buffer, deepCopy == false ? BinaryMode.Internal : BinaryMode.External))
                 return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
         }
     }
@@ -82,7 +82,7 @@ internal unsafe partial class Module1
     {
         var data = CopyIntensityThresholdParamsToData(value, deepCopy, typeName);
 
-        using (var writer = new BinaryWriter(deepCopy == false ? BinaryMode.Default : BinaryMode.Normal))
+        using (var writer = new BinaryWriter(deepCopy == false ? BinaryMode.Internal : BinaryMode.External))
         {
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer, data);
             // Exports while the writer still holds its buffer.
@@ -97,7 +97,7 @@ internal unsafe partial class Module1
     {
         var data = CopyIntensityThresholdParamsListToData(value, deepCopy, typeName);
 
-        using (var writer = new BinaryWriter(deepCopy == false ? BinaryMode.Default : BinaryMode.Normal))
+        using (var writer = new BinaryWriter(deepCopy == false ? BinaryMode.Internal : BinaryMode.External))
         {
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer, data);
             return writer.ExportData();

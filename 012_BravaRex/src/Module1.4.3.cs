@@ -20,10 +20,10 @@ partial class Module1
         }
 
         // A single deepCopy value sets the mode for both writer and reader.
-        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.Copy : BinaryMode.NoCopy))
+        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             data.Type.WriteDataToBinary(writer, data);
-            using (var reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.Copy : BinaryMode.NoCopy))
+            using (var reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
             {
                 return ReadTelecentricCameraBasicParams(reader);
             }
@@ -46,10 +46,10 @@ partial class Module1
             throw new ArgumentNullException(nameof(value));
         }
 
-        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.Copy : BinaryMode.NoCopy))
+        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             data.Type.WriteDataToBinary(writer, data);
-            using (var reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.Copy : BinaryMode.NoCopy))
+            using (var reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
             {
                 ReadTelecentricCameraBasicParamsList(reader, value);
             }
@@ -62,11 +62,11 @@ partial class Module1
     /// </summary>
     internal static unsafe Garmetra.Data SerializeTelecentricCameraBasicParamsToData(BravaRex.TelecentricCameraBasicParams value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
     {
-        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.Copy : BinaryMode.NoCopy))
+        using (var writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             var to = writer.NativeWriter;
             global::BravaRex.Serialization.Serializer.Write(to.ToPointer(), value);
-            using (var reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.Copy : BinaryMode.NoCopy))
+            using (var reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
             {
                 var targetType = Garmetra.Type.Env.GetType(typeName);
                 return targetType.ReadDataFromBinary(reader);

@@ -13,7 +13,7 @@ internal partial class Module1
         // The writer and the reader must use the same mode, because the reader parses the buffer
         // this writer filled. deepCopy true selects Transfer for both, and false selects Native
         // for both. Mixing the two would read bytes in a layout they were not written in.
-        using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Transfer : BravaRex.Garmetra.BinaryMode.Native))
+        using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
             // The native serializer writes straight into the writer's native handle. This is why
             // the method is unsafe. The value is then read back through the generic type named by
@@ -22,7 +22,7 @@ internal partial class Module1
             // The reader is opened inside the writer's using block because it reads
             // binaryWriter.Buffer directly. If the reader were moved outside that block, it would
             // read a buffer whose writer had already been disposed.
-            using (BravaRex.Garmetra.BinaryReader binaryReader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.Transfer : BravaRex.Garmetra.BinaryMode.Native))
+            using (BravaRex.Garmetra.BinaryReader binaryReader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
                 return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary((Garmetra.IBinaryReader)binaryReader);
         }
     }
@@ -33,10 +33,10 @@ internal partial class Module1
     /// </summary>
     internal static Garmetra.Data ModelListToData(IList<BravaRex.COMModel> value, bool deepCopy, string typeName)
     {
-        using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Transfer : BravaRex.Garmetra.BinaryMode.Native))
+        using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
             Module1.WriteCOMModelList(binaryWriter, value);
-            using (BravaRex.Garmetra.BinaryReader binaryReader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.Transfer : BravaRex.Garmetra.BinaryMode.Native))
+            using (BravaRex.Garmetra.BinaryReader binaryReader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
                 return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary((Garmetra.IBinaryReader)binaryReader);
         }
     }
@@ -49,7 +49,7 @@ internal partial class Module1
     internal static byte[] ModelToBytes(BravaRex.COMModel value, bool deepCopy, string typeName)
     {
         Garmetra.Data data = Module1.ModelToData(value, deepCopy, typeName);
-        using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Transfer : BravaRex.Garmetra.BinaryMode.Native))
+        using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
             // The same typeName is used for reading in ModelToData and for writing here. This
             // keeps the exported bytes in the form the named type reads.
@@ -63,7 +63,7 @@ internal partial class Module1
     internal static byte[] ModelListToBytes(IList<BravaRex.COMModel> value, bool deepCopy, string typeName)
     {
         Garmetra.Data data = Module1.ModelListToData(value, deepCopy, typeName);
-        using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Transfer : BravaRex.Garmetra.BinaryMode.Native))
+        using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary((Garmetra.IBinaryWriter)binaryWriter, data);
             return binaryWriter.ExportData();
@@ -78,13 +78,13 @@ internal partial class Module1
     {
         if (data == null)
             throw new ArgumentNullException(nameof (data));
-        using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Transfer : BravaRex.Garmetra.BinaryMode.Native))
+        using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
             // The data value is written in its own type's binary form, and then ReadCOMModelFull
             // parses that form. The data's type therefore has to produce the layout
             // ReadCOMModelFull expects.
             data.Type.WriteDataToBinary((Garmetra.IBinaryWriter)binaryWriter, data);
-            using (BravaRex.Garmetra.BinaryReader binaryReader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.Transfer : BravaRex.Garmetra.BinaryMode.Native))
+            using (BravaRex.Garmetra.BinaryReader binaryReader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
                 return Module1.ReadCOMModelFull(binaryReader);
         }
     }
@@ -100,10 +100,10 @@ internal partial class Module1
             throw new ArgumentNullException(nameof (data));
         if (value == null)
             throw new ArgumentNullException(nameof (value));
-        using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Transfer : BravaRex.Garmetra.BinaryMode.Native))
+        using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
             data.Type.WriteDataToBinary((Garmetra.IBinaryWriter)binaryWriter, data);
-            using (BravaRex.Garmetra.BinaryReader binaryReader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.Transfer : BravaRex.Garmetra.BinaryMode.Native))
+            using (BravaRex.Garmetra.BinaryReader binaryReader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
                 Module1.ReadCOMModelFullList(binaryReader, value);
         }
     }
@@ -116,10 +116,10 @@ internal partial class Module1
       bool deepCopy,
       string typeName)
     {
-        using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Transfer : BravaRex.Garmetra.BinaryMode.Native))
+        using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
             BravaRex.Serialization.Serializer.Write((void*)binaryWriter.NativeWriter, value);
-            using (BravaRex.Garmetra.BinaryReader binaryReader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.Transfer : BravaRex.Garmetra.BinaryMode.Native))
+            using (BravaRex.Garmetra.BinaryReader binaryReader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
                 return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary((Garmetra.IBinaryReader)binaryReader);
         }
     }
@@ -132,10 +132,10 @@ internal partial class Module1
       bool deepCopy,
       string typeName)
     {
-        using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Transfer : BravaRex.Garmetra.BinaryMode.Native))
+        using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
             Module1.WriteCOMModelFullList(binaryWriter, value);
-            using (BravaRex.Garmetra.BinaryReader binaryReader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.Transfer : BravaRex.Garmetra.BinaryMode.Native))
+            using (BravaRex.Garmetra.BinaryReader binaryReader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
                 return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary((Garmetra.IBinaryReader)binaryReader);
         }
     }
@@ -150,7 +150,7 @@ internal partial class Module1
       string typeName)
     {
         Garmetra.Data data = Module1.FullModelToData(value, deepCopy, typeName);
-        using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Transfer : BravaRex.Garmetra.BinaryMode.Native))
+        using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary((Garmetra.IBinaryWriter)binaryWriter, data);
             return binaryWriter.ExportData();
@@ -166,7 +166,7 @@ internal partial class Module1
       string typeName)
     {
         Garmetra.Data data = Module1.FullModelListToData(value, deepCopy, typeName);
-        using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Transfer : BravaRex.Garmetra.BinaryMode.Native))
+        using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary((Garmetra.IBinaryWriter)binaryWriter, data);
             return binaryWriter.ExportData();
@@ -183,10 +183,10 @@ internal partial class Module1
     {
         if (data == null)
             throw new ArgumentNullException(nameof (data));
-        using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Transfer : BravaRex.Garmetra.BinaryMode.Native))
+        using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
             data.Type.WriteDataToBinary((Garmetra.IBinaryWriter)binaryWriter, data);
-            using (BravaRex.Garmetra.BinaryReader binaryReader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.Transfer : BravaRex.Garmetra.BinaryMode.Native))
+            using (BravaRex.Garmetra.BinaryReader binaryReader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
                 return Module1.ReadConfusionTable(binaryReader);
         }
     }
@@ -204,10 +204,10 @@ internal partial class Module1
             throw new ArgumentNullException(nameof (data));
         if (value == null)
             throw new ArgumentNullException(nameof (value));
-        using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Transfer : BravaRex.Garmetra.BinaryMode.Native))
+        using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
             data.Type.WriteDataToBinary((Garmetra.IBinaryWriter)binaryWriter, data);
-            using (BravaRex.Garmetra.BinaryReader binaryReader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.Transfer : BravaRex.Garmetra.BinaryMode.Native))
+            using (BravaRex.Garmetra.BinaryReader binaryReader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
                 Module1.ReadConfusionTableList(binaryReader, value);
         }
     }
@@ -221,10 +221,10 @@ internal partial class Module1
       bool deepCopy,
       string typeName)
     {
-        using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Transfer : BravaRex.Garmetra.BinaryMode.Native))
+        using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
             BravaRex.Serialization.Serializer.Write((void*)binaryWriter.NativeWriter, value);
-            using (BravaRex.Garmetra.BinaryReader binaryReader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.Transfer : BravaRex.Garmetra.BinaryMode.Native))
+            using (BravaRex.Garmetra.BinaryReader binaryReader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
                 return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary((Garmetra.IBinaryReader)binaryReader);
         }
     }
@@ -238,10 +238,10 @@ internal partial class Module1
       bool deepCopy,
       string typeName)
     {
-        using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Transfer : BravaRex.Garmetra.BinaryMode.Native))
+        using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
             Module1.WriteConfusionTableList(binaryWriter, value);
-            using (BravaRex.Garmetra.BinaryReader binaryReader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.Transfer : BravaRex.Garmetra.BinaryMode.Native))
+            using (BravaRex.Garmetra.BinaryReader binaryReader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
                 return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary((Garmetra.IBinaryReader)binaryReader);
         }
     }
@@ -256,7 +256,7 @@ internal partial class Module1
       string typeName)
     {
         Garmetra.Data data = Module1.ConfusionTableToData(value, deepCopy, typeName);
-        using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Transfer : BravaRex.Garmetra.BinaryMode.Native))
+        using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary((Garmetra.IBinaryWriter)binaryWriter, data);
             return binaryWriter.ExportData();
@@ -272,7 +272,7 @@ internal partial class Module1
       string typeName)
     {
         Garmetra.Data data = Module1.ConfusionTableListToData(value, deepCopy, typeName);
-        using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Transfer : BravaRex.Garmetra.BinaryMode.Native))
+        using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary((Garmetra.IBinaryWriter)binaryWriter, data);
             return binaryWriter.ExportData();
@@ -289,10 +289,10 @@ internal partial class Module1
     {
         if (data == null)
             throw new ArgumentNullException(nameof (data));
-        using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Transfer : BravaRex.Garmetra.BinaryMode.Native))
+        using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
             data.Type.WriteDataToBinary((Garmetra.IBinaryWriter)binaryWriter, data);
-            using (BravaRex.Garmetra.BinaryReader binaryReader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.Transfer : BravaRex.Garmetra.BinaryMode.Native))
+            using (BravaRex.Garmetra.BinaryReader binaryReader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
                 return Module1.ReadCoordinateSystem2D(binaryReader);
         }
     }
@@ -310,10 +310,10 @@ internal partial class Module1
             throw new ArgumentNullException(nameof (data));
         if (value == null)
             throw new ArgumentNullException(nameof (value));
-        using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Transfer : BravaRex.Garmetra.BinaryMode.Native))
+        using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
             data.Type.WriteDataToBinary((Garmetra.IBinaryWriter)binaryWriter, data);
-            using (BravaRex.Garmetra.BinaryReader binaryReader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.Transfer : BravaRex.Garmetra.BinaryMode.Native))
+            using (BravaRex.Garmetra.BinaryReader binaryReader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
                 Module1.ReadCoordinateSystem2DList(binaryReader, value);
         }
     }
@@ -327,10 +327,10 @@ internal partial class Module1
       bool deepCopy,
       string typeName)
     {
-        using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Transfer : BravaRex.Garmetra.BinaryMode.Native))
+        using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
             BravaRex.Serialization.Serializer.Write((void*)binaryWriter.NativeWriter, value);
-            using (BravaRex.Garmetra.BinaryReader binaryReader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.Transfer : BravaRex.Garmetra.BinaryMode.Native))
+            using (BravaRex.Garmetra.BinaryReader binaryReader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
                 return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary((Garmetra.IBinaryReader)binaryReader);
         }
     }
@@ -344,10 +344,10 @@ internal partial class Module1
       bool deepCopy,
       string typeName)
     {
-        using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Transfer : BravaRex.Garmetra.BinaryMode.Native))
+        using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
             Module1.WriteCoordinateSystem2DList(binaryWriter, value);
-            using (BravaRex.Garmetra.BinaryReader binaryReader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.Transfer : BravaRex.Garmetra.BinaryMode.Native))
+            using (BravaRex.Garmetra.BinaryReader binaryReader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
                 return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary((Garmetra.IBinaryReader)binaryReader);
         }
     }
@@ -362,7 +362,7 @@ internal partial class Module1
       string typeName)
     {
         Garmetra.Data data = Module1.CoordinateSystemToData(value, deepCopy, typeName);
-        using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Transfer : BravaRex.Garmetra.BinaryMode.Native))
+        using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary((Garmetra.IBinaryWriter)binaryWriter, data);
             return binaryWriter.ExportData();
@@ -379,7 +379,7 @@ internal partial class Module1
       string typeName)
     {
         Garmetra.Data data = Module1.CoordinateSystemListToData(value, deepCopy, typeName);
-        using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.Transfer : BravaRex.Garmetra.BinaryMode.Native))
+        using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary((Garmetra.IBinaryWriter)binaryWriter, data);
             return binaryWriter.ExportData();

@@ -11,7 +11,7 @@ internal partial class Module1
         if (data == null) throw new ArgumentNullException("data");
         // The writer and the reader below must use the same binary mode, or the reader would
         // misread multi-byte fields. Both take their mode from deepCopy, so change them together.
-        using (var tmp = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.NativeEndian : BravaRex.Garmetra.BinaryMode.BigEndian))
+        using (var tmp = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
             // The value is first serialized by its own runtime type, and the result is then parsed
             // back as a code. This round trip through one buffer is the whole conversion, so the
@@ -19,7 +19,7 @@ internal partial class Module1
             data.Type.WriteDataToBinary(tmp, data);
             // The reader reads the writer's buffer, so it is nested inside the writer's using
             // block. The read must finish before the writer is disposed.
-            using (var tmp1 = new BravaRex.Garmetra.BinaryReader(tmp.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.NativeEndian : BravaRex.Garmetra.BinaryMode.BigEndian))
+            using (var tmp1 = new BravaRex.Garmetra.BinaryReader(tmp.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
                 return ReadDataCode(tmp1);
         }
     }
@@ -34,10 +34,10 @@ internal partial class Module1
         // Both arguments are checked before serializing, so a null target list fails before any
         // work is done.
         if (value == null) throw new ArgumentNullException("value");
-        using (var tmp = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.NativeEndian : BravaRex.Garmetra.BinaryMode.BigEndian))
+        using (var tmp = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
             data.Type.WriteDataToBinary(tmp, data);
-            using (var tmp1 = new BravaRex.Garmetra.BinaryReader(tmp.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.NativeEndian : BravaRex.Garmetra.BinaryMode.BigEndian))
+            using (var tmp1 = new BravaRex.Garmetra.BinaryReader(tmp.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
                 ReadDataCodeList(tmp1, value);
         }
     }
@@ -49,12 +49,12 @@ internal partial class Module1
     /// </summary>
     internal static unsafe Garmetra.Data ConvertCodeToData(BravaRex.DataCode value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
     {
-        using (var tmp = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.NativeEndian : BravaRex.Garmetra.BinaryMode.BigEndian))
+        using (var tmp = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
             // The serializer writes through the writer's native handle into the same buffer the
             // reader then reads. This is why the method is unsafe.
             BravaRex.Serialization.Serializer.Write(tmp.NativeWriter.ToPointer(), value);
-            using (var tmp1 = new BravaRex.Garmetra.BinaryReader(tmp.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.NativeEndian : BravaRex.Garmetra.BinaryMode.BigEndian))
+            using (var tmp1 = new BravaRex.Garmetra.BinaryReader(tmp.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
                 return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(tmp1);
         }
     }
@@ -65,10 +65,10 @@ internal partial class Module1
     /// </summary>
     internal static Garmetra.Data ConvertCodeListToData(IList<BravaRex.DataCode> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
     {
-        using (var tmp = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.NativeEndian : BravaRex.Garmetra.BinaryMode.BigEndian))
+        using (var tmp = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
             WriteDataCodeList(tmp, value);
-            using (var tmp1 = new BravaRex.Garmetra.BinaryReader(tmp.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.NativeEndian : BravaRex.Garmetra.BinaryMode.BigEndian))
+            using (var tmp1 = new BravaRex.Garmetra.BinaryReader(tmp.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
                 return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(tmp1);
         }
     }
@@ -83,7 +83,7 @@ internal partial class Module1
         // The typeName lookup happens twice, once inside this call and once below. Both lookups
         // must name the same type.
         var data = ConvertCodeToData(value, deepCopy, typeName);
-        using (var tmp = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.NativeEndian : BravaRex.Garmetra.BinaryMode.BigEndian))
+        using (var tmp = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(tmp, data);
             // The bytes are exported while the writer is still open, because it is disposed on
@@ -98,7 +98,7 @@ internal partial class Module1
     internal static byte[] ConvertCodeListToBytes(IList<BravaRex.DataCode> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
     {
         var data = ConvertCodeListToData(value, deepCopy, typeName);
-        using (var tmp = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.NativeEndian : BravaRex.Garmetra.BinaryMode.BigEndian))
+        using (var tmp = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(tmp, data);
             return tmp.ExportData();
@@ -111,10 +111,10 @@ internal partial class Module1
     internal static BravaRex.DataMatrix ConvertDataToMatrix(Garmetra.Data data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
     {
         if (data == null) throw new ArgumentNullException("data");
-        using (var tmp = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.NativeEndian : BravaRex.Garmetra.BinaryMode.BigEndian))
+        using (var tmp = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
             data.Type.WriteDataToBinary(tmp, data);
-            using (var tmp1 = new BravaRex.Garmetra.BinaryReader(tmp.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.NativeEndian : BravaRex.Garmetra.BinaryMode.BigEndian))
+            using (var tmp1 = new BravaRex.Garmetra.BinaryReader(tmp.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
                 return ReadDataMatrix(tmp1);
         }
     }
@@ -126,10 +126,10 @@ internal partial class Module1
     {
         if (data == null) throw new ArgumentNullException("data");
         if (value == null) throw new ArgumentNullException("value");
-        using (var tmp = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.NativeEndian : BravaRex.Garmetra.BinaryMode.BigEndian))
+        using (var tmp = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
             data.Type.WriteDataToBinary(tmp, data);
-            using (var tmp1 = new BravaRex.Garmetra.BinaryReader(tmp.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.NativeEndian : BravaRex.Garmetra.BinaryMode.BigEndian))
+            using (var tmp1 = new BravaRex.Garmetra.BinaryReader(tmp.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
                 ReadDataMatrixList(tmp1, value);
         }
     }
@@ -139,10 +139,10 @@ internal partial class Module1
     /// </summary>
     internal static unsafe Garmetra.Data ConvertMatrixToData(BravaRex.DataMatrix value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
     {
-        using (var tmp = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.NativeEndian : BravaRex.Garmetra.BinaryMode.BigEndian))
+        using (var tmp = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
             BravaRex.Serialization.Serializer.Write(tmp.NativeWriter.ToPointer(), value);
-            using (var tmp1 = new BravaRex.Garmetra.BinaryReader(tmp.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.NativeEndian : BravaRex.Garmetra.BinaryMode.BigEndian))
+            using (var tmp1 = new BravaRex.Garmetra.BinaryReader(tmp.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
                 return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(tmp1);
         }
     }
@@ -152,10 +152,10 @@ internal partial class Module1
     /// </summary>
     internal static Garmetra.Data ConvertMatrixListToData(IList<BravaRex.DataMatrix> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
     {
-        using (var tmp = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.NativeEndian : BravaRex.Garmetra.BinaryMode.BigEndian))
+        using (var tmp = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
             WriteDataMatrixList(tmp, value);
-            using (var tmp1 = new BravaRex.Garmetra.BinaryReader(tmp.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.NativeEndian : BravaRex.Garmetra.BinaryMode.BigEndian))
+            using (var tmp1 = new BravaRex.Garmetra.BinaryReader(tmp.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
                 return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(tmp1);
         }
     }
@@ -167,7 +167,7 @@ internal partial class Module1
     internal static byte[] ConvertMatrixToBytes(BravaRex.DataMatrix value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
     {
         var data = ConvertMatrixToData(value, deepCopy, typeName);
-        using (var tmp = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.NativeEndian : BravaRex.Garmetra.BinaryMode.BigEndian))
+        using (var tmp = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(tmp, data);
             return tmp.ExportData();
@@ -180,7 +180,7 @@ internal partial class Module1
     internal static byte[] ConvertMatrixListToBytes(IList<BravaRex.DataMatrix> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
     {
         var data = ConvertMatrixListToData(value, deepCopy, typeName);
-        using (var tmp = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.NativeEndian : BravaRex.Garmetra.BinaryMode.BigEndian))
+        using (var tmp = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(tmp, data);
             return tmp.ExportData();
@@ -193,10 +193,10 @@ internal partial class Module1
     internal static BravaRex.DataMatrixCodeParams ConvertDataToMatrixCodeParams(Garmetra.Data data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
     {
         if (data == null) throw new ArgumentNullException("data");
-        using (var tmp = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.NativeEndian : BravaRex.Garmetra.BinaryMode.BigEndian))
+        using (var tmp = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
             data.Type.WriteDataToBinary(tmp, data);
-            using (var tmp1 = new BravaRex.Garmetra.BinaryReader(tmp.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.NativeEndian : BravaRex.Garmetra.BinaryMode.BigEndian))
+            using (var tmp1 = new BravaRex.Garmetra.BinaryReader(tmp.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
                 return ReadDataMatrixCodeParams(tmp1);
         }
     }
@@ -208,10 +208,10 @@ internal partial class Module1
     {
         if (data == null) throw new ArgumentNullException("data");
         if (value == null) throw new ArgumentNullException("value");
-        using (var tmp = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.NativeEndian : BravaRex.Garmetra.BinaryMode.BigEndian))
+        using (var tmp = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
             data.Type.WriteDataToBinary(tmp, data);
-            using (var tmp1 = new BravaRex.Garmetra.BinaryReader(tmp.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.NativeEndian : BravaRex.Garmetra.BinaryMode.BigEndian))
+            using (var tmp1 = new BravaRex.Garmetra.BinaryReader(tmp.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
                 ReadDataMatrixCodeParamsList(tmp1, value);
         }
     }
@@ -221,10 +221,10 @@ internal partial class Module1
     /// </summary>
     internal static unsafe Garmetra.Data ConvertMatrixCodeParamsToData(BravaRex.DataMatrixCodeParams value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
     {
-        using (var tmp = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.NativeEndian : BravaRex.Garmetra.BinaryMode.BigEndian))
+        using (var tmp = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
             BravaRex.Serialization.Serializer.Write(tmp.NativeWriter.ToPointer(), value);
-            using (var tmp1 = new BravaRex.Garmetra.BinaryReader(tmp.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.NativeEndian : BravaRex.Garmetra.BinaryMode.BigEndian))
+            using (var tmp1 = new BravaRex.Garmetra.BinaryReader(tmp.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
                 return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(tmp1);
         }
     }
@@ -234,10 +234,10 @@ internal partial class Module1
     /// </summary>
     internal static Garmetra.Data ConvertMatrixCodeParamsListToData(IList<BravaRex.DataMatrixCodeParams> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
     {
-        using (var tmp = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.NativeEndian : BravaRex.Garmetra.BinaryMode.BigEndian))
+        using (var tmp = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
             WriteDataMatrixCodeParamsList(tmp, value);
-            using (var tmp1 = new BravaRex.Garmetra.BinaryReader(tmp.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.NativeEndian : BravaRex.Garmetra.BinaryMode.BigEndian))
+            using (var tmp1 = new BravaRex.Garmetra.BinaryReader(tmp.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
                 return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(tmp1);
         }
     }
@@ -248,7 +248,7 @@ internal partial class Module1
     internal static byte[] ConvertMatrixCodeParamsToBytes(BravaRex.DataMatrixCodeParams value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
     {
         var data = ConvertMatrixCodeParamsToData(value, deepCopy, typeName);
-        using (var tmp = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.NativeEndian : BravaRex.Garmetra.BinaryMode.BigEndian))
+        using (var tmp = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(tmp, data);
             return tmp.ExportData();
@@ -261,7 +261,7 @@ internal partial class Module1
     internal static byte[] ConvertMatrixCodeParamsListToBytes(IList<BravaRex.DataMatrixCodeParams> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
     {
         var data = ConvertMatrixCodeParamsListToData(value, deepCopy, typeName);
-        using (var tmp = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.NativeEndian : BravaRex.Garmetra.BinaryMode.BigEndian))
+        using (var tmp = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(tmp, data);
             return tmp.ExportData();
@@ -274,10 +274,10 @@ internal partial class Module1
     internal static BravaRex.DataMatrixDetectionParams ConvertDataToDetectionParams(Garmetra.Data data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
     {
         if (data == null) throw new ArgumentNullException("data");
-        using (var tmp = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.NativeEndian : BravaRex.Garmetra.BinaryMode.BigEndian))
+        using (var tmp = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
             data.Type.WriteDataToBinary(tmp, data);
-            using (var tmp1 = new BravaRex.Garmetra.BinaryReader(tmp.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.NativeEndian : BravaRex.Garmetra.BinaryMode.BigEndian))
+            using (var tmp1 = new BravaRex.Garmetra.BinaryReader(tmp.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
                 return ReadDataMatrixDetectionParams(tmp1);
         }
     }
@@ -289,10 +289,10 @@ internal partial class Module1
     {
         if (data == null) throw new ArgumentNullException("data");
         if (value == null) throw new ArgumentNullException("value");
-        using (var tmp = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.NativeEndian : BravaRex.Garmetra.BinaryMode.BigEndian))
+        using (var tmp = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
             data.Type.WriteDataToBinary(tmp, data);
-            using (var tmp1 = new BravaRex.Garmetra.BinaryReader(tmp.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.NativeEndian : BravaRex.Garmetra.BinaryMode.BigEndian))
+            using (var tmp1 = new BravaRex.Garmetra.BinaryReader(tmp.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
                 ReadDataMatrixDetectionParamsList(tmp1, value);
         }
     }
@@ -302,10 +302,10 @@ internal partial class Module1
     /// </summary>
     internal static unsafe Garmetra.Data ConvertDetectionParamsToData(BravaRex.DataMatrixDetectionParams value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
     {
-        using (var tmp = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.NativeEndian : BravaRex.Garmetra.BinaryMode.BigEndian))
+        using (var tmp = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
             BravaRex.Serialization.Serializer.Write(tmp.NativeWriter.ToPointer(), value);
-            using (var tmp1 = new BravaRex.Garmetra.BinaryReader(tmp.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.NativeEndian : BravaRex.Garmetra.BinaryMode.BigEndian))
+            using (var tmp1 = new BravaRex.Garmetra.BinaryReader(tmp.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
                 return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(tmp1);
         }
     }

@@ -21,14 +21,14 @@ internal partial class Module1
 		BinaryReader binaryReader = null;
 		// deepCopy picks Deep or Shallow for both the writer and the reader. With Shallow, the
 		// result may share buffers with the input instead of owning copies.
-		binaryWriter = new BinaryWriter((!deepCopy) ? BinaryMode.Shallow : BinaryMode.Deep);
+		binaryWriter = new BinaryWriter((!deepCopy) ? BinaryMode.Internal : BinaryMode.External);
 		try
 		{
 			WriteDataMatrixDetectionParamsList(binaryWriter, value);
 			// The reader is built over the writer's live buffer, so the writer must stay
 			// undisposed until reading finishes; this is why the reader's try block sits inside
 			// the writer's.
-			binaryReader = new BinaryReader(binaryWriter.Buffer, (!deepCopy) ? BinaryMode.Shallow : BinaryMode.Deep);
+			binaryReader = new BinaryReader(binaryWriter.Buffer, (!deepCopy) ? BinaryMode.Internal : BinaryMode.External);
 			try
 			{
 				return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(binaryReader);
@@ -55,7 +55,7 @@ internal partial class Module1
 		// The intermediate Data is built before the writer below, so a failure while converting
 		// leaves no writer to dispose.
 		Data data = ConvertDetectionParamsToData(value, deepCopy, typeName);
-		binaryWriter = new BinaryWriter((!deepCopy) ? BinaryMode.Shallow : BinaryMode.Deep);
+		binaryWriter = new BinaryWriter((!deepCopy) ? BinaryMode.Internal : BinaryMode.External);
 		try
 		{
 			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(binaryWriter, data);
@@ -77,7 +77,7 @@ internal partial class Module1
 	{
 		BinaryWriter binaryWriter = null;
 		Data data = ParamsListToData(value, deepCopy, typeName);
-		binaryWriter = new BinaryWriter((!deepCopy) ? BinaryMode.Shallow : BinaryMode.Deep);
+		binaryWriter = new BinaryWriter((!deepCopy) ? BinaryMode.Internal : BinaryMode.External);
 		try
 		{
 			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(binaryWriter, data);
@@ -103,11 +103,11 @@ internal partial class Module1
 		{
 			throw new ArgumentNullException("data");
 		}
-		binaryWriter = new BinaryWriter((!deepCopy) ? BinaryMode.Shallow : BinaryMode.Deep);
+		binaryWriter = new BinaryWriter((!deepCopy) ? BinaryMode.Internal : BinaryMode.External);
 		try
 		{
 			data.Type.WriteDataToBinary(binaryWriter, data);
-			binaryReader = new BinaryReader(binaryWriter.Buffer, (!deepCopy) ? BinaryMode.Shallow : BinaryMode.Deep);
+			binaryReader = new BinaryReader(binaryWriter.Buffer, (!deepCopy) ? BinaryMode.Internal : BinaryMode.External);
 			try
 			{
 				return ReadDetectAnomalies1ModelId(binaryReader);
@@ -141,11 +141,11 @@ internal partial class Module1
 		{
 			throw new ArgumentNullException("value");
 		}
-		binaryWriter = new BinaryWriter((!deepCopy) ? BinaryMode.Shallow : BinaryMode.Deep);
+		binaryWriter = new BinaryWriter((!deepCopy) ? BinaryMode.Internal : BinaryMode.External);
 		try
 		{
 			data.Type.WriteDataToBinary(binaryWriter, data);
-			binaryReader = new BinaryReader(binaryWriter.Buffer, (!deepCopy) ? BinaryMode.Shallow : BinaryMode.Deep);
+			binaryReader = new BinaryReader(binaryWriter.Buffer, (!deepCopy) ? BinaryMode.Internal : BinaryMode.External);
 			try
 			{
 				ReadDetectAnomalies1ModelIdList(binaryReader, value);
@@ -169,13 +169,13 @@ internal partial class Module1
 	{
 		BinaryWriter binaryWriter = null;
 		BinaryReader binaryReader = null;
-		binaryWriter = new BinaryWriter((!deepCopy) ? BinaryMode.Shallow : BinaryMode.Deep);
+		binaryWriter = new BinaryWriter((!deepCopy) ? BinaryMode.Internal : BinaryMode.External);
 		try
 		{
 			// The pointer is only valid while binaryWriter is alive, and the call happens inside
 			// its try block.
 			Serializer.Write(binaryWriter.NativeWriter.ToPointer(), value);
-			binaryReader = new BinaryReader(binaryWriter.Buffer, (!deepCopy) ? BinaryMode.Shallow : BinaryMode.Deep);
+			binaryReader = new BinaryReader(binaryWriter.Buffer, (!deepCopy) ? BinaryMode.Internal : BinaryMode.External);
 			try
 			{
 				return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(binaryReader);
@@ -199,11 +199,11 @@ internal partial class Module1
 	{
 		BinaryWriter binaryWriter = null;
 		BinaryReader binaryReader = null;
-		binaryWriter = new BinaryWriter((!deepCopy) ? BinaryMode.Shallow : BinaryMode.Deep);
+		binaryWriter = new BinaryWriter((!deepCopy) ? BinaryMode.Internal : BinaryMode.External);
 		try
 		{
 			WriteDetectAnomalies1ModelIdList(binaryWriter, value);
-			binaryReader = new BinaryReader(binaryWriter.Buffer, (!deepCopy) ? BinaryMode.Shallow : BinaryMode.Deep);
+			binaryReader = new BinaryReader(binaryWriter.Buffer, (!deepCopy) ? BinaryMode.Internal : BinaryMode.External);
 			try
 			{
 				return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(binaryReader);
@@ -227,7 +227,7 @@ internal partial class Module1
 	{
 		BinaryWriter binaryWriter = null;
 		Data data = DetectAnomalies1ModelIdToData(value, deepCopy, typeName);
-		binaryWriter = new BinaryWriter((!deepCopy) ? BinaryMode.Shallow : BinaryMode.Deep);
+		binaryWriter = new BinaryWriter((!deepCopy) ? BinaryMode.Internal : BinaryMode.External);
 		try
 		{
 			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(binaryWriter, data);
@@ -246,7 +246,7 @@ internal partial class Module1
 	{
 		BinaryWriter binaryWriter = null;
 		Data data = DetectAnomalies1ModelIdsToData(value, deepCopy, typeName);
-		binaryWriter = new BinaryWriter((!deepCopy) ? BinaryMode.Shallow : BinaryMode.Deep);
+		binaryWriter = new BinaryWriter((!deepCopy) ? BinaryMode.Internal : BinaryMode.External);
 		try
 		{
 			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(binaryWriter, data);
@@ -269,11 +269,11 @@ internal partial class Module1
 		{
 			throw new ArgumentNullException("data");
 		}
-		binaryWriter = new BinaryWriter((!deepCopy) ? BinaryMode.Shallow : BinaryMode.Deep);
+		binaryWriter = new BinaryWriter((!deepCopy) ? BinaryMode.Internal : BinaryMode.External);
 		try
 		{
 			data.Type.WriteDataToBinary(binaryWriter, data);
-			binaryReader = new BinaryReader(binaryWriter.Buffer, (!deepCopy) ? BinaryMode.Shallow : BinaryMode.Deep);
+			binaryReader = new BinaryReader(binaryWriter.Buffer, (!deepCopy) ? BinaryMode.Internal : BinaryMode.External);
 			try
 			{
 				return ReadDetectAnomalies2ModelId(binaryReader);
@@ -304,11 +304,11 @@ internal partial class Module1
 		{
 			throw new ArgumentNullException("value");
 		}
-		binaryWriter = new BinaryWriter((!deepCopy) ? BinaryMode.Shallow : BinaryMode.Deep);
+		binaryWriter = new BinaryWriter((!deepCopy) ? BinaryMode.Internal : BinaryMode.External);
 		try
 		{
 			data.Type.WriteDataToBinary(binaryWriter, data);
-			binaryReader = new BinaryReader(binaryWriter.Buffer, (!deepCopy) ? BinaryMode.Shallow : BinaryMode.Deep);
+			binaryReader = new BinaryReader(binaryWriter.Buffer, (!deepCopy) ? BinaryMode.Internal : BinaryMode.External);
 			try
 			{
 				ReadDetectAnomalies2ModelIdList(binaryReader, value);
@@ -332,11 +332,11 @@ internal partial class Module1
 	{
 		BinaryWriter binaryWriter = null;
 		BinaryReader binaryReader = null;
-		binaryWriter = new BinaryWriter((!deepCopy) ? BinaryMode.Shallow : BinaryMode.Deep);
+		binaryWriter = new BinaryWriter((!deepCopy) ? BinaryMode.Internal : BinaryMode.External);
 		try
 		{
 			Serializer.Write(binaryWriter.NativeWriter.ToPointer(), value);
-			binaryReader = new BinaryReader(binaryWriter.Buffer, (!deepCopy) ? BinaryMode.Shallow : BinaryMode.Deep);
+			binaryReader = new BinaryReader(binaryWriter.Buffer, (!deepCopy) ? BinaryMode.Internal : BinaryMode.External);
 			try
 			{
 				return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(binaryReader);
@@ -359,11 +359,11 @@ internal partial class Module1
 	{
 		BinaryWriter binaryWriter = null;
 		BinaryReader binaryReader = null;
-		binaryWriter = new BinaryWriter((!deepCopy) ? BinaryMode.Shallow : BinaryMode.Deep);
+		binaryWriter = new BinaryWriter((!deepCopy) ? BinaryMode.Internal : BinaryMode.External);
 		try
 		{
 			WriteDetectAnomalies2ModelIdList(binaryWriter, value);
-			binaryReader = new BinaryReader(binaryWriter.Buffer, (!deepCopy) ? BinaryMode.Shallow : BinaryMode.Deep);
+			binaryReader = new BinaryReader(binaryWriter.Buffer, (!deepCopy) ? BinaryMode.Internal : BinaryMode.External);
 			try
 			{
 				return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(binaryReader);
@@ -386,7 +386,7 @@ internal partial class Module1
 	{
 		BinaryWriter binaryWriter = null;
 		Data data = DetectAnomalies2ModelIdToData(value, deepCopy, typeName);
-		binaryWriter = new BinaryWriter((!deepCopy) ? BinaryMode.Shallow : BinaryMode.Deep);
+		binaryWriter = new BinaryWriter((!deepCopy) ? BinaryMode.Internal : BinaryMode.External);
 		try
 		{
 			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(binaryWriter, data);
@@ -405,7 +405,7 @@ internal partial class Module1
 	{
 		BinaryWriter binaryWriter = null;
 		Data data = DetectAnomalies2ModelIdsToData(value, deepCopy, typeName);
-		binaryWriter = new BinaryWriter((!deepCopy) ? BinaryMode.Shallow : BinaryMode.Deep);
+		binaryWriter = new BinaryWriter((!deepCopy) ? BinaryMode.Internal : BinaryMode.External);
 		try
 		{
 			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(binaryWriter, data);
@@ -428,11 +428,11 @@ internal partial class Module1
 		{
 			throw new ArgumentNullException("data");
 		}
-		binaryWriter = new BinaryWriter((!deepCopy) ? BinaryMode.Shallow : BinaryMode.Deep);
+		binaryWriter = new BinaryWriter((!deepCopy) ? BinaryMode.Internal : BinaryMode.External);
 		try
 		{
 			data.Type.WriteDataToBinary(binaryWriter, data);
-			binaryReader = new BinaryReader(binaryWriter.Buffer, (!deepCopy) ? BinaryMode.Shallow : BinaryMode.Deep);
+			binaryReader = new BinaryReader(binaryWriter.Buffer, (!deepCopy) ? BinaryMode.Internal : BinaryMode.External);
 			try
 			{
 				return ReadDetectFeaturesModelId(binaryReader);
@@ -463,11 +463,11 @@ internal partial class Module1
 		{
 			throw new ArgumentNullException("value");
 		}
-		binaryWriter = new BinaryWriter((!deepCopy) ? BinaryMode.Shallow : BinaryMode.Deep);
+		binaryWriter = new BinaryWriter((!deepCopy) ? BinaryMode.Internal : BinaryMode.External);
 		try
 		{
 			data.Type.WriteDataToBinary(binaryWriter, data);
-			binaryReader = new BinaryReader(binaryWriter.Buffer, (!deepCopy) ? BinaryMode.Shallow : BinaryMode.Deep);
+			binaryReader = new BinaryReader(binaryWriter.Buffer, (!deepCopy) ? BinaryMode.Internal : BinaryMode.External);
 			try
 			{
 				ReadDetectFeaturesModelIdList(binaryReader, value);
@@ -490,11 +490,11 @@ internal partial class Module1
 	{
 		BinaryWriter binaryWriter = null;
 		BinaryReader binaryReader = null;
-		binaryWriter = new BinaryWriter((!deepCopy) ? BinaryMode.Shallow : BinaryMode.Deep);
+		binaryWriter = new BinaryWriter((!deepCopy) ? BinaryMode.Internal : BinaryMode.External);
 		try
 		{
 			Serializer.Write(binaryWriter.NativeWriter.ToPointer(), value);
-			binaryReader = new BinaryReader(binaryWriter.Buffer, (!deepCopy) ? BinaryMode.Shallow : BinaryMode.Deep);
+			binaryReader = new BinaryReader(binaryWriter.Buffer, (!deepCopy) ? BinaryMode.Internal : BinaryMode.External);
 			try
 			{
 				return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(binaryReader);
@@ -517,11 +517,11 @@ internal partial class Module1
 	{
 		BinaryWriter binaryWriter = null;
 		BinaryReader binaryReader = null;
-		binaryWriter = new BinaryWriter((!deepCopy) ? BinaryMode.Shallow : BinaryMode.Deep);
+		binaryWriter = new BinaryWriter((!deepCopy) ? BinaryMode.Internal : BinaryMode.External);
 		try
 		{
 			WriteDetectFeaturesModelIdList(binaryWriter, value);
-			binaryReader = new BinaryReader(binaryWriter.Buffer, (!deepCopy) ? BinaryMode.Shallow : BinaryMode.Deep);
+			binaryReader = new BinaryReader(binaryWriter.Buffer, (!deepCopy) ? BinaryMode.Internal : BinaryMode.External);
 			try
 			{
 				return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(binaryReader);
@@ -544,7 +544,7 @@ internal partial class Module1
 	{
 		BinaryWriter binaryWriter = null;
 		Data data = DetectFeaturesModelIdToData(value, deepCopy, typeName);
-		binaryWriter = new BinaryWriter((!deepCopy) ? BinaryMode.Shallow : BinaryMode.Deep);
+		binaryWriter = new BinaryWriter((!deepCopy) ? BinaryMode.Internal : BinaryMode.External);
 		try
 		{
 			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(binaryWriter, data);
@@ -563,7 +563,7 @@ internal partial class Module1
 	{
 		BinaryWriter binaryWriter = null;
 		Data data = DetectFeaturesModelIdsToData(value, deepCopy, typeName);
-		binaryWriter = new BinaryWriter((!deepCopy) ? BinaryMode.Shallow : BinaryMode.Deep);
+		binaryWriter = new BinaryWriter((!deepCopy) ? BinaryMode.Internal : BinaryMode.External);
 		try
 		{
 			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(binaryWriter, data);
@@ -587,11 +587,11 @@ internal partial class Module1
 		{
 			throw new ArgumentNullException("data");
 		}
-		binaryWriter = new BinaryWriter((!deepCopy) ? BinaryMode.Shallow : BinaryMode.Deep);
+		binaryWriter = new BinaryWriter((!deepCopy) ? BinaryMode.Internal : BinaryMode.External);
 		try
 		{
 			data.Type.WriteDataToBinary(binaryWriter, data);
-			binaryReader = new BinaryReader(binaryWriter.Buffer, (!deepCopy) ? BinaryMode.Shallow : BinaryMode.Deep);
+			binaryReader = new BinaryReader(binaryWriter.Buffer, (!deepCopy) ? BinaryMode.Internal : BinaryMode.External);
 			try
 			{
 				return ReadDrawingStyle(binaryReader);

@@ -15,13 +15,13 @@ internal partial class Module1
 	/// </summary>
 	internal unsafe static Garmetra.Data ToDataEdgeScanParams3D(EdgeScanParams3D value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
 	{
-		using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter((!deepCopy) ? BinaryMode.File : BinaryMode.Clone))
+		using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter((!deepCopy) ? BinaryMode.Internal : BinaryMode.External))
 		{
 			// The native serializer writes straight into the managed writer's underlying native
 			// writer, so the pointer is only valid while binaryWriter is undisposed. That is why
 			// the reader is opened inside the writer's using block.
 			Serializer.Write(binaryWriter.NativeWriter.ToPointer(), value);
-			using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, (!deepCopy) ? BinaryMode.File : BinaryMode.Clone))
+			using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, (!deepCopy) ? BinaryMode.Internal : BinaryMode.External))
 			{
 				// typeName must name a type known to Garmetra.Type.Env whose binary layout matches what
 				// Serializer.Write produced. A mismatched name reads the bytes as the wrong type
@@ -38,10 +38,10 @@ internal partial class Module1
 	/// </summary>
 	internal static Garmetra.Data ToDataEdgeScanParamsList(IList<EdgeScanParams3D> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
 	{
-		using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter((!deepCopy) ? BinaryMode.File : BinaryMode.Clone))
+		using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter((!deepCopy) ? BinaryMode.Internal : BinaryMode.External))
 		{
 			WriteEdgeScanParams3DList(binaryWriter, value);
-			using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, (!deepCopy) ? BinaryMode.File : BinaryMode.Clone))
+			using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, (!deepCopy) ? BinaryMode.Internal : BinaryMode.External))
 			{
 				Garmetra.Data result = Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
 				return result;
@@ -57,7 +57,7 @@ internal partial class Module1
 	internal static byte[] ToBytesEdgeScanParams3D(EdgeScanParams3D value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
 	{
 		Garmetra.Data data = ToDataEdgeScanParams3D(value, deepCopy, typeName);
-		using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter((!deepCopy) ? BinaryMode.File : BinaryMode.Clone))
+		using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter((!deepCopy) ? BinaryMode.Internal : BinaryMode.External))
 		{
 			// Uses a fresh writer with the same mode as the one used to build data, so the
 			// exported bytes are in the mode the caller asked for.
@@ -69,7 +69,7 @@ internal partial class Module1
 	internal static byte[] ToBytesEdgeScanParamsList(IList<EdgeScanParams3D> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
 	{
 		Garmetra.Data data = ToDataEdgeScanParamsList(value, deepCopy, typeName);
-		using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter((!deepCopy) ? BinaryMode.File : BinaryMode.Clone))
+		using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter((!deepCopy) ? BinaryMode.Internal : BinaryMode.External))
 		{
 			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(binaryWriter, data);
 			return binaryWriter.ExportData();
@@ -87,10 +87,10 @@ internal partial class Module1
 		{
 			throw new ArgumentNullException("data");
 		}
-		using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter((!deepCopy) ? BinaryMode.File : BinaryMode.Clone))
+		using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter((!deepCopy) ? BinaryMode.Internal : BinaryMode.External))
 		{
 			data.Type.WriteDataToBinary(binaryWriter, data);
-			using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, (!deepCopy) ? BinaryMode.File : BinaryMode.Clone))
+			using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, (!deepCopy) ? BinaryMode.Internal : BinaryMode.External))
 			{
 				Ellipse2D result = ReadEllipse2D(reader);
 				return result;
@@ -113,10 +113,10 @@ internal partial class Module1
 		{
 			throw new ArgumentNullException("value");
 		}
-		using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter((!deepCopy) ? BinaryMode.File : BinaryMode.Clone))
+		using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter((!deepCopy) ? BinaryMode.Internal : BinaryMode.External))
 		{
 			data.Type.WriteDataToBinary(binaryWriter, data);
-			using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, (!deepCopy) ? BinaryMode.File : BinaryMode.Clone))
+			using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, (!deepCopy) ? BinaryMode.Internal : BinaryMode.External))
 			{
 				ReadEllipse2DList(reader, value);
 			}
@@ -125,10 +125,10 @@ internal partial class Module1
 
 	internal unsafe static Garmetra.Data ToDataEllipse2D(Ellipse2D value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
 	{
-		using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter((!deepCopy) ? BinaryMode.File : BinaryMode.Clone))
+		using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter((!deepCopy) ? BinaryMode.Internal : BinaryMode.External))
 		{
 			Serializer.Write(binaryWriter.NativeWriter.ToPointer(), value);
-			using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, (!deepCopy) ? BinaryMode.File : BinaryMode.Clone))
+			using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, (!deepCopy) ? BinaryMode.Internal : BinaryMode.External))
 			{
 				Garmetra.Data result = Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
 				return result;
@@ -138,10 +138,10 @@ internal partial class Module1
 
 	internal static Garmetra.Data ToDataEllipse2DList(IList<Ellipse2D> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
 	{
-		using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter((!deepCopy) ? BinaryMode.File : BinaryMode.Clone))
+		using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter((!deepCopy) ? BinaryMode.Internal : BinaryMode.External))
 		{
 			WriteEllipse2DList(binaryWriter, value);
-			using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, (!deepCopy) ? BinaryMode.File : BinaryMode.Clone))
+			using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, (!deepCopy) ? BinaryMode.Internal : BinaryMode.External))
 			{
 				Garmetra.Data result = Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
 				return result;
@@ -152,7 +152,7 @@ internal partial class Module1
 	internal static byte[] ToBytesEllipse2D(Ellipse2D value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
 	{
 		Garmetra.Data data = ToDataEllipse2D(value, deepCopy, typeName);
-		using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter((!deepCopy) ? BinaryMode.File : BinaryMode.Clone))
+		using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter((!deepCopy) ? BinaryMode.Internal : BinaryMode.External))
 		{
 			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(binaryWriter, data);
 			return binaryWriter.ExportData();
@@ -162,7 +162,7 @@ internal partial class Module1
 	internal static byte[] ToBytesEllipse2DList(IList<Ellipse2D> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
 	{
 		Garmetra.Data data = ToDataEllipse2DList(value, deepCopy, typeName);
-		using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter((!deepCopy) ? BinaryMode.File : BinaryMode.Clone))
+		using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter((!deepCopy) ? BinaryMode.Internal : BinaryMode.External))
 		{
 			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(binaryWriter, data);
 			return binaryWriter.ExportData();
@@ -178,10 +178,10 @@ internal partial class Module1
 		{
 			throw new ArgumentNullException("data");
 		}
-		using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter((!deepCopy) ? BinaryMode.File : BinaryMode.Clone))
+		using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter((!deepCopy) ? BinaryMode.Internal : BinaryMode.External))
 		{
 			data.Type.WriteDataToBinary(binaryWriter, data);
-			using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, (!deepCopy) ? BinaryMode.File : BinaryMode.Clone))
+			using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, (!deepCopy) ? BinaryMode.Internal : BinaryMode.External))
 			{
 				Extremum1D result = ReadExtremum1D(reader);
 				return result;
@@ -203,10 +203,10 @@ internal partial class Module1
 		{
 			throw new ArgumentNullException("value");
 		}
-		using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter((!deepCopy) ? BinaryMode.File : BinaryMode.Clone))
+		using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter((!deepCopy) ? BinaryMode.Internal : BinaryMode.External))
 		{
 			data.Type.WriteDataToBinary(binaryWriter, data);
-			using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, (!deepCopy) ? BinaryMode.File : BinaryMode.Clone))
+			using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, (!deepCopy) ? BinaryMode.Internal : BinaryMode.External))
 			{
 				ReadExtremum1DList(reader, value);
 			}
@@ -215,10 +215,10 @@ internal partial class Module1
 
 	internal unsafe static Garmetra.Data ToDataExtremum1D(Extremum1D value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
 	{
-		using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter((!deepCopy) ? BinaryMode.File : BinaryMode.Clone))
+		using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter((!deepCopy) ? BinaryMode.Internal : BinaryMode.External))
 		{
 			Serializer.Write(binaryWriter.NativeWriter.ToPointer(), value);
-			using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, (!deepCopy) ? BinaryMode.File : BinaryMode.Clone))
+			using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, (!deepCopy) ? BinaryMode.Internal : BinaryMode.External))
 			{
 				Garmetra.Data result = Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
 				return result;
@@ -228,10 +228,10 @@ internal partial class Module1
 
 	internal static Garmetra.Data ToDataExtremum1DList(IList<Extremum1D> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
 	{
-		using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter((!deepCopy) ? BinaryMode.File : BinaryMode.Clone))
+		using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter((!deepCopy) ? BinaryMode.Internal : BinaryMode.External))
 		{
 			WriteExtremum1DList(binaryWriter, value);
-			using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, (!deepCopy) ? BinaryMode.File : BinaryMode.Clone))
+			using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, (!deepCopy) ? BinaryMode.Internal : BinaryMode.External))
 			{
 				Garmetra.Data result = Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
 				return result;
@@ -242,7 +242,7 @@ internal partial class Module1
 	internal static byte[] ToBytesExtremum1D(Extremum1D value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
 	{
 		Garmetra.Data data = ToDataExtremum1D(value, deepCopy, typeName);
-		using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter((!deepCopy) ? BinaryMode.File : BinaryMode.Clone))
+		using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter((!deepCopy) ? BinaryMode.Internal : BinaryMode.External))
 		{
 			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(binaryWriter, data);
 			return binaryWriter.ExportData();
@@ -252,7 +252,7 @@ internal partial class Module1
 	internal static byte[] ToBytesExtremum1DList(IList<Extremum1D> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
 	{
 		Garmetra.Data data = ToDataExtremum1DList(value, deepCopy, typeName);
-		using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter((!deepCopy) ? BinaryMode.File : BinaryMode.Clone))
+		using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter((!deepCopy) ? BinaryMode.Internal : BinaryMode.External))
 		{
 			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(binaryWriter, data);
 			return binaryWriter.ExportData();
@@ -268,10 +268,10 @@ internal partial class Module1
 		{
 			throw new ArgumentNullException("data");
 		}
-		using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter((!deepCopy) ? BinaryMode.File : BinaryMode.Clone))
+		using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter((!deepCopy) ? BinaryMode.Internal : BinaryMode.External))
 		{
 			data.Type.WriteDataToBinary(binaryWriter, data);
-			using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, (!deepCopy) ? BinaryMode.File : BinaryMode.Clone))
+			using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, (!deepCopy) ? BinaryMode.Internal : BinaryMode.External))
 			{
 				Extremum2D result = ReadExtremum2D(reader);
 				return result;
@@ -293,10 +293,10 @@ internal partial class Module1
 		{
 			throw new ArgumentNullException("value");
 		}
-		using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter((!deepCopy) ? BinaryMode.File : BinaryMode.Clone))
+		using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter((!deepCopy) ? BinaryMode.Internal : BinaryMode.External))
 		{
 			data.Type.WriteDataToBinary(binaryWriter, data);
-			using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, (!deepCopy) ? BinaryMode.File : BinaryMode.Clone))
+			using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, (!deepCopy) ? BinaryMode.Internal : BinaryMode.External))
 			{
 				ReadExtremum2DList(reader, value);
 			}
@@ -305,10 +305,10 @@ internal partial class Module1
 
 	internal unsafe static Garmetra.Data ToDataExtremum2D(Extremum2D value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
 	{
-		using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter((!deepCopy) ? BinaryMode.File : BinaryMode.Clone))
+		using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter((!deepCopy) ? BinaryMode.Internal : BinaryMode.External))
 		{
 			Serializer.Write(binaryWriter.NativeWriter.ToPointer(), value);
-			using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, (!deepCopy) ? BinaryMode.File : BinaryMode.Clone))
+			using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, (!deepCopy) ? BinaryMode.Internal : BinaryMode.External))
 			{
 				Garmetra.Data result = Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
 				return result;
@@ -318,10 +318,10 @@ internal partial class Module1
 
 	internal static Garmetra.Data ToDataExtremum2DList(IList<Extremum2D> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
 	{
-		using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter((!deepCopy) ? BinaryMode.File : BinaryMode.Clone))
+		using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter((!deepCopy) ? BinaryMode.Internal : BinaryMode.External))
 		{
 			WriteExtremum2DList(binaryWriter, value);
-			using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, (!deepCopy) ? BinaryMode.File : BinaryMode.Clone))
+			using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, (!deepCopy) ? BinaryMode.Internal : BinaryMode.External))
 			{
 				Garmetra.Data result = Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
 				return result;
@@ -332,7 +332,7 @@ internal partial class Module1
 	internal static byte[] ToBytesExtremum2D(Extremum2D value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
 	{
 		Garmetra.Data data = ToDataExtremum2D(value, deepCopy, typeName);
-		using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter((!deepCopy) ? BinaryMode.File : BinaryMode.Clone))
+		using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter((!deepCopy) ? BinaryMode.Internal : BinaryMode.External))
 		{
 			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(binaryWriter, data);
 			return binaryWriter.ExportData();
@@ -342,7 +342,7 @@ internal partial class Module1
 	internal static byte[] ToBytesExtremum2DList(IList<Extremum2D> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
 	{
 		Garmetra.Data data = ToDataExtremum2DList(value, deepCopy, typeName);
-		using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter((!deepCopy) ? BinaryMode.File : BinaryMode.Clone))
+		using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter((!deepCopy) ? BinaryMode.Internal : BinaryMode.External))
 		{
 			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(binaryWriter, data);
 			return binaryWriter.ExportData();

@@ -17,14 +17,14 @@ internal partial class Module1
 		{
 			throw new System.ArgumentNullException("value");
 		}
-		using (writer = new BravaRex.Garmetra.BinaryWriter((deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy)))
+		using (writer = new BravaRex.Garmetra.BinaryWriter((deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
 		{
 			data.Type.WriteDataToBinary(writer, data);
 			// The reader is built over writer.Buffer, so it is nested inside the writer's using
 			// block and disposed before the writer. It must also use the same BinaryMode as the
 			// writer, or it would read the bytes in a different mode from the one they were
 			// written in.
-			using (reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, (deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy)))
+			using (reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, (deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
 			{
 				ReadHashList(reader, value);
 			}
@@ -41,14 +41,14 @@ internal partial class Module1
 		BravaRex.Garmetra.BinaryWriter writer = null;
 		BravaRex.Garmetra.BinaryReader reader = null;
 		Garmetra.Data result;
-		using (writer = new BravaRex.Garmetra.BinaryWriter((deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy)))
+		using (writer = new BravaRex.Garmetra.BinaryWriter((deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
 		{
 			System.IntPtr intPtr = writer.NativeWriter;
 			// The hash goes straight into the native writer behind this BinaryWriter, through the
 			// raw pointer from NativeWriter. The bytes therefore end up in writer.Buffer, which is
 			// where the reader below takes them from.
 			BravaRex.Serialization.Serializer.Write(((void*) intPtr), value);
-			using (reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, (deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy)))
+			using (reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, (deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
 			{
 				// The buffer is read back as whatever type typeName names, not as a type taken
 				// from the value. The name must therefore describe the layout Serializer.Write
@@ -68,10 +68,10 @@ internal partial class Module1
 		BravaRex.Garmetra.BinaryWriter writer = null;
 		BravaRex.Garmetra.BinaryReader reader = null;
 		Garmetra.Data result;
-		using (writer = new BravaRex.Garmetra.BinaryWriter((deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy)))
+		using (writer = new BravaRex.Garmetra.BinaryWriter((deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
 		{
 			WriteHashList(writer, value);
-			using (reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, (deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy)))
+			using (reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, (deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
 			{
 				result = Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
 			}
@@ -89,7 +89,7 @@ internal partial class Module1
 		BravaRex.Garmetra.BinaryWriter writer = null;
 		byte[] result;
 		Garmetra.Data data = DeserializeHashToData(value, deepCopy, typeName);
-		using (writer = new BravaRex.Garmetra.BinaryWriter((deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy)))
+		using (writer = new BravaRex.Garmetra.BinaryWriter((deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
 		{
 			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer, data);
 			// ExportData is called inside the using block because the writer is disposed right
@@ -107,7 +107,7 @@ internal partial class Module1
 		BravaRex.Garmetra.BinaryWriter writer = null;
 		byte[] result;
 		Garmetra.Data data = DeserializeHashListToData(value, deepCopy, typeName);
-		using (writer = new BravaRex.Garmetra.BinaryWriter((deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy)))
+		using (writer = new BravaRex.Garmetra.BinaryWriter((deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
 		{
 			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer, data);
 			result = writer.ExportData();
@@ -128,12 +128,12 @@ internal partial class Module1
 			throw new System.ArgumentNullException("data");
 		}
 		BravaRex.Heatmap result;
-		using (writer = new BravaRex.Garmetra.BinaryWriter((deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy)))
+		using (writer = new BravaRex.Garmetra.BinaryWriter((deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
 		{
 			data.Type.WriteDataToBinary(writer, data);
 			// Nested for the same reason as the hash reader: it reads the writer's buffer and has
 			// to use the same mode.
-			using (reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, (deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy)))
+			using (reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, (deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
 			{
 				result = ReadHeatmap(reader);
 			}
@@ -157,10 +157,10 @@ internal partial class Module1
 		{
 			throw new System.ArgumentNullException("value");
 		}
-		using (writer = new BravaRex.Garmetra.BinaryWriter((deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy)))
+		using (writer = new BravaRex.Garmetra.BinaryWriter((deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
 		{
 			data.Type.WriteDataToBinary(writer, data);
-			using (reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, (deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy)))
+			using (reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, (deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
 			{
 				ReadHeatmapList(reader, value);
 			}
@@ -176,11 +176,11 @@ internal partial class Module1
 		BravaRex.Garmetra.BinaryWriter writer = null;
 		BravaRex.Garmetra.BinaryReader reader = null;
 		Garmetra.Data result;
-		using (writer = new BravaRex.Garmetra.BinaryWriter((deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy)))
+		using (writer = new BravaRex.Garmetra.BinaryWriter((deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
 		{
 			System.IntPtr intPtr = writer.NativeWriter;
 			BravaRex.Serialization.Serializer.Write(((void*) intPtr), value);
-			using (reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, (deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy)))
+			using (reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, (deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
 			{
 				result = Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
 			}
@@ -197,10 +197,10 @@ internal partial class Module1
 		BravaRex.Garmetra.BinaryWriter writer = null;
 		BravaRex.Garmetra.BinaryReader reader = null;
 		Garmetra.Data result;
-		using (writer = new BravaRex.Garmetra.BinaryWriter((deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy)))
+		using (writer = new BravaRex.Garmetra.BinaryWriter((deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
 		{
 			WriteHeatmapList(writer, value);
-			using (reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, (deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy)))
+			using (reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, (deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
 			{
 				result = Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
 			}
@@ -217,7 +217,7 @@ internal partial class Module1
 		BravaRex.Garmetra.BinaryWriter writer = null;
 		byte[] result;
 		Garmetra.Data data = DeserializeHeatmapToData(value, deepCopy, typeName);
-		using (writer = new BravaRex.Garmetra.BinaryWriter((deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy)))
+		using (writer = new BravaRex.Garmetra.BinaryWriter((deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
 		{
 			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer, data);
 			result = writer.ExportData();
@@ -233,7 +233,7 @@ internal partial class Module1
 		BravaRex.Garmetra.BinaryWriter writer = null;
 		byte[] result;
 		Garmetra.Data data = DeserializeHeatmapListToData(value, deepCopy, typeName);
-		using (writer = new BravaRex.Garmetra.BinaryWriter((deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy)))
+		using (writer = new BravaRex.Garmetra.BinaryWriter((deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
 		{
 			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer, data);
 			result = writer.ExportData();
@@ -254,10 +254,10 @@ internal partial class Module1
 			throw new System.ArgumentNullException("data");
 		}
 		BravaRex.Histogram result;
-		using (writer = new BravaRex.Garmetra.BinaryWriter((deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy)))
+		using (writer = new BravaRex.Garmetra.BinaryWriter((deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
 		{
 			data.Type.WriteDataToBinary(writer, data);
-			using (reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, (deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy)))
+			using (reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, (deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
 			{
 				result = ReadHistogram(reader);
 			}
@@ -281,10 +281,10 @@ internal partial class Module1
 		{
 			throw new System.ArgumentNullException("value");
 		}
-		using (writer = new BravaRex.Garmetra.BinaryWriter((deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy)))
+		using (writer = new BravaRex.Garmetra.BinaryWriter((deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
 		{
 			data.Type.WriteDataToBinary(writer, data);
-			using (reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, (deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy)))
+			using (reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, (deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
 			{
 				ReadHistogramList(reader, value);
 			}
@@ -299,11 +299,11 @@ internal partial class Module1
 		BravaRex.Garmetra.BinaryWriter writer = null;
 		BravaRex.Garmetra.BinaryReader reader = null;
 		Garmetra.Data result;
-		using (writer = new BravaRex.Garmetra.BinaryWriter((deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy)))
+		using (writer = new BravaRex.Garmetra.BinaryWriter((deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
 		{
 			System.IntPtr intPtr = writer.NativeWriter;
 			BravaRex.Serialization.Serializer.Write(((void*) intPtr), value);
-			using (reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, (deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy)))
+			using (reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, (deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
 			{
 				result = Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
 			}
@@ -320,10 +320,10 @@ internal partial class Module1
 		BravaRex.Garmetra.BinaryWriter writer = null;
 		BravaRex.Garmetra.BinaryReader reader = null;
 		Garmetra.Data result;
-		using (writer = new BravaRex.Garmetra.BinaryWriter((deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy)))
+		using (writer = new BravaRex.Garmetra.BinaryWriter((deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
 		{
 			WriteHistogramList(writer, value);
-			using (reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, (deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy)))
+			using (reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, (deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
 			{
 				result = Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
 			}
@@ -340,7 +340,7 @@ internal partial class Module1
 		BravaRex.Garmetra.BinaryWriter writer = null;
 		byte[] result;
 		Garmetra.Data data = DeserializeHistogramToData(value, deepCopy, typeName);
-		using (writer = new BravaRex.Garmetra.BinaryWriter((deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy)))
+		using (writer = new BravaRex.Garmetra.BinaryWriter((deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
 		{
 			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer, data);
 			result = writer.ExportData();
@@ -356,7 +356,7 @@ internal partial class Module1
 		BravaRex.Garmetra.BinaryWriter writer = null;
 		byte[] result;
 		Garmetra.Data data = DeserializeHistogramListToData(value, deepCopy, typeName);
-		using (writer = new BravaRex.Garmetra.BinaryWriter((deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy)))
+		using (writer = new BravaRex.Garmetra.BinaryWriter((deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
 		{
 			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer, data);
 			result = writer.ExportData();
@@ -377,10 +377,10 @@ internal partial class Module1
 			throw new System.ArgumentNullException("data");
 		}
 		BravaRex.HistogramExtremum result;
-		using (writer = new BravaRex.Garmetra.BinaryWriter((deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy)))
+		using (writer = new BravaRex.Garmetra.BinaryWriter((deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
 		{
 			data.Type.WriteDataToBinary(writer, data);
-			using (reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, (deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy)))
+			using (reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, (deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
 			{
 				result = ReadHistogramExtremum(reader);
 			}
@@ -404,10 +404,10 @@ internal partial class Module1
 		{
 			throw new System.ArgumentNullException("value");
 		}
-		using (writer = new BravaRex.Garmetra.BinaryWriter((deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy)))
+		using (writer = new BravaRex.Garmetra.BinaryWriter((deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
 		{
 			data.Type.WriteDataToBinary(writer, data);
-			using (reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, (deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy)))
+			using (reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, (deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
 			{
 				ReadHistogramExtremumList(reader, value);
 			}
@@ -422,11 +422,11 @@ internal partial class Module1
 		BravaRex.Garmetra.BinaryWriter writer = null;
 		BravaRex.Garmetra.BinaryReader reader = null;
 		Garmetra.Data result;
-		using (writer = new BravaRex.Garmetra.BinaryWriter((deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy)))
+		using (writer = new BravaRex.Garmetra.BinaryWriter((deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
 		{
 			System.IntPtr intPtr = writer.NativeWriter;
 			BravaRex.Serialization.Serializer.Write(((void*) intPtr), value);
-			using (reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, (deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy)))
+			using (reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, (deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
 			{
 				result = Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
 			}
@@ -443,10 +443,10 @@ internal partial class Module1
 		BravaRex.Garmetra.BinaryWriter writer = null;
 		BravaRex.Garmetra.BinaryReader reader = null;
 		Garmetra.Data result;
-		using (writer = new BravaRex.Garmetra.BinaryWriter((deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy)))
+		using (writer = new BravaRex.Garmetra.BinaryWriter((deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
 		{
 			WriteHistogramExtremumList(writer, value);
-			using (reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, (deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy)))
+			using (reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, (deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
 			{
 				result = Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
 			}
@@ -463,7 +463,7 @@ internal partial class Module1
 		BravaRex.Garmetra.BinaryWriter writer = null;
 		byte[] result;
 		Garmetra.Data data = DeserializeHistogramExtremumToData(value, deepCopy, typeName);
-		using (writer = new BravaRex.Garmetra.BinaryWriter((deepCopy ? BravaRex.Garmetra.BinaryMode.DeepCopy : BravaRex.Garmetra.BinaryMode.ShallowCopy)))
+		using (writer = new BravaRex.Garmetra.BinaryWriter((deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
 		{
 			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer, data);
 			result = writer.ExportData();

@@ -67,4 +67,20 @@ internal partial class Module1
 	[SuppressUnmanagedCodeSecurity]
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static extern unsafe bool BinaryReaderReadBool(atl.BinaryReader* reader);
+
+	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe atl.BinaryWriter* CreateDataWriter(int mode);
+
+	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe void* GetDataWriterBuffer(atl.BinaryWriter* writer);
+
+	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe int GetDataWriterSize(atl.BinaryWriter* writer);
+
+	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe atl.BinaryReader* CreateDataReader(void* data, int mode, int size);
 }

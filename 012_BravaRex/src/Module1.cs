@@ -60,7 +60,7 @@ internal partial class Module1
         // Both writer and reader use the same mode from deepCopy, so the reader decodes exactly
         // what the writer produced; with true, references are copied along with the payload
         // instead of being written as payload only.
-        using (BinaryWriter writer = new BinaryWriter(deepCopy ? BinaryMode.SourceReferenceTarget : BinaryMode.Payload))
+        using (BinaryWriter writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             // The source data serializes itself through its own runtime type, so any Garmetra.Data
             // works here; whether it holds an Anchor3D is only found out when the reader decodes
@@ -68,7 +68,7 @@ internal partial class Module1
             data.Type.WriteDataToBinary(writer, data);
             // The reader takes the writer's buffer, so it must be created after the write and
             // disposed before the writer, which the nested using blocks guarantee.
-            using (BinaryReader reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.SourceReferenceTarget : BinaryMode.Payload))
+            using (BinaryReader reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
             {
                 // Returning inside both using blocks still disposes reader and then writer, so the
                 // returned Anchor3D must not depend on either staying alive.
@@ -91,10 +91,10 @@ internal partial class Module1
         {
             throw new ArgumentNullException("value");
         }
-        using (BinaryWriter writer = new BinaryWriter(deepCopy ? BinaryMode.SourceReferenceTarget : BinaryMode.Payload))
+        using (BinaryWriter writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             data.Type.WriteDataToBinary(writer, data);
-            using (BinaryReader reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.SourceReferenceTarget : BinaryMode.Payload))
+            using (BinaryReader reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
             {
                 ReadAnchor3DList(reader, value);
             }
@@ -108,12 +108,12 @@ internal partial class Module1
     internal static unsafe Garmetra.Data SerializeAnchor3DToData(Anchor3D value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
     {
         Garmetra.Data result;
-        using (BinaryWriter writer = new BinaryWriter(deepCopy ? BinaryMode.SourceReferenceTarget : BinaryMode.Payload))
+        using (BinaryWriter writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             // The anchor goes through the native writer pointer, not the managed writer, and lands
             // in the same buffer the reader then reads.
             Serializer.Write(((IntPtr)writer.NativeWriter).ToPointer(), value);
-            using (BinaryReader reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.SourceReferenceTarget : BinaryMode.Payload))
+            using (BinaryReader reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
             {
                 // The resulting data takes the runtime type named by typeName, not a type derived
                 // from the value, so the caller must pass a name whose binary layout matches an
@@ -132,10 +132,10 @@ internal partial class Module1
     internal static Garmetra.Data SerializeAnchor3DListToData(IList<Anchor3D> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
     {
         Garmetra.Data result;
-        using (BinaryWriter writer = new BinaryWriter(deepCopy ? BinaryMode.SourceReferenceTarget : BinaryMode.Payload))
+        using (BinaryWriter writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             WriteAnchor3DList(writer, value);
-            using (BinaryReader reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.SourceReferenceTarget : BinaryMode.Payload))
+            using (BinaryReader reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
             {
                 result = Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
             }
@@ -152,7 +152,7 @@ internal partial class Module1
     {
         byte[] result;
         Garmetra.Data data = SerializeAnchor3DToData(value, deepCopy, typeName);
-        using (BinaryWriter writer = new BinaryWriter(deepCopy ? BinaryMode.SourceReferenceTarget : BinaryMode.Payload))
+        using (BinaryWriter writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             // The type is looked up by name a second time, so the bytes are written with the same
             // type that built the data.
@@ -173,7 +173,7 @@ internal partial class Module1
     {
         byte[] result;
         Garmetra.Data data = SerializeAnchor3DListToData(value, deepCopy, typeName);
-        using (BinaryWriter writer = new BinaryWriter(deepCopy ? BinaryMode.SourceReferenceTarget : BinaryMode.Payload))
+        using (BinaryWriter writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer, data);
             result = writer.ExportData();
@@ -191,10 +191,10 @@ internal partial class Module1
         {
             throw new ArgumentNullException("data");
         }
-        using (BinaryWriter writer = new BinaryWriter(deepCopy ? BinaryMode.SourceReferenceTarget : BinaryMode.Payload))
+        using (BinaryWriter writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             data.Type.WriteDataToBinary(writer, data);
-            using (BinaryReader reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.SourceReferenceTarget : BinaryMode.Payload))
+            using (BinaryReader reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
             {
                 return ReadAnnotatedPoint2D(reader);
             }
@@ -215,10 +215,10 @@ internal partial class Module1
         {
             throw new ArgumentNullException("value");
         }
-        using (BinaryWriter writer = new BinaryWriter(deepCopy ? BinaryMode.SourceReferenceTarget : BinaryMode.Payload))
+        using (BinaryWriter writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             data.Type.WriteDataToBinary(writer, data);
-            using (BinaryReader reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.SourceReferenceTarget : BinaryMode.Payload))
+            using (BinaryReader reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
             {
                 ReadAnnotatedPoint2DList(reader, value);
             }
@@ -232,10 +232,10 @@ internal partial class Module1
     internal static unsafe Garmetra.Data SerializeAnnotatedPoint2DToData(AnnotatedPoint2D value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
     {
         Garmetra.Data result;
-        using (BinaryWriter writer = new BinaryWriter(deepCopy ? BinaryMode.SourceReferenceTarget : BinaryMode.Payload))
+        using (BinaryWriter writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             Serializer.Write(((IntPtr)writer.NativeWriter).ToPointer(), value);
-            using (BinaryReader reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.SourceReferenceTarget : BinaryMode.Payload))
+            using (BinaryReader reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
             {
                 result = Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
             }
@@ -251,10 +251,10 @@ internal partial class Module1
     internal static Garmetra.Data SerializeAnnotatedPoint2DListToData(IList<AnnotatedPoint2D> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
     {
         Garmetra.Data result;
-        using (BinaryWriter writer = new BinaryWriter(deepCopy ? BinaryMode.SourceReferenceTarget : BinaryMode.Payload))
+        using (BinaryWriter writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             WriteAnnotatedPoint2DList(writer, value);
-            using (BinaryReader reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.SourceReferenceTarget : BinaryMode.Payload))
+            using (BinaryReader reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
             {
                 result = Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
             }
@@ -271,7 +271,7 @@ internal partial class Module1
     {
         byte[] result;
         Garmetra.Data data = SerializeAnnotatedPoint2DToData(value, deepCopy, typeName);
-        using (BinaryWriter writer = new BinaryWriter(deepCopy ? BinaryMode.SourceReferenceTarget : BinaryMode.Payload))
+        using (BinaryWriter writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer, data);
             result = writer.ExportData();
@@ -287,7 +287,7 @@ internal partial class Module1
     {
         byte[] result;
         Garmetra.Data data = SerializeAnnotatedPoint2DListToData(value, deepCopy, typeName);
-        using (BinaryWriter writer = new BinaryWriter(deepCopy ? BinaryMode.SourceReferenceTarget : BinaryMode.Payload))
+        using (BinaryWriter writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer, data);
             result = writer.ExportData();
@@ -306,10 +306,10 @@ internal partial class Module1
         {
             throw new ArgumentNullException("data");
         }
-        using (BinaryWriter writer = new BinaryWriter(deepCopy ? BinaryMode.SourceReferenceTarget : BinaryMode.Payload))
+        using (BinaryWriter writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             data.Type.WriteDataToBinary(writer, data);
-            using (BinaryReader reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.SourceReferenceTarget : BinaryMode.Payload))
+            using (BinaryReader reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
             {
                 return ReadAnyCameraModel(reader);
             }
@@ -330,10 +330,10 @@ internal partial class Module1
         {
             throw new ArgumentNullException("value");
         }
-        using (BinaryWriter writer = new BinaryWriter(deepCopy ? BinaryMode.SourceReferenceTarget : BinaryMode.Payload))
+        using (BinaryWriter writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
             data.Type.WriteDataToBinary(writer, data);
-            using (BinaryReader reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.SourceReferenceTarget : BinaryMode.Payload))
+            using (BinaryReader reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
             {
                 ReadAnyCameraModelList(reader, value);
             }

@@ -18,7 +18,7 @@ internal partial class Module1
         // When deepCopy is true the writer copies buffers into its own output; when false it links
         // to them, so the returned bytes may only be valid while the source value's buffers stay
         // alive.
-        var mode = deepCopy ? BinaryMode.Copy : BinaryMode.Link;
+        var mode = deepCopy ? BinaryMode.External : BinaryMode.Internal;
         using var writer = new BinaryWriter(mode);
         var type = Garmetra.Type.Env.GetType(typeName);
         type.WriteDataToBinary(writer, data);
@@ -31,7 +31,7 @@ internal partial class Module1
     internal static byte[] SerializeLocateObjectsModels(IList<LocateObjectsModelId> value, bool deepCopy, string typeName)
     {
         var data = ConvertLocateObjectsModelsToData(value, deepCopy, typeName);
-        var mode = deepCopy ? BinaryMode.Copy : BinaryMode.Link;
+        var mode = deepCopy ? BinaryMode.External : BinaryMode.Internal;
         using var writer = new BinaryWriter(mode);
         var type = Garmetra.Type.Env.GetType(typeName);
         type.WriteDataToBinary(writer, data);
@@ -47,12 +47,12 @@ internal partial class Module1
         // fail with a less useful exception.
         if (data is null)
             throw new ArgumentNullException("data");
-        var mode = deepCopy ? BinaryMode.Copy : BinaryMode.Link;
+        var mode = deepCopy ? BinaryMode.External : BinaryMode.Internal;
         using var writer = new BinaryWriter(mode);
         data.Type.WriteDataToBinary(writer, data);
         // The mode is recomputed from the same flag, so the reader always uses the same copy or
         // link mode as the writer.
-        mode = deepCopy ? BinaryMode.Copy : BinaryMode.Link;
+        mode = deepCopy ? BinaryMode.External : BinaryMode.Internal;
         // The reader works on writer.Buffer, so it must be created and used while the writer is
         // still undisposed; both using declarations end at method exit, reader first.
         using var reader = new BinaryReader(writer.Buffer, mode);
@@ -71,10 +71,10 @@ internal partial class Module1
         // half-used writer behind.
         if (value is null)
             throw new ArgumentNullException("value");
-        var mode = deepCopy ? BinaryMode.Copy : BinaryMode.Link;
+        var mode = deepCopy ? BinaryMode.External : BinaryMode.Internal;
         using var writer = new BinaryWriter(mode);
         data.Type.WriteDataToBinary(writer, data);
-        mode = deepCopy ? BinaryMode.Copy : BinaryMode.Link;
+        mode = deepCopy ? BinaryMode.External : BinaryMode.Internal;
         using var reader = new BinaryReader(writer.Buffer, mode);
         ReadLocatePointsModelIds(reader, value);
     }
@@ -85,13 +85,13 @@ internal partial class Module1
     /// </summary>
     internal static unsafe Data ConvertLocatePointsModelToData(LocatePointsModelId value, bool deepCopy, string typeName)
     {
-        var mode = deepCopy ? BinaryMode.Copy : BinaryMode.Link;
+        var mode = deepCopy ? BinaryMode.External : BinaryMode.Internal;
         using var writer = new BinaryWriter(mode);
         var writerPtr = writer.NativeWriter;
         // ToPointer hands an unmanaged pointer to the native side; the writer must stay alive for
         // this call, which the using declaration ensures.
         BravaRex.Serialization.Serializer.Write(writerPtr.ToPointer(), value);
-        mode = deepCopy ? BinaryMode.Copy : BinaryMode.Link;
+        mode = deepCopy ? BinaryMode.External : BinaryMode.Internal;
         using var reader = new BinaryReader(writer.Buffer, mode);
         var dataType = Garmetra.Type.Env.GetType(typeName);
         var retV = (Data)dataType.ReadDataFromBinary(reader);
@@ -103,10 +103,10 @@ internal partial class Module1
     /// </summary>
     internal static Data ConvertLocatePointsModelsToData(IList<LocatePointsModelId> value, bool deepCopy, string typeName)
     {
-        var mode = deepCopy ? BinaryMode.Copy : BinaryMode.Link;
+        var mode = deepCopy ? BinaryMode.External : BinaryMode.Internal;
         using var writer = new BinaryWriter(mode);
         WriteLocatePointsModelIds(writer, value);
-        mode = deepCopy ? BinaryMode.Copy : BinaryMode.Link;
+        mode = deepCopy ? BinaryMode.External : BinaryMode.Internal;
         using var reader = new BinaryReader(writer.Buffer, mode);
         var dataType = Garmetra.Type.Env.GetType(typeName);
         var retV = (Data)dataType.ReadDataFromBinary(reader);
@@ -119,7 +119,7 @@ internal partial class Module1
     internal static byte[] SerializeLocatePointsModel(LocatePointsModelId value, bool deepCopy, string typeName)
     {
         var data = ConvertLocatePointsModelToData(value, deepCopy, typeName);
-        var mode = deepCopy ? BinaryMode.Copy : BinaryMode.Link;
+        var mode = deepCopy ? BinaryMode.External : BinaryMode.Internal;
         using var writer = new BinaryWriter(mode);
         var type = Garmetra.Type.Env.GetType(typeName);
         type.WriteDataToBinary(writer, data);
@@ -128,7 +128,7 @@ internal partial class Module1
     internal static byte[] SerializeLocatePointsModels(IList<LocatePointsModelId> value, bool deepCopy, string typeName)
     {
         var data = ConvertLocatePointsModelsToData(value, deepCopy, typeName);
-        var mode = deepCopy ? BinaryMode.Copy : BinaryMode.Link;
+        var mode = deepCopy ? BinaryMode.External : BinaryMode.Internal;
         using var writer = new BinaryWriter(mode);
         var type = Garmetra.Type.Env.GetType(typeName);
         type.WriteDataToBinary(writer, data);
@@ -142,10 +142,10 @@ internal partial class Module1
     {
         if (data is null)
             throw new ArgumentNullException("data");
-        var mode = deepCopy ? BinaryMode.Copy : BinaryMode.Link;
+        var mode = deepCopy ? BinaryMode.External : BinaryMode.Internal;
         using var writer = new BinaryWriter(mode);
         data.Type.WriteDataToBinary(writer, data);
-        mode = deepCopy ? BinaryMode.Copy : BinaryMode.Link;
+        mode = deepCopy ? BinaryMode.External : BinaryMode.Internal;
         using var reader = new BinaryReader(writer.Buffer, mode);
         var retV = ReadLocation(reader);
         return retV;
@@ -159,10 +159,10 @@ internal partial class Module1
             throw new ArgumentNullException("data");
         if (value is null)
             throw new ArgumentNullException("value");
-        var mode = deepCopy ? BinaryMode.Copy : BinaryMode.Link;
+        var mode = deepCopy ? BinaryMode.External : BinaryMode.Internal;
         using var writer = new BinaryWriter(mode);
         data.Type.WriteDataToBinary(writer, data);
-        mode = deepCopy ? BinaryMode.Copy : BinaryMode.Link;
+        mode = deepCopy ? BinaryMode.External : BinaryMode.Internal;
         using var reader = new BinaryReader(writer.Buffer, mode);
         ReadLocations(reader, value);
     }
@@ -172,11 +172,11 @@ internal partial class Module1
     /// </summary>
     internal static unsafe Data ConvertLocationToData(Location value, bool deepCopy, string typeName)
     {
-        var mode = deepCopy ? BinaryMode.Copy : BinaryMode.Link;
+        var mode = deepCopy ? BinaryMode.External : BinaryMode.Internal;
         using var writer = new BinaryWriter(mode);
         var writerPtr = writer.NativeWriter;
         BravaRex.Serialization.Serializer.Write(writerPtr.ToPointer(), value);
-        mode = deepCopy ? BinaryMode.Copy : BinaryMode.Link;
+        mode = deepCopy ? BinaryMode.External : BinaryMode.Internal;
         using var reader = new BinaryReader(writer.Buffer, mode);
         var dataType = Garmetra.Type.Env.GetType(typeName);
         var retV = (Data)dataType.ReadDataFromBinary(reader);
@@ -184,10 +184,10 @@ internal partial class Module1
     }
     internal static Data ConvertLocationsToData(IList<Location> value, bool deepCopy, string typeName)
     {
-        var mode = deepCopy ? BinaryMode.Copy : BinaryMode.Link;
+        var mode = deepCopy ? BinaryMode.External : BinaryMode.Internal;
         using var writer = new BinaryWriter(mode);
         WriteLocations(writer, value);
-        mode = deepCopy ? BinaryMode.Copy : BinaryMode.Link;
+        mode = deepCopy ? BinaryMode.External : BinaryMode.Internal;
         using var reader = new BinaryReader(writer.Buffer, mode);
         var dataType = Garmetra.Type.Env.GetType(typeName);
         var retV = (Data)dataType.ReadDataFromBinary(reader);
@@ -196,7 +196,7 @@ internal partial class Module1
     internal static byte[] SerializeLocation(Location value, bool deepCopy, string typeName)
     {
         var data = ConvertLocationToData(value, deepCopy, typeName);
-        var mode = deepCopy ? BinaryMode.Copy : BinaryMode.Link;
+        var mode = deepCopy ? BinaryMode.External : BinaryMode.Internal;
         using var writer = new BinaryWriter(mode);
         var type = Garmetra.Type.Env.GetType(typeName);
         type.WriteDataToBinary(writer, data);
@@ -205,7 +205,7 @@ internal partial class Module1
     internal static byte[] SerializeLocations(IList<Location> value, bool deepCopy, string typeName)
     {
         var data = ConvertLocationsToData(value, deepCopy, typeName);
-        var mode = deepCopy ? BinaryMode.Copy : BinaryMode.Link;
+        var mode = deepCopy ? BinaryMode.External : BinaryMode.Internal;
         using var writer = new BinaryWriter(mode);
         var type = Garmetra.Type.Env.GetType(typeName);
         type.WriteDataToBinary(writer, data);
@@ -219,10 +219,10 @@ internal partial class Module1
     {
         if (data is null)
             throw new ArgumentNullException("data");
-        var mode = deepCopy ? BinaryMode.Copy : BinaryMode.Link;
+        var mode = deepCopy ? BinaryMode.External : BinaryMode.Internal;
         using var writer = new BinaryWriter(mode);
         data.Type.WriteDataToBinary(writer, data);
-        mode = deepCopy ? BinaryMode.Copy : BinaryMode.Link;
+        mode = deepCopy ? BinaryMode.External : BinaryMode.Internal;
         using var reader = new BinaryReader(writer.Buffer, mode);
         var retV = ReadMatrix(reader);
         return retV;
@@ -236,10 +236,10 @@ internal partial class Module1
             throw new ArgumentNullException("data");
         if (value is null)
             throw new ArgumentNullException("value");
-        var mode = deepCopy ? BinaryMode.Copy : BinaryMode.Link;
+        var mode = deepCopy ? BinaryMode.External : BinaryMode.Internal;
         using var writer = new BinaryWriter(mode);
         data.Type.WriteDataToBinary(writer, data);
-        mode = deepCopy ? BinaryMode.Copy : BinaryMode.Link;
+        mode = deepCopy ? BinaryMode.External : BinaryMode.Internal;
         using var reader = new BinaryReader(writer.Buffer, mode);
         ReadMatrices(reader, value);
     }
@@ -249,11 +249,11 @@ internal partial class Module1
     /// </summary>
     internal static unsafe Data ConvertMatrixToData(Matrix value, bool deepCopy, string typeName)
     {
-        var mode = deepCopy ? BinaryMode.Copy : BinaryMode.Link;
+        var mode = deepCopy ? BinaryMode.External : BinaryMode.Internal;
         using var writer = new BinaryWriter(mode);
         var writerPtr = writer.NativeWriter;
         BravaRex.Serialization.Serializer.Write(writerPtr.ToPointer(), value);
-        mode = deepCopy ? BinaryMode.Copy : BinaryMode.Link;
+        mode = deepCopy ? BinaryMode.External : BinaryMode.Internal;
         using var reader = new BinaryReader(writer.Buffer, mode);
         var dataType = Garmetra.Type.Env.GetType(typeName);
         var retV = (Data)dataType.ReadDataFromBinary(reader);
@@ -261,10 +261,10 @@ internal partial class Module1
     }
     internal static Data ConvertMatricesToData(IList<Matrix> value, bool deepCopy, string typeName)
     {
-        var mode = deepCopy ? BinaryMode.Copy : BinaryMode.Link;
+        var mode = deepCopy ? BinaryMode.External : BinaryMode.Internal;
         using var writer = new BinaryWriter(mode);
         WriteMatrices(writer, value);
-        mode = deepCopy ? BinaryMode.Copy : BinaryMode.Link;
+        mode = deepCopy ? BinaryMode.External : BinaryMode.Internal;
         using var reader = new BinaryReader(writer.Buffer, mode);
         var dataType = Garmetra.Type.Env.GetType(typeName);
         var retV = (Data)dataType.ReadDataFromBinary(reader);
@@ -273,7 +273,7 @@ internal partial class Module1
     internal static byte[] SerializeMatrix(Matrix value, bool deepCopy, string typeName)
     {
         var data = ConvertMatrixToData(value, deepCopy, typeName);
-        var mode = deepCopy ? BinaryMode.Copy : BinaryMode.Link;
+        var mode = deepCopy ? BinaryMode.External : BinaryMode.Internal;
         using var writer = new BinaryWriter(mode);
         var type = Garmetra.Type.Env.GetType(typeName);
         type.WriteDataToBinary(writer, data);
@@ -282,7 +282,7 @@ internal partial class Module1
     internal static byte[] SerializeMatrices(IList<Matrix> value, bool deepCopy, string typeName)
     {
         var data = ConvertMatricesToData(value, deepCopy, typeName);
-        var mode = deepCopy ? BinaryMode.Copy : BinaryMode.Link;
+        var mode = deepCopy ? BinaryMode.External : BinaryMode.Internal;
         using var writer = new BinaryWriter(mode);
         var type = Garmetra.Type.Env.GetType(typeName);
         type.WriteDataToBinary(writer, data);
@@ -296,10 +296,10 @@ internal partial class Module1
     {
         if (data is null)
             throw new ArgumentNullException("data");
-        var mode = deepCopy ? BinaryMode.Copy : BinaryMode.Link;
+        var mode = deepCopy ? BinaryMode.External : BinaryMode.Internal;
         using var writer = new BinaryWriter(mode);
         data.Type.WriteDataToBinary(writer, data);
-        mode = deepCopy ? BinaryMode.Copy : BinaryMode.Link;
+        mode = deepCopy ? BinaryMode.External : BinaryMode.Internal;
         using var reader = new BinaryReader(writer.Buffer, mode);
         var retV = ReadMlpModel(reader);
         return retV;
@@ -314,10 +314,10 @@ internal partial class Module1
             throw new ArgumentNullException("data");
         if (value is null)
             throw new ArgumentNullException("value");
-        var mode = deepCopy ? BinaryMode.Copy : BinaryMode.Link;
+        var mode = deepCopy ? BinaryMode.External : BinaryMode.Internal;
         using var writer = new BinaryWriter(mode);
         data.Type.WriteDataToBinary(writer, data);
-        mode = deepCopy ? BinaryMode.Copy : BinaryMode.Link;
+        mode = deepCopy ? BinaryMode.External : BinaryMode.Internal;
         using var reader = new BinaryReader(writer.Buffer, mode);
         ReadMlpModels(reader, value);
     }

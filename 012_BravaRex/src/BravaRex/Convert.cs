@@ -10,8 +10,8 @@ namespace BravaRex {
         public partial class Convert {
             /// <summary>
             /// Reads a rectification transform list straight from native memory and adds the items
-            /// to collection. deepCopy chooses BinaryMode.DeepCopy when true and
-            /// BinaryMode.ShallowCopy when false. The U1 attribute makes the flag cross the interop
+            /// to collection. deepCopy chooses BinaryMode.External when true and
+            /// BinaryMode.Internal when false. The U1 attribute makes the flag cross the interop
             /// boundary as a single byte, so native callers must pass a one-byte boolean and not a
             /// four-byte one.
             /// </summary>
@@ -21,7 +21,7 @@ namespace BravaRex {
                 // serialized list, because no size from this side stops a read from running past
                 // it. The using block disposes the reader before the method returns, so nothing
                 // here keeps the reader open after the call.
-                using(BinaryReader reader = new BinaryReader(data, (deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy), Int32.MaxValue)) {
+                using(BinaryReader reader = new BinaryReader(data, (deepCopy ? BinaryMode.External : BinaryMode.Internal), Int32.MaxValue)) {
                     Module1.ReadRectificationTransformList(reader, collection);
                 }
             }
@@ -48,7 +48,7 @@ namespace BravaRex {
             /// with it, because each one repeats the expression.
             /// </summary>
             public static void ToRegionList(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<Region> collection) {
-                using(BinaryReader reader = new BinaryReader(data, (deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy), Int32.MaxValue))  {
+                using(BinaryReader reader = new BinaryReader(data, (deepCopy ? BinaryMode.External : BinaryMode.Internal), Int32.MaxValue))  {
                     Module1.ReadRegionList(reader, collection);
                 }
             }
@@ -61,7 +61,7 @@ namespace BravaRex {
             /// reader is disposed when the using block exits, including when that read throws.
             /// </summary>
             public static RegionProcessingParams ToRegionProcessingParams(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy) {
-                using(BinaryReader reader = new BinaryReader(data, (deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy), Int32.MaxValue)) {
+                using(BinaryReader reader = new BinaryReader(data, (deepCopy ? BinaryMode.External : BinaryMode.Internal), Int32.MaxValue)) {
                     return Module1.ReadRegionProcessingParams(reader);
                 }
             }
@@ -93,7 +93,7 @@ namespace BravaRex {
             /// bounded only by Int32.MaxValue, as in the other pointer overloads.
             /// </summary>
             public static void ToRegionProcessingParamsList(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<RegionProcessingParams> collection) {
-                using(BinaryReader reader = new BinaryReader(data, (deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy), Int32.MaxValue))  {
+                using(BinaryReader reader = new BinaryReader(data, (deepCopy ? BinaryMode.External : BinaryMode.Internal), Int32.MaxValue))  {
                     Module1.ReadRegionProcessingParamsList(reader, collection);
                 }
             }
@@ -106,7 +106,7 @@ namespace BravaRex {
             /// the same way as the list readers.
             /// </summary>
             public static Ridge1D ToRidge1D(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy) {
-                using(BinaryReader reader = new BinaryReader(data, (deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy), Int32.MaxValue)) {
+                using(BinaryReader reader = new BinaryReader(data, (deepCopy ? BinaryMode.External : BinaryMode.Internal), Int32.MaxValue)) {
                     return Module1.ReadRidge1D(reader);
                 }
             }
@@ -126,7 +126,7 @@ namespace BravaRex {
             /// receives the open reader and the caller's collection.
             /// </summary>
             public static void ToRidge1DList(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<Ridge1D> collection) {
-                using(BinaryReader reader = new BinaryReader(data, (deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy), Int32.MaxValue))  {
+                using(BinaryReader reader = new BinaryReader(data, (deepCopy ? BinaryMode.External : BinaryMode.Internal), Int32.MaxValue))  {
                     Module1.ReadRidge1DList(reader, collection);
                 }
             }
@@ -139,7 +139,7 @@ namespace BravaRex {
             /// ConvertDataToRidgeScanParams, not a Read method.
             /// </summary>
             public static RidgeScanParams ToRidgeScanParams(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy) {
-                using(BinaryReader reader = new BinaryReader(data, (deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy), Int32.MaxValue)) {
+                using(BinaryReader reader = new BinaryReader(data, (deepCopy ? BinaryMode.External : BinaryMode.Internal), Int32.MaxValue)) {
                     return Module1.ReadRidgeScanParams(reader);
                 }
             }
@@ -155,7 +155,7 @@ namespace BravaRex {
                 Module1.FillRidgeScanParamsList(data, deepCopy, collection);
             }
             public static void ToRidgeScanParamsList(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<RidgeScanParams> collection) {
-                using(BinaryReader reader = new BinaryReader(data, (deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy), Int32.MaxValue))  {
+                using(BinaryReader reader = new BinaryReader(data, (deepCopy ? BinaryMode.External : BinaryMode.Internal), Int32.MaxValue))  {
                     Module1.ReadRidgeScanParamsList(reader, collection);
                 }
             }
@@ -168,7 +168,7 @@ namespace BravaRex {
             /// Module1 entry points for pointer, array and Data input.
             /// </summary>
             public static RidgeScanParams3D ToRidgeScanParams3D(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy) {
-                using(BinaryReader reader = new BinaryReader(data, (deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy), Int32.MaxValue)) {
+                using(BinaryReader reader = new BinaryReader(data, (deepCopy ? BinaryMode.External : BinaryMode.Internal), Int32.MaxValue)) {
                     return Module1.ReadRidgeScanParams3D(reader);
                 }
             }
@@ -184,7 +184,7 @@ namespace BravaRex {
                 Module1.FillRidgeScanParams3DList(data, deepCopy, collection);
             }
             public static void ToRidgeScanParams3DList(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<RidgeScanParams3D> collection) {
-                using(BinaryReader reader = new BinaryReader(data, (deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy), Int32.MaxValue))  {
+                using(BinaryReader reader = new BinaryReader(data, (deepCopy ? BinaryMode.External : BinaryMode.Internal), Int32.MaxValue))  {
                     Module1.ReadRidgeScanParams3DList(reader, collection);
                 }
             }
@@ -196,7 +196,7 @@ namespace BravaRex {
             /// Reads one Ring2D from native memory with a reader scoped to this call.
             /// </summary>
             public static Ring2D ToRing2D(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy) {
-                using(BinaryReader reader = new BinaryReader(data, (deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy), Int32.MaxValue)) {
+                using(BinaryReader reader = new BinaryReader(data, (deepCopy ? BinaryMode.External : BinaryMode.Internal), Int32.MaxValue)) {
                     return Module1.ReadRing2D(reader);
                 }
             }
@@ -212,7 +212,7 @@ namespace BravaRex {
                 Module1.FillRing2DList(data, deepCopy, collection);
             }
             public static void ToRing2DList(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<Ring2D> collection) {
-                using(BinaryReader reader = new BinaryReader(data, (deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy), Int32.MaxValue))  {
+                using(BinaryReader reader = new BinaryReader(data, (deepCopy ? BinaryMode.External : BinaryMode.Internal), Int32.MaxValue))  {
                     Module1.ReadRing2DList(reader, collection);
                 }
             }
@@ -225,7 +225,7 @@ namespace BravaRex {
             /// here; the other two forms convert through Module1.ConvertDataToSamplingParams.
             /// </summary>
             public static SamplingParams ToSamplingParams(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy) {
-                using(BinaryReader reader = new BinaryReader(data, (deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy), Int32.MaxValue)) {
+                using(BinaryReader reader = new BinaryReader(data, (deepCopy ? BinaryMode.External : BinaryMode.Internal), Int32.MaxValue)) {
                     return Module1.ReadSamplingParams(reader);
                 }
             }
@@ -241,7 +241,7 @@ namespace BravaRex {
                 Module1.FillSamplingParamsList(data, deepCopy, collection);
             }
             public static void ToSamplingParamsList(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<SamplingParams> collection) {
-                using(BinaryReader reader = new BinaryReader(data, (deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy), Int32.MaxValue))  {
+                using(BinaryReader reader = new BinaryReader(data, (deepCopy ? BinaryMode.External : BinaryMode.Internal), Int32.MaxValue))  {
                     Module1.ReadSamplingParamsList(reader, collection);
                 }
             }
@@ -254,7 +254,7 @@ namespace BravaRex {
             /// reader is built and applies to the whole read.
             /// </summary>
             public static Segment2D ToSegment2D(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy) {
-                using(BinaryReader reader = new BinaryReader(data, (deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy), Int32.MaxValue)) {
+                using(BinaryReader reader = new BinaryReader(data, (deepCopy ? BinaryMode.External : BinaryMode.Internal), Int32.MaxValue)) {
                     return Module1.ReadSegment2D(reader);
                 }
             }
@@ -270,7 +270,7 @@ namespace BravaRex {
                 Module1.FillSegment2DList(data, deepCopy, collection);
             }
             public static void ToSegment2DList(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<Segment2D> collection) {
-                using(BinaryReader reader = new BinaryReader(data, (deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy), Int32.MaxValue))  {
+                using(BinaryReader reader = new BinaryReader(data, (deepCopy ? BinaryMode.External : BinaryMode.Internal), Int32.MaxValue))  {
                     Module1.ReadSegment2DList(reader, collection);
                 }
             }
@@ -283,7 +283,7 @@ namespace BravaRex {
             /// Int32.MaxValue limit as the 2D form.
             /// </summary>
             public static Segment3D ToSegment3D(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy) {
-                using(BinaryReader reader = new BinaryReader(data, (deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy), Int32.MaxValue)) {
+                using(BinaryReader reader = new BinaryReader(data, (deepCopy ? BinaryMode.External : BinaryMode.Internal), Int32.MaxValue)) {
                     return Module1.ReadSegment3D(reader);
                 }
             }
@@ -299,7 +299,7 @@ namespace BravaRex {
                 Module1.FillSegment3DList(data, deepCopy, collection);
             }
             public static void ToSegment3DList(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<Segment3D> collection) {
-                using(BinaryReader reader = new BinaryReader(data, (deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy), Int32.MaxValue))  {
+                using(BinaryReader reader = new BinaryReader(data, (deepCopy ? BinaryMode.External : BinaryMode.Internal), Int32.MaxValue))  {
                     Module1.ReadSegment3DList(reader, collection);
                 }
             }
@@ -312,7 +312,7 @@ namespace BravaRex {
             /// returning the result.
             /// </summary>
             public static SegmentFittingField ToSegmentFittingField(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy) {
-                using(BinaryReader reader = new BinaryReader(data, (deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy), Int32.MaxValue)) {
+                using(BinaryReader reader = new BinaryReader(data, (deepCopy ? BinaryMode.External : BinaryMode.Internal), Int32.MaxValue)) {
                     return Module1.ReadSegmentFittingField(reader);
                 }
             }
@@ -328,7 +328,7 @@ namespace BravaRex {
                 Module1.FillSegmentFittingFieldList(data, deepCopy, collection);
             }
             public static void ToSegmentFittingFieldList(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<SegmentFittingField> collection) {
-                using(BinaryReader reader = new BinaryReader(data, (deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy), Int32.MaxValue))  {
+                using(BinaryReader reader = new BinaryReader(data, (deepCopy ? BinaryMode.External : BinaryMode.Internal), Int32.MaxValue))  {
                     Module1.ReadSegmentFittingFieldList(reader, collection);
                 }
             }
@@ -341,7 +341,7 @@ namespace BravaRex {
             /// FillSegmentInstancesModelIds for array and Data input.
             /// </summary>
             public static SegmentInstancesModelId ToSegmentInstancesModelId(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy) {
-                using(BinaryReader reader = new BinaryReader(data, (deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy), Int32.MaxValue)) {
+                using(BinaryReader reader = new BinaryReader(data, (deepCopy ? BinaryMode.External : BinaryMode.Internal), Int32.MaxValue)) {
                     return Module1.ReadSegmentInstancesModelId(reader);
                 }
             }
@@ -357,7 +357,7 @@ namespace BravaRex {
                 Module1.FillSegmentInstancesModelIds(data, deepCopy, collection);
             }
             public static void ToSegmentInstancesModelIdList(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<SegmentInstancesModelId> collection) {
-                using(BinaryReader reader = new BinaryReader(data, (deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy), Int32.MaxValue))  {
+                using(BinaryReader reader = new BinaryReader(data, (deepCopy ? BinaryMode.External : BinaryMode.Internal), Int32.MaxValue))  {
                     Module1.ReadSegmentInstancesModelIdList(reader, collection);
                 }
             }
@@ -371,7 +371,7 @@ namespace BravaRex {
             /// pointer input.
             /// </summary>
             public static SegmentScanField ToSegmentScanField(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy) {
-                using(BinaryReader reader = new BinaryReader(data, (deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy), Int32.MaxValue)) {
+                using(BinaryReader reader = new BinaryReader(data, (deepCopy ? BinaryMode.External : BinaryMode.Internal), Int32.MaxValue)) {
                     return Module1.ReadSegmentScanField(reader);
                 }
             }
@@ -391,7 +391,7 @@ namespace BravaRex {
             /// and format to Module1 and only fixes the copy mode and the read limit.
             /// </summary>
             public static void ToSegmentScanFieldList(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<SegmentScanField> collection) {
-                using(BinaryReader reader = new BinaryReader(data, (deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy), Int32.MaxValue))  {
+                using(BinaryReader reader = new BinaryReader(data, (deepCopy ? BinaryMode.External : BinaryMode.Internal), Int32.MaxValue))  {
                     Module1.ReadSegmentScanFieldList(reader, collection);
                 }
             }

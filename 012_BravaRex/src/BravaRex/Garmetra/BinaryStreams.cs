@@ -10,6 +10,30 @@ namespace BravaRex.Garmetra
 
     public partial class BinaryWriter
     {
+        public unsafe BinaryWriter(BinaryMode mode)
+            : base(Module1.CreateDataWriter((int)mode))
+        {
+        }
+
+        /// <summary>
+        /// Address of the bytes written so far; valid until the next write or disposal.
+        /// </summary>
+        public unsafe IntPtr Buffer
+        {
+            get { return new IntPtr(Module1.GetDataWriterBuffer(GetNativePtr())); }
+        }
+
+        /// <summary>
+        /// Copies the bytes written so far into a new array.
+        /// </summary>
+        public unsafe byte[] ExportData()
+        {
+            int size = Module1.GetDataWriterSize(GetNativePtr());
+            byte[] data = new byte[size];
+            Marshal.Copy(Buffer, data, 0, size);
+            return data;
+        }
+
         public unsafe void Reserve(int size)
         {
             Module1.BinaryWriterReserve(GetNativePtr(), size);
@@ -61,6 +85,20 @@ namespace BravaRex.Garmetra
 
     public partial class BinaryReader
     {
+        /// <summary>
+        /// Reads the serialized data at the address; External copies it, Internal reads it in
+        /// place, so the memory must then stay valid while the read objects live.
+        /// </summary>
+        public unsafe BinaryReader(IntPtr data, BinaryMode mode)
+            : this(data, mode, int.MaxValue)
+        {
+        }
+
+        public unsafe BinaryReader(IntPtr data, BinaryMode mode, int size)
+            : base(Module1.CreateDataReader(data.ToPointer(), (int)mode, size))
+        {
+        }
+
         public unsafe int ReadI32()
         {
             return Module1.BinaryReaderReadI32(GetNativePtr());

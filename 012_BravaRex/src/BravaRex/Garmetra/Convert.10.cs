@@ -19,9 +19,9 @@ namespace BravaRex.Garmetra
 			// The pointer overloads pass int.MaxValue as the size limit, so no buffer length comes
 			// with the pointer. The caller must make sure the memory behind it holds a complete
 			// serialized hash list. The mode is chosen from deepCopy: false maps to
-			// BinaryMode.ReadCopy and true maps to BinaryMode.Copy. Every pointer overload below
+			// BinaryMode.Internal and true maps to BinaryMode.External. Every pointer overload below
 			// uses this same mapping, so if one changes, change them all.
-			using (BinaryReader reader = new BinaryReader(data, (!deepCopy) ? BinaryMode.ReadCopy : BinaryMode.Copy, int.MaxValue))
+			using (BinaryReader reader = new BinaryReader(data, (!deepCopy) ? BinaryMode.Internal : BinaryMode.External, int.MaxValue))
 			{
 				Module1.ReadHashList(reader, collection);
 			}
@@ -43,7 +43,7 @@ namespace BravaRex.Garmetra
 			Heatmap result;
 			// The result is assigned inside the using block and returned after it, so the reader
 			// is always disposed before the heatmap reaches the caller.
-			using (BinaryReader reader = new BinaryReader(data, (!deepCopy) ? BinaryMode.ReadCopy : BinaryMode.Copy, int.MaxValue))
+			using (BinaryReader reader = new BinaryReader(data, (!deepCopy) ? BinaryMode.Internal : BinaryMode.External, int.MaxValue))
 			{
 				result = Module1.ReadHeatmap(reader);
 			}
@@ -75,7 +75,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		public static void ToHeatmapList(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<Heatmap> collection)
 		{
-			using (BinaryReader reader = new BinaryReader(data, (!deepCopy) ? BinaryMode.ReadCopy : BinaryMode.Copy, int.MaxValue))
+			using (BinaryReader reader = new BinaryReader(data, (!deepCopy) ? BinaryMode.Internal : BinaryMode.External, int.MaxValue))
 			{
 				Module1.ReadHeatmapList(reader, collection);
 			}
@@ -91,7 +91,7 @@ namespace BravaRex.Garmetra
 		public static Histogram ToHistogram(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
 		{
 			Histogram result;
-			using (BinaryReader reader = new BinaryReader(data, (!deepCopy) ? BinaryMode.ReadCopy : BinaryMode.Copy, int.MaxValue))
+			using (BinaryReader reader = new BinaryReader(data, (!deepCopy) ? BinaryMode.Internal : BinaryMode.External, int.MaxValue))
 			{
 				result = Module1.ReadHistogram(reader);
 			}
@@ -111,7 +111,7 @@ namespace BravaRex.Garmetra
 		}
 		public static void ToHistogramList(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<Histogram> collection)
 		{
-			using (BinaryReader reader = new BinaryReader(data, (!deepCopy) ? BinaryMode.ReadCopy : BinaryMode.Copy, int.MaxValue))
+			using (BinaryReader reader = new BinaryReader(data, (!deepCopy) ? BinaryMode.Internal : BinaryMode.External, int.MaxValue))
 			{
 				Module1.ReadHistogramList(reader, collection);
 			}
@@ -127,7 +127,7 @@ namespace BravaRex.Garmetra
 		public static HistogramExtremum ToHistogramExtremum(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
 		{
 			HistogramExtremum result;
-			using (BinaryReader reader = new BinaryReader(data, (!deepCopy) ? BinaryMode.ReadCopy : BinaryMode.Copy, int.MaxValue))
+			using (BinaryReader reader = new BinaryReader(data, (!deepCopy) ? BinaryMode.Internal : BinaryMode.External, int.MaxValue))
 			{
 				result = Module1.ReadHistogramExtremum(reader);
 			}
@@ -147,7 +147,7 @@ namespace BravaRex.Garmetra
 		}
 		public static void ToHistogramExtremumList(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<HistogramExtremum> collection)
 		{
-			using (BinaryReader reader = new BinaryReader(data, (!deepCopy) ? BinaryMode.ReadCopy : BinaryMode.Copy, int.MaxValue))
+			using (BinaryReader reader = new BinaryReader(data, (!deepCopy) ? BinaryMode.Internal : BinaryMode.External, int.MaxValue))
 			{
 				Module1.ReadHistogramExtremumList(reader, collection);
 			}
@@ -163,7 +163,7 @@ namespace BravaRex.Garmetra
 		public static HoughCircle ToHoughCircle(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
 		{
 			HoughCircle result;
-			using (BinaryReader reader = new BinaryReader(data, (!deepCopy) ? BinaryMode.ReadCopy : BinaryMode.Copy, int.MaxValue))
+			using (BinaryReader reader = new BinaryReader(data, (!deepCopy) ? BinaryMode.Internal : BinaryMode.External, int.MaxValue))
 			{
 				result = Module1.ReadHoughCircle(reader);
 			}
@@ -183,7 +183,7 @@ namespace BravaRex.Garmetra
 		}
 		public static void ToHoughCircleList(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<HoughCircle> collection)
 		{
-			using (BinaryReader reader = new BinaryReader(data, (!deepCopy) ? BinaryMode.ReadCopy : BinaryMode.Copy, int.MaxValue))
+			using (BinaryReader reader = new BinaryReader(data, (!deepCopy) ? BinaryMode.Internal : BinaryMode.External, int.MaxValue))
 			{
 				Module1.ReadHoughCircleList(reader, collection);
 			}
@@ -206,7 +206,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		public static void ToImageList(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<BravaRex.Image> collection)
 		{
-			using (BinaryReader reader = new BinaryReader(data, (!deepCopy) ? BinaryMode.ReadCopy : BinaryMode.Copy, int.MaxValue))
+			using (BinaryReader reader = new BinaryReader(data, (!deepCopy) ? BinaryMode.Internal : BinaryMode.External, int.MaxValue))
 			{
 				Module1.ReadImageList(reader, collection);
 			}
@@ -222,7 +222,7 @@ namespace BravaRex.Garmetra
 		public static ImageFormat ToImageFormat(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
 		{
 			ImageFormat result;
-			using (BinaryReader reader = new BinaryReader(data, (!deepCopy) ? BinaryMode.ReadCopy : BinaryMode.Copy, int.MaxValue))
+			using (BinaryReader reader = new BinaryReader(data, (!deepCopy) ? BinaryMode.Internal : BinaryMode.External, int.MaxValue))
 			{
 				result = Module1.ReadImageFormat(reader);
 			}
@@ -242,7 +242,7 @@ namespace BravaRex.Garmetra
 		}
 		public static void ToImageFormatList(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<ImageFormat> collection)
 		{
-			using (BinaryReader reader = new BinaryReader(data, (!deepCopy) ? BinaryMode.ReadCopy : BinaryMode.Copy, int.MaxValue))
+			using (BinaryReader reader = new BinaryReader(data, (!deepCopy) ? BinaryMode.Internal : BinaryMode.External, int.MaxValue))
 			{
 				Module1.ReadImageFormatList(reader, collection);
 			}
@@ -257,7 +257,7 @@ namespace BravaRex.Garmetra
 		public static ImageLocalExtremaVerification ToImageLocalExtremaVerification(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
 		{
 			ImageLocalExtremaVerification result;
-			using (BinaryReader reader = new BinaryReader(data, (!deepCopy) ? BinaryMode.ReadCopy : BinaryMode.Copy, int.MaxValue))
+			using (BinaryReader reader = new BinaryReader(data, (!deepCopy) ? BinaryMode.Internal : BinaryMode.External, int.MaxValue))
 			{
 				result = Module1.ReadImageLocalExtremaVerification(reader);
 			}
@@ -277,7 +277,7 @@ namespace BravaRex.Garmetra
 		}
 		public static void ToImageLocalExtremaVerificationList(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<ImageLocalExtremaVerification> collection)
 		{
-			using (BinaryReader reader = new BinaryReader(data, (!deepCopy) ? BinaryMode.ReadCopy : BinaryMode.Copy, int.MaxValue))
+			using (BinaryReader reader = new BinaryReader(data, (!deepCopy) ? BinaryMode.Internal : BinaryMode.External, int.MaxValue))
 			{
 				Module1.ReadImageLocalExtremaVerificationList(reader, collection);
 			}
@@ -293,7 +293,7 @@ namespace BravaRex.Garmetra
 		public static ImageLocationCoordinateTransform ToImageLocationCoordinateTransform(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
 		{
 			ImageLocationCoordinateTransform result;
-			using (BinaryReader reader = new BinaryReader(data, (!deepCopy) ? BinaryMode.ReadCopy : BinaryMode.Copy, int.MaxValue))
+			using (BinaryReader reader = new BinaryReader(data, (!deepCopy) ? BinaryMode.Internal : BinaryMode.External, int.MaxValue))
 			{
 				result = Module1.ReadImageLocationCoordinateTransform(reader);
 			}
@@ -313,7 +313,7 @@ namespace BravaRex.Garmetra
 		}
 		public static void ToImageLocationCoordinateTransformList(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<ImageLocationCoordinateTransform> collection)
 		{
-			using (BinaryReader reader = new BinaryReader(data, (!deepCopy) ? BinaryMode.ReadCopy : BinaryMode.Copy, int.MaxValue))
+			using (BinaryReader reader = new BinaryReader(data, (!deepCopy) ? BinaryMode.Internal : BinaryMode.External, int.MaxValue))
 			{
 				Module1.ReadImageLocationCoordinateTransformList(reader, collection);
 			}
@@ -329,7 +329,7 @@ namespace BravaRex.Garmetra
 		public static ImageValueCoordinateTransform ToImageValueCoordinateTransform(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
 		{
 			ImageValueCoordinateTransform result;
-			using (BinaryReader reader = new BinaryReader(data, (!deepCopy) ? BinaryMode.ReadCopy : BinaryMode.Copy, int.MaxValue))
+			using (BinaryReader reader = new BinaryReader(data, (!deepCopy) ? BinaryMode.Internal : BinaryMode.External, int.MaxValue))
 			{
 				result = Module1.ReadImageValueCoordinateTransform(reader);
 			}
@@ -349,7 +349,7 @@ namespace BravaRex.Garmetra
 		}
 		public static void ToImageValueCoordinateTransformList(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<ImageValueCoordinateTransform> collection)
 		{
-			using (BinaryReader reader = new BinaryReader(data, (!deepCopy) ? BinaryMode.ReadCopy : BinaryMode.Copy, int.MaxValue))
+			using (BinaryReader reader = new BinaryReader(data, (!deepCopy) ? BinaryMode.Internal : BinaryMode.External, int.MaxValue))
 			{
 				Module1.ReadImageValueCoordinateTransformList(reader, collection);
 			}
@@ -364,7 +364,7 @@ namespace BravaRex.Garmetra
 		public static IntensityThresholdParams ToIntensityThresholdParams(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
 		{
 			IntensityThresholdParams result;
-			using (BinaryReader reader = new BinaryReader(data, (!deepCopy) ? BinaryMode.ReadCopy : BinaryMode.Copy, int.MaxValue))
+			using (BinaryReader reader = new BinaryReader(data, (!deepCopy) ? BinaryMode.Internal : BinaryMode.External, int.MaxValue))
 			{
 				result = Module1.ReadIntensityThresholdParams(reader);
 			}
@@ -384,7 +384,7 @@ namespace BravaRex.Garmetra
 		}
 		public static void ToIntensityThresholdParamsList(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<IntensityThresholdParams> collection)
 		{
-			using (BinaryReader reader = new BinaryReader(data, (!deepCopy) ? BinaryMode.ReadCopy : BinaryMode.Copy, int.MaxValue))
+			using (BinaryReader reader = new BinaryReader(data, (!deepCopy) ? BinaryMode.Internal : BinaryMode.External, int.MaxValue))
 			{
 				Module1.ReadIntensityThresholdParamsList(reader, collection);
 			}
@@ -400,7 +400,7 @@ namespace BravaRex.Garmetra
 		public static Interval ToInterval(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
 		{
 			Interval result;
-			using (BinaryReader reader = new BinaryReader(data, (!deepCopy) ? BinaryMode.ReadCopy : BinaryMode.Copy, int.MaxValue))
+			using (BinaryReader reader = new BinaryReader(data, (!deepCopy) ? BinaryMode.Internal : BinaryMode.External, int.MaxValue))
 			{
 				result = Module1.ReadInterval(reader);
 			}
@@ -424,7 +424,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		public static void ToIntervalList(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<Interval> collection)
 		{
-			using (BinaryReader reader = new BinaryReader(data, (!deepCopy) ? BinaryMode.ReadCopy : BinaryMode.Copy, int.MaxValue))
+			using (BinaryReader reader = new BinaryReader(data, (!deepCopy) ? BinaryMode.Internal : BinaryMode.External, int.MaxValue))
 			{
 				Module1.ReadIntervals(reader, collection);
 			}
@@ -440,7 +440,7 @@ namespace BravaRex.Garmetra
 		public static KNNModel ToKNNModel(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
 		{
 			KNNModel result;
-			using (BinaryReader reader = new BinaryReader(data, (!deepCopy) ? BinaryMode.ReadCopy : BinaryMode.Copy, int.MaxValue))
+			using (BinaryReader reader = new BinaryReader(data, (!deepCopy) ? BinaryMode.Internal : BinaryMode.External, int.MaxValue))
 			{
 				result = Module1.ReadKNNModel(reader);
 			}
@@ -464,7 +464,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		public static void ToKNNModelList(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<KNNModel> collection)
 		{
-			using (BinaryReader reader = new BinaryReader(data, (!deepCopy) ? BinaryMode.ReadCopy : BinaryMode.Copy, int.MaxValue))
+			using (BinaryReader reader = new BinaryReader(data, (!deepCopy) ? BinaryMode.Internal : BinaryMode.External, int.MaxValue))
 			{
 				Module1.ReadKnnModels(reader, collection);
 			}

@@ -8,8 +8,8 @@ namespace BravaRex.Garmetra
 	{
 		/// <summary>
 		/// Builds a reader over native memory at the given address and parses one LabeledPoint2D
-		/// from it. When deepCopy is true the reader is created in BinaryMode.Copy, otherwise in
-		/// BinaryMode.NoCopy, so a caller passing false should keep the memory alive and unchanged
+		/// from it. When deepCopy is true the reader is created in BinaryMode.External, otherwise in
+		/// BinaryMode.Internal, so a caller passing false should keep the memory alive and unchanged
 		/// for as long as the result is used.
 		/// </summary>
 		public static LabeledPoint2D ToLabeledPoint2D(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
@@ -17,7 +17,7 @@ namespace BravaRex.Garmetra
 			// The length limit is int.MaxValue because a bare IntPtr carries no size, so the
 			// stream's own encoding is all that ends the read. The pointer must reach a complete
 			// serialized value.
-			var Binary = new BinaryReader(data, (deepCopy) ? BinaryMode.Copy : BinaryMode.NoCopy, int.MaxValue);
+			var Binary = new BinaryReader(data, (deepCopy) ? BinaryMode.External : BinaryMode.Internal, int.MaxValue);
 			// The try/finally disposes the reader even when parsing throws, so a malformed buffer
 			// does not leave it undisposed.
 			try
@@ -57,7 +57,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		public static void ToLabeledPoint2DList(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<LabeledPoint2D> collection)
 		{
-			var Binary = new BinaryReader(data, (deepCopy) ? BinaryMode.Copy : BinaryMode.NoCopy, int.MaxValue);
+			var Binary = new BinaryReader(data, (deepCopy) ? BinaryMode.External : BinaryMode.Internal, int.MaxValue);
 			try
 			{
 				Module1.ReadLabeledPoint2Ds(Binary, collection);
@@ -77,7 +77,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		public static LensDistortion ToLensDistortion(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
 		{
-			var Binary = new BinaryReader(data, (deepCopy) ? BinaryMode.Copy : BinaryMode.NoCopy, int.MaxValue);
+			var Binary = new BinaryReader(data, (deepCopy) ? BinaryMode.External : BinaryMode.Internal, int.MaxValue);
 			try
 			{
 				return Module1.ReadLensDistortion(Binary);
@@ -104,7 +104,7 @@ namespace BravaRex.Garmetra
 		}
 		public static void ToLensDistortionList(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<LensDistortion> collection)
 		{
-			var Binary = new BinaryReader(data, (deepCopy) ? BinaryMode.Copy : BinaryMode.NoCopy, int.MaxValue);
+			var Binary = new BinaryReader(data, (deepCopy) ? BinaryMode.External : BinaryMode.Internal, int.MaxValue);
 			try
 			{
 				Module1.ReadLensDistortions(Binary, collection);
@@ -124,7 +124,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		public static Line2D ToLine2D(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
 		{
-			var Binary = new BinaryReader(data, (deepCopy) ? BinaryMode.Copy : BinaryMode.NoCopy, int.MaxValue);
+			var Binary = new BinaryReader(data, (deepCopy) ? BinaryMode.External : BinaryMode.Internal, int.MaxValue);
 			try
 			{
 				return Module1.ReadLine2D(Binary);
@@ -151,7 +151,7 @@ namespace BravaRex.Garmetra
 		}
 		public static void ToLine2DList(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<Line2D> collection)
 		{
-			var Binary = new BinaryReader(data, (deepCopy) ? BinaryMode.Copy : BinaryMode.NoCopy, int.MaxValue);
+			var Binary = new BinaryReader(data, (deepCopy) ? BinaryMode.External : BinaryMode.Internal, int.MaxValue);
 			try
 			{
 				Module1.ReadLine2Ds(Binary, collection);
@@ -171,7 +171,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		public static Line3D ToLine3D(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
 		{
-			var Binary = new BinaryReader(data, (deepCopy) ? BinaryMode.Copy : BinaryMode.NoCopy, int.MaxValue);
+			var Binary = new BinaryReader(data, (deepCopy) ? BinaryMode.External : BinaryMode.Internal, int.MaxValue);
 			try
 			{
 				return Module1.ReadLine3D(Binary);
@@ -198,7 +198,7 @@ namespace BravaRex.Garmetra
 		}
 		public static void ToLine3DList(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<Line3D> collection)
 		{
-			var Binary = new BinaryReader(data, (deepCopy) ? BinaryMode.Copy : BinaryMode.NoCopy, int.MaxValue);
+			var Binary = new BinaryReader(data, (deepCopy) ? BinaryMode.External : BinaryMode.Internal, int.MaxValue);
 			try
 			{
 				Module1.ReadLine3Ds(Binary, collection);
@@ -218,7 +218,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		public static LinearFunction ToLinearFunction(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
 		{
-			var Binary = new BinaryReader(data, (deepCopy) ? BinaryMode.Copy : BinaryMode.NoCopy, int.MaxValue);
+			var Binary = new BinaryReader(data, (deepCopy) ? BinaryMode.External : BinaryMode.Internal, int.MaxValue);
 			try
 			{
 				return Module1.ReadLinearFunction(Binary);
@@ -245,7 +245,7 @@ namespace BravaRex.Garmetra
 		}
 		public static void ToLinearFunctionList(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<LinearFunction> collection)
 		{
-			var Binary = new BinaryReader(data, (deepCopy) ? BinaryMode.Copy : BinaryMode.NoCopy, int.MaxValue);
+			var Binary = new BinaryReader(data, (deepCopy) ? BinaryMode.External : BinaryMode.Internal, int.MaxValue);
 			try
 			{
 				Module1.ReadLinearFunctions(Binary, collection);
@@ -265,7 +265,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		public static LineScanCameraBasicParams ToLineScanCameraBasicParams(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
 		{
-			var Binary = new BinaryReader(data, (deepCopy) ? BinaryMode.Copy : BinaryMode.NoCopy, int.MaxValue);
+			var Binary = new BinaryReader(data, (deepCopy) ? BinaryMode.External : BinaryMode.Internal, int.MaxValue);
 			try
 			{
 				return Module1.ReadLineScanCameraBasicParams(Binary);
@@ -298,7 +298,7 @@ namespace BravaRex.Garmetra
 		}
 		public static void ToLineScanCameraBasicParamsList(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<LineScanCameraBasicParams> collection)
 		{
-			var Binary = new BinaryReader(data, (deepCopy) ? BinaryMode.Copy : BinaryMode.NoCopy, int.MaxValue);
+			var Binary = new BinaryReader(data, (deepCopy) ? BinaryMode.External : BinaryMode.Internal, int.MaxValue);
 			try
 			{
 				Module1.ReadLineScanCameraBasicParamsList(Binary, collection);
@@ -318,7 +318,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		public static LineScanCameraModel ToLineScanCameraModel(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
 		{
-			var Binary = new BinaryReader(data, (deepCopy) ? BinaryMode.Copy : BinaryMode.NoCopy, int.MaxValue);
+			var Binary = new BinaryReader(data, (deepCopy) ? BinaryMode.External : BinaryMode.Internal, int.MaxValue);
 			try
 			{
 				return Module1.ReadLineScanCameraModel(Binary);
@@ -345,7 +345,7 @@ namespace BravaRex.Garmetra
 		}
 		public static void ToLineScanCameraModelList(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<LineScanCameraModel> collection)
 		{
-			var Binary = new BinaryReader(data, (deepCopy) ? BinaryMode.Copy : BinaryMode.NoCopy, int.MaxValue);
+			var Binary = new BinaryReader(data, (deepCopy) ? BinaryMode.External : BinaryMode.Internal, int.MaxValue);
 			try
 			{
 				Module1.ReadLineScanCameraModels(Binary, collection);
@@ -365,7 +365,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		public static LocalBlindness ToLocalBlindness(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
 		{
-			var Binary = new BinaryReader(data, (deepCopy) ? BinaryMode.Copy : BinaryMode.NoCopy, int.MaxValue);
+			var Binary = new BinaryReader(data, (deepCopy) ? BinaryMode.External : BinaryMode.Internal, int.MaxValue);
 			try
 			{
 				return Module1.ReadLocalBlindness(Binary);
@@ -392,7 +392,7 @@ namespace BravaRex.Garmetra
 		}
 		public static void ToLocalBlindnessList(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<LocalBlindness> collection)
 		{
-			var Binary = new BinaryReader(data, (deepCopy) ? BinaryMode.Copy : BinaryMode.NoCopy, int.MaxValue);
+			var Binary = new BinaryReader(data, (deepCopy) ? BinaryMode.External : BinaryMode.Internal, int.MaxValue);
 			try
 			{
 				Module1.ReadLocalBlindnesses(Binary, collection);
@@ -412,7 +412,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		public static LocateObjectsModelId ToLocateObjectsModelId(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
 		{
-			var Binary = new BinaryReader(data, (deepCopy) ? BinaryMode.Copy : BinaryMode.NoCopy, int.MaxValue);
+			var Binary = new BinaryReader(data, (deepCopy) ? BinaryMode.External : BinaryMode.Internal, int.MaxValue);
 			try
 			{
 				return Module1.ReadLocateObjectsModelId(Binary);
@@ -439,7 +439,7 @@ namespace BravaRex.Garmetra
 		}
 		public static void ToLocateObjectsModelIdList(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<LocateObjectsModelId> collection)
 		{
-			var Binary = new BinaryReader(data, (deepCopy) ? BinaryMode.Copy : BinaryMode.NoCopy, int.MaxValue);
+			var Binary = new BinaryReader(data, (deepCopy) ? BinaryMode.External : BinaryMode.Internal, int.MaxValue);
 			try
 			{
 				Module1.ReadLocateObjectsModelIds(Binary, collection);
@@ -459,7 +459,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		public static LocatePointsModelId ToLocatePointsModelId(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
 		{
-			var Binary = new BinaryReader(data, (deepCopy) ? BinaryMode.Copy : BinaryMode.NoCopy, int.MaxValue);
+			var Binary = new BinaryReader(data, (deepCopy) ? BinaryMode.External : BinaryMode.Internal, int.MaxValue);
 			try
 			{
 				return Module1.ReadLocatePointsModelId(Binary);
@@ -490,7 +490,7 @@ namespace BravaRex.Garmetra
 		}
 		public static void ToLocatePointsModelIdList(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<LocatePointsModelId> collection)
 		{
-			var Binary = new BinaryReader(data, (deepCopy) ? BinaryMode.Copy : BinaryMode.NoCopy, int.MaxValue);
+			var Binary = new BinaryReader(data, (deepCopy) ? BinaryMode.External : BinaryMode.Internal, int.MaxValue);
 			try
 			{
 				Module1.ReadLocatePointsModelIds(Binary, collection);
@@ -510,7 +510,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		public static Location ToLocation(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
 		{
-			var Binary = new BinaryReader(data, (deepCopy) ? BinaryMode.Copy : BinaryMode.NoCopy, int.MaxValue);
+			var Binary = new BinaryReader(data, (deepCopy) ? BinaryMode.External : BinaryMode.Internal, int.MaxValue);
 			try
 			{
 				return Module1.ReadLocation(Binary);
@@ -537,7 +537,7 @@ namespace BravaRex.Garmetra
 		}
 		public static void ToLocationList(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<Location> collection)
 		{
-			var Binary = new BinaryReader(data, (deepCopy) ? BinaryMode.Copy : BinaryMode.NoCopy, int.MaxValue);
+			var Binary = new BinaryReader(data, (deepCopy) ? BinaryMode.External : BinaryMode.Internal, int.MaxValue);
 			try
 			{
 				Module1.ReadLocations(Binary, collection);
@@ -557,7 +557,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		public static Matrix ToMatrix(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
 		{
-			var Binary = new BinaryReader(data, (deepCopy) ? BinaryMode.Copy : BinaryMode.NoCopy, int.MaxValue);
+			var Binary = new BinaryReader(data, (deepCopy) ? BinaryMode.External : BinaryMode.Internal, int.MaxValue);
 			try
 			{
 				return Module1.ReadMatrix(Binary);
@@ -584,7 +584,7 @@ namespace BravaRex.Garmetra
 		}
 		public static void ToMatrixList(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<Matrix> collection)
 		{
-			var Binary = new BinaryReader(data, (deepCopy) ? BinaryMode.Copy : BinaryMode.NoCopy, int.MaxValue);
+			var Binary = new BinaryReader(data, (deepCopy) ? BinaryMode.External : BinaryMode.Internal, int.MaxValue);
 			try
 			{
 				Module1.ReadMatrices(Binary, collection);

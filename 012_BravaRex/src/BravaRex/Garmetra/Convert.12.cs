@@ -18,7 +18,7 @@ namespace BravaRex.Garmetra
 		/// <param name="data">Instance of BravaRex.Garmetra.MlpModel in native memory.</param>
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
 		public static BravaRex.MlpModel ToMlpModel(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
-        {	using ( var reader = new BinaryReader ( data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ByReference, int.MaxValue ) )
+        {	using ( var reader = new BinaryReader ( data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue ) )
 				return global::Module1.ReadMlpModel ( reader );
 		}
 		
@@ -60,7 +60,7 @@ namespace BravaRex.Garmetra
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
 		/// <param name="collection">List to be filled.</param>
 		public static void ToMlpModelList ( IntPtr data, [MarshalAs(UnmanagedType.U1)]bool deepCopy, IList<BravaRex.MlpModel> collection )
-        {	using ( var reader = new BinaryReader ( data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ByReference, int.MaxValue ) )
+        {	using ( var reader = new BinaryReader ( data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue ) )
 				global::Module1.ReadMlpModels ( reader, collection );
 		}
 		
@@ -83,7 +83,7 @@ namespace BravaRex.Garmetra
 		/// <param name="data">Instance of BravaRex.Garmetra.Object2D in native memory.</param>
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
 		public static BravaRex.Object2D ToObject2D(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
-        {	using ( var reader = new BinaryReader ( data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ByReference, int.MaxValue ) )
+        {	using ( var reader = new BinaryReader ( data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue ) )
 				return global::Module1.ReadObject2D ( reader );
 		}
 		
@@ -125,7 +125,7 @@ namespace BravaRex.Garmetra
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
 		/// <param name="collection">List to be filled.</param>
 		public static void ToObject2DList ( IntPtr data, [MarshalAs(UnmanagedType.U1)]bool deepCopy, IList<BravaRex.Object2D> collection )
-        {	using ( var reader = new BinaryReader ( data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ByReference, int.MaxValue ) )
+        {	using ( var reader = new BinaryReader ( data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue ) )
 				global::Module1.ReadObject2DList ( reader, collection );
 		}
 		
@@ -148,7 +148,7 @@ namespace BravaRex.Garmetra
 		/// <param name="data">Instance of BravaRex.Garmetra.OcrCandidate in native memory.</param>
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
 		public static BravaRex.OcrCandidate ToOcrCandidate(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
-        {	using ( var reader = new BinaryReader ( data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ByReference, int.MaxValue ) )
+        {	using ( var reader = new BinaryReader ( data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue ) )
 				return global::Module1.ReadOcrCandidate ( reader );
 		}
 		
@@ -190,7 +190,7 @@ namespace BravaRex.Garmetra
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
 		/// <param name="collection">List to be filled.</param>
 		public static void ToOcrCandidateList ( IntPtr data, [MarshalAs(UnmanagedType.U1)]bool deepCopy, IList<BravaRex.OcrCandidate> collection )
-        {	using ( var reader = new BinaryReader ( data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ByReference, int.MaxValue ) )
+        {	using ( var reader = new BinaryReader ( data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue ) )
 				global::Module1.ReadOcrCandidates ( reader, collection );
 		}
 		
@@ -213,7 +213,7 @@ namespace BravaRex.Garmetra
 		/// <param name="data">Instance of BravaRex.Garmetra.OcrDeployHint in native memory.</param>
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
 		public static BravaRex.OcrDeployHint ToOcrDeployHint(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
-        {	using ( var reader = new BinaryReader ( data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ByReference, int.MaxValue ) )
+        {	using ( var reader = new BinaryReader ( data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue ) )
 				return global::Module1.ReadOcrDeployHint ( reader );
 		}
 		
@@ -255,7 +255,7 @@ namespace BravaRex.Garmetra
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
 		/// <param name="collection">List to be filled.</param>
 		public static void ToOcrDeployHintList ( IntPtr data, [MarshalAs(UnmanagedType.U1)]bool deepCopy, IList<BravaRex.OcrDeployHint> collection )
-        {	using ( var reader = new BinaryReader ( data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ByReference, int.MaxValue ) )
+        {	using ( var reader = new BinaryReader ( data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue ) )
 				global::Module1.ReadOcrDeployHints ( reader, collection );
 		}
 		
@@ -278,7 +278,7 @@ namespace BravaRex.Garmetra
 		/// <param name="data">Instance of BravaRex.Garmetra.OcrMlpModel in native memory.</param>
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
 		public static BravaRex.OcrMlpModel ToOcrMlpModel(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
-        {	using ( var reader = new BinaryReader ( data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ByReference, int.MaxValue ) )
+        {	using ( var reader = new BinaryReader ( data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue ) )
 				return global::Module1.ReadOcrMlpModel ( reader );
 		}
 		
@@ -320,7 +320,7 @@ namespace BravaRex.Garmetra
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
 		/// <param name="collection">List to be filled.</param>
 		public static void ToOcrMlpModelList ( IntPtr data, [MarshalAs(UnmanagedType.U1)]bool deepCopy, IList<BravaRex.OcrMlpModel> collection )
-        {	using ( var reader = new BinaryReader ( data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ByReference, int.MaxValue ) )
+        {	using ( var reader = new BinaryReader ( data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue ) )
 				global::Module1.ReadOcrMlpModels ( reader, collection );
 		}
 		
@@ -343,7 +343,7 @@ namespace BravaRex.Garmetra
 		/// <param name="data">Instance of BravaRex.Garmetra.OcrModel in native memory.</param>
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
 		public static BravaRex.OcrModel ToOcrModel(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
-        {	using ( var reader = new BinaryReader ( data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ByReference, int.MaxValue ) )
+        {	using ( var reader = new BinaryReader ( data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue ) )
 				return global::Module1.ReadOcrModel ( reader );
 		}
 		
@@ -385,7 +385,7 @@ namespace BravaRex.Garmetra
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
 		/// <param name="collection">List to be filled.</param>
 		public static void ToOcrModelList ( IntPtr data, [MarshalAs(UnmanagedType.U1)]bool deepCopy, IList<BravaRex.OcrModel> collection )
-        {	using ( var reader = new BinaryReader ( data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ByReference, int.MaxValue ) )
+        {	using ( var reader = new BinaryReader ( data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue ) )
 				global::Module1.ReadOcrModels ( reader, collection );
 		}
 		
@@ -408,7 +408,7 @@ namespace BravaRex.Garmetra
 		/// <param name="data">Instance of BravaRex.Garmetra.OcrResult in native memory.</param>
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
 		public static BravaRex.OcrResult ToOcrResult(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
-        {	using ( var reader = new BinaryReader ( data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ByReference, int.MaxValue ) )
+        {	using ( var reader = new BinaryReader ( data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue ) )
 				return global::Module1.ReadOcrResult ( reader );
 		}
 		
@@ -450,7 +450,7 @@ namespace BravaRex.Garmetra
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
 		/// <param name="collection">List to be filled.</param>
 		public static void ToOcrResultList ( IntPtr data, [MarshalAs(UnmanagedType.U1)]bool deepCopy, IList<BravaRex.OcrResult> collection )
-        {	using ( var reader = new BinaryReader ( data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ByReference, int.MaxValue ) )
+        {	using ( var reader = new BinaryReader ( data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue ) )
 				global::Module1.ReadOcrResults ( reader, collection );
 		}
 		
@@ -473,7 +473,7 @@ namespace BravaRex.Garmetra
 		/// <param name="data">Instance of BravaRex.Garmetra.OcrSvmModel in native memory.</param>
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
 		public static BravaRex.OcrSvmModel ToOcrSvmModel(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
-        {	using ( var reader = new BinaryReader ( data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ByReference, int.MaxValue ) )
+        {	using ( var reader = new BinaryReader ( data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue ) )
 				return global::Module1.ReadOcrSvmModel ( reader );
 		}
 		
@@ -515,7 +515,7 @@ namespace BravaRex.Garmetra
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
 		/// <param name="collection">List to be filled.</param>
 		public static void ToOcrSvmModelList ( IntPtr data, [MarshalAs(UnmanagedType.U1)]bool deepCopy, IList<BravaRex.OcrSvmModel> collection )
-        {	using ( var reader = new BinaryReader ( data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ByReference, int.MaxValue ) )
+        {	using ( var reader = new BinaryReader ( data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue ) )
 				global::Module1.ReadOcrSvmModelList ( reader, collection );
 		}
 		
@@ -538,7 +538,7 @@ namespace BravaRex.Garmetra
 		/// <param name="data">Instance of BravaRex.Garmetra.OrganicModel in native memory.</param>
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
 		public static BravaRex.OrganicModel ToOrganicModel(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
-        {	using ( var reader = new BinaryReader ( data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ByReference, int.MaxValue ) )
+        {	using ( var reader = new BinaryReader ( data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue ) )
 				return global::Module1.ReadOrganicModel ( reader );
 		}
 		
@@ -580,7 +580,7 @@ namespace BravaRex.Garmetra
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
 		/// <param name="collection">List to be filled.</param>
 		public static void ToOrganicModelList ( IntPtr data, [MarshalAs(UnmanagedType.U1)]bool deepCopy, IList<BravaRex.OrganicModel> collection )
-        {	using ( var reader = new BinaryReader ( data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ByReference, int.MaxValue ) )
+        {	using ( var reader = new BinaryReader ( data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue ) )
 				global::Module1.ReadOrganicModelList ( reader, collection );
 		}
 		
@@ -603,7 +603,7 @@ namespace BravaRex.Garmetra
 		/// <param name="data">Instance of BravaRex.Garmetra.OutputSurfaceFormat in native memory.</param>
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
 		public static BravaRex.OutputSurfaceFormat ToOutputSurfaceFormat(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
-        {	using ( var reader = new BinaryReader ( data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ByReference, int.MaxValue ) )
+        {	using ( var reader = new BinaryReader ( data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue ) )
 				return global::Module1.ReadOutputSurfaceFormat ( reader );
 		}
 		
@@ -645,7 +645,7 @@ namespace BravaRex.Garmetra
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
 		/// <param name="collection">List to be filled.</param>
 		public static void ToOutputSurfaceFormatList ( IntPtr data, [MarshalAs(UnmanagedType.U1)]bool deepCopy, IList<BravaRex.OutputSurfaceFormat> collection )
-        {	using ( var reader = new BinaryReader ( data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ByReference, int.MaxValue ) )
+        {	using ( var reader = new BinaryReader ( data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue ) )
 				global::Module1.ReadOutputSurfaceFormatList ( reader, collection );
 		}
 		
@@ -668,7 +668,7 @@ namespace BravaRex.Garmetra
 		/// <param name="data">Instance of BravaRex.Garmetra.Path in native memory.</param>
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
 		public static BravaRex.Path ToPath(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
-        {	using ( var reader = new BinaryReader ( data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ByReference, int.MaxValue ) )
+        {	using ( var reader = new BinaryReader ( data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue ) )
 				return global::Module1.ReadPath ( reader );
 		}
 		
@@ -710,7 +710,7 @@ namespace BravaRex.Garmetra
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
 		/// <param name="collection">List to be filled.</param>
 		public static void ToPathList ( IntPtr data, [MarshalAs(UnmanagedType.U1)]bool deepCopy, IList<BravaRex.Path> collection )
-        {	using ( var reader = new BinaryReader ( data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ByReference, int.MaxValue ) )
+        {	using ( var reader = new BinaryReader ( data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue ) )
 				global::Module1.ReadPathList ( reader, collection );
 		}
 		
@@ -733,7 +733,7 @@ namespace BravaRex.Garmetra
 		/// <param name="data">Instance of BravaRex.Garmetra.PathFittingField in native memory.</param>
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
 		public static BravaRex.PathFittingField ToPathFittingField(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
-        {	using ( var reader = new BinaryReader ( data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ByReference, int.MaxValue ) )
+        {	using ( var reader = new BinaryReader ( data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue ) )
 				return global::Module1.ReadPathFittingField ( reader );
 		}
 		
@@ -775,7 +775,7 @@ namespace BravaRex.Garmetra
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
 		/// <param name="collection">List to be filled.</param>
 		public static void ToPathFittingFieldList ( IntPtr data, [MarshalAs(UnmanagedType.U1)]bool deepCopy, IList<BravaRex.PathFittingField> collection )
-        {	using ( var reader = new BinaryReader ( data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ByReference, int.MaxValue ) )
+        {	using ( var reader = new BinaryReader ( data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue ) )
 				global::Module1.ReadPathFittingFieldList ( reader, collection );
 		}
 		
@@ -798,7 +798,7 @@ namespace BravaRex.Garmetra
 		/// <param name="data">Instance of BravaRex.Garmetra.PCAModel in native memory.</param>
 		/// <param name="deepCopy">true: variable length arrays are copied instead of referenced.</param>
 		public static BravaRex.PCAModel ToPCAModel(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
-        {	using ( var reader = new BinaryReader ( data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ByReference, int.MaxValue ) )
+        {	using ( var reader = new BinaryReader ( data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue ) )
 				return global::Module1.ReadPCAModel ( reader );
 		}
     }

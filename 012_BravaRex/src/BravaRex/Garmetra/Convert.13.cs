@@ -39,7 +39,7 @@ namespace BravaRex.Garmetra
             // The reader therefore cannot stop at the real end of the native buffer. The
             // serialized data itself must mark where the model list ends, and the pointer must
             // address at least that many readable bytes.
-            using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.Copy : BinaryMode.Raw, Int32.MaxValue))
+            using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, Int32.MaxValue))
             {
                 // Results are added to the caller's collection and nothing is returned. The
                 // collection must be non-null and writable. If reading fails partway, items added
@@ -59,7 +59,7 @@ namespace BravaRex.Garmetra
         /// </summary>
         public static PDF417Code ToPDF417Code(IntPtr data, [MarshalAs(UnmanagedType.U1)]bool deepCopy)
         {
-            using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.Copy : BinaryMode.Raw, Int32.MaxValue))
+            using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, Int32.MaxValue))
             {
                 // The value is returned from inside the using block. The reader is still disposed
                 // once the result has been produced.
@@ -84,7 +84,7 @@ namespace BravaRex.Garmetra
 
         public static void ToPDF417CodeList(IntPtr data, [MarshalAs(UnmanagedType.U1)]bool deepCopy, IList<PDF417Code> collection)
         {
-            using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.Copy : BinaryMode.Raw, Int32.MaxValue))
+            using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, Int32.MaxValue))
             {
                 global::Module1.ReadPDF417CodeList(reader, collection);
             }
@@ -101,7 +101,7 @@ namespace BravaRex.Garmetra
         /// </summary>
         public static PDF417CodeParams ToPDF417CodeParams(IntPtr data, [MarshalAs(UnmanagedType.U1)]bool deepCopy)
         {
-            using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.Copy : BinaryMode.Raw, Int32.MaxValue))
+            using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, Int32.MaxValue))
             {
                 return global::Module1.ReadPDF417CodeParams(reader);
             }
@@ -124,7 +124,7 @@ namespace BravaRex.Garmetra
 
         public static void ToPDF417CodeParamsList(IntPtr data, [MarshalAs(UnmanagedType.U1)]bool deepCopy, IList<PDF417CodeParams> collection)
         {
-            using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.Copy : BinaryMode.Raw, Int32.MaxValue))
+            using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, Int32.MaxValue))
             {
                 global::Module1.ReadPDF417CodeParamsList(reader, collection);
             }
@@ -142,7 +142,7 @@ namespace BravaRex.Garmetra
         /// </summary>
         public static PDF417DetectionParams ToPDF417DetectionParams(IntPtr data, [MarshalAs(UnmanagedType.U1)]bool deepCopy)
         {
-            using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.Copy : BinaryMode.Raw, Int32.MaxValue))
+            using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, Int32.MaxValue))
             {
                 return global::Module1.ReadPDF417DetectionParams(reader);
             }
@@ -165,7 +165,7 @@ namespace BravaRex.Garmetra
 
         public static void ToPDF417DetectionParamsList(IntPtr data, [MarshalAs(UnmanagedType.U1)]bool deepCopy, IList<PDF417DetectionParams> collection)
         {
-            using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.Copy : BinaryMode.Raw, Int32.MaxValue))
+            using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, Int32.MaxValue))
             {
                 global::Module1.ReadPDF417DetectionParamsList(reader, collection);
             }
@@ -182,7 +182,7 @@ namespace BravaRex.Garmetra
         /// </summary>
         public static PinholeCameraBasicParams ToPinholeCameraBasicParams(IntPtr data, [MarshalAs(UnmanagedType.U1)]bool deepCopy)
         {
-            using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.Copy : BinaryMode.Raw, Int32.MaxValue))
+            using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, Int32.MaxValue))
             {
                 return global::Module1.ReadPinholeCameraBasicParams(reader);
             }
@@ -205,7 +205,7 @@ namespace BravaRex.Garmetra
 
         public static void ToPinholeCameraBasicParamsList(IntPtr data, [MarshalAs(UnmanagedType.U1)]bool deepCopy, IList<PinholeCameraBasicParams> collection)
         {
-            using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.Copy : BinaryMode.Raw, Int32.MaxValue))
+            using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, Int32.MaxValue))
             {
                 global::Module1.ReadPinholeCameraBasicParamsList(reader, collection);
             }
@@ -222,7 +222,7 @@ namespace BravaRex.Garmetra
         /// </summary>
         public static PinholeCameraModel ToPinholeCameraModel(IntPtr data, [MarshalAs(UnmanagedType.U1)]bool deepCopy)
         {
-            using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.Copy : BinaryMode.Raw, Int32.MaxValue))
+            using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, Int32.MaxValue))
             {
                 return global::Module1.ReadPinholeCameraModel(reader);
             }
@@ -245,7 +245,7 @@ namespace BravaRex.Garmetra
 
         public static void ToPinholeCameraModelList(IntPtr data, [MarshalAs(UnmanagedType.U1)]bool deepCopy, IList<PinholeCameraModel> collection)
         {
-            using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.Copy : BinaryMode.Raw, Int32.MaxValue))
+            using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, Int32.MaxValue))
             {
                 global::Module1.ReadPinholeCameraModelList(reader, collection);
             }
@@ -262,7 +262,7 @@ namespace BravaRex.Garmetra
         /// </summary>
         public static Pixel ToPixel(IntPtr data, [MarshalAs(UnmanagedType.U1)]bool deepCopy)
         {
-            using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.Copy : BinaryMode.Raw, Int32.MaxValue))
+            using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, Int32.MaxValue))
             {
                 return global::Module1.ReadPixel(reader);
             }
@@ -285,7 +285,7 @@ namespace BravaRex.Garmetra
 
         public static void ToPixelList(IntPtr data, [MarshalAs(UnmanagedType.U1)]bool deepCopy, IList<Pixel> collection)
         {
-            using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.Copy : BinaryMode.Raw, Int32.MaxValue))
+            using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, Int32.MaxValue))
             {
                 global::Module1.ReadPixelList(reader, collection);
             }
@@ -301,7 +301,7 @@ namespace BravaRex.Garmetra
         /// </summary>
         public static Plane3D ToPlane3D(IntPtr data, [MarshalAs(UnmanagedType.U1)]bool deepCopy)
         {
-            using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.Copy : BinaryMode.Raw, Int32.MaxValue))
+            using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, Int32.MaxValue))
             {
                 return global::Module1.ReadPlane3D(reader);
             }
@@ -324,7 +324,7 @@ namespace BravaRex.Garmetra
 
         public static void ToPlane3DList(IntPtr data, [MarshalAs(UnmanagedType.U1)]bool deepCopy, IList<Plane3D> collection)
         {
-            using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.Copy : BinaryMode.Raw, Int32.MaxValue))
+            using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, Int32.MaxValue))
             {
                 global::Module1.ReadPlane3DList(reader, collection);
             }
@@ -340,7 +340,7 @@ namespace BravaRex.Garmetra
         /// </summary>
         public static Point2D ToPoint2D(IntPtr data, [MarshalAs(UnmanagedType.U1)]bool deepCopy)
         {
-            using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.Copy : BinaryMode.Raw, Int32.MaxValue))
+            using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, Int32.MaxValue))
             {
                 return global::Module1.ReadPoint2D(reader);
             }
@@ -363,7 +363,7 @@ namespace BravaRex.Garmetra
 
         public static void ToPoint2DList(IntPtr data, [MarshalAs(UnmanagedType.U1)]bool deepCopy, IList<Point2D> collection)
         {
-            using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.Copy : BinaryMode.Raw, Int32.MaxValue))
+            using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, Int32.MaxValue))
             {
                 global::Module1.ReadPoint2DList(reader, collection);
             }
@@ -379,7 +379,7 @@ namespace BravaRex.Garmetra
         /// </summary>
         public static Point3D ToPoint3D(IntPtr data, [MarshalAs(UnmanagedType.U1)]bool deepCopy)
         {
-            using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.Copy : BinaryMode.Raw, Int32.MaxValue))
+            using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, Int32.MaxValue))
             {
                 return global::Module1.ReadPoint3D(reader);
             }
@@ -402,7 +402,7 @@ namespace BravaRex.Garmetra
 
         public static void ToPoint3DList(IntPtr data, [MarshalAs(UnmanagedType.U1)]bool deepCopy, IList<Point3D> collection)
         {
-            using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.Copy : BinaryMode.Raw, Int32.MaxValue))
+            using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, Int32.MaxValue))
             {
                 global::Module1.ReadPoint3DList(reader, collection);
             }
@@ -419,7 +419,7 @@ namespace BravaRex.Garmetra
         /// </summary>
         public static Point3DGrid ToPoint3DGrid(IntPtr data, [MarshalAs(UnmanagedType.U1)]bool deepCopy)
         {
-            using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.Copy : BinaryMode.Raw, Int32.MaxValue))
+            using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, Int32.MaxValue))
             {
                 return global::Module1.ReadPoint3DGrid(reader);
             }
@@ -446,7 +446,7 @@ namespace BravaRex.Garmetra
         /// </summary>
         public static void ToPoint3DGridList(IntPtr data, [MarshalAs(UnmanagedType.U1)]bool deepCopy, IList<Point3DGrid> collection)
         {
-            using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.Copy : BinaryMode.Raw, Int32.MaxValue))
+            using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, Int32.MaxValue))
             {
                 global::Module1.ReadPoint3DGridList(reader, collection);
             }
@@ -463,7 +463,7 @@ namespace BravaRex.Garmetra
         /// </summary>
         public static PointCloudCoordinateTransform ToPointCloudCoordinateTransform(IntPtr data, [MarshalAs(UnmanagedType.U1)]bool deepCopy)
         {
-            using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.Copy : BinaryMode.Raw, Int32.MaxValue))
+            using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, Int32.MaxValue))
             {
                 return global::Module1.ReadPointCloudCoordinateTransform(reader);
             }
@@ -486,7 +486,7 @@ namespace BravaRex.Garmetra
 
         public static void ToPointCloudCoordinateTransformList(IntPtr data, [MarshalAs(UnmanagedType.U1)]bool deepCopy, IList<PointCloudCoordinateTransform> collection)
         {
-            using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.Copy : BinaryMode.Raw, Int32.MaxValue))
+            using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, Int32.MaxValue))
             {
                 global::Module1.ReadPointCloudCoordinateTransformList(reader, collection);
             }
@@ -503,7 +503,7 @@ namespace BravaRex.Garmetra
         /// </summary>
         public static Position3D ToPosition3D(IntPtr data, [MarshalAs(UnmanagedType.U1)]bool deepCopy)
         {
-            using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.Copy : BinaryMode.Raw, Int32.MaxValue))
+            using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, Int32.MaxValue))
             {
                 return global::Module1.ReadPosition3D(reader);
             }

@@ -8,7 +8,7 @@ namespace BravaRex.Garmetra
   {
     /// <summary>
     /// The deepCopy flag goes straight to Module1. In the pointer overloads, true selects
-    /// BinaryMode.DeepCopy and false selects BinaryMode.ShallowCopy.
+    /// BinaryMode.External and false selects BinaryMode.Internal.
     /// </summary>
     public static Position3D ToPosition3D(Data data, bool deepCopy) { return Module1.DataToPosition3D(data, deepCopy); }
     public static void ToPosition3DList(Data data, bool deepCopy, IList<Position3D> collection) { Module1.FillPosition3DsFromData(data, deepCopy, collection); }
@@ -22,7 +22,7 @@ namespace BravaRex.Garmetra
       // The IntPtr overloads pass int.MaxValue as the length, so the reader is not bounded by the
       // real buffer size. The caller must make sure the pointer addresses a complete serialized
       // value, because reading stops only where the format itself ends.
-      using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy, int.MaxValue))
+      using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue))
       {
         // The reader is disposed when the using block exits, after the list has been filled. With
         // ShallowCopy, any element that still refers to the native memory depends on that memory
@@ -40,7 +40,7 @@ namespace BravaRex.Garmetra
       // This uses the same reader setup as every pointer overload in this class: the copy mode
       // comes from deepCopy and the length is int.MaxValue. If that setup changes, change it in
       // all of them together.
-      using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy, int.MaxValue))
+      using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue))
       {
         // The value is returned from inside the using block, so the reader is disposed only after
         // ReadProfile has finished.
@@ -52,7 +52,7 @@ namespace BravaRex.Garmetra
     public static void ToProfileList(Data data, bool deepCopy, IList<Profile> collection) { Module1.FillProfilesFromData(data, deepCopy, collection); }
     public static void ToProfileList(IntPtr data, bool deepCopy, IList<Profile> collection)
     {
-      using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy, int.MaxValue))
+      using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue))
       {
         Module1.ReadProfileList(reader, collection);
       }
@@ -60,7 +60,7 @@ namespace BravaRex.Garmetra
     public static void ToProfileList(byte[] data, bool deepCopy, IList<Profile> collection) { Module1.FillProfilesFromData(data, deepCopy, collection); }
     public static ProfileEdge ToProfileEdge(IntPtr data, bool deepCopy)
     {
-      using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy, int.MaxValue))
+      using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue))
       {
         return Module1.ReadProfileEdge(reader);
       }
@@ -75,7 +75,7 @@ namespace BravaRex.Garmetra
     public static void ToProfileEdgeList(Data data, bool deepCopy, IList<ProfileEdge> collection) { Module1.DataToProfileEdges(data, deepCopy, collection); }
     public static void ToProfileEdgeList(IntPtr data, bool deepCopy, IList<ProfileEdge> collection)
     {
-      using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy, int.MaxValue))
+      using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue))
       {
         Module1.ReadProfileEdgeList(reader, collection);
       }
@@ -83,7 +83,7 @@ namespace BravaRex.Garmetra
     public static void ToProfileEdgeList(byte[] data, bool deepCopy, IList<ProfileEdge> collection) { Module1.DataToProfileEdges(data, deepCopy, collection); }
     public static ProfileRidge ToProfileRidge(IntPtr data, bool deepCopy)
     {
-      using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy, int.MaxValue))
+      using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue))
       {
         return Module1.ReadProfileRidge(reader);
       }
@@ -93,7 +93,7 @@ namespace BravaRex.Garmetra
     public static void ToProfileRidgeList(Data data, bool deepCopy, IList<ProfileRidge> collection) { Module1.DataToProfileRidges(data, deepCopy, collection); }
     public static void ToProfileRidgeList(IntPtr data, bool deepCopy, IList<ProfileRidge> collection)
     {
-      using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy, int.MaxValue))
+      using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue))
       {
         Module1.ReadProfileRidgeList(reader, collection);
       }
@@ -101,7 +101,7 @@ namespace BravaRex.Garmetra
     public static void ToProfileRidgeList(byte[] data, bool deepCopy, IList<ProfileRidge> collection) { Module1.DataToProfileRidges(data, deepCopy, collection); }
     public static ProfileSection ToProfileSection(IntPtr data, bool deepCopy)
     {
-      using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy, int.MaxValue))
+      using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue))
       {
         return Module1.ReadProfileSection(reader);
       }
@@ -111,7 +111,7 @@ namespace BravaRex.Garmetra
     public static void ToProfileSectionList(Data data, bool deepCopy, IList<ProfileSection> collection) { Module1.DataToProfileSections(data, deepCopy, collection); }
     public static void ToProfileSectionList(IntPtr data, bool deepCopy, IList<ProfileSection> collection)
     {
-      using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy, int.MaxValue))
+      using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue))
       {
         Module1.ReadProfileSectionList(reader, collection);
       }
@@ -119,7 +119,7 @@ namespace BravaRex.Garmetra
     public static void ToProfileSectionList(byte[] data, bool deepCopy, IList<ProfileSection> collection) { Module1.DataToProfileSections(data, deepCopy, collection); }
     public static ProfileStripe ToProfileStripe(IntPtr data, bool deepCopy)
     {
-      using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy, int.MaxValue))
+      using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue))
       {
         return Module1.ReadProfileStripe(reader);
       }
@@ -133,7 +133,7 @@ namespace BravaRex.Garmetra
     public static void ToProfileStripeList(Data data, bool deepCopy, IList<ProfileStripe> collection) { Module1.FillProfileStripes(data, deepCopy, collection); }
     public static void ToProfileStripeList(IntPtr data, bool deepCopy, IList<ProfileStripe> collection)
     {
-      using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy, int.MaxValue))
+      using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue))
       {
         Module1.ReadProfileStripeList(reader, collection);
       }
@@ -141,7 +141,7 @@ namespace BravaRex.Garmetra
     public static void ToProfileStripeList(byte[] data, bool deepCopy, IList<ProfileStripe> collection) { Module1.FillProfileStripes(data, deepCopy, collection); }
     public static QRCode ToQRCode(IntPtr data, bool deepCopy)
     {
-      using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy, int.MaxValue))
+      using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue))
       {
         return Module1.ReadQRCode(reader);
       }
@@ -151,7 +151,7 @@ namespace BravaRex.Garmetra
     public static void ToQRCodeList(Data data, bool deepCopy, IList<QRCode> collection) { Module1.FillQRCodes(data, deepCopy, collection); }
     public static void ToQRCodeList(IntPtr data, bool deepCopy, IList<QRCode> collection)
     {
-      using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy, int.MaxValue))
+      using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue))
       {
         Module1.ReadQRCodeList(reader, collection);
       }
@@ -159,7 +159,7 @@ namespace BravaRex.Garmetra
     public static void ToQRCodeList(byte[] data, bool deepCopy, IList<QRCode> collection) { Module1.FillQRCodes(data, deepCopy, collection); }
     public static QuadraticFunction ToQuadraticFunction(IntPtr data, bool deepCopy)
     {
-      using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy, int.MaxValue))
+      using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue))
       {
         return Module1.ReadQuadraticFunction(reader);
       }
@@ -169,7 +169,7 @@ namespace BravaRex.Garmetra
     public static void ToQuadraticFunctionList(Data data, bool deepCopy, IList<QuadraticFunction> collection) { Module1.FillQuadraticFunctions(data, deepCopy, collection); }
     public static void ToQuadraticFunctionList(IntPtr data, bool deepCopy, IList<QuadraticFunction> collection)
     {
-      using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy, int.MaxValue))
+      using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue))
       {
         Module1.ReadQuadraticFunctionList(reader, collection);
       }
@@ -177,7 +177,7 @@ namespace BravaRex.Garmetra
     public static void ToQuadraticFunctionList(byte[] data, bool deepCopy, IList<QuadraticFunction> collection) { Module1.FillQuadraticFunctions(data, deepCopy, collection); }
     public static Range ToRange(IntPtr data, bool deepCopy)
     {
-      using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy, int.MaxValue))
+      using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue))
       {
         return Module1.ReadRange(reader);
       }
@@ -187,7 +187,7 @@ namespace BravaRex.Garmetra
     public static void ToRangeList(Data data, bool deepCopy, IList<Range> collection) { Module1.FillRanges(data, deepCopy, collection); }
     public static void ToRangeList(IntPtr data, bool deepCopy, IList<Range> collection)
     {
-      using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy, int.MaxValue))
+      using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue))
       {
         Module1.ReadRangeList(reader, collection);
       }
@@ -195,7 +195,7 @@ namespace BravaRex.Garmetra
     public static void ToRangeList(byte[] data, bool deepCopy, IList<Range> collection) { Module1.FillRanges(data, deepCopy, collection); }
     public static ReadCharactersModelId ToReadCharactersModelId(IntPtr data, bool deepCopy)
     {
-      using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy, int.MaxValue))
+      using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue))
       {
         // The doubled "Read" in ReadReadCharactersModelId is part of the Module1 name, which is
         // Read followed by the type name ReadCharactersModelId.
@@ -215,7 +215,7 @@ namespace BravaRex.Garmetra
     public static void ToReadCharactersModelIdList(Data data, bool deepCopy, IList<ReadCharactersModelId> collection) { Module1.FillCharactersModelIdListFromData(data, deepCopy, collection); }
     public static void ToReadCharactersModelIdList(IntPtr data, bool deepCopy, IList<ReadCharactersModelId> collection)
     {
-      using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy, int.MaxValue))
+      using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue))
       {
         Module1.ReadReadCharactersModelIdList(reader, collection);
       }
@@ -223,7 +223,7 @@ namespace BravaRex.Garmetra
     public static void ToReadCharactersModelIdList(byte[] data, bool deepCopy, IList<ReadCharactersModelId> collection) { Module1.FillCharactersModelIdListFromData(data, deepCopy, collection); }
     public static Rectangle2D ToRectangle2D(IntPtr data, bool deepCopy)
     {
-      using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy, int.MaxValue))
+      using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue))
       {
         return Module1.ReadRectangle2D(reader);
       }
@@ -237,7 +237,7 @@ namespace BravaRex.Garmetra
     public static void ToRectangle2DList(Data data, bool deepCopy, IList<Rectangle2D> collection) { Module1.FillRectangle2DListFromData(data, deepCopy, collection); }
     public static void ToRectangle2DList(IntPtr data, bool deepCopy, IList<Rectangle2D> collection)
     {
-      using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy, int.MaxValue))
+      using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue))
       {
         Module1.ReadRectangle2DList(reader, collection);
       }
@@ -249,7 +249,7 @@ namespace BravaRex.Garmetra
     /// </summary>
     public static RectificationMap ToRectificationMap(IntPtr data, bool deepCopy)
     {
-      using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy, int.MaxValue))
+      using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue))
       {
         return Module1.ReadRectificationMap(reader);
       }
@@ -259,7 +259,7 @@ namespace BravaRex.Garmetra
     public static void ToRectificationMapList(Data data, bool deepCopy, IList<RectificationMap> collection) { Module1.FillRectificationMapListFromData(data, deepCopy, collection); }
     public static void ToRectificationMapList(IntPtr data, bool deepCopy, IList<RectificationMap> collection)
     {
-      using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy, int.MaxValue))
+      using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue))
       {
         Module1.ReadRectificationMapList(reader, collection);
       }
@@ -271,7 +271,7 @@ namespace BravaRex.Garmetra
     /// </summary>
     public static RectificationTransform ToRectificationTransform(IntPtr data, bool deepCopy)
     {
-      using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy, int.MaxValue))
+      using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue))
       {
         return Module1.ReadRectificationTransform(reader);
       }

@@ -20,7 +20,7 @@ namespace BravaRex.Garmetra
 			// deepCopy picks the reader mode. true selects WriteToData, so the data is copied.
 			// false selects Referencing, so the result refers to the source memory, and the caller
 			// keeps that memory valid for as long as the result is used.
-			using(var reader = new BinaryReader(data, deepCopy ? BinaryMode.WriteToData : BinaryMode.Referencing, int.MaxValue))
+			using(var reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue))
 			{
 				// The reader is disposed when this block exits, after ReadShapeRegion has returned
 				// its result.
@@ -54,7 +54,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		public static void ToShapeRegionList(IntPtr data, [MarshalAs(UnmanagedType.U1)]bool deepCopy, IList<ShapeRegion> collection)
 		{
-			using(var reader = new BinaryReader(data, deepCopy ? BinaryMode.WriteToData : BinaryMode.Referencing, int.MaxValue))
+			using(var reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue))
 			{
 				Module1.ReadShapeRegionList(reader, collection);
 			}
@@ -69,7 +69,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		public static ShapeRegionDeprecated ToShapeRegionDeprecated(IntPtr data, [MarshalAs(UnmanagedType.U1)]bool deepCopy)
 		{
-			using(var reader = new BinaryReader(data, deepCopy ? BinaryMode.WriteToData : BinaryMode.Referencing, int.MaxValue))
+			using(var reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue))
 			{
 				return Module1.ReadShapeRegionDeprecated(reader);
 			}
@@ -88,7 +88,7 @@ namespace BravaRex.Garmetra
 		}
 		public static void ToShapeRegionDeprecatedList(IntPtr data, [MarshalAs(UnmanagedType.U1)]bool deepCopy, IList<ShapeRegionDeprecated> collection)
 		{
-			using(var reader = new BinaryReader(data, deepCopy ? BinaryMode.WriteToData : BinaryMode.Referencing, int.MaxValue))
+			using(var reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue))
 			{
 				Module1.ReadShapeRegionDeprecatedList(reader, collection);
 			}
@@ -103,7 +103,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		public static Size ToSize(IntPtr data, [MarshalAs(UnmanagedType.U1)]bool deepCopy)
 		{
-			using(var reader = new BinaryReader(data, deepCopy ? BinaryMode.WriteToData : BinaryMode.Referencing, int.MaxValue))
+			using(var reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue))
 			{
 				return Module1.ReadSize(reader);
 			}
@@ -122,7 +122,7 @@ namespace BravaRex.Garmetra
 		}
 		public static void ToSizeList(IntPtr data, [MarshalAs(UnmanagedType.U1)]bool deepCopy, IList<Size> collection)
 		{
-			using(var reader = new BinaryReader(data, deepCopy ? BinaryMode.WriteToData : BinaryMode.Referencing, int.MaxValue))
+			using(var reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue))
 			{
 				Module1.ReadSizeList(reader, collection);
 			}
@@ -137,7 +137,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		public static SpatialMap ToSpatialMap(IntPtr data, [MarshalAs(UnmanagedType.U1)]bool deepCopy)
 		{
-			using(var reader = new BinaryReader(data, deepCopy ? BinaryMode.WriteToData : BinaryMode.Referencing, int.MaxValue))
+			using(var reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue))
 			{
 				return Module1.ReadSpatialMap(reader);
 			}
@@ -156,7 +156,7 @@ namespace BravaRex.Garmetra
 		}
 		public static void ToSpatialMapList(IntPtr data, [MarshalAs(UnmanagedType.U1)]bool deepCopy, IList<SpatialMap> collection)
 		{
-			using(var reader = new BinaryReader(data, deepCopy ? BinaryMode.WriteToData : BinaryMode.Referencing, int.MaxValue))
+			using(var reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue))
 			{
 				Module1.ReadSpatialMapList(reader, collection);
 			}
@@ -171,7 +171,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		public static Sphere3D ToSphere3D(IntPtr data, [MarshalAs(UnmanagedType.U1)]bool deepCopy)
 		{
-			using(var reader = new BinaryReader(data, deepCopy ? BinaryMode.WriteToData : BinaryMode.Referencing, int.MaxValue))
+			using(var reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue))
 			{
 				return Module1.ReadSphere3D(reader);
 			}
@@ -190,7 +190,7 @@ namespace BravaRex.Garmetra
 		}
 		public static void ToSphere3DList(IntPtr data, [MarshalAs(UnmanagedType.U1)]bool deepCopy, IList<Sphere3D> collection)
 		{
-			using(var reader = new BinaryReader(data, deepCopy ? BinaryMode.WriteToData : BinaryMode.Referencing, int.MaxValue))
+			using(var reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue))
 			{
 				Module1.ReadSphere3DList(reader, collection);
 			}
@@ -227,7 +227,7 @@ namespace BravaRex.Garmetra
 		{
 			// The list form for strings does go through a reader, unlike the single-string pointer
 			// overload above.
-			using(var reader = new BinaryReader(data, deepCopy ? BinaryMode.WriteToData : BinaryMode.Referencing, int.MaxValue))
+			using(var reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue))
 			{
 				Module1.ReadStringList(reader, collection);
 			}
@@ -242,7 +242,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		public static StringLabel ToStringLabel(IntPtr data, [MarshalAs(UnmanagedType.U1)]bool deepCopy)
 		{
-			using(var reader = new BinaryReader(data, deepCopy ? BinaryMode.WriteToData : BinaryMode.Referencing, int.MaxValue))
+			using(var reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue))
 			{
 				return Module1.ReadStringLabel(reader);
 			}
@@ -261,7 +261,7 @@ namespace BravaRex.Garmetra
 		}
 		public static void ToStringLabelList(IntPtr data, [MarshalAs(UnmanagedType.U1)]bool deepCopy, IList<StringLabel> collection)
 		{
-			using(var reader = new BinaryReader(data, deepCopy ? BinaryMode.WriteToData : BinaryMode.Referencing, int.MaxValue))
+			using(var reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue))
 			{
 				Module1.ReadStringLabelList(reader, collection);
 			}
@@ -276,7 +276,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		public static Stripe1D ToStripe1D(IntPtr data, [MarshalAs(UnmanagedType.U1)]bool deepCopy)
 		{
-			using(var reader = new BinaryReader(data, deepCopy ? BinaryMode.WriteToData : BinaryMode.Referencing, int.MaxValue))
+			using(var reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue))
 			{
 				return Module1.ReadStripe1D(reader);
 			}
@@ -295,7 +295,7 @@ namespace BravaRex.Garmetra
 		}
 		public static void ToStripe1DList(IntPtr data, [MarshalAs(UnmanagedType.U1)]bool deepCopy, IList<Stripe1D> collection)
 		{
-			using(var reader = new BinaryReader(data, deepCopy ? BinaryMode.WriteToData : BinaryMode.Referencing, int.MaxValue))
+			using(var reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue))
 			{
 				Module1.ReadStripe1DList(reader, collection);
 			}
@@ -309,7 +309,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		public static StripeScanParams ToStripeScanParams(IntPtr data, [MarshalAs(UnmanagedType.U1)]bool deepCopy)
 		{
-			using(var reader = new BinaryReader(data, deepCopy ? BinaryMode.WriteToData : BinaryMode.Referencing, int.MaxValue))
+			using(var reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue))
 			{
 				return Module1.ReadStripeScanParams(reader);
 			}
@@ -328,7 +328,7 @@ namespace BravaRex.Garmetra
 		}
 		public static void ToStripeScanParamsList(IntPtr data, [MarshalAs(UnmanagedType.U1)]bool deepCopy, IList<StripeScanParams> collection)
 		{
-			using(var reader = new BinaryReader(data, deepCopy ? BinaryMode.WriteToData : BinaryMode.Referencing, int.MaxValue))
+			using(var reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue))
 			{
 				Module1.ReadStripeScanParamsList(reader, collection);
 			}
@@ -343,7 +343,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		public static StripeScanParams3D ToStripeScanParams3D(IntPtr data, [MarshalAs(UnmanagedType.U1)]bool deepCopy)
 		{
-			using(var reader = new BinaryReader(data, deepCopy ? BinaryMode.WriteToData : BinaryMode.Referencing, int.MaxValue))
+			using(var reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue))
 			{
 				return Module1.ReadStripeScanParams3D(reader);
 			}
@@ -362,7 +362,7 @@ namespace BravaRex.Garmetra
 		}
 		public static void ToStripeScanParams3DList(IntPtr data, [MarshalAs(UnmanagedType.U1)]bool deepCopy, IList<StripeScanParams3D> collection)
 		{
-			using(var reader = new BinaryReader(data, deepCopy ? BinaryMode.WriteToData : BinaryMode.Referencing, int.MaxValue))
+			using(var reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue))
 			{
 				Module1.ReadStripeScanParams3DList(reader, collection);
 			}
@@ -377,7 +377,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		public static Surface ToSurface(IntPtr data, [MarshalAs(UnmanagedType.U1)]bool deepCopy)
 		{
-			using(var reader = new BinaryReader(data, deepCopy ? BinaryMode.WriteToData : BinaryMode.Referencing, int.MaxValue))
+			using(var reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue))
 			{
 				return Module1.ReadSurface(reader);
 			}
@@ -396,7 +396,7 @@ namespace BravaRex.Garmetra
 		}
 		public static void ToSurfaceList(IntPtr data, [MarshalAs(UnmanagedType.U1)]bool deepCopy, IList<Surface> collection)
 		{
-			using(var reader = new BinaryReader(data, deepCopy ? BinaryMode.WriteToData : BinaryMode.Referencing, int.MaxValue))
+			using(var reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue))
 			{
 				Module1.ReadSurfaceList(reader, collection);
 			}
@@ -410,7 +410,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		public static SurfaceCoordinatesFormat ToSurfaceCoordinatesFormat(IntPtr data, [MarshalAs(UnmanagedType.U1)]bool deepCopy)
 		{
-			using(var reader = new BinaryReader(data, deepCopy ? BinaryMode.WriteToData : BinaryMode.Referencing, int.MaxValue))
+			using(var reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue))
 			{
 				return Module1.ReadSurfaceCoordinatesFormat(reader);
 			}
@@ -429,7 +429,7 @@ namespace BravaRex.Garmetra
 		}
 		public static void ToSurfaceCoordinatesFormatList(IntPtr data, [MarshalAs(UnmanagedType.U1)]bool deepCopy, IList<SurfaceCoordinatesFormat> collection)
 		{
-			using(var reader = new BinaryReader(data, deepCopy ? BinaryMode.WriteToData : BinaryMode.Referencing, int.MaxValue))
+			using(var reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue))
 			{
 				Module1.ReadSurfaceCoordinatesFormatList(reader, collection);
 			}
@@ -443,7 +443,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		public static SurfaceEdge1D ToSurfaceEdge1D(IntPtr data, [MarshalAs(UnmanagedType.U1)]bool deepCopy)
 		{
-			using(var reader = new BinaryReader(data, deepCopy ? BinaryMode.WriteToData : BinaryMode.Referencing, int.MaxValue))
+			using(var reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue))
 			{
 				return Module1.ReadSurfaceEdge1D(reader);
 			}

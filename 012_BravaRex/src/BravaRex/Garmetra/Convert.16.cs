@@ -29,10 +29,10 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		public static void ToSurfaceEdge1DList(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<SurfaceEdge1D> collection)
 		{
-			// deepCopy picks between BinaryMode.DeepCopy and BinaryMode.ReferenceCopy. With false,
+			// deepCopy picks between BinaryMode.External and BinaryMode.Internal. With false,
 			// the reader is not asked to copy, so keep the memory behind data valid for as long as
 			// the results are used. The using block disposes the reader even when the read throws.
-			using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ReferenceCopy, int.MaxValue))
+			using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue))
 			{
 				// The read runs inside the using block, so the reader is still alive while the
 				// collection is populated. Moving this call after the block would read through a
@@ -53,7 +53,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		public static SurfaceExtremum ToSurfaceExtremum(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
 		{
-			using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ReferenceCopy, int.MaxValue))
+			using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue))
 			{
 				// The value is returned from inside the using block. Disposal happens after
 				// ReadSurfaceExtremum completes and before control reaches the caller.
@@ -77,7 +77,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		public static void ToSurfaceExtremumList(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<SurfaceExtremum> collection)
 		{
-			using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ReferenceCopy, int.MaxValue))
+			using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue))
 			{
 				global::Module1.ReadSurfaceExtremumList(reader, collection);
 			}
@@ -91,7 +91,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		public static SurfaceFormat ToSurfaceFormat(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
 		{
-			using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ReferenceCopy, int.MaxValue))
+			using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue))
 			{
 				return global::Module1.ReadSurfaceFormat(reader);
 			}
@@ -109,7 +109,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		public static void ToSurfaceFormatList(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<SurfaceFormat> collection)
 		{
-			using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ReferenceCopy, int.MaxValue))
+			using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue))
 			{
 				global::Module1.ReadSurfaceFormatList(reader, collection);
 			}
@@ -123,7 +123,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		public static SurfaceLocalExtremaVerification ToSurfaceLocalExtremaVerification(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
 		{
-			using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ReferenceCopy, int.MaxValue))
+			using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue))
 			{
 				return global::Module1.ReadSurfaceLocalExtremaVerification(reader);
 			}
@@ -140,7 +140,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		public static void ToSurfaceLocalExtremaVerificationList(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<SurfaceLocalExtremaVerification> collection)
 		{
-			using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ReferenceCopy, int.MaxValue))
+			using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue))
 			{
 				global::Module1.ReadSurfaceLocalExtremaVerificationList(reader, collection);
 			}
@@ -154,7 +154,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		public static SurfaceRidge1D ToSurfaceRidge1D(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
 		{
-			using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ReferenceCopy, int.MaxValue))
+			using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue))
 			{
 				return global::Module1.ReadSurfaceRidge1D(reader);
 			}
@@ -172,7 +172,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		public static void ToSurfaceRidge1DList(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<SurfaceRidge1D> collection)
 		{
-			using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ReferenceCopy, int.MaxValue))
+			using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue))
 			{
 				global::Module1.ReadSurfaceRidge1DList(reader, collection);
 			}
@@ -185,7 +185,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		public static SurfaceStripe1D ToSurfaceStripe1D(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
 		{
-			using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ReferenceCopy, int.MaxValue))
+			using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue))
 			{
 				return global::Module1.ReadSurfaceStripe1D(reader);
 			}
@@ -203,7 +203,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		public static void ToSurfaceStripe1DList(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<SurfaceStripe1D> collection)
 		{
-			using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ReferenceCopy, int.MaxValue))
+			using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue))
 			{
 				global::Module1.ReadSurfaceStripe1DList(reader, collection);
 			}
@@ -217,7 +217,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		public static SvmModel ToSvmModel(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
 		{
-			using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ReferenceCopy, int.MaxValue))
+			using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue))
 			{
 				return global::Module1.ReadSvmModel(reader);
 			}
@@ -234,7 +234,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		public static void ToSvmModelList(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<SvmModel> collection)
 		{
-			using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ReferenceCopy, int.MaxValue))
+			using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue))
 			{
 				global::Module1.ReadSvmModelList(reader, collection);
 			}
@@ -247,7 +247,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		public static TelecentricCameraBasicParams ToTelecentricCameraBasicParams(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
 		{
-			using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ReferenceCopy, int.MaxValue))
+			using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue))
 			{
 				return global::Module1.ReadTelecentricCameraBasicParams(reader);
 			}
@@ -264,7 +264,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		public static void ToTelecentricCameraBasicParamsList(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<TelecentricCameraBasicParams> collection)
 		{
-			using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ReferenceCopy, int.MaxValue))
+			using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue))
 			{
 				global::Module1.ReadTelecentricCameraBasicParamsList(reader, collection);
 			}
@@ -278,7 +278,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		public static TelecentricCameraModel ToTelecentricCameraModel(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
 		{
-			using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ReferenceCopy, int.MaxValue))
+			using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue))
 			{
 				return global::Module1.ReadTelecentricCameraModel(reader);
 			}
@@ -295,7 +295,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		public static void ToTelecentricCameraModelList(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<TelecentricCameraModel> collection)
 		{
-			using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ReferenceCopy, int.MaxValue))
+			using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue))
 			{
 				global::Module1.ReadTelecentricCameraModelList(reader, collection);
 			}
@@ -309,7 +309,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		public static Tensor ToTensor(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
 		{
-			using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ReferenceCopy, int.MaxValue))
+			using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue))
 			{
 				return global::Module1.ReadTensor(reader);
 			}
@@ -327,7 +327,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		public static void ToTensorList(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<Tensor> collection)
 		{
-			using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ReferenceCopy, int.MaxValue))
+			using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue))
 			{
 				global::Module1.ReadTensorList(reader, collection);
 			}
@@ -340,7 +340,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		public static TensorFormat ToTensorFormat(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
 		{
-			using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ReferenceCopy, int.MaxValue))
+			using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue))
 			{
 				return global::Module1.ReadTensorFormat(reader);
 			}
@@ -357,7 +357,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		public static void ToTensorFormatList(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<TensorFormat> collection)
 		{
-			using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ReferenceCopy, int.MaxValue))
+			using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue))
 			{
 				global::Module1.ReadTensorFormatList(reader, collection);
 			}
@@ -370,7 +370,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		public static TexemModel ToTexemModel(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
 		{
-			using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ReferenceCopy, int.MaxValue))
+			using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue))
 			{
 				return global::Module1.ReadTexemModel(reader);
 			}
@@ -391,7 +391,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		public static void ToTexemModelList(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<TexemModel> collection)
 		{
-			using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ReferenceCopy, int.MaxValue))
+			using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue))
 			{
 				global::Module1.ReadTexemModelList(reader, collection);
 			}
@@ -405,7 +405,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		public static TextSegmentation ToTextSegmentation(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
 		{
-			using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ReferenceCopy, int.MaxValue))
+			using (var reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue))
 			{
 				return global::Module1.ReadTextSegmentation(reader);
 			}

@@ -986,7 +986,7 @@ namespace BravaRex.Garmetra
             // With deepCopy true the reader uses CopyToManaged; with false it uses KeepUnmanaged,
             // so the caller must keep the native block alive for as long as the mode requires. The
             // using block disposes the reader as soon as the single point has been read.
-            using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.CopyToManaged : BinaryMode.KeepUnmanaged, int.MaxValue))
+            using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue))
                 return Module1.ReadAnnotatedPoint2D(reader);
         }
 
@@ -1033,7 +1033,7 @@ namespace BravaRex.Garmetra
             // because native memory has no known size, and deepCopy picks CopyToManaged or
             // KeepUnmanaged. The reader is disposed once the whole list has been read, so
             // everything the list needs must be taken from the reader before the using block ends.
-            using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.CopyToManaged : BinaryMode.KeepUnmanaged, int.MaxValue))
+            using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue))
                 Module1.ReadAnnotatedPoint2DList(reader, collection);
         }
 

@@ -20,7 +20,7 @@ public partial class Convert {
         // deepCopy picks the reader mode: C_STYLE when true, NO_COPY when false. The pointer
         // carries no length, so int.MaxValue is the only limit given. Nothing here checks the size
         // of the memory block, so data must point at one complete serialized Circle3D.
-        using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.C_STYLE : BinaryMode.NO_COPY, int.MaxValue)) {
+        using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue)) {
             // The reader is disposed when the using block ends, after ReadCircle3D has returned.
             // Any failure inside the read still disposes it before the exception reaches the
             // caller.
@@ -54,7 +54,7 @@ public partial class Convert {
       // This has the same reader setup as the single-value pointer overload. The only difference
       // is that a list reader runs, so the block must hold a serialized list rather than a single
       // value.
-      using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.C_STYLE : BinaryMode.NO_COPY, int.MaxValue)) {
+      using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue)) {
         // The collection is filled while the reader is still open. Keep this call inside the using
         // block so it never reads through a disposed reader.
         global::Module1.ReadCircle3DList(reader, collection);
@@ -73,7 +73,7 @@ public partial class Convert {
     public static CircleFittingField ToCircleFittingField(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy) {
         // This uses the same mode choice and int.MaxValue limit as ToCircle3D(IntPtr). The memory
         // must hold one whole CircleFittingField.
-        using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.C_STYLE : BinaryMode.NO_COPY, int.MaxValue)) {
+        using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue)) {
             return global::Module1.ReadCircleFittingField(reader);
         }
     }
@@ -94,7 +94,7 @@ public partial class Convert {
     {
       // deepCopy controls only the reader mode here. The list reader receives no copy flag of its
       // own.
-      using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.C_STYLE : BinaryMode.NO_COPY, int.MaxValue)) {
+      using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue)) {
         global::Module1.ReadCircleFittingFieldList(reader, collection);
       }
     }
@@ -111,7 +111,7 @@ public partial class Convert {
     public static ClassConfidence ToClassConfidence(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy) {
         // The mode is C_STYLE if deepCopy is true, otherwise NO_COPY, with no size bound beyond
         // int.MaxValue.
-        using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.C_STYLE : BinaryMode.NO_COPY, int.MaxValue)) {
+        using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue)) {
             return global::Module1.ReadClassConfidence(reader);
         }
     }
@@ -132,7 +132,7 @@ public partial class Convert {
     {
       // The reader must outlive ReadClassConfidenceList, which is why that call sits inside the
       // using block.
-      using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.C_STYLE : BinaryMode.NO_COPY, int.MaxValue)) {
+      using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue)) {
         global::Module1.ReadClassConfidenceList(reader, collection);
       }
     }
@@ -149,7 +149,7 @@ public partial class Convert {
     public static ClassifiedRectangle ToClassifiedRectangle(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy) {
         // This uses the same mode and limit as every other pointer overload. The block must
         // contain one ClassifiedRectangle.
-        using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.C_STYLE : BinaryMode.NO_COPY, int.MaxValue)) {
+        using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue)) {
             return global::Module1.ReadClassifiedRectangle(reader);
         }
     }
@@ -173,7 +173,7 @@ public partial class Convert {
     {
       // The list is read from unbounded native memory. The data must hold a complete serialized
       // list of ClassifiedRectangle.
-      using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.C_STYLE : BinaryMode.NO_COPY, int.MaxValue)) {
+      using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue)) {
         global::Module1.ReadClassifiedRectangleList(reader, collection);
       }
     }
@@ -190,7 +190,7 @@ public partial class Convert {
     public static ClassifyObjectModelId ToClassifyObjectModelId(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy) {
         // This uses the same reader mode rule as the other types. The pointer must hold one
         // ClassifyObjectModelId.
-        using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.C_STYLE : BinaryMode.NO_COPY, int.MaxValue)) {
+        using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue)) {
             return global::Module1.ReadClassifyObjectModelId(reader);
         }
     }
@@ -209,7 +209,7 @@ public partial class Convert {
 
     public static void ToClassifyObjectModelIdList(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<ClassifyObjectModelId> collection)
     {
-      using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.C_STYLE : BinaryMode.NO_COPY, int.MaxValue)) {
+      using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue)) {
         // The collection is filled before the reader is disposed.
         global::Module1.ReadClassifyObjectModelIdList(reader, collection);
       }
@@ -226,7 +226,7 @@ public partial class Convert {
     /// <returns>deserialized ColorThresholdParams</returns>
     public static ColorThresholdParams ToColorThresholdParams(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy) {
         // The mode is chosen from deepCopy, and the limit is int.MaxValue.
-        using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.C_STYLE : BinaryMode.NO_COPY, int.MaxValue)) {
+        using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue)) {
             return global::Module1.ReadColorThresholdParams(reader);
         }
     }
@@ -245,7 +245,7 @@ public partial class Convert {
 
     public static void ToColorThresholdParamsList(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<ColorThresholdParams> collection)
     {
-      using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.C_STYLE : BinaryMode.NO_COPY, int.MaxValue)) {
+      using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue)) {
         // This reads a ColorThresholdParams list while the reader is still open.
         global::Module1.ReadColorThresholdParamsList(reader, collection);
       }
@@ -263,7 +263,7 @@ public partial class Convert {
     public static COMModel ToCOMModel(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy) {
         // This uses the same reader construction. The pointer must address one serialized
         // COMModel.
-        using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.C_STYLE : BinaryMode.NO_COPY, int.MaxValue)) {
+        using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue)) {
             return global::Module1.ReadCOMModel(reader);
         }
     }
@@ -282,7 +282,7 @@ public partial class Convert {
 
     public static void ToCOMModelList(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<COMModel> collection)
     {
-      using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.C_STYLE : BinaryMode.NO_COPY, int.MaxValue)) {
+      using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue)) {
         // This reads a COMModel list inside the using scope.
         global::Module1.ReadCOMModelList(reader, collection);
       }
@@ -300,7 +300,7 @@ public partial class Convert {
     public static COMModelFull ToCOMModelFull(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy) {
         // The mode and limit match the other pointer overloads. The pointer must address one
         // COMModelFull.
-        using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.C_STYLE : BinaryMode.NO_COPY, int.MaxValue)) {
+        using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue)) {
             return global::Module1.ReadCOMModelFull(reader);
         }
     }
@@ -321,7 +321,7 @@ public partial class Convert {
 
     public static void ToCOMModelFullList(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<COMModelFull> collection)
     {
-      using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.C_STYLE : BinaryMode.NO_COPY, int.MaxValue)) {
+      using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue)) {
         // This reads a COMModelFull list before the reader is disposed.
         global::Module1.ReadCOMModelFullList(reader, collection);
       }
@@ -338,7 +338,7 @@ public partial class Convert {
     /// <returns>deserialized ConfusionTable</returns>
     public static ConfusionTable ToConfusionTable(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy) {
         // This uses the same reader mode rule. The pointer must address one ConfusionTable.
-        using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.C_STYLE : BinaryMode.NO_COPY, int.MaxValue)) {
+        using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue)) {
             return global::Module1.ReadConfusionTable(reader);
         }
     }
@@ -359,7 +359,7 @@ public partial class Convert {
 
     public static void ToConfusionTableList(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<ConfusionTable> collection)
     {
-      using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.C_STYLE : BinaryMode.NO_COPY, int.MaxValue)) {
+      using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue)) {
         // This reads a ConfusionTable list inside the using scope.
         global::Module1.ReadConfusionTableList(reader, collection);
       }
@@ -376,7 +376,7 @@ public partial class Convert {
     /// <returns>deserialized CoordinateSystem2D</returns>
     public static CoordinateSystem2D ToCoordinateSystem2D(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy) {
         // This uses the same reader construction. The pointer must address one CoordinateSystem2D.
-        using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.C_STYLE : BinaryMode.NO_COPY, int.MaxValue)) {
+        using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue)) {
             return global::Module1.ReadCoordinateSystem2D(reader);
         }
     }
@@ -397,7 +397,7 @@ public partial class Convert {
 
     public static void ToCoordinateSystem2DList(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<CoordinateSystem2D> collection)
     {
-      using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.C_STYLE : BinaryMode.NO_COPY, int.MaxValue)) {
+      using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue)) {
         // This reads a CoordinateSystem2D list while the reader is open.
         global::Module1.ReadCoordinateSystem2DList(reader, collection);
       }
@@ -414,7 +414,7 @@ public partial class Convert {
     /// <returns>deserialized DataCode</returns>
     public static DataCode ToDataCode(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy) {
         // This uses the same reader construction. The pointer must address one DataCode.
-        using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.C_STYLE : BinaryMode.NO_COPY, int.MaxValue)) {
+        using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue)) {
             return global::Module1.ReadDataCode(reader);
         }
     }
@@ -435,7 +435,7 @@ public partial class Convert {
 
     public static void ToDataCodeList(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<DataCode> collection)
     {
-      using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.C_STYLE : BinaryMode.NO_COPY, int.MaxValue)) {
+      using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue)) {
         // This reads a DataCode list before disposal.
         global::Module1.ReadDataCodeList(reader, collection);
       }
@@ -452,7 +452,7 @@ public partial class Convert {
     /// <returns>deserialized DataMatrix</returns>
     public static DataMatrix ToDataMatrix(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy) {
         // This uses the same reader construction. The pointer must address one DataMatrix.
-        using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.C_STYLE : BinaryMode.NO_COPY, int.MaxValue)) {
+        using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue)) {
             return global::Module1.ReadDataMatrix(reader);
         }
     }
@@ -473,7 +473,7 @@ public partial class Convert {
 
     public static void ToDataMatrixList(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<DataMatrix> collection)
     {
-      using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.C_STYLE : BinaryMode.NO_COPY, int.MaxValue)) {
+      using (BinaryReader reader = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue)) {
         // This reads a DataMatrix list inside the using scope.
         global::Module1.ReadDataMatrixList(reader, collection);
       }

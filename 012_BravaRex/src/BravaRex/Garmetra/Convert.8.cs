@@ -14,10 +14,10 @@ namespace BravaRex.Garmetra
 		public static DataMatrixCodeParams ToDataMatrixCodeParams(IntPtr data, bool deepCopy)
 		{
 			// An IntPtr carries no length, so Int32.MaxValue is passed as the reader's size bound;
-			// the serialized data itself has to mark where it ends. deepCopy picks BinaryMode.Copy
-			// when true and BinaryMode.ReferenceDirectly when false. Every IntPtr overload below
+			// the serialized data itself has to mark where it ends. deepCopy picks BinaryMode.External
+			// when true and BinaryMode.Internal when false. Every IntPtr overload below
 			// builds its reader the same way.
-			using (BinaryReader reader = new BinaryReader(data, (deepCopy) ? BinaryMode.Copy : BinaryMode.ReferenceDirectly, Int32.MaxValue))
+			using (BinaryReader reader = new BinaryReader(data, (deepCopy) ? BinaryMode.External : BinaryMode.Internal, Int32.MaxValue))
 				return global::Module1.ReadDataMatrixCodeParams(reader);
 		}
         
@@ -52,7 +52,7 @@ namespace BravaRex.Garmetra
 		{
 			// The reader is disposed once the whole list has been read, and also when a read
 			// throws partway. Items read before the failure may already be in collection.
-			using (BinaryReader reader = new BinaryReader(data, (deepCopy) ? BinaryMode.Copy : BinaryMode.ReferenceDirectly, Int32.MaxValue))
+			using (BinaryReader reader = new BinaryReader(data, (deepCopy) ? BinaryMode.External : BinaryMode.Internal, Int32.MaxValue))
 				global::Module1.ReadDataMatrixCodeParamsList(reader, collection);
 		}
         
@@ -66,7 +66,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		public static DataMatrixDetectionParams ToDataMatrixDetectionParams(IntPtr data, bool deepCopy)
 		{
-			using (BinaryReader reader = new BinaryReader(data, (deepCopy) ? BinaryMode.Copy : BinaryMode.ReferenceDirectly, Int32.MaxValue))
+			using (BinaryReader reader = new BinaryReader(data, (deepCopy) ? BinaryMode.External : BinaryMode.Internal, Int32.MaxValue))
 				return global::Module1.ReadDataMatrixDetectionParams(reader);
 		}
         
@@ -91,7 +91,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		public static void ToDataMatrixDetectionParamsList(IntPtr data, bool deepCopy, IList<DataMatrixDetectionParams> collection)
 		{
-			using (BinaryReader reader = new BinaryReader(data, (deepCopy) ? BinaryMode.Copy : BinaryMode.ReferenceDirectly, Int32.MaxValue))
+			using (BinaryReader reader = new BinaryReader(data, (deepCopy) ? BinaryMode.External : BinaryMode.Internal, Int32.MaxValue))
 				global::Module1.ReadDataMatrixDetectionParamsList(reader, collection);
 		}
         
@@ -107,7 +107,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		public static DetectAnomalies1ModelId ToDetectAnomalies1ModelId(IntPtr data, bool deepCopy)
 		{
-			using (BinaryReader reader = new BinaryReader(data, (deepCopy) ? BinaryMode.Copy : BinaryMode.ReferenceDirectly, Int32.MaxValue))
+			using (BinaryReader reader = new BinaryReader(data, (deepCopy) ? BinaryMode.External : BinaryMode.Internal, Int32.MaxValue))
 				return global::Module1.ReadDetectAnomalies1ModelId(reader);
 		}
         
@@ -131,7 +131,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		public static void ToDetectAnomalies1ModelIdList(IntPtr data, bool deepCopy, IList<DetectAnomalies1ModelId> collection)
 		{
-			using (BinaryReader reader = new BinaryReader(data, (deepCopy) ? BinaryMode.Copy : BinaryMode.ReferenceDirectly, Int32.MaxValue))
+			using (BinaryReader reader = new BinaryReader(data, (deepCopy) ? BinaryMode.External : BinaryMode.Internal, Int32.MaxValue))
 				global::Module1.ReadDetectAnomalies1ModelIdList(reader, collection);
 		}
         
@@ -146,7 +146,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		public static DetectAnomalies2ModelId ToDetectAnomalies2ModelId(IntPtr data, bool deepCopy)
 		{
-			using (BinaryReader reader = new BinaryReader(data, (deepCopy) ? BinaryMode.Copy : BinaryMode.ReferenceDirectly, Int32.MaxValue))
+			using (BinaryReader reader = new BinaryReader(data, (deepCopy) ? BinaryMode.External : BinaryMode.Internal, Int32.MaxValue))
 				return global::Module1.ReadDetectAnomalies2ModelId(reader);
 		}
         
@@ -170,7 +170,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		public static void ToDetectAnomalies2ModelIdList(IntPtr data, bool deepCopy, IList<DetectAnomalies2ModelId> collection)
 		{
-			using (BinaryReader reader = new BinaryReader(data, (deepCopy) ? BinaryMode.Copy : BinaryMode.ReferenceDirectly, Int32.MaxValue))
+			using (BinaryReader reader = new BinaryReader(data, (deepCopy) ? BinaryMode.External : BinaryMode.Internal, Int32.MaxValue))
 				global::Module1.ReadDetectAnomalies2ModelIdList(reader, collection);
 		}
         
@@ -184,7 +184,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		public static DetectFeaturesModelId ToDetectFeaturesModelId(IntPtr data, bool deepCopy)
 		{
-			using (BinaryReader reader = new BinaryReader(data, (deepCopy) ? BinaryMode.Copy : BinaryMode.ReferenceDirectly, Int32.MaxValue))
+			using (BinaryReader reader = new BinaryReader(data, (deepCopy) ? BinaryMode.External : BinaryMode.Internal, Int32.MaxValue))
 				return global::Module1.ReadDetectFeaturesModelId(reader);
 		}
         
@@ -209,7 +209,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		public static void ToDetectFeaturesModelIdList(IntPtr data, bool deepCopy, IList<DetectFeaturesModelId> collection)
 		{
-			using (BinaryReader reader = new BinaryReader(data, (deepCopy) ? BinaryMode.Copy : BinaryMode.ReferenceDirectly, Int32.MaxValue))
+			using (BinaryReader reader = new BinaryReader(data, (deepCopy) ? BinaryMode.External : BinaryMode.Internal, Int32.MaxValue))
 				global::Module1.ReadDetectFeaturesModelIdList(reader, collection);
 		}
         
@@ -223,7 +223,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		public static DrawingStyle ToDrawingStyle(IntPtr data, bool deepCopy)
 		{
-			using (BinaryReader reader = new BinaryReader(data, (deepCopy) ? BinaryMode.Copy : BinaryMode.ReferenceDirectly, Int32.MaxValue))
+			using (BinaryReader reader = new BinaryReader(data, (deepCopy) ? BinaryMode.External : BinaryMode.Internal, Int32.MaxValue))
 				return global::Module1.ReadDrawingStyle(reader);
 		}
         
@@ -247,7 +247,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		public static void ToDrawingStyleList(IntPtr data, bool deepCopy, IList<DrawingStyle> collection)
 		{
-			using (BinaryReader reader = new BinaryReader(data, (deepCopy) ? BinaryMode.Copy : BinaryMode.ReferenceDirectly, Int32.MaxValue))
+			using (BinaryReader reader = new BinaryReader(data, (deepCopy) ? BinaryMode.External : BinaryMode.Internal, Int32.MaxValue))
 				global::Module1.ReadDrawingStyleList(reader, collection);
 		}
         
@@ -262,7 +262,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		public static DynamicThresholdParams ToDynamicThresholdParams(IntPtr data, bool deepCopy)
 		{
-			using (BinaryReader reader = new BinaryReader(data, (deepCopy) ? BinaryMode.Copy : BinaryMode.ReferenceDirectly, Int32.MaxValue))
+			using (BinaryReader reader = new BinaryReader(data, (deepCopy) ? BinaryMode.External : BinaryMode.Internal, Int32.MaxValue))
 				return global::Module1.ReadDynamicThresholdParams(reader);
 		}
         
@@ -286,7 +286,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		public static void ToDynamicThresholdParamsList(IntPtr data, bool deepCopy, IList<DynamicThresholdParams> collection)
 		{
-			using (BinaryReader reader = new BinaryReader(data, (deepCopy) ? BinaryMode.Copy : BinaryMode.ReferenceDirectly, Int32.MaxValue))
+			using (BinaryReader reader = new BinaryReader(data, (deepCopy) ? BinaryMode.External : BinaryMode.Internal, Int32.MaxValue))
 				global::Module1.ReadDynamicThresholdParamsList(reader, collection);
 		}
         
@@ -300,7 +300,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		public static Edge1D ToEdge1D(IntPtr data, bool deepCopy)
 		{
-			using (BinaryReader reader = new BinaryReader(data, (deepCopy) ? BinaryMode.Copy : BinaryMode.ReferenceDirectly, Int32.MaxValue))
+			using (BinaryReader reader = new BinaryReader(data, (deepCopy) ? BinaryMode.External : BinaryMode.Internal, Int32.MaxValue))
 				return global::Module1.ReadEdge1D(reader);
 		}
         
@@ -325,7 +325,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		public static void ToEdge1DList(IntPtr data, bool deepCopy, IList<Edge1D> collection)
 		{
-			using (BinaryReader reader = new BinaryReader(data, (deepCopy) ? BinaryMode.Copy : BinaryMode.ReferenceDirectly, Int32.MaxValue))
+			using (BinaryReader reader = new BinaryReader(data, (deepCopy) ? BinaryMode.External : BinaryMode.Internal, Int32.MaxValue))
 				global::Module1.ReadEdge1DList(reader, collection);
 		}
         
@@ -339,7 +339,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		public static EdgeGoldenTemplate ToEdgeGoldenTemplate(IntPtr data, bool deepCopy)
 		{
-			using (BinaryReader reader = new BinaryReader(data, (deepCopy) ? BinaryMode.Copy : BinaryMode.ReferenceDirectly, Int32.MaxValue))
+			using (BinaryReader reader = new BinaryReader(data, (deepCopy) ? BinaryMode.External : BinaryMode.Internal, Int32.MaxValue))
 				return global::Module1.ReadEdgeGoldenTemplate(reader);
 		}
         
@@ -363,7 +363,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		public static void ToEdgeGoldenTemplateList(IntPtr data, bool deepCopy, IList<EdgeGoldenTemplate> collection)
 		{
-			using (BinaryReader reader = new BinaryReader(data, (deepCopy) ? BinaryMode.Copy : BinaryMode.ReferenceDirectly, Int32.MaxValue))
+			using (BinaryReader reader = new BinaryReader(data, (deepCopy) ? BinaryMode.External : BinaryMode.Internal, Int32.MaxValue))
 				global::Module1.ReadEdgeGoldenTemplateList(reader, collection);
 		}
         
@@ -378,7 +378,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		public static EdgeModel ToEdgeModel(IntPtr data, bool deepCopy)
 		{
-			using (BinaryReader reader = new BinaryReader(data, (deepCopy) ? BinaryMode.Copy : BinaryMode.ReferenceDirectly, Int32.MaxValue))
+			using (BinaryReader reader = new BinaryReader(data, (deepCopy) ? BinaryMode.External : BinaryMode.Internal, Int32.MaxValue))
 				return global::Module1.ReadEdgeModel(reader);
 		}
         
@@ -409,7 +409,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		public static void ToEdgeModelList(IntPtr data, bool deepCopy, IList<EdgeModel> collection)
 		{
-			using (BinaryReader reader = new BinaryReader(data, (deepCopy) ? BinaryMode.Copy : BinaryMode.ReferenceDirectly, Int32.MaxValue))
+			using (BinaryReader reader = new BinaryReader(data, (deepCopy) ? BinaryMode.External : BinaryMode.Internal, Int32.MaxValue))
 				global::Module1.ReadEdgeModelList(reader, collection);
 		}
         
@@ -423,7 +423,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		public static EdgeModel2 ToEdgeModel2(IntPtr data, bool deepCopy)
 		{
-			using (BinaryReader reader = new BinaryReader(data, (deepCopy) ? BinaryMode.Copy : BinaryMode.ReferenceDirectly, Int32.MaxValue))
+			using (BinaryReader reader = new BinaryReader(data, (deepCopy) ? BinaryMode.External : BinaryMode.Internal, Int32.MaxValue))
 				return global::Module1.ReadEdgeModel2(reader);
 		}
         
@@ -451,7 +451,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		public static void ToEdgeModel2List(IntPtr data, bool deepCopy, IList<EdgeModel2> collection)
 		{
-			using (BinaryReader reader = new BinaryReader(data, (deepCopy) ? BinaryMode.Copy : BinaryMode.ReferenceDirectly, Int32.MaxValue))
+			using (BinaryReader reader = new BinaryReader(data, (deepCopy) ? BinaryMode.External : BinaryMode.Internal, Int32.MaxValue))
 				global::Module1.ReadEdgeModel2List(reader, collection);
 		}
         
@@ -465,7 +465,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		public static EdgeScanParams ToEdgeScanParams(IntPtr data, bool deepCopy)
 		{
-			using (BinaryReader reader = new BinaryReader(data, (deepCopy) ? BinaryMode.Copy : BinaryMode.ReferenceDirectly, Int32.MaxValue))
+			using (BinaryReader reader = new BinaryReader(data, (deepCopy) ? BinaryMode.External : BinaryMode.Internal, Int32.MaxValue))
 				return global::Module1.ReadEdgeScanParams(reader);
 		}
         

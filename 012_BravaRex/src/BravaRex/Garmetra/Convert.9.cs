@@ -18,7 +18,7 @@ namespace BravaRex.Garmetra
 			// must pass a pointer to a complete serialized block. The flag picks the reader mode:
 			// true reads in Copy mode and false in View mode. The using block disposes the reader
 			// as soon as the list has been read into the caller's collection.
-			using (var ms = new BinaryReader(data, deepCopy ? BinaryMode.Copy : BinaryMode.View, int.MaxValue)) Module1.ReadEdgeScanParamsList(ms, collection);
+			using (var ms = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue)) Module1.ReadEdgeScanParamsList(ms, collection);
 		}
 		/// <summary>
 		/// Deep copies memory to local instance.
@@ -42,7 +42,7 @@ namespace BravaRex.Garmetra
 			// otherwise, with int.MaxValue as the limit because a pointer has no known size. The
 			// value is returned from inside the using block, so the reader is disposed only after
 			// ReadEdgeScanParams3D has finished.
-			using (var ms = new BinaryReader(data, deepCopy ? BinaryMode.Copy : BinaryMode.View, int.MaxValue)) return Module1.ReadEdgeScanParams3D(ms);
+			using (var ms = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue)) return Module1.ReadEdgeScanParams3D(ms);
 		}
 		/// <summary>
 		/// Deep copies memory to local instance.
@@ -77,7 +77,7 @@ namespace BravaRex.Garmetra
 		{
 			// The pointer list overload reads through ReadEdgeScanParams3DList on a reader, while
 			// the Data and byte array list overloads go through DeserializeScanParams3DInto.
-			using (var ms = new BinaryReader(data, deepCopy ? BinaryMode.Copy : BinaryMode.View, int.MaxValue)) Module1.ReadEdgeScanParams3DList(ms, collection);
+			using (var ms = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue)) Module1.ReadEdgeScanParams3DList(ms, collection);
 		}
 		/// <summary>
 		/// Deep copies memory to local instance.
@@ -99,7 +99,7 @@ namespace BravaRex.Garmetra
 			// address, choose Copy or View from deepCopy, read one value or a list, then dispose
 			// the reader. Keeping the mode choice identical across types keeps the meaning of
 			// deepCopy the same for every caller.
-			using (var ms = new BinaryReader(data, deepCopy ? BinaryMode.Copy : BinaryMode.View, int.MaxValue)) return Module1.ReadEllipse2D(ms);
+			using (var ms = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue)) return Module1.ReadEllipse2D(ms);
 		}
 		/// <summary>
 		/// Deep copies memory to local instance.
@@ -133,7 +133,7 @@ namespace BravaRex.Garmetra
 		{
 			// The list reader is given the same unbounded limit. The number of items comes from
 			// the serialized data, not from the caller.
-			using (var ms = new BinaryReader(data, deepCopy ? BinaryMode.Copy : BinaryMode.View, int.MaxValue)) Module1.ReadEllipse2DList(ms, collection);
+			using (var ms = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue)) Module1.ReadEllipse2DList(ms, collection);
 		}
 		/// <summary>
 		/// Deep copies memory to local instance.
@@ -151,7 +151,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		public static Extremum1D ToExtremum1D(IntPtr data, bool deepCopy)
 		{
-			using (var ms = new BinaryReader(data, deepCopy ? BinaryMode.Copy : BinaryMode.View, int.MaxValue)) return Module1.ReadExtremum1D(ms);
+			using (var ms = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue)) return Module1.ReadExtremum1D(ms);
 		}
 		/// <summary>
 		/// Deep copies memory to local instance.
@@ -181,7 +181,7 @@ namespace BravaRex.Garmetra
 		{
 			// Copy mode when deepCopy is true, View mode when false. The reader is released when
 			// the using block exits, after every item has been read.
-			using (var ms = new BinaryReader(data, deepCopy ? BinaryMode.Copy : BinaryMode.View, int.MaxValue)) Module1.ReadExtremum1DList(ms, collection);
+			using (var ms = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue)) Module1.ReadExtremum1DList(ms, collection);
 		}
 		/// <summary>
 		/// Deep copies memory to local instance.
@@ -199,7 +199,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		public static Extremum2D ToExtremum2D(IntPtr data, bool deepCopy)
 		{
-			using (var ms = new BinaryReader(data, deepCopy ? BinaryMode.Copy : BinaryMode.View, int.MaxValue)) return Module1.ReadExtremum2D(ms);
+			using (var ms = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue)) return Module1.ReadExtremum2D(ms);
 		}
 		/// <summary>
 		/// Deep copies memory to local instance.
@@ -227,7 +227,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		public static void ToExtremum2DList(IntPtr data, bool deepCopy, IList<Extremum2D> collection)
 		{
-			using (var ms = new BinaryReader(data, deepCopy ? BinaryMode.Copy : BinaryMode.View, int.MaxValue)) Module1.ReadExtremum2DList(ms, collection);
+			using (var ms = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue)) Module1.ReadExtremum2DList(ms, collection);
 		}
 		/// <summary>
 		/// Deep copies memory to local instance.
@@ -247,7 +247,7 @@ namespace BravaRex.Garmetra
 		{
 			// The reader is disposed on return. Any value built in View mode was read while the
 			// pointer was still being accessed through this reader.
-			using (var ms = new BinaryReader(data, deepCopy ? BinaryMode.Copy : BinaryMode.View, int.MaxValue)) return Module1.ReadFeatureClass(ms);
+			using (var ms = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue)) return Module1.ReadFeatureClass(ms);
 		}
 		/// <summary>
 		/// Deep copies memory to local instance.
@@ -277,7 +277,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		public static void ToFeatureClassList(IntPtr data, bool deepCopy, IList<FeatureClass> collection)
 		{
-			using (var ms = new BinaryReader(data, deepCopy ? BinaryMode.Copy : BinaryMode.View, int.MaxValue)) Module1.ReadFeatureClassList(ms, collection);
+			using (var ms = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue)) Module1.ReadFeatureClassList(ms, collection);
 		}
 		/// <summary>
 		/// Deep copies memory to local instance.
@@ -295,7 +295,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		public static Gap1D ToGap1D(IntPtr data, bool deepCopy)
 		{
-			using (var ms = new BinaryReader(data, deepCopy ? BinaryMode.Copy : BinaryMode.View, int.MaxValue)) return Module1.ReadGap1D(ms);
+			using (var ms = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue)) return Module1.ReadGap1D(ms);
 		}
 		/// <summary>
 		/// Deep copies memory to local instance.
@@ -324,7 +324,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		public static void ToGap1DList(IntPtr data, bool deepCopy, IList<Gap1D> collection)
 		{
-			using (var ms = new BinaryReader(data, deepCopy ? BinaryMode.Copy : BinaryMode.View, int.MaxValue)) Module1.ReadGap1DList(ms, collection);
+			using (var ms = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue)) Module1.ReadGap1DList(ms, collection);
 		}
 		/// <summary>
 		/// Deep copies memory to local instance.
@@ -344,7 +344,7 @@ namespace BravaRex.Garmetra
 		{
 			// Templates and models are read like every other type. The pointer must address the
 			// whole serialized value, since int.MaxValue is passed in place of a real size.
-			using (var ms = new BinaryReader(data, deepCopy ? BinaryMode.Copy : BinaryMode.View, int.MaxValue)) return Module1.ReadGoldenTemplate2Model(ms);
+			using (var ms = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue)) return Module1.ReadGoldenTemplate2Model(ms);
 		}
 		/// <summary>
 		/// Deep copies memory to local instance.
@@ -373,7 +373,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		public static void ToGoldenTemplate2ModelList(IntPtr data, bool deepCopy, IList<GoldenTemplate2Model> collection)
 		{
-			using (var ms = new BinaryReader(data, deepCopy ? BinaryMode.Copy : BinaryMode.View, int.MaxValue)) Module1.ReadGoldenTemplate2ModelList(ms, collection);
+			using (var ms = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue)) Module1.ReadGoldenTemplate2ModelList(ms, collection);
 		}
 		/// <summary>
 		/// Deep copies memory to local instance.
@@ -392,7 +392,7 @@ namespace BravaRex.Garmetra
 		public static GoPointPlot ToGoPointPlot(IntPtr data, bool deepCopy)
 		{
 			// Point plots use the same Copy or View choice driven by deepCopy.
-			using (var ms = new BinaryReader(data, deepCopy ? BinaryMode.Copy : BinaryMode.View, int.MaxValue)) return Module1.ReadGoPointPlot(ms);
+			using (var ms = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue)) return Module1.ReadGoPointPlot(ms);
 		}
 		/// <summary>
 		/// Deep copies memory to local instance.
@@ -421,7 +421,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		public static void ToGoPointPlotList(IntPtr data, bool deepCopy, IList<GoPointPlot> collection)
 		{
-			using (var ms = new BinaryReader(data, deepCopy ? BinaryMode.Copy : BinaryMode.View, int.MaxValue)) Module1.ReadGoPointPlotList(ms, collection);
+			using (var ms = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue)) Module1.ReadGoPointPlotList(ms, collection);
 		}
 		/// <summary>
 		/// Deep copies memory to local instance.
@@ -439,7 +439,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		public static GoProfile ToGoProfile(IntPtr data, bool deepCopy)
 		{
-			using (var ms = new BinaryReader(data, deepCopy ? BinaryMode.Copy : BinaryMode.View, int.MaxValue)) return Module1.ReadGoProfile(ms);
+			using (var ms = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue)) return Module1.ReadGoProfile(ms);
 		}
 		/// <summary>
 		/// Deep copies memory to local instance.
@@ -470,7 +470,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		public static void ToGoProfileList(IntPtr data, bool deepCopy, IList<GoProfile> collection)
 		{
-			using (var ms = new BinaryReader(data, deepCopy ? BinaryMode.Copy : BinaryMode.View, int.MaxValue)) Module1.ReadGoProfileList(ms, collection);
+			using (var ms = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue)) Module1.ReadGoProfileList(ms, collection);
 		}
 		/// <summary>
 		/// Deep copies memory to local instance.
@@ -488,7 +488,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		public static GrayGoldenTemplate ToGrayGoldenTemplate(IntPtr data, bool deepCopy)
 		{
-			using (var ms = new BinaryReader(data, deepCopy ? BinaryMode.Copy : BinaryMode.View, int.MaxValue)) return Module1.ReadGrayGoldenTemplate(ms);
+			using (var ms = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue)) return Module1.ReadGrayGoldenTemplate(ms);
 		}
 		/// <summary>
 		/// Deep copies memory to local instance.
@@ -518,7 +518,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		public static void ToGrayGoldenTemplateList(IntPtr data, bool deepCopy, IList<GrayGoldenTemplate> collection)
 		{
-			using (var ms = new BinaryReader(data, deepCopy ? BinaryMode.Copy : BinaryMode.View, int.MaxValue)) Module1.ReadGrayGoldenTemplateList(ms, collection);
+			using (var ms = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue)) Module1.ReadGrayGoldenTemplateList(ms, collection);
 		}
 		/// <summary>
 		/// Deep copies memory to local instance.
@@ -536,7 +536,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		public static GrayModel ToGrayModel(IntPtr data, bool deepCopy)
 		{
-			using (var ms = new BinaryReader(data, deepCopy ? BinaryMode.Copy : BinaryMode.View, int.MaxValue)) return Module1.ReadGrayModel(ms);
+			using (var ms = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue)) return Module1.ReadGrayModel(ms);
 		}
 		/// <summary>
 		/// Deep copies memory to local instance.
@@ -566,7 +566,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		public static void ToGrayModelList(IntPtr data, bool deepCopy, IList<GrayModel> collection)
 		{
-			using (var ms = new BinaryReader(data, deepCopy ? BinaryMode.Copy : BinaryMode.View, int.MaxValue)) Module1.ReadGrayModelList(ms, collection);
+			using (var ms = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue)) Module1.ReadGrayModelList(ms, collection);
 		}
 		/// <summary>
 		/// Deep copies memory to local instance.
@@ -586,7 +586,7 @@ namespace BravaRex.Garmetra
 		{
 			// A hash is read from a pointer like any other single value. The Copy or View mode
 			// still follows deepCopy.
-			using (var ms = new BinaryReader(data, deepCopy ? BinaryMode.Copy : BinaryMode.View, int.MaxValue)) return Module1.ReadHash(ms);
+			using (var ms = new BinaryReader(data, deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue)) return Module1.ReadHash(ms);
 		}
 		/// <summary>
 		/// Deep copies memory to local instance.

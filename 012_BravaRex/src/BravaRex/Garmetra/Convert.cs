@@ -61,7 +61,7 @@ public partial class Convert {
   // The deepCopy flag only selects the reader mode. Int32.MaxValue is passed as the reader's size
   // limit, so the caller must make sure data points to a complete serialized image. The reader is
   // disposed even when reading fails.
-  BinaryReader binaryReader = new BinaryReader (data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy, System.Int32.MaxValue);
+  BinaryReader binaryReader = new BinaryReader (data, deepCopy ? BinaryMode.External : BinaryMode.Internal, System.Int32.MaxValue);
   try {
    return Module1.ReadImage (binaryReader);
   } finally {
@@ -111,7 +111,7 @@ public partial class Convert {
  public static Region ToRegion(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy) {
   // This follows the same pattern as the image reader. The mode comes from deepCopy, the limit is
   // Int32.MaxValue, and the reader is disposed in finally.
-  BinaryReader binaryReader = new BinaryReader (data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy, System.Int32.MaxValue);
+  BinaryReader binaryReader = new BinaryReader (data, deepCopy ? BinaryMode.External : BinaryMode.Internal, System.Int32.MaxValue);
   try {
    return Module1.ReadRegion (binaryReader);
   } finally {
@@ -127,7 +127,7 @@ public partial class Convert {
  public static Anchor3D ToAnchor3D(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy) {
   // This follows the same pattern as the image reader, here for a single Anchor3D read from raw
   // memory.
-  BinaryReader binaryReader = new BinaryReader (data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy, System.Int32.MaxValue);
+  BinaryReader binaryReader = new BinaryReader (data, deepCopy ? BinaryMode.External : BinaryMode.Internal, System.Int32.MaxValue);
   try {
    return Module1.ReadAnchor3D (binaryReader);
   } finally {
@@ -150,7 +150,7 @@ public partial class Convert {
  public static void ToAnchor3DList(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<Anchor3D> collection) {
   // The reader is disposed after the list is read. Any anchors already added to the collection
   // stay there if reading throws partway.
-  BinaryReader binaryReader = new BinaryReader (data, deepCopy ? BinaryMode.DeepCopy : BinaryMode.ShallowCopy, System.Int32.MaxValue);
+  BinaryReader binaryReader = new BinaryReader (data, deepCopy ? BinaryMode.External : BinaryMode.Internal, System.Int32.MaxValue);
   try {
    Module1.ReadAnchor3DList (binaryReader, collection);
   } finally {
