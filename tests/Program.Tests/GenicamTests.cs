@@ -13,6 +13,7 @@ namespace Program.Tests
     /// The GenICam description viewer's node model, read from the example description that
     /// GigEDeviceManager.exe is started with.
     /// </summary>
+    [Collection("Windows")]
     public class GenicamTests : IDisposable
     {
         static string ExamplePath()
@@ -50,7 +51,8 @@ namespace Program.Tests
                 var timer = new System.Windows.Forms.Timer { Interval = 300 };
                 timer.Tick += (sender, e) =>
                 {
-                    Form form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible);
+                    // Other tests may have windows open on their own threads.
+                    Form form = Application.OpenForms.Cast<Form>().ToArray().FirstOrDefault(f => f.Visible && !f.InvokeRequired);
                     if (form == null)
                         return;
                     timer.Stop();
@@ -96,11 +98,41 @@ namespace Program.Tests
             }
         }
 
-        [Fact]
-        public void ViewerShowsTheTopCategoriesOfTheDescription()
+        static string RunProgram(params string[] args)
         {
-            Assert.Equal("GenicamTree: Device Control, Image Format Control, Acquisition Control",
-                RunShown(() => GenicamKit.UI.Tools.GenicamTree.ShowFloatingNodeSetDialog("File:///" + ExamplePath())));
+            MethodInfo main = Assembly.Load("GigEDeviceManager").GetType("GigEDeviceManager.Program")
+                .GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic);
+            return RunShown(() => main.Invoke(null, new object[] { args }));
+        }
+
+        [Theory]
+        [InlineData(new string[0], "GigEDeviceManager")]
+        [InlineData(new[] { " " }, "GigEDeviceManager")]
+        [InlineData(new[] { "/gigevision" }, "GigEDeviceManager")]
+        [InlineData(new[] { "/GenTL" }, "GenTLDeviceManager: ")]
+        [InlineData(new[] { "/Other" }, "Invalid command line.")]
+        [InlineData(new[] { "/GenTL", "/GigEVision" }, "Invalid command line.")]
+        [InlineData(new[] { "missing.xml" }, "Invalid command line.")]
+        public void CommandLineChoosesTheJob(string[] args, string shown)
+        {
+            Assert.Equal(shown, RunProgram(args));
+        }
+
+        [Fact]
+        public void DescriptionFileOpensInTheViewerAndABrokenOneIsReported()
+        {
+            Assert.Equal("GenicamTree: Device Control, Image Format Control, Acquisition Control", RunProgram(ExamplePath()));
+
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml");
+            try
+            {
+                File.WriteAllText(path, "<Project/>");
+                Assert.Contains("not a GenICam device description", RunProgram(path));
+            }
+            finally
+            {
+                File.Delete(path);
+            }
         }
 
         [Theory]

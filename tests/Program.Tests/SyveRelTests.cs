@@ -12,6 +12,7 @@ namespace Program.Tests
     /// SyveRel.exe run through its own Main: a timer on the same thread looks at the window the
     /// program opens, acts on it and closes it.
     /// </summary>
+    [Collection("Windows")]
     public class SyveRelTests
     {
         static readonly MethodInfo Main = Assembly.Load("SyveRel").GetType("SyveRel.Registration")
