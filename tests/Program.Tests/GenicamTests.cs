@@ -42,7 +42,7 @@ namespace Program.Tests
         /// Runs a job on its own STA thread; a timer closes the first window the job shows and
         /// reports what it showed: a message box's text, or the window's class and top tree nodes.
         /// </summary>
-        static string RunShown(Action job)
+        static string RunShown(Action job, Func<Form, string> describe = null)
         {
             string shown = null;
             Exception error = null;
@@ -56,7 +56,7 @@ namespace Program.Tests
                     if (form == null)
                         return;
                     timer.Stop();
-                    shown = Describe(form);
+                    shown = (describe ?? Describe)(form);
                     form.Close();
                 };
                 timer.Start();
@@ -133,6 +133,23 @@ namespace Program.Tests
             {
                 File.Delete(path);
             }
+        }
+
+        [Fact]
+        public void FindWalksTheTreeAndWrapsAround()
+        {
+            string found = RunShown(() => GenicamKit.UI.Tools.GenicamTree.ShowFloatingNodeSetDialog("File:///" + ExamplePath()), form =>
+            {
+                var viewer = (GenicamKit.UI.Tools.GenicamTree)form;
+                TreeView tree = Controls(form).OfType<TreeView>().First();
+                var steps = new System.Collections.Generic.List<string>();
+                for (int i = 0; i < 3; i++)
+                    steps.Add(viewer.FindNext("gain", true, false, false, false) ? tree.SelectedNode.Text : "-");
+                steps.Add(viewer.FindNext("GAIN", true, true, false, true) ? tree.SelectedNode.Text : "-");
+                steps.Add(viewer.FindNext("steps of 16", false, false, true, false) ? tree.SelectedNode.Text : "-");
+                return string.Join(", ", steps);
+            });
+            Assert.Equal("Gain Selector, Gain, Gain Selector, -, Width", found);
         }
 
         [Theory]
