@@ -10,6 +10,7 @@ using ZENLEVIO.Forms;
 using WelreVio.Data;
 using WelreVio.Controls;
 using ZENLEVIO.Common;
+using Message = System.Windows.Forms.Message;
 #endregion
 
 namespace TallaRo.Data.Dialogs
