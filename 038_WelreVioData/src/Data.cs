@@ -540,18 +540,18 @@ namespace WelreVio.Data
         {
             if (!port.IsValid || !port.DataType.IsValid || port.DataType.IsGeneric)
             {
-                return PortSupportType.Invalid;
+                return PortSupportType.None;
             }
             PinDataType type = port.DataType.GetBasicType();
             if (type.IsArray)
             {
-                return PortSupportType.Invalid;
+                return PortSupportType.None;
             }
             if (type.GetCoreTypeName() == "ByteBuffer")
             {
-                return PortSupportType.Perfect;
+                return PortSupportType.Main;
             }
-            return PortSupportType.Invalid;
+            return PortSupportType.None;
         }
 
         public PortSupportType GetViewPortSupportLevel(InstancedPort port)
@@ -561,7 +561,7 @@ namespace WelreVio.Data
 
         public bool IsPortSupported(InstancedPort port)
         {
-            return GetViewPortSupportLevel(port) != PortSupportType.Invalid;
+            return GetViewPortSupportLevel(port) != PortSupportType.None;
         }
 
         public bool ExecutionMode

@@ -474,7 +474,7 @@ namespace WelreVio.Data
     /// </summary>
     public bool IsPortSupported(InstancedPort port)
     {
-      return this.GetViewPortSupportLevel(port) != PortSupportType.NotSupported;
+      return this.GetViewPortSupportLevel(port) != PortSupportType.None;
     }
 
     /// <summary>
@@ -482,7 +482,7 @@ namespace WelreVio.Data
     /// </summary>
     public bool IsMainType(InstancedPort port)
     {
-      return this.GetViewPortSupportLevel(port) == PortSupportType.MainType;
+      return this.GetViewPortSupportLevel(port) == PortSupportType.Main;
     }
 
     [Browsable(false)]

@@ -387,7 +387,7 @@ namespace WelreVio.Data
             // below, in arrays of up to rank 1, are taken only as custom support.
             if (port.DataType.ArrayRank <= 2 && typeName == "Histogram")
             {
-                return PortSupportType.Direct;
+                return PortSupportType.Main;
             }
             else if (port.DataType.ArrayRank <= 1)
             {
@@ -402,7 +402,7 @@ namespace WelreVio.Data
                     case "Range":
                     case "Interval":
                     case "Extremum1D":
-                        return PortSupportType.Custom;
+                        return PortSupportType.ExplicitOnly;
                 }
             }
             return PortSupportType.None;

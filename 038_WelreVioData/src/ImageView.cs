@@ -75,12 +75,12 @@ namespace WelreVio.Data {
 			// A port whose type is not valid or is still generic cannot be shown at all, so these
 			// ports are rejected before any type name is read.
 			if (!port.DataType.IsValid || port.DataType.IsGeneric)
-				return PortSupportType.NotSupported;
+				return PortSupportType.None;
 
 			// The highest rank accepted anywhere is 2. For primitive types this means arrays of
 			// arrays.
 			if (port.DataType.ArrayRank > 2)
-				return PortSupportType.NotSupported;
+				return PortSupportType.None;
 
 			string typeName = port.DataType.GetCoreTypeName();
 
@@ -88,20 +88,20 @@ namespace WelreVio.Data {
 			// rank-2 array of primitives through, while Image and SpatialMap stay limited to rank
 			// 1 or less.
 			if (Array.Exists(secondaryTypes, t => t == typeName))
-				return PortSupportType.SupportedAfterConversion;
+				return PortSupportType.Secondary;
 			if (Array.Exists(tertiaryTypes, t => t == typeName))
-				return PortSupportType.SupportedWithArrayHandling;
+				return PortSupportType.Tertiary;
 
 			// support for 1-dimensional arrays of data supported by view
 			if (port.DataType.ArrayRank > 1)
-				return PortSupportType.NotSupported;
+				return PortSupportType.None;
 
 			// Image and SpatialMap become the single background item. Every other supported type
 			// is drawn as a primitive layer.
 			if (typeName == "Image" || typeName == "SpatialMap")
-				return PortSupportType.Supported;
+				return PortSupportType.Main;
 
-			return PortSupportType.NotSupported;
+			return PortSupportType.None;
 		}
 		#endregion
 

@@ -1004,7 +1004,7 @@ namespace WelreVio.Data
         {
             // Invalid or generic types can never be shown.
             if ((!port.DataType.IsValid || port.DataType.IsGeneric))
-                return PortSupportType.Cannot;
+                return PortSupportType.None;
 
             // Only scalars and one-dimensional arrays; Profile is preferred and the listed types
             // are supported.
@@ -1013,7 +1013,7 @@ namespace WelreVio.Data
                 switch (port.DataType.GetCoreTypeName())
                 {
                     case "Profile":
-                        return PortSupportType.Preferred;
+                        return PortSupportType.Main;
                     case "Integer":
                     case "Real":
                     case "Range":
@@ -1028,10 +1028,10 @@ namespace WelreVio.Data
                     case "Point2D":
                     case "Segment2D":
                     case "Line2D":
-                        return PortSupportType.Supported;
+                        return PortSupportType.Tertiary;
                 }
             }
-            return PortSupportType.Cannot;
+            return PortSupportType.None;
         }
 
         internal override IDataViewToolset Toolset

@@ -2610,41 +2610,41 @@ namespace WelreVio.Data
 		public static PortSupportType GetPortSupportLevel(Program.Port port)
 		{
 			if(!port.DataType.IsValid)
-				return PortSupportType.NotSupported;
+				return PortSupportType.None;
 
 			if(port.DataType.IsGeneric)
-				return PortSupportType.NotSupported;
+				return PortSupportType.None;
 
 			if(port.DataType.ArrayRank > 2)
-				return PortSupportType.NotSupported;
+				return PortSupportType.None;
 			string typeName = port.DataType.GetCoreTypeName();
 			switch(typeName)
 			{
 				case "GrayModel":
 				case "EdgeModel":
 				case "EdgeModel2":
-					return PortSupportType.NotSupported;
+					return PortSupportType.None;
 				case "ByteBuffer":
-					return PortSupportType.NotSupported;
+					return PortSupportType.None;
 				case "Matrix":
-					return PortSupportType.FullySupported;
+					return PortSupportType.Main;
 				case "Image":
 				case "Region":
 				case "Histogram":
 				case "Profile":
-					return PortSupportType.ScalarsOnly;
+					return PortSupportType.ExplicitOnly;
 			}
 			var type = port.DataType.GetCoreType().ToGarmetraType().GetRootType();
 			if(TypeIsScalar(type))
-				return PortSupportType.FullySupported;
+				return PortSupportType.Main;
 			else if(type.Kind == TypeKind.Struct)
 			{
 				if(TypeContainsBlobs(type))
-					return PortSupportType.Partially;
+					return PortSupportType.Tertiary;
 				else
-					return PortSupportType.Supported;
+					return PortSupportType.Secondary;
 			}
-			else return PortSupportType.NotSupported;
+			else return PortSupportType.None;
 		}
 
 		public override PortSupportType GetViewPortSupportLevel(InstancedPort port)

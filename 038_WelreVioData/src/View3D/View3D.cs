@@ -1762,7 +1762,7 @@ namespace WelreVio.Data.View3D
 
             // A port whose new type can no longer be drawn is dropped from the view rather than
             // left showing stale data.
-            if (GetViewPortSupportLevel(port) == PortSupportType.NotSupported)
+            if (GetViewPortSupportLevel(port) == PortSupportType.None)
             {
                 RemovePort(port);
                 return;
@@ -1897,22 +1897,22 @@ namespace WelreVio.Data.View3D
         {
             if (port == null || !port.IsValid)
             {
-                return PortSupportType.NotSupported;
+                return PortSupportType.None;
             }
 
             switch (GetPrimitiveType(port.DataType))
             {
                 case global::View3D.Primitive3DType.None:
-                    return PortSupportType.NotSupported;
+                    return PortSupportType.None;
                 case global::View3D.Primitive3DType.PathSingle:
                 case global::View3D.Primitive3DType.PathArray:
                 case global::View3D.Primitive3DType.SegmentSingle2D:
                 case global::View3D.Primitive3DType.SegmentArray2D:
                 case global::View3D.Primitive3DType.RegionSingle2D:
                 case global::View3D.Primitive3DType.RegionArray2D:
-                    return PortSupportType.Supported2D;
+                    return PortSupportType.ExplicitOnly;
                 default:
-                    return PortSupportType.Supported3D;
+                    return PortSupportType.Main;
             }
         }
 
@@ -1923,7 +1923,7 @@ namespace WelreVio.Data.View3D
 
         public bool IsPortSupported(WelreVio.Program.InstancedPort port)
         {
-            return GetViewPortSupportLevel(port) != PortSupportType.NotSupported;
+            return GetViewPortSupportLevel(port) != PortSupportType.None;
         }
 
         #endregion Static methods
