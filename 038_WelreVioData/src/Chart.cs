@@ -1052,7 +1052,7 @@ namespace WelreVio.Data
 			{
 				return 0;
 			}
-			var res = PortViewFlags.AllVisible;
+			var res = PortViewFlags.None;
 			if (!item.Visible)
 			{
 				res |= PortViewFlags.Hidden;
@@ -1060,7 +1060,7 @@ namespace WelreVio.Data
 			var arrayItem = item as IChartArrayItem;
 			if (arrayItem != null && arrayItem.CanSwitchArrayMode && arrayItem.InArrayMode)
 			{
-				res |= PortViewFlags.InArray;
+				res |= PortViewFlags.ArrayNavigation;
 			}
 			return res;
 		}
@@ -1075,7 +1075,7 @@ namespace WelreVio.Data
 				var arrayItem = item as IChartArrayItem;
 				if (arrayItem != null)
 				{
-					arrayItem.InArrayMode = (value & PortViewFlags.InArray) != 0;
+					arrayItem.InArrayMode = (value & PortViewFlags.ArrayNavigation) != 0;
 					portDetails.SetPortArrayHandling(port, arrayItem.CanSwitchArrayMode, arrayItem.InArrayMode);
 					UpdateArrayMode();
 				}

@@ -1047,7 +1047,7 @@ namespace WelreVio.Data {
 				if (item is PrimitiveItem) {
 					var array = ((PrimitiveItem) item).Primitive as ImagePrimitives.BaseArrayPrimitive;
 					if (array != null && array.EnableArrayHandling)
-						flags |= PortViewFlags.ArrayMode;
+						flags |= PortViewFlags.ArrayNavigation;
 				}
 			}
 			return flags;
@@ -1064,7 +1064,7 @@ namespace WelreVio.Data {
 			if (item is PrimitiveItem) {
 				var array = ((PrimitiveItem) item).Primitive as ImagePrimitives.BaseArrayPrimitive;
 				if (array != null) {
-					array.EnableArrayHandling = ((value & PortViewFlags.ArrayMode) != PortViewFlags.None);
+					array.EnableArrayHandling = ((value & PortViewFlags.ArrayNavigation) != PortViewFlags.None);
 				}
 			}
 
