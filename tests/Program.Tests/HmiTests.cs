@@ -1,0 +1,251 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Runtime.Serialization;
+using System.Windows.Forms;
+using Garmetra;
+using HMI;
+using HMI.Data;
+using Xunit;
+
+namespace Program.Tests
+{
+    /// <summary>
+    /// The HMI's converters, users and keyboard rules are internal classes of the studio; they
+    /// are reached by name here, the way the HMI factory and loaders create them.
+    /// </summary>
+    static class Hmi
+    {
+        static readonly Assembly Studio = typeof(IGarmetraConverter).Assembly;
+
+        public static object New(string typeName, params object[] args)
+        {
+            try
+            {
+                return Activator.CreateInstance(Studio.GetType(typeName, true),
+                    BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, args, null);
+            }
+            catch (TargetInvocationException e)
+            {
+                throw e.InnerException;
+            }
+        }
+
+        public static object Call(object target, string name, params object[] args)
+        {
+            var flags = BindingFlags.Public | BindingFlags.NonPublic | (target is System.Type ? BindingFlags.Static : BindingFlags.Instance);
+            var type = target as System.Type ?? target.GetType();
+            try
+            {
+                return type.GetMethod(name, flags).Invoke(target is System.Type ? null : target, args);
+            }
+            catch (TargetInvocationException e)
+            {
+                throw e.InnerException;
+            }
+        }
+
+        public static object Get(object target, string name)
+        {
+            return target.GetType().GetProperty(name).GetValue(target);
+        }
+
+        public static System.Type Type(string typeName)
+        {
+            return Studio.GetType(typeName, true);
+        }
+
+        public static IGarmetraConverter Converter(string name, params object[] args)
+        {
+            return (IGarmetraConverter)New("HMI.Data.Converters." + name, args);
+        }
+    }
+
+    public class HmiConverterTests
+    {
+        static Garmetra.Data Data(string kind, string text)
+        {
+            switch (kind)
+            {
+                case "Integer": return new Int(int.Parse(text));
+                case "Real": return new Float(float.Parse(text, System.Globalization.CultureInfo.InvariantCulture));
+                case "Double": return new Garmetra.Double(double.Parse(text, System.Globalization.CultureInfo.InvariantCulture));
+                default: return new Garmetra.String(text);
+            }
+        }
+
+        [Theory]
+        [InlineData("Integer", "5", 5)]
+        [InlineData("Real", "2.7", 2)]
+        [InlineData("Double", "-3.9", -3)]
+        [InlineData("String", "12", 12)]
+        public void ProgramValuesBecomeIntegerPropertyValues(string kind, string text, int expected)
+        {
+            var converter = Hmi.Converter("IntGarmetraConverter");
+            object value = null;
+            Assert.True(converter.ConvertFromGarmetra(Data(kind, text), ref value));
+            Assert.Equal(expected, value);
+        }
+
+        [Fact]
+        public void IntegerPropertyValueIsWrittenOnlyWhenChangedAndBadTextIsRefused()
+        {
+            var converter = Hmi.Converter("IntGarmetraConverter");
+            object value = 7;
+            Assert.False(converter.ConvertFromGarmetra(new Int(7), ref value));
+            Assert.Throws<FormatException>(() => converter.ConvertFromGarmetra(new Garmetra.String("x"), ref value));
+            Assert.Throws<BadGarmetraConversionException>(() => converter.ConvertFromGarmetra(new Bool(true), ref value));
+
+            Garmetra.Data text = new Garmetra.String("");
+            converter.ConvertToGarmetra(42, ref text);
+            Assert.Equal("42", text.asString().Value);
+        }
+
+        [Theory]
+        [InlineData("IntGarmetraConverter", "Integer", true, false)]
+        [InlineData("IntGarmetraConverter", "Real", true, true)]
+        [InlineData("IntGarmetraConverter", "Bool", false, false)]
+        [InlineData("StringGarmetraConverter", "String?", true, false)]
+        [InlineData("StringGarmetraConverter", "Integer", true, true)]
+        [InlineData("StringGarmetraConverter", "Bool", false, false)]
+        public void PortTypesConvertDirectlyConditionallyOrNotAtAll(string converterName, string portType, bool converts, bool conditional)
+        {
+            var mode = Hmi.Converter(converterName).CheckConversionFrom(Garmetra.Type.Env.GetType(portType));
+            Assert.Equal(converts, mode != GarmetraConversionMode.None);
+            Assert.Equal(conditional, (mode & GarmetraConversionMode.Conditional) != 0);
+        }
+
+        [Fact]
+        public void ListPropertyFollowsProgramArrayAndScalar()
+        {
+            var converter = Hmi.Converter("IntegerCollectionConverter", typeof(List<int>));
+            var property = new List<int> { 9, 8, 7, 6 };
+            object target = property;
+
+            var array = new Garmetra.List("Integer");
+            array.Add(new Int(9));
+            array.Add(new Int(5));
+            Assert.True(converter.ConvertFromGarmetra(array, ref target));
+            Assert.Equal(new[] { 9, 5 }, property);
+            Assert.False(converter.ConvertFromGarmetra(array, ref target));
+
+            Assert.True(converter.ConvertFromGarmetra(new Int(4), ref target));
+            Assert.Equal(new[] { 4 }, property);
+
+            var back = converter.ConvertToDefaultGarmetra(new List<int> { 1, 2, 3 }).asList();
+            Assert.Equal(3, back.Count);
+            Assert.Equal(3, back[2].asInt().Value);
+        }
+    }
+
+    public class HmiUserTests
+    {
+        [Fact]
+        public void PasswordIsCheckedAgainstItsHashOnly()
+        {
+            var user = Hmi.New("HMI.Security.User", "  operator ", "secret", 10);
+            Assert.Equal("operator", Hmi.Get(user, "Name"));
+            Assert.True((bool)Hmi.Call(user, "VerifyPassword", "secret"));
+            Assert.False((bool)Hmi.Call(user, "VerifyPassword", "Secret"));
+            Assert.False((bool)Hmi.Call(user, "VerifyPassword", " "));
+
+            Hmi.Call(user, "SetPassword", "other");
+            Assert.False((bool)Hmi.Call(user, "VerifyPassword", "secret"));
+            Assert.True((bool)Hmi.Call(user, "VerifyPassword", "other"));
+        }
+
+        [Theory]
+        [InlineData("name", "", 1, typeof(ArgumentException))]
+        [InlineData(" ", "pass", 1, typeof(ArgumentException))]
+        [InlineData("name", "pass", -1, typeof(ArgumentOutOfRangeException))]
+        [InlineData("name", "pass", 256, typeof(ArgumentOutOfRangeException))]
+        public void UserNeedsNamePasswordAndAccessLevelInRange(string name, string password, int level, System.Type error)
+        {
+            Assert.Throws(error, () => Hmi.New("HMI.Security.User", name, password, level));
+        }
+
+        [Fact]
+        public void UsersSurviveSavingAndNamesAreUniqueIgnoringCase()
+        {
+            var users = Hmi.New("HMI.Security.UsersContainer");
+            Hmi.Call(users, "AddUser", Hmi.New("HMI.Security.User", "Admin", "a1", 255));
+            Hmi.Call(users, "AddUser", Hmi.New("HMI.Security.User", "Operator", "o1", 5));
+            Assert.Throws<InvalidOperationException>(() => Hmi.Call(users, "AddUser", Hmi.New("HMI.Security.User", "ADMIN", "x", 1)));
+
+            var file = Path.GetTempFileName();
+            try
+            {
+                Hmi.Call(users, "SaveToFile", file);
+                var loaded = Hmi.Call(Hmi.Type("HMI.Security.UsersContainer"), "LoadFromFile", file);
+                var op = Hmi.Call(loaded, "FindUser", "operator");
+                Assert.Equal(5, Hmi.Get(op, "AccessLevel"));
+                Assert.True((bool)Hmi.Call(op, "VerifyPassword", "o1"));
+                Assert.False((bool)Hmi.Call(op, "VerifyPassword", "a1"));
+
+                var bytes = File.ReadAllBytes(file);
+                Array.Resize(ref bytes, bytes.Length / 2);
+                File.WriteAllBytes(file, bytes);
+                Assert.ThrowsAny<IOException>(() => Hmi.Call(Hmi.Type("HMI.Security.UsersContainer"), "LoadFromFile", file));
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+    }
+
+    public class HmiVirtualKeyboardTests
+    {
+        [Theory]
+        [InlineData(typeof(System.Windows.Forms.TextBox), ComboBoxStyle.DropDown, VirtualKeyboardControlVisibility.Show)]
+        [InlineData(typeof(System.Windows.Forms.ComboBox), ComboBoxStyle.DropDown, VirtualKeyboardControlVisibility.Show)]
+        [InlineData(typeof(System.Windows.Forms.ComboBox), ComboBoxStyle.DropDownList, VirtualKeyboardControlVisibility.DoNotShow)]
+        [InlineData(typeof(NumericUpDown), ComboBoxStyle.DropDown, VirtualKeyboardControlVisibility.ShowForNumPadOnly)]
+        [InlineData(typeof(DomainUpDown), ComboBoxStyle.DropDown, VirtualKeyboardControlVisibility.Show)]
+        [InlineData(typeof(HMI.Controls.FilePicker), ComboBoxStyle.DropDown, VirtualKeyboardControlVisibility.DoNotShow)]
+        [InlineData(typeof(Panel), ComboBoxStyle.DropDown, VirtualKeyboardControlVisibility.Automatic)]
+        public void KeyboardOpensForEditFieldsUnlessTheControlSaysOtherwise(System.Type controlType, ComboBoxStyle style, VirtualKeyboardControlVisibility expected)
+        {
+            var manager = FormatterServices.GetUninitializedObject(Hmi.Type("HMI.VirtualKeyboard.VirtualKeyboardManager"));
+            using (var control = (Control)Activator.CreateInstance(controlType))
+            {
+                if (control is System.Windows.Forms.ComboBox combo)
+                    combo.DropDownStyle = style;
+                Assert.Equal(expected, Hmi.Call(manager, "GetControlVisibilityType", control));
+            }
+        }
+    }
+
+    public class HmiDesignerTests
+    {
+        [Theory]
+        [InlineData("button1", true)]
+        [InlineData("_x2", true)]
+        [InlineData("2button", false)]
+        [InlineData("my button", false)]
+        [InlineData("a-b", false)]
+        [InlineData(" ", false)]
+        public void ControlNamesAreIdentifiers(string name, bool valid)
+        {
+            var naming = (System.ComponentModel.Design.Serialization.INameCreationService)Hmi.New("HMI.Design.ControlNaming");
+            Assert.Equal(valid, naming.IsValidName(name));
+            if (valid)
+                naming.ValidateName(name);
+            else
+                Assert.Throws<ArgumentException>(() => naming.ValidateName(name));
+        }
+
+        [Fact]
+        public void NewControlGetsFirstFreeNumberedName()
+        {
+            var naming = (System.ComponentModel.Design.Serialization.INameCreationService)Hmi.New("HMI.Design.ControlNaming");
+            using (var container = new System.ComponentModel.Container())
+            {
+                container.Add(new System.ComponentModel.Component(), "impulseButton1");
+                container.Add(new System.ComponentModel.Component(), "impulseButton3");
+                Assert.Equal("impulseButton2", naming.CreateName(container, typeof(HMI.Controls.ImpulseButton)));
+            }
+        }
+    }
+}
