@@ -6,6 +6,7 @@ using System.Xml;
 using System.ComponentModel.Design;
 using System.Linq;
 using Garmetra;
+using String = System.String;
 using Type = System.Type;
 using System.Reflection;
 

@@ -8,7 +8,6 @@ using System.Linq;
 
 using WelreVio;
 using WelreVio.Program;
-using HMI.Design.Controls;
 using HMI.Design.Data;
 using HMI.Design.Properties;
 using ZENLEVIO.Controls;

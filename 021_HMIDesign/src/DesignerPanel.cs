@@ -1,10 +1,8 @@
 using TallaRo;
 using TallaRo.Controls;
-using TallaRo.Desktop;
 using WelreVio.Program;
 using HMI.Design.Data;
 using HMI.Design.Properties;
-using HMI.Runtime;
 using System;
 using System.Collections;
 using System.Collections.Generic;

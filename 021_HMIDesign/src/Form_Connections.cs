@@ -1,10 +1,8 @@
 using System;
 using System.Windows.Forms;
-using ZENLEVIO.Controls.CustomControls.Editables;
 using HMI.Design.Data;
 using WelreVio;
-using ZENLEVIO.Common.Translator;
-using ZENLEVIO.Common.CommonObjects;
+using ZENLEVIO.Common;
 
 namespace HMI.Design
 {

@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Windows.Forms;
 using WelreVio;
-using WelreVio.Datatypes;
 using WelreVio.Program;
 using WelreVio.Repository;
 using Garmetra;

@@ -11,7 +11,6 @@ using System.Windows.Forms;
 using System.Windows.Forms.Design;
 using System.Xml;
 using ZENLEVIO.Common;
-using ZENLEVIO.Controls.CustomControls;
 using HMI.Data;
 using HMI.Design.Data;
 using HMI.Design.Properties;

@@ -139,6 +139,24 @@ namespace Program.Tests
         }
     }
 
+    public class HmiNullableConverterTests
+    {
+        [Fact]
+        public void NullablePropertyTakesNilAndUnderlyingValues()
+        {
+            var converter = Hmi.Converter("NullableGarmetraConverter", Hmi.Converter("IntGarmetraConverter"));
+            Assert.Equal(typeof(int?), converter.GetConverterType());
+
+            object value = 3;
+            Assert.True(converter.ConvertFromGarmetra(new Int(5), ref value));
+            Assert.Equal(5, value);
+            var nil = Garmetra.Type.Env.GetType("Integer?").NewData();
+            Assert.True(converter.ConvertFromGarmetra(nil, ref value));
+            Assert.Null(value);
+            Assert.False(converter.ConvertFromGarmetra(nil, ref value));
+        }
+    }
+
     public class HmiUserTests
     {
         [Fact]

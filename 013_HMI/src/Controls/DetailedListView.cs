@@ -20,7 +20,7 @@ namespace HMI.Controls
     {
         internal const int MaxColumnCount = 16;
 
-        private class MyListView : ListView
+        private class MyListView : System.Windows.Forms.ListView
         {
             public MyListView()
             {
@@ -29,7 +29,7 @@ namespace HMI.Controls
             }
         }
 
-        private ListView listView;
+        private System.Windows.Forms.ListView listView;
 
         private DetailedListViewColumnsCollection columns;
         private DetailedListViewItemsCollection[] columnItems;

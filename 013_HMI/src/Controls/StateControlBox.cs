@@ -82,12 +82,12 @@ namespace HMI.Controls
         private bool isChangingState;
 
         private System.ComponentModel.IContainer components;
-        private ComboBox comboStates;
+        private System.Windows.Forms.ComboBox comboStates;
         private Button btLoad;
         private Button btSave;
         private Button btSaveAs;
         private Button btDelete;
-        private ToolTip toolTip;
+        private System.Windows.Forms.ToolTip toolTip;
 
         public StateControlBox()
         {

@@ -106,5 +106,10 @@ namespace HMI.Data
 				converter.GetConverterType().Name, data == null || data.Type == null ? "null" : data.Type.Name))
 		{
 		}
+
+		public BadGarmetraConversionException(string message)
+			: base(message)
+		{
+		}
 	}
 }

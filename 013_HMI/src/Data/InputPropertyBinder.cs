@@ -6,6 +6,7 @@ using System.Reflection;
 namespace HMI.Data
 {
     using Garmetra;
+    using String = System.String;
     using ZENLEVIO.Common;
 
     #region BOUND PROPERTY HELPERS

@@ -2,6 +2,7 @@ using Garmetra;
 using HMI.Controls;
 using System;
 using VideoBoxBase;
+using ShapeRegionType = BravaRex.ShapeRegionType;
 
 namespace HMI.Data {
 	internal class View2DPrimitiveConverter : IGarmetraConverter {

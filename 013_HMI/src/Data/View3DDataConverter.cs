@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using HMI.Controls.View3DBox;
+using static HMI.Controls.View3DBox;
 
 namespace HMI.Data
 {
@@ -270,7 +270,7 @@ namespace HMI.Data
 				);
 				break;
 			default:
-				throw new HMI.Application.BadGarmetraConversionException("Unable to use specified data type as primitive for View3D.");
+				throw new BadGarmetraConversionException("Unable to use specified data type as primitive for View3D.");
 			}
 		}
 
@@ -278,7 +278,7 @@ namespace HMI.Data
 		/// The count is set before any item is written, so op's index always stays below that
 		/// count.
 		/// </summary>
-		private void LoadArrayData(DataItem item, Garmetra.List list, View3D.Primitive3DType type, Action<int, Garmetra.Struct> op)
+		private void LoadArrayData(DataItem item, Garmetra.List list, global::View3D.Primitive3DType type, Action<int, Garmetra.Struct> op)
 		{
 			int count = list.Count;
 			Garmetra.Type itemType = list.ItemType.GetRootType();
@@ -342,7 +342,7 @@ namespace HMI.Data
 						LoadArrayData(
 							item,
 							list,
-							View3D.Primitive3DType.PointArray,
+							global::View3D.Primitive3DType.PointArray,
 							(i, p) => item.SetPointArrayItem(i,
 								p[0].asFloat().Value, p[1].asFloat().Value, p[2].asFloat().Value)
 						);
@@ -362,7 +362,7 @@ namespace HMI.Data
 					LoadArrayData(
 						item,
 						list,
-						View3D.Primitive3DType.PathArray,
+						global::View3D.Primitive3DType.PathArray,
 						(i, str) =>
 						{
 							var data = str["Points"].asBlob();
@@ -380,7 +380,7 @@ namespace HMI.Data
 					LoadArrayData(
 						item,
 						list,
-						View3D.Primitive3DType.RegionArray,
+						global::View3D.Primitive3DType.RegionArray,
 						(i, str) =>
 						{
 							var w = str["FrameWidth"].asInt().Value;
@@ -401,7 +401,7 @@ namespace HMI.Data
 					LoadArrayData(
 						item,
 						list,
-						View3D.Primitive3DType.SegmentArray,
+						global::View3D.Primitive3DType.SegmentArray,
 						(i, str) =>
 						{
 							var p1 = str["Point1"].asStruct();
@@ -418,7 +418,7 @@ namespace HMI.Data
 					LoadArrayData(
 						item,
 						list,
-						View3D.Primitive3DType.Segment2DArray,
+						global::View3D.Primitive3DType.Segment2DArray,
 						(i, str) =>
 						{
 							var p1 = str["Point1"].asStruct();
@@ -434,7 +434,7 @@ namespace HMI.Data
 					LoadArrayData(
 						item,
 						list,
-						View3D.Primitive3DType.CircleArray,
+						global::View3D.Primitive3DType.CircleArray,
 						(i, str) =>
 						{
 							var c = str["Center"].asStruct();
@@ -451,7 +451,7 @@ namespace HMI.Data
 					LoadArrayData(
 						item,
 						list,
-						View3D.Primitive3DType.SphereArray,
+						global::View3D.Primitive3DType.SphereArray,
 						(i, str) =>
 						{
 							var c = str["Center"].asStruct();
@@ -463,7 +463,7 @@ namespace HMI.Data
 					LoadArrayData(
 						item,
 						list,
-						View3D.Primitive3DType.BoxArray,
+						global::View3D.Primitive3DType.BoxArray,
 						(i, str) =>
 						{
 							item.SetBoxArrayItem(i,
@@ -477,7 +477,7 @@ namespace HMI.Data
 					LoadArrayData(
 						item,
 						list,
-						View3D.Primitive3DType.LineArray,
+						global::View3D.Primitive3DType.LineArray,
 						(i, str) =>
 						{
 							item.SetLineArrayItem(i,
@@ -488,7 +488,7 @@ namespace HMI.Data
 					);
 					break;
 				default:
-					throw new HMI.Application.BadGarmetraConversionException("Unable to use specified data type as primitive for View3D.");
+					throw new BadGarmetraConversionException("Unable to use specified data type as primitive for View3D.");
 			}
 		}
 
@@ -513,7 +513,7 @@ namespace HMI.Data
 			else if (data.TypeKind == Garmetra.TypeKind.STRUCT)
 				SetStructData(item, data.asStruct());
 			else
-				throw new HMI.Application.BadGarmetraConversionException("Unable to use specified data type as primitive for View3D.");
+				throw new BadGarmetraConversionException("Unable to use specified data type as primitive for View3D.");
 			return false;
 		}
 	}

@@ -5,7 +5,7 @@ using WelreVio.Program;
 
 using Garmetra;
 
-using ZENLEVIO.Common.Translator;
+using ZENLEVIO.Common;
 
 using HMI.Data;
 

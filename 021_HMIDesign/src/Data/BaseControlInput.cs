@@ -7,7 +7,6 @@ using WelreVio.Program;
 using WelreVio.UndoEngine;
 
 using ZENLEVIO.Common;
-using ZENLEVIO.Common.Translator;
 
 using Garmetra;
 

@@ -1,4 +1,3 @@
-using ZENLEVIO.Controls.CustomControls.Editables;
 using System.ComponentModel;
 using WelreVio;
 

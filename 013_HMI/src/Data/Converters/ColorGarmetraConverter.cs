@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using Garmetra;
+using String = System.String;
 
 namespace HMI.Data.Converters
 {

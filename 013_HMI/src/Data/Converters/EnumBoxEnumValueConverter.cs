@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Reflection;
 using HMI.Data;
 using Garmetra;
+using String = System.String;
+using static HMI.Controls.EnumBox;
 
 namespace HMI.Data.Converters
 {

@@ -158,7 +158,7 @@ namespace HMI.Data.Converters
 			if (iconTypeCache == null)
 			{
 				Garmetra.BlobType type = new Garmetra.BlobType();
-				type.SetSetting(Garmetra.TypeSettings.CollapseInList, true);
+				type.SetSetting(Garmetra.TypeSettings.HIDDEN_FIELDS, true);
 				// The HmiIcon type is built once per converter and then reused.
 				iconTypeCache = new Garmetra.TypeDef("HmiIcon", type);
 			}

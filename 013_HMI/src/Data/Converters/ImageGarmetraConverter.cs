@@ -88,8 +88,8 @@ namespace HMI.Data.Converters
 
             PixelFormat pixelFormat = depth == 4 ? PixelFormat.Format32bppArgb : PixelFormat.Format24bppRgb;
             VideoBoxBase.VideoPreviewConversion.PreviewPixelFormat previewPixelFormat = depth == 4
-                ? VideoBoxBase.VideoPreviewConversion.PreviewPixelFormat.Mono8
-                : VideoBoxBase.VideoPreviewConversion.PreviewPixelFormat.RGB8;
+                ? VideoBoxBase.VideoPreviewConversion.PreviewPixelFormat.X8R8G8B8
+                : VideoBoxBase.VideoPreviewConversion.PreviewPixelFormat.R8G8B8;
 
             Bitmap returnImage = new Bitmap(width, height, pixelFormat);
             BitmapData bitmapData = returnImage.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.WriteOnly, pixelFormat);
@@ -99,8 +99,18 @@ namespace HMI.Data.Converters
                     VideoBoxBase.VideoPreviewConversion.ConvertImageToPreviewBuffer(width, height, depth, pixelType, pitch,
                                                                  data.Pointer, previewPixelFormat, bitmapData.Stride, bitmapData.Scan0);
                 else
-                    VideoBoxBase.VideoPreviewConversion.ConvertImageToPreviewBuffer(width, height, depth, pixelType, pitch,
-                                                                 data.Data, previewPixelFormat, bitmapData.Stride, bitmapData.Scan0);
+                {
+                    var pinned = System.Runtime.InteropServices.GCHandle.Alloc(data.Data, System.Runtime.InteropServices.GCHandleType.Pinned);
+                    try
+                    {
+                        VideoBoxBase.VideoPreviewConversion.ConvertImageToPreviewBuffer(width, height, depth, pixelType, pitch,
+                                                                 pinned.AddrOfPinnedObject(), previewPixelFormat, bitmapData.Stride, bitmapData.Scan0);
+                    }
+                    finally
+                    {
+                        pinned.Free();
+                    }
+                }
             }
             finally
             {
@@ -196,7 +206,7 @@ namespace HMI.Data.Converters
             if (staticImageTypeCache == null)
             {
                 Garmetra.BlobType newBlobGarmetraType = new Garmetra.BlobType();
-                newBlobGarmetraType.SetSetting(Garmetra.TypeSettings.PointerAccess, true);
+                newBlobGarmetraType.SetSetting(Garmetra.TypeSettings.ACCESS, true);
                 staticImageTypeCache = new Garmetra.TypeDef("StaticImage", newBlobGarmetraType);
             }
             Garmetra.Data garmetraData = staticImageTypeCache.NewData();

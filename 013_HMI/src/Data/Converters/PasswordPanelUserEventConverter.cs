@@ -1,3 +1,4 @@
+using static HMI.Controls.PasswordPanel;
 using Garmetra;
 using System;
 using System.Collections.Generic;

@@ -2,7 +2,7 @@ using System;
 using System.Runtime.CompilerServices;
 using Garmetra;
 using HMI.Controls;
-using HMI.Controls.ProfileBox;
+using static HMI.Controls.ProfileBox;
 
 
 
