@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using TallaRo.Controls;
+using TallaRo.Data.Dialogs;
 
 namespace TallaRo.Controls
 {

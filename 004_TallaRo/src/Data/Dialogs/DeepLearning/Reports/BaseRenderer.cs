@@ -1,3 +1,4 @@
+using WelreVio.TemplateManager;
 using TallaRo.Data.Dialogs.DeepLearning.Config;
 using BravaRex;
 using BravaRexKit;
