@@ -56,7 +56,7 @@ namespace TallaRo.Data.InlineEditors
 			}
 		}
 
-		protected override bool ProcessCmdKey(ref Message m, Keys keyData)
+		protected override bool ProcessCmdKey(ref System.Windows.Forms.Message m, Keys keyData)
 		{
 			// Returns true to consume Ctrl+Z and Ctrl+Y, so undo and redo never act on this
 			// editor.

@@ -117,7 +117,7 @@ namespace TallaRo.Data.InlineEditors
             return s.Replace(NewlineString, "\n").Replace(CarraigeReturnString, "\r");
         }
 
-        protected override void WndProc(ref Message m)
+        protected override void WndProc(ref System.Windows.Forms.Message m)
         {
 
             switch (m.Msg)
@@ -197,7 +197,7 @@ namespace TallaRo.Data.InlineEditors
             }
         }
 
-        protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
+        protected override bool ProcessCmdKey(ref System.Windows.Forms.Message msg, Keys keyData)
         {
             // CTRL-Z undo
             if (keyData == (Keys.Control | Keys.Z))

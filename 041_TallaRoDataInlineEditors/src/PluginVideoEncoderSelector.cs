@@ -16,7 +16,18 @@ namespace TallaRo.Data.InlineEditors
         private bool suppressChanges;
         private string lastText;
 
-        
+
+        /// <summary>
+        /// Shows the encoder name held by newData; filling the box raises no EditChange.
+        /// </summary>
+        public void SetData(Garmetra.Data newData)
+        {
+            data = newData;
+            suppressChanges = true;
+            Text = lastText = data.asString().Value;
+            suppressChanges = false;
+        }
+
         /// <summary>
         /// Retrieves value from the editor control.
         /// </summary>

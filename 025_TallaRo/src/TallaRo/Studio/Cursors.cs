@@ -6,7 +6,7 @@ namespace TallaRo.Studio
     /// The studio's own cursors. Their art is not part of the sources, so each is a placeholder:
     /// the nearest standard cursor.
     /// </summary>
-    public static class Cursors
+    public static partial class Cursors
     {
         public static Cursor Hand => System.Windows.Forms.Cursors.Hand;
 
