@@ -52,7 +52,7 @@ namespace TallaRo.Data.InlineEditors
 			GetData();
 			if (EditChange != null)
 			{
-				EditChange(this, new EditPluginChangeEventArgs(GetData(), EditPluginChangeKind.ValueChanged));
+				EditChange(this, new EditPluginChangeEventArgs(GetData(), EditPluginChangeKind.Effective));
 			}
 		}
 
@@ -89,7 +89,7 @@ namespace TallaRo.Data.InlineEditors
 				// selection finds its entry.
 				SelectedItem = data.asBool().ToString();
 			}
-			else if (data.TypeKind == TypeKind.Enum)
+			else if (data.TypeKind == TypeKind.ENUM)
 			{
 				Garmetra.Enum @enum = data.asEnum();
 				for (int i = 0; i < @enum.ItemCount; i++)

@@ -13,7 +13,7 @@ namespace TallaRo.Data.InlineEditors
 
     public IntegerValueController(Garmetra.Data data)
     {
-      if (data.TypeKind == TypeKind.Int)
+      if (data.TypeKind == TypeKind.INT)
       {
         value = originalValue = data.asInt().Value;
         maxValue = data.asInt().Max;
@@ -21,7 +21,7 @@ namespace TallaRo.Data.InlineEditors
         step = data.asInt().Inc ?? 1;
         typeIsInt = true;
       }
-      else if (data.TypeKind == TypeKind.Long)
+      else if (data.TypeKind == TypeKind.LONG)
       {
         value = originalValue = data.asLong().Value;
         maxValue = data.asLong().Max;
@@ -30,7 +30,7 @@ namespace TallaRo.Data.InlineEditors
         typeIsInt = false;
         
       }
-      else if(data.TypeKind == TypeKind.Double)
+      else if(data.TypeKind == TypeKind.DOUBLE)
       {
         value = originalValue = data.asLong().Value;
         maxValue = data.asLong().Max;

@@ -159,11 +159,11 @@ namespace TallaRo.Data.InlineEditors
         {
             // Only Integer, Byte, Float and Double kinds get a controller. Any other kind throws,
             // and the previous controller and data stay in place.
-            if (data.TypeKind == Garmetra.TypeKind.Integer || data.TypeKind == Garmetra.TypeKind.Byte)
+            if (data.TypeKind == Garmetra.TypeKind.INT || data.TypeKind == Garmetra.TypeKind.LONG)
             {
                 controller = new IntegerValueController(data);
             }
-            else if (data.TypeKind == Garmetra.TypeKind.Float || data.TypeKind == Garmetra.TypeKind.Double)
+            else if (data.TypeKind == Garmetra.TypeKind.FLOAT || data.TypeKind == Garmetra.TypeKind.DOUBLE)
             {
                 controller = new RealValueController(data);
             }
@@ -517,7 +517,7 @@ namespace TallaRo.Data.InlineEditors
             {
                 // GetData is called only after the controller null check above, so it does not
                 // throw here.
-                EditChange(this, new EditPluginChangeEventArgs(GetData(), EditPluginChangeKind.StopEditing));
+                EditChange(this, new EditPluginChangeEventArgs(GetData(), EditPluginChangeKind.Effective));
             }
         }
 
@@ -1082,7 +1082,7 @@ namespace TallaRo.Data.InlineEditors
             // rewrites.
             if (updateEachChange && EditChange != null)
             {
-                EditChange(this, new EditPluginChangeEventArgs(GetData(), EditPluginChangeKind.StopEditing));
+                EditChange(this, new EditPluginChangeEventArgs(GetData(), EditPluginChangeKind.Effective));
             }
         }
 

@@ -12,7 +12,7 @@ namespace TallaRo.Data.InlineEditors
     public RealValueController(Garmetra.Data data)
     {
       
-      if (data.TypeKind == TypeKind.Real)
+      if (data.TypeKind == TypeKind.FLOAT)
       {
         value = originalValue = data.asReal().Value;
         // Real values are capped to plus or minus 2^23 (8388608), the range where a float still
@@ -27,7 +27,7 @@ namespace TallaRo.Data.InlineEditors
         // becomes 1e-6 or its absolute value.
         step = Math.Min(1e6, Math.Max(1e-6, Math.Abs(step)));
       }
-      else if (data.TypeKind == TypeKind.Double)
+      else if (data.TypeKind == TypeKind.DOUBLE)
       {
         value = originalValue = data.asDouble().Value;
         maxValue = data.asDouble().Max;

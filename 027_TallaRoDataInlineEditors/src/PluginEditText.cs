@@ -89,7 +89,7 @@ namespace TallaRo.Data.InlineEditors
         {
             // Only string values are written back. Other kinds return the stored data unchanged,
             // so edits to them are not applied.
-            if (usedDataKind == TypeKind.V_STRING)
+            if (usedDataKind == TypeKind.STRING)
             {
                 try
                 {
@@ -255,7 +255,7 @@ namespace TallaRo.Data.InlineEditors
             // to "true". Each call also writes the text back through GetData.
             if (updateEachChange)
             if (EditChange != null)
-                EditChange(this, new EditPluginChangeEventArgs(GetData(), EditPluginChangeKind.VALUE));
+                EditChange(this, new EditPluginChangeEventArgs(GetData(), EditPluginChangeKind.Intermediate));
         }
 
         public void SetAttribute(string name, string value, byte[] data)

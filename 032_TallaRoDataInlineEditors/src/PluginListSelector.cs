@@ -73,7 +73,7 @@ namespace TallaRo.Data.InlineEditors
             if (suppresChanges)
                 return;
             if (EditChange != null)
-                EditChange(this, new EditPluginChangeEventArgs(GetData()));
+                EditChange(this, new EditPluginChangeEventArgs(GetData(), EditPluginChangeKind.Effective));
         }
 
         protected override void OnKeyPress(KeyPressEventArgs e)
@@ -107,7 +107,7 @@ namespace TallaRo.Data.InlineEditors
         public virtual void SetData(Garmetra.Data data)
         {
             this.data = data;
-            if (data.TypeKind != Garmetra.TypeKind.KindList)
+            if (data.TypeKind != Garmetra.TypeKind.LIST)
             {
                 return;
             }
@@ -198,7 +198,7 @@ namespace TallaRo.Data.InlineEditors
             }
             // Replaces element 0 in the held list and returns that same object, so the edit is
             // written back in place.
-            if ((value != null) && data.TypeKind == Garmetra.TypeKind.KindList)
+            if ((value != null) && data.TypeKind == Garmetra.TypeKind.LIST)
             {
                 Garmetra.List list = data.asList();
                 if (list.Count > 0)

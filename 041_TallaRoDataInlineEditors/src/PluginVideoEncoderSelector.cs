@@ -130,7 +130,7 @@ namespace TallaRo.Data.InlineEditors
             if (!suppressChanges)
             {
                 GetData();
-                this.raise_EditChange(this, new EditPluginChangeEventArgs(GetData(), EditPluginChangeKind.Inline));
+                this.raise_EditChange(this, new EditPluginChangeEventArgs(GetData(), EditPluginChangeKind.Effective));
             }
         }
 

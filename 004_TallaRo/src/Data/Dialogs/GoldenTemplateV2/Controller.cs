@@ -6,7 +6,6 @@ using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using System.Xml;
-using TallaRo.Data.Dialogs.GoldenTemplateV2.Properties;
 using TallaRo.Data.Dialogs.TrainingEditorBase;
 using BravaRex;
 using BravaRexKit;

@@ -5,7 +5,6 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Xml.Serialization;
-using TallaRo.Data.Dialogs.GoldenTemplateV2.Properties;
 using TallaRo.Data.Dialogs.TrainingEditorBase;
 using Garmetra;
 using BravaRex;
