@@ -15,6 +15,7 @@ using ZENLEVIO.Common;
 using Platform = WelreVio.CodeGeneration.PlatformTarget;
 using OSProperties = WelreVio.CodeGeneration.OSProperties;
 using Environment = System.Environment;
+using Path = System.IO.Path;
 
 namespace TallaRo.MRI
 {
