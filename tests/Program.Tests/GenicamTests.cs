@@ -13,7 +13,6 @@ namespace Program.Tests
     /// The GenICam description viewer's node model, read from the example description that
     /// GigEDeviceManager.exe is started with.
     /// </summary>
-    [Collection("Windows")]
     public class GenicamTests : IDisposable
     {
         static string ExamplePath()
@@ -51,8 +50,7 @@ namespace Program.Tests
                 var timer = new System.Windows.Forms.Timer { Interval = 300 };
                 timer.Tick += (sender, e) =>
                 {
-                    // Other tests may have windows open on their own threads.
-                    Form form = Application.OpenForms.Cast<Form>().ToArray().FirstOrDefault(f => f.Visible && !f.InvokeRequired);
+                    Form form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && !f.InvokeRequired);
                     if (form == null)
                         return;
                     timer.Stop();
