@@ -9,7 +9,7 @@ namespace BravaRex
 	/// type, so copies share state unless op_Assign is used.
 	/// </summary>
 	[DebuggerDisplay("Width={Width}")]
-	public class ArcFittingField
+	public partial class ArcFittingField
 	{
 		private Arc2D m_axis;
 		private Single m_width;
@@ -62,11 +62,13 @@ namespace BravaRex
 
 		public Arc2D Axis
 		{
+			get { return m_axis; }
 			set { m_axis = value; }
 		}
 
 		public Single Width
 		{
+			get { return m_width; }
 			set { m_width = value; }
 		}
 
