@@ -20,6 +20,9 @@ namespace ScintillaNET
         private char? pendingChar;
         private int caret;
         private int anchor;
+        // Caret and anchor last set through SetSelection, until the user or an edit moves them
+        // (a text box keeps no caret side, and Mono's reports a selection over a line end longer).
+        private bool selectionTracked;
         private int stylingPosition;
         private byte[] styling = new byte[0];
         private WrapMode wrapMode;
@@ -215,8 +218,15 @@ namespace ScintillaNET
             CheckSelectionChanged();
         }
 
+        protected override void OnKeyDown(KeyEventArgs e)
+        {
+            selectionTracked = false;
+            base.OnKeyDown(e);
+        }
+
         protected override void OnMouseDown(MouseEventArgs e)
         {
+            selectionTracked = false;
             additionalSelections.Clear();
             base.OnMouseDown(e);
         }
@@ -234,6 +244,7 @@ namespace ScintillaNET
         /// </summary>
         protected override void OnTextChanged(EventArgs e)
         {
+            selectionTracked = false;
             string newText = base.Text;
             string oldText = lastText;
             lastText = newText;
@@ -332,24 +343,22 @@ namespace ScintillaNET
             }
         }
 
-        private bool TrackedSelectionValid => Math.Min(caret, anchor) == SelectionStart && Math.Abs(caret - anchor) == SelectionLength;
-
         /// <summary>Caret of the main selection.</summary>
         public int CurrentPosition
         {
-            get => TrackedSelectionValid ? caret : SelectionStart + SelectionLength;
+            get => selectionTracked ? caret : SelectionStart + SelectionLength;
             set => SetSelection(value, AnchorPosition);
         }
 
         public int AnchorPosition
         {
-            get => TrackedSelectionValid ? anchor : SelectionStart;
+            get => selectionTracked ? anchor : SelectionStart;
             set => SetSelection(CurrentPosition, value);
         }
 
         public int SelectionEnd
         {
-            get => SelectionStart + SelectionLength;
+            get => selectionTracked ? Math.Max(caret, anchor) : SelectionStart + SelectionLength;
             set => SetSelection(Math.Max(value, SelectionStart), SelectionStart);
         }
 
@@ -360,9 +369,10 @@ namespace ScintillaNET
             caretPos = Math.Max(0, Math.Min(caretPos, TextLength));
             anchorPos = Math.Max(0, Math.Min(anchorPos, TextLength));
             additionalSelections.Clear();
+            base.Select(Math.Min(caretPos, anchorPos), Math.Abs(caretPos - anchorPos));
             caret = caretPos;
             anchor = anchorPos;
-            base.Select(Math.Min(caretPos, anchorPos), Math.Abs(caretPos - anchorPos));
+            selectionTracked = true;
             CheckSelectionChanged();
         }
 
