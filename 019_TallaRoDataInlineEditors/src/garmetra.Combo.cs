@@ -52,11 +52,11 @@ namespace TallaRo.Data.InlineEditors
 			GetData();
 			if (EditChange != null)
 			{
-				EditChange(this, new EditPluginChangeEventArgs(GetData(), EditPluginChangeKind.ValueChanged));
+				EditChange(this, new EditPluginChangeEventArgs(GetData(), EditPluginChangeKind.Effective));
 			}
 		}
 
-		protected override bool ProcessCmdKey(ref Message m, Keys keyData)
+		protected override bool ProcessCmdKey(ref System.Windows.Forms.Message m, Keys keyData)
 		{
 			// Returns true to consume Ctrl+Z and Ctrl+Y, so undo and redo never act on this
 			// editor.
@@ -89,7 +89,7 @@ namespace TallaRo.Data.InlineEditors
 				// selection finds its entry.
 				SelectedItem = data.asBool().ToString();
 			}
-			else if (data.TypeKind == TypeKind.Enum)
+			else if (data.TypeKind == TypeKind.ENUM)
 			{
 				Garmetra.Enum @enum = data.asEnum();
 				for (int i = 0; i < @enum.ItemCount; i++)

@@ -89,7 +89,7 @@ namespace TallaRo.Data.InlineEditors
         {
             // Only string values are written back. Other kinds return the stored data unchanged,
             // so edits to them are not applied.
-            if (usedDataKind == TypeKind.V_STRING)
+            if (usedDataKind == TypeKind.STRING)
             {
                 try
                 {
@@ -117,7 +117,7 @@ namespace TallaRo.Data.InlineEditors
             return s.Replace(NewlineString, "\n").Replace(CarraigeReturnString, "\r");
         }
 
-        protected override void WndProc(ref Message m)
+        protected override void WndProc(ref System.Windows.Forms.Message m)
         {
 
             switch (m.Msg)
@@ -197,7 +197,7 @@ namespace TallaRo.Data.InlineEditors
             }
         }
 
-        protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
+        protected override bool ProcessCmdKey(ref System.Windows.Forms.Message msg, Keys keyData)
         {
             // CTRL-Z undo
             if (keyData == (Keys.Control | Keys.Z))
@@ -255,7 +255,7 @@ namespace TallaRo.Data.InlineEditors
             // to "true". Each call also writes the text back through GetData.
             if (updateEachChange)
             if (EditChange != null)
-                EditChange(this, new EditPluginChangeEventArgs(GetData(), EditPluginChangeKind.VALUE));
+                EditChange(this, new EditPluginChangeEventArgs(GetData(), EditPluginChangeKind.Intermediate));
         }
 
         public void SetAttribute(string name, string value, byte[] data)

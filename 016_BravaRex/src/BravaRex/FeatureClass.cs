@@ -7,7 +7,7 @@ namespace BravaRex
     /// Class represents feature class.
     /// </summary>
     [DebuggerDisplay( "Name={Name}, R={R}, G={G}, B={B}" )]
-    public class FeatureClass
+    public partial class FeatureClass
     {
         private string		  m_name;
         private Pixel		  m_color;
@@ -64,11 +64,13 @@ namespace BravaRex
         
         public Pixel Color
         {
+            get { return m_color; }
             set { m_color = value; }
         }
         
         public string Name
         {
+            get { return m_name; }
             set { m_name = value; }
         }
         

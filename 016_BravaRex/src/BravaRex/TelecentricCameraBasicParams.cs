@@ -9,7 +9,7 @@ namespace BravaRex
     /// A class containing basic telecentric camera parameters.
     /// </summary>
     [DebuggerDisplay("Magnification={Magnification}, PrincipalPointX={PrincipalPointX}, PrincipalPointY={PrincipalPointY}")]
-    public class TelecentricCameraBasicParams
+    public partial class TelecentricCameraBasicParams
     {
         private System.Double m_magnification;
         private System.Double m_principalPointX;
@@ -88,6 +88,10 @@ namespace BravaRex
 		/// </summary>
         public System.Double Magnification
         {
+            get
+            {
+            	return m_magnification;
+            }
             set
             {
                 m_magnification = value; 
@@ -101,6 +105,10 @@ namespace BravaRex
 		/// </summary>
         public System.Double PrincipalPointX
         {
+            get
+            {
+            	return m_principalPointX;
+            }
             set
             {
                 m_principalPointX = value; 
@@ -114,6 +122,10 @@ namespace BravaRex
 		/// </summary>
         public System.Double PrincipalPointY
         {
+            get
+            {
+            	return m_principalPointY;
+            }
             set
             {
                 m_principalPointY = value; 
