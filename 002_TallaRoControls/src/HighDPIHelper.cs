@@ -134,5 +134,7 @@ namespace TallaRo.Controls
         public static Point Rescale(this Point point) => HighDPIHelper.Rescale(point);
 
         public static Padding Rescale(this Padding padding) => HighDPIHelper.Rescale(padding);
+
+        public static Bitmap ScaleImage(this Image image) => HighDPIHelper.ScaleImage(image);
     }
 }

@@ -63,7 +63,7 @@ namespace ZENLEVIO.Controls
     /// Opens the plugin, if such is present.
     /// </summary>
     /// <param name="fastOpen">Open plugin faster and with lower visual quality</param>
-    void OpenPlugin(bool fastOpen);
+    void OpenPlugin(bool fastOpen = false);
 
     /// <summary>
     /// Returns the full name of the property: path from root element.

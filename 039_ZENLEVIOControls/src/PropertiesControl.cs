@@ -20,6 +20,7 @@ using TallaRo.Data.Dialogs;
 using Type = Garmetra.Type;
 using ScrollBar = System.Windows.Forms.ScrollBar;
 using ToolStripMenuItem = System.Windows.Forms.ToolStripMenuItem;
+using Translator = ZENLEVIO.Common.Translator;
 
 namespace ZENLEVIO.Controls
 {

@@ -654,7 +654,7 @@ namespace ZENLEVIO.Controls.PropertyType
 			Invalidate();
 		}
 		
-        public static RValue CreateFromRValue(PropertiesControl parent, string name, Garmetra.Type type, Garmetra.Struct value, Garmetra.Data defaultData, RowPresenter propertyParent)
+        public static RValue CreateFromRValue(PropertiesControl parent, string name, Garmetra.Type type, Garmetra.Struct value, Garmetra.Data defaultData, RowPresenter propertyParent = null)
 		{
             return CreateFromType(GetRValueType(value, defaultData, type), parent, name, type, value, defaultData, propertyParent);
 		}
