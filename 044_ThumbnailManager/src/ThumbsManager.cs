@@ -3,6 +3,7 @@ using System;
 using System.Drawing;
 using ThumbnailManager.Repository;
 using BravaRexKit;
+using Image = BravaRex.Image;
 
 namespace ThumbnailManager
 {
@@ -42,7 +43,7 @@ namespace ThumbnailManager
             var resultWidth = System.Math.Max(1, image.Width / scale);
             var resultHeight = System.Math.Max(1, image.Height / scale);
             var resultImage = new Image();
-            AVL.ResizeImage(image, (Int32)resultWidth, (Int32)resultHeight, ResizeMethod.Sample, resultImage);
+            AVL.ResizeImage(image, (Int32)resultWidth, (Int32)resultHeight, ResizeMethod.NearestNeighbour, resultImage);
             return resultImage;
         }
 

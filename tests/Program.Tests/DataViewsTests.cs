@@ -26,5 +26,26 @@ namespace Program.Tests
                 Assert.Equal(new Point(left + 10 * scale + scale / 2, scale / 2), box.PointToControlSpace(new Point(10, 0)));
             }
         }
+
+        // Array navigation: the shown item stays within 0..Count-1, and shrinking the array pulls
+        // it back, telling the view each time the item changes.
+        [Fact]
+        public void ArrayNavigationKeepsItemInsideArray()
+        {
+            using (var menu = new WelreVio.Controls.ArrayHandlingMenu())
+            {
+                int changes = 0;
+                menu.IndexChanged += (sender, e) => changes++;
+                menu.Count = 5;
+                menu.CurrentPage = 10;
+                Assert.Equal(4, menu.CurrentPage);
+                menu.CurrentPage = -3;
+                Assert.Equal(0, menu.CurrentPage);
+                menu.CurrentPage = 3;
+                menu.Count = 2;
+                Assert.Equal(1, menu.CurrentPage);
+                Assert.Equal(4, changes);
+            }
+        }
     }
 }

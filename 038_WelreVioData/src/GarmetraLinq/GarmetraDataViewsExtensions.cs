@@ -70,10 +70,10 @@ namespace WelreVio.Data.GarmetraLinq
                 {
                     // Undefined values are yielded as they are; other kinds not handled here yield
                     // nothing.
-                    case Garmetra.TypeKind.undefined:
+                    case Garmetra.TypeKind.NULL:
                         yield return data;
                         break;
-                    case Garmetra.TypeKind.list:
+                    case Garmetra.TypeKind.LIST:
                     {
                         for (int i = 0; i < data.asList().Count; i++)
                         {
@@ -84,7 +84,7 @@ namespace WelreVio.Data.GarmetraLinq
                         }
                         break;
                     }
-                    case Garmetra.TypeKind.conditional:
+                    case Garmetra.TypeKind.CONDITIONAL:
                     {
                         foreach (Garmetra.Data element in Elements(data.asConditional().Value, isElement))
                         {
@@ -92,7 +92,7 @@ namespace WelreVio.Data.GarmetraLinq
                         }
                         break;
                     }
-                    case Garmetra.TypeKind.optional:
+                    case Garmetra.TypeKind.OPTIONAL:
                     {
                         foreach (Garmetra.Data element in Elements(data.asOptional().Value, isElement))
                         {
@@ -112,14 +112,14 @@ namespace WelreVio.Data.GarmetraLinq
         {
             switch (type.Kind)
             {
-                case Garmetra.TypeKind.list:
+                case Garmetra.TypeKind.LIST:
                     return GetBaseType(type.asListType().ItemsType);
-                case Garmetra.TypeKind.conditional:
+                case Garmetra.TypeKind.CONDITIONAL:
                     return GetBaseType(type.asConditionalType().ItemType);
-                case Garmetra.TypeKind.optional:
+                case Garmetra.TypeKind.OPTIONAL:
                     return GetBaseType(type.asOptionalType().ItemType);
-                case Garmetra.TypeKind.enumeration:
-                case Garmetra.TypeKind.spatial:
+                case Garmetra.TypeKind.ENUM:
+                case Garmetra.TypeKind.TYPEDEF:
                     return GetBaseType(type.GetRootType());
                 default:
                     return type;
@@ -143,9 +143,9 @@ namespace WelreVio.Data.GarmetraLinq
             }
             switch (type.GetRootType().Kind)
             {
-                case Garmetra.TypeKind.conditional:
+                case Garmetra.TypeKind.CONDITIONAL:
                     return GetRootName(type.GetRootType().asConditionalType().ItemType);
-                case Garmetra.TypeKind.optional:
+                case Garmetra.TypeKind.OPTIONAL:
                     return GetRootName(type.GetRootType().asOptionalType().ItemType);
                 default:
                     return type.Name;
@@ -160,16 +160,16 @@ namespace WelreVio.Data.GarmetraLinq
         {
             switch (type.Kind)
             {
-                case Garmetra.TypeKind.list:
+                case Garmetra.TypeKind.LIST:
                     return 1 + GetTypeDimension(type.asListType().ItemsType);
 
-                case Garmetra.TypeKind.conditional:
+                case Garmetra.TypeKind.CONDITIONAL:
                     return GetTypeDimension(type.asConditionalType().ItemType);
 
-                case Garmetra.TypeKind.optional:
+                case Garmetra.TypeKind.OPTIONAL:
                     return GetTypeDimension(type.asOptionalType().ItemType);
 
-                case Garmetra.TypeKind.spatial:
+                case Garmetra.TypeKind.TYPEDEF:
                     return GetTypeDimension(type.GetRootType());
 
                 default:
@@ -186,10 +186,10 @@ namespace WelreVio.Data.GarmetraLinq
             type = type.GetRootType();
             switch (type.Kind)
             {
-                case Garmetra.TypeKind.conditional:
+                case Garmetra.TypeKind.CONDITIONAL:
                     return type.asConditionalType().ItemType.GetRootType().Kind;
 
-                case Garmetra.TypeKind.optional:
+                case Garmetra.TypeKind.OPTIONAL:
                     return type.asOptionalType().ItemType.GetRootType().Kind;
 
                 default:
@@ -204,10 +204,10 @@ namespace WelreVio.Data.GarmetraLinq
         {
             switch (type.Kind)
             {
-                case Garmetra.TypeKind.conditional:
+                case Garmetra.TypeKind.CONDITIONAL:
                     return type.asConditionalType().ItemType;
 
-                case Garmetra.TypeKind.optional:
+                case Garmetra.TypeKind.OPTIONAL:
                     return type.asOptionalType().ItemType;
 
                 default:
@@ -228,10 +228,10 @@ namespace WelreVio.Data.GarmetraLinq
 
             switch (data.GetRootType().Kind)
             {
-                case Garmetra.TypeKind.conditional:
+                case Garmetra.TypeKind.CONDITIONAL:
                     return data.asConditional().Value;
 
-                case Garmetra.TypeKind.optional:
+                case Garmetra.TypeKind.OPTIONAL:
                     return data.asOptional().Value;
 
                 default:
@@ -241,7 +241,7 @@ namespace WelreVio.Data.GarmetraLinq
 
         public static bool ContainsData(this Garmetra.Data data)
         {
-            return (data != null && data.TypeKind != Garmetra.TypeKind.undefined);
+            return (data != null && data.TypeKind != Garmetra.TypeKind.NULL);
         }
 
         /// <summary>
@@ -257,11 +257,11 @@ namespace WelreVio.Data.GarmetraLinq
 
             switch (data.GetRootType().Kind)
             {
-                case Garmetra.TypeKind.conditional:
+                case Garmetra.TypeKind.CONDITIONAL:
                     return asNotNillableList(data.asConditional().Value);
-                case Garmetra.TypeKind.optional:
+                case Garmetra.TypeKind.OPTIONAL:
                     return asNotNillableList(data.asOptional().Value);
-                case Garmetra.TypeKind.list:
+                case Garmetra.TypeKind.LIST:
                     return data.asList();
                 default:
                     return null;
@@ -286,7 +286,7 @@ namespace WelreVio.Data.GarmetraLinq
         {
             Garmetra.Data data = GetFlatStructureFields(structure).ElementAtOrDefault(index);
             return data != null
-                ? data.GetDisplayText(GarmetraDisplaySettings.UseLongHelperTypeNames | GarmetraDisplaySettings.ShowListContents)
+                ? data.GetDisplayText(GarmetraDisplaySettings.ExpandSimpleStructs | GarmetraDisplaySettings.EllipseStructs)
                 : string.Empty;
         }
 
@@ -309,18 +309,18 @@ namespace WelreVio.Data.GarmetraLinq
         {
             switch (fieldType.GetRootType().Kind)
             {
-                case Garmetra.TypeKind.enumeration:
-                case Garmetra.TypeKind.integer:
-                case Garmetra.TypeKind.number:
-                case Garmetra.TypeKind.str:
-                case Garmetra.TypeKind.binary:
-                case Garmetra.TypeKind.boolean:
-                case Garmetra.TypeKind.list:
-                case Garmetra.TypeKind.spatial:
+                case Garmetra.TypeKind.ENUM:
+                case Garmetra.TypeKind.INT:
+                case Garmetra.TypeKind.FLOAT:
+                case Garmetra.TypeKind.STRING:
+                case Garmetra.TypeKind.BLOB:
+                case Garmetra.TypeKind.BOOL:
+                case Garmetra.TypeKind.LIST:
+                case Garmetra.TypeKind.TYPEDEF:
                     return true;
-                case Garmetra.TypeKind.conditional:
+                case Garmetra.TypeKind.CONDITIONAL:
                     return IsStructureBasicField(fieldType.GetRootType().asConditionalType().ItemType);
-                case Garmetra.TypeKind.optional:
+                case Garmetra.TypeKind.OPTIONAL:
                     return IsStructureBasicField(fieldType.GetRootType().asOptionalType().ItemType);
                 default:
                     return false;
@@ -380,7 +380,7 @@ namespace WelreVio.Data.GarmetraLinq
                 /// A frame can have no data, which happens when a type is walked without values or
                 /// a nested value is nil.
                 /// </summary>
-                public bool HasStructure { get { return (data != null) && (data.TypeKind == Garmetra.TypeKind.structure); } }
+                public bool HasStructure { get { return (data != null) && (data.TypeKind == Garmetra.TypeKind.STRUCT); } }
                 public Garmetra.Struct Structure
                 {
                     get { return (data as Garmetra.Struct) ?? throw new InvalidOperationException("The frame does not contain structure"); }
@@ -479,7 +479,7 @@ namespace WelreVio.Data.GarmetraLinq
 
                     // One conditional or optional layer is removed from both the value and the
                     // type; a nil value is kept, while its item type is used.
-                    if (fieldType.Kind == Garmetra.TypeKind.conditional)
+                    if (fieldType.Kind == Garmetra.TypeKind.CONDITIONAL)
                     {
                         if (data != null && !data.asConditional().IsNil)
                         {
@@ -487,7 +487,7 @@ namespace WelreVio.Data.GarmetraLinq
                         }
                         fieldType = fieldType.asConditionalType().ItemType.GetRootType();
                     }
-                    else if (fieldType.Kind == Garmetra.TypeKind.optional)
+                    else if (fieldType.Kind == Garmetra.TypeKind.OPTIONAL)
                     {
                         if (data != null && !data.asOptional().IsNil)
                         {
@@ -496,11 +496,11 @@ namespace WelreVio.Data.GarmetraLinq
                         fieldType = fieldType.asOptionalType().ItemType.GetRootType();
                     }
 
-                    if (fieldType.Kind == Garmetra.TypeKind.structure)
+                    if (fieldType.Kind == Garmetra.TypeKind.STRUCT)
                     {
                         // A value whose root is not a structure is dropped, so the child frame
                         // walks the type only.
-                        if (data != null && data.GetRootType().Kind != Garmetra.TypeKind.structure)
+                        if (data != null && data.GetRootType().Kind != Garmetra.TypeKind.STRUCT)
                         {
                             data = null;
                         }

@@ -6,6 +6,8 @@ using System.IO;
 using System.Linq;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
+using IOException = System.IO.IOException;
+using Path = System.IO.Path;
 
 namespace ThumbnailManager.Repository
 {

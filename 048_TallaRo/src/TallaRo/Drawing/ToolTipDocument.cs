@@ -252,7 +252,7 @@ namespace TallaRo.Drawing {
                     // GlobalParameterPort comes before GlobalParameterBase so the more specific
                     // case is tried first; case order decides which icon a port gets.
                     case GlobalParameterPort globalParameterPort:
-                        if (globalParameterPort.Access == GlobalParameterAccess.ReadOnly) {
+                        if (globalParameterPort.Access == GlobalParameterAccess.Public) {
                             icon = globalParameterPort.HasWrites ? "global_writeable_parameter" : "globalparameter";
                         }
                         else {

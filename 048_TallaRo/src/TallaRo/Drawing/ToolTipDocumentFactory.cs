@@ -190,7 +190,7 @@ namespace TallaRo.Drawing
                 // only when it is unconnected; outputs always qualify.
                 if (port is OutputPort || !port.IsConnected)
                 {
-                    Data defaultData = null;
+                    Garmetra.Data defaultData = null;
                     ToolTipDocument defaultDataDocument = null;
                     string defaultDataCaption = null;
                     switch (port)
@@ -341,7 +341,7 @@ namespace TallaRo.Drawing
                 var issue = sortedProblems[0];
                 document.AddImage(GetIssueIconName(issue));
                 document.AddText(" ");
-                if (String.IsNullOrEmpty(issue.ToolTip) || String.Equals(issue.ToolTip, issue.ProblemDescription))
+                if (string.IsNullOrEmpty(issue.ToolTip) || string.Equals(issue.ToolTip, issue.ProblemDescription))
                     document.AddText(issue.ProblemDescription);
                 else
                     document

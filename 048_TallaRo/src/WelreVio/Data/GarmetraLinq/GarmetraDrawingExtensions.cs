@@ -24,21 +24,21 @@ public static partial class GarmetraDrawingExtensions
 
     public static string GetDisplayText(this Garmetra.Data data, GarmetraDisplaySettings settings = GarmetraDisplaySettings.ExpandStructs)
     {
-        // Null data and TypeKind.Unknown give the same translated text.
+        // Null data and TypeKind.NULL give the same translated text.
         if (data == null) return Tr("No data");
 
         var type = data.TypeKind;
 
         switch (type)
         {
-            case TypeKind.Unknown:
+            case TypeKind.NULL:
                 return Tr("No data");
-            case TypeKind.Conditional:
+            case TypeKind.CONDITIONAL:
                 // The inner value is shown with the default settings, not the caller's.
                 return data.IsNil ? "Nil" : data.asConditional().Value.GetDisplayText();
-            case TypeKind.Optional:
+            case TypeKind.OPTIONAL:
                 return data.IsNil ? "Auto" : data.asOptional().Value.GetDisplayText();
-            case TypeKind.String:
+            case TypeKind.STRING:
                 string str = data.asString().Value;
                 // Returns early so strings without control characters are not copied.
                 if (string.IsNullOrEmpty(str) || !str.Any(c => char.IsControl(c))) return str;
@@ -59,7 +59,7 @@ public static partial class GarmetraDrawingExtensions
                     }
                 }
                 return new string(chs);
-            case TypeKind.Struct:
+            case TypeKind.STRUCT:
                 var structure = data.asStruct();
                 switch (structure.TypeName)
                 {
@@ -110,7 +110,7 @@ public static partial class GarmetraDrawingExtensions
                         }
                         return sb.ToString();
                 }
-            case TypeKind.List:
+            case TypeKind.LIST:
                 // An empty list gets its own text instead of "Size: 0".
                 if (data.asList().Count == 0)
                     return Tr("Empty Array");
