@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using TallaRo.Data.InlineEditors;
 using TallaRo.GridSearch;
 using Xunit;
 
@@ -32,6 +33,28 @@ namespace Program.Tests
         {
             Assert.False(BaseParameter.IsPropertyValid(typeof(GridParameters), "Missing", null, 1, out var errors));
             Assert.Empty(errors);
+        }
+    
+        // Inline list selector: element 0 is the current value, the rest are the choices; editing
+        // writes the value back into element 0 of the same list.
+        [Fact]
+        public void ListSelectorEditsElementZeroInPlace()
+        {
+            var list = new Garmetra.List("String");
+            foreach (var text in new[] { "b", "a", "b", "c" })
+                list.Add(new Garmetra.String(text));
+            using (var selector = new PluginListSelector())
+            {
+                selector.SetData(list);
+                Assert.Equal("b", selector.Text);
+                Assert.Equal(new object[] { "a", "b", "c" }, new List<object>(System.Linq.Enumerable.Cast<object>(selector.Items)));
+
+                selector.Text = "c";
+                var result = selector.GetData().asList();
+                Assert.Same(list, result);
+                Assert.Equal(4, result.Count);
+                Assert.Equal("c", result[0].asString().Value);
+            }
         }
     }
 }
