@@ -41,7 +41,7 @@ namespace Program.Tests
         /// Runs a job on its own STA thread; a timer closes the first window the job shows and
         /// reports what it showed: a message box's text, or the window's class and top tree nodes.
         /// </summary>
-        static string RunShown(Action job)
+        static string RunShown(Action job, Func<Form, string> describe = null)
         {
             string shown = null;
             Exception error = null;
@@ -50,11 +50,11 @@ namespace Program.Tests
                 var timer = new System.Windows.Forms.Timer { Interval = 300 };
                 timer.Tick += (sender, e) =>
                 {
-                    Form form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible);
+                    Form form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && !f.InvokeRequired);
                     if (form == null)
                         return;
                     timer.Stop();
-                    shown = Describe(form);
+                    shown = (describe ?? Describe)(form);
                     form.Close();
                 };
                 timer.Start();
@@ -96,11 +96,58 @@ namespace Program.Tests
             }
         }
 
-        [Fact]
-        public void ViewerShowsTheTopCategoriesOfTheDescription()
+        static string RunProgram(params string[] args)
         {
-            Assert.Equal("GenicamTree: Device Control, Image Format Control, Acquisition Control",
-                RunShown(() => GenicamKit.UI.Tools.GenicamTree.ShowFloatingNodeSetDialog("File:///" + ExamplePath())));
+            MethodInfo main = Assembly.Load("GigEDeviceManager").GetType("GigEDeviceManager.Program")
+                .GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic);
+            return RunShown(() => main.Invoke(null, new object[] { args }));
+        }
+
+        [Theory]
+        [InlineData(new string[0], "GigEDeviceManager")]
+        [InlineData(new[] { " " }, "GigEDeviceManager")]
+        [InlineData(new[] { "/gigevision" }, "GigEDeviceManager")]
+        [InlineData(new[] { "/GenTL" }, "GenTLDeviceManager: ")]
+        [InlineData(new[] { "/Other" }, "Invalid command line.")]
+        [InlineData(new[] { "/GenTL", "/GigEVision" }, "Invalid command line.")]
+        [InlineData(new[] { "missing.xml" }, "Invalid command line.")]
+        public void CommandLineChoosesTheJob(string[] args, string shown)
+        {
+            Assert.Equal(shown, RunProgram(args));
+        }
+
+        [Fact]
+        public void DescriptionFileOpensInTheViewerAndABrokenOneIsReported()
+        {
+            Assert.Equal("GenicamTree: Device Control, Image Format Control, Acquisition Control", RunProgram(ExamplePath()));
+
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml");
+            try
+            {
+                File.WriteAllText(path, "<Project/>");
+                Assert.Contains("not a GenICam device description", RunProgram(path));
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
+        [Fact]
+        public void FindWalksTheTreeAndWrapsAround()
+        {
+            string found = RunShown(() => GenicamKit.UI.Tools.GenicamTree.ShowFloatingNodeSetDialog("File:///" + ExamplePath()), form =>
+            {
+                var viewer = (GenicamKit.UI.Tools.GenicamTree)form;
+                TreeView tree = Controls(form).OfType<TreeView>().First();
+                var steps = new System.Collections.Generic.List<string>();
+                for (int i = 0; i < 3; i++)
+                    steps.Add(viewer.FindNext("gain", true, false, false, false) ? tree.SelectedNode.Text : "-");
+                steps.Add(viewer.FindNext("GAIN", true, true, false, true) ? tree.SelectedNode.Text : "-");
+                steps.Add(viewer.FindNext("steps of 16", false, false, true, false) ? tree.SelectedNode.Text : "-");
+                return string.Join(", ", steps);
+            });
+            Assert.Equal("Gain Selector, Gain, Gain Selector, -, Width", found);
         }
 
         [Theory]

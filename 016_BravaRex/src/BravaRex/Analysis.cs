@@ -5,7 +5,7 @@ using System.Runtime.InteropServices;
 namespace BravaRex
 {
     [DebuggerDisplay("SmoothingStdDev={SmoothingStdDev}, RidgeWidth={RidgeWidth}, RidgeMargin={RidgeMargin}, MinMagnitude={MinMagnitude}")]
-    public class RidgeScanParams3D
+    public partial class RidgeScanParams3D
     {
         #region Constructors
 
@@ -80,6 +80,7 @@ namespace BravaRex
 
         public float MinMagnitude
         {
+            get { return m_minMagnitude; }
             set { m_minMagnitude = value; }
         }
 
@@ -100,31 +101,37 @@ namespace BravaRex
 
         public ProfileInterpolationMethod ProfileInterpolation
         {
+            get { return m_profileInterpolation; }
             set { m_profileInterpolation = value; }
         }
 
         public float RidgeMargin
         {
+            get { return m_ridgeMargin; }
             set { m_ridgeMargin = value; }
         }
 
         public RidgeOperator RidgeOperator
         {
+            get { return m_ridgeOperator; }
             set { m_ridgeOperator = value; }
         }
 
         public SurfaceRidgePolarity RidgePolarity
         {
+            get { return m_ridgePolarity; }
             set { m_ridgePolarity = value; }
         }
 
         public float RidgeWidth
         {
+            get { return m_ridgeWidth; }
             set { m_ridgeWidth = value; }
         }
 
         public float SmoothingStdDev
         {
+            get { return m_smoothingStdDev; }
             set { m_smoothingStdDev = value; }
         }
         #endregion
@@ -141,7 +148,7 @@ namespace BravaRex
     }
 
     [DebuggerDisplay("Radius1={Radius1}, Radius2={Radius2}, X={X}, Y={Y}, InnerRadius={InnerRadius}")]
-    public struct Ring2D
+    public partial struct Ring2D
     {
         #region Methods
         [return: MarshalAs(UnmanagedType.U1)]
@@ -870,7 +877,7 @@ namespace BravaRex
     }
 
     [DebuggerDisplay("X1={X1}, Y1={Y1}, Z1={Z1}, X2={X2}, Y2={Y2}")]
-    public class Segment3D
+    public partial class Segment3D
     {
         #region Constructors
 
@@ -931,11 +938,13 @@ namespace BravaRex
 
         public Point3D Point1
         {
+            get { return m_point1; }
             set { m_point1 = value; }
         }
 
         public Point3D Point2
         {
+            get { return m_point2; }
             set { m_point2 = value; }
         }
 

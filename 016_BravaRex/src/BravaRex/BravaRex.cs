@@ -10,7 +10,7 @@ namespace BravaRex
 	/// Represents a vector in 3D space.
 	/// </summary>
 	[System.Diagnostics.DebuggerDisplay("DeltaX={DeltaX}, DeltaY={DeltaY}, DeltaZ={DeltaZ}, Length={Length}, Length2={Length2}")]
-	public struct Vector3D
+	public partial struct Vector3D
 	{
 		public Vector3D(int deltaX, int deltaY, int deltaZ)
 		{
@@ -123,7 +123,7 @@ namespace BravaRex
 	/// Represents a plane in 3D space.
 	/// </summary>
 	[System.Diagnostics.DebuggerDisplay("A={CoefficientA}, B={CoefficientB}, C={CoefficientC}, D={CoefficientD}")]
-	public struct Plane3D
+	public partial struct Plane3D
 	{
 		public float CoefficientA
 		{
@@ -232,7 +232,7 @@ namespace BravaRex
 	/// Represents a circle in 3D space.
 	/// </summary>
 	[System.Diagnostics.DebuggerDisplay("Radius={Radius}, X={X}, Y={Y}, Z={Z}")]
-	public class Circle3D
+	public partial class Circle3D
 	{
 		/// <summary>
 		/// This copies all fields by value into the existing instance, so references to this object
@@ -248,6 +248,10 @@ namespace BravaRex
 
 		public Point3D Center
 		{
+			get
+			{
+				return m_center;
+			}
 			set
 			{
 				m_center = value;
@@ -256,6 +260,10 @@ namespace BravaRex
 
 		public Plane3D Plane
 		{
+			get
+			{
+				return m_plane;
+			}
 			set
 			{
 				m_plane = value;
@@ -264,6 +272,10 @@ namespace BravaRex
 
 		public float Radius
 		{
+			get
+			{
+				return m_radius;
+			}
 			set
 			{
 				m_radius = value;
@@ -589,7 +601,7 @@ namespace BravaRex
 	/// Holds the name of a class and associated rectangle.
 	/// </summary>
 	[System.Diagnostics.DebuggerDisplay("ClassName={ClassName}, Score={Score}")]
-	public class ClassifiedRectangle
+	public partial class ClassifiedRectangle
 	{
 		[System.Runtime.CompilerServices.SpecialName]
 		public void op_Assign(ClassifiedRectangle rhs)
@@ -608,6 +620,10 @@ namespace BravaRex
 
 		public string ClassName
 		{
+			get
+			{
+				return m_className;
+			}
 			set
 			{
 				m_className = value;
@@ -616,6 +632,10 @@ namespace BravaRex
 
 		public Rectangle2D Rectangle
 		{
+			get
+			{
+				return m_rectangle;
+			}
 			set
 			{
 				m_rectangle = value;
@@ -624,6 +644,10 @@ namespace BravaRex
 
 		public float Score
 		{
+			get
+			{
+				return m_score;
+			}
 			set
 			{
 				m_score = value;
@@ -774,7 +798,7 @@ namespace BravaRex
 	/// Holds a model directory and target device.
 	/// </summary>
 	[System.Diagnostics.DebuggerDisplay("ModelDirectory={ModelDirectory}, TargetDevice={TargetDevice}")]
-	public class ClassifyObjectModelId
+	public partial class ClassifyObjectModelId
 	{
 		/// <summary>
 		/// A null target device is allowed and takes part in equality as "no device".
@@ -787,6 +811,10 @@ namespace BravaRex
 
 		public string ModelDirectory
 		{
+			get
+			{
+				return m_modelDirectory;
+			}
 			set
 			{
 				m_modelDirectory = value;
@@ -795,6 +823,10 @@ namespace BravaRex
 
 		public DeviceType? TargetDevice
 		{
+			get
+			{
+				return m_targetDevice;
+			}
 			set
 			{
 				m_targetDevice = value;

@@ -4,7 +4,7 @@ using System.Diagnostics;
 namespace BravaRex
 {
 	[DebuggerDisplay("ModelDirectory={ModelDirectory}, TargetDevice={TargetDevice}")]
-	public class SegmentInstancesModelId
+	public partial class SegmentInstancesModelId
 	{
 		private string m_modelDirectory;
 		private DeviceType? m_targetDevice;
@@ -58,11 +58,13 @@ namespace BravaRex
 
 		public string ModelDirectory
 		{
+			get { return m_modelDirectory; }
 			set { m_modelDirectory = value; }
 		}
 
 		public DeviceType? TargetDevice
 		{
+			get { return m_targetDevice; }
 			set { m_targetDevice = value; }
 		}
 	}
