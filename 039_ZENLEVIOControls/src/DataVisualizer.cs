@@ -193,7 +193,7 @@ namespace ZENLEVIO.Controls
             object[] dataArray = ReadDataFromRValue(rvalue, "d");
 
             Data data = dataArray[0] as Data;
-            if (data != null && data.TypeKind != TypeKind.Undefined)
+            if (data != null && data.TypeKind != TypeKind.NULL)
                 return EmptyLabel;
             object[] dataArray2 = ReadDataFromRValue(rvalue, "iiiei");
             int w = (int)dataArray2[0];

@@ -1236,8 +1236,8 @@ namespace ZENLEVIO.Controls
             {
                 switch (data.TypeKind)
                 {
-                    case Garmetra.TypeKind.Conditional:
-                    case Garmetra.TypeKind.Optional:
+                    case Garmetra.TypeKind.CONDITIONAL:
+                    case Garmetra.TypeKind.OPTIONAL:
                         editPlugin.SetData(data.asConditional().Value);
                         break;
                     default:
@@ -3012,12 +3012,12 @@ namespace ZENLEVIO.Controls
             data = rvalue.GetGarmetraType().NewData();
             switch (rvalue.GetGarmetraType().GetRootType().Kind)
             {
-                case Garmetra.TypeKind.Conditional:
+                case Garmetra.TypeKind.CONDITIONAL:
                     data.asConditional().AssignDefaultNotNilData();
                     SetValue(value, data.asConditional().Value);
                     editPlugin.SetData(data.asConditional().Value);
                     break;
-                case Garmetra.TypeKind.Optional:
+                case Garmetra.TypeKind.OPTIONAL:
                     data.asOptional().AssignDefaultNotNilData();
                     SetValue(value, data.asOptional().Value);
                     editPlugin.SetData(data.asOptional().Value);
@@ -3035,28 +3035,28 @@ namespace ZENLEVIO.Controls
         /// </summary>
         private static void SetValue(decimal value, Garmetra.Data data)
         {
-            if (data.TypeKind == Garmetra.TypeKind.Int)
+            if (data.TypeKind == Garmetra.TypeKind.INT)
             {
                 Garmetra.Int intData = data.asInt();
                 intData.Value = Math.Min(intData.Max, Math.Max(intData.Min, (int)value));
                 return;
             }
 
-            if (data.TypeKind == Garmetra.TypeKind.Long)
+            if (data.TypeKind == Garmetra.TypeKind.LONG)
             {
                 Garmetra.Long longData = data.asLong();
                 longData.Value = Math.Min(longData.Max, Math.Max(longData.Min, (long)value));
                 return;
             }
 
-            if (data.TypeKind == Garmetra.TypeKind.Float)
+            if (data.TypeKind == Garmetra.TypeKind.FLOAT)
             {
                 Garmetra.Float floatData = data.asFloat();
                 floatData.Value = Math.Min(floatData.Max, Math.Max(floatData.Min, (float)value));
                 return;
             }
 
-            if (data.TypeKind == Garmetra.TypeKind.Double)
+            if (data.TypeKind == Garmetra.TypeKind.DOUBLE)
             {
                 Garmetra.Double doubleData = data.asDouble();
                 doubleData.Value = Math.Min(doubleData.Max, Math.Max(doubleData.Min, (double)value));

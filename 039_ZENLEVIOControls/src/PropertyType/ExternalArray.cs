@@ -54,9 +54,9 @@ namespace ZENLEVIO.Controls.PropertyType
             // Optional and conditional values hold the list inside a wrapper, so the wrapped data
             // is checked instead.
             if (Utilities.IsWrappedType(unpackedData.Type))
-                return Utilities.GetWrappedData(unpackedData).TypeKind == Garmetra.TypeKind.KindList;
+                return Utilities.GetWrappedData(unpackedData).TypeKind == Garmetra.TypeKind.LIST;
 
-            return unpackedData.TypeKind == Garmetra.TypeKind.KindList;
+            return unpackedData.TypeKind == Garmetra.TypeKind.LIST;
         }
 
         private Garmetra.List unpackedList => (Conditional || Optional) ? Utilities.GetWrappedData(unpackedData).asList() : unpackedData.asList();

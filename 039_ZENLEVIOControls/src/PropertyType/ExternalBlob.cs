@@ -33,7 +33,7 @@ namespace ZENLEVIO.Controls.PropertyType
         /// </summary>
         private unsafe Data unpackData()
         {
-            if (LiteralUnion.Value.TypeKind == TypeKind.kInvalid)
+            if (LiteralUnion.Value.TypeKind == TypeKind.NULL)
             {
                 return LiteralUnion.Value;
             }

@@ -56,10 +56,10 @@ namespace ZENLEVIO.Controls.PropertyType
 
             if (Utilities.IsWrappedType(unpackedData.Type))
             {
-                return Utilities.GetWrappedData(unpackedData).TypeKind == TypeKind.kStruct;
+                return Utilities.GetWrappedData(unpackedData).TypeKind == TypeKind.STRUCT;
             }
 
-            return unpackedData.TypeKind == TypeKind.kStruct;
+            return unpackedData.TypeKind == TypeKind.STRUCT;
         }
 
         /// <summary>
@@ -121,7 +121,7 @@ namespace ZENLEVIO.Controls.PropertyType
                 Type fieldType = unwrappedType.asStructType().GetFieldType(i);
 
                 // Flags the structure when any field can be nil, whether optional or conditional.
-                if (fieldType.GetRootType().Kind == TypeKind.kOptional || fieldType.GetRootType().Kind == TypeKind.kConditional)
+                if (fieldType.GetRootType().Kind == TypeKind.OPTIONAL || fieldType.GetRootType().Kind == TypeKind.CONDITIONAL)
                 {
                     HasNullableValues = true;
                 }

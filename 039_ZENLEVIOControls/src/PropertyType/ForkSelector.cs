@@ -137,7 +137,7 @@ namespace ZENLEVIO.Controls.PropertyType
         /// </summary>
         public override void SetValueFromData(Garmetra.Data data)
         {
-            if (data.TypeKind == Garmetra.TypeKind.KindList)
+            if (data.TypeKind == Garmetra.TypeKind.LIST)
                 data = data.asList()[0];
 
             InvalidateCachedTypes();

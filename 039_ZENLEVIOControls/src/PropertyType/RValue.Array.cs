@@ -39,9 +39,9 @@ namespace ZENLEVIO.Controls.PropertyType
             : base(controller, name, garmetraType, value, parent)
         {
             // Assign array item type.
-            if (UnwrappedType != null && UnwrappedType.Kind == TypeKind.List)
+            if (UnwrappedType != null && UnwrappedType.Kind == TypeKind.LIST)
                 arrayItemType = UnwrappedType.asListType().ItemsType;
-            else if (FullType.Kind == TypeKind.List)
+            else if (FullType.Kind == TypeKind.LIST)
                 arrayItemType = FullType.asListType().ItemsType;
 
             // Without a list item type no children or add button are created, so members that use
@@ -172,9 +172,9 @@ namespace ZENLEVIO.Controls.PropertyType
 
             switch (DefaultData.TypeKind)
             {
-                case TypeKind.List: defaultList = DefaultData.asList(); break;
-                case TypeKind.Conditional: defaultList = DefaultData.asConditional().Value.asList(); break;
-                case TypeKind.Optional: defaultList = DefaultData.asOptional().Value.asList(); break;
+                case TypeKind.LIST: defaultList = DefaultData.asList(); break;
+                case TypeKind.CONDITIONAL: defaultList = DefaultData.asConditional().Value.asList(); break;
+                case TypeKind.OPTIONAL: defaultList = DefaultData.asOptional().Value.asList(); break;
             }
 
             if (defaultList == null)
@@ -189,7 +189,7 @@ namespace ZENLEVIO.Controls.PropertyType
         protected virtual void CreateArrayChildren()
         {
             ClearChilds();
-            if (LiteralUnion.Value.TypeKind == TypeKind.List)
+            if (LiteralUnion.Value.TypeKind == TypeKind.LIST)
             {
                 List arrayValue = LiteralUnion.Value.asList();
                 for (int i = 0; i < arrayValue.Count; ++i)
@@ -283,7 +283,7 @@ namespace ZENLEVIO.Controls.PropertyType
 
         public override IEnumerable<ContextMenuItem> GetMenuItemsFromParent(RowPresenter child)
         {
-            if (LiteralUnion.Value.TypeKind != TypeKind.List || !HasChild(child))
+            if (LiteralUnion.Value.TypeKind != TypeKind.LIST || !HasChild(child))
                 yield break;
 
             if (IsReadonly)
@@ -299,7 +299,7 @@ namespace ZENLEVIO.Controls.PropertyType
 
         public override void UpdateChilds()
         {
-            if (LiteralUnion.Value.TypeKind != TypeKind.List)
+            if (LiteralUnion.Value.TypeKind != TypeKind.LIST)
                 return;
             var arrayValue = LiteralUnion.Value.asList();
             for (int i = 0; i < arrayValue.Count; ++i)
@@ -319,7 +319,7 @@ namespace ZENLEVIO.Controls.PropertyType
         public override void SetValueFromData(Data rawData)
         {
             var arr = rawData;
-            if (arr != null && arr.TypeKind == TypeKind.List)
+            if (arr != null && arr.TypeKind == TypeKind.LIST)
             {
                 var list = arr.asList();
                 // Extra elements past MaximalLength are dropped from the end of the incoming list
@@ -481,7 +481,7 @@ namespace ZENLEVIO.Controls.PropertyType
 
             /* if the array size has changed, rebuild it. */
             var newSize = -1;
-            if (LiteralUnion.Value != null && LiteralUnion.Value.TypeKind == TypeKind.List)
+            if (LiteralUnion.Value != null && LiteralUnion.Value.TypeKind == TypeKind.LIST)
                 newSize = LiteralUnion.Value.asList().Count;
 
             // The child count includes the add button, hence the minus one when comparing with the

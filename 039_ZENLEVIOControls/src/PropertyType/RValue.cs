@@ -118,8 +118,8 @@ namespace ZENLEVIO.Controls.PropertyType
                 FullType.Kind == Garmetra.TypeKind.HeldInput)
 				FullType = FullType.GetRootType();
 
-            Conditional = FullType.Kind == Garmetra.TypeKind.Conditional;
-			Optional = FullType.Kind == Garmetra.TypeKind.Optional;
+            Conditional = FullType.Kind == Garmetra.TypeKind.CONDITIONAL;
+			Optional = FullType.Kind == Garmetra.TypeKind.OPTIONAL;
 
 			if (Conditional) 
                 UnwrappedType = FullType.asConditionalType().ItemType;
@@ -138,8 +138,8 @@ namespace ZENLEVIO.Controls.PropertyType
 					UnwrappedType.Kind == Garmetra.TypeKind.HeldLocal)
 				{
 					Garmetra.Type rootType = UnwrappedType.GetRootType();
-					if (rootType.Kind == Garmetra.TypeKind.Structure
-						|| rootType.Kind == Garmetra.TypeKind.Array)
+					if (rootType.Kind == Garmetra.TypeKind.STRUCT
+						|| rootType.Kind == Garmetra.TypeKind.LIST)
 		        		UnwrappedType = rootType;
 				}
                 UnwrappedTypeName = UnwrappedType.Name;
@@ -580,10 +580,10 @@ namespace ZENLEVIO.Controls.PropertyType
 
                         if (autoDataRestoredNil.IsNil)
 						{
-							if (autoDataRestoredNil.TypeKind == Garmetra.TypeKind.Conditional)
+							if (autoDataRestoredNil.TypeKind == Garmetra.TypeKind.CONDITIONAL)
 								autoDataRestoredNil.asConditional().AssignDefaultNotNilData();
 
-							if (autoDataRestoredNil.TypeKind == Garmetra.TypeKind.Optional)
+							if (autoDataRestoredNil.TypeKind == Garmetra.TypeKind.OPTIONAL)
 								autoDataRestoredNil.asOptional().AssignDefaultNotNilData();
 						}
 
@@ -697,29 +697,29 @@ namespace ZENLEVIO.Controls.PropertyType
             if (defaultData != null && literalTypeName == "Null")
             {
                 Garmetra.TypeKind defaultDataKind = defaultData.TypeKind;
-                if (defaultData.TypeKind == Garmetra.TypeKind.Conditional)
+                if (defaultData.TypeKind == Garmetra.TypeKind.CONDITIONAL)
                     defaultDataKind = defaultData.asConditional().Value.TypeKind;
-                else if (defaultData.TypeKind == Garmetra.TypeKind.Optional)
+                else if (defaultData.TypeKind == Garmetra.TypeKind.OPTIONAL)
                     defaultDataKind = defaultData.asOptional().Value.TypeKind;
 
-                if (defaultDataKind == Garmetra.TypeKind.Structure)
+                if (defaultDataKind == Garmetra.TypeKind.STRUCT)
                     literalTypeName = "Struct";
-                else if (defaultDataKind == Garmetra.TypeKind.Array)
+                else if (defaultDataKind == Garmetra.TypeKind.LIST)
                     literalTypeName = "Array";
 
                 //type to auto
-                if (defaultDataKind == Garmetra.TypeKind.Undefined)
+                if (defaultDataKind == Garmetra.TypeKind.NULL)
                 {
                     Garmetra.Type rootType = type.GetRootType();
 
-                    if (rootType.Kind == Garmetra.TypeKind.Conditional)
+                    if (rootType.Kind == Garmetra.TypeKind.CONDITIONAL)
                         defaultDataKind = rootType.asConditionalType().ItemType.GetRootType().Kind;
-                    else if (rootType.Kind == Garmetra.TypeKind.Optional)
+                    else if (rootType.Kind == Garmetra.TypeKind.OPTIONAL)
                         defaultDataKind = rootType.asOptionalType().ItemType.GetRootType().Kind;
 
-                    if (defaultDataKind == Garmetra.TypeKind.Structure)
+                    if (defaultDataKind == Garmetra.TypeKind.STRUCT)
                         literalTypeName = "Struct";
-                    else if (defaultDataKind == Garmetra.TypeKind.Array)
+                    else if (defaultDataKind == Garmetra.TypeKind.LIST)
                         literalTypeName = "Array";
                 }
             }
@@ -733,16 +733,16 @@ namespace ZENLEVIO.Controls.PropertyType
             
             Garmetra.Type internalType = type.GetRootType();
 
-            if (internalType.Kind == Garmetra.TypeKind.Conditional)
+            if (internalType.Kind == Garmetra.TypeKind.CONDITIONAL)
                 internalType = internalType.asConditionalType().ItemType.GetRootType();
 
-            if (internalType.Kind == Garmetra.TypeKind.Optional)
+            if (internalType.Kind == Garmetra.TypeKind.OPTIONAL)
                 internalType = internalType.asOptionalType().ItemType.GetRootType();
     
 
             // This and the next two checks read defaultData.TypeKind, so an "ExternalData" literal
             // needs non-null default data to get this far.
-            if (literalTypeName == "ExternalData" && defaultData.TypeKind == Garmetra.TypeKind.Blob)
+            if (literalTypeName == "ExternalData" && defaultData.TypeKind == Garmetra.TypeKind.BLOB)
                 return RValue.Type.ExternalBlob;
 
             Garmetra.Settings settings = type.Settings;
@@ -750,18 +750,18 @@ namespace ZENLEVIO.Controls.PropertyType
             // An external literal becomes an external array when the default is an array, or when
             // the default is undefined or a wrapper and the unwrapped root type is an array.
             if (literalTypeName == "ExternalData" && 
-                (defaultData.TypeKind == Garmetra.TypeKind.Array || 
-                (defaultData.TypeKind == Garmetra.TypeKind.Undefined && internalType.Kind == Garmetra.TypeKind.Array) ||
-                (defaultData.TypeKind == Garmetra.TypeKind.Conditional && internalType.Kind == Garmetra.TypeKind.Array) ||
-                (defaultData.TypeKind == Garmetra.TypeKind.Optional && internalType.Kind == Garmetra.TypeKind.Array)))
+                (defaultData.TypeKind == Garmetra.TypeKind.LIST || 
+                (defaultData.TypeKind == Garmetra.TypeKind.NULL && internalType.Kind == Garmetra.TypeKind.LIST) ||
+                (defaultData.TypeKind == Garmetra.TypeKind.CONDITIONAL && internalType.Kind == Garmetra.TypeKind.LIST) ||
+                (defaultData.TypeKind == Garmetra.TypeKind.OPTIONAL && internalType.Kind == Garmetra.TypeKind.LIST)))
                 return RValue.Type.ExternalArray;
 
             
             if (literalTypeName == "ExternalData" &&
-                (defaultData.TypeKind == Garmetra.TypeKind.Structure ||
-                (defaultData.TypeKind == Garmetra.TypeKind.Undefined && internalType.Kind == Garmetra.TypeKind.Structure) ||
-                (defaultData.TypeKind == Garmetra.TypeKind.Conditional && internalType.Kind == Garmetra.TypeKind.Structure) ||
-                (defaultData.TypeKind == Garmetra.TypeKind.Optional && internalType.Kind == Garmetra.TypeKind.Structure)))
+                (defaultData.TypeKind == Garmetra.TypeKind.STRUCT ||
+                (defaultData.TypeKind == Garmetra.TypeKind.NULL && internalType.Kind == Garmetra.TypeKind.STRUCT) ||
+                (defaultData.TypeKind == Garmetra.TypeKind.CONDITIONAL && internalType.Kind == Garmetra.TypeKind.STRUCT) ||
+                (defaultData.TypeKind == Garmetra.TypeKind.OPTIONAL && internalType.Kind == Garmetra.TypeKind.STRUCT)))
                 return RValue.Type.ExternalStructure;
 
             return RValue.Type.Normal;
@@ -778,15 +778,15 @@ namespace ZENLEVIO.Controls.PropertyType
             {
                 Garmetra.Type rootType = type.GetRootType();
 			    
-                if (rootType.Kind == Garmetra.TypeKind.Optional)
+                if (rootType.Kind == Garmetra.TypeKind.OPTIONAL)
 			        return rootType.asOptionalType().ItemType.NewData();
-                else if (rootType.Kind == Garmetra.TypeKind.Conditional)
+                else if (rootType.Kind == Garmetra.TypeKind.CONDITIONAL)
 			        return rootType.asConditionalType().ItemType.NewData();
             }
 
-            if (type.Kind == Garmetra.TypeKind.Optional)
+            if (type.Kind == Garmetra.TypeKind.OPTIONAL)
 		        return type.asOptionalType().ItemType.NewData();
-            if (type.Kind == Garmetra.TypeKind.Conditional)
+            if (type.Kind == Garmetra.TypeKind.CONDITIONAL)
                 return type.asConditionalType().ItemType.NewData();
 
 		    return type.NewData();
@@ -826,7 +826,7 @@ namespace ZENLEVIO.Controls.PropertyType
 		
 		private static bool IsOptionalType(Garmetra.Type type)
 		{
-			return type.Kind == Garmetra.TypeKind.Optional || type.Kind == Garmetra.TypeKind.Conditional;
+			return type.Kind == Garmetra.TypeKind.OPTIONAL || type.Kind == Garmetra.TypeKind.CONDITIONAL;
 		}
 
 		private static bool HasStructOptionalElements(Garmetra.Type structType)
@@ -855,9 +855,9 @@ namespace ZENLEVIO.Controls.PropertyType
 
 			if (IsOptionalType(r))
 				return true;
-			if (r.Kind == Garmetra.TypeKind.Array)
+			if (r.Kind == Garmetra.TypeKind.LIST)
 				return HasArrayOptionalElements(r);
-			else if (r.Kind == Garmetra.TypeKind.Structure)
+			else if (r.Kind == Garmetra.TypeKind.STRUCT)
 				return HasStructOptionalElements(r);
 
 			return false;

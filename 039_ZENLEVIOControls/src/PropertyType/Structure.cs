@@ -39,7 +39,7 @@ namespace ZENLEVIO.Controls.PropertyType
     {
       ValueAsText = "";
 
-      if (LiteralUnion.Value.TypeKind != TypeKind.KIND_LIST)
+      if (LiteralUnion.Value.TypeKind != TypeKind.LIST)
         return;
 
       Type unwrappedFullType = FullType;
@@ -58,13 +58,13 @@ namespace ZENLEVIO.Controls.PropertyType
 
         // add field and value
         Type fType = unwrappedFullType.asStructType().GetFieldType(i);
-        if (fType.GetRootType().Kind == TypeKind.KIND_OPTIONAL || fType.GetRootType().Kind == TypeKind.KIND_AUTO)
+        if (fType.GetRootType().Kind == TypeKind.OPTIONAL || fType.GetRootType().Kind == TypeKind.ANY)
           HasNullableValues = true;
 
         // Default data for a field comes from the caller's struct data if given. Otherwise it
         // comes from the struct type's field default, or from fresh data of the field type.
         Data fieldData = null;
-        if (data != null && data.TypeKind == Garmetra.TypeKind.KIND_STRUCT)
+        if (data != null && data.TypeKind == Garmetra.TypeKind.STRUCT)
           fieldData = data.asStruct()[i];
 
         if (fieldData == null)
@@ -133,7 +133,7 @@ namespace ZENLEVIO.Controls.PropertyType
 
     public override void UpdateChilds()
     {
-      if (LiteralUnion.Value.TypeKind != TypeKind.KIND_LIST)
+      if (LiteralUnion.Value.TypeKind != TypeKind.LIST)
         return;
 
       // if structure has no properties, rebuild it with default mode

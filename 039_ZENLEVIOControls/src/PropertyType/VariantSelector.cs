@@ -117,7 +117,7 @@ namespace ZENLEVIO.Controls.PropertyType
         /// </summary>
         public override void SetValueFromData(Data data)
         {
-            if (data.TypeKind == TypeKind.kList)
+            if (data.TypeKind == TypeKind.LIST)
             {
                 data = data.asList()[0];
             }
