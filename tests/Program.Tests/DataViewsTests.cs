@@ -1,6 +1,14 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+using TallaRo.Data.Dialogs;
+using TallaRo.Data.InlineEditors;
 using VideoBoxBase;
+using WelreVio;
+using WelreVio.Data;
+using WelreVio.Program;
 using Xunit;
 
 namespace Program.Tests
@@ -46,6 +54,174 @@ namespace Program.Tests
                 Assert.Equal(1, menu.CurrentPage);
                 Assert.Equal(4, changes);
             }
+        }
+            // The handler registry is process-wide: the studio's assembly (as the main window loads
+        // it) and this one, with the handlers below, are registered once for all tests.
+        static readonly DataHandlerManager Handlers = LoadHandlers();
+
+        static DataHandlerManager LoadHandlers()
+        {
+            DataHandlerManager.Instance.TryLoadFromAssembly(typeof(DataHandlerManager).Assembly);
+            DataHandlerManager.Instance.TryLoadFromAssembly(typeof(DataViewsTests).Assembly);
+            return DataHandlerManager.Instance;
+        }
+
+        [Fact]
+        public void StudioRegistersItsOwnEditorsFromItsAssembly()
+        {
+            Assert.True(Handlers.GetTypeEditUsage("String").HasFlag(DataHandlerUsage.Inline));
+            Assert.IsType<PluginEditText>(Handlers.GetInlineEditor("String"));
+            Assert.True(Handlers.GetTypeEditUsage("Integer").HasFlag(DataHandlerUsage.Inline));
+            Assert.Contains(Handlers.LoadedHandlers, handler => handler.HandlerType == typeof(PluginSliderEditValue));
+        }
+
+        // Handler lookup for a type: dialogs and inline editors add up, a handler that is both is
+        // registered as a dialog only, and a blank type name has no handler.
+        [Theory]
+        [InlineData("Point2D", DataHandlerUsage.Inline | DataHandlerUsage.Dialog)]
+        [InlineData("Segment2D", DataHandlerUsage.Inline)]
+        [InlineData("Both2D", DataHandlerUsage.Dialog)]
+        [InlineData("  ", DataHandlerUsage.None)]
+        [InlineData("Unhandled2D", DataHandlerUsage.None)]
+        public void EditUsageOfAType(string typeName, DataHandlerUsage usage)
+        {
+            Assert.Equal(usage, Handlers.GetTypeEditUsage(typeName));
+        }
+
+        [Fact]
+        public void HandlerOfBothKindsIsGivenAsDialogOnly()
+        {
+            Assert.IsType<BothHandler>(Handlers.GetDialogEditor("Both2D"));
+            Assert.Null(Handlers.GetInlineEditor("Both2D"));
+        }
+
+        // View choice for a port: the view with the strongest support wins; ports of unknown or
+        // unsupported types get no view.
+        [Theory]
+        [InlineData("Integer", typeof(NumberView))]
+        [InlineData("Real", typeof(NumberView))]
+        [InlineData("String", typeof(ScalarView))]
+        [InlineData("Bool", null)]
+        [InlineData("NoSuchType", null)]
+        public void ViewChosenForAPort(string typeName, Type view)
+        {
+            var port = new TypedPort(typeName);
+            Assert.Equal(view, Handlers.FindDataViewType(port));
+            Assert.Equal(view != null, Handlers.IsPortViewable(port));
+        }
+
+        [Fact]
+        public void PortCanBeShownInEveryViewThatSupportsIt()
+        {
+            var port = new TypedPort("Real");
+            var views = Handlers.GetPossiblePortViews(port).Select(d => d.HandlerType).ToList();
+            Assert.Contains(typeof(NumberView), views);
+            Assert.Contains(typeof(ScalarView), views);
+            Assert.True(Handlers.IsPortViewableByViewType(port, typeof(ScalarView)));
+            Assert.False(Handlers.IsPortViewableByViewType(new TypedPort("String"), typeof(NumberView)));
+        }
+
+        public abstract class TestView : DataViewBase
+        {
+            public override PortSupportType GetViewPortSupportLevel(InstancedPort port) => PortSupportType.None;
+            public override bool UpdateData(Func<InstancedPort, bool> predicate) => false;
+            public override void UpdatePortType(InstancedPort port) { }
+            public override void Reset() { }
+            public override IEnumerable<InstancedPort> Ports => Enumerable.Empty<InstancedPort>();
+            public override int PortCount => 0;
+            public override Rectangle ContentRectangle => Rectangle.Empty;
+        }
+
+        public class NumberView : TestView
+        {
+            public static PortSupportType GetPortSupportLevel(Port port)
+            {
+                switch (port.DataType.GetCoreTypeName())
+                {
+                    case "Integer": return PortSupportType.Main;
+                    case "Real": return PortSupportType.Secondary;
+                    default: return PortSupportType.None;
+                }
+            }
+        }
+
+        public class ScalarView : TestView
+        {
+            public static PortSupportType GetPortSupportLevel(Port port)
+            {
+                switch (port.DataType.GetCoreTypeName())
+                {
+                    case "Integer":
+                    case "Real": return PortSupportType.Tertiary;
+                    case "String": return PortSupportType.ExplicitOnly;
+                    default: return PortSupportType.None;
+                }
+            }
+        }
+
+        public class PointDialog : DialogBase
+        {
+            public static bool IsTypeSupported(string typeName) => typeName == "Point2D";
+        }
+
+        public class PointEditor : EditorBase
+        {
+            public static bool IsTypeSupported(string typeName) => typeName == "Point2D" || typeName == "Segment2D";
+        }
+
+        public class BothHandler : DialogBase, IEditPlugin
+        {
+            public static bool IsTypeSupported(string typeName) => typeName == "Both2D";
+            public void SetData(Garmetra.Data data) { }
+            Garmetra.Data IEditPlugin.GetData() => null;
+            public void OnShow() { }
+            public event EditPluginChangeEvent EditChange { add { } remove { } }
+        }
+
+        public abstract class DialogBase : IDataDialog
+        {
+            public void SetData(object data, string displayName) { }
+            public DialogResult ShowDialog(Control owner) => DialogResult.Cancel;
+            public object GetData() => null;
+            public string[] DataTypes => new string[0];
+            public void SetResources(List<IDataResource> resources) { }
+            public List<IDataResource> GetResources() => null;
+            public IEditorState State { get; set; }
+            public void Dispose() { }
+        }
+
+        public abstract class EditorBase : IEditPlugin
+        {
+            public void SetData(Garmetra.Data data) { }
+            public Garmetra.Data GetData() => null;
+            public void OnShow() { }
+            public string[] DataTypes => new string[0];
+            public event EditPluginChangeEvent EditChange { add { } remove { } }
+        }
+
+        // A port of a given type, outside any program.
+        class TypedPort : Port
+        {
+            readonly PinDataType type;
+            public TypedPort(string typeName) { type = new PinDataType(typeName); }
+            public override PinDataType DataType => type;
+            public override string Name => "port";
+            public override PortPropertyName Property => default(PortPropertyName);
+            public override string ShortLocationDescription => Name;
+            public override string FullLocationDescription => Name;
+            public override IDescribedItem ParentDescription => null;
+            public override string ItemType => "Port";
+            public override bool IsConnected => false;
+            public override ZENLEVIO.Common.PortStreamRef LockDataStream(int instanceId, int timeout) => null;
+            public override string Tip => null;
+            public override MacrofilterVariant ParentMacroVariant => null;
+            public override MacrofilterVariantSection ParentMacroSection => null;
+            public override Macrofilter ParentMacro => null;
+            public override ProgramModule ParentModule => null;
+            public override ProgramModel ParentProgram => null;
+            public override Port FindSibling(ProgramModel clonedModel) => null;
+            public override bool IsDiagnostic => false;
+            public override IUndoPortLocator CreatePortLocator() => null;
         }
     }
 }
