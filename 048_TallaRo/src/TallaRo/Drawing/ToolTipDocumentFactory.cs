@@ -289,9 +289,9 @@ namespace TallaRo.Drawing
                     // For an internal filter input, the owning filter's location is shown instead
                     // of the input's own.
                     if (connection.DestinationPort is FilterInstanceInput {IsInternal: true} input)
-                        document.AddText(" " + input.ParentFilter.ShortLocationDescription, color: getConnectionColor(connection));
+                        document.AddText(" " + input.ParentFilter.ShortLocationDescription, FontStyle.Regular, getConnectionColor(connection));
                     else
-                        document.AddText(" " + connection.DestinationPort.ShortLocationDescription, color: getConnectionColor(connection));
+                        document.AddText(" " + connection.DestinationPort.ShortLocationDescription, FontStyle.Regular, getConnectionColor(connection));
                 }
             }
             else if (port is InputPort inputPort)
@@ -312,7 +312,7 @@ namespace TallaRo.Drawing
                     document.AddImage(sourceLabel.DataSourceLabel);
                 }
                 else
-                    document.AddText(" " + inputPort.Connection.SourcePort.ShortLocationDescription, color: getConnectionColor(inputPort.Connection));
+                    document.AddText(" " + inputPort.Connection.SourcePort.ShortLocationDescription, FontStyle.Regular, getConnectionColor(inputPort.Connection));
             }
         }
 

@@ -292,7 +292,7 @@ namespace TallaRo.Drawing
                 if (port is InputPort inputPort) sourceLabelablePort = DataSourceHelper.GetLabelSource(inputPort.Connection.SourcePort);
             }
             if (sourceLabelablePort is object) yield return PortPainter.GetLabelResource(sourceLabelablePort, colorProvider);
-            if (port.ParentMacro is Macro macro) {
+            if (port.ParentMacro is Macrofilter macro) {
                 foreach (var labelPort in macro.GetAvailableDataSources(validTagSource: (port as IFilterInstancePort)?.ParentFilter)) {
                     yield return PortPainter.GetLabelResource(labelPort, colorProvider);
                 }
