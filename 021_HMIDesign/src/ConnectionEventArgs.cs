@@ -1,6 +1,7 @@
 using System;
 
 using WelreVio;
+using Program = WelreVio.Program;
 
 namespace HMI.Design
 {

@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Xml;
 using WelreVio;
+using Program = WelreVio.Program;
 using HMI.Design.Data;
 
 namespace HMI.Design

@@ -96,7 +96,7 @@ namespace HMI.Design.Data
 		/// Gets the hardwired connection mode of this parameter.
 		/// </summary>
 		/// <value>The connection mode.</value>
-		protected override ConnectionMode ImposedConnectionMode
+		protected internal override ConnectionMode ImposedConnectionMode
 		{
 			get { return imposedConnectionMode; }
 		}
@@ -173,7 +173,7 @@ namespace HMI.Design.Data
 		/// Called when data type of the connected input port is changed.
 		/// </summary>
 		/// <param name="input">The input.</param>
-		protected override void OnConnectedInputPortDataTypeChanged(InputPort input)
+		protected internal override void OnConnectedInputPortDataTypeChanged(InputPort input)
 		{
 			base.OnConnectedInputPortDataTypeChanged(input);
 			FilterInstanceInput instInput = input as FilterInstanceInput;

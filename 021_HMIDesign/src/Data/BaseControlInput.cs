@@ -182,7 +182,7 @@ namespace HMI.Design.Data
 		/// Gets the connection mode imposed by this port.
 		/// </summary>
 		/// <value>The connection mode imposed by this port.</value>
-		protected override ConnectionMode ConnectionMode
+		protected internal override ConnectionMode ConnectionMode
 		{
 			get { return currentMode; }
 		}

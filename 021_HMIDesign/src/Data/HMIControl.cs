@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.ComponentModel.Design;
 using WelreVio.Program;
+using Attribute = System.Attribute;
 using WelreVio.UndoEngine;
 using HMI.Data;
 using ZENLEVIO.Common;
