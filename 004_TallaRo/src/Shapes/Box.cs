@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using TallaRo.Data;
 using WelreVio;
 using WelreVio.Data;
-using BravaRex.Kit;
 
 namespace TallaRo.Shapes
 {

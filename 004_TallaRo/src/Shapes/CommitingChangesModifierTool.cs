@@ -32,7 +32,7 @@ namespace TallaRo.Shapes {
             return result;
         }
 
-        public override IEnumerable<ToolStripItem> GetContextMenuItems(Point location) {
+        public override IEnumerable<ToolStripItem> GetContextMenuItems(System.Drawing.Point location) {
             List<ToolStripItem> items = new List<ToolStripItem>();
 
             if (CurrentModifier != null) {

@@ -50,7 +50,7 @@ namespace TallaRo.Shapes
             innerModifier.MouseDown(e);
         }
 
-        public override bool Click(Point viewPoint)
+        public override bool Click(System.Drawing.Point viewPoint)
         {
             return innerModifier.Click(viewPoint);
         }

@@ -6,7 +6,6 @@ using System.Linq;
 using System.Windows.Forms;
 using TallaRo.Data;
 using TallaRo.Studio;
-using BravaRex.Kit;
 using TallaRo.Data.Dialogs;
 
 namespace TallaRo.Shapes
@@ -176,7 +175,7 @@ namespace TallaRo.Shapes
 		/// Returns true if the click was handled, otherwise - false.
 		/// </summary>
 		/// <param name="viewPoint">Click point in view space.</param>
-		public override bool Click(Point viewPoint)
+		public override bool Click(System.Drawing.Point viewPoint)
 		{
 			if (Mode != JointModificationMode.Move && JointsShape != null && JointsShape.IsExpandable)
 			{

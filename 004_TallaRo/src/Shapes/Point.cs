@@ -20,7 +20,7 @@ namespace TallaRo.Shapes
         PointF point;
 
         [Browsable(false)]
-        public override String Name
+        public override string Name
         {
             get { return "Point"; }
         }

@@ -20,7 +20,7 @@ namespace TallaRo.Shapes
         private BravaRex.Rectangle2D rectangle;
 
         [Browsable(false)]
-        public override String Name
+        public override string Name
         {
             get { return "Rectangle"; }
         }

@@ -19,7 +19,7 @@ namespace TallaRo.Shapes
         private BravaRex.Segment2D segment;
 
         [Browsable(false)]
-        public override String Name
+        public override string Name
         {
             get { return "Segment"; }
         }

@@ -1215,7 +1215,7 @@ namespace TallaRo.Shapes
 
 		#endregion
 
-		public IEnumerable<ToolStripItem> GetContextMenuItems(Point location)
+		public IEnumerable<ToolStripItem> GetContextMenuItems(System.Drawing.Point location)
 		{
 			yield break;
 		}

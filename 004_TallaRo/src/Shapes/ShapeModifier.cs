@@ -233,7 +233,7 @@ namespace TallaRo.Shapes
         /// Performs custom actions when a mouse clicks. Returns TRUE if the 
         /// shape should be unslected, FALSE otherwise.
         /// </summary>
-        public virtual Boolean Click(Point viewPoint)
+        public virtual Boolean Click(System.Drawing.Point viewPoint)
         {
             return false;
         }

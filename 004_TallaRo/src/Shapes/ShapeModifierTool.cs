@@ -776,7 +776,7 @@ namespace TallaRo.Shapes
         /// Returns the enumerable collection of items which should be included in the Context Menu
         /// </summary>
         /// <param name="location">Location of mouse when Context Menu is opening.</param>
-        public virtual IEnumerable<ToolStripItem> GetContextMenuItems(Point location)
+        public virtual IEnumerable<ToolStripItem> GetContextMenuItems(System.Drawing.Point location)
         {
             List<ToolStripItem> items = new List<ToolStripItem>();
 

@@ -1,4 +1,3 @@
-using BravaRexDataTypes;
 
 namespace TallaRo.Data.Dialogs
 {

@@ -5,8 +5,6 @@ using System.IO;
 using System.Text;
 using System.Xml.Serialization;
 using BravaRex;
-using BravaRex.Common;
-using BravaRex.SpatialCalibration;
 using Point2D = BravaRex.Point2D;
 
 namespace TallaRo.Data.Dialogs.CalibrationV2

@@ -1,4 +1,3 @@
-using BravaRex.SpatialCalibration;
 
 namespace TallaRo.Data.Dialogs.CalibrationV2
 {

@@ -1,7 +1,6 @@
 using TallaRo.Data.Dialogs.TrainingEditorBase;
 using WelreVio.Data;
 using BravaRex.Garmetra;
-using BravaRex.Kit;
 using BravaRex;
 using Common;
 using ZENLEVIO.Forms;

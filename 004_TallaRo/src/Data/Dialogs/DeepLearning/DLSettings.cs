@@ -8,7 +8,6 @@ using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 using System.Xml.Serialization;
 using TallaRo.Data.Dialogs.DeepLearning.Config;
-using BravaRex.Kit;
 
 namespace TallaRo.Data.Dialogs.DeepLearning
 {

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Windows.Forms;
 using BravaRex.Garmetra;
 using BravaRex;
-using BravaRex.Forms;
 using ZENLEVIO.Common;
 using TallaRo.Data.Dialogs.DeepLearning.Config;
 using ThumbnailManager;

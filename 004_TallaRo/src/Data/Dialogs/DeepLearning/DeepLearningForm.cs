@@ -18,7 +18,6 @@ using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using TallaRo.Data.Dialogs.DeepLearning.Communication;
-using BravaRex.CoreTypes;
 using TallaRo.Data.Dialogs.DeepLearning.Windows.Parameters;
 using System.Diagnostics;
 

@@ -10,8 +10,6 @@ using System.Threading;
 using System.Xml;
 using TallaRo.Data.Dialogs.DeepLearning.Communication;
 using TallaRo.Data.Dialogs.Properties;
-using BravaRex.TcpIp.ProtocolSplit;
-using BravaRex.TcpIp.Transport;
 using Common;
 
 namespace TallaRo.Data.Dialogs.DeepLearning

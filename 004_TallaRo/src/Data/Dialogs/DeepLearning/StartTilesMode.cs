@@ -2,7 +2,6 @@ using System.Xml.Serialization;
 using System.Windows.Forms;
 using TallaRo.Data.Dialogs.DeepLearning.Windows;
 using static TallaRo.Data.Dialogs.DeepLearning.DLConstants;
-using BravaRex.Garmetra.CommonObjects;
 
 namespace TallaRo.Data.Dialogs.DeepLearning
 {

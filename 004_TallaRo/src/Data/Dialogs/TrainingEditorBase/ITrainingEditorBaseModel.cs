@@ -1,5 +1,4 @@
 using System;
-using BravaRex.Graphics;
 
 namespace TallaRo.Data.Dialogs.TrainingEditorBase
 {

@@ -2,11 +2,9 @@ using TallaRo.Data.Dialogs.GoldenTemplateV2;
 using TallaRo.Shapes;
 using WelreVio.Data;
 using BravaRex;
-using BravaRex.Devices.External;
 using ZENLEVIO.Common;
 using System.Drawing;
 using System.Windows.Forms;
-using BravaRex.Graphics;
 using IAvlPaletteNet = BravaRex.Graphics.IPalette;
 
 namespace TallaRo.Data.Dialogs.TrainingEditorBase

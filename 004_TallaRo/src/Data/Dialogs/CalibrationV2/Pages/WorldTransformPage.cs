@@ -5,8 +5,6 @@ using TallaRo.Data.Dialogs.Tools;
 using TallaRo.Drawing;
 using TallaRo.Shapes;
 using BravaRex;
-using BravaRex.CVR;
-using BravaRex.IPC;
 using ZENLEVIO.Forms;
 using Newtonsoft.Json;
 using System;

@@ -21,7 +21,6 @@ using System.Text;
 using System.Xml;
 using System.Xml.Serialization;
 using TallaRo.Data.Dialogs.DeepLearning.Communication;
-using BravaRexGarmetra;
 using ThumbnailManager;
 using TallaRo.Data.Dialogs.DeepLearning.Config.Classification;
 

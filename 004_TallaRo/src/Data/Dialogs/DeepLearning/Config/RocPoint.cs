@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using System.Windows.Forms.DataVisualization.Charting;
 using System.Xml.Serialization;
 using BravaRex;
-using BravaRex.Segmentation;
 
 namespace TallaRo.Data.Dialogs.DeepLearning.Config
 {

@@ -10,7 +10,6 @@ using System.Xml;
 using System.Xml.Serialization;
 using TallaRo.Data.Dialogs.DeepLearning.Communication;
 using TallaRo.Data.Dialogs.DeepLearning.Importers;
-using BravaRex.TS;
 using BravaRex;
 using BravaRexKit;
 using Common;

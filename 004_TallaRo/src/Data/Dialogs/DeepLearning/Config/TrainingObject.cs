@@ -5,7 +5,6 @@ using System.Diagnostics;
 using BravaRex;
 using System.Xml;
 using System.Xml.Serialization;
-using BravaRex.TS;
 
 
 namespace TallaRo.Data.Dialogs.DeepLearning.Config

@@ -11,7 +11,6 @@ using TallaRo.Data.Dialogs.DeepLearning.Config.Unsupervised;
 using TallaRo.Data.Dialogs.DeepLearning.Importers;
 using BravaRex.Garmetra;
 using BravaRex;
-using BravaRex.GarmetraDescriptions;
 using BravaRexKit;
 using Common;
 using ZENLEVIO.Common;
