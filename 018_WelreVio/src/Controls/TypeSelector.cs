@@ -8,7 +8,6 @@ namespace WelreVio.Controls
 
     using ProgramModel;
 
-    using WelreVio.Controls.PropertiesGrid;
     using System.Drawing.Imaging;
     using WelreVio.Properties;
 

@@ -6,7 +6,6 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using TallaRo.Controls;
-using WelreVio.Controls.ProgramEditor.BlockLayoutManager;
 using WelreVio.Controls.ProgramEditor.ConnectionLines;
 using WelreVio.Program;
 using WelreVio.Repository;

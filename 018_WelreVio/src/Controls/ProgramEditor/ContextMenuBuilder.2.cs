@@ -7,9 +7,7 @@ using System.Linq;
 using System.Windows.Forms;
 using ZENLEVIO.Common;
 using WelreVio.Properties;
-using ZENLEVIO.Controls.CustomControls;
 using ZENLEVIO.Forms;
-using WelreVio.Interfaces;
 using static ZENLEVIO.Common.Translator;
 
 namespace WelreVio.Controls.ProgramEditor

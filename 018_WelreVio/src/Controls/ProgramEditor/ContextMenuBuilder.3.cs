@@ -6,7 +6,6 @@ using WelreVio.Data;
 using WelreVio.Program;
 using WelreVio.Repository;
 using ZENLEVIO.Common;
-using ZENLEVIO.Controls.CustomControls;
 using HMI.Design;
 using static ZENLEVIO.Common.Translator;
 using Common = ZENLEVIO.Common;

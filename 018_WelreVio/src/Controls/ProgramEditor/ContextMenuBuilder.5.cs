@@ -2,15 +2,12 @@
 
 using TallaRo;
 using TallaRo.Colors;
-using TallaRo.Input;
-using TallaRo.Program;
 using TallaRo.ProgramEditor.Drawing;
 using WelreVio.Program;
 using WelreVio.Program.Linq;
 using WelreVio.ProgramAnalysis;
 using WelreVio.Properties;
 using WelreVio.Repository;
-using WelreVio.Repository.Linq;
 using ZENLEVIO.Common;
 using ZENLEVIO.Forms;
 using System;
@@ -21,7 +18,6 @@ using System.Drawing.Text;
 using System.Linq;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
-using static WelreVio.Helpers.CodeHelpers;
 using ModelExtensions = WelreVio.Controls.Linq.ModelExtensions;
 
 #endregion

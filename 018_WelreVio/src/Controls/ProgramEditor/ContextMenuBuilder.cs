@@ -1,11 +1,9 @@
 namespace WelreVio.Controls.ProgramEditor
 {
     using TallaRo.Controls.Drawing;
-    using TallaRo.Controls.Drawing.Text;
     using TallaRo.ProgramEditor.Drawing;
     using WelreVio.ProgramAnalysis;
     using WelreVio.Program;
-    using WelreVio.Program.ResolvableDataType;
     using WelreVio.Properties;
     using WelreVio.Repository;
     using ZENLEVIO.Common;

@@ -11,10 +11,8 @@ namespace WelreVio.Controls.ProgramEditor
 	using Controls.Drawing;
 	using TallaRo.Controls;
 	using TallaRo.Controls.Drawing;
-	using TallaRo.Expressions.Ex;
 	using TallaRo.ProgramEditor.Drawing;
 	using Extensions;
-	using TallaRo.Dynamics;
 	using WelreVio.Program;
 	using WelreVio.Expressions;
 

@@ -17,7 +17,6 @@ namespace WelreVio.Controls.ProgramEditor
     using ZENLEVIO.Forms;
     using ZENLEVIO.Common;
     using TallaRo;
-    using TallaRo.ProgramItems;
 
     // Provides interactions with program view.
     internal sealed class DefaultInputInterpreter : IViewInputInterpreter, IDragDropHandler, IImageToolTipProvider

@@ -1,6 +1,5 @@
 using TallaRo.Controls;
 using ZENLEVIO.Common;
-using FP.Filters;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

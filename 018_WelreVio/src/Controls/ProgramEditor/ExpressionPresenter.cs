@@ -11,7 +11,6 @@ using TallaRo.Controls.Drawing;
 using TallaRo.Controls.ProgramEditor.Accessibility;
 using TallaRo.Drawing;
 
-using WelreVio.Controls.Translated;
 using WelreVio.Expressions;
 using WelreVio.Program;
 using WelreVio.Program.Linq;

@@ -9,7 +9,6 @@ using WelreVio.Controls.ProgramEditor.Accessibility;
 using WelreVio.Program;
 using WelreVio.Program.Linq;
 using ZENLEVIO.Common;
-using ZENLEVIO.Common.Exceptions;
 using Rectangle = System.Drawing.Rectangle;
 using ToolTipDocumentFactory = TallaRo.Drawing.ToolTipDocumentFactory;
 

@@ -6,8 +6,6 @@ using System.Linq;
 using System.Windows.Forms;
 using TallaRo;
 using TallaRo.Controls;
-using WelreVio.Controls.ProgramEditor.FilterBoxRenderers;
-using WelreVio.Extensions;
 using WelreVio.Program;
 using WelreVio.Repository;
 using WelreVio.Tools;

@@ -12,7 +12,6 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Linq;
 using System.Windows.Forms;
-using WelreVio.Settings;
 
 namespace WelreVio.Controls.ProgramEditor
 {

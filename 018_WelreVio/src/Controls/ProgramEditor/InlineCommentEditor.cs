@@ -3,7 +3,6 @@ using System.Drawing;
 using TallaRo.Controls;
 using System.Windows.Forms;
 using TallaRo.Controls.Drawing;
-using WelreVio.Controls.ProgramEditor.Drawing;
 using ScintillaNET;
 using static ZENLEVIO.Common.Translator;
 

@@ -2,36 +2,16 @@ namespace WelreVio.Controls.ProgramEditor
 {
     using TallaRo.Controls.Drawing;
     using ZENLEVIO.Common;
-    using ZENLEVIO.Common.Analysis.Banners;
-    using ZENLEVIO.Common.CommonObjects;
-    using ZENLEVIO.Controls.CustomControls;
-    using ZENLEVIO.Controls.CustomControls.Commands;
     using ProgramEditor;
     using ProgramEditor.Accessibility;
-    using ProgramEditor.Attributes;
-    using ProgramEditor.Banners;
-    using ProgramEditor.CanvasTools.CanvasToolTips;
-    using ProgramEditor.CanvasTools.CompatibilityControl;
-    using ProgramEditor.CanvasTools.PortHider;
-    using ProgramEditor.CheckBoxes;
     using ProgramEditor.ConnectionLines;
-    using ProgramEditor.Decoration;
-    using ProgramEditor.Decoration.Highlighting;
-    using ProgramEditor.Decoration.MultiPort;
-    using ProgramEditor.HiderButtons;
-    using ProgramEditor.Inspector;
-    using ProgramEditor.InstructionsPicker;
     using Program.Linq;
-    using ProgramEditor.Macrofilter;
-    using ProgramEditor.QuickCommands;
-    using ProgramEditor.RenameField;
     using System;
     using System.Collections.Generic;
     using System.Linq;
     using System.Drawing;
     using System.Windows.Forms;
     using System.Drawing.Drawing2D;
-    using ProgramEditor.CanvasTools.StatisticsAndProfiling;
 
     /// <summary>
     /// View representing a macrofilter I/O block (inputs or outputs).

@@ -1,6 +1,5 @@
 using System.Drawing;
 using System.Collections.Generic;
-using WelreVio.Controls.ProgramEditor.Drawing;
 using WelreVio.Controls.ProgramEditor.Layout;
 using System.Linq;
 

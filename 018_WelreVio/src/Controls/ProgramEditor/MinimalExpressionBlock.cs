@@ -8,15 +8,10 @@ using TallaRo.Controls.Drawing;
 using TallaRo.ProgramEditor.Drawing;
 using WelreVio.Controls.ProgramEditor.Accessibility;
 using WelreVio.Controls.ProgramEditor.ConnectionLines;
-using WelreVio.Controls.ProgramEditor.ModificationManager;
-using WelreVio.LanguageSettings.XML;
 using WelreVio.Program;
 using Common;
 using ZENLEVIO.Common;
-using BravaRex.GarmetraKit;
 using GarmetraLibrary.Extensions;
-using WelreVio.Settings;
-using BravaRex.GarmetraKit.Presentation;
 
 
 namespace WelreVio.Controls.ProgramEditor

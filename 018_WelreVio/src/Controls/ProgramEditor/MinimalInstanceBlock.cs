@@ -7,18 +7,10 @@ using System.Linq;
 using System.Windows.Forms;
 using TallaRo.Controls;
 using TallaRo.Controls.Drawing;
-using WelreVio.ChangeTracking;
-using WelreVio.Commands.ProgramEditor.Events;
-using WelreVio.Commands.ProgramEditor.Instances;
-using WelreVio.Commands.ProgramEditor.Labels;
-using WelreVio.Commands.ProgramEditor.Ports;
-using WelreVio.Controls.ProgramEditor.DataViews.ContextMenuBuilders;
 using WelreVio.Controls.ProgramEditor.Linq;
-using WelreVio.Controls.ViewModels.ProgramEditor;
 using WelreVio.Program;
 using WelreVio.Repository;
 using ProgramEditorResources = WelreVio.Resources.ProgramEditor;
-using ZENLEVIO.Common.Data.Expressions;
 using static ZENLEVIO.Common.Translator;
 
 #endregion

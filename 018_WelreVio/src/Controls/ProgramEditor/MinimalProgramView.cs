@@ -5,10 +5,8 @@ using System.Linq;
 using System.Windows.Forms;
 using TallaRo.Controls;
 using TallaRo.Controls.Drawing;
-using TallaRo.Controls.Native;
 using WelreVio.Controls.ProgramEditor.Layout;
 using WelreVio.Controls.ProgramEditor.Linq;
-using WelreVio.Controls.ProgramEditor.Serialization;
 using WelreVio.Program;
 using WelreVio.Repository;
 

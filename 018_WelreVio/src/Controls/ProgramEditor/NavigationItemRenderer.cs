@@ -5,7 +5,6 @@ using TallaRo.Colors;
 using TallaRo.Controls;
 using System.Drawing;
 using WelreVio.Repository;
-using WelreVio.Support;
 using System.Drawing.Drawing2D;
 using WelreVio.Program;
 using static WelreVio.Resources.MacrofiltersNavigator;

@@ -13,7 +13,6 @@ using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 using TallaRo.Controls.Drawing;
-using WelreVio.Controls.ProgramEditor.Drawing;
 using TallaRo.Controls;
 
 namespace WelreVio.Controls.ProgramEditor

@@ -21,7 +21,6 @@ using Cursors = TallaRo.Studio.Cursors;
 using WelreVio.Program.Problems;
 using WelreVio.Execution;
 using WelreVio.Controls.ProgramEditor.ConnectionLines;
-using TallaRo.Avl.Runtime;
 using WelreVio.Controls.ProgramEditor.Accessibility;
 using TallaRo.Controls.Drawing;
 

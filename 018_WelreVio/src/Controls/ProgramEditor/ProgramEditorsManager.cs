@@ -5,7 +5,6 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using WelreVio.Execution;
-using WelreVio.Filters;
 using WelreVio.Program;
 using WelreVio.Repository;
 

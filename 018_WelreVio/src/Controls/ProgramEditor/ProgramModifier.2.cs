@@ -10,7 +10,6 @@ using WelreVio.Controls.ProgramEditor.Dialogs;
 using WelreVio.Expressions;
 using WelreVio.Program;
 using WelreVio.Repository;
-using WelreVio.Search;
 
 using Garmetra;
 

@@ -5,12 +5,10 @@ using System.Linq;
 using System.Windows.Forms;
 using System.Xml.Serialization;
 using WelreVio.Controls.ProgramEditor.ConnectionLines;
-using WelreVio.Externals;
 using WelreVio.Program;
 using WelreVio.Repository;
 using WelreVio.Source.Executor;
 using ZENLEVIO.Common;
-using ZENLEVIO.Controls.CustomControls;
 using ZENLEVIO.Forms;
 using MessageBox = ZENLEVIO.Forms.MessageBox;
 

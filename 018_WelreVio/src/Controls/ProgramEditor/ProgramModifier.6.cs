@@ -10,7 +10,6 @@ using ZENLEVIO.Forms;
 using WelreVio.Program;
 using ZENLEVIO.Common;
 using WelreVio.Repository;
-using WelreVio.Program.ProgramTransactions;
 using WelreVio.Expressions;
 using MessageBox = ZENLEVIO.Forms.MessageBox;
 

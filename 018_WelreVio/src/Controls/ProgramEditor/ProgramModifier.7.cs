@@ -3,10 +3,7 @@ namespace WelreVio.Controls.ProgramEditor
     using WelreVio.Controls.ProgramEditor.Dialogs;
     using WelreVio.Dialogs;
     using WelreVio.Program;
-    using WelreVio.Program.ProgramConsistency;
     using WelreVio.Repository;
-    using WelreVio.States.NoProgram;
-    using WelreVio.States.ProgramState;
     using WelreVio.UndoEngine;
     using ZENLEVIO.Common;
     using ZENLEVIO.Forms;

@@ -10,8 +10,6 @@ using WelreVio.Repository;
 using ZENLEVIO.Common;
 using ZENLEVIO.Forms;
 using Garmetra;
-using Garmetra.Text;
-using FP.ProgramExecutor;
 using WelreVio.Source.Executor;
 using static ZENLEVIO.Common.Translator;
 using MessageBox = ZENLEVIO.Forms.MessageBox;

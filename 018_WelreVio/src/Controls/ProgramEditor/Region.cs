@@ -11,8 +11,6 @@ using WF = System.Windows.Forms;
 using AV = TallaRo;
 using TallaRo.Controls;
 using TallaRo.Controls.Drawing;
-using WelreVio.Controls.ProgramBrowser;
-using TallaRo.Program.Stock.GeometricShapes;
 using static ZENLEVIO.Common.Translator;
 
 namespace WelreVio.Controls.ProgramEditor

@@ -6,25 +6,15 @@ using System.Linq;
 using System.Windows.Forms;
 using System.Windows.Forms.VisualStyles;
 using TallaRo.Studio;
-using WelreVio.HMI.DynamicProperties;
-using WelreVio.HMI.Editor.ProgramCanvas;
 using ProgramModel.Serialization.AST;
 using WelreVio.Tools;
-using WelreVio.AutomatonOptimizer.Drawing;
 using WelreVio.Properties;
 using WelreVio.Program;
-using WelreVio.Tools.AutomaticLayout;
-using WelreVio.Workspace;
 using TallaRo.Controls;
 using ZENLEVIO.Common;
 using Macrofilter = WelreVio.Program.Macrofilter;
 using MacrofilterVariant = WelreVio.Program.MacrofilterVariant;
-using WelreVio.Program.Integrity.Information;
-using WelreVio.Program.ProgramTests;
-using WelreVio.Program.ProgramResults;
 using WelreVio.Controls.ProgramEditor;
-using WelreVio.Program.ProgramSteps;
-using ZENLEVIO.Common.CommonObjects;
 
 namespace WelreVio.Controls.ProgramEditor
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using WelreVio.Controls.ViewModels.ProgramEditor;
 
 namespace WelreVio.Controls.ProgramEditor
 {

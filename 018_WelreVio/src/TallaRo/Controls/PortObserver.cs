@@ -8,7 +8,6 @@ using ZENLEVIO.Common;
 using Type = Garmetra.Type;
 using Port = WelreVio.Program.Port;
 using TallaRo.Controls.GarmetraLinq;
-using FP.Interface;
 
 
 namespace TallaRo.Controls

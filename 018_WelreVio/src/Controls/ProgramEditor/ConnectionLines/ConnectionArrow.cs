@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using WelreVio.Properties;
 using TallaRo.Studio;
-using TallaRo.Studio.Drawing;
 using TallaRo.ProgramEditor.Drawing;
 
 namespace WelreVio.Controls.ProgramEditor.ConnectionLines {

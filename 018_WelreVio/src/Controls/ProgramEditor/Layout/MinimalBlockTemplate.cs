@@ -3,9 +3,7 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using TallaRo.Controls;
-using TallaRo.FilterEngine.FilterLibrary.ExpressionContext;
 using TallaRo.ProgramEditor.Drawing;
-using TallaRo.Studio.Drawing.IconProviding;
 
 namespace WelreVio.Controls.ProgramEditor.Layout {
 	/// <summary>

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows.Forms;
 using WelreVio.Properties;
 using TallaRo.Controls;
-using TallaRo.Studio.DataViews.TypeSpecific.VectorizedImages;
 using TallaRo.ProgramEditor.Drawing;
 
 namespace WelreVio.Controls.ProgramEditor.Layout {
