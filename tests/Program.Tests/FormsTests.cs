@@ -13,6 +13,15 @@ using ZENLEVIO.Forms;
 
 namespace Program.Tests
 {
+    /// <summary>
+    /// Modal windows are found through Application.OpenForms, so these run alone.
+    /// </summary>
+    [CollectionDefinition("Modal message boxes", DisableParallelization = true)]
+    public class ModalMessageBoxes
+    {
+    }
+
+    [Collection("Modal message boxes")]
     public class MessageBoxTests
     {
         /// <summary>
@@ -24,7 +33,7 @@ namespace Program.Tests
             {
                 timer.Tick += (s, e) =>
                 {
-                    var box = System.Windows.Forms.Application.OpenForms.OfType<FormsMessageBox>().FirstOrDefault();
+                    var box = System.Windows.Forms.Application.OpenForms.OfType<FormsMessageBox>().FirstOrDefault(b => b.Parameters == parameters);
                     if (box != null && box.Visible)
                     {
                         timer.Stop();

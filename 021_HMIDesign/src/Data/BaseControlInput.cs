@@ -7,7 +7,6 @@ using WelreVio.Program;
 using WelreVio.UndoEngine;
 
 using ZENLEVIO.Common;
-using ZENLEVIO.Common.Translator;
 
 using Garmetra;
 
@@ -183,7 +182,7 @@ namespace HMI.Design.Data
 		/// Gets the connection mode imposed by this port.
 		/// </summary>
 		/// <value>The connection mode imposed by this port.</value>
-		protected override ConnectionMode ConnectionMode
+		protected internal override ConnectionMode ConnectionMode
 		{
 			get { return currentMode; }
 		}
