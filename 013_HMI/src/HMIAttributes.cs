@@ -151,4 +151,18 @@ namespace HMI
 			return Garmetra.Type.Env.GetType(Name);
 		}
 	}
+
+	/// <summary>
+	/// Marks a property or event whose port moved to another member: connections made to the
+	/// old name are taken over by the new one.
+	/// </summary>
+	public sealed class HMIPortMovedAttribute : Attribute
+	{
+		public HMIPortMovedAttribute(string newPropertyName)
+		{
+			NewPropetyName = newPropertyName;
+		}
+
+		public string NewPropetyName { get; }
+	}
 }

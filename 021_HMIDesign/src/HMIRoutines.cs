@@ -87,9 +87,9 @@ namespace HMI.Design
 			{
 				Macrofilter macrofilter = program.AddEmptyMacrofilter(expectedName,
 				                                                      program.MainModule,
-				                                                      MacroStructure.Function,
+				                                                      MacroStructure.Step,
 				                                                      MacroAccess.Private,
-				                                                      MacroUseType.NonReusable,
+				                                                      MacroUseType.EventHandler,
 				                                                      string.Empty,
 				                                                      false);
 

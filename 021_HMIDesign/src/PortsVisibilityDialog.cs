@@ -410,7 +410,7 @@ namespace HMI.Design
 
     private void buttonOk_Click(object sender, EventArgs e)
     {
-      HMIUndoToAvsProxy ahmiUndo = control.ParentService.GetService(typeof(UndoEngine)) as HMIUndoToAvsProxy;
+      HMIUndoToDramevanProxy ahmiUndo = control.ParentService.GetService(typeof(UndoEngine)) as HMIUndoToDramevanProxy;
       // The undo action is built before any port or event is changed here.
       HMIControlPortsVisibilityChangeUndoAction undoAction = null;
       if (ahmiUndo != null && ahmiUndo.IsActive)

@@ -79,7 +79,7 @@ namespace HMI.Controls
 		{
 			using (GenTLDeviceManager mgr = new GenTLDeviceManager())
 			{
-				mgr.SetSelectionMode(GenTLDeviceManager.BrowserMode.SingleDevice);
+				mgr.SetSelectionMode(GenTLDeviceManager.BrowserMode.SelectDevice);
 				mgr.AllowSettingsChange = allowSettingsChange;
 
 				if (mgr.ShowDialog(this) != System.Windows.Forms.DialogResult.OK) return;

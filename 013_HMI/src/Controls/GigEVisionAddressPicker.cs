@@ -83,7 +83,7 @@ namespace HMI.Controls
 		{
 			using (GigEDeviceManager mgr = new GigEDeviceManager(true))
 			{
-				mgr.SetPluginMode(GigEDeviceManager.PluginMode.Digitizer);
+				mgr.SetPluginMode(GigEDeviceManager.PluginMode.DeviceSelect);
 				mgr.AllowSettingsChange = allowSettingsChange;
 				
 				if (mgr.ShowDialog(this) != System.Windows.Forms.DialogResult.OK) return;

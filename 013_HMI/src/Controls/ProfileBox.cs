@@ -96,6 +96,31 @@ namespace HMI.Controls
 	public partial class View3DBox : Control
 	{
 		private readonly DataItem[] items = new DataItem[4];
+		private readonly ViewState viewState = new ViewState();
+
+		/// <summary>
+		/// How the 3D view is shown: grid, projection, world orientation and colouring.
+		/// </summary>
+		[TypeConverter(typeof(ExpandableObjectConverter))]
+		public class ViewState
+		{
+			[DefaultValue(global::View3D.View3DGridDisplayMode.XY)]
+			public global::View3D.View3DGridDisplayMode GridMode { get; set; } = global::View3D.View3DGridDisplayMode.XY;
+
+			[DefaultValue(global::View3D.View3DProjectionMode.Perspective)]
+			public global::View3D.View3DProjectionMode ProjectionMode { get; set; }
+
+			[DefaultValue(global::View3D.View3DWorldOrientation.RH_YUp)]
+			public global::View3D.View3DWorldOrientation Orientation { get; set; }
+
+			[DefaultValue(global::View3D.View3DColoringMode.Solid)]
+			public global::View3D.View3DColoringMode ColoringMode { get; set; }
+		}
+
+		[Browsable(true), HMIBrowsable(true), Category("Appearance")]
+		[DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
+		[HMITranslatedDescription("How the 3D view is shown.")]
+		public ViewState View { get { return viewState; } }
 
 		public View3DBox()
 		{

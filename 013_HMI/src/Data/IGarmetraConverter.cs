@@ -58,12 +58,12 @@ namespace HMI.Data
 		{
 			Name = name;
 			Type = type;
-			Description = description;
+			Tip = description;
 		}
 
 		public string Name { get; }
 		public Garmetra.Type Type { get; }
-		public string Description { get; }
+		public string Tip { get; }
 	}
 
 	/// <summary>

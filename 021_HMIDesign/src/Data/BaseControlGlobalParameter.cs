@@ -64,7 +64,7 @@ namespace HMI.Design.Data
 			// Only the Conditional flag is carried over from the conversion result. An invalid
 			// conversion still yields a mode with no flags.
 			GarmetraConversionMode convMode = converter.CheckConversionTo(externalType.ToGarmetraType());
-			ConnectionMode.ModeFlags flags = ConnectionMode.ModeFlags.None;
+			ConnectionMode.ModeFlags flags = ConnectionMode.ModeFlags.Normal;
 			if ((convMode & GarmetraConversionMode.Conditional) != 0)
 				flags |= ConnectionMode.ModeFlags.Conditional;
 			return new ConnectionMode(flags);
@@ -115,10 +115,10 @@ namespace HMI.Design.Data
 		/// <see cref="GlobalParameterAccess.Consume"/> flags, as it's a general property
 		/// which applies to all global parameters.
 		/// </summary>
-		/// <value>Always return <c>GlobalParameterAccess.None</c>.</value>
+		/// <value>Always return <c>GlobalParameterAccess.Private</c>.</value>
 		public override GlobalParameterAccess Access
 		{
-			get { return GlobalParameterAccess.None; }
+			get { return GlobalParameterAccess.Private; }
 		}
 
 		#endregion
@@ -147,7 +147,7 @@ namespace HMI.Design.Data
 			}
 			if (!input.DataType.IsValid ||
 				input.DataType.IsGeneric ||
-				!type.Equals(input.DataType, PinDataType.TypeEquality.NullableExact))
+				!type.Equals(input.DataType, PinDataType.TypeEquality.FullTypeEquality))
 			{
 				errorMessage = "Connection data types mismatch".Tr();
 				return false;
@@ -188,7 +188,7 @@ namespace HMI.Design.Data
 			// If the type is still equal under shallow nullable comparison, nothing happens.
 			// Otherwise a subclass moves the link to a source of a better-matching type.
 			if (DataType.Equals(input.DataType,
-				PinDataType.TypeEquality.NullableShallow))
+				PinDataType.TypeEquality.BasicTypeEquality))
 			{
 				return;
 			}

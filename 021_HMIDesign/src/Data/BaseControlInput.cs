@@ -242,16 +242,16 @@ namespace HMI.Design.Data
 			if (convMode == GarmetraConversionMode.InvalidConversion)
 				return ConnectionMode.Invalid;
 
-			ConnectionMode.ModeFlags flags = ConnectionMode.ModeFlags.None;
+			ConnectionMode.ModeFlags flags = ConnectionMode.ModeFlags.Normal;
 			// A nillable source feeding a non-nillable port adds the APOS flag.
 			if (type.IsNillable && !suggestedDataType.IsNillable)
-				flags |= ConnectionMode.ModeFlags.APOS;
+				flags |= ConnectionMode.ModeFlags.Conditional;
 			if ((convMode & GarmetraConversionMode.Conditional) != 0)
 				flags |= ConnectionMode.ModeFlags.Conditional;
 			// A source with a lower array rank than the port adds the Iterate flag. For example, a
 			// rank 0 source feeding a rank 1 port gives Iterate.
 			if (suggestedDataType.ArrayRank > type.ArrayRank)
-				flags |= ConnectionMode.ModeFlags.Iterate;
+				flags |= ConnectionMode.ModeFlags.Singleton;
 			return new ConnectionMode(flags);
 		}
 
@@ -332,7 +332,7 @@ namespace HMI.Design.Data
 			}
 			catch
 			{
-				mode = new ConnectionMode(ConnectionMode.ModeFlags.Encrypted);
+				mode = new ConnectionMode(ConnectionMode.ModeFlags.Invalid);
 			}
 			if (!mode.IsValid)
 			{
@@ -359,7 +359,7 @@ namespace HMI.Design.Data
 			}
 			catch
 			{
-				mode = new ConnectionMode(ConnectionMode.ModeFlags.Encrypted);
+				mode = new ConnectionMode(ConnectionMode.ModeFlags.Invalid);
 			}
 			if (!mode.IsValid)
 			{

@@ -105,7 +105,7 @@ namespace HMI.Design.Data
             // module, and not the main one itself.
             return !macro.IsMain && !macro.IsTemporary &&
                    macro.ParentModule.IsMain &&
-                   macro.Structure == MacroStructure.Single &&
+                   macro.Structure == MacroStructure.Step &&
                    macro.UseType == MacroUseType.Normal;
         }
 

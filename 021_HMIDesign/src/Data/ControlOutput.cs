@@ -269,7 +269,7 @@ namespace HMI.Design.Data
             // removal is undone.
             if (!String.IsNullOrEmpty(UserName))
             {
-                HMIUndoToAvsProxy undoProxy = ParentControl.ParentService.GetService(typeof(UndoEngine)) as HMIUndoToAvsProxy;
+                HMIUndoToDramevanProxy undoProxy = ParentControl.ParentService.GetService(typeof(UndoEngine)) as HMIUndoToDramevanProxy;
                 if (undoProxy != null && undoProxy.IsActive)
                     undoProxy.AddUndoAction(new HMIControlPortUserNameLostUndoAction(this));
             }
@@ -308,7 +308,7 @@ namespace HMI.Design.Data
             {
                 // The undo action is added before userName changes so it can hold the previous
                 // name.
-                HMIUndoToAvsProxy undoProxy = parent.ParentService.GetService(typeof(UndoEngine)) as HMIUndoToAvsProxy;
+                HMIUndoToDramevanProxy undoProxy = parent.ParentService.GetService(typeof(UndoEngine)) as HMIUndoToDramevanProxy;
                 if (undoProxy != null && undoProxy.IsActive)
                     undoProxy.AddUndoAction(new HMIControlPortUserNameChangeUndoAction(this));
                 userName = name;

@@ -245,7 +245,7 @@ namespace HMI.Design.Data
         {
             // Only FilterProvider macros of the current program count as handlers; any other macro
             // gives 0.
-            if (macro == null || macro.UseType != MacroUseType.FilterProvider || macro.ParentProgram != programModel)
+            if (macro == null || macro.UseType != MacroUseType.EventHandler || macro.ParentProgram != programModel)
                 return 0;
             int i = 0;
             foreach (HMIControl control in controls.Values)
@@ -304,7 +304,7 @@ namespace HMI.Design.Data
         {
             // Only FilterProvider macros can be event handlers, so other macros do not change the
             // handler list.
-            if (e.Macrofilter.UseType == MacroUseType.FilterProvider)
+            if (e.Macrofilter.UseType == MacroUseType.EventHandler)
                 OnEventHandlersChanged();
         }
 
@@ -312,7 +312,7 @@ namespace HMI.Design.Data
         {
             Macrofilter macro = e.Macrofilter;
             // if it is not an external macro used as handler, skip it.
-            if (macro.UseType != MacroUseType.FilterProvider)
+            if (macro.UseType != MacroUseType.EventHandler)
                 return;
             programModel.ChangeService.BeginTransaction();
             try
@@ -334,7 +334,7 @@ namespace HMI.Design.Data
             }
         }
 
-        private void programChangeService_ConnectionAffected(object sender, ConnectionEventArgs e)
+        private void programChangeService_ConnectionAffected(object sender, WelreVio.Program.ConnectionEventArgs e)
         {
             // Only connections leaving an output port or entering an input of an HMI control are
             // of interest here.

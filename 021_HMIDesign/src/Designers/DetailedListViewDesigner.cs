@@ -16,8 +16,8 @@ namespace HMI.Design.Designers
 				// calls adjust pixel sizes for the current DPI.
 				if ((defaultValues == null) || ((defaultValues["Size"] == null)))
 					control.Size = HighDPIHelper.Rescale(new System.Drawing.Size(240, 160));
-				control.Columns.Add(new DetailedListViewColumn("Column 1", HighDPIHelper.Rescale(100)));
-				control.Columns.Add(new DetailedListViewColumn("Column 2", HighDPIHelper.Rescale(100)));
+				control.Columns.Add(new DetailedListViewColumn("Column 1", HighDPIHelper.Rescale(100), System.Windows.Forms.HorizontalAlignment.Left));
+				control.Columns.Add(new DetailedListViewColumn("Column 2", HighDPIHelper.Rescale(100), System.Windows.Forms.HorizontalAlignment.Left));
 			}
 			// Runs after the defaults so the base call receives the already-sized control with its
 			// columns.
