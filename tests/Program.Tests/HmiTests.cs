@@ -157,6 +157,54 @@ namespace Program.Tests
         }
     }
 
+    public class HmiStateTests
+    {
+        [Fact]
+        public void StatePortsAreSavedAndLoadedPerContainer()
+        {
+            using (var root = new Panel())
+            using (var page = new Panel())
+            {
+                var text = new HMI.Controls.TextBox { Text = "first" };
+                var onOff = new HMI.Controls.OnOffButton { Value = true };
+                page.Controls.Add(text);
+                root.Controls.Add(page);
+                root.Controls.Add(onOff);
+                var manager = new HMIStateManager(null, root);
+                manager.AddComponent("text", text);
+                manager.AddComponent("onOff", onOff);
+                Assert.Throws<InvalidOperationException>(() => manager.AddComponent("text", onOff));
+
+                string loaded = null;
+                manager.StateLoaded += (file, container) => loaded = file;
+                var all = Path.GetTempFileName();
+                var pageOnly = Path.GetTempFileName();
+                try
+                {
+                    manager.SaveState(all, root);
+                    text.Text = "second";
+                    manager.SaveState(pageOnly, page);
+                    text.Text = "third";
+                    onOff.Value = false;
+
+                    manager.LoadState(pageOnly, page);
+                    Assert.Equal("second", text.Text);
+                    Assert.False(onOff.Value);
+
+                    manager.LoadState(all, root);
+                    Assert.Equal("first", text.Text);
+                    Assert.True(onOff.Value);
+                    Assert.Equal(all, loaded);
+                }
+                finally
+                {
+                    File.Delete(all);
+                    File.Delete(pageOnly);
+                }
+            }
+        }
+    }
+
     public class HmiUserTests
     {
         [Fact]
@@ -252,6 +300,51 @@ namespace Program.Tests
                 naming.ValidateName(name);
             else
                 Assert.Throws<ArgumentException>(() => naming.ValidateName(name));
+        }
+
+        class PortSamples
+        {
+            [GarmetraType("Integer", IsNillable = true)] public int NillableInt { get; set; }
+            [GarmetraType("Integer", IsNillable = true)] public int? NillableNullableInt { get; set; }
+            [GarmetraType("String", IsNillable = true)] public string NillableString { get; set; }
+            [GarmetraType("String")] public string PlainString { get; set; }
+            public int? NullableInt { get; set; }
+            public string String { get; set; }
+            public List<List<int>> Matrix { get; set; }
+            public int[] Array { get; set; }
+            public System.Collections.ArrayList Untyped { get; set; }
+        }
+
+        [Theory]
+        [InlineData("NillableInt", false, 0)]
+        [InlineData("NillableNullableInt", true, 0)]
+        [InlineData("NillableString", true, 0)]
+        [InlineData("PlainString", false, 0)]
+        [InlineData("NullableInt", true, 0)]
+        [InlineData("String", false, 0)]
+        [InlineData("Matrix", false, 2)]
+        [InlineData("Array", false, 1)]
+        [InlineData("Untyped", false, 1)]
+        public void PortNillabilityAndArrayRankFollowThePropertyType(string property, bool nillable, int rank)
+        {
+            var descriptor = System.ComponentModel.TypeDescriptor.GetProperties(typeof(PortSamples))[property];
+            var info = Hmi.Type("HMI.Design.Data.PortTypeInfo");
+            Assert.Equal(nillable, Hmi.Call(info, "IsPortNillable", descriptor));
+            Assert.Equal(rank, Hmi.Call(info, "GetPortArrayRank", descriptor));
+        }
+
+        [Theory]
+        [InlineData("out2", "out10", -1)]
+        [InlineData("out01", "out1", 0)]
+        [InlineData("outa", "outA", 0)]
+        [InlineData("out", "out0", -1)]
+        [InlineData("b", "A", 1)]
+        [InlineData(null, "", 0)]
+        public void PortNamesSortByTextAndNumberValue(string x, string y, int expected)
+        {
+            var comparison = Hmi.Type("HMI.Design.Data.PortDisplayNameComparison");
+            Assert.Equal(expected, Math.Sign((int)Hmi.Call(comparison, "CompareNames", x, y)));
+            Assert.Equal(-expected, Math.Sign((int)Hmi.Call(comparison, "CompareNames", y, x)));
         }
 
         [Fact]
