@@ -140,7 +140,7 @@ namespace ZENLEVIO.Controls
             }
 
             Cursor = Cursors.Arrow;
-            PropertyType.IColumn header = Header.GetItemAtXY(mouseX, e.Y);
+            BaseProperty header = Header.GetItemAtXY(mouseX, e.Y);
             if (header != null)
             {
                 ColumnName columnAtMouse = controller.Manager.GetColumnName(mouseX);

@@ -21,6 +21,7 @@ using Type = Garmetra.Type;
 using ScrollBar = System.Windows.Forms.ScrollBar;
 using ToolStripMenuItem = System.Windows.Forms.ToolStripMenuItem;
 using Translator = ZENLEVIO.Common.Translator;
+using Environment = System.Environment;
 
 namespace ZENLEVIO.Controls
 {
@@ -1722,7 +1723,7 @@ namespace ZENLEVIO.Controls
 
             // The root property is checked, so a flag on a compound parent also silences live
             // updates from its sub-fields.
-            if (args.Kind == EditPluginChangeKind.RealTimeValueChange && pluginOwner.Property.GetRootProperty().HasState(BaseProperty.ItemState.IgnoreIntermediateNotify))
+            if (args.Kind == EditPluginChangeKind.Intermediate && pluginOwner.Property.GetRootProperty().HasState(BaseProperty.ItemState.IgnoreIntermediateNotify))
             {
                 return; // filter out notifications for some editors (like spin, image editor and stop box editor)
             }

@@ -6,7 +6,7 @@ namespace ZENLEVIO.Controls.PropertyType
     {
         private Data unpackedData;
 
-        public ExternalBlob(PropertiesControl controller, string name, Type type, Struct value, BaseProperty parent)
+        public ExternalBlob(PropertiesControl controller, string name, Garmetra.Type type, Struct value, BaseProperty parent)
             : base(controller, name, type, value, parent)
         {
         }
@@ -123,7 +123,7 @@ namespace ZENLEVIO.Controls.PropertyType
 
             if (value != null)
             {
-                Value.AssignFrom(Type.WriteDataToRValue(value));
+                Value.AssignFrom(Garmetra.Type.WriteDataToRValue(value));
             }
             else if (storedValue != null)
             {
@@ -132,7 +132,7 @@ namespace ZENLEVIO.Controls.PropertyType
             }
             else if (storedValue == null)
             {
-                Value.AssignFrom(Type.WriteDataToRValue(DefaultData));
+                Value.AssignFrom(Garmetra.Type.WriteDataToRValue(DefaultData));
             }
 
             this.LiteralUnion = Value["Literal"].asUnion();
@@ -157,7 +157,7 @@ namespace ZENLEVIO.Controls.PropertyType
 
                 ParentController.SuspendRedrawing();
 
-                Value.AssignFrom(Type.WriteDataToRValue(DefaultData));
+                Value.AssignFrom(Garmetra.Type.WriteDataToRValue(DefaultData));
                 LiteralUnion = Value["Literal"].asUnion();
 
                 this.unpackData();

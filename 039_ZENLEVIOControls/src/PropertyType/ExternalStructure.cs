@@ -13,7 +13,7 @@ namespace ZENLEVIO.Controls.PropertyType
         public ExternalStructure(
             PropertiesControl controller,
             string name,
-            Type garmetraType,
+            Garmetra.Type garmetraType,
             Struct value,
             BaseProperty parent,
             Data defaultData)
@@ -68,7 +68,7 @@ namespace ZENLEVIO.Controls.PropertyType
         /// </summary>
         private void UnpackDataToChildren()
         {
-            this.unpackedData = Type.CreateDataFromRValue(FullTypeRef, Value);
+            this.unpackedData = Garmetra.Type.CreateDataFromRValue(FullTypeRef, Value);
 
             ClearChilds();
 
@@ -110,15 +110,15 @@ namespace ZENLEVIO.Controls.PropertyType
 
             Struct str = this.UnpackedStructure;
             // Falls back to FullType when there is no wrapper type to strip.
-            Type unwrappedType = UnwrappedType ?? FullType;
+            Garmetra.Type unwrappedType = UnwrappedType ?? FullType;
 
             for (int i = 0; i < str.FieldCount; ++i)
             {
                 Data data = str[i];
                 string name = str.GetFieldName(i);
-                Struct childValue = Type.WriteDataToRValue(data);
+                Struct childValue = Garmetra.Type.WriteDataToRValue(data);
 
-                Type fieldType = unwrappedType.asStructType().GetFieldType(i);
+                Garmetra.Type fieldType = unwrappedType.asStructType().GetFieldType(i);
 
                 // Flags the structure when any field can be nil, whether optional or conditional.
                 if (fieldType.GetRootType().Kind == TypeKind.OPTIONAL || fieldType.GetRootType().Kind == TypeKind.CONDITIONAL)
@@ -193,11 +193,11 @@ namespace ZENLEVIO.Controls.PropertyType
             // them.
             if (Value.IsNil || IsValueNil())
             {
-                this.AssignRawData(Type.WriteDataToRValue(new Null()));
+                this.AssignRawData(Garmetra.Type.WriteDataToRValue(new Null()));
                 return;
             }
 
-            Type structRType = UnwrappedTypeRef ?? FullTypeRef;
+            Garmetra.Type structRType = UnwrappedTypeRef ?? FullTypeRef;
 
             Data structData = structRType.NewData();
 
@@ -221,7 +221,7 @@ namespace ZENLEVIO.Controls.PropertyType
                 }
             }
 
-            Struct str = Type.WriteDataToRValue(structData);
+            Struct str = Garmetra.Type.WriteDataToRValue(structData);
 
             Value.AssignFrom(str);
 
@@ -254,7 +254,7 @@ namespace ZENLEVIO.Controls.PropertyType
                 this.InvalidateCachedTypes();
                 ParentController.SuspendRedrawing();
 
-                this.AssignRawData(Type.WriteDataToRValue(DefaultData));
+                this.AssignRawData(Garmetra.Type.WriteDataToRValue(DefaultData));
 
                 UpdateControl();
                 ParentController.UpdateData(GetRootProperty(), ChangeReason.DefaultValueSet, GetFullName());
@@ -270,7 +270,7 @@ namespace ZENLEVIO.Controls.PropertyType
             // read back from Value.
             this.unpackedData = data;
 
-            this.AssignRawData(Type.WriteDataToRValue(data));
+            this.AssignRawData(Garmetra.Type.WriteDataToRValue(data));
 
             UpdateControl();
             Invalidate();

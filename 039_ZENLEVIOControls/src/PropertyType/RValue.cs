@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 
-using GarmetraLibrary;
 
 using ZENLEVIO.Controls;
 
@@ -175,8 +174,8 @@ namespace ZENLEVIO.Controls.PropertyType
                     usage = DataHandlerManager.Instance.GetTypeEditUsage(FullType.Name);
             }
             
-            hasEditor = (usage & DataHandlerUsage.Editor) > 0;
-            hasPlugin = (usage & DataHandlerUsage.Plugin) > 0;
+            hasEditor = (usage & DataHandlerUsage.Inline) > 0;
+            hasPlugin = (usage & DataHandlerUsage.Dialog) > 0;
 
 
             // Child rows inherit the parent's editor and plugin switches at construction time.
@@ -745,7 +744,7 @@ namespace ZENLEVIO.Controls.PropertyType
             if (literalTypeName == "ExternalData" && defaultData.TypeKind == Garmetra.TypeKind.BLOB)
                 return RValue.Type.ExternalBlob;
 
-            Garmetra.Settings settings = type.Settings;
+            Garmetra.TypeSettings settings = type.Settings;
 
             // An external literal becomes an external array when the default is an array, or when
             // the default is undefined or a wrapper and the unwrapped root type is an array.

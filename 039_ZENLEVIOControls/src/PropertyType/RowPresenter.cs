@@ -821,18 +821,18 @@ namespace ZENLEVIO.Controls.PropertyType
                 int width = (int)(ParentController.ForkImage.Width * HighDPIHelper.RelativeDPI);
                 int height = (int)(ParentController.ForkImage.Height * HighDPIHelper.RelativeDPI);
                 // These names are swapped: xCenterOffset holds the vertical position and
-                // yCenterOffset the horizontal one, and the DrawImage call passes them in that
+                // forkYCenterOffset the horizontal one, and the DrawImage call passes them in that
                 // swapped order.
                 int xCenterOffset = position.Y +
                                             Utilities.CenterOffset(height, manager.LineHeight);
-                int yCenterOffset = position.X +
+                int forkYCenterOffset = position.X +
                                     Utilities.CenterOffset(width, manager.GetIndentSize(1)) +
                                     manager.GetIndentSize(IntendLevel) + 4;
                 if (Expandable && !AlwaysExpanded)
-                    yCenterOffset += (int)(12 * HighDPIHelper.RelativeDPI);
+                    forkYCenterOffset += (int)(12 * HighDPIHelper.RelativeDPI);
 
                 context.DrawImage(ParentController.ForkImage,
-                                    yCenterOffset,
+                                    forkYCenterOffset,
                                     xCenterOffset,
                                     width,
                                     height);

@@ -13,10 +13,10 @@ namespace ZENLEVIO.Controls.PropertyType
         /// given, not copied.
         /// </summary>
         public Selector(PropertiesControl controller, string name, List<string> elements, string selected)
-            : base(controller, name, Type.Env.GetType("String"), null, null)
+            : base(controller, name, Garmetra.Type.Env.GetType("String"), null, null)
         {
             this.elements = elements;
-            Value = Type.WriteDataToRValue(new String(string.Empty));
+            Value = Garmetra.Type.WriteDataToRValue(new String(string.Empty));
 
             if (elements.Contains(selected))
             {

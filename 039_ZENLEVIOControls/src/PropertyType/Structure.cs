@@ -25,7 +25,7 @@ namespace ZENLEVIO.Controls.PropertyType
     /// </summary>
     protected string ValueAsText = "";
 
-    public Structure(PropertiesControl controller, string name, Type garmetraType, Struct value, BaseProperty parent, Data defaultData)
+    public Structure(PropertiesControl controller, string name, Garmetra.Type garmetraType, Struct value, BaseProperty parent, Data defaultData)
       : base(controller, name, garmetraType, value, parent)
     {
       CreateStructChilds(defaultData);
@@ -42,7 +42,7 @@ namespace ZENLEVIO.Controls.PropertyType
       if (LiteralUnion.Value.TypeKind != TypeKind.LIST)
         return;
 
-      Type unwrappedFullType = FullType;
+      Garmetra.Type unwrappedFullType = FullType;
       // Optional and conditional wrappers are stripped so the field types come from the inner
       // struct type.
       if (Optional || Conditional)
@@ -57,7 +57,7 @@ namespace ZENLEVIO.Controls.PropertyType
         Struct fieldValue = e[1].asStruct();
 
         // add field and value
-        Type fType = unwrappedFullType.asStructType().GetFieldType(i);
+        Garmetra.Type fType = unwrappedFullType.asStructType().GetFieldType(i);
         if (fType.GetRootType().Kind == TypeKind.OPTIONAL || fType.GetRootType().Kind == TypeKind.ANY)
           HasNullableValues = true;
 

@@ -22,7 +22,7 @@ namespace ZENLEVIO.Controls.PropertyType
         public FilterVariantChanged FilterVariantChanged;
 
         public VariantSelector(PropertiesControl parentController, List<string> elements, string defaultOption, string currentOption)
-            : base(parentController, "Filter", new StringType(), Type.WriteDataToRValue(new String(currentOption)), null)
+            : base(parentController, "Filter", new StringType(), Garmetra.Type.WriteDataToRValue(new String(currentOption)), null)
         {
             Name = ParentController.Tr("Filter");
             PropertyName = ParentController.Tr("Filter");

@@ -11,6 +11,7 @@ using WelreVio.Data;
 using WelreVio.Controls;
 using ZENLEVIO.Common;
 using Message = System.Windows.Forms.Message;
+using MessageBox = System.Windows.Forms.MessageBox;
 #endregion
 
 namespace TallaRo.Data.Dialogs
