@@ -7,6 +7,9 @@ using System.ComponentModel;
 using System.IO;
 using System.Linq;
 
+// The update program (036 Program.cs) is built as its own exe and subscribes to the update progress.
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("WelreVio.BackwardCompatibility")]
+
 namespace WelreVio.BackwardCompatibility
 {
 	/// <summary>

@@ -190,7 +190,7 @@ namespace TallaRo.Drawing
                 // only when it is unconnected; outputs always qualify.
                 if (port is OutputPort || !port.IsConnected)
                 {
-                    Data defaultData = null;
+                    Garmetra.Data defaultData = null;
                     ToolTipDocument defaultDataDocument = null;
                     string defaultDataCaption = null;
                     switch (port)
@@ -289,9 +289,9 @@ namespace TallaRo.Drawing
                     // For an internal filter input, the owning filter's location is shown instead
                     // of the input's own.
                     if (connection.DestinationPort is FilterInstanceInput {IsInternal: true} input)
-                        document.AddText(" " + input.ParentFilter.ShortLocationDescription, color: getConnectionColor(connection));
+                        document.AddText(" " + input.ParentFilter.ShortLocationDescription, FontStyle.Regular, getConnectionColor(connection));
                     else
-                        document.AddText(" " + connection.DestinationPort.ShortLocationDescription, color: getConnectionColor(connection));
+                        document.AddText(" " + connection.DestinationPort.ShortLocationDescription, FontStyle.Regular, getConnectionColor(connection));
                 }
             }
             else if (port is InputPort inputPort)
@@ -312,7 +312,7 @@ namespace TallaRo.Drawing
                     document.AddImage(sourceLabel.DataSourceLabel);
                 }
                 else
-                    document.AddText(" " + inputPort.Connection.SourcePort.ShortLocationDescription, color: getConnectionColor(inputPort.Connection));
+                    document.AddText(" " + inputPort.Connection.SourcePort.ShortLocationDescription, FontStyle.Regular, getConnectionColor(inputPort.Connection));
             }
         }
 
@@ -341,7 +341,7 @@ namespace TallaRo.Drawing
                 var issue = sortedProblems[0];
                 document.AddImage(GetIssueIconName(issue));
                 document.AddText(" ");
-                if (String.IsNullOrEmpty(issue.ToolTip) || String.Equals(issue.ToolTip, issue.ProblemDescription))
+                if (string.IsNullOrEmpty(issue.ToolTip) || string.Equals(issue.ToolTip, issue.ProblemDescription))
                     document.AddText(issue.ProblemDescription);
                 else
                     document
