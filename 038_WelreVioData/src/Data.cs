@@ -230,7 +230,7 @@ namespace WelreVio.Data
             }
         }
 
-        public bool IsNil { get { return Double.IsNaN(X); } }
+        public bool IsNil { get { return double.IsNaN(X); } }
 
         public double X;
         public double Y;
@@ -286,7 +286,7 @@ namespace WelreVio.Data
         /// </summary>
         private void SetViewData(Garmetra.Data data)
         {
-            if (data == null || data.TypeKind == Garmetra.TypeKind.Type_None)
+            if (data == null || data.TypeKind == Garmetra.TypeKind.NULL)
             {
                 EmptyText = Tr("No data");
                 SetData(null);
@@ -297,7 +297,7 @@ namespace WelreVio.Data
             // nil shows "Nil".
             if (data.IsNil)
             {
-                if (data.TypeKind == Garmetra.TypeKind.Type_Optional) EmptyText = Tr("Auto");
+                if (data.TypeKind == Garmetra.TypeKind.OPTIONAL) EmptyText = Tr("Auto");
                 else EmptyText = "Nil";
 
                 SetData(null);
@@ -306,10 +306,10 @@ namespace WelreVio.Data
 
             // Conditional and optional wrappers are unwrapped once before the kind checks, so a
             // blob inside either is still shown.
-            if (data.TypeKind == Garmetra.TypeKind.Type_Conditional)
+            if (data.TypeKind == Garmetra.TypeKind.CONDITIONAL)
             {
                 data = data.asConditional().Value;
-            } else if (data.TypeKind == Garmetra.TypeKind.Type_Optional)
+            } else if (data.TypeKind == Garmetra.TypeKind.OPTIONAL)
             {
                 data = data.asOptional().Value;
             }
@@ -318,15 +318,15 @@ namespace WelreVio.Data
 
             // For a struct only the first field is used, and only when it is itself a blob; any
             // other shape falls through to "Invalid data kind".
-            if (data.TypeKind == Garmetra.TypeKind.Type_Struct)
+            if (data.TypeKind == Garmetra.TypeKind.STRUCT)
             {
                 Garmetra.Struct dataStruct = data.asStruct();
-                if ((dataStruct.FieldCount > 0) && (dataStruct[0].TypeKind == Garmetra.TypeKind.Type_Blob))
+                if ((dataStruct.FieldCount > 0) && (dataStruct[0].TypeKind == Garmetra.TypeKind.BLOB))
                 {
                     dataBlob = dataStruct[0].asBlob();
                 }
             }
-            else if (data.TypeKind == Garmetra.TypeKind.Type_Blob)
+            else if (data.TypeKind == Garmetra.TypeKind.BLOB)
             {
                 dataBlob = data.asBlob();
             }

@@ -73,6 +73,15 @@ namespace Program.Tests
             Assert.IsType<PluginEditText>(Handlers.GetInlineEditor("String"));
             Assert.True(Handlers.GetTypeEditUsage("Integer").HasFlag(DataHandlerUsage.Inline));
             Assert.Contains(Handlers.LoadedHandlers, handler => handler.HandlerType == typeof(PluginSliderEditValue));
+
+            // Byte buffers come from the filter library's types; the studio shows them in hex.
+            if (!Garmetra.Type.Env.HasType("ByteBuffer"))
+            {
+                var byteBuffer = new Garmetra.StructType();
+                byteBuffer.AddField("Data", new Garmetra.TypeRef(Garmetra.Type.Env, "Blob"));
+                Garmetra.Type.Env.AddTypeDef("ByteBuffer", byteBuffer);
+            }
+            Assert.Equal(typeof(HexDataView), Handlers.FindDataViewType(new TypedPort("ByteBuffer")));
         }
 
         // Handler lookup for a type: dialogs and inline editors add up, a handler that is both is

@@ -4,6 +4,7 @@ using System.Drawing.Drawing2D;
 using TallaRo;
 using BravaRex;
 using TallaRo.Data.Visualization;
+using Matrix = System.Drawing.Drawing2D.Matrix;
 
 namespace WelreVio.Data.ImagePrimitives
 {

@@ -11,6 +11,7 @@ using ZENLEVIO.Common;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Text;
+using String = System.String;
 
 namespace WelreVio.Data.ImagePrimitives
 {
@@ -126,7 +127,7 @@ namespace WelreVio.Data.ImagePrimitives
 
         protected override unsafe bool LoadData(Garmetra.Type type, byte* data)
         {
-            if (type.Name != "Point2DArray" || type.GetRootType().Kind != TypeKind.List)
+            if (type.Name != "Point2DArray" || type.GetRootType().Kind != TypeKind.LIST)
                 return false;
             if (!String.Equals(type.GetRootType().asListType().ItemsType.Name, "Point2D"))
                 return false;
@@ -417,7 +418,7 @@ namespace WelreVio.Data.ImagePrimitives
             Garmetra.Type coreType = GetCoreArrayItemType(validType);
             // True when the item itself is a list, meaning this is a nested list; such lists get
             // per-element coloring.
-            bool isArray = validType.GetRootType().Kind == TypeKind.List;
+            bool isArray = validType.GetRootType().Kind == TypeKind.LIST;
 
             switch (coreType.Name)
             {
@@ -448,10 +449,10 @@ namespace WelreVio.Data.ImagePrimitives
         {
             switch (type.GetRootType().Kind)
             {
-                case TypeKind.Conditional:
+                case TypeKind.CONDITIONAL:
                     return type.GetRootType().asConditionalType().ItemType;
                 
-                case TypeKind.Optional:
+                case TypeKind.OPTIONAL:
                     return type.GetRootType().asOptionalType().ItemType;
                 
                 default:
@@ -468,11 +469,11 @@ namespace WelreVio.Data.ImagePrimitives
         {
             switch (type.GetRootType().Kind)
             {
-                case TypeKind.List:
+                case TypeKind.LIST:
                     return GetCoreArrayItemType(type.GetRootType().asListType().ItemsType);
-                case TypeKind.Conditional:
+                case TypeKind.CONDITIONAL:
                     return GetCoreArrayItemType(type.GetRootType().asConditionalType().ItemType);
-                case TypeKind.Optional:
+                case TypeKind.OPTIONAL:
                     return GetCoreArrayItemType(type.GetRootType().asOptionalType().ItemType);
                 default:
                     return type;
@@ -494,7 +495,7 @@ namespace WelreVio.Data.ImagePrimitives
             BasePrimitive p = CreateBasicPrimitive(type.Name);
             // Basic types take priority: Point2DArray, although a list, gets its dedicated
             // primitive rather than a generic array.
-            if (p == null && type.GetRootType().Kind == TypeKind.List)
+            if (p == null && type.GetRootType().Kind == TypeKind.LIST)
                 p = CreateArrayPrimitive(type.GetRootType().asListType().ItemsType);
             return p;
         }
@@ -604,7 +605,7 @@ namespace WelreVio.Data.ImagePrimitives
 
         protected override unsafe bool LoadData(Garmetra.Type type, byte* data)
         {
-            if (type.GetRootType().Kind != TypeKind.List)
+            if (type.GetRootType().Kind != TypeKind.LIST)
                 return false;
 
             Garmetra.Type itemType = type.GetRootType().asListType().ItemsType;

@@ -11,6 +11,8 @@ using System.Drawing.Imaging;
 using System.Windows.Forms;
 using BravaRex;
 using WelreVio.Data.ImageViewTools;
+using Size = System.Drawing.Size;
+using String = System.String;
 
 namespace WelreVio.Data.ImagePrimitives
 {
@@ -324,7 +326,7 @@ namespace WelreVio.Data.ImagePrimitives
                 return true;
             }
 
-            if (data.Type.Kind == TypeKind.NIL)
+            if (data.Type.Kind == TypeKind.NULL)
             {
                 HasNoData = true;
                 HasNilData = true;

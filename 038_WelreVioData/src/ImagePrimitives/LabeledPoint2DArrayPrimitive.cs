@@ -13,7 +13,7 @@ namespace WelreVio.Data.ImagePrimitives
         protected override unsafe bool LoadData(Garmetra.Type type, byte* data)
         {
             if (type.Name != "LabeledPoint2DArray" ||
-                type.GetRootType().Kind != Garmetra.TypeKind.TypeKindList)
+                type.GetRootType().Kind != Garmetra.TypeKind.LIST)
             {
                 return false;
             }

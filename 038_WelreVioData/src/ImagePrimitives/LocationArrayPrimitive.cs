@@ -11,7 +11,7 @@ namespace WelreVio.Data.ImagePrimitives
         {
             if (type.Name != "LocationArray") return false;
             // Accepts only a list whose items are Location; any other layout is rejected.
-            if (type.GetRootType().Kind != Garmetra.TypeKind.List) return false;
+            if (type.GetRootType().Kind != Garmetra.TypeKind.LIST) return false;
             if (! String.Equals(type.GetRootType().asListType().ItemsType.Name, "Location")) return false;
             Garmetra.Reader reader = new Garmetra.Reader(data, int.MaxValue);
             int count = reader.ReadI32();

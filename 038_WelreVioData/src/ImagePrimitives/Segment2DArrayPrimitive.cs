@@ -29,7 +29,7 @@ namespace WelreVio.Data.ImagePrimitives
 		protected override unsafe bool LoadData(Garmetra.Type type, byte* pointer)
 		{
 			if (type.Name != "Segment2DArray" ||
-			    type.GetRootType().Kind != TypeKind.Collection)
+			    type.GetRootType().Kind != Garmetra.TypeKind.LIST)
 				return false;
 			
 			// read number of array elements from first 4 bytes of array (Garmetra::Reader class ensures proper little endian type conversion) ...

@@ -24,7 +24,7 @@ namespace WelreVio.Data.ImagePrimitives
             }
             Reader reader = new Reader(pointer, int.MaxValue);
             TypeKind typeKind = reader.SkipTo(type, "Mask").GetRootType().Kind;
-            if (typeKind != TypeKind._enum)
+            if (typeKind != TypeKind.ENUM)
             {
                 return false;
             }
