@@ -565,7 +565,7 @@ namespace WelreVio.Data
 			{
 				return string.Format("{0} (Nil)", str);
 			}
-			if (item.Data == null || item.Data.TypeKind == Garmetra.TypeKind.Nothing)
+			if (item.Data == null || item.Data.TypeKind == Garmetra.TypeKind.NULL)
 			{
 				return string.Format("{0} {1}", str, Translator.Tr("(No data)"));
 			}
@@ -1747,21 +1747,21 @@ namespace WelreVio.Data
 					isNil = false;
 					if (data != null)
 					{
-						if (data.TypeKind == Garmetra.TypeKind.Nothing)
+						if (data.TypeKind == Garmetra.TypeKind.NULL)
 						{
 							data = null;
 						}
 						else
 						{
-							if (data.TypeKind == Garmetra.TypeKind.Conditional)
+							if (data.TypeKind == Garmetra.TypeKind.CONDITIONAL)
 							{
 								data = data.asConditional().Value;
 							}
-							else if (data.TypeKind == Garmetra.TypeKind.Optional)
+							else if (data.TypeKind == Garmetra.TypeKind.OPTIONAL)
 							{
 								data = data.asOptional().Value;
 							}
-							if (data == null || data.TypeKind == Garmetra.TypeKind.Nothing)
+							if (data == null || data.TypeKind == Garmetra.TypeKind.NULL)
 							{
 								data = null;
 								this.isNil = true;
@@ -1869,7 +1869,7 @@ namespace WelreVio.Data
 					Value = null;
 					return;
 				}
-				if (data.TypeKind != TypeKind.List)
+				if (data.TypeKind != TypeKind.LIST)
 				{
 					switch (data.Type.Name)
 					{
@@ -2000,7 +2000,7 @@ namespace WelreVio.Data
 					return;
 				}
 				string t;
-				if (data.TypeKind != TypeKind.List)
+				if (data.TypeKind != TypeKind.LIST)
 				{
 					switch (t = data.Type.Name)
 					{

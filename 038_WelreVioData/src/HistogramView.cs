@@ -321,7 +321,7 @@ namespace WelreVio.Data
                 // Array mode is decided after the histograms are loaded. Only an array port
                 // switches between histograms by CurrentIndex; otherwise the first histogram is
                 // shown.
-                arrayMode = Data != null && Data.Type.GetNotNillableRootKind() == Garmetra.TypeKind.Array;
+                arrayMode = Data != null && Data.Type.GetNotNillableRootKind() == Garmetra.TypeKind.LIST;
             }
 
             private void SetHistogram(int index, Garmetra.Data h)

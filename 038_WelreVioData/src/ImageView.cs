@@ -1491,7 +1491,7 @@ namespace WelreVio.Data {
 
 					// No data, an empty stream, or a Void type all clear the image, and the image
 					// no longer counts as a list.
-					if (data == null || data.IsEmpty || data.Type.Kind == Garmetra.TypeKind.Void) {
+					if (data == null || data.IsEmpty || data.Type.Kind == Garmetra.TypeKind.NULL) {
 						originalBuffer.Reset();
 						hasImageList = false;
 						info = Translator.Tr("(No data)");
@@ -1538,13 +1538,13 @@ namespace WelreVio.Data {
 
 				// Only one wrapper is removed. A value with nested wrappers falls through to the
 				// "(No image)" branch.
-				if (imageData.TypeKind == Garmetra.TypeKind.Conditional) {
+				if (imageData.TypeKind == Garmetra.TypeKind.CONDITIONAL) {
 					imageData = imageData.asConditional().Value;
-				} else if (imageData.TypeKind == Garmetra.TypeKind.Optional) {
+				} else if (imageData.TypeKind == Garmetra.TypeKind.OPTIONAL) {
 					imageData = imageData.asOptional().Value;
 				}
 
-				if (imageData.TypeKind == Garmetra.TypeKind.List) {
+				if (imageData.TypeKind == Garmetra.TypeKind.LIST) {
 					// Lists of lists are not paged, and the navigator is hidden for them.
 					if (arrayRank >= 1) {
 						originalBuffer.Reset();
@@ -1570,7 +1570,7 @@ namespace WelreVio.Data {
 				}
 
 				hasImageList = (arrayRank > 0);
-				if (imageData.TypeKind != Garmetra.TypeKind.Structure || imageData.TypeName != "Image") {
+				if (imageData.TypeKind != Garmetra.TypeKind.STRUCT || imageData.TypeName != "Image") {
 					originalBuffer.Reset();
 					info = Translator.Tr("(No image)");
 					return;
@@ -1832,7 +1832,7 @@ namespace WelreVio.Data {
 			void OnDataChanged(PortStreamRef data) {
 				DisposeBitmap();
 
-				if (data == null || data.IsEmpty || data.Type.Kind == Garmetra.TypeKind.Void) {
+				if (data == null || data.IsEmpty || data.Type.Kind == Garmetra.TypeKind.NULL) {
 					ResetMap();
 					hasArray = false;
 					info = Translator.Tr("(No data)");
@@ -1859,13 +1859,13 @@ namespace WelreVio.Data {
 					return;
 				}
 
-				if (mapData.TypeKind == Garmetra.TypeKind.Conditional) {
+				if (mapData.TypeKind == Garmetra.TypeKind.CONDITIONAL) {
 					mapData = mapData.asConditional().Value;
-				} else if (mapData.TypeKind == Garmetra.TypeKind.Optional) {
+				} else if (mapData.TypeKind == Garmetra.TypeKind.OPTIONAL) {
 					mapData = mapData.asOptional().Value;
 				}
 
-				if (mapData.TypeKind == Garmetra.TypeKind.List) {
+				if (mapData.TypeKind == Garmetra.TypeKind.LIST) {
 					// Nested lists of maps are not paged and show as no data.
 					if (arrayRank >= 1) {
 						ResetMap();
@@ -1889,7 +1889,7 @@ namespace WelreVio.Data {
 				}
 
 				hasArray = (arrayRank > 0);
-				if (mapData.TypeKind != Garmetra.TypeKind.Structure || mapData.TypeName != "SpatialMap") {
+				if (mapData.TypeKind != Garmetra.TypeKind.STRUCT || mapData.TypeName != "SpatialMap") {
 					ResetMap();
 					info = Translator.Tr("(No data)");
 					return;
@@ -2035,20 +2035,20 @@ namespace WelreVio.Data {
 			/// </summary>
 			private int FindElementCount(Garmetra.Reader reader, Garmetra.Type type) {
 				switch (type.Kind) {
-				case Garmetra.TypeKind.List:
+				case Garmetra.TypeKind.LIST:
 					return reader.ReadI32();
-				case Garmetra.TypeKind.Optional: {
+				case Garmetra.TypeKind.OPTIONAL: {
 						if (!reader.ReadBool())
 							return 0;
 						return FindElementCount(reader, type.asOptionalType().ItemType);
 					}
-				case Garmetra.TypeKind.Conditional: {
+				case Garmetra.TypeKind.CONDITIONAL: {
 						if (!reader.ReadBool())
 							return 0;
 						return FindElementCount(reader, type.asConditionalType().ItemType);
 					}
-				case Garmetra.TypeKind.Constant:
-				case Garmetra.TypeKind.Alias:
+				case Garmetra.TypeKind.TYPEREF:
+				case Garmetra.TypeKind.TYPEDEF:
 					return FindElementCount(reader, type.GetRootType());
 				default:
 					return 1;
@@ -2089,7 +2089,7 @@ namespace WelreVio.Data {
 					primitive = null;
 				}
 
-				if (data == null || data.IsEmpty || data.Type.Kind == Garmetra.TypeKind.Void) {
+				if (data == null || data.IsEmpty || data.Type.Kind == Garmetra.TypeKind.NULL) {
 					// Without data, a primitive is still made from the port type so the layer
 					// shows its kind with "(No data)".
 					if (Port.IsValid && Port.DataType.IsValid) {

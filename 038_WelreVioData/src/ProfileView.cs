@@ -218,7 +218,7 @@ namespace WelreVio.Data
 
                 // Array data is decided by the port's root type being a list, independent of how
                 // many profiles were found.
-                arrayData = Data != null && Data.Type.GetNotNillableRootKind() == TypeKind.List;
+                arrayData = Data != null && Data.Type.GetNotNillableRootKind() == TypeKind.LIST;
 
                 ValidateMetadata();
             }
@@ -543,7 +543,7 @@ namespace WelreVio.Data
                 {
                     // Item objects are reused by position and only the surplus is removed, so a
                     // list that keeps its length reuses all existing items.
-                    if (Data.TypeKind == TypeKind.List)
+                    if (Data.TypeKind == TypeKind.LIST)
                     {
                         List list = Data.asList();
                         if (items.Count > list.Count)
@@ -560,7 +560,7 @@ namespace WelreVio.Data
 
                         return;
                     }
-                    else if (Data.TypeKind == TypeKind.Struct)
+                    else if (Data.TypeKind == TypeKind.STRUCT)
                     {
                         // A single struct is always held as exactly one item.
                         if (items.Count != 1)
@@ -655,7 +655,7 @@ namespace WelreVio.Data
             public bool IsEmpty { get { return isEmpty; } }
             public void SetData(Garmetra.Data data)
             {
-                if (data == null || data.IsNil || data.TypeKind != TypeKind.Struct)
+                if (data == null || data.IsNil || data.TypeKind != TypeKind.STRUCT)
                 {
                     isEmpty = true;
                     return;

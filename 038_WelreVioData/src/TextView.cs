@@ -21,6 +21,7 @@ using Garmetra;
 using WelreVio.Program;
 using static ZENLEVIO.Common.Translator;
 using Message = System.Windows.Forms.Message;
+using ToolStripMenuItem = System.Windows.Forms.ToolStripMenuItem;
 
 namespace WelreVio.Data
 {
@@ -468,7 +469,7 @@ namespace WelreVio.Data
 					return 0;
 				// Only string arrays get multi-line rows; other element kinds are always one line
 				// tall.
-				if(entity.Port.DataType.ToGarmetraType().GetBaseKind() == TypeKind.String)
+				if(entity.Port.DataType.ToGarmetraType().GetBaseKind() == TypeKind.STRING)
 					return GetTextLinesCount(this[rowIndex, 0]);
 				else
 					return 1;
@@ -689,7 +690,7 @@ namespace WelreVio.Data
 					if(rowIndex > 0 && rowIndex < RowCount) //no need for the checks but keep consistent with other GetRowLineCount() implementations
 					{
 						TypeKind kind = Entity.Port.DataType.ToGarmetraType().GetBaseKind();
-						if(kind == TypeKind.String || kind == TypeKind.Struct)
+						if(kind == TypeKind.STRING || kind == TypeKind.STRUCT)
 							lineCount = Math.Max(lineCount, GetTextLinesCount(this[rowIndex, i]));
 					}
 				}
@@ -1087,12 +1088,12 @@ namespace WelreVio.Data
 					// indexes a struct field; any other kind, or nil, ends with an empty string.
 					for(int i = 0; i < accessPath.Length && data != null && !data.IsNil; i++)
 					{
-						if(data.TypeKind == TypeKind.Conditional)
+						if(data.TypeKind == TypeKind.CONDITIONAL)
 							data = data.asConditional().Value;
-						else if(data.TypeKind == TypeKind.Optional)
+						else if(data.TypeKind == TypeKind.OPTIONAL)
 							data = data.asOptional().Value;
 
-						if(data.TypeKind == TypeKind.Struct)
+						if(data.TypeKind == TypeKind.STRUCT)
 							data = data.asStruct()[accessPath[i]];
 						else
 							data = null;
@@ -1212,7 +1213,7 @@ namespace WelreVio.Data
 					return 0;
 
 				var kind = rows[rowIndex].Port.Port.DataType.ToGarmetraType().GetBaseKind();
-				if(kind == TypeKind.String || kind == TypeKind.Struct)
+				if(kind == TypeKind.STRING || kind == TypeKind.STRUCT)
 					return GetTextLinesCount(this[rowIndex, 1]);
 				else
 					return 1;
@@ -1332,24 +1333,24 @@ namespace WelreVio.Data
 					var fieldName = string.Format("{0}.{1}", baseName, str.GetFieldName(i));
 					var fieldType = str.GetFieldType(i).GetRootType();
 					// Only one level of Conditional or Optional is unwrapped around a field type.
-					if(fieldType.Kind == TypeKind.Conditional)
+					if(fieldType.Kind == TypeKind.CONDITIONAL)
 						fieldType = fieldType.asConditionalType().ItemType.GetRootType();
-					else if(fieldType.Kind == TypeKind.Optional)
+					else if(fieldType.Kind == TypeKind.OPTIONAL)
 						fieldType = fieldType.asOptionalType().ItemType.GetRootType();
 					// Field kinds not listed, such as Blob, produce no row and are hidden.
 					switch(fieldType.Kind)
 					{
-						case TypeKind.Boolean:
-						case TypeKind.Int:
-						case TypeKind.Long:
-						case TypeKind.Float:
-						case TypeKind.Double:
-						case TypeKind.String:
-						case TypeKind.List:
-						case TypeKind.Enum:
+						case TypeKind.BOOL:
+						case TypeKind.INT:
+						case TypeKind.LONG:
+						case TypeKind.FLOAT:
+						case TypeKind.DOUBLE:
+						case TypeKind.STRING:
+						case TypeKind.LIST:
+						case TypeKind.ENUM:
 							yield return new StructRow(port, fieldName, access.ToArray());
 							break;
-						case TypeKind.Struct:
+						case TypeKind.STRUCT:
 							// The same access list is passed down; nested calls copy it, so this
 							// level's last slot is not disturbed.
 							foreach(var row in GetStructRows(port, fieldName, access, fieldType.asStructType()))
@@ -1362,7 +1363,7 @@ namespace WelreVio.Data
 			IEnumerable<ViewRow> GetPortRows(PortEntity port)
 			{
 				var type = port.Port.DataType.GetCoreType().ToGarmetraType().GetRootType();
-				if(type.Kind == TypeKind.Struct)
+				if(type.Kind == TypeKind.STRUCT)
 				{
 					foreach(var row in GetStructRows(port, string.Empty, null, type.asStructType()))
 					{
@@ -1744,7 +1745,7 @@ namespace WelreVio.Data
 			public virtual bool CanAcceptPort(InstancedPort port, Garmetra.Data data)
 			{
 				// Without typed data the decision falls back to the port's declared type.
-				if(data==null || data.TypeKind==TypeKind.Null)
+				if(data==null || data.TypeKind==TypeKind.NULL)
 					return CanAcceptPort(port);
 
 				return GetPortViewMode(data.Type)==Mode;
@@ -1759,7 +1760,7 @@ namespace WelreVio.Data
 					case 0:
 						return GetPortViewMode(port.DataType.ToGarmetraType());
 					case 1:
-						if(port.DataType.GetArrayItemType().ToGarmetraType().GetRootType().Kind == TypeKind.Struct)
+						if(port.DataType.GetArrayItemType().ToGarmetraType().GetRootType().Kind == TypeKind.STRUCT)
 							return TextViewSectionMode.StructuresArray;
 						else
 							return TextViewSectionMode.SimpleArray;
@@ -1774,16 +1775,16 @@ namespace WelreVio.Data
 			{
 				switch(type.Kind)
 				{
-					case TypeKind.Boolean:
-					case TypeKind.Int:
-					case TypeKind.Long:
-					case TypeKind.Float:
-					case TypeKind.Double:
-					case TypeKind.String:
-					case TypeKind.Struct:
-					case TypeKind.Enum:
+					case TypeKind.BOOL:
+					case TypeKind.INT:
+					case TypeKind.LONG:
+					case TypeKind.FLOAT:
+					case TypeKind.DOUBLE:
+					case TypeKind.STRING:
+					case TypeKind.STRUCT:
+					case TypeKind.ENUM:
 						return TextViewSectionMode.Values;
-					case TypeKind.List:
+					case TypeKind.LIST:
 						int rank = type.GetTypeDimension();
 						if(rank == 2)
 						{
@@ -1798,18 +1799,18 @@ namespace WelreVio.Data
 							var itemType = type.asListType().ItemsType;
 							if(itemType.Name.StartsWith("Matrix"))
 								return TextViewSectionMode.SimpleArray;
-							if(itemType.GetRootType().GetNotNillableRootKind() == TypeKind.Struct)
+							if(itemType.GetRootType().GetNotNillableRootKind() == TypeKind.STRUCT)
 								return TextViewSectionMode.StructuresArray;
 							else
 								return TextViewSectionMode.SimpleArray;
 						}
 						return TextViewSectionMode.None;
-					case TypeKind.Optional:
+					case TypeKind.OPTIONAL:
 						return GetPortViewMode(type.asOptionalType().ItemType);
-					case TypeKind.Conditional:
+					case TypeKind.CONDITIONAL:
 						return GetPortViewMode(type.asConditionalType().ItemType);
-					case TypeKind.Alias:
-					case TypeKind.Available:
+					case TypeKind.TYPEDEF:
+					case TypeKind.TYPEREF:
 						// Alias or Available types whose name starts with "Matrix" use the matrix
 						// view before resolving their root type.
 						if(type.Name.StartsWith("Matrix"))
@@ -2577,8 +2578,8 @@ namespace WelreVio.Data
 		static bool TypeIsScalar(Garmetra.Type type)
 		{
 			TypeKind kind = type.GetRootType().Kind;
-			return kind == TypeKind.Boolean || kind == TypeKind.Int || kind == TypeKind.Long
-				|| kind == TypeKind.Float || kind == TypeKind.Double || kind == TypeKind.String || kind == TypeKind.Enum;
+			return kind == TypeKind.BOOL || kind == TypeKind.INT || kind == TypeKind.LONG
+				|| kind == TypeKind.FLOAT || kind == TypeKind.DOUBLE || kind == TypeKind.STRING || kind == TypeKind.ENUM;
 		}
 
 		static bool TypeContainsBlobs(Garmetra.Type type)
@@ -2586,15 +2587,15 @@ namespace WelreVio.Data
 			type = type.GetRootType();
 			switch(type.Kind)
 			{
-				case TypeKind.Blob:
+				case TypeKind.BLOB:
 					return true;
-				case TypeKind.Conditional:
+				case TypeKind.CONDITIONAL:
 					return TypeContainsBlobs(type.asConditionalType().ItemType);
-				case TypeKind.Optional:
+				case TypeKind.OPTIONAL:
 					return TypeContainsBlobs(type.asOptionalType().ItemType);
-				case TypeKind.List:
+				case TypeKind.LIST:
 					return TypeContainsBlobs(type.asListType().ItemsType);
-				case TypeKind.Struct:
+				case TypeKind.STRUCT:
 					StructType structType = type.asStructType();
 					for(int i = 0; i < structType.FieldCount; i++)
 					{
@@ -2637,7 +2638,7 @@ namespace WelreVio.Data
 			var type = port.DataType.GetCoreType().ToGarmetraType().GetRootType();
 			if(TypeIsScalar(type))
 				return PortSupportType.Main;
-			else if(type.Kind == TypeKind.Struct)
+			else if(type.Kind == TypeKind.STRUCT)
 			{
 				if(TypeContainsBlobs(type))
 					return PortSupportType.Tertiary;
@@ -2696,7 +2697,7 @@ namespace WelreVio.Data
 				mode |= section.Mode;
 			}
 
-			portMode = data==null || data.TypeKind==TypeKind.Null ? TextViewPortsSection.GetPortViewMode(port) : TextViewPortsSection.GetPortViewMode(data.Type);
+			portMode = data==null || data.TypeKind==TypeKind.NULL ? TextViewPortsSection.GetPortViewMode(port) : TextViewPortsSection.GetPortViewMode(data.Type);
 			// A matrix-style view never shares the control: adding to or from one clears all
 			// sections first.
 			if((mode&TextViewSectionMode.Matrix)!=0 || (existingMode & TextViewSectionMode.Matrix) != 0 || (portMode & TextViewSectionMode.Matrix) != 0)
@@ -2865,7 +2866,7 @@ namespace WelreVio.Data
 
 					// A Null value never moves a port; only typed data of another view mode
 					// removes it and re-adds it to a matching section.
-					if (garmetraData.Type.Kind != TypeKind.Null && section.Mode != TextViewPortsSection.GetPortViewMode(garmetraData.Type))
+					if (garmetraData.Type.Kind != TypeKind.NULL && section.Mode != TextViewPortsSection.GetPortViewMode(garmetraData.Type))
 					{
 						if (nonCompatiblePorts == null)
 							nonCompatiblePorts = new List<InstancedPort>();
@@ -3074,18 +3075,18 @@ namespace WelreVio.Data
 		{
 			switch(type.Kind)
 			{
-				case TypeKind.String:
+				case TypeKind.STRING:
 					return true;
-				case TypeKind.Optional:
+				case TypeKind.OPTIONAL:
 					return IsStringsHolder(type.asOptionalType().ItemType);
-				case TypeKind.Conditional:
+				case TypeKind.CONDITIONAL:
 					return IsStringsHolder(type.asConditionalType().ItemType);
-				case TypeKind.List:
+				case TypeKind.LIST:
 					return IsStringsHolder(type.asListType().ItemsType);
-				case TypeKind.Alias:
-				case TypeKind.Available:
+				case TypeKind.TYPEDEF:
+				case TypeKind.TYPEREF:
 					return IsStringsHolder(type.GetRootType());
-				case TypeKind.Struct:
+				case TypeKind.STRUCT:
 					return IsStructStringHolder(type.asStructType());
 				default:
 					return false;

@@ -1383,13 +1383,13 @@ namespace WelreVio.Data.View3D
         private unsafe void UpdatePortItem(PortItem item, Garmetra.Type type, void* data)
         {
             var kind = type.GetRootType().Kind;
-            if (kind == TypeKind.NilType || data == null)
+            if (kind == TypeKind.NULL || data == null)
             {
                 item.Info = infoNoData;
                 dx.ResetPrimitive(item.Id);
                 return;
             }
-            if (kind == TypeKind.ConditionalType || kind == TypeKind.OptionalType)
+            if (kind == TypeKind.CONDITIONAL || kind == TypeKind.OPTIONAL)
             {
                 // The first int of a conditional or optional value is the presence flag; zero
                 // means no value.
@@ -1402,29 +1402,29 @@ namespace WelreVio.Data.View3D
                 // Skip the 4-byte flag so data points at the wrapped value, then go on with the
                 // wrapped type.
                 data = ((int*)data + 1);
-                type = kind == TypeKind.ConditionalType ?
+                type = kind == TypeKind.CONDITIONAL ?
                         type.GetRootType().asConditionalType().ItemType :
                         type.GetRootType().asOptionalType().ItemType;
                 kind = type.GetRootType().Kind;
             }
 
-            if (kind == TypeKind.ListType)
+            if (kind == TypeKind.LIST)
             {
                 var arrayItemType = type.GetRootType().asListType().ItemsType;
                 bool arrayItemIsConditional = false;
-                if (arrayItemType.GetRootType().Kind == TypeKind.ConditionalType)
+                if (arrayItemType.GetRootType().Kind == TypeKind.CONDITIONAL)
                 {
                     arrayItemIsConditional = true;
                     arrayItemType = arrayItemType.GetRootType().asConditionalType().ItemType;
                 }
-                else if (arrayItemType.GetRootType().Kind == TypeKind.OptionalType)
+                else if (arrayItemType.GetRootType().Kind == TypeKind.OPTIONAL)
                 {
                     arrayItemIsConditional = true;
                     arrayItemType = arrayItemType.GetRootType().asOptionalType().ItemType;
                 }
                 dx.SetPrimitiveArrayStream(item.Id, data, arrayItemType.Name, arrayItemIsConditional);
             }
-            else if (kind == TypeKind.ClassType)
+            else if (kind == TypeKind.STRUCT)
             {
                 dx.SetPrimitiveStructStream(item.Id, data, type.Name);
             }
@@ -1436,7 +1436,7 @@ namespace WelreVio.Data.View3D
             // A list's first int is read as its element count. For example, 12 elements give the
             // suffix "[12]". A list shown as a single mesh is left out, so it falls through to the
             // empty check instead.
-            if (kind == TypeKind.ListType && dx.GetPrimitiveType(item.Id) != global::View3D.Primitive3DType.TriMesh2DStreamSingle)
+            if (kind == TypeKind.LIST && dx.GetPrimitiveType(item.Id) != global::View3D.Primitive3DType.TriMesh2DStreamSingle)
             {
                 var count = *(int*)data;
                 item.Info = $"[{count}]";
@@ -1535,7 +1535,7 @@ namespace WelreVio.Data.View3D
                 return null;
             }
             var location = item.Port.FullLocationDescription;
-            var typeName = item.Type != null && item.Type.GetRootType().Kind != TypeKind.NilType ? item.Type.Name : infoNoData;
+            var typeName = item.Type != null && item.Type.GetRootType().Kind != TypeKind.NULL ? item.Type.Name : infoNoData;
             var info = item.UpdateError ?? dx.GetPrimitiveInfo(item.Id);
 
             return string.IsNullOrEmpty(info) ? $"{location}\r\n{typeName}" :
