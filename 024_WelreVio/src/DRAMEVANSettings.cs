@@ -70,7 +70,7 @@ namespace WelreVio
                     // execution mode modifier and any higher level shows it.
                     if (userLevel > UserLevel.None)
                     {
-                        var showModifier = userLevel > UserLevel.Simple;
+                        var showModifier = userLevel > UserLevel.Basic;
                         Options.ProgramEditorSettings.ShowPortExecutionModeModifier = showModifier;
                     }
                     // The event is raised only on an actual change, including a change back to
@@ -358,7 +358,7 @@ namespace WelreVio
                 string error = null;
                 foreach (string lang in Instance.LanguageFiles)
                 {
-                    if (!Translator.LoadLanguage(lang, ref error))
+                    if (!Translator.LoadLanguage(lang, out error))
                     {
                         Log.Warning("Unable to load language file: {0} ({1})", error, lang);
                     }

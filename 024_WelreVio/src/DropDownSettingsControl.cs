@@ -333,6 +333,13 @@ namespace WelreVio
 			InitOptionsList();
 		}
 
+		/// <summary>Shows a language by its name.</summary>
+		private void combobox_Format(object sender, ListControlConvertEventArgs e)
+		{
+			if (e.ListItem is Lang language)
+				e.Value = language.LanguageName;
+		}
+
 		/// <summary>
 		/// Sets comboBox by value of <paramref name="value"/>.
 		/// </summary>
@@ -365,7 +372,7 @@ namespace WelreVio
 
 	internal class ProgramVisualizationModeChooser : EnumChooser<ProgramVisualizationMode>
 	{
-		public ProgramVisualizationModeChooser() : base(ProgramVisualizationMode.Full, ProgramVisualizationMode.Compact, ProgramVisualizationMode.Simplified) { }
+		public ProgramVisualizationModeChooser() : base(ProgramVisualizationMode.UpdateAfterEachFilter, ProgramVisualizationMode.UpdateOnceAnIteration, ProgramVisualizationMode.DisableVisualization) { }
 
 		protected override string GetEnumFriendlyName(ProgramVisualizationMode value) => value.ToTranslatedString();
 	}
@@ -384,7 +391,7 @@ namespace WelreVio
 		{
 			switch (value)
 			{
-				case UserLevel.Undefined: return Translator.Tr("Undefined");
+				case UserLevel.None: return Translator.Tr("Undefined");
 				case UserLevel.Basic: return Translator.Tr("Basic");
 				case UserLevel.Expert: return Translator.Tr("Expert");
 				default: return Translator.Tr("Advanced");
