@@ -5,8 +5,6 @@ using System.Windows.Forms;
 using WelreVio.Data;
 using WelreVio.Program;
 using ZENLEVIO.Common;
-using ZENLEVIO.Controls.CustomControls;
-using ZENLEVIO.Common.ProgramModel;
 
 namespace WelreVio
 {

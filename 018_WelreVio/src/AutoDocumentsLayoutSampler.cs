@@ -1,5 +1,4 @@
 using System;
-using ZENLEVIO.Controls.CustomControls.DocumentsViewer;
 
 namespace WelreVio
 {

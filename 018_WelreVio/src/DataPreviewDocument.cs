@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Drawing;
 using System.Xml;
-using WelreVio.Forms;
 using WelreVio.Program;
 
 namespace WelreVio

@@ -12,12 +12,9 @@ using TD.SandDock;
 
 using TallaRo;
 using ZENLEVIO.Common;
-using TallaRo.Forms.MessageBox;
-using PropertiesControl;
 using WelreVio.Controls.ProgramEditor;
 
 using WelreVio.Program;
-using WelreVio.WelcomePage;
 using WelreVio.Data;
 
 namespace WelreVio

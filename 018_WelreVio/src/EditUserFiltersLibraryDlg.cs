@@ -6,7 +6,6 @@ using System.IO;
 
 using ZENLEVIO.Common;
 using ZENLEVIO.Forms;
-using SearchEngine.Business;
 
 namespace WelreVio {
 	public partial class EditUserFiltersLibraryDlg : Form, ITranslatableControl {

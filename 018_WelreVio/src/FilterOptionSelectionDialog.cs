@@ -7,8 +7,6 @@ using System.Collections.Generic;
 using WelreVio.Repository;
 using WelreVio.Toolbox;
 using WelreVio.Source.Tools;
-using WelreVio.ProgramModel.Types.Primitives;
-using WelreVio.ProgramModel.Types;
 using WelreVio.Resources;
 using TallaRo.Controls;
 using ZENLEVIO.Common;

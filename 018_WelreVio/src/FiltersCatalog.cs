@@ -14,7 +14,6 @@ namespace WelreVio
     using WelreVio.Controls;
     using static ZENLEVIO.Common.Translator;
     using ZENLEVIO.Controls;
-    using ZENLEVIO.Controls.FiltersTree;
     using System.Drawing;
 
     public class FiltersCatalog : UserControl

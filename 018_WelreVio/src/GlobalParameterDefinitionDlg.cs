@@ -9,7 +9,6 @@ using ZENLEVIO.Common;
 using WelreVio.Controls;
 using WelreVio.Program;
 using WelreVio.Repository;
-using WelreVio.Repository.UserTypes;
 using WelreVio.Source.Tools;
 using WelreVio.Properties;
 using ZENLEVIO.Controls;

@@ -17,10 +17,7 @@ using ZENLEVIO.Forms;
 using HMI;
 using HMI.Data;
 using HMI.Design;
-using HMI.Design.Controls;
 using HMI.Design.Data;
-using HMI.Runtime.Configuration;
-using WelreVio.MacrofilterHelp;
 
 namespace WelreVio
 {

@@ -19,8 +19,6 @@ namespace WelreVio
         public string LibraryFullPath { get; set; }
     }
 
-    public delegate void UserFiltersLibraryChangedEventHandler(object sender, UserFiltersLibraryEventArgs e);
-
     public class LocalUserFiltersManager
     {
         /// <summary>

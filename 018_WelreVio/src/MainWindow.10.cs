@@ -11,19 +11,17 @@ using ZENLEVIO.Controls;
 using ZENLEVIO.Forms;
 
 using TallaRo;
-using TallaRo.Misc;
 using TallaRo.Results;
 
 using TallaRo.Controls;
 
 using WelreVio.Controls;
 using WelreVio.Controls.ProgramEditor;
-using WelreVio.Controls.Preview;
 using WelreVio.Program;
 using WelreVio.Execution;
+using MacrofilterEventArgs = WelreVio.Execution.MacrofilterEventArgs;
 using WelreVio.Repository;
 using WelreVio.Properties;
-using WelreVio.CameraControl;
 using System.Management;
 
 namespace WelreVio

@@ -3,6 +3,7 @@ using WelreVio.Controls.ProgramEditor;
 using WelreVio.Controls.ProgramEditor.Dialogs;
 using WelreVio.Data;
 using WelreVio.Execution;
+using MacrofilterEventArgs = WelreVio.Program.MacrofilterEventArgs;
 using WelreVio.Expressions;
 using WelreVio.Program;
 using WelreVio.ProgramAnalysis;

@@ -12,7 +12,6 @@ using System.Reflection;
 using System.Xml;
 using WelreVio.Controls.ProgramEditor;
 using WelreVio.Execution;
-using FilmstripUI;
 using ZENLEVIO.Common;
 using ZENLEVIO.Controls;
 using ZENLEVIO.Forms;
@@ -20,27 +19,17 @@ using Regex = System.Text.RegularExpressions.Regex;
 using Matrix = System.Drawing.Drawing2D.Matrix;
 using TD.SandDock;
 using ScintillaNET;
-using ZENLEVIO.Common.Translator;
 using WelreVio.Program;
 using WelreVio.Source.MainWindow;
 using WelreVio.Source;
-using WelreVio.Source.MainWindow.Settings.UpdateManager;
 using WelreVio.Source.MainWindow.Deploy;
 using WelreVio.CodeGeneration;
 using WelreVio.Repository;
 using WelreVio.SearchEngine;
 using TallaRo;
-using WelreVio.FilterSelectors;
 using Garmetra;
-using WelreVio.Settings;
-using MainFiltersProcessor;
-using WelreVio.PropertiesControls;
 using HMI;
-using HMI.Designer;
-using HMI.Runtime;
 using System.Reflection.Emit;
-using WelreVio.Source.Identifier;
-using TallaRo.LightAcquisition.Language;
 
 namespace WelreVio
 {

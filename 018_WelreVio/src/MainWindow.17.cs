@@ -2,7 +2,6 @@ namespace WelreVio
 {
     using WelreVio.Source.MainWindow;
     using SkinSoft.VisualStyler;
-    using Logger.Net;
     using System;
     using System.Collections;
     using System.Collections.Generic;
@@ -15,27 +14,16 @@ namespace WelreVio
     using Garmetra;
     using WelreVio.CodeGeneration;
     using WelreVio.Controls.ProgramEditor;
-    using WelreVio.DataPreview;
     using WelreVio.Execution;
-    using WelreVio.LocalUserFilters;
-    using WelreVio.LocalUserFilters.SourceUpdate;
     using WelreVio.Program;
     using WelreVio.Properties;
     using WelreVio.Repository;
     using WelreVio.Toolbox;
-    using WelreVio.Utils;
     using ZENLEVIO.Common;
     using ZENLEVIO.Controls;
     using ZENLEVIO.Forms;
-    using WelreVio.Source.MainWindow.DataPreview.Morphology;
-    using WelreVio.Source.MainWindow.Generic;
-    using WelreVio.Source.MainWindow.LocalUserFilters;
-    using CopyOfProgram;
     using System.Windows.Forms.Integration;
-    using GarmetraSupport;
-    using TallaRo.CodeGen;
-    using AVL.AVP;
-    using Garmetra = AVL.AVP.Garmetra;
+    using Garmetra = global::Garmetra;
     using Microsoft.Win32;
     using System.Globalization;
     using System.Text;

@@ -1,13 +1,5 @@
-using WelreVio.Controls.ProjectExplorer;
-using WelreVio.Controls.UI;
-using WelreVio.DataState;
-using WelreVio.FilterTree;
-using WelreVio.Help;
-using WelreVio.Hmi;
-using WelreVio.Options;
 using WelreVio.Program;
 using WelreVio.ProgramAnalysis;
-using WelreVio.Serialization;
 using TallaRo;
 using System;
 using System.Collections.Generic;
@@ -19,17 +11,9 @@ using System.Text;
 using System.Windows.Forms;
 using FiltersTreeControl = WelreVio.FilterTree.FiltersTree;
 using System.Management;
-using WelreVio.Controls.UI.ConsoleTimestamps;
 using System.Reflection;
-using WelreVio.Plugins;
 using HMI;
-using WelreVio.Hmi.Controls;
-using WelreVio.Hmi.Utils;
-using BravaRex.TS;
-using Genicam_Kit.UI;
-using WelreVio.UI;
 using ZENLEVIO.Common;
-using HMI.Design.UI;
 
 namespace WelreVio
 {

@@ -8,32 +8,21 @@ using System.Linq.Expressions;
 using System.Text;
 
 using TallaRo;
-using TallaRo.Labs.Expressions;
 
-using TallaRoHost;
 
 using WelreVio.Controls;
 using WelreVio.Controls.ProgramEditor;
 using WelreVio.Execution;
-using WelreVio.Execution.Legacy;
-using WelreVio.ExpressionEditor;
-using WelreVio.ExpressionEditor.Model;
-using WelreVio.Export;
-using WelreVio.Filters;
-using WelreVio.Import;
-using WelreVio.Localization;
 using WelreVio.Program;
 using WelreVio.Properties;
 
 using ZENLEVIO.Common;
 using ZENLEVIO.Forms;
-using FP.HMI.Design;
 
 using TD.SandDock;
 
 using System.ComponentModel;
 
-using WelreVio.Controls.LoginDialog;
 
 using System.Windows.Forms;
 
@@ -44,7 +33,7 @@ namespace WelreVio
         /// <summary>
         /// Represents a menu item that opens the auto view window when pressed.
         /// </summary>
-        class OpenAutoViewMenuItem : ToolStripMenuItem
+        class OpenAutoViewMenuItem : System.Windows.Forms.ToolStripMenuItem
         {
             /// <summary>
             /// Initializes a new instance of the <see cref="OpenAutoViewMenuItem"/> class.

@@ -19,20 +19,11 @@ using WelreVio.UndoEngine;
 using WelreVio.Program;
 using WelreVio.Data;
 using WelreVio.Execution;
-using WelreVio.Settings;
-using WelreVio.Selection;
-using WelreVio.Capture;
 using WelreVio.Controls.ProgramEditor;
-using WelreVio.Controls.ProgramEditor.Drawing;
 using NumericUpDown = TallaRo.Controls.NumericUpDown;
-using WelreVio.Controls.TextBox;
 using WelreVio.Repository;
 using ScintillaNET;
 using WelreVio.Properties;
-using WelreVio.EntityHelp;
-using ZENLEVIO.Controls.CustomControls;
-using Genicam_Kit.UI;
-using WelreVio.Device;
 
 namespace WelreVio
 {

@@ -8,16 +8,11 @@ using System.Security.Cryptography;
 using System.Timers;
 using System.Windows.Forms;
 using TallaRo;
-using TallaRo.BitmapHandlers;
 using TallaRo.Controls;
-using TallaRo.Controls.TextPortEditor;
 using TallaRo.Data;
 using TallaRo.MRI;
 using TallaRo.MRI.Generator;
-using TallaRo.MRI.Info;
 using TallaRo.Results;
-using TallaRo.Targets;
-using TallaRo.Targets.Model;
 namespace WelreVio
 {
     public partial class MainWindow : Form, IHMIServiceProvider, ZENLEVIO.Common.ITranslatableControl, WelreVio.Controls.ProgramEditor.IProgramProblemVisualizer, WelreVio.Execution.IProgramRunner, IProgramChangeMonitor, ICurrentProgramFilePathProvider

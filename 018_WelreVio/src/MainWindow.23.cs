@@ -16,21 +16,16 @@ using ZENLEVIO.Forms;
 using ZENLEVIO.Common;
 using ZENLEVIO.Controls;
 using Garmetra;
-using ProgramModel;
-using ProgramModel.Expressions;
+using String = System.String;
 using TallaRo;
 using TallaRo.Controls;
 using WelreVio.Controls.ProgramEditor;
 using WelreVio.Repository;
 using WelreVio.Execution;
 using WelreVio.SandDockDPIAware;
-using WelreVio.Controls.ProjectExplorer;
-using WelreVio.ExecutionDiagnostics.Model;
-using WelreVio.ExecutionDiagnostics.Control;
 
 using SkinSoft.VisualStyler;
 using TallaRo.ProgramEditor.Drawing;
-using ProgramModel.Serialization;
 using MessageBox = ZENLEVIO.Forms.MessageBox;
 
 namespace WelreVio

@@ -20,7 +20,6 @@ using TD.SandDock;
 using System.ComponentModel;
 
 using WelreVio.SandDockDPIAware;
-using LocalUserFiltersManager;
 
 namespace WelreVio
 {
@@ -28,52 +27,6 @@ namespace WelreVio
 
     public partial class MainWindow : Form, IHMIServiceProvider, ITranslatableControl, ProgramEditor.IProgramProblemVisualizer, IProgramRunner, IProgramChangeMonitor, ICurrentProgramFilePathProvider
     {
-        private Dictionary<DockControl, WelreVio.Controls.ContextMenuStrip> menuItems = new Dictionary<DockControl, WelreVio.Controls.ContextMenuStrip>();
-
-        bool resetRequested = false;
-
-        /// <summary>
-        /// When program is being closed and user cancels closing, then this flag is set true.
-        /// </summary>
-        bool closingAborted = false;
-
-        private readonly ProgramEditor.IProgramSelectionService selectionService = new ProgramEditor.SelectionService();
-        private SandDockManager_DPIAware sandDockManager = new SandDockManager_DPIAware();
-        private DockableWindow projectExplorerWindow;
-
-        private ConsoleDockableWindow consoleWindow;
-        private ToolboxAndFilterCatalog toolboxAndCatalog;
-        private ProgramEditor.MacrofiltersNavigator macrofiltersNavigator;
-        private ProjectExplorer projectExplorer;
-        private PropertiesControl propertiesControl;
-        private DataPreviewsPanel dataPreviewsPanel;
-
-        private WelreVio.Controls.MenuStrip topMenuStrip;
-        private ToolStripMenuItem diagnosticModeToolStripMenuItem;
-        private ToolStripMenuItem addFormulaMenuItem;
-        private ToolStripMenuItem addCommentMenuItem;
-        private ExecutionStatusBar executionStatusBar;
-        private WelreVio.Controls.ToolStrip topToolStrip;
-        private WelreVio.Controls.ToolStrip previewsToolStrip;
-        private ToolStripContainer toolStripContainer1;
-
-        /// <summary>
-        /// Program monitor
-        /// </summary>
-        private WelreVio.Execution.ProgramExecutorThreadNotifications programNotifications;
-
-        private WelreVio.Execution.ProgramExecutor programExecutor;
-
-        private WelreVio.Source.MainWindow.ProjectFileManager projectFileManager;
-
-        private WelreVio.Program.ProgramModel programModel;
-
-        private bool RunEnabled
-        {
-            get;
-            set;
-        }
-
         private void PrepareControls()
         {
             // Disable auto size of tool bars to avoid setting their sizes before calculating 

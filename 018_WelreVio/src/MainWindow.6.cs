@@ -8,24 +8,16 @@ using System.Resources;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using System.Xml.Serialization;
-using WelreVio.AclFileHandling;
 using WelreVio.Controls.ProgramEditor;
 using WelreVio.Execution;
 using WelreVio.Program;
-using WelreVio.Runtime;
 using WelreVio.SearchEngine;
 using FiltersTree;
 using ZENLEVIO.Common;
-using ZENLEVIO.Common.ProgramExecutor;
-using ZENLEVIO.Controls.CustomControls;
-using ZENLEVIO.UserInterfaceControls.Common;
 using Microsoft.Win32;
 using Settings;
-using Management;
-using BravaRex.Drivers;
 using HMI;
 using HMI.Design;
-using HMI.Runtime;
 
 namespace WelreVio
 {

@@ -10,23 +10,16 @@ using ZENLEVIO.Forms;
 using TallaRo;
 using TallaRo.Controls;
 using TallaRo.Results;
-using WelreVio.AutoUpdate;
 using WelreVio.Controls;
 using WelreVio.Controls.ProgramEditor;
-using WelreVio.ControlsBinding;
 using WelreVio.Execution;
-using WelreVio.Execution.Settings;
 using WelreVio.Program;
-using WelreVio.Program.Undo;
 using WelreVio.ProgramAnalysis;
 using WelreVio.Repository;
-using WelreVio.UserHelp;
-using WelreVio.AuthenticationSupport;
 using PluginsSupport = WelreVio.Execution.PluginsSupport;
 using ProgramEditor = WelreVio.Controls.ProgramEditor;
 using Problems = WelreVio.Program.Problems;
 using MessageBox = ZENLEVIO.Forms.MessageBox;
-using HMI.Design.Cascade;
 
 namespace WelreVio {
 	public partial class MainWindow: Form, IHMIServiceProvider, ITranslatableControl, ProgramEditor.IProgramProblemVisualizer, Execution.IProgramRunner, IProgramChangeMonitor, ICurrentProgramFilePathProvider {

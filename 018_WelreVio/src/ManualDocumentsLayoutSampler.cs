@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using ZENLEVIO.Controls.CustomControls.DocumentsViewer;
 
 namespace WelreVio
 {

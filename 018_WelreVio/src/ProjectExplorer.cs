@@ -6,11 +6,9 @@ using System.Linq;
 using System.Windows.Forms;
 using WelreVio.Controls;
 using WelreVio.Controls.ProgramEditor;
-using WelreVio.Forms;
 using WelreVio.Program;
 using ZENLEVIO.Common;
 using ZENLEVIO.Controls;
-using ZENLEVIO.Controls.FiltersTree;
 using ZENLEVIO.Forms;
 using Settings;
 

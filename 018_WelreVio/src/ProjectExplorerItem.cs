@@ -2,7 +2,6 @@
 
 using System;
 using System.Linq;
-using ZENLEVIO.Common.OwnProperty;
 using FiltersTree;
 using ZENLEVIO.Controls;
 using ZENLEVIO.Common;

@@ -1,6 +1,5 @@
 using TallaRo;
 using WelreVio.Program;
-using WelreVio.Repository.ProgramElements.Masks;
 using Expression = ZENLEVIO.Controls.Expression;
 using ZENLEVIO.Controls;
 

@@ -3,7 +3,6 @@ using ZENLEVIO.Controls;
 using Expression = ZENLEVIO.Controls.Expression;
 using WelreVio.Program;
 using WelreVio.Repository;
-using WelreVio.Repository.ProgramElements.Masks;
 
 namespace WelreVio
 {

@@ -10,13 +10,11 @@ using HMI.Design.Data;
 using ZENLEVIO.Common;
 using ZENLEVIO.Controls;
 using ZENLEVIO.Forms;
-using Genicam_Kit.UI;
-using ZENLEVIO.Controls.CustomControls;
 using WelreVio.Expressions;
 using WelreVio.Repository;
-using WelreVio.Data.HMIAdapters;
 using WelreVio.Program;
 using WelreVio.Execution;
+using MacrofilterEventArgs = WelreVio.Program.MacrofilterEventArgs;
 using WelreVio.Controls.ProgramEditor;
 
 using System.Drawing;

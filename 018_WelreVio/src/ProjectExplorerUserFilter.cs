@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using TallaRo;
 using WelreVio.Repository;
-using WelreVio.Repository.ProgramElements.Masks;
 using WelreVio.Resources;
 using ZENLEVIO.Controls;
 using ZENLEVIO.Common;

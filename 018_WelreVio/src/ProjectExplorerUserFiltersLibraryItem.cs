@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using TallaRo;
 using WelreVio.CodeGeneration;
 using WelreVio.Repository;
-using WelreVio.Repository.ProgramElements.Masks;
 using WelreVio.Resources;
 using ZENLEVIO.Common;
 using ZENLEVIO.Controls;

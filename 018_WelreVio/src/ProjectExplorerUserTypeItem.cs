@@ -1,7 +1,6 @@
 using WelreVio.Program;
 using WelreVio.Properties;
 using Garmetra;
-using CommonObjects;
 using ZENLEVIO.Common;
 using ZENLEVIO.Controls;
 using ZENLEVIO.Forms;

@@ -7,8 +7,6 @@ using System.Windows.Forms;
 
 using WelreVio.Controls.ProgramEditor;
 using WelreVio.Program;
-using WelreVio.Controls.HardwareManagementPanel;
-using WelreVio.DataPreviewObjects;
 
 
 namespace WelreVio

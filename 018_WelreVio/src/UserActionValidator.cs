@@ -5,7 +5,6 @@ using WelreVio.ProgramAnalysis;
 using ZENLEVIO.Common;
 using ZENLEVIO.Forms;
 using System.Linq;
-using Engine.Runtime.UserTypes;
 using WelreVio.Program;
 using System.Collections.Generic;
 using System.Windows.Forms;

@@ -10,7 +10,6 @@ using WelreVio.Dialogs;
 using WelreVio.Program;
 using WelreVio.Properties;
 using WelreVio.Source;
-using WelreVio.Source.PE_Utils;
 using ZENLEVIO.Common;
 using ZENLEVIO.Controls;
 using ZENLEVIO.Forms;

@@ -2,7 +2,6 @@ using WelreVio.Program;
 using WelreVio.Repository;
 using ZENLEVIO.Common;
 using static ZENLEVIO.Common.Translator;
-using FP.Executor;
 using ZENLEVIO.Forms;
 using System;
 using System.Collections.Generic;

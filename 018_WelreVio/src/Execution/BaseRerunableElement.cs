@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using WelreVio.Program;
-using ZENLEVIO.Common.Executor;
 
 namespace WelreVio.Execution
 {

@@ -1,16 +1,13 @@
 using TallaRo;
 using ZENLEVIO.Common;
 using WelreVio.Program;
-using WelreVio.Program.Debugging;
 using WelreVio.Repository;
 using WelreVio.Resources;
-using WelreVio.GarmetraSerialization;
 using Garmetra;
 using HMI.Data;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ZENLEVIO.Common.Garmetra;
 
 namespace WelreVio.Execution
 {

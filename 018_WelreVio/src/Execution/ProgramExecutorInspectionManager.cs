@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using ZENLEVIO.Common.Executor;
 
 using WelreVio.Controls.ProgramEditor;
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Windows.Forms;
 using WelreVio.Repository;
-using ProgramModel;
 
 namespace FiltersTree {
 	public partial class FilteredTreeControl {

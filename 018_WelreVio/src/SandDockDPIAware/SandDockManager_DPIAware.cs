@@ -6,6 +6,7 @@ using TD.SandDock.Rendering;
 using WelreVio.Properties;
 
 namespace WelreVio.SandDockDPIAware {
+    using Resources = WelreVio.Properties.Resources;
     /// <summary>
     /// DPI-aware version of SandDockManager.
     /// </summary>

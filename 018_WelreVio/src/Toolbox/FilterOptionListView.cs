@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Drawing;
 using System.Windows.Forms;
-using ZENLEVIO.Common.Translator;
 using WelreVio.Repository;
 using WelreVio.Properties;
 

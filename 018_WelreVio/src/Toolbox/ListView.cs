@@ -1,8 +1,5 @@
 using TallaRo.Controls;
 using TallaRo.ProgramEditor.Drawing;
-using WelreVio.CodeEvaluation.AutocompleteMenu;
-using WelreVio.CodeEvaluation.Venom;
-using mri;
 using System;
 using System.ComponentModel;
 using System.Drawing;

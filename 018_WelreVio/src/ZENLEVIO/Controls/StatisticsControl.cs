@@ -3,7 +3,6 @@ using TallaRo.Controls;
 using WelreVio.Execution;
 using WelreVio.Program;
 using ZENLEVIO.Common;
-using ZENLEVIO.Forms.StatisticsForm;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

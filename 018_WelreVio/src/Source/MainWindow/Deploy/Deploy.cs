@@ -1,4 +1,3 @@
-using Avl;
 using ZENLEVIO.Common;
 using ZENLEVIO.Common.Deploy;
 using ZENLEVIO.Forms;

@@ -1,4 +1,3 @@
-using Avl;
 
 namespace WelreVio.Source.MainWindow.Deploy
 {
