@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using WelreVio.Program;
+using static ZENLEVIO.Common.Executor;
 
 namespace WelreVio.Execution
 {

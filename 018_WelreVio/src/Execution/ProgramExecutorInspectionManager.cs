@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using static ZENLEVIO.Common.Executor;
 
 
 using WelreVio.Controls.ProgramEditor;

@@ -3,6 +3,7 @@ using TallaRo.Controls;
 using WelreVio.Execution;
 using WelreVio.Program;
 using ZENLEVIO.Common;
+using ItemStatistics = ZENLEVIO.Forms.StatisticsForm.ItemStatistics;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
