@@ -6,7 +6,6 @@ namespace WelreVio.Controls
     using System.Drawing.Drawing2D;
     using System.Windows.Forms;
 
-    using ProgramModel;
 
     using System.Drawing.Imaging;
     using WelreVio.Properties;

@@ -3,7 +3,6 @@ using TallaRo.Controls.Drawing;
 using WelreVio.Controls.ProgramEditor.ConnectionLines;
 using WelreVio.ProgramAnalysis;
 using WelreVio.Resources;
-using Common.Controls.Drawing;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -20,7 +19,7 @@ namespace WelreVio.Controls.ProgramEditor
     /// the containing block. Draws a connection line from the port upon request.
     /// </summary>
     public abstract class BlockPortConnector : PortConnector,
-        IConnectable, ISelectableProgramElement, IToolTipProviderHost, IBlockComponent,
+        IConnectable, IConnectableOrigin, ISelectableProgramElement, IToolTipProviderHost, IBlockComponent,
         IHotElementContainer, IBlockConnector,
         IHighlightable
     {

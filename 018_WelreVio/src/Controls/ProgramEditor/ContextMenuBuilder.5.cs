@@ -18,7 +18,6 @@ using System.Drawing.Text;
 using System.Linq;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
-using ModelExtensions = WelreVio.Controls.Linq.ModelExtensions;
 
 #endregion
 

@@ -18,7 +18,6 @@ namespace WelreVio.Controls.ProgramEditor
 	public partial class ContextMenuBuilder : IEqualityComparer<ToolStripItem>, IComparer<ToolStripItem>
 	{
 
-		private readonly ProgramModifier programModifier;
 
 		/// <summary>
 		/// Fills a menu with one checkable entry per virtual output of a start port. When the port

@@ -10,7 +10,6 @@ using System.IO;
 using WelreVio.ProgramAnalysis;
 using WelreVio.Controls.ProgramEditor;
 using WelreVio.Expressions;
-using AVLibrary.Avl.G2D;
 using WelreVio.Repository;
 using WelreVio.Program.Linq;
 using System.Diagnostics.CodeAnalysis;
@@ -72,76 +71,6 @@ namespace WelreVio.Controls.ProgramEditor
                 // item in it is created up front.
                 portItem.DropDownItems.AddRange(GetLabelableOutputItemTree(labelableOutput, type, null).ToArray());
                 yield return portItem;
-            }
-        }
-
-        /// <summary>
-        /// Lists the properties of the given type as menu items. For a filter instance output, a
-        /// property is labelled through a virtual output child. For any other port, the label is
-        /// set on the port for that property.
-        /// </summary>
-        private IEnumerable<ToolStripItem> GetLabelableOutputItemTree(Port port, PinDataType type, string fullPropertyBase)
-        {
-            var outputs = new OutputPropertyCollection(programModifier.ProgramView.Program);
-
-            FilterInstanceOutput instanceOutput = port as FilterInstanceOutput;
-
-            // Hidden properties are always skipped. Status properties are offered only for filter
-            // instance outputs.
-            foreach (OutputProperty property in outputs.GetPropertiesOfType(type).Where(p => !p.IsHidden && (!StructOutputAnalyzer.IsStatusProperty(p) || instanceOutput != null)))
-            {
-                bool hasLabel = false;
-                // A property counts as labelled only if the port has a label and one of its
-                // output-property descendants refers to this property.
-                if (port.HasLabel())
-                {
-                    // find a virtual output for this property which has a label and is connected to the source filter
-                    if (port.OutputPropertyDescenrdents?.Any(d => d.OutputProperty == property) == true)
-                    {
-                        hasLabel = true;
-                    }
-                }
-
-                // An existing virtual output for the property is reused, so a second click does
-                // not create a duplicate. The "create new" suffix appears only when none exists
-                // yet.
-                Port existingPropertyOutput = instanceOutput?.Children.FirstOrDefault(c => c is VirtualPort v && v.OutputProperty == property);
-                string propertyName = property.Name + (existingPropertyOutput == null ? " " + Tr("(create new virtual output)") : "");
-
-                ToolStripMenuItem virtualOutputItem = new ToolStripMenuItem()
-                {
-                    Text = propertyName,
-                    Image = hasLabel ? programModifier.GetOutputPropertyImage(property) : (instanceOutput == null) ? Resources.ProgramElements.ConnectedOutput : Resources.ProgramElements.VirtualOutput
-                };
-                virtualOutputItem.Click += delegate
-                {
-                    MacrofilterVariant rootMacrofilterVariant = programModifier.ProgramView.MacrofilterVariant;
-                    if (instanceOutput == null)
-                    {
-                        programModifier.SetDataSourceLabel(port, property);
-                    }
-                    else
-                    {
-                        Port virtualOutput;
-                        if (existingPropertyOutput != null)
-                        {
-                            virtualOutput = (Port)existingPropertyOutput;
-                        }
-                        else
-                        {
-                            // The virtual output is created only at click time, so opening the
-                            // menu never changes the program.
-                            virtualOutput = programModifier.CreateVirtualOutput(instanceOutput, property);
-                        }
-                        programModifier.SetDataSourceLabel(virtualOutput);
-                    }
-                };
-                if (hasLabel)
-                {
-                    ILabelablePort propertyLabelPort = port.GetLabelForProperty(property);
-                    virtualOutputItem.Paint += (s, e) => PaintDataSource(virtualOutputItem, propertyLabelPort, e.Graphics);
-                }
-                yield return virtualOutputItem;
             }
         }
 
@@ -310,7 +239,7 @@ namespace WelreVio.Controls.ProgramEditor
         /// just after the first sibling that ends the run. When no such sibling exists, the move is
         /// not offered.
         /// </summary>
-        private IEnumerable<ToolStripItem> GetParametersToReorder(IMoveableItem port, RepoElementCollection siblings)
+        private IEnumerable<ToolStripItem> GetParametersToReorder(IMoveableItem port, System.Collections.IEnumerable siblings)
         {
             var siblingPorts = siblings.OfType<Repository.IRepoPort>();
             // Decides whether a sibling is passed over while continuing the walk. Expression ports

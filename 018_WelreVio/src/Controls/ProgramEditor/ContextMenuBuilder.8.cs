@@ -9,8 +9,6 @@ using System.Windows.Forms;
 using TallaRo.Controls.Drawing;
 using WelreVio.ProgramAnalysis;
 using ZENLEVIO.Common;
-using ContextMenuBuildingParamsExt =
-    WelreVio.Controls.ProgramEditor.ContextMenu.Internal.ContextMenuBuildingParamsExt;
 
 #endregion
 

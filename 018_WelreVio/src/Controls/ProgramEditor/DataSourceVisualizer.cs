@@ -8,11 +8,9 @@ using System.Collections.Generic;
 namespace WelreVio.Controls.ProgramEditor
 {
 	using Controls;
-	using Controls.Drawing;
 	using TallaRo.Controls;
 	using TallaRo.Controls.Drawing;
 	using TallaRo.ProgramEditor.Drawing;
-	using Extensions;
 	using WelreVio.Program;
 	using WelreVio.Expressions;
 

@@ -1615,7 +1615,7 @@ namespace WelreVio.Controls.ProgramEditor
             return this.currentTipDocument != null && !this.currentTipLocation.IsEmpty;
         }
 
-        Size IImageToolTipProvider.GetSize(Point location)
+        System.Drawing.Size IImageToolTipProvider.GetSize(Point location)
         {
             if (this.currentTipDocument == null)
             {

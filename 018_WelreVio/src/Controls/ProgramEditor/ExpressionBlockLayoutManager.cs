@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Linq;
 using WelreVio.Controls.ProgramEditor.ConnectionLines;
 using WelreVio.Program.Linq;
+using WelreVio.Controls.ProgramEditor.Layout;
 
 
 namespace WelreVio.Controls.ProgramEditor

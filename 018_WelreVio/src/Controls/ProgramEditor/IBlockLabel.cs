@@ -1,7 +1,6 @@
 using WelreVio.Program;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using OutputResult = WelreVio.Program.FilterOutputResult;
 using InstanceResult = WelreVio.Program.InstanceExecutionResult;
 
 namespace WelreVio.Controls.ProgramEditor

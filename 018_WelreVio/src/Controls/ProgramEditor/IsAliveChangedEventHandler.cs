@@ -1,4 +1,5 @@
 using System;
+using WelreVio.Controls.HMI;
 
 namespace WelreVio.Controls.ProgramEditor
 {

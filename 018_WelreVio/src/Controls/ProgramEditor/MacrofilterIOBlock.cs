@@ -2,9 +2,8 @@ namespace WelreVio.Controls.ProgramEditor
 {
     using TallaRo.Controls.Drawing;
     using ZENLEVIO.Common;
-    using ProgramEditor;
-    using ProgramEditor.Accessibility;
-    using ProgramEditor.ConnectionLines;
+    using WelreVio.Controls.ProgramEditor.Accessibility;
+    using WelreVio.Controls.ProgramEditor.ConnectionLines;
     using Program.Linq;
     using System;
     using System.Collections.Generic;

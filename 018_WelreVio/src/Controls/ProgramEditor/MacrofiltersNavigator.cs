@@ -11,6 +11,7 @@ namespace WelreVio.Controls.ProgramEditor
 
     using WelreVio.Execution;
     using WelreVio.Program;
+    using MacrofilterEventArgs = WelreVio.Program.MacrofilterEventArgs;
     using WelreVio.Repository;
 
     using ZENLEVIO.Common;

@@ -11,7 +11,6 @@ using WelreVio.Controls.ProgramEditor.ConnectionLines;
 using WelreVio.Program;
 using Common;
 using ZENLEVIO.Common;
-using GarmetraLibrary.Extensions;
 
 
 namespace WelreVio.Controls.ProgramEditor

@@ -6,7 +6,6 @@ using System.Linq;
 using System.Windows.Forms;
 using System.Windows.Forms.VisualStyles;
 using TallaRo.Studio;
-using ProgramModel.Serialization.AST;
 using WelreVio.Tools;
 using WelreVio.Properties;
 using WelreVio.Program;

@@ -76,13 +76,13 @@ namespace TallaRo.Controls
 		public PinDataType Type { get; }
 
 		private readonly PinDataType baseType;
-		private readonly Program.PortPropertyName baseProperty;
+		private readonly WelreVio.Program.PortPropertyName baseProperty;
 
 		public LimitPresenter Presenter { get; }
 
 		public bool IsEmpty => this.Expression == null;
 
-		public ExpressionLimit(PinDataType baseType, string attributeText, Program.PortPropertyName baseProperty)
+		public ExpressionLimit(PinDataType baseType, string attributeText, WelreVio.Program.PortPropertyName baseProperty)
 		{
 			if (baseType == null)
 				throw new ArgumentNullException("baseType");
@@ -124,7 +124,7 @@ namespace TallaRo.Controls
 	        return false;
 	    }
 
-		private IEnumerable<string> GetTips(PinDataType type, Program.PortPropertyName propertyName)
+		private IEnumerable<string> GetTips(PinDataType type, WelreVio.Program.PortPropertyName propertyName)
 		{
 			var padding = propertyName.IsEmpty ? string.Empty : " ";
 			var propertyType = StructOutputAnalyzer.GetPortType(type, propertyName.ToString(), DataTypePattern.Empty);
@@ -323,7 +323,7 @@ namespace TallaRo.Controls
 				return this.Expression.ToAttributeContentString() + " \"" + this.Text + '"';
 		}
 
-		public static ExpressionLimit FromOutput(Program.FilterInstanceOutput output)
+		public static ExpressionLimit FromOutput(WelreVio.Program.FilterInstanceOutput output)
 		{
 			PinDataType TryConcretize(PinDataType type)
 			{

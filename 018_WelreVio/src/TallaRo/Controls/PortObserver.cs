@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Garmetra;
 using TallaRo.Results;
+using WelreVio;
 using WelreVio.Program;
 using ZENLEVIO.Common;
 using Type = Garmetra.Type;

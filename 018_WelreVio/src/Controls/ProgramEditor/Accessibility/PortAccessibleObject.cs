@@ -77,7 +77,7 @@ namespace WelreVio.Controls.ProgramEditor.Accessibility
 
         public bool Highlighted { get { return HighlightType != HighlightType.None; } }
 
-        public WelreVio.HighlightType HighlightType
+        public HighlightType HighlightType
         {
             get
             {

@@ -10,7 +10,7 @@ namespace WelreVio.Controls.ProgramEditor.ConnectionLines
     /// Straight first segment of a connection line, from EdgeStartPoint to EdgeEndPoint, with a hit
     /// band around it.
     /// </summary>
-    internal class ConnectionRoot : IProgramViewElement
+    internal class ConnectionRoot : IProgramViewElement, IHotElement
     {
         private ConnectionLine parentLine;
         private Rectangle boundingRectangle;

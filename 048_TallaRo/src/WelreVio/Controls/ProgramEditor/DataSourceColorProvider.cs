@@ -164,7 +164,7 @@ namespace WelreVio.Controls.ProgramEditor
 		/// <summary>
 		/// Runs before removal, while the port can still report its label and parent macro.
 		/// </summary>
-		private void ChangeService_BeforePortRemoved(object sender, PortEventArgs e)
+		private void ChangeService_BeforePortRemoved(object sender, WelreVio.Program.PortEventArgs e)
 		{
 			var labelSource = e.Port.GetLabelSource();
 			if (labelSource != null && labelSource.HasLabel)

@@ -1,0 +1,65 @@
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+using WelreVio.Controls.ProgramEditor.Layout;
+using Xunit;
+
+namespace Program.Tests
+{
+    public class EditorTests
+    {
+        // A layout element of a given size: an empty stack box measures as its minimum size.
+        static StackBox Piece(int width, int height, string name) =>
+            new StackBox { MinSize = SizeConstraint.GetFullConstraint(width, height), Name = name };
+
+        // Block layout, the name-and-inputs row: elements flow left to right and wrap onto a new
+        // line when the next one does not fit; a new line is forced after the inputs; the
+        // top-right element (the block's hot link) keeps the right end of the first line, and
+        // with MovableNonAnchored the flow wraps around it.
+        [Theory]
+        [InlineData(false, 100, "0,0 40,0 0,10 0,20")]
+        [InlineData(true, 100, "0,0 40,0 0,10 0,20")]
+        [InlineData(false, 200, "0,0 40,0 80,0 0,10")]
+        public void WrapBoxWrapsLinesAndKeepsAnchorRight(bool anchored, int width, string expected)
+        {
+            var box = new WrapBox
+            {
+                MaxSize = SizeConstraint.GetWidthConstraint(width),
+                SizeMode = new SizeMode(DimensionMode.ClippedShrink, DimensionMode.Shrink),
+                BalancingOptions = WrapBox.WrapBalancingOptions.MovableNonAnchored
+            };
+            var pieces = new[] { Piece(40, 10, "a"), Piece(40, 10, "b"), Piece(40, 10, "c"), Piece(30, 10, "d") };
+            box.AddElements(pieces.Take(3));
+            box.AddNewLine();
+            box.AddElement(pieces[3]);
+            var link = Piece(20, 10, "link");
+            if (anchored)
+                box.AddElement(link, WrapBox.LayoutAnchor.TopRight);
+
+            var size = box.GetPreferredSize(Size.Empty);
+            box.SetBounds(new Rectangle(Point.Empty, size));
+
+            Assert.Equal(expected, string.Join(" ", pieces.Select(p => $"{p.Location.X},{p.Location.Y}")));
+            if (anchored)
+                Assert.Equal(new Point(size.Width - 20, 0), link.Location);
+            Assert.Equal(pieces.Max(p => p.Location.Y) + 10, size.Height);
+        }
+
+        // Padding is kept around the lines, and Middle centres a short element on its line.
+        [Fact]
+        public void WrapBoxCentresElementsOnTheirLine()
+        {
+            var box = new WrapBox { Padding = new Padding(5), LineAlignment = LineAdjustment.Middle };
+            var tall = Piece(20, 30, "tall");
+            var small = Piece(20, 10, "small");
+            box.AddElements(new[] { tall, small });
+
+            var size = box.GetPreferredSize(Size.Empty);
+            box.SetBounds(new Rectangle(new Point(100, 100), size));
+
+            Assert.Equal(new Size(50, 40), size);
+            Assert.Equal(new Point(105, 105), tall.Location);
+            Assert.Equal(new Point(125, 115), small.Location);
+        }
+    }
+}
