@@ -57,5 +57,6 @@ namespace Garmetra
         ISGROUPING       = 1 << 3,
         ISUSERTYPE       = 1 << 4,
         INTERNAL         = 1 << 5,
+        EXPAND_VALUES    = 1 << 6,
     }
 }

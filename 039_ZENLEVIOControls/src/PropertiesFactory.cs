@@ -51,7 +51,7 @@ namespace ZENLEVIO.Controls {
 
             var result = PropertyType.RValue.CreateFromRValue(parent, name, inputType, value, defaultData, baseParent);
             // Auto expansion needs the type setting, children to show, and a non nil value.
-            if(inputType.GetSetting(Garmetra.TypeSettings.sExpandValues)
+            if(inputType.GetSetting(Garmetra.TypeSettings.EXPAND_VALUES)
             && result.Expandable && !result.IsValueNil()
               ) {
                 result.Expanded = true;

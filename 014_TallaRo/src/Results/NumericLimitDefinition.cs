@@ -64,7 +64,7 @@ namespace TallaRo.Results
       static string TryReduceFloatingValues( string value )
       {
          float output;
-         Int32 floatingPointPrecision = WelreVio.AVSSettings.Instance.Options.FloatingPointPrecision;
+         Int32 floatingPointPrecision = WelreVio.DRAMEVANSettings.Instance.Options.FloatingPointPrecision;
          // Commas are accepted as decimal separators, so "1,5" parses as 1.5.
          if ( float.TryParse( value.Replace( ',', '.' ), NumberStyles.Float, FloatingPointNumberFormatInfo, out output ) )
          {

@@ -281,7 +281,8 @@ namespace BravaRex
         Iron = 7 /* 0x7 */,
         YellowRed = 8 /* 0x8 */,
         Viridis = 9 /* 0x9 */,
-        Turbo = 10 /* 0xA */
+        Turbo = 10 /* 0xA */,
+        Paint = 11 /* 0xB */
     }
     
 

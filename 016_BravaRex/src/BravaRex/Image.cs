@@ -120,6 +120,39 @@ namespace BravaRex
             GC.KeepAlive(this);
         }
 
+        /// <summary>
+        /// Makes this image a copy of the other one's pixels.
+        /// </summary>
+        public unsafe void Reset(Image other)
+        {
+            AssertDisposed();
+            Module1.CopyImage(other.GetNativeRef(), GetNativeRef());
+            GC.KeepAlive(other);
+            GC.KeepAlive(this);
+        }
+
+        /// <summary>
+        /// A new bitmap of the pixels: 32 bpp for four channels, 24 bpp RGB otherwise. The caller owns it.
+        /// </summary>
+        public System.Drawing.Bitmap CreateBitmap()
+        {
+            bool four = Depth == 4;
+            var format = four ? System.Drawing.Imaging.PixelFormat.Format32bppArgb : System.Drawing.Imaging.PixelFormat.Format24bppRgb;
+            var bitmap = new System.Drawing.Bitmap(Width, Height, format);
+            var bits = bitmap.LockBits(new System.Drawing.Rectangle(0, 0, Width, Height), System.Drawing.Imaging.ImageLockMode.WriteOnly, format);
+            try
+            {
+                VideoBoxBase.VideoPreviewConversion.ConvertImageToPreviewBuffer(Width, Height, Depth, (int)Type, Pitch, Data,
+                    four ? VideoBoxBase.VideoPreviewConversion.PreviewPixelFormat.X8R8G8B8 : VideoBoxBase.VideoPreviewConversion.PreviewPixelFormat.R8G8B8,
+                    bits.Stride, bits.Scan0);
+            }
+            finally
+            {
+                bitmap.UnlockBits(bits);
+            }
+            return bitmap;
+        }
+
         public static bool Equals(Image lhs, Image rhs)
         {
             return lhs == null ? rhs == null : lhs.Equals(rhs);

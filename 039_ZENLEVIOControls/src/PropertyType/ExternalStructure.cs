@@ -84,7 +84,7 @@ namespace ZENLEVIO.Controls.PropertyType
         private void CreateChildrenFromData()
         {
             // External types are never expanded into child rows.
-            if (FullTypeRef.GetSetting(TypeSettings.kExternal))
+            if (FullTypeRef.GetSetting(TypeSettings.HIDDEN_FIELDS))
             {
                 return;
             }
@@ -137,7 +137,7 @@ namespace ZENLEVIO.Controls.PropertyType
                 }
 
                 // Fields of an external structure are added but kept hidden.
-                if (unwrappedType.GetSetting(TypeSettings.kExternal))
+                if (unwrappedType.GetSetting(TypeSettings.HIDDEN_FIELDS))
                 {
                     child.SetState(ItemState.TypeHidden, true);
                     child.Visible = false;
@@ -179,7 +179,7 @@ namespace ZENLEVIO.Controls.PropertyType
         /// </summary>
         private void ChildrenToRValue()
         {
-            if (FullTypeRef.GetSetting(TypeSettings.kExternal))
+            if (FullTypeRef.GetSetting(TypeSettings.HIDDEN_FIELDS))
             {
                 return;
             }

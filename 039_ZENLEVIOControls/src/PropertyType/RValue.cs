@@ -113,8 +113,7 @@ namespace ZENLEVIO.Controls.PropertyType
 			FullTypeRef = type;
 			UnwrappedType = null;
 
-			if (FullType.Kind == Garmetra.TypeKind.HeldLocal ||
-                FullType.Kind == Garmetra.TypeKind.HeldInput)
+			if (FullType.Kind == Garmetra.TypeKind.TYPEREF)
 				FullType = FullType.GetRootType();
 
             Conditional = FullType.Kind == Garmetra.TypeKind.CONDITIONAL;
@@ -125,7 +124,7 @@ namespace ZENLEVIO.Controls.PropertyType
 			if (Optional)
 				UnwrappedType = FullType.asOptionalType().ItemType;
 
-            TypeDetailsHidden = FullType.GetSetting(Garmetra.TypeSettings.hideTypeDetail) || type.GetSetting(Garmetra.TypeSettings.hideTypeDetail);
+            TypeDetailsHidden = FullType.GetSetting(Garmetra.TypeSettings.HIDDEN_FIELDS) || type.GetSetting(Garmetra.TypeSettings.HIDDEN_FIELDS);
 
 			if (UnwrappedType != null)
 			{
@@ -133,8 +132,7 @@ namespace ZENLEVIO.Controls.PropertyType
 
 				// A held item type is unwrapped only when its root is a structure or array, so
 				// that child rows can be built. Other held item types keep their own name.
-				if (UnwrappedType.Kind == Garmetra.TypeKind.HeldInput ||
-					UnwrappedType.Kind == Garmetra.TypeKind.HeldLocal)
+				if (UnwrappedType.Kind == Garmetra.TypeKind.TYPEREF)
 				{
 					Garmetra.Type rootType = UnwrappedType.GetRootType();
 					if (rootType.Kind == Garmetra.TypeKind.STRUCT
@@ -145,7 +143,7 @@ namespace ZENLEVIO.Controls.PropertyType
 
                 // For wrapped types the item type's setting replaces the one computed from the
                 // outer type.
-                TypeDetailsHidden = UnwrappedType.GetSetting(Garmetra.TypeSettings.hideTypeDetail);
+                TypeDetailsHidden = UnwrappedType.GetSetting(Garmetra.TypeSettings.HIDDEN_FIELDS);
 			}
         
             FullTypeName = FullType.Name;
@@ -161,16 +159,16 @@ namespace ZENLEVIO.Controls.PropertyType
                 {
                     usage = DataHandlerManager.Instance.GetTypeEditUsage(UnwrappedType.Name);
 
-                    bool isHeld = UnwrappedType.Kind == Garmetra.TypeKind.HeldLocal || UnwrappedType.Kind == Garmetra.TypeKind.HeldInput;
+                    bool isHeld = UnwrappedType.Kind == Garmetra.TypeKind.TYPEREF;
                     if (usage == DataHandlerUsage.None && isHeld)
-                        if (UnwrappedType.GetRootType().Kind == Garmetra.TypeKind.Line2D)
+                        if (UnwrappedType.GetRootType().Name == "Line2D")
                             usage = DataHandlerManager.Instance.GetTypeEditUsage(UnwrappedType.GetRootType().Name);
                 }
             }
             else
             {
                 usage = DataHandlerManager.Instance.GetTypeEditUsage(FullTypeRef.Name);
-                if (usage == DataHandlerUsage.None && FullType.Kind == Garmetra.TypeKind.Line2D)
+                if (usage == DataHandlerUsage.None && FullType.Name == "Line2D")
                     usage = DataHandlerManager.Instance.GetTypeEditUsage(FullType.Name);
             }
             
@@ -773,7 +771,7 @@ namespace ZENLEVIO.Controls.PropertyType
 	    /// </summary>
 	    public static Garmetra.Data CreateDefaultData(Garmetra.Type type)
 		{
-            if (type.Kind == Garmetra.TypeKind.HeldInput || type.Kind == Garmetra.TypeKind.HeldLocal)
+            if (type.Kind == Garmetra.TypeKind.TYPEREF)
             {
                 Garmetra.Type rootType = type.GetRootType();
 			    
@@ -898,7 +896,7 @@ namespace ZENLEVIO.Controls.PropertyType
 		/// </summary>
 		public override string GetColumnValueText()
 		{
-			if ((TypeDetailsHidden || FullType.Kind == Garmetra.TypeKind.Image) && !IsValueNil())
+			if ((TypeDetailsHidden || FullTypeRef.Name == "Image") && !IsValueNil())
 				return DataVisualizer.VisualizeRValue(FullTypeRef, Value, IsDefaultValue);
 			
 			if (HasState(ItemState.Hover) && (HasEditor || HasPlugin) && ParentController.SelectedColumn == ColumnName.Value)
@@ -919,7 +917,7 @@ namespace ZENLEVIO.Controls.PropertyType
 			if (IsValueNil())
 			    return base.GetColumnValueText();
 
-			if (DataVisualizer.IsVisualizationSupported(FullTypeRef, Value) || FullType.Kind == Garmetra.TypeKind.Image)
+			if (DataVisualizer.IsVisualizationSupported(FullTypeRef, Value) || FullTypeRef.Name == "Image")
 				return DataVisualizer.VisualizeRValue(FullTypeRef, Value, IsDefaultValue);
 			
 			return base.GetColumnValueText();
@@ -930,7 +928,7 @@ namespace ZENLEVIO.Controls.PropertyType
 			if (DefaultData == null)
 				return null;
 
-			if ((TypeDetailsHidden || FullType.Kind == Garmetra.TypeKind.Image) && !IsValueNil())
+			if ((TypeDetailsHidden || FullTypeRef.Name == "Image") && !IsValueNil())
 			{
 				Garmetra.Struct val = Garmetra.Type.WriteDataToRValue(DefaultData);
 				return DataVisualizer.VisualizeRValue(FullTypeRef, val, IsDefaultValue);

@@ -86,7 +86,7 @@ namespace ZENLEVIO.Controls.PropertyType
         var newchild = CreateFromRValue(ParentController, fieldName.Value, fType, fieldValue, fieldData, this);
 
         // A hidden struct type hides every child row, not just the summary.
-        if (unwrappedFullType.GetSetting(TypeSettings.GARMETRA_TS_HIDDEN))
+        if (unwrappedFullType.GetSetting(TypeSettings.HIDDEN_FIELDS))
         {
           newchild.SetState(ItemState.TypeHidden, true);
           newchild.Visible = false;
@@ -109,9 +109,9 @@ namespace ZENLEVIO.Controls.PropertyType
     /// </summary>
     public override string GetValueAsString()
     {
-      if (FullType.GetSetting(Garmetra.TypeSettings.GARMETRA_TS_HIDDEN))
+      if (FullType.GetSetting(Garmetra.TypeSettings.HIDDEN_FIELDS))
         return "";
-      if (UnwrappedType != null && UnwrappedType.GetSetting(Garmetra.TypeSettings.GARMETRA_TS_HIDDEN))
+      if (UnwrappedType != null && UnwrappedType.GetSetting(Garmetra.TypeSettings.HIDDEN_FIELDS))
         return "";
       if (Conditional && IsValueNil())
         return "Nil";
