@@ -266,4 +266,22 @@ namespace Program.Tests
             Assert.Throws<ArgumentException>(() => Geometry.PointProjectionOntoLine(new Geometry.Line(0, 0, 1), new PointF(0, 0)));
         }
     }
+
+    public class PropertyRowTests
+    {
+        // The row kind follows the value's literal; a nil value takes its shape from the default data.
+        [Theory]
+        [InlineData("FileList", false, ZENLEVIO.Controls.PropertyType.RValue.Type.Structure)]
+        [InlineData("FileList*", true, ZENLEVIO.Controls.PropertyType.RValue.Type.Structure)]
+        [InlineData("IntegerArray", false, ZENLEVIO.Controls.PropertyType.RValue.Type.Array)]
+        [InlineData("Integer", false, ZENLEVIO.Controls.PropertyType.RValue.Type.Normal)]
+        public void RowKindFollowsTheLiteralOrTheDefaultOfANilValue(string typeName, bool nil, ZENLEVIO.Controls.PropertyType.RValue.Type expected)
+        {
+            var type = Garmetra.Type.Env.GetType(typeName);
+            var value = Garmetra.Type.WriteDataToRValue(type.NewData());
+            Assert.Equal(nil, value["Literal"].asUnion().TypeName == "Null");
+            var defaultData = ZENLEVIO.Controls.PropertyType.RValue.CreateDefaultData(type);
+            Assert.Equal(expected, ZENLEVIO.Controls.PropertyType.RValue.GetRValueType(value, defaultData, type));
+        }
+    }
 }
