@@ -271,13 +271,19 @@ namespace Program.Tests
     {
         // The row kind follows the value's literal; a nil value takes its shape from the default data.
         [Theory]
-        [InlineData("FileList", false, ZENLEVIO.Controls.PropertyType.RValue.Type.Structure)]
-        [InlineData("FileList*", true, ZENLEVIO.Controls.PropertyType.RValue.Type.Structure)]
-        [InlineData("IntegerArray", false, ZENLEVIO.Controls.PropertyType.RValue.Type.Array)]
-        [InlineData("Integer", false, ZENLEVIO.Controls.PropertyType.RValue.Type.Normal)]
-        public void RowKindFollowsTheLiteralOrTheDefaultOfANilValue(string typeName, bool nil, ZENLEVIO.Controls.PropertyType.RValue.Type expected)
+        [InlineData("FileList", "", ZENLEVIO.Controls.PropertyType.RValue.Type.Structure)]
+        [InlineData("FileList", "*", ZENLEVIO.Controls.PropertyType.RValue.Type.Structure)]
+        [InlineData("Integer", "Array", ZENLEVIO.Controls.PropertyType.RValue.Type.Array)]
+        [InlineData("Integer", "", ZENLEVIO.Controls.PropertyType.RValue.Type.Normal)]
+        public void RowKindFollowsTheLiteralOrTheDefaultOfANilValue(string typeName, string wrap, ZENLEVIO.Controls.PropertyType.RValue.Type expected)
         {
+            // Wrapped types are built here, not registered, as other tests share the environment.
             var type = Garmetra.Type.Env.GetType(typeName);
+            bool nil = wrap == "*";
+            if (nil)
+                type = new Garmetra.OptionalType(type);
+            else if (wrap == "Array")
+                type = new Garmetra.ListType(type);
             var value = Garmetra.Type.WriteDataToRValue(type.NewData());
             Assert.Equal(nil, value["Literal"].asUnion().TypeName == "Null");
             var defaultData = ZENLEVIO.Controls.PropertyType.RValue.CreateDefaultData(type);
