@@ -20,7 +20,7 @@ namespace TallaRo.Data.Dialogs
 			var dataObj = data as Garmetra.Data;
 			// Only a struct whose type name is "Font" is accepted; anything else clears the held
 			// data, so ShowDialog then returns Cancel without opening the picker.
-			if (dataObj != null && dataObj.GetRootType().Kind == TypeKind.Struct && dataObj.TypeName == "Font")
+			if (dataObj != null && dataObj.GetRootType().Kind == TypeKind.STRUCT && dataObj.TypeName == "Font")
 				this.data = dataObj.asStruct();
 			else
 				this.data = null;

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Windows.Forms;
 using WelreVio.Data;
-using Garmetra = BravaRex.Garmetra;
 using BravaRex;
 using ZENLEVIO.Common;
 using ZENLEVIO.Forms;
@@ -34,7 +33,7 @@ namespace TallaRo.Data.Dialogs
 			using ( var image = new Image() )
 			{
 				BravaRexKit.AVL.LoadImage(fileName, false, image);
-				return Garmetra.Convert.ToGarmetra(image, true).asStruct();
+				return BravaRex.Garmetra.Convert.ToGarmetra(image, true).asStruct();
 			}
 		}
 

@@ -49,40 +49,40 @@ namespace TallaRo.Data.Dialogs
             // This is stored even for unsupported type names; then no manager is created, and
             // ShowDialog returns Cancel if none exists yet.
             currentData = data;
-            if(data.TypeKind == Garmetra.TypeKind.String)
+            if(data.TypeKind == Garmetra.TypeKind.STRING)
             {
                 if(data.TypeName == "GevAddress")
                 {
                     InitGevManager();
                     gevManager.CurrentAddress = data.asString().Value;
-                    gevManager.SetPluginMode(GigEDeviceManager.PluginMode.AddressBrowser);
+                    gevManager.SetPluginMode(GigEDeviceManager.PluginMode.DeviceSelect);
                 }
                 else if(data.TypeName == "GevPixelFormat")
                 {
                     InitGevManager();
                     gevManager.CurrentPixelFormat = data.asString().Value;
-                    gevManager.SetPluginMode(GigEDeviceManager.PluginMode.PixelFormatBrowser);
+                    gevManager.SetPluginMode(GigEDeviceManager.PluginMode.PixelFormatPick);
                 }
                 else if(data.TypeName == "GevParameterName")
                 {
                     InitGevManager();
                     gevManager.CurrentParameterName = data.asString().Value;
-                    gevManager.SetPluginMode(GigEDeviceManager.PluginMode.ParameterNameBrowser);
+                    gevManager.SetPluginMode(GigEDeviceManager.PluginMode.ParameterNamePick);
                 }
                 else if(data.TypeName == "GenPixelFormat")
                 {
                     InitGenManager();
                     genManager.SelectedPixelFormat = data.asString().Value;
-                    genManager.SetSelectionMode(GenTLDeviceManager.BrowserMode.PixelFormat);
+                    genManager.SetSelectionMode(GenTLDeviceManager.BrowserMode.SelectPixelFormat);
                 }
                 else if(data.TypeName == "GenParameterName")
                 {
                     InitGenManager();
                     genManager.SelectedParameterName = data.asString().Value;
-                    genManager.SetSelectionMode(GenTLDeviceManager.BrowserMode.ParameterName);
+                    genManager.SetSelectionMode(GenTLDeviceManager.BrowserMode.SelectParameterName);
                 }
             }
-            else if(data.TypeKind == Garmetra.TypeKind.Struct)
+            else if(data.TypeKind == Garmetra.TypeKind.STRUCT)
             {
                 // GenAddress is handled only as a struct. A string-kind GenAddress creates no
                 // manager.
@@ -90,7 +90,7 @@ namespace TallaRo.Data.Dialogs
                 {
                     InitGenManager();
                     genManager.SelectedDevice = ReadGenAddress(data.asStruct());
-                    genManager.SetSelectionMode(GenTLDeviceManager.BrowserMode.AddressBrowser);
+                    genManager.SetSelectionMode(GenTLDeviceManager.BrowserMode.SelectDevice);
                 }
             }
         }
@@ -118,7 +118,7 @@ namespace TallaRo.Data.Dialogs
             if(currentData == null)
                 return null;
             
-            if(currentData.TypeKind == Garmetra.TypeKind.String)
+            if(currentData.TypeKind == Garmetra.TypeKind.STRING)
             {
                 // Each value is written back only if its manager exists. Otherwise the data is
                 // returned unchanged.
@@ -133,7 +133,7 @@ namespace TallaRo.Data.Dialogs
                 else if(currentData.TypeName == "GenParameterName" && genManager != null)
                     currentData.asString().Value = genManager.SelectedParameterName;
             }
-            else if(currentData.TypeKind == Garmetra.TypeKind.Struct)
+            else if(currentData.TypeKind == Garmetra.TypeKind.STRUCT)
             {
                 if(currentData.TypeName == "GenAddress" && genManager != null)
                 {
@@ -173,7 +173,7 @@ namespace TallaRo.Data.Dialogs
 					// A linked address is applied only while browsing pixel formats or parameter
 					// names; in address mode the address is the edited value itself. The manager
 					// exists only if SetData ran first.
-					if(sourceData.TypeKind == Garmetra.TypeKind.String && sourceData.TypeName == "GevAddress" && gevManager != null && (gevManager.Mode == GigEDeviceManager.PluginMode.PixelFormatBrowser || gevManager.Mode == GigEDeviceManager.PluginMode.ParameterNameBrowser))
+					if(sourceData.TypeKind == Garmetra.TypeKind.STRING && sourceData.TypeName == "GevAddress" && gevManager != null && (gevManager.Mode == GigEDeviceManager.PluginMode.PixelFormatPick || gevManager.Mode == GigEDeviceManager.PluginMode.ParameterNamePick))
 					{
 						string address = sourceData.asString().Value;
 
@@ -186,7 +186,7 @@ namespace TallaRo.Data.Dialogs
 						// The first non-blank GigE address wins and ends the scan.
 						return;
 					}
-					else if(sourceData.TypeKind == Garmetra.TypeKind.Struct && sourceData.TypeName == "GenAddress" && genManager != null && (genManager.Mode == GenTLDeviceManager.BrowserMode.PixelFormat || genManager.Mode == GenTLDeviceManager.BrowserMode.ParameterName))
+					else if(sourceData.TypeKind == Garmetra.TypeKind.STRUCT && sourceData.TypeName == "GenAddress" && genManager != null && (genManager.Mode == GenTLDeviceManager.BrowserMode.SelectPixelFormat || genManager.Mode == GenTLDeviceManager.BrowserMode.SelectParameterName))
 					{
 						GenTLDeviceAddress address = this.ReadGenAddress(sourceData.asStruct());
 

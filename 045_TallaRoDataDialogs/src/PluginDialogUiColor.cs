@@ -24,7 +24,7 @@ namespace TallaRo.Data.Dialogs
         {
             // Returns Cancel without showing anything when the data is not a struct, so callers
             // cannot tell a rejected value from a user cancel.
-            if (data == null || data.GetRootType().Kind != TypeKind.Struct)
+            if (data == null || data.GetRootType().Kind != TypeKind.STRUCT)
             {
                 return DialogResult.Cancel;
             }
@@ -33,11 +33,11 @@ namespace TallaRo.Data.Dialogs
 
             // All five fields must exist with these kinds before any indexer or cast below is
             // used.
-            if (!structData.HasFieldOfKind("Red", TypeKind.Int)
-                || !structData.HasFieldOfKind("Green", TypeKind.Int)
-                || !structData.HasFieldOfKind("Blue", TypeKind.Int)
-                || !structData.HasFieldOfKind("Alpha", TypeKind.Int)
-                || !structData.HasFieldOfKind("Name", TypeKind.String))
+            if (!structData.HasFieldOfKind("Red", TypeKind.INT)
+                || !structData.HasFieldOfKind("Green", TypeKind.INT)
+                || !structData.HasFieldOfKind("Blue", TypeKind.INT)
+                || !structData.HasFieldOfKind("Alpha", TypeKind.INT)
+                || !structData.HasFieldOfKind("Name", TypeKind.STRING))
             {
                 return DialogResult.Cancel;
             }

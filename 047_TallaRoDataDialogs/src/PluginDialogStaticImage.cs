@@ -12,7 +12,7 @@ namespace TallaRo.Data.Dialogs
 {
     public class PluginDialogStaticImage : IDataDialog, IDisposable
     {
-        static readonly String[] dataTypes = new String[]{"StaticImage","HmiIcon"};
+        static readonly string[] dataTypes = new string[]{"StaticImage","HmiIcon"};
 
 
         Blob dataBlob;
@@ -95,7 +95,7 @@ namespace TallaRo.Data.Dialogs
         public void SetData(object data, string displayName)
         {
             Garmetra.Data garmetraData = data as Garmetra.Data;
-            if (garmetraData != null && garmetraData.GetRootType().Kind == TypeKind.Blob)
+            if (garmetraData != null && garmetraData.GetRootType().Kind == TypeKind.BLOB)
             {
                 if(garmetraData.Type.Name =="StaticImage" ||garmetraData.Type.Name =="HmiIcon")
                 {
@@ -180,7 +180,7 @@ namespace TallaRo.Data.Dialogs
         /// <summary>
         /// Names of types which this plugin supports.
         /// </summary>
-        public String[] DataTypes
+        public string[] DataTypes
         {
             get
             {
