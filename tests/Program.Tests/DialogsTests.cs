@@ -1,5 +1,7 @@
 using System.Collections.Generic;
+using TallaRo.Data.Dialogs;
 using TallaRo.Data.InlineEditors;
+using WelreVio.Data;
 using TallaRo.GridSearch;
 using Xunit;
 
@@ -55,6 +57,20 @@ namespace Program.Tests
                 Assert.Equal(4, result.Count);
                 Assert.Equal("c", result[0].asString().Value);
             }
+        }
+    
+        // Dialogs and inline editors are found by the data type of a port, from the studio's own
+        // assembly.
+        [Theory]
+        [InlineData("Font", typeof(PluginDialogFont), null)]
+        [InlineData("UiColor", typeof(PluginDialogUiColor), null)]
+        [InlineData("VideoEncoderName", null, typeof(PluginVideoEncoderSelector))]
+        public void EditorsAreReachableByDataType(string typeName, System.Type dialog, System.Type inline)
+        {
+            var manager = DataHandlerManager.Instance;
+            manager.TryLoadEditorsFromAssembly(typeof(PluginDialogFont).Assembly);
+            Assert.Equal(dialog, manager.GetDialogEditor(typeName)?.GetType());
+            Assert.Equal(inline, manager.GetInlineEditor(typeName)?.GetType());
         }
     }
 }
