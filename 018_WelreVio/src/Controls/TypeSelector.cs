@@ -6,9 +6,7 @@ namespace WelreVio.Controls
     using System.Drawing.Drawing2D;
     using System.Windows.Forms;
 
-    using ProgramModel;
 
-    using WelreVio.Controls.PropertiesGrid;
     using System.Drawing.Imaging;
     using WelreVio.Properties;
 

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
+using static ZENLEVIO.Common.Executor;
 
-using ZENLEVIO.Common.Executor;
 
 using WelreVio.Controls.ProgramEditor;
 
