@@ -86,7 +86,7 @@ internal partial class Module1
     {
         // The null check comes before the writer is created, so a null argument throws with
         // nothing to dispose.
-        if (global::System.ReferenceEquals(data, null))
+        if (global::System.Object.ReferenceEquals(data, null))
         {
             throw new global::System.ArgumentNullException(nameof(data));
         }
@@ -119,12 +119,12 @@ internal partial class Module1
     /// </summary>
     internal static void DataToByteBufferList(Garmetra.Data data, bool deepCopy, IList<BravaRex.ByteBuffer> value)
     {
-        if (global::System.ReferenceEquals(data, null))
+        if (global::System.Object.ReferenceEquals(data, null))
         {
             throw new global::System.ArgumentNullException(nameof(data));
         }
 
-        if (global::System.ReferenceEquals(value, null))
+        if (global::System.Object.ReferenceEquals(value, null))
         {
             throw new global::System.ArgumentNullException("value");
         }
@@ -254,7 +254,7 @@ internal partial class Module1
     /// </summary>
     internal static BravaRex.CharacterFeatures DataToCharacterFeatures(Garmetra.Data data, bool deepCopy)
     {
-        if (global::System.ReferenceEquals(data, null))
+        if (global::System.Object.ReferenceEquals(data, null))
         {
             throw new global::System.ArgumentNullException(nameof(data));
         }
@@ -285,12 +285,12 @@ internal partial class Module1
     /// </summary>
     internal static void DataToCharacterFeaturesList(Garmetra.Data data, bool deepCopy, IList<BravaRex.CharacterFeatures> value)
     {
-        if (global::System.ReferenceEquals(data, null))
+        if (global::System.Object.ReferenceEquals(data, null))
         {
             throw new global::System.ArgumentNullException(nameof(data));
         }
 
-        if (global::System.ReferenceEquals(value, null))
+        if (global::System.Object.ReferenceEquals(value, null))
         {
             throw new global::System.ArgumentNullException("value");
         }
@@ -413,7 +413,7 @@ internal partial class Module1
     /// </summary>
     internal static BravaRex.CharacterSample DataToCharacterSample(Garmetra.Data data, bool deepCopy)
     {
-        if (global::System.ReferenceEquals(data, null))
+        if (global::System.Object.ReferenceEquals(data, null))
         {
             throw new global::System.ArgumentNullException(nameof(data));
         }
@@ -443,12 +443,12 @@ internal partial class Module1
     /// </summary>
     internal static void DataToCharacterSampleList(Garmetra.Data data, bool deepCopy, IList<BravaRex.CharacterSample> value)
     {
-        if (global::System.ReferenceEquals(data, null))
+        if (global::System.Object.ReferenceEquals(data, null))
         {
             throw new global::System.ArgumentNullException(nameof(data));
         }
 
-        if (global::System.ReferenceEquals(value, null))
+        if (global::System.Object.ReferenceEquals(value, null))
         {
             throw new global::System.ArgumentNullException("value");
         }
@@ -569,7 +569,7 @@ internal partial class Module1
     /// </summary>
     internal static BravaRex.Circle2D DataToCircle2D(Garmetra.Data data, bool deepCopy)
     {
-        if (global::System.ReferenceEquals(data, null))
+        if (global::System.Object.ReferenceEquals(data, null))
         {
             throw new global::System.ArgumentNullException(nameof(data));
         }

@@ -96,7 +96,7 @@ internal partial class Module1
 			using (var reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
 			{
 				// The result is built from the buffer before the reader and writer are disposed.
-				return GarmetraToSegment2D(reader);
+				return ReadSegment2D(reader);
 			}
 		}
 	}
@@ -227,7 +227,7 @@ internal partial class Module1
 			data.Type.WriteDataToBinary(writer, data);
 			using (var reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
 			{
-				return GarmetraToSegment3D(reader);
+				return ReadSegment3D(reader);
 			}
 		}
 	}
@@ -349,7 +349,7 @@ internal partial class Module1
 			data.Type.WriteDataToBinary(writer, data);
 			using (var reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
 			{
-				return GarmetraToSegmentFittingField(reader);
+				return ReadSegmentFittingField(reader);
 			}
 		}
 	}
@@ -471,7 +471,7 @@ internal partial class Module1
 			data.Type.WriteDataToBinary(writer, data);
 			using (var reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
 			{
-				return GarmetraToSegmentInstancesModelId(reader);
+				return ReadSegmentInstancesModelId(reader);
 			}
 		}
 	}

@@ -190,7 +190,7 @@ internal partial class Module1
 			{
 				// The result is returned from inside both try blocks, so the reader and then the
 				// writer are always disposed, even when reading throws.
-				BravaRex.SegmentScanField result = ReadSegmentScanFieldFromBinary(binaryReader);
+				BravaRex.SegmentScanField result = ReadSegmentScanField(binaryReader);
 				return result;
 			}
 			finally
@@ -367,7 +367,7 @@ internal partial class Module1
 			binaryReader = new BinaryReader(binaryWriter.Buffer, (!deepCopy) ? BinaryMode.Internal : BinaryMode.External);
 			try
 			{
-				BravaRex.ShapeRegion result = ReadShapeRegionFromBinary(binaryReader);
+				BravaRex.ShapeRegion result = ReadShapeRegion(binaryReader);
 				return result;
 			}
 			finally
@@ -542,7 +542,7 @@ internal partial class Module1
 			binaryReader = new BinaryReader(binaryWriter.Buffer, (!deepCopy) ? BinaryMode.Internal : BinaryMode.External);
 			try
 			{
-				BravaRex.ShapeRegionDeprecated result = ReadShapeRegionDeprecatedFromBinary(binaryReader);
+				BravaRex.ShapeRegionDeprecated result = ReadShapeRegionDeprecated(binaryReader);
 				return result;
 			}
 			finally

@@ -106,7 +106,7 @@ internal partial class Module1
             data.Type.WriteDataToBinary(writer, data);
             using (BinaryReader reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
             {
-                return bgd(reader);
+                return ReadTextSegmentation(reader);
             }
         }
     }
@@ -195,7 +195,7 @@ internal partial class Module1
             data.Type.WriteDataToBinary(writer, data);
             using (BinaryReader reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
             {
-                return bge(reader);
+                return ReadTextSegmentationMethod(reader);
             }
         }
     }
@@ -276,7 +276,7 @@ internal partial class Module1
             data.Type.WriteDataToBinary(writer, data);
             using (BinaryReader reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
             {
-                return bgf(reader);
+                return ReadTextThresholdingMethod(reader);
             }
         }
     }

@@ -237,7 +237,7 @@ internal partial class Module1
             dataWriter = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal);
             data.Type.WriteDataToBinary(dataWriter, data);
             dataReader = new BinaryReader(dataWriter.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal);
-            return ReadValueLimitsF64(dataReader);
+            return ReadValueLimits_f64(dataReader);
         }
         finally
         {

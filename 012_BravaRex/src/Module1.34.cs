@@ -164,7 +164,7 @@ internal partial class Module1
 			}
 			using (BinaryReader binaryReader = new BinaryReader(binaryWriter.Buffer, (BinaryMode)num2))
 			{
-				WeaverModelId result = bgk(binaryReader);
+				WeaverModelId result = ReadWeaverModelId(binaryReader);
 				return result;
 			}
 		}
@@ -370,7 +370,7 @@ internal partial class Module1
 			{
 				// Appended items are created by bgk, which reads one element from the same reader,
 				// so the stream position stays in step with the count.
-				collection.Add(bgk(reader));
+				collection.Add(ReadWeaverModelId(reader));
 			}
 		}
 	}
@@ -416,12 +416,12 @@ internal partial class Module1
 			{
 				Vector3D vector3D = collection[i];
 				IntPtr nativeReader = reader.NativeReader;
-				Serializer.Read(nativeReader.ToPointer(), ref vector3D);
+				Serializer.Read(nativeReader.ToPointer(), out vector3D);
 				collection[i] = vector3D;
 			}
 			else
 			{
-				collection.Add(bgj(reader));
+				collection.Add(ReadVector3D(reader));
 			}
 		}
 	}
@@ -461,12 +461,12 @@ internal partial class Module1
 			{
 				Vector2D vector2D = collection[i];
 				IntPtr nativeReader = reader.NativeReader;
-				Serializer.Read(nativeReader.ToPointer(), ref vector2D);
+				Serializer.Read(nativeReader.ToPointer(), out vector2D);
 				collection[i] = vector2D;
 			}
 			else
 			{
-				collection.Add(bgi(reader));
+				collection.Add(ReadVector2D(reader));
 			}
 		}
 	}
@@ -506,12 +506,12 @@ internal partial class Module1
 			{
 				ValueLimits_f64 valueLimits_f = collection[i];
 				IntPtr nativeReader = reader.NativeReader;
-				Serializer.Read(nativeReader.ToPointer(), ref valueLimits_f);
+				Serializer.Read(nativeReader.ToPointer(), out valueLimits_f);
 				collection[i] = valueLimits_f;
 			}
 			else
 			{
-				collection.Add(bgh(reader));
+				collection.Add(ReadValueLimits_f64(reader));
 			}
 		}
 	}
@@ -551,12 +551,12 @@ internal partial class Module1
 			{
 				ValueLimits valueLimits = collection[i];
 				IntPtr nativeReader = reader.NativeReader;
-				Serializer.Read(nativeReader.ToPointer(), ref valueLimits);
+				Serializer.Read(nativeReader.ToPointer(), out valueLimits);
 				collection[i] = valueLimits;
 			}
 			else
 			{
-				collection.Add(bgg(reader));
+				collection.Add(ReadValueLimits(reader));
 			}
 		}
 	}
@@ -609,7 +609,7 @@ internal partial class Module1
 			}
 			else
 			{
-				collection.Add(bgf(reader));
+				collection.Add(ReadTextThresholdingMethod(reader));
 			}
 		}
 	}
@@ -658,7 +658,7 @@ internal partial class Module1
 			}
 			else
 			{
-				collection.Add(bge(reader));
+				collection.Add(ReadTextSegmentationMethod(reader));
 			}
 		}
 	}
@@ -707,7 +707,7 @@ internal partial class Module1
 			}
 			else
 			{
-				collection.Add(bgd(reader));
+				collection.Add(ReadTextSegmentation(reader));
 			}
 		}
 	}
@@ -756,7 +756,7 @@ internal partial class Module1
 			}
 			else
 			{
-				collection.Add(bgc(reader));
+				collection.Add(ReadTexemModel(reader));
 			}
 		}
 	}
@@ -805,7 +805,7 @@ internal partial class Module1
 			}
 			else
 			{
-				collection.Add(bgb(reader));
+				collection.Add(ReadTensorFormat(reader));
 			}
 		}
 	}
@@ -854,7 +854,7 @@ internal partial class Module1
 			}
 			else
 			{
-				collection.Add(bga(reader));
+				collection.Add(ReadTensor(reader));
 			}
 		}
 	}
@@ -903,7 +903,7 @@ internal partial class Module1
 			}
 			else
 			{
-				collection.Add(bfz(reader));
+				collection.Add(ReadTelecentricCameraModel(reader));
 			}
 		}
 	}

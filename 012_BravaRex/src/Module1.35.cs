@@ -66,7 +66,7 @@ internal partial class Module1 {
                 {
                     // This reads one element from the native stream at its current position, so
                     // elements must be read in the same order the writer emitted them.
-                    Serializer.Read( reader.NativeReader.ToPointer(), ref item );
+                    Serializer.Read( reader.NativeReader.ToPointer(), out item );
                 }
 
                 // This write-back is required. Without it, the freshly read value would be lost,
@@ -74,7 +74,7 @@ internal partial class Module1 {
                 collection[i] = item;
             } else {
                 // Создаём новый объект
-                SegmentScanField item = bff( reader );
+                SegmentScanField item = ReadSegmentScanField( reader );
                 // Appending only ever happens at index Count, so stream order and list order stay
                 // the same.
                 collection.Add( item );
@@ -156,7 +156,7 @@ internal partial class Module1 {
                 collection[i] = item;
             } else {
                 // Создаём новый объект
-                SegmentInstancesModelId item = bfe( reader );
+                SegmentInstancesModelId item = ReadSegmentInstancesModelId( reader );
                 // New elements are appended after all the reused slots, which preserves stream
                 // order.
                 collection.Add( item );
@@ -224,14 +224,14 @@ internal partial class Module1 {
 
                 unsafe
                 {
-                    Serializer.Read( reader.NativeReader.ToPointer(), ref item );
+                    Serializer.Read( reader.NativeReader.ToPointer(), out item );
                 }
 
                 // Without this store, the value that was just read would be discarded.
                 collection[i] = item;
             } else {
                 // Создаём новый объект
-                SegmentFittingField item = bfd( reader );
+                SegmentFittingField item = ReadSegmentFittingField( reader );
                 collection.Add( item );
             }
         }
@@ -301,7 +301,7 @@ internal partial class Module1 {
                 collection[i] = item;
             } else {
                 // Создаём новый объект
-                Segment3D item = bfc( reader );
+                Segment3D item = ReadSegment3D( reader );
                 collection.Add( item );
             }
         }
@@ -363,14 +363,14 @@ internal partial class Module1 {
 
                 unsafe
                 {
-                    Serializer.Read( reader.NativeReader.ToPointer(), ref item );
+                    Serializer.Read( reader.NativeReader.ToPointer(), out item );
                 }
 
                 // Writing back is what actually updates the list.
                 collection[i] = item;
             } else {
                 // Создаём новый объект
-                Segment2D item = bfb( reader );
+                Segment2D item = ReadSegment2D( reader );
                 collection.Add( item );
             }
         }
@@ -430,14 +430,14 @@ internal partial class Module1 {
 
                 unsafe
                 {
-                    Serializer.Read( reader.NativeReader.ToPointer(), ref item );
+                    Serializer.Read( reader.NativeReader.ToPointer(), out item );
                 }
 
                 // Dropping this assignment would leave the previous values in the list.
                 collection[i] = item;
             } else {
                 // Создаём новый объект
-                SamplingParams item = bfa( reader );
+                SamplingParams item = ReadSamplingParams( reader );
                 collection.Add( item );
             }
         }
@@ -498,14 +498,14 @@ internal partial class Module1 {
 
                 unsafe
                 {
-                    Serializer.Read( reader.NativeReader.ToPointer(), ref item );
+                    Serializer.Read( reader.NativeReader.ToPointer(), out item );
                 }
 
                 // This store makes the value that was read visible in the list.
                 collection[i] = item;
             } else {
                 // Создаём новый объект
-                Ring2D item = bez( reader );
+                Ring2D item = ReadRing2D( reader );
                 collection.Add( item );
             }
         }
@@ -574,7 +574,7 @@ internal partial class Module1 {
                 collection[i] = item;
             } else {
                 // Создаём новый объект
-                RidgeScanParams3D item = bey( reader );
+                RidgeScanParams3D item = ReadRidgeScanParams3D( reader );
                 collection.Add( item );
             }
         }
@@ -643,7 +643,7 @@ internal partial class Module1 {
                 collection[i] = item;
             } else {
                 // Создаём новый объект
-                RidgeScanParams item = bex( reader );
+                RidgeScanParams item = ReadRidgeScanParams( reader );
                 collection.Add( item );
             }
         }
@@ -703,14 +703,14 @@ internal partial class Module1 {
 
                 unsafe
                 {
-                    Serializer.Read( reader.NativeReader.ToPointer(), ref item );
+                    Serializer.Read( reader.NativeReader.ToPointer(), out item );
                 }
 
                 // Without this store, the list keeps the old value.
                 collection[i] = item;
             } else {
                 // Создаём новый объект
-                Ridge1D item = bew( reader );
+                Ridge1D item = ReadRidge1D( reader );
                 collection.Add( item );
             }
         }
@@ -770,14 +770,14 @@ internal partial class Module1 {
 
                 unsafe
                 {
-                    Serializer.Read( reader.NativeReader.ToPointer(), ref item );
+                    Serializer.Read( reader.NativeReader.ToPointer(), out item );
                 }
 
                 // This assignment is what updates the list.
                 collection[i] = item;
             } else {
                 // Создаём новый объект
-                RegionProcessingParams item = bev( reader );
+                RegionProcessingParams item = ReadRegionProcessingParams( reader );
                 collection.Add( item );
             }
         }
@@ -849,7 +849,7 @@ internal partial class Module1 {
                 collection[i] = item;
             } else {
                 // Создаём новый объект
-                Region item = beu( reader );
+                Region item = ReadRegion( reader );
                 collection.Add( item );
             }
         }
@@ -921,7 +921,7 @@ internal partial class Module1 {
                 collection[i] = item;
             } else {
                 // Создаём новый объект
-                RectificationTransform item = bet( reader );
+                RectificationTransform item = ReadRectificationTransform( reader );
                 collection.Add( item );
             }
         }
@@ -992,7 +992,7 @@ internal partial class Module1 {
                 collection[i] = item;
             } else {
                 // Создаём новый объект
-                RectificationMap item = bes( reader );
+                RectificationMap item = ReadRectificationMap( reader );
                 collection.Add( item );
             }
         }
@@ -1052,14 +1052,14 @@ internal partial class Module1 {
 
                 unsafe
                 {
-                    Serializer.Read( reader.NativeReader.ToPointer(), ref item );
+                    Serializer.Read( reader.NativeReader.ToPointer(), out item );
                 }
 
                 // This store is required for the value that was read to reach the list.
                 collection[i] = item;
             } else {
                 // Создаём новый объект
-                Rectangle2D item = ber( reader );
+                Rectangle2D item = ReadRectangle2D( reader );
                 collection.Add( item );
             }
         }
@@ -1128,7 +1128,7 @@ internal partial class Module1 {
                 collection[i] = item;
             } else {
                 // Создаём новый объект
-                ReadCharactersModelId item = beq( reader );
+                ReadCharactersModelId item = ReadReadCharactersModelId( reader );
                 collection.Add( item );
             }
         }
@@ -1188,14 +1188,14 @@ internal partial class Module1 {
 
                 unsafe
                 {
-                    Serializer.Read( reader.NativeReader.ToPointer(), ref item );
+                    Serializer.Read( reader.NativeReader.ToPointer(), out item );
                 }
 
                 // Without this assignment, the old value stays in the list.
                 collection[i] = item;
             } else {
                 // Создаём новый объект
-                Range item = bep( reader );
+                Range item = ReadRange( reader );
                 collection.Add( item );
             }
         }
@@ -1255,14 +1255,14 @@ internal partial class Module1 {
 
                 unsafe
                 {
-                    Serializer.Read( reader.NativeReader.ToPointer(), ref item );
+                    Serializer.Read( reader.NativeReader.ToPointer(), out item );
                 }
 
                 // This store applies the value that was read.
                 collection[i] = item;
             } else {
                 // Создаём новый объект
-                QuadraticFunction item = beo( reader );
+                QuadraticFunction item = ReadQuadraticFunction( reader );
                 collection.Add( item );
             }
         }
@@ -1332,7 +1332,7 @@ internal partial class Module1 {
                 collection[i] = item;
             } else {
                 // Создаём новый объект
-                QRCode item = ben( reader );
+                QRCode item = ReadQRCode( reader );
                 collection.Add( item );
             }
         }
@@ -1392,14 +1392,14 @@ internal partial class Module1 {
 
                 unsafe
                 {
-                    Serializer.Read( reader.NativeReader.ToPointer(), ref item );
+                    Serializer.Read( reader.NativeReader.ToPointer(), out item );
                 }
 
                 // This assignment is what updates the list entry.
                 collection[i] = item;
             } else {
                 // Создаём новый объект
-                ProfileStripe item = bem( reader );
+                ProfileStripe item = ReadProfileStripe( reader );
                 collection.Add( item );
             }
         }
@@ -1459,14 +1459,14 @@ internal partial class Module1 {
 
                 unsafe
                 {
-                    Serializer.Read( reader.NativeReader.ToPointer(), ref item );
+                    Serializer.Read( reader.NativeReader.ToPointer(), out item );
                 }
 
                 // Without this store, the value that was read is lost.
                 collection[i] = item;
             } else {
                 // Создаём новый объект
-                ProfileSection item = bel( reader );
+                ProfileSection item = ReadProfileSection( reader );
                 collection.Add( item );
             }
         }

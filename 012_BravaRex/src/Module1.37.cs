@@ -304,7 +304,7 @@ internal partial class Module1
                     // The element is read into a local copy taken from the list, then assigned
                     // back below. Without that assignment, the result stays in the local and the
                     // list keeps the old value.
-                    Serializer.Read(reader.NativeReader.ToPointer(), ref current);
+                    Serializer.Read(reader.NativeReader.ToPointer(), out current);
                     // Writing back keeps the list's slot in step with what was just read.
                     collection[index] = current;
                 }
@@ -368,7 +368,7 @@ internal partial class Module1
                 if (index < collection.Count)
                 {
                     OcrCandidate current = collection[index];
-                    Serializer.Read(reader.NativeReader.ToPointer(), ref current);
+                    Serializer.Read(reader.NativeReader.ToPointer(), out current);
                     collection[index] = current;
                 }
                 else
@@ -647,7 +647,7 @@ internal partial class Module1
                 if (index < collection.Count)
                 {
                     Location current = collection[index];
-                    Serializer.Read(reader.NativeReader.ToPointer(), ref current);
+                    Serializer.Read(reader.NativeReader.ToPointer(), out current);
                     collection[index] = current;
                 }
                 else
@@ -842,7 +842,7 @@ internal partial class Module1
                 if (index < collection.Count)
                 {
                     LocalBlindness current = collection[index];
-                    Serializer.Read(reader.NativeReader.ToPointer(), ref current);
+                    Serializer.Read(reader.NativeReader.ToPointer(), out current);
                     collection[index] = current;
                 }
                 else
@@ -1045,7 +1045,7 @@ internal partial class Module1
                 if (index < collection.Count)
                 {
                     LinearFunction current = collection[index];
-                    Serializer.Read(reader.NativeReader.ToPointer(), ref current);
+                    Serializer.Read(reader.NativeReader.ToPointer(), out current);
                     collection[index] = current;
                 }
                 else
@@ -1175,7 +1175,7 @@ internal partial class Module1
                 if (index < collection.Count)
                 {
                     Line2D current = collection[index];
-                    Serializer.Read(reader.NativeReader.ToPointer(), ref current);
+                    Serializer.Read(reader.NativeReader.ToPointer(), out current);
                     collection[index] = current;
                 }
                 else
@@ -1313,7 +1313,7 @@ internal partial class Module1
                 if (index < collection.Count)
                 {
                     LabeledPoint2D current = collection[index];
-                    Serializer.Read(reader.NativeReader.ToPointer(), ref current);
+                    Serializer.Read(reader.NativeReader.ToPointer(), out current);
                     collection[index] = current;
                 }
                 else
@@ -1453,7 +1453,7 @@ internal partial class Module1
                     Interval current = collection[index];
                     // The read result lands in the local. The next line is what stores it in the
                     // list.
-                    Serializer.Read(reader.NativeReader.ToPointer(), ref current);
+                    Serializer.Read(reader.NativeReader.ToPointer(), out current);
                     collection[index] = current;
                 }
                 else

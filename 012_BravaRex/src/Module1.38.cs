@@ -81,7 +81,7 @@ internal unsafe partial class Module1
                     // reach the list.
                     IntensityThresholdParams value = collection[i];
                     ptr = reader.NativeReader.ToPointer();
-                    Serializer.Read(ptr, ref value);
+                    Serializer.Read(ptr, out value);
                     collection[i] = value;
                 }
                 else
@@ -227,7 +227,7 @@ internal unsafe partial class Module1
                     // assignment is dropped, the list keeps its old value.
                     ImageLocationCoordinateTransform value = collection[i];
                     ptr = reader.NativeReader.ToPointer();
-                    Serializer.Read(ptr, ref value);
+                    Serializer.Read(ptr, out value);
                     collection[i] = value;
                 }
                 else
@@ -292,7 +292,7 @@ internal unsafe partial class Module1
                     // entry.
                     ImageLocalExtremaVerification value = collection[i];
                     ptr = reader.NativeReader.ToPointer();
-                    Serializer.Read(ptr, ref value);
+                    Serializer.Read(ptr, out value);
                     collection[i] = value;
                 }
                 else
@@ -357,7 +357,7 @@ internal unsafe partial class Module1
                     // data.
                     ImageFormat value = collection[i];
                     ptr = reader.NativeReader.ToPointer();
-                    Serializer.Read(ptr, ref value);
+                    Serializer.Read(ptr, out value);
                     collection[i] = value;
                 }
                 else
@@ -558,7 +558,7 @@ internal unsafe partial class Module1
                     // The copy is read by ref and assigned back, so the list entry is updated.
                     HistogramExtremum value = collection[i];
                     ptr = reader.NativeReader.ToPointer();
-                    Serializer.Read(ptr, ref value);
+                    Serializer.Read(ptr, out value);
                     collection[i] = value;
                 }
                 else
@@ -755,7 +755,7 @@ internal unsafe partial class Module1
                     // The copy is updated by ref and must be assigned back to change the list.
                     Hash value = collection[i];
                     ptr = reader.NativeReader.ToPointer();
-                    Serializer.Read(ptr, ref value);
+                    Serializer.Read(ptr, out value);
                     collection[i] = value;
                 }
                 else
@@ -1150,7 +1150,7 @@ internal unsafe partial class Module1
                     // Copy out, read by ref, and assign back so the list entry changes.
                     Gap1D value = collection[i];
                     ptr = reader.NativeReader.ToPointer();
-                    Serializer.Read(ptr, ref value);
+                    Serializer.Read(ptr, out value);
                     collection[i] = value;
                 }
                 else
@@ -1281,7 +1281,7 @@ internal unsafe partial class Module1
                     // The copy is read by ref and written back to update the list.
                     Extremum2D value = collection[i];
                     ptr = reader.NativeReader.ToPointer();
-                    Serializer.Read(ptr, ref value);
+                    Serializer.Read(ptr, out value);
                     collection[i] = value;
                 }
                 else
@@ -1344,7 +1344,7 @@ internal unsafe partial class Module1
                     // The copy is read by ref and written back to update the list.
                     Extremum1D value = collection[i];
                     ptr = reader.NativeReader.ToPointer();
-                    Serializer.Read(ptr, ref value);
+                    Serializer.Read(ptr, out value);
                     collection[i] = value;
                 }
                 else
@@ -1407,7 +1407,7 @@ internal unsafe partial class Module1
                     // The copy is read by ref and written back to update the list.
                     Ellipse2D value = collection[i];
                     ptr = reader.NativeReader.ToPointer();
-                    Serializer.Read(ptr, ref value);
+                    Serializer.Read(ptr, out value);
                     collection[i] = value;
                 }
                 else

@@ -66,7 +66,7 @@ internal partial class Module1
                     // passed by reference to the native read.
                     global::BravaRex.EdgeScanParams3D edgeScanParams3D = collection[c];
                     global::System.IntPtr nativeReader = reader.NativeReader;
-                    global::BravaRex.Serialization.Serializer.Read(nativeReader.ToPointer(), ref edgeScanParams3D);
+                    global::BravaRex.Serialization.Serializer.Read(nativeReader.ToPointer(), out edgeScanParams3D);
                     // Stores the read result back into the slot. Without this, any value the read
                     // put into the local would never reach the list.
                     collection[c] = edgeScanParams3D;
@@ -127,7 +127,7 @@ internal partial class Module1
                 if (c < collection.Count) {
                     global::BravaRex.EdgeScanParams edgeScanParams = collection[c];
                     global::System.IntPtr nativeReader = reader.NativeReader;
-                    global::BravaRex.Serialization.Serializer.Read(nativeReader.ToPointer(), ref edgeScanParams);
+                    global::BravaRex.Serialization.Serializer.Read(nativeReader.ToPointer(), out edgeScanParams);
                     // Writes the possibly replaced local back into the slot, so the list reflects
                     // what was read.
                     collection[c] = edgeScanParams;
@@ -376,7 +376,7 @@ internal partial class Module1
                     global::System.IntPtr nativeReader = reader.NativeReader;
                     // The read goes into the local by reference. The store below is what updates
                     // the list slot.
-                    global::BravaRex.Serialization.Serializer.Read(nativeReader.ToPointer(), ref edge1D);
+                    global::BravaRex.Serialization.Serializer.Read(nativeReader.ToPointer(), out edge1D);
                     // Without this store, the slot would keep its old value whenever the indexer
                     // returned a copy.
                     collection[c] = edge1D;
@@ -992,7 +992,7 @@ internal partial class Module1
                     global::BravaRex.CoordinateSystem2D coordinateSystem2D = collection[c];
                     global::System.IntPtr nativeReader = reader.NativeReader;
                     // The read goes into the local. The slot changes only through the store below.
-                    global::BravaRex.Serialization.Serializer.Read(nativeReader.ToPointer(), ref coordinateSystem2D);
+                    global::BravaRex.Serialization.Serializer.Read(nativeReader.ToPointer(), out coordinateSystem2D);
                     collection[c] = coordinateSystem2D;
                 } else {
                     tmp_ = ReadCoordinateSystem2D(reader);

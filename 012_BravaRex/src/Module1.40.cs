@@ -164,7 +164,7 @@ internal partial class Module1
 				// There is no null substitution here. The slot's current value goes into the ref
 				// read and comes back through the local.
 				global::BravaRex.ClassConfidence serializable = collection[i];
-				unsafe { Serializer.Read(reader.NativeReader.ToPointer(), ref serializable); }
+				unsafe { Serializer.Read(reader.NativeReader.ToPointer(), out serializable); }
 				// The local holds the result of the ref read, so without this store the list would
 				// keep its old value.
 				collection[i] = serializable;
@@ -211,7 +211,7 @@ internal partial class Module1
 				// Like the other ref reads without a null check, the element is read through a
 				// local and stored back on the next line.
 				global::BravaRex.CircleFittingField serializable = collection[i];
-				unsafe { Serializer.Read(reader.NativeReader.ToPointer(), ref serializable); }
+				unsafe { Serializer.Read(reader.NativeReader.ToPointer(), out serializable); }
 				collection[i] = serializable;
 			}
 			// New entry: read and add to collection
@@ -301,7 +301,7 @@ internal partial class Module1
 				// The element is read by ref into a local copy of the slot. It is then written
 				// back into the list.
 				global::BravaRex.Circle2D serializable = collection[i];
-				unsafe { Serializer.Read(reader.NativeReader.ToPointer(), ref serializable); }
+				unsafe { Serializer.Read(reader.NativeReader.ToPointer(), out serializable); }
 				collection[i] = serializable;
 			}
 			// New entry: read and add to collection
@@ -528,7 +528,7 @@ internal partial class Module1
 				// The slot value is read by ref through a local and must be written back on the
 				// next line.
 				global::BravaRex.Box serializable = collection[i];
-				unsafe { Serializer.Read(reader.NativeReader.ToPointer(), ref serializable); }
+				unsafe { Serializer.Read(reader.NativeReader.ToPointer(), out serializable); }
 				collection[i] = serializable;
 			}
 			// New entry: read and add to collection
@@ -573,7 +573,7 @@ internal partial class Module1
 				// The ref read works on a local copy, and the store on the next line puts the
 				// result back into the list.
 				global::BravaRex.BlobSplittingParams serializable = collection[i];
-				unsafe { Serializer.Read(reader.NativeReader.ToPointer(), ref serializable); }
+				unsafe { Serializer.Read(reader.NativeReader.ToPointer(), out serializable); }
 				collection[i] = serializable;
 			}
 			// New entry: read and add to collection
@@ -618,7 +618,7 @@ internal partial class Module1
 				// The diagnostic is read by ref into the local and copied back into the slot
 				// afterwards.
 				global::BravaRex.BarcodeGradingDiagnostic serializable = collection[i];
-				unsafe { Serializer.Read(reader.NativeReader.ToPointer(), ref serializable); }
+				unsafe { Serializer.Read(reader.NativeReader.ToPointer(), out serializable); }
 				collection[i] = serializable;
 			}
 			// New entry: read and add to collection
@@ -752,7 +752,7 @@ internal partial class Module1
 				// The slot is read by ref into the local, and the result is stored back on the
 				// next line.
 				global::BravaRex.Arc2D serializable = collection[i];
-				unsafe { Serializer.Read(reader.NativeReader.ToPointer(), ref serializable); }
+				unsafe { Serializer.Read(reader.NativeReader.ToPointer(), out serializable); }
 				collection[i] = serializable;
 			}
 			// New entry: read and add to collection
@@ -841,7 +841,7 @@ internal partial class Module1
 			{
 				// The point is read by ref into the local and stored back into the list.
 				global::BravaRex.AnnotatedPoint2D serializable = collection[i];
-				unsafe { Serializer.Read(reader.NativeReader.ToPointer(), ref serializable); }
+				unsafe { Serializer.Read(reader.NativeReader.ToPointer(), out serializable); }
 				collection[i] = serializable;
 			}
 			// New entry: read and add to collection
@@ -885,7 +885,7 @@ internal partial class Module1
 			{
 				// The anchor is read by ref into the local and then stored back into the slot.
 				global::BravaRex.Anchor3D serializable = collection[i];
-				unsafe { Serializer.Read(reader.NativeReader.ToPointer(), ref serializable); }
+				unsafe { Serializer.Read(reader.NativeReader.ToPointer(), out serializable); }
 				collection[i] = serializable;
 			}
 			// New entry: read and add to collection
@@ -914,14 +914,14 @@ internal partial class Module1
 		global::BravaRex.Anchor3D deserializedItem = new global::BravaRex.Anchor3D();
 		// The ref read may replace the new instance, so the local is what gets returned, not a
 		// separately kept reference.
-		unsafe { Serializer.Read(reader.NativeReader.ToPointer(), ref deserializedItem); }
+		unsafe { Serializer.Read(reader.NativeReader.ToPointer(), out deserializedItem); }
 		return deserializedItem;
 	}
 
 	internal static global::BravaRex.AnnotatedPoint2D ReadAnnotatedPoint2D(global::BravaRex.Garmetra.BinaryReader reader)
 	{
 		global::BravaRex.AnnotatedPoint2D deserializedItem = new global::BravaRex.AnnotatedPoint2D();
-		unsafe { Serializer.Read(reader.NativeReader.ToPointer(), ref deserializedItem); }
+		unsafe { Serializer.Read(reader.NativeReader.ToPointer(), out deserializedItem); }
 		return deserializedItem;
 	}
 
@@ -937,7 +937,7 @@ internal partial class Module1
 	internal static global::BravaRex.Arc2D ReadArc2D(global::BravaRex.Garmetra.BinaryReader reader)
 	{
 		global::BravaRex.Arc2D deserializedItem = new global::BravaRex.Arc2D();
-		unsafe { Serializer.Read(reader.NativeReader.ToPointer(), ref deserializedItem); }
+		unsafe { Serializer.Read(reader.NativeReader.ToPointer(), out deserializedItem); }
 		return deserializedItem;
 	}
 

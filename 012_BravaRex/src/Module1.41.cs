@@ -23,19 +23,19 @@ internal partial class Module1
         // from the stream would be discarded, leaving ret at its default. ToPointer turns the
         // reader's IntPtr handle into the raw pointer the serializer takes, which is why the
         // method is marked unsafe.
-        BravaRex.Serialization.Serializer.Read(reader.NativeReader.ToPointer(), ref ret);
+        BravaRex.Serialization.Serializer.Read(reader.NativeReader.ToPointer(), out ret);
         return ret;
     }
     internal static unsafe BravaRex.BlobSplittingParams ReadBlobSplittingParams(BravaRex.Garmetra.BinaryReader reader)
     {
         BravaRex.BlobSplittingParams ret = default(BravaRex.BlobSplittingParams);
-        BravaRex.Serialization.Serializer.Read(reader.NativeReader.ToPointer(), ref ret);
+        BravaRex.Serialization.Serializer.Read(reader.NativeReader.ToPointer(), out ret);
         return ret;
     }
     internal static unsafe BravaRex.Box ReadBox(BravaRex.Garmetra.BinaryReader reader)
     {
         BravaRex.Box ret = default(BravaRex.Box);
-        BravaRex.Serialization.Serializer.Read(reader.NativeReader.ToPointer(), ref ret);
+        BravaRex.Serialization.Serializer.Read(reader.NativeReader.ToPointer(), out ret);
         return ret;
     }
     internal static unsafe BravaRex.Box3D ReadBox3D(BravaRex.Garmetra.BinaryReader reader)
@@ -82,7 +82,7 @@ internal partial class Module1
         // Same default-then-ref shape as ReadBox; without the ref the circle read would be lost to
         // a copy.
         BravaRex.Circle2D ret = default(BravaRex.Circle2D);
-        BravaRex.Serialization.Serializer.Read(reader.NativeReader.ToPointer(), ref ret);
+        BravaRex.Serialization.Serializer.Read(reader.NativeReader.ToPointer(), out ret);
         return ret;
     }
     internal static unsafe BravaRex.Circle3D ReadCircle3D(BravaRex.Garmetra.BinaryReader reader)
@@ -95,13 +95,13 @@ internal partial class Module1
     internal static unsafe BravaRex.CircleFittingField ReadCircleFittingField(BravaRex.Garmetra.BinaryReader reader)
     {
         BravaRex.CircleFittingField ret = default(BravaRex.CircleFittingField);
-        BravaRex.Serialization.Serializer.Read(reader.NativeReader.ToPointer(), ref ret);
+        BravaRex.Serialization.Serializer.Read(reader.NativeReader.ToPointer(), out ret);
         return ret;
     }
     internal static unsafe BravaRex.ClassConfidence ReadClassConfidence(BravaRex.Garmetra.BinaryReader reader)
     {
         BravaRex.ClassConfidence ret = default(BravaRex.ClassConfidence);
-        BravaRex.Serialization.Serializer.Read(reader.NativeReader.ToPointer(), ref ret);
+        BravaRex.Serialization.Serializer.Read(reader.NativeReader.ToPointer(), out ret);
         return ret;
     }
     internal static unsafe BravaRex.ClassifiedRectangle ReadClassifiedRectangle(BravaRex.Garmetra.BinaryReader reader)
@@ -149,7 +149,7 @@ internal partial class Module1
     {
         // Coordinate system read by value type: default first, then overwritten through the ref.
         BravaRex.CoordinateSystem2D ret = default(BravaRex.CoordinateSystem2D);
-        BravaRex.Serialization.Serializer.Read(reader.NativeReader.ToPointer(), ref ret);
+        BravaRex.Serialization.Serializer.Read(reader.NativeReader.ToPointer(), out ret);
         return ret;
     }
     internal static unsafe BravaRex.DataCode ReadDataCode(BravaRex.Garmetra.BinaryReader reader)
@@ -220,7 +220,7 @@ internal partial class Module1
     {
         // Struct result: the ref argument is what carries the deserialized fields back into ret.
         BravaRex.Edge1D ret = default(BravaRex.Edge1D);
-        BravaRex.Serialization.Serializer.Read(reader.NativeReader.ToPointer(), ref ret);
+        BravaRex.Serialization.Serializer.Read(reader.NativeReader.ToPointer(), out ret);
         return ret;
     }
     internal static unsafe BravaRex.EdgeGoldenTemplate ReadEdgeGoldenTemplate(BravaRex.Garmetra.BinaryReader reader)
@@ -245,31 +245,31 @@ internal partial class Module1
     internal static unsafe BravaRex.EdgeScanParams ReadEdgeScanParams(BravaRex.Garmetra.BinaryReader reader)
     {
         BravaRex.EdgeScanParams ret = default(BravaRex.EdgeScanParams);
-        BravaRex.Serialization.Serializer.Read(reader.NativeReader.ToPointer(), ref ret);
+        BravaRex.Serialization.Serializer.Read(reader.NativeReader.ToPointer(), out ret);
         return ret;
     }
     internal static unsafe BravaRex.EdgeScanParams3D ReadEdgeScanParams3D(BravaRex.Garmetra.BinaryReader reader)
     {
         BravaRex.EdgeScanParams3D ret = default(BravaRex.EdgeScanParams3D);
-        BravaRex.Serialization.Serializer.Read(reader.NativeReader.ToPointer(), ref ret);
+        BravaRex.Serialization.Serializer.Read(reader.NativeReader.ToPointer(), out ret);
         return ret;
     }
     internal static unsafe BravaRex.Ellipse2D ReadEllipse2D(BravaRex.Garmetra.BinaryReader reader)
     {
         BravaRex.Ellipse2D ret = default(BravaRex.Ellipse2D);
-        BravaRex.Serialization.Serializer.Read(reader.NativeReader.ToPointer(), ref ret);
+        BravaRex.Serialization.Serializer.Read(reader.NativeReader.ToPointer(), out ret);
         return ret;
     }
     internal static unsafe BravaRex.Extremum1D ReadExtremum1D(BravaRex.Garmetra.BinaryReader reader)
     {
         BravaRex.Extremum1D ret = default(BravaRex.Extremum1D);
-        BravaRex.Serialization.Serializer.Read(reader.NativeReader.ToPointer(), ref ret);
+        BravaRex.Serialization.Serializer.Read(reader.NativeReader.ToPointer(), out ret);
         return ret;
     }
     internal static unsafe BravaRex.Extremum2D ReadExtremum2D(BravaRex.Garmetra.BinaryReader reader)
     {
         BravaRex.Extremum2D ret = default(BravaRex.Extremum2D);
-        BravaRex.Serialization.Serializer.Read(reader.NativeReader.ToPointer(), ref ret);
+        BravaRex.Serialization.Serializer.Read(reader.NativeReader.ToPointer(), out ret);
         return ret;
     }
     internal static unsafe BravaRex.FeatureClass ReadFeatureClass(BravaRex.Garmetra.BinaryReader reader)
@@ -284,7 +284,7 @@ internal partial class Module1
     internal static unsafe BravaRex.Gap1D ReadGap1D(BravaRex.Garmetra.BinaryReader reader)
     {
         BravaRex.Gap1D ret = default(BravaRex.Gap1D);
-        BravaRex.Serialization.Serializer.Read(reader.NativeReader.ToPointer(), ref ret);
+        BravaRex.Serialization.Serializer.Read(reader.NativeReader.ToPointer(), out ret);
         return ret;
     }
     internal static unsafe BravaRex.GoldenTemplate2Model ReadGoldenTemplate2Model(BravaRex.Garmetra.BinaryReader reader)
@@ -322,7 +322,7 @@ internal partial class Module1
     {
         // Hash is read as a value type, so it follows the default-then-ref shape.
         BravaRex.Hash ret = default(BravaRex.Hash);
-        BravaRex.Serialization.Serializer.Read(reader.NativeReader.ToPointer(), ref ret);
+        BravaRex.Serialization.Serializer.Read(reader.NativeReader.ToPointer(), out ret);
         return ret;
     }
     internal static unsafe BravaRex.Heatmap ReadHeatmap(BravaRex.Garmetra.BinaryReader reader)
@@ -340,7 +340,7 @@ internal partial class Module1
     internal static unsafe BravaRex.HistogramExtremum ReadHistogramExtremum(BravaRex.Garmetra.BinaryReader reader)
     {
         BravaRex.HistogramExtremum ret = default(BravaRex.HistogramExtremum);
-        BravaRex.Serialization.Serializer.Read(reader.NativeReader.ToPointer(), ref ret);
+        BravaRex.Serialization.Serializer.Read(reader.NativeReader.ToPointer(), out ret);
         return ret;
     }
     internal static unsafe BravaRex.HoughCircle ReadHoughCircle(BravaRex.Garmetra.BinaryReader reader)
@@ -363,19 +363,19 @@ internal partial class Module1
         // ImageFormat is a value type here, so default plus ref is required for the read to reach
         // ret.
         BravaRex.ImageFormat ret = default(BravaRex.ImageFormat);
-        BravaRex.Serialization.Serializer.Read(reader.NativeReader.ToPointer(), ref ret);
+        BravaRex.Serialization.Serializer.Read(reader.NativeReader.ToPointer(), out ret);
         return ret;
     }
     internal static unsafe BravaRex.ImageLocalExtremaVerification ReadImageLocalExtremaVerification(BravaRex.Garmetra.BinaryReader reader)
     {
         BravaRex.ImageLocalExtremaVerification ret = default(BravaRex.ImageLocalExtremaVerification);
-        BravaRex.Serialization.Serializer.Read(reader.NativeReader.ToPointer(), ref ret);
+        BravaRex.Serialization.Serializer.Read(reader.NativeReader.ToPointer(), out ret);
         return ret;
     }
     internal static unsafe BravaRex.ImageLocationCoordinateTransform ReadImageLocationCoordinateTransform(BravaRex.Garmetra.BinaryReader reader)
     {
         BravaRex.ImageLocationCoordinateTransform ret = default(BravaRex.ImageLocationCoordinateTransform);
-        BravaRex.Serialization.Serializer.Read(reader.NativeReader.ToPointer(), ref ret);
+        BravaRex.Serialization.Serializer.Read(reader.NativeReader.ToPointer(), out ret);
         return ret;
     }
     internal static unsafe BravaRex.ImageValueCoordinateTransform ReadImageValueCoordinateTransform(BravaRex.Garmetra.BinaryReader reader)
@@ -389,7 +389,7 @@ internal partial class Module1
     internal static unsafe BravaRex.IntensityThresholdParams ReadIntensityThresholdParams(BravaRex.Garmetra.BinaryReader reader)
     {
         BravaRex.IntensityThresholdParams ret = default(BravaRex.IntensityThresholdParams);
-        BravaRex.Serialization.Serializer.Read(reader.NativeReader.ToPointer(), ref ret);
+        BravaRex.Serialization.Serializer.Read(reader.NativeReader.ToPointer(), out ret);
         return ret;
     }
     internal static unsafe BravaRex.Interval ReadInterval(BravaRex.Garmetra.BinaryReader reader)
@@ -397,7 +397,7 @@ internal partial class Module1
         // Interval follows the struct shape; dropping the ref would return an all-default
         // interval.
         BravaRex.Interval ret = default(BravaRex.Interval);
-        BravaRex.Serialization.Serializer.Read(reader.NativeReader.ToPointer(), ref ret);
+        BravaRex.Serialization.Serializer.Read(reader.NativeReader.ToPointer(), out ret);
         return ret;
     }
     internal static unsafe BravaRex.KNNModel ReadKNNModel(BravaRex.Garmetra.BinaryReader reader)
@@ -409,7 +409,7 @@ internal partial class Module1
     internal static unsafe BravaRex.LabeledPoint2D ReadLabeledPoint2D(BravaRex.Garmetra.BinaryReader reader)
     {
         BravaRex.LabeledPoint2D ret = default(BravaRex.LabeledPoint2D);
-        BravaRex.Serialization.Serializer.Read(reader.NativeReader.ToPointer(), ref ret);
+        BravaRex.Serialization.Serializer.Read(reader.NativeReader.ToPointer(), out ret);
         return ret;
     }
     internal static unsafe BravaRex.LensDistortion ReadLensDistortion(BravaRex.Garmetra.BinaryReader reader)
@@ -422,7 +422,7 @@ internal partial class Module1
     internal static unsafe BravaRex.Line2D ReadLine2D(BravaRex.Garmetra.BinaryReader reader)
     {
         BravaRex.Line2D ret = default(BravaRex.Line2D);
-        BravaRex.Serialization.Serializer.Read(reader.NativeReader.ToPointer(), ref ret);
+        BravaRex.Serialization.Serializer.Read(reader.NativeReader.ToPointer(), out ret);
         return ret;
     }
     internal static unsafe BravaRex.Line3D ReadLine3D(BravaRex.Garmetra.BinaryReader reader)
@@ -437,7 +437,7 @@ internal partial class Module1
     internal static unsafe BravaRex.LinearFunction ReadLinearFunction(BravaRex.Garmetra.BinaryReader reader)
     {
         BravaRex.LinearFunction ret = default(BravaRex.LinearFunction);
-        BravaRex.Serialization.Serializer.Read(reader.NativeReader.ToPointer(), ref ret);
+        BravaRex.Serialization.Serializer.Read(reader.NativeReader.ToPointer(), out ret);
         return ret;
     }
     internal static unsafe BravaRex.LineScanCameraBasicParams ReadLineScanCameraBasicParams(BravaRex.Garmetra.BinaryReader reader)
@@ -458,7 +458,7 @@ internal partial class Module1
     internal static unsafe BravaRex.LocalBlindness ReadLocalBlindness(BravaRex.Garmetra.BinaryReader reader)
     {
         BravaRex.LocalBlindness ret = default(BravaRex.LocalBlindness);
-        BravaRex.Serialization.Serializer.Read(reader.NativeReader.ToPointer(), ref ret);
+        BravaRex.Serialization.Serializer.Read(reader.NativeReader.ToPointer(), out ret);
         return ret;
     }
     internal static unsafe BravaRex.LocateObjectsModelId ReadLocateObjectsModelId(BravaRex.Garmetra.BinaryReader reader)
@@ -480,7 +480,7 @@ internal partial class Module1
     {
         // Location is read as a struct through ref.
         BravaRex.Location ret = default(BravaRex.Location);
-        BravaRex.Serialization.Serializer.Read(reader.NativeReader.ToPointer(), ref ret);
+        BravaRex.Serialization.Serializer.Read(reader.NativeReader.ToPointer(), out ret);
         return ret;
     }
     internal static unsafe BravaRex.Matrix ReadMatrix(BravaRex.Garmetra.BinaryReader reader)
@@ -506,13 +506,13 @@ internal partial class Module1
     internal static unsafe BravaRex.OcrCandidate ReadOcrCandidate(BravaRex.Garmetra.BinaryReader reader)
     {
         BravaRex.OcrCandidate ret = default(BravaRex.OcrCandidate);
-        BravaRex.Serialization.Serializer.Read(reader.NativeReader.ToPointer(), ref ret);
+        BravaRex.Serialization.Serializer.Read(reader.NativeReader.ToPointer(), out ret);
         return ret;
     }
     internal static unsafe BravaRex.OcrDeployHint ReadOcrDeployHint(BravaRex.Garmetra.BinaryReader reader)
     {
         BravaRex.OcrDeployHint ret = default(BravaRex.OcrDeployHint);
-        BravaRex.Serialization.Serializer.Read(reader.NativeReader.ToPointer(), ref ret);
+        BravaRex.Serialization.Serializer.Read(reader.NativeReader.ToPointer(), out ret);
         return ret;
     }
     internal static unsafe BravaRex.OcrMlpModel ReadOcrMlpModel(BravaRex.Garmetra.BinaryReader reader)
@@ -618,13 +618,13 @@ internal partial class Module1
     internal static unsafe BravaRex.Pixel ReadPixel(BravaRex.Garmetra.BinaryReader reader)
     {
         BravaRex.Pixel ret = default(BravaRex.Pixel);
-        BravaRex.Serialization.Serializer.Read(reader.NativeReader.ToPointer(), ref ret);
+        BravaRex.Serialization.Serializer.Read(reader.NativeReader.ToPointer(), out ret);
         return ret;
     }
     internal static unsafe BravaRex.Plane3D ReadPlane3D(BravaRex.Garmetra.BinaryReader reader)
     {
         BravaRex.Plane3D ret = default(BravaRex.Plane3D);
-        BravaRex.Serialization.Serializer.Read(reader.NativeReader.ToPointer(), ref ret);
+        BravaRex.Serialization.Serializer.Read(reader.NativeReader.ToPointer(), out ret);
         return ret;
     }
     internal static unsafe BravaRex.Point2D ReadPoint2D(BravaRex.Garmetra.BinaryReader reader)
@@ -632,13 +632,13 @@ internal partial class Module1
         // Point types are structs; each field is written through the ref, replacing the zeroed
         // default.
         BravaRex.Point2D ret = default(BravaRex.Point2D);
-        BravaRex.Serialization.Serializer.Read(reader.NativeReader.ToPointer(), ref ret);
+        BravaRex.Serialization.Serializer.Read(reader.NativeReader.ToPointer(), out ret);
         return ret;
     }
     internal static unsafe BravaRex.Point3D ReadPoint3D(BravaRex.Garmetra.BinaryReader reader)
     {
         BravaRex.Point3D ret = default(BravaRex.Point3D);
-        BravaRex.Serialization.Serializer.Read(reader.NativeReader.ToPointer(), ref ret);
+        BravaRex.Serialization.Serializer.Read(reader.NativeReader.ToPointer(), out ret);
         return ret;
     }
     internal static unsafe BravaRex.Point3DGrid ReadPoint3DGrid(BravaRex.Garmetra.BinaryReader reader)

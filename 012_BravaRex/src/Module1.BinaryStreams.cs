@@ -83,4 +83,8 @@ internal partial class Module1
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe atl.BinaryReader* CreateDataReader(void* data, int mode, int size);
+
+	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe void bhg(atl.NativeRecord16* p0);
 }

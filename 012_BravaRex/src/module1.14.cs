@@ -14,7 +14,7 @@ internal partial class Module1
     /// </summary>
     internal static byte[] SerializeLocateObjectsModel(LocateObjectsModelId value, bool deepCopy, string typeName)
     {
-        var data = ConvertLocateObjectsModelToData(value, deepCopy, typeName);
+        var data = LocateObjectsModelIdToData(value, deepCopy, typeName);
         // When deepCopy is true the writer copies buffers into its own output; when false it links
         // to them, so the returned bytes may only be valid while the source value's buffers stay
         // alive.
@@ -30,7 +30,7 @@ internal partial class Module1
     /// </summary>
     internal static byte[] SerializeLocateObjectsModels(IList<LocateObjectsModelId> value, bool deepCopy, string typeName)
     {
-        var data = ConvertLocateObjectsModelsToData(value, deepCopy, typeName);
+        var data = LocateObjectsModelIdListToData(value, deepCopy, typeName);
         var mode = deepCopy ? BinaryMode.External : BinaryMode.Internal;
         using var writer = new BinaryWriter(mode);
         var type = Garmetra.Type.Env.GetType(typeName);

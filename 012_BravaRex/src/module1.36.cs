@@ -43,7 +43,7 @@ internal partial class Module1
 				// Reads straight into the existing element through its unmanaged stream position.
 				// Because this is a struct copy, it is passed by ref and stored back on the next
 				// line, or the list would keep the old value.
-				Serialization.Serializer.Read(reader.NativeReader.ToPointer(), ref item);
+				Serialization.Serializer.Read(reader.NativeReader.ToPointer(), out item);
 				// The write-back is needed because `item` is a local copy of the list element.
 				collection[i] = item;
 			}
@@ -96,7 +96,7 @@ internal partial class Module1
 				var item = collection[i];
 				// Same in-place refill as for ridges. The struct copy is passed by ref and then
 				// stored back at index i.
-				Serialization.Serializer.Read(reader.NativeReader.ToPointer(), ref item);
+				Serialization.Serializer.Read(reader.NativeReader.ToPointer(), out item);
 				collection[i] = item;
 			}
 			else
@@ -351,7 +351,7 @@ internal partial class Module1
 				var item = collection[i];
 				// Point3D is read into a copy by ref and written back. Skipping the store would
 				// leave the list element unchanged.
-				Serialization.Serializer.Read(reader.NativeReader.ToPointer(), ref item);
+				Serialization.Serializer.Read(reader.NativeReader.ToPointer(), out item);
 				collection[i] = item;
 			}
 			else
@@ -396,7 +396,7 @@ internal partial class Module1
 			{
 				var item = collection[i];
 				// Same ref-and-store-back refill as for 3D points.
-				Serialization.Serializer.Read(reader.NativeReader.ToPointer(), ref item);
+				Serialization.Serializer.Read(reader.NativeReader.ToPointer(), out item);
 				collection[i] = item;
 			}
 			else
@@ -441,7 +441,7 @@ internal partial class Module1
 			{
 				var item = collection[i];
 				// Planes use the same by-ref refill of a copied element.
-				Serialization.Serializer.Read(reader.NativeReader.ToPointer(), ref item);
+				Serialization.Serializer.Read(reader.NativeReader.ToPointer(), out item);
 				collection[i] = item;
 			}
 			else
@@ -486,7 +486,7 @@ internal partial class Module1
 			{
 				var item = collection[i];
 				// Pixels use the same by-ref refill of a copied element.
-				Serialization.Serializer.Read(reader.NativeReader.ToPointer(), ref item);
+				Serialization.Serializer.Read(reader.NativeReader.ToPointer(), out item);
 				collection[i] = item;
 			}
 			else

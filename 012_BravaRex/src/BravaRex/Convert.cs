@@ -260,14 +260,14 @@ namespace BravaRex {
             }
             
             public static Segment2D ToSegment2D(byte[] data, [MarshalAs(UnmanagedType.U1)] bool deepCopy) {
-                return Module1.DataToSegment2D(data, deepCopy);
+                return Module1.DeserializeGarmetraSegment2D(data, deepCopy);
             }
             public static Segment2D ToSegment2D(global::Garmetra.Data data, [MarshalAs(UnmanagedType.U1)] bool deepCopy) {
-                return Module1.DataToSegment2D(data, deepCopy);
+                return Module1.DeserializeGarmetraSegment2D(data, deepCopy);
             }
             
             public static void ToSegment2DList(global::Garmetra.Data data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<Segment2D> collection) {
-                Module1.FillSegment2DList(data, deepCopy, collection);
+                Module1.ReadBinaryIListOfSegment2D(data, deepCopy, collection);
             }
             public static void ToSegment2DList(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<Segment2D> collection) {
                 using(BinaryReader reader = new BinaryReader(data, (deepCopy ? BinaryMode.External : BinaryMode.Internal), Int32.MaxValue))  {
@@ -275,7 +275,7 @@ namespace BravaRex {
                 }
             }
             public static void ToSegment2DList(byte[] data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<Segment2D> collection) {
-                Module1.FillSegment2DList(data, deepCopy, collection);
+                Module1.ReadBinaryIListOfSegment2D(data, deepCopy, collection);
             }
             
             /// <summary>
@@ -289,14 +289,14 @@ namespace BravaRex {
             }
             
             public static Segment3D ToSegment3D(byte[] data, [MarshalAs(UnmanagedType.U1)] bool deepCopy) {
-                return Module1.DataToSegment3D(data, deepCopy);
+                return Module1.DeserializeGarmetraSegment3D(data, deepCopy);
             }
             public static Segment3D ToSegment3D(global::Garmetra.Data data, [MarshalAs(UnmanagedType.U1)] bool deepCopy) {
-                return Module1.DataToSegment3D(data, deepCopy);
+                return Module1.DeserializeGarmetraSegment3D(data, deepCopy);
             }
             
             public static void ToSegment3DList(global::Garmetra.Data data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<Segment3D> collection) {
-                Module1.FillSegment3DList(data, deepCopy, collection);
+                Module1.ReadBinaryIListOfSegment3D(data, deepCopy, collection);
             }
             public static void ToSegment3DList(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<Segment3D> collection) {
                 using(BinaryReader reader = new BinaryReader(data, (deepCopy ? BinaryMode.External : BinaryMode.Internal), Int32.MaxValue))  {
@@ -304,7 +304,7 @@ namespace BravaRex {
                 }
             }
             public static void ToSegment3DList(byte[] data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<Segment3D> collection) {
-                Module1.FillSegment3DList(data, deepCopy, collection);
+                Module1.ReadBinaryIListOfSegment3D(data, deepCopy, collection);
             }
             
             /// <summary>
@@ -318,14 +318,14 @@ namespace BravaRex {
             }
             
             public static SegmentFittingField ToSegmentFittingField(byte[] data, [MarshalAs(UnmanagedType.U1)] bool deepCopy) {
-                return Module1.DataToSegmentFittingField(data, deepCopy);
+                return Module1.DeserializeGarmetraSegmentFittingField(data, deepCopy);
             }
             public static SegmentFittingField ToSegmentFittingField(global::Garmetra.Data data, [MarshalAs(UnmanagedType.U1)] bool deepCopy) {
-                return Module1.DataToSegmentFittingField(data, deepCopy);
+                return Module1.DeserializeGarmetraSegmentFittingField(data, deepCopy);
             }
             
             public static void ToSegmentFittingFieldList(global::Garmetra.Data data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<SegmentFittingField> collection) {
-                Module1.FillSegmentFittingFieldList(data, deepCopy, collection);
+                Module1.ReadBinaryIListOfSegmentFittingField(data, deepCopy, collection);
             }
             public static void ToSegmentFittingFieldList(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<SegmentFittingField> collection) {
                 using(BinaryReader reader = new BinaryReader(data, (deepCopy ? BinaryMode.External : BinaryMode.Internal), Int32.MaxValue))  {
@@ -333,7 +333,7 @@ namespace BravaRex {
                 }
             }
             public static void ToSegmentFittingFieldList(byte[] data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<SegmentFittingField> collection) {
-                Module1.FillSegmentFittingFieldList(data, deepCopy, collection);
+                Module1.ReadBinaryIListOfSegmentFittingField(data, deepCopy, collection);
             }
             
             /// <summary>
@@ -347,10 +347,10 @@ namespace BravaRex {
             }
             
             public static SegmentInstancesModelId ToSegmentInstancesModelId(byte[] data, [MarshalAs(UnmanagedType.U1)] bool deepCopy) {
-                return Module1.DataToSegmentInstancesModelId(data, deepCopy);
+                return Module1.DeserializeGarmetraSegmentInstancesModelId(data, deepCopy);
             }
             public static SegmentInstancesModelId ToSegmentInstancesModelId(global::Garmetra.Data data, [MarshalAs(UnmanagedType.U1)] bool deepCopy) {
-                return Module1.DataToSegmentInstancesModelId(data, deepCopy);
+                return Module1.DeserializeGarmetraSegmentInstancesModelId(data, deepCopy);
             }
             
             public static void ToSegmentInstancesModelIdList(global::Garmetra.Data data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<SegmentInstancesModelId> collection) {

@@ -3,7 +3,7 @@ using System.Runtime.InteropServices;
 
 namespace BravaRex
 {
-    public class RidgeScanParams
+    public partial class RidgeScanParams
     {
         #region Constructors
 

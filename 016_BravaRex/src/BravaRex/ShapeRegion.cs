@@ -2,7 +2,7 @@ using System;
 
 namespace BravaRex
 {
-	public class ShapeRegion : NativeComparableObject2
+	public partial class ShapeRegion : NativeComparableObject2
 	{
 		private readonly Region m_region;
 		private readonly Path m_polygon;

@@ -294,7 +294,7 @@ namespace BravaRex.Garmetra
 		/// </summary>
 		public static void ToLineScanCameraBasicParamsList(Data data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<LineScanCameraBasicParams> collection)
 		{
-			Module1.FromData_LineScanCameraBasicParamsList(data, deepCopy, collection);
+			Module1.LineScanCameraBasicParamsListFromData(data, deepCopy, collection);
 		}
 		public static void ToLineScanCameraBasicParamsList(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<LineScanCameraBasicParams> collection)
 		{
@@ -310,7 +310,7 @@ namespace BravaRex.Garmetra
 		}
 		public static void ToLineScanCameraBasicParamsList(byte[] data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<LineScanCameraBasicParams> collection)
 		{
-			Module1.FromData_LineScanCameraBasicParamsList(data, deepCopy, collection);
+			Module1.LineScanCameraBasicParamsListFromData(data, deepCopy, collection);
 		}
 		/// <summary>
 		/// Reads one LineScanCameraModel from native memory, with the same reader setup and
@@ -330,18 +330,18 @@ namespace BravaRex.Garmetra
 		}
 		public static LineScanCameraModel ToLineScanCameraModel(byte[] data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
 		{
-			return Module1.FromData_LineScanCameraModel(data, deepCopy);
+			return Module1.LineScanCameraModelFromData(data, deepCopy);
 		}
 		public static LineScanCameraModel ToLineScanCameraModel(Data data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
 		{
-			return Module1.FromData_LineScanCameraModel(data, deepCopy);
+			return Module1.LineScanCameraModelFromData(data, deepCopy);
 		}
 		/// <summary>
 		/// Reads a sequence of LineScanCameraModel values from a Data buffer into the collection.
 		/// </summary>
 		public static void ToLineScanCameraModelList(Data data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<LineScanCameraModel> collection)
 		{
-			Module1.FromData_LineScanCameraModelList(data, deepCopy, collection);
+			Module1.LineScanCameraModelListFromData(data, deepCopy, collection);
 		}
 		public static void ToLineScanCameraModelList(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<LineScanCameraModel> collection)
 		{
@@ -357,7 +357,7 @@ namespace BravaRex.Garmetra
 		}
 		public static void ToLineScanCameraModelList(byte[] data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<LineScanCameraModel> collection)
 		{
-			Module1.FromData_LineScanCameraModelList(data, deepCopy, collection);
+			Module1.LineScanCameraModelListFromData(data, deepCopy, collection);
 		}
 		/// <summary>
 		/// Reads one LocalBlindness from native memory, with the same reader setup and disposal as
@@ -377,18 +377,18 @@ namespace BravaRex.Garmetra
 		}
 		public static LocalBlindness ToLocalBlindness(byte[] data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
 		{
-			return Module1.FromData_LocalBlindness(data, deepCopy);
+			return Module1.LocalBlindnessFromData(data, deepCopy);
 		}
 		public static LocalBlindness ToLocalBlindness(Data data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
 		{
-			return Module1.FromData_LocalBlindness(data, deepCopy);
+			return Module1.LocalBlindnessFromData(data, deepCopy);
 		}
 		/// <summary>
 		/// Reads a sequence of LocalBlindness values from a Data buffer into the collection.
 		/// </summary>
 		public static void ToLocalBlindnessList(Data data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<LocalBlindness> collection)
 		{
-			Module1.FromData_LocalBlindnessList(data, deepCopy, collection);
+			Module1.LocalBlindnessListFromData(data, deepCopy, collection);
 		}
 		public static void ToLocalBlindnessList(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<LocalBlindness> collection)
 		{
@@ -404,7 +404,7 @@ namespace BravaRex.Garmetra
 		}
 		public static void ToLocalBlindnessList(byte[] data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<LocalBlindness> collection)
 		{
-			Module1.FromData_LocalBlindnessList(data, deepCopy, collection);
+			Module1.LocalBlindnessListFromData(data, deepCopy, collection);
 		}
 		/// <summary>
 		/// Reads one LocateObjectsModelId from native memory, with the same reader setup and
@@ -424,18 +424,18 @@ namespace BravaRex.Garmetra
 		}
 		public static LocateObjectsModelId ToLocateObjectsModelId(byte[] data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
 		{
-			return Module1.FromData_LocateObjectsModelId(data, deepCopy);
+			return Module1.LocateObjectsModelIdFromData(data, deepCopy);
 		}
 		public static LocateObjectsModelId ToLocateObjectsModelId(Data data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
 		{
-			return Module1.FromData_LocateObjectsModelId(data, deepCopy);
+			return Module1.LocateObjectsModelIdFromData(data, deepCopy);
 		}
 		/// <summary>
 		/// Reads a sequence of LocateObjectsModelId values from a Data buffer into the collection.
 		/// </summary>
 		public static void ToLocateObjectsModelIdList(Data data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<LocateObjectsModelId> collection)
 		{
-			Module1.FromData_LocateObjectsModelIdList(data, deepCopy, collection);
+			Module1.LocateObjectsModelIdListFromData(data, deepCopy, collection);
 		}
 		public static void ToLocateObjectsModelIdList(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<LocateObjectsModelId> collection)
 		{
@@ -451,7 +451,7 @@ namespace BravaRex.Garmetra
 		}
 		public static void ToLocateObjectsModelIdList(byte[] data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<LocateObjectsModelId> collection)
 		{
-			Module1.FromData_LocateObjectsModelIdList(data, deepCopy, collection);
+			Module1.LocateObjectsModelIdListFromData(data, deepCopy, collection);
 		}
 		/// <summary>
 		/// Reads one LocatePointsModelId from native memory, with the same reader setup and

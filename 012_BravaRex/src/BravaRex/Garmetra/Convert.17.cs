@@ -96,7 +96,7 @@ public partial class Convert
 		// deepCopy true maps to External and false to Internal; reversing that mapping would turn
 		// every copy request into shared memory. The reader is disposed when this method returns,
 		// so only the returned object may outlive the call.
-		return Module1.ReadSingleTextSegmentationMethod(binaryReader);
+		return Module1.ReadTextSegmentationMethod(binaryReader);
 	}
 
 	/// <summary>
@@ -180,7 +180,7 @@ public partial class Convert
 			deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue);
 		// The single-object IntPtr reader takes the BinaryReader directly, unlike the byte-array
 		// path, which receives deepCopy and chooses its own handling.
-		return Module1.ReadSingleTextThresholdingMethod(binaryReader);
+		return Module1.ReadTextThresholdingMethod(binaryReader);
 	}
 
 	/// <summary>
@@ -260,7 +260,7 @@ public partial class Convert
 			deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue);
 		// deepCopy chooses External (copy) or Internal (share) for the reader. The int.MaxValue
 		// limit means the caller must pass a pointer to a complete encoded value.
-		return Module1.ReadSingleValueLimits(binaryReader);
+		return Module1.ReadValueLimits(binaryReader);
 	}
 
 	/// <summary>
@@ -340,7 +340,7 @@ public partial class Convert
 			deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue);
 		// ValueLimits_f64 has its own readers, separate from ValueLimits; the two encodings are
 		// not interchangeable.
-		return Module1.ReadSingleValueLimitsF64(binaryReader);
+		return Module1.ReadValueLimits_f64(binaryReader);
 	}
 
 	/// <summary>
@@ -418,7 +418,7 @@ public partial class Convert
 			deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue);
 		// Reads one Vector2D through a reader scoped to this call; deepCopy false leaves the
 		// result sharing the caller's memory.
-		return Module1.ReadSingleVector2D(binaryReader);
+		return Module1.ReadVector2D(binaryReader);
 	}
 
 	/// <summary>
@@ -494,7 +494,7 @@ public partial class Convert
 			deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue);
 		// Reads one Vector3D; the same mode mapping and disposal rules apply as for the other
 		// IntPtr overloads.
-		return Module1.ReadSingleVector3D(binaryReader);
+		return Module1.ReadVector3D(binaryReader);
 	}
 
 	/// <summary>
@@ -570,7 +570,7 @@ public partial class Convert
 		using BinaryReader binaryReader = new BinaryReader(data,
 			deepCopy ? BinaryMode.External : BinaryMode.Internal, int.MaxValue);
 		// Reads one WeaverModelId; deepCopy selects copying (External) or sharing (Internal).
-		return Module1.ReadSingleWeaverModelId(binaryReader);
+		return Module1.ReadWeaverModelId(binaryReader);
 	}
 
 	/// <summary>

@@ -542,49 +542,49 @@ namespace BravaRex.Garmetra
 		// SegmentFittingFieldArray
 		public static byte[] ToBytes(IList<SegmentFittingField> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
 		{
-			return global::Module1.SegmentFittingFieldListToBytes(value, deepCopy, "SegmentFittingFieldArray");
+			return global::Module1.WriteBinaryIListOfSegmentFittingField(value, deepCopy, "SegmentFittingFieldArray");
 		}
 
 		// SegmentFittingField
 		public static byte[] ToBytes(SegmentFittingField value, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
 		{
-			return global::Module1.SegmentFittingFieldToBytes(value, deepCopy, "SegmentFittingField");
+			return global::Module1.WriteBinarySegmentFittingField(value, deepCopy, "SegmentFittingField");
 		}
 
 		// Segment3DArray
 		public static byte[] ToBytes(IList<Segment3D> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
 		{
-			return global::Module1.Segment3DListToBytes(value, deepCopy, "Segment3DArray");
+			return global::Module1.WriteBinaryIListOfSegment3D(value, deepCopy, "Segment3DArray");
 		}
 
 		// Segment3D
 		public static byte[] ToBytes(Segment3D value, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
 		{
-			return global::Module1.Segment3DToBytes(value, deepCopy, "Segment3D");
+			return global::Module1.WriteBinarySegment3D(value, deepCopy, "Segment3D");
 		}
 
 		// Segment2DArray
 		public static byte[] ToBytes(IList<Segment2D> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
 		{
-			return global::Module1.Segment2DListToBytes(value, deepCopy, "Segment2DArray");
+			return global::Module1.WriteBinaryIListOfSegment2D(value, deepCopy, "Segment2DArray");
 		}
 
 		// Segment2D
 		public static byte[] ToBytes(Segment2D value, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
 		{
-			return global::Module1.Segment2DToBytes(value, deepCopy, "Segment2D");
+			return global::Module1.WriteBinarySegment2D(value, deepCopy, "Segment2D");
 		}
 
 		// SamplingParamsArray
 		public static byte[] ToBytes(IList<SamplingParams> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
 		{
-			return global::Module1.SamplingParamsListToBytes(value, deepCopy, "SamplingParamsArray");
+			return global::Module1.WriteBinaryIListOfSamplingParams(value, deepCopy, "SamplingParamsArray");
 		}
 
 		// SamplingParams
 		public static byte[] ToBytes(SamplingParams value, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
 		{
-			return global::Module1.SamplingParamsToBytes(value, deepCopy, "SamplingParams");
+			return global::Module1.WriteBinarySamplingParams(value, deepCopy, "SamplingParams");
 		}
 
 		// Ring2DArray

@@ -379,25 +379,25 @@ public partial class Convert {
   return Module1.SegmentInstancesModelIdToData (value, deepCopy, "SegmentInstancesModelId");
  }
  public static global::Garmetra.Data ToGarmetra(IList<SegmentFittingField> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy) {
-  return Module1.SegmentFittingFieldListToData (value, deepCopy, "SegmentFittingFieldArray");
+  return Module1.SerializeGarmetraIListOfSegmentFittingField (value, deepCopy, "SegmentFittingFieldArray");
  }
  public static global::Garmetra.Data ToGarmetra(SegmentFittingField value, [MarshalAs(UnmanagedType.U1)] bool deepCopy) {
-  return Module1.SegmentFittingFieldToData (value, deepCopy, "SegmentFittingField");
+  return Module1.SerializeGarmetraSegmentFittingField (value, deepCopy, "SegmentFittingField");
  }
  public static global::Garmetra.Data ToGarmetra(IList<Segment3D> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy) {
-  return Module1.Segment3DListToData (value, deepCopy, "Segment3DArray");
+  return Module1.SerializeGarmetraIListOfSegment3D (value, deepCopy, "Segment3DArray");
  }
  public static global::Garmetra.Data ToGarmetra(Segment3D value, [MarshalAs(UnmanagedType.U1)] bool deepCopy) {
-  return Module1.Segment3DToData (value, deepCopy, "Segment3D");
+  return Module1.SerializeGarmetraSegment3D (value, deepCopy, "Segment3D");
  }
  public static global::Garmetra.Data ToGarmetra(IList<Segment2D> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy) {
-  return Module1.Segment2DListToData (value, deepCopy, "Segment2DArray");
+  return Module1.SerializeGarmetraIListOfSegment2D (value, deepCopy, "Segment2DArray");
  }
  public static global::Garmetra.Data ToGarmetra(Segment2D value, [MarshalAs(UnmanagedType.U1)] bool deepCopy) {
-  return Module1.Segment2DToData (value, deepCopy, "Segment2D");
+  return Module1.SerializeGarmetraSegment2D (value, deepCopy, "Segment2D");
  }
  public static global::Garmetra.Data ToGarmetra(IList<SamplingParams> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy) {
-  return Module1.SamplingParamsListToData (value, deepCopy, "SamplingParamsArray");
+  return Module1.SerializeGarmetra (value, deepCopy, "SamplingParamsArray");
  }
  public static global::Garmetra.Data ToGarmetra(SamplingParams value, [MarshalAs(UnmanagedType.U1)] bool deepCopy) {
   return Module1.SamplingParamsToData (value, deepCopy, "SamplingParams");

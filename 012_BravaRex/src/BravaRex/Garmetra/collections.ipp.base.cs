@@ -4,10 +4,12 @@ using System.Diagnostics.CodeAnalysis;
 using System.Drawing;
 using System.Linq;
 
+using BravaRex;
+using BravaRex.Garmetra;
 using BravaRex.Serialization;
+using Size = BravaRex.Size;
 
-namespace BravaRex.Garmetra
-{
+// The Garmetra list readers and writers belong to the one global Module1 the Convert classes call.
   internal static partial class Module1
   {
     #region other collections
@@ -146,7 +148,7 @@ namespace BravaRex.Garmetra
         if (i < collection.Count)
         {
           SurfaceRidge1D element = collection[i];
-          Serializer.Read(reader.NativeReader.ToPointer(), ref element);
+          Serializer.Read(reader.NativeReader.ToPointer(), out element);
           collection[i] = element;
         }
         else
@@ -183,7 +185,7 @@ namespace BravaRex.Garmetra
         if (i < collection.Count)
         {
           SurfaceLocalExtremaVerification element = collection[i];
-          Serializer.Read(reader.NativeReader.ToPointer(), ref element);
+          Serializer.Read(reader.NativeReader.ToPointer(), out element);
           collection[i] = element;
         }
         else
@@ -256,7 +258,7 @@ namespace BravaRex.Garmetra
         if (i < collection.Count)
         {
           SurfaceExtremum element = collection[i];
-          Serializer.Read(reader.NativeReader.ToPointer(), ref element);
+          Serializer.Read(reader.NativeReader.ToPointer(), out element);
           collection[i] = element;
         }
         else
@@ -293,7 +295,7 @@ namespace BravaRex.Garmetra
         if (i < collection.Count)
         {
           SurfaceEdge1D element = collection[i];
-          Serializer.Read(reader.NativeReader.ToPointer(), ref element);
+          Serializer.Read(reader.NativeReader.ToPointer(), out element);
           collection[i] = element;
         }
         else
@@ -510,7 +512,7 @@ namespace BravaRex.Garmetra
         if (i < collection.Count)
         {
           StringLabel element = collection[i];
-          Serializer.Read(reader.NativeReader.ToPointer(), ref element);
+          Serializer.Read(reader.NativeReader.ToPointer(), out element);
           collection[i] = element;
         }
         else
@@ -585,7 +587,7 @@ namespace BravaRex.Garmetra
         if (i < collection.Count)
         {
           Sphere3D element = collection[i];
-          Serializer.Read(reader.NativeReader.ToPointer(), ref element);
+          Serializer.Read(reader.NativeReader.ToPointer(), out element);
           collection[i] = element;
         }
         else
@@ -658,7 +660,7 @@ namespace BravaRex.Garmetra
         if (i < collection.Count)
         {
           Size element = collection[i];
-          Serializer.Read(reader.NativeReader.ToPointer(), ref element);
+          Serializer.Read(reader.NativeReader.ToPointer(), out element);
           collection[i] = element;
         }
         else
@@ -753,4 +755,3 @@ namespace BravaRex.Garmetra
 
     #endregion
   }
-}

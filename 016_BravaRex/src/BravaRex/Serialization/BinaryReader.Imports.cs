@@ -18,5 +18,32 @@ namespace NativeAtl
         [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
         [SuppressUnmanagedCodeSecurity]
         internal static extern NativeAtl.BinaryReader* next(byte[] p0);
+
+        [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+        [SuppressUnmanagedCodeSecurity]
+        internal static extern void Deserialize(void* p0, [MarshalAs(UnmanagedType.U1)] bool p1, long* p2);
+
+        [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+        [SuppressUnmanagedCodeSecurity]
+        internal static extern void Deserialize(NativeAtl.BinaryReader* p0, long* p1);
+
+        [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+        [SuppressUnmanagedCodeSecurity]
+        internal static extern void Deserialize(void* p0, [MarshalAs(UnmanagedType.U1)] bool p1, int* p2);
+
+        [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+        [SuppressUnmanagedCodeSecurity]
+        internal static extern void Deserialize(NativeAtl.BinaryReader* p0, int* p1);
+
+        /// <summary>
+        /// Frees a reader that next made.
+        /// </summary>
+        internal void delete()
+        {
+            fixed (BinaryReader* self = &this)
+            {
+                Module1.DestroyBinaryReader(self);
+            }
+        }
     }
 }

@@ -47,7 +47,7 @@ namespace BravaRex.Serialization
 			// before is replaced, never reused. The native Read then writes into the storage
 			// behind that wrapper's __Instance.
 			value = new ProfileEdge();
-			NativeAtl.Serializer.ProfileEdge.Read((NativeAtl.BinaryReader*)reader, ((NativeAtl.ProfileEdge*)((ProfileEdge.__Internal*)value.__Instance)));
+			Serializer_Read((NativeAtl.BinaryReader*)reader, out value);
 		}
 
 		/// <summary>
@@ -93,7 +93,7 @@ namespace BravaRex.Serialization
 		{
 			// Nothing new is allocated for reference types. The native Read writes through
 			// value.__Instance, so value must already exist and the caller keeps ownership of it.
-			NativeAtl.Serializer.Profile.Read((NativeAtl.BinaryReader*)reader, ((NativeAtl.Profile*)((Profile.__Internal*)value.__Instance)));
+			Serializer_Read((NativeAtl.BinaryReader*)reader, value);
 		}
 
 		/// <summary>
@@ -135,7 +135,7 @@ namespace BravaRex.Serialization
 		{
 			// Writes into the caller's existing Position3D storage. The reader position advances
 			// past the bytes consumed, so a following Read on the same reader sees the next value.
-			NativeAtl.Serializer.Position3D.Read((NativeAtl.BinaryReader*)reader, ((NativeAtl.Position3D*)((Position3D.__Internal*)value.__Instance)));
+			Serializer_Read((NativeAtl.BinaryReader*)reader, ref value);
 		}
 
 		public static void Read(Stream stream, PointCloudCoordinateTransform value)
@@ -170,7 +170,7 @@ namespace BravaRex.Serialization
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public unsafe static void Read(void* reader, PointCloudCoordinateTransform value)
 		{
-			NativeAtl.Serializer.PointCloudCoordinateTransform.Read((NativeAtl.BinaryReader*)reader, ((NativeAtl.PointCloudCoordinateTransform*)((PointCloudCoordinateTransform.__Internal*)value.__Instance)));
+			Serializer_Read((NativeAtl.BinaryReader*)reader, value);
 		}
 
 		public static void Read(Stream stream, Point3DGrid value)
@@ -205,7 +205,7 @@ namespace BravaRex.Serialization
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public unsafe static void Read(void* reader, Point3DGrid value)
 		{
-			NativeAtl.Serializer.Point3DGrid.Read((NativeAtl.BinaryReader*)reader, ((NativeAtl.Point3DGrid*)((Point3DGrid.__Internal*)value.__Instance)));
+			Serializer_Read((NativeAtl.BinaryReader*)reader, value);
 		}
 
 		public static void Read(Stream stream, out Point3D value)
@@ -243,7 +243,7 @@ namespace BravaRex.Serialization
 			// As with ProfileEdge, a fresh Point3D replaces whatever the caller held before the
 			// native Read fills it.
 			value = new Point3D();
-			NativeAtl.Serializer.Point3D.Read((NativeAtl.BinaryReader*)reader, ((NativeAtl.Point3D*)((Point3D.__Internal*)value.__Instance)));
+			Serializer_Read((NativeAtl.BinaryReader*)reader, out value);
 		}
 
 		public static void Read(Stream stream, out Point2D value)
@@ -281,7 +281,7 @@ namespace BravaRex.Serialization
 			// A fresh Point2D is created on every call. Values read earlier are never shared with
 			// the new one.
 			value = new Point2D();
-			NativeAtl.Serializer.Point2D.Read((NativeAtl.BinaryReader*)reader, ((NativeAtl.Point2D*)((Point2D.__Internal*)value.__Instance)));
+			Serializer_Read((NativeAtl.BinaryReader*)reader, out value);
 		}
 
 		public static void Read(Stream stream, out Plane3D value)
@@ -319,7 +319,7 @@ namespace BravaRex.Serialization
 			// A fresh Plane3D is created, so the caller's previous instance is not touched by this
 			// read.
 			value = new Plane3D();
-			NativeAtl.Serializer.Plane3D.Read((NativeAtl.BinaryReader*)reader, ((NativeAtl.Plane3D*)((Plane3D.__Internal*)value.__Instance)));
+			Serializer_Read((NativeAtl.BinaryReader*)reader, out value);
 		}
 
 		public static void Read(Stream stream, out Pixel value)
@@ -356,7 +356,7 @@ namespace BravaRex.Serialization
 		{
 			// A fresh Pixel is created before the native Read fills it.
 			value = new Pixel();
-			NativeAtl.Serializer.Pixel.Read((NativeAtl.BinaryReader*)reader, ((NativeAtl.Pixel*)((Pixel.__Internal*)value.__Instance)));
+			Serializer_Read((NativeAtl.BinaryReader*)reader, out value);
 		}
 
 		public static void Read(Stream stream, PinholeCameraModel value)
@@ -393,7 +393,7 @@ namespace BravaRex.Serialization
 		{
 			// The camera model is filled in place, so any state it held before the read is
 			// overwritten by what the native Read stores.
-			NativeAtl.Serializer.PinholeCameraModel.Read((NativeAtl.BinaryReader*)reader, ((NativeAtl.PinholeCameraModel*)((PinholeCameraModel.__Internal*)value.__Instance)));
+			Serializer_Read((NativeAtl.BinaryReader*)reader, value);
 		}
 
 		public static void Read(Stream stream, [In][Out]ref PinholeCameraBasicParams value)
@@ -431,7 +431,7 @@ namespace BravaRex.Serialization
 			// The basic parameters are written into the caller's existing instance. Fields the
 			// native Read does not set keep their prior values only if the native side leaves them
 			// untouched.
-			NativeAtl.Serializer.PinholeCameraBasicParams.Read((NativeAtl.BinaryReader*)reader, ((NativeAtl.PinholeCameraBasicParams*)((PinholeCameraBasicParams.__Internal*)value.__Instance)));
+			Serializer_Read((NativeAtl.BinaryReader*)reader, ref value);
 		}
 
 		public static void Read(Stream stream, [In][Out]ref PDF417DetectionParams value)
@@ -466,7 +466,7 @@ namespace BravaRex.Serialization
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public unsafe static void Read(void* reader, [In][Out]ref PDF417DetectionParams value)
 		{
-			NativeAtl.Serializer.PDF417DetectionParams.Read((NativeAtl.BinaryReader*)reader, ((NativeAtl.PDF417DetectionParams*)((PDF417DetectionParams.__Internal*)value.__Instance)));
+			Serializer_Read((NativeAtl.BinaryReader*)reader, ref value);
 		}
 
 		public static void Read(Stream stream, [In][Out]ref PDF417CodeParams value)
@@ -501,7 +501,7 @@ namespace BravaRex.Serialization
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public unsafe static void Read(void* reader, [In][Out]ref PDF417CodeParams value)
 		{
-			NativeAtl.Serializer.PDF417CodeParams.Read((NativeAtl.BinaryReader*)reader, ((NativeAtl.PDF417CodeParams*)((PDF417CodeParams.__Internal*)value.__Instance)));
+			Serializer_Read((NativeAtl.BinaryReader*)reader, ref value);
 		}
 
 		public static void Read(Stream stream, [In][Out]ref PDF417Code value)
@@ -536,7 +536,7 @@ namespace BravaRex.Serialization
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public unsafe static void Read(void* reader, [In][Out]ref PDF417Code value)
 		{
-			NativeAtl.Serializer.PDF417Code.Read((NativeAtl.BinaryReader*)reader, ((NativeAtl.PDF417Code*)((PDF417Code.__Internal*)value.__Instance)));
+			Serializer_Read((NativeAtl.BinaryReader*)reader, ref value);
 		}
 
 		public static void Read(Stream stream, PCAModel value)
@@ -571,7 +571,7 @@ namespace BravaRex.Serialization
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public unsafe static void Read(void* reader, PCAModel value)
 		{
-			NativeAtl.Serializer.PCAModel.Read((NativeAtl.BinaryReader*)reader, ((NativeAtl.PCAModel*)((PCAModel.__Internal*)value.__Instance)));
+			Serializer_Read((NativeAtl.BinaryReader*)reader, value);
 		}
 
 		public static void Read(Stream stream, PathFittingField value)
@@ -606,7 +606,7 @@ namespace BravaRex.Serialization
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public unsafe static void Read(void* reader, PathFittingField value)
 		{
-			NativeAtl.Serializer.PathFittingField.Read((NativeAtl.BinaryReader*)reader, ((NativeAtl.PathFittingField*)((PathFittingField.__Internal*)value.__Instance)));
+			Serializer_Read((NativeAtl.BinaryReader*)reader, value);
 		}
 
 		public static void Read(Stream stream, Path value)
@@ -643,7 +643,7 @@ namespace BravaRex.Serialization
 		{
 			// The Path is filled in place, so the caller must keep the same object alive for as
 			// long as it uses the result.
-			NativeAtl.Serializer.Path.Read((NativeAtl.BinaryReader*)reader, ((NativeAtl.Path*)((Path.__Internal*)value.__Instance)));
+			Serializer_Read((NativeAtl.BinaryReader*)reader, value);
 		}
 
 		public static void Read(Stream stream, [In][Out]ref OutputSurfaceFormat value)
@@ -678,7 +678,7 @@ namespace BravaRex.Serialization
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public unsafe static void Read(void* reader, [In][Out]ref OutputSurfaceFormat value)
 		{
-			NativeAtl.Serializer.OutputSurfaceFormat.Read((NativeAtl.BinaryReader*)reader, ((NativeAtl.OutputSurfaceFormat*)((OutputSurfaceFormat.__Internal*)value.__Instance)));
+			Serializer_Read((NativeAtl.BinaryReader*)reader, ref value);
 		}
 
 		public static void Read(Stream stream, OrganicModel value)
@@ -713,7 +713,7 @@ namespace BravaRex.Serialization
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public unsafe static void Read(void* reader, OrganicModel value)
 		{
-			NativeAtl.Serializer.OrganicModel.Read((NativeAtl.BinaryReader*)reader, ((NativeAtl.OrganicModel*)((OrganicModel.__Internal*)value.__Instance)));
+			Serializer_Read((NativeAtl.BinaryReader*)reader, value);
 		}
 
 		public static void Read(Stream stream, OcrSvmModel value)
@@ -748,7 +748,7 @@ namespace BravaRex.Serialization
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public unsafe static void Read(void* reader, OcrSvmModel value)
 		{
-			NativeAtl.Serializer.OcrSvmModel.Read((NativeAtl.BinaryReader*)reader, ((NativeAtl.OcrSvmModel*)((OcrSvmModel.__Internal*)value.__Instance)));
+			Serializer_Read((NativeAtl.BinaryReader*)reader, value);
 		}
 
 		public static void Read(Stream stream, [In][Out]ref OcrResult value)
@@ -783,7 +783,7 @@ namespace BravaRex.Serialization
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public unsafe static void Read(void* reader, [In][Out]ref OcrResult value)
 		{
-			NativeAtl.Serializer.OcrResult.Read((NativeAtl.BinaryReader*)reader, ((NativeAtl.OcrResult*)((OcrResult.__Internal*)value.__Instance)));
+			Serializer_Read((NativeAtl.BinaryReader*)reader, ref value);
 		}
 
 		public static void Read(Stream stream, OcrModel value)
@@ -818,7 +818,7 @@ namespace BravaRex.Serialization
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public unsafe static void Read(void* reader, OcrModel value)
 		{
-			NativeAtl.Serializer.OcrModel.Read((NativeAtl.BinaryReader*)reader, ((NativeAtl.OcrModel*)((OcrModel.__Internal*)value.__Instance)));
+			Serializer_Read((NativeAtl.BinaryReader*)reader, value);
 		}
 
 		public static void Read(Stream stream, OcrMlpModel value)
@@ -853,7 +853,7 @@ namespace BravaRex.Serialization
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public unsafe static void Read(void* reader, OcrMlpModel value)
 		{
-			NativeAtl.Serializer.OcrMlpModel.Read((NativeAtl.BinaryReader*)reader, ((NativeAtl.OcrMlpModel*)((OcrMlpModel.__Internal*)value.__Instance)));
+			Serializer_Read((NativeAtl.BinaryReader*)reader, value);
 		}
 
 		public static void Read(Stream stream, out OcrDeployHint value)
@@ -890,7 +890,7 @@ namespace BravaRex.Serialization
 		{
 			// A fresh OcrDeployHint is created on each call, as for the other out overloads.
 			value = new OcrDeployHint();
-			NativeAtl.Serializer.OcrDeployHint.Read((NativeAtl.BinaryReader*)reader, ((NativeAtl.OcrDeployHint*)((OcrDeployHint.__Internal*)value.__Instance)));
+			Serializer_Read((NativeAtl.BinaryReader*)reader, out value);
 		}
 
 		public static void Read(Stream stream, out OcrCandidate value)
@@ -928,7 +928,7 @@ namespace BravaRex.Serialization
 			// A fresh OcrCandidate is created on each call, so candidates read one after another
 			// never alias each other.
 			value = new OcrCandidate();
-			NativeAtl.Serializer.OcrCandidate.Read((NativeAtl.BinaryReader*)reader, ((NativeAtl.OcrCandidate*)((OcrCandidate.__Internal*)value.__Instance)));
+			Serializer_Read((NativeAtl.BinaryReader*)reader, out value);
 		}
 
 		public static void Read(Stream stream, [In][Out]ref Object2D value)
@@ -965,7 +965,7 @@ namespace BravaRex.Serialization
 		{
 			// The Object2D passed by ref is written to in place. Its identity does not change
 			// across the call.
-			NativeAtl.Serializer.Object2D.Read((NativeAtl.BinaryReader*)reader, ((NativeAtl.Object2D*)((Object2D.__Internal*)value.__Instance)));
+			Serializer_Read((NativeAtl.BinaryReader*)reader, ref value);
 		}
 
 		public static void Read(Stream stream, MlpModel value)
@@ -1000,7 +1000,7 @@ namespace BravaRex.Serialization
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public unsafe static void Read(void* reader, MlpModel value)
 		{
-			NativeAtl.Serializer.MlpModel.Read((NativeAtl.BinaryReader*)reader, ((NativeAtl.MlpModel*)((MlpModel.__Internal*)value.__Instance)));
+			Serializer_Read((NativeAtl.BinaryReader*)reader, value);
 		}
 
 		public static void Read(Stream stream, Matrix value)
@@ -1037,7 +1037,7 @@ namespace BravaRex.Serialization
 		{
 			// The Matrix must already exist. Its native storage is filled by the native Read, so
 			// the caller's reference stays valid afterwards.
-			NativeAtl.Serializer.Matrix.Read((NativeAtl.BinaryReader*)reader, ((NativeAtl.Matrix*)((Matrix.__Internal*)value.__Instance)));
+			Serializer_Read((NativeAtl.BinaryReader*)reader, value);
 		}
 
 		/// <summary>

@@ -901,6 +901,330 @@ namespace BravaRex.Serialization
 
 		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 		[SuppressUnmanagedCodeSecurity]
-		internal static extern unsafe void Read(System.IntPtr p0, out long p1, [MarshalAs(UnmanagedType.U1)] bool p2);
+		internal static extern unsafe void Serializer_Read(System.IntPtr p0, out BravaRex.Location p1, [MarshalAs(UnmanagedType.U1)] bool p2);
+
+		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+		[SuppressUnmanagedCodeSecurity]
+		internal static extern unsafe void Serializer_Read(NativeAtl.BinaryReader* p0, out BravaRex.Location p1);
+
+		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+		[SuppressUnmanagedCodeSecurity]
+		internal static extern unsafe void Serializer_Read(System.IntPtr p0, ref BravaRex.LocatePointsModelId p1, [MarshalAs(UnmanagedType.U1)] bool p2);
+
+		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+		[SuppressUnmanagedCodeSecurity]
+		internal static extern unsafe void Serializer_Read(NativeAtl.BinaryReader* p0, ref BravaRex.LocatePointsModelId p1);
+
+		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+		[SuppressUnmanagedCodeSecurity]
+		internal static extern unsafe void Serializer_Read(System.IntPtr p0, ref BravaRex.LocateObjectsModelId p1, [MarshalAs(UnmanagedType.U1)] bool p2);
+
+		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+		[SuppressUnmanagedCodeSecurity]
+		internal static extern unsafe void Serializer_Read(NativeAtl.BinaryReader* p0, ref BravaRex.LocateObjectsModelId p1);
+
+		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+		[SuppressUnmanagedCodeSecurity]
+		internal static extern unsafe void Serializer_Read(System.IntPtr p0, out BravaRex.LocalBlindness p1, [MarshalAs(UnmanagedType.U1)] bool p2);
+
+		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+		[SuppressUnmanagedCodeSecurity]
+		internal static extern unsafe void Serializer_Read(NativeAtl.BinaryReader* p0, out BravaRex.LocalBlindness p1);
+
+		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+		[SuppressUnmanagedCodeSecurity]
+		internal static extern unsafe void Serializer_Read(System.IntPtr p0, BravaRex.LineScanCameraModel p1, [MarshalAs(UnmanagedType.U1)] bool p2);
+
+		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+		[SuppressUnmanagedCodeSecurity]
+		internal static extern unsafe void Serializer_Read(NativeAtl.BinaryReader* p0, BravaRex.LineScanCameraModel p1);
+
+		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+		[SuppressUnmanagedCodeSecurity]
+		internal static extern unsafe void Serializer_Read(System.IntPtr p0, ref BravaRex.LineScanCameraBasicParams p1, [MarshalAs(UnmanagedType.U1)] bool p2);
+
+		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+		[SuppressUnmanagedCodeSecurity]
+		internal static extern unsafe void Serializer_Read(NativeAtl.BinaryReader* p0, ref BravaRex.LineScanCameraBasicParams p1);
+
+		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+		[SuppressUnmanagedCodeSecurity]
+		internal static extern unsafe void Serializer_Read(System.IntPtr p0, out BravaRex.LinearFunction p1, [MarshalAs(UnmanagedType.U1)] bool p2);
+
+		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+		[SuppressUnmanagedCodeSecurity]
+		internal static extern unsafe void Serializer_Read(NativeAtl.BinaryReader* p0, out BravaRex.LinearFunction p1);
+
+		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+		[SuppressUnmanagedCodeSecurity]
+		internal static extern unsafe void Serializer_Read(System.IntPtr p0, ref BravaRex.Line3D p1, [MarshalAs(UnmanagedType.U1)] bool p2);
+
+		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+		[SuppressUnmanagedCodeSecurity]
+		internal static extern unsafe void Serializer_Read(NativeAtl.BinaryReader* p0, ref BravaRex.Line3D p1);
+
+		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+		[SuppressUnmanagedCodeSecurity]
+		internal static extern unsafe void Serializer_Read(System.IntPtr p0, out BravaRex.Line2D p1, [MarshalAs(UnmanagedType.U1)] bool p2);
+
+		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+		[SuppressUnmanagedCodeSecurity]
+		internal static extern unsafe void Serializer_Read(NativeAtl.BinaryReader* p0, out BravaRex.Line2D p1);
+
+		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+		[SuppressUnmanagedCodeSecurity]
+		internal static extern unsafe void Serializer_Read(System.IntPtr p0, BravaRex.LensDistortion p1, [MarshalAs(UnmanagedType.U1)] bool p2);
+
+		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+		[SuppressUnmanagedCodeSecurity]
+		internal static extern unsafe void Serializer_Read(NativeAtl.BinaryReader* p0, BravaRex.LensDistortion p1);
+
+		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+		[SuppressUnmanagedCodeSecurity]
+		internal static extern unsafe void Serializer_Read(System.IntPtr p0, out BravaRex.LabeledPoint2D p1, [MarshalAs(UnmanagedType.U1)] bool p2);
+
+		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+		[SuppressUnmanagedCodeSecurity]
+		internal static extern unsafe void Serializer_Read(NativeAtl.BinaryReader* p0, out BravaRex.LabeledPoint2D p1);
+
+		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+		[SuppressUnmanagedCodeSecurity]
+		internal static extern unsafe void Serializer_Read(System.IntPtr p0, BravaRex.KNNModel p1, [MarshalAs(UnmanagedType.U1)] bool p2);
+
+		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+		[SuppressUnmanagedCodeSecurity]
+		internal static extern unsafe void Serializer_Read(NativeAtl.BinaryReader* p0, BravaRex.KNNModel p1);
+
+		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+		[SuppressUnmanagedCodeSecurity]
+		internal static extern unsafe void Serializer_Read(System.IntPtr p0, out BravaRex.Interval p1, [MarshalAs(UnmanagedType.U1)] bool p2);
+
+		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+		[SuppressUnmanagedCodeSecurity]
+		internal static extern unsafe void Serializer_Read(NativeAtl.BinaryReader* p0, out BravaRex.Interval p1);
+
+		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+		[SuppressUnmanagedCodeSecurity]
+		internal static extern unsafe void Serializer_Read(System.IntPtr p0, out BravaRex.IntensityThresholdParams p1, [MarshalAs(UnmanagedType.U1)] bool p2);
+
+		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+		[SuppressUnmanagedCodeSecurity]
+		internal static extern unsafe void Serializer_Read(NativeAtl.BinaryReader* p0, out BravaRex.IntensityThresholdParams p1);
+
+		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+		[SuppressUnmanagedCodeSecurity]
+		internal static extern unsafe void Serializer_Read(System.IntPtr p0, BravaRex.ImageValueCoordinateTransform p1, [MarshalAs(UnmanagedType.U1)] bool p2);
+
+		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+		[SuppressUnmanagedCodeSecurity]
+		internal static extern unsafe void Serializer_Read(NativeAtl.BinaryReader* p0, BravaRex.ImageValueCoordinateTransform p1);
+
+		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+		[SuppressUnmanagedCodeSecurity]
+		internal static extern unsafe void Serializer_Read(System.IntPtr p0, out BravaRex.ImageLocationCoordinateTransform p1, [MarshalAs(UnmanagedType.U1)] bool p2);
+
+		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+		[SuppressUnmanagedCodeSecurity]
+		internal static extern unsafe void Serializer_Read(NativeAtl.BinaryReader* p0, out BravaRex.ImageLocationCoordinateTransform p1);
+
+		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+		[SuppressUnmanagedCodeSecurity]
+		internal static extern unsafe void Serializer_Read(System.IntPtr p0, out BravaRex.ImageLocalExtremaVerification p1, [MarshalAs(UnmanagedType.U1)] bool p2);
+
+		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+		[SuppressUnmanagedCodeSecurity]
+		internal static extern unsafe void Serializer_Read(NativeAtl.BinaryReader* p0, out BravaRex.ImageLocalExtremaVerification p1);
+
+		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+		[SuppressUnmanagedCodeSecurity]
+		internal static extern unsafe void Serializer_Read(System.IntPtr p0, out BravaRex.ImageFormat p1, [MarshalAs(UnmanagedType.U1)] bool p2);
+
+		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+		[SuppressUnmanagedCodeSecurity]
+		internal static extern unsafe void Serializer_Read(NativeAtl.BinaryReader* p0, out BravaRex.ImageFormat p1);
+
+		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+		[SuppressUnmanagedCodeSecurity]
+		internal static extern unsafe void Serializer_Read(NativeAtl.BinaryReader* p0, BravaRex.Image p1);
+
+		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+		[SuppressUnmanagedCodeSecurity]
+		internal static extern unsafe void Serializer_Read(System.IntPtr p0, ref BravaRex.HoughCircle p1, [MarshalAs(UnmanagedType.U1)] bool p2);
+
+		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+		[SuppressUnmanagedCodeSecurity]
+		internal static extern unsafe void Serializer_Read(NativeAtl.BinaryReader* p0, ref BravaRex.HoughCircle p1);
+
+		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+		[SuppressUnmanagedCodeSecurity]
+		internal static extern unsafe void Serializer_Read(System.IntPtr p0, out BravaRex.HistogramExtremum p1, [MarshalAs(UnmanagedType.U1)] bool p2);
+
+		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+		[SuppressUnmanagedCodeSecurity]
+		internal static extern unsafe void Serializer_Read(NativeAtl.BinaryReader* p0, out BravaRex.HistogramExtremum p1);
+
+		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+		[SuppressUnmanagedCodeSecurity]
+		internal static extern unsafe void Serializer_Read(System.IntPtr p0, BravaRex.Histogram p1, [MarshalAs(UnmanagedType.U1)] bool p2);
+
+		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+		[SuppressUnmanagedCodeSecurity]
+		internal static extern unsafe void Serializer_Read(NativeAtl.BinaryReader* p0, BravaRex.Histogram p1);
+
+		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+		[SuppressUnmanagedCodeSecurity]
+		internal static extern unsafe void Serializer_Read(System.IntPtr p0, BravaRex.Heatmap p1, [MarshalAs(UnmanagedType.U1)] bool p2);
+
+		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+		[SuppressUnmanagedCodeSecurity]
+		internal static extern unsafe void Serializer_Read(NativeAtl.BinaryReader* p0, BravaRex.Heatmap p1);
+
+		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+		[SuppressUnmanagedCodeSecurity]
+		internal static extern unsafe void Serializer_Read(System.IntPtr p0, out BravaRex.Hash p1, [MarshalAs(UnmanagedType.U1)] bool p2);
+
+		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+		[SuppressUnmanagedCodeSecurity]
+		internal static extern unsafe void Serializer_Read(NativeAtl.BinaryReader* p0, out BravaRex.Hash p1);
+
+		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+		[SuppressUnmanagedCodeSecurity]
+		internal static extern unsafe void Serializer_Read(System.IntPtr p0, BravaRex.GrayModel p1, [MarshalAs(UnmanagedType.U1)] bool p2);
+
+		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+		[SuppressUnmanagedCodeSecurity]
+		internal static extern unsafe void Serializer_Read(NativeAtl.BinaryReader* p0, BravaRex.GrayModel p1);
+
+		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+		[SuppressUnmanagedCodeSecurity]
+		internal static extern unsafe void Serializer_Read(System.IntPtr p0, BravaRex.GrayGoldenTemplate p1, [MarshalAs(UnmanagedType.U1)] bool p2);
+
+		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+		[SuppressUnmanagedCodeSecurity]
+		internal static extern unsafe void Serializer_Read(NativeAtl.BinaryReader* p0, BravaRex.GrayGoldenTemplate p1);
+
+		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+		[SuppressUnmanagedCodeSecurity]
+		internal static extern unsafe void Serializer_Read(System.IntPtr p0, BravaRex.GoProfile p1, [MarshalAs(UnmanagedType.U1)] bool p2);
+
+		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+		[SuppressUnmanagedCodeSecurity]
+		internal static extern unsafe void Serializer_Read(NativeAtl.BinaryReader* p0, BravaRex.GoProfile p1);
+
+		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+		[SuppressUnmanagedCodeSecurity]
+		internal static extern unsafe void Serializer_Read(NativeAtl.BinaryReader* p0, out BravaRex.ProfileEdge p1);
+
+		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+		[SuppressUnmanagedCodeSecurity]
+		internal static extern unsafe void Serializer_Read(NativeAtl.BinaryReader* p0, BravaRex.Profile p1);
+
+		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+		[SuppressUnmanagedCodeSecurity]
+		internal static extern unsafe void Serializer_Read(NativeAtl.BinaryReader* p0, ref BravaRex.Position3D p1);
+
+		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+		[SuppressUnmanagedCodeSecurity]
+		internal static extern unsafe void Serializer_Read(NativeAtl.BinaryReader* p0, BravaRex.PointCloudCoordinateTransform p1);
+
+		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+		[SuppressUnmanagedCodeSecurity]
+		internal static extern unsafe void Serializer_Read(NativeAtl.BinaryReader* p0, BravaRex.Point3DGrid p1);
+
+		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+		[SuppressUnmanagedCodeSecurity]
+		internal static extern unsafe void Serializer_Read(NativeAtl.BinaryReader* p0, out BravaRex.Point3D p1);
+
+		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+		[SuppressUnmanagedCodeSecurity]
+		internal static extern unsafe void Serializer_Read(NativeAtl.BinaryReader* p0, out BravaRex.Point2D p1);
+
+		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+		[SuppressUnmanagedCodeSecurity]
+		internal static extern unsafe void Serializer_Read(NativeAtl.BinaryReader* p0, out BravaRex.Plane3D p1);
+
+		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+		[SuppressUnmanagedCodeSecurity]
+		internal static extern unsafe void Serializer_Read(NativeAtl.BinaryReader* p0, out BravaRex.Pixel p1);
+
+		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+		[SuppressUnmanagedCodeSecurity]
+		internal static extern unsafe void Serializer_Read(NativeAtl.BinaryReader* p0, BravaRex.PinholeCameraModel p1);
+
+		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+		[SuppressUnmanagedCodeSecurity]
+		internal static extern unsafe void Serializer_Read(NativeAtl.BinaryReader* p0, ref BravaRex.PinholeCameraBasicParams p1);
+
+		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+		[SuppressUnmanagedCodeSecurity]
+		internal static extern unsafe void Serializer_Read(NativeAtl.BinaryReader* p0, ref BravaRex.PDF417DetectionParams p1);
+
+		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+		[SuppressUnmanagedCodeSecurity]
+		internal static extern unsafe void Serializer_Read(NativeAtl.BinaryReader* p0, ref BravaRex.PDF417CodeParams p1);
+
+		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+		[SuppressUnmanagedCodeSecurity]
+		internal static extern unsafe void Serializer_Read(NativeAtl.BinaryReader* p0, ref BravaRex.PDF417Code p1);
+
+		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+		[SuppressUnmanagedCodeSecurity]
+		internal static extern unsafe void Serializer_Read(NativeAtl.BinaryReader* p0, BravaRex.PCAModel p1);
+
+		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+		[SuppressUnmanagedCodeSecurity]
+		internal static extern unsafe void Serializer_Read(NativeAtl.BinaryReader* p0, BravaRex.PathFittingField p1);
+
+		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+		[SuppressUnmanagedCodeSecurity]
+		internal static extern unsafe void Serializer_Read(NativeAtl.BinaryReader* p0, BravaRex.Path p1);
+
+		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+		[SuppressUnmanagedCodeSecurity]
+		internal static extern unsafe void Serializer_Read(NativeAtl.BinaryReader* p0, ref BravaRex.OutputSurfaceFormat p1);
+
+		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+		[SuppressUnmanagedCodeSecurity]
+		internal static extern unsafe void Serializer_Read(NativeAtl.BinaryReader* p0, BravaRex.OrganicModel p1);
+
+		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+		[SuppressUnmanagedCodeSecurity]
+		internal static extern unsafe void Serializer_Read(NativeAtl.BinaryReader* p0, BravaRex.OcrSvmModel p1);
+
+		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+		[SuppressUnmanagedCodeSecurity]
+		internal static extern unsafe void Serializer_Read(NativeAtl.BinaryReader* p0, ref BravaRex.OcrResult p1);
+
+		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+		[SuppressUnmanagedCodeSecurity]
+		internal static extern unsafe void Serializer_Read(NativeAtl.BinaryReader* p0, BravaRex.OcrModel p1);
+
+		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+		[SuppressUnmanagedCodeSecurity]
+		internal static extern unsafe void Serializer_Read(NativeAtl.BinaryReader* p0, BravaRex.OcrMlpModel p1);
+
+		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+		[SuppressUnmanagedCodeSecurity]
+		internal static extern unsafe void Serializer_Read(NativeAtl.BinaryReader* p0, out BravaRex.OcrDeployHint p1);
+
+		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+		[SuppressUnmanagedCodeSecurity]
+		internal static extern unsafe void Serializer_Read(NativeAtl.BinaryReader* p0, out BravaRex.OcrCandidate p1);
+
+		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+		[SuppressUnmanagedCodeSecurity]
+		internal static extern unsafe void Serializer_Read(NativeAtl.BinaryReader* p0, ref BravaRex.Object2D p1);
+
+		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+		[SuppressUnmanagedCodeSecurity]
+		internal static extern unsafe void Serializer_Read(NativeAtl.BinaryReader* p0, BravaRex.MlpModel p1);
+
+		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+		[SuppressUnmanagedCodeSecurity]
+		internal static extern unsafe void Serializer_Read(NativeAtl.BinaryReader* p0, BravaRex.Matrix p1);
+
+		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+		[SuppressUnmanagedCodeSecurity]
+		internal static extern unsafe void Serializer_Read(System.IntPtr p0, BravaRex.Image p1, [MarshalAs(UnmanagedType.U1)] bool p2);
 	}
 }

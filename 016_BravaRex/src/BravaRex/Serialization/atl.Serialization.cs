@@ -5,7 +5,7 @@ namespace BravaRex.Serialization
     using System.Runtime.InteropServices;
     using System.ComponentModel;
 
-    public partial class Serializer
+    public unsafe partial class Serializer
     {
         /// <summary>
         /// Reads a long from a native serialized buffer. There are no stream or byte-array
@@ -100,20 +100,14 @@ namespace BravaRex.Serialization
             {
                 // Only the _Native field is pinned and written. The managed struct's other state,
                 // if any, is not touched by this call.
-                fixed (global::BravaRex.Location.Native* value2 = &value._Native)
-                {
-                    NativeAtl.BinaryReader.Deserialize((void*) data, deepCopy, value2);
-                }
+                Serializer_Read(data, out value, deepCopy);
             }
         }
 
         [EditorBrowsable(EditorBrowsableState.Never)]
         public static unsafe void Read(void* reader, out global::BravaRex.Location value)
         {
-            fixed (global::BravaRex.Location.Native* value2 = &value._Native)
-            {
-                NativeAtl.BinaryReader.Deserialize((NativeAtl.BinaryReader*) reader, value2);
-            }
+            Serializer_Read((NativeAtl.BinaryReader*) reader, out value);
         }
 
         /// <summary>
@@ -153,20 +147,14 @@ namespace BravaRex.Serialization
             {
                 // Pinning the field of a ref argument lets native code read the current contents
                 // as well as overwrite them.
-                fixed (global::BravaRex.LocatePointsModelId.Native* value2 = &value._Native)
-                {
-                    NativeAtl.BinaryReader.Deserialize((void*) data, deepCopy, value2);
-                }
+                Serializer_Read(data, ref value, deepCopy);
             }
         }
 
         [EditorBrowsable(EditorBrowsableState.Never)]
         public static unsafe void Read(void* reader, [In] [Out] ref global::BravaRex.LocatePointsModelId value)
         {
-            fixed (global::BravaRex.LocatePointsModelId.Native* value2 = &value._Native)
-            {
-                NativeAtl.BinaryReader.Deserialize((NativeAtl.BinaryReader*) reader, value2);
-            }
+            Serializer_Read((NativeAtl.BinaryReader*) reader, ref value);
         }
 
         public static void Read(Stream stream, [In] [Out] ref global::BravaRex.LocateObjectsModelId value)
@@ -196,20 +184,14 @@ namespace BravaRex.Serialization
         {
             unsafe
             {
-                fixed (global::BravaRex.LocateObjectsModelId.Native* value2 = &value._Native)
-                {
-                    NativeAtl.BinaryReader.Deserialize((void*) data, deepCopy, value2);
-                }
+                Serializer_Read(data, ref value, deepCopy);
             }
         }
 
         [EditorBrowsable(EditorBrowsableState.Never)]
         public static unsafe void Read(void* reader, [In] [Out] ref global::BravaRex.LocateObjectsModelId value)
         {
-            fixed (global::BravaRex.LocateObjectsModelId.Native* value2 = &value._Native)
-            {
-                NativeAtl.BinaryReader.Deserialize((NativeAtl.BinaryReader*) reader, value2);
-            }
+            Serializer_Read((NativeAtl.BinaryReader*) reader, ref value);
         }
 
         /// <summary>
@@ -242,20 +224,14 @@ namespace BravaRex.Serialization
         {
             unsafe
             {
-                fixed (global::BravaRex.LocalBlindness.Native* value2 = &value._Native)
-                {
-                    NativeAtl.BinaryReader.Deserialize((void*) data, deepCopy, value2);
-                }
+                Serializer_Read(data, out value, deepCopy);
             }
         }
 
         [EditorBrowsable(EditorBrowsableState.Never)]
         public static unsafe void Read(void* reader, out global::BravaRex.LocalBlindness value)
         {
-            fixed (global::BravaRex.LocalBlindness.Native* value2 = &value._Native)
-            {
-                NativeAtl.BinaryReader.Deserialize((NativeAtl.BinaryReader*) reader, value2);
-            }
+            Serializer_Read((NativeAtl.BinaryReader*) reader, out value);
         }
 
         /// <summary>
@@ -294,20 +270,14 @@ namespace BravaRex.Serialization
             {
                 // Pinning the field of a heap object keeps the whole object from moving during the
                 // native write.
-                fixed (global::BravaRex.LineScanCameraModel.Native* value2 = &value._Native)
-                {
-                    NativeAtl.BinaryReader.Deserialize((void*) data, deepCopy, value2);
-                }
+                Serializer_Read(data, value, deepCopy);
             }
         }
 
         [EditorBrowsable(EditorBrowsableState.Never)]
         public static unsafe void Read(void* reader, global::BravaRex.LineScanCameraModel value)
         {
-            fixed (global::BravaRex.LineScanCameraModel.Native* value2 = &value._Native)
-            {
-                NativeAtl.BinaryReader.Deserialize((NativeAtl.BinaryReader*) reader, value2);
-            }
+            Serializer_Read((NativeAtl.BinaryReader*) reader, value);
         }
 
         /// <summary>
@@ -341,20 +311,14 @@ namespace BravaRex.Serialization
         {
             unsafe
             {
-                fixed (global::BravaRex.LineScanCameraBasicParams.Native* value2 = &value._Native)
-                {
-                    NativeAtl.BinaryReader.Deserialize((void*) data, deepCopy, value2);
-                }
+                Serializer_Read(data, ref value, deepCopy);
             }
         }
 
         [EditorBrowsable(EditorBrowsableState.Never)]
         public static unsafe void Read(void* reader, [In] [Out] ref global::BravaRex.LineScanCameraBasicParams value)
         {
-            fixed (global::BravaRex.LineScanCameraBasicParams.Native* value2 = &value._Native)
-            {
-                NativeAtl.BinaryReader.Deserialize((NativeAtl.BinaryReader*) reader, value2);
-            }
+            Serializer_Read((NativeAtl.BinaryReader*) reader, ref value);
         }
 
         /// <summary>
@@ -387,20 +351,14 @@ namespace BravaRex.Serialization
         {
             unsafe
             {
-                fixed (global::BravaRex.LinearFunction.Native* value2 = &value._Native)
-                {
-                    NativeAtl.BinaryReader.Deserialize((void*) data, deepCopy, value2);
-                }
+                Serializer_Read(data, out value, deepCopy);
             }
         }
 
         [EditorBrowsable(EditorBrowsableState.Never)]
         public static unsafe void Read(void* reader, out global::BravaRex.LinearFunction value)
         {
-            fixed (global::BravaRex.LinearFunction.Native* value2 = &value._Native)
-            {
-                NativeAtl.BinaryReader.Deserialize((NativeAtl.BinaryReader*) reader, value2);
-            }
+            Serializer_Read((NativeAtl.BinaryReader*) reader, out value);
         }
 
         /// <summary>
@@ -434,20 +392,14 @@ namespace BravaRex.Serialization
         {
             unsafe
             {
-                fixed (global::BravaRex.Line3D.Native* value2 = &value._Native)
-                {
-                    NativeAtl.BinaryReader.Deserialize((void*) data, deepCopy, value2);
-                }
+                Serializer_Read(data, ref value, deepCopy);
             }
         }
 
         [EditorBrowsable(EditorBrowsableState.Never)]
         public static unsafe void Read(void* reader, [In] [Out] ref global::BravaRex.Line3D value)
         {
-            fixed (global::BravaRex.Line3D.Native* value2 = &value._Native)
-            {
-                NativeAtl.BinaryReader.Deserialize((NativeAtl.BinaryReader*) reader, value2);
-            }
+            Serializer_Read((NativeAtl.BinaryReader*) reader, ref value);
         }
 
         public static void Read(Stream stream, out global::BravaRex.Line2D value)
@@ -477,20 +429,14 @@ namespace BravaRex.Serialization
         {
             unsafe
             {
-                fixed (global::BravaRex.Line2D.Native* value2 = &value._Native)
-                {
-                    NativeAtl.BinaryReader.Deserialize((void*) data, deepCopy, value2);
-                }
+                Serializer_Read(data, out value, deepCopy);
             }
         }
 
         [EditorBrowsable(EditorBrowsableState.Never)]
         public static unsafe void Read(void* reader, out global::BravaRex.Line2D value)
         {
-            fixed (global::BravaRex.Line2D.Native* value2 = &value._Native)
-            {
-                NativeAtl.BinaryReader.Deserialize((NativeAtl.BinaryReader*) reader, value2);
-            }
+            Serializer_Read((NativeAtl.BinaryReader*) reader, out value);
         }
 
         /// <summary>
@@ -523,20 +469,14 @@ namespace BravaRex.Serialization
         {
             unsafe
             {
-                fixed (global::BravaRex.LensDistortion.Native* value2 = &value._Native)
-                {
-                    NativeAtl.BinaryReader.Deserialize((void*) data, deepCopy, value2);
-                }
+                Serializer_Read(data, value, deepCopy);
             }
         }
 
         [EditorBrowsable(EditorBrowsableState.Never)]
         public static unsafe void Read(void* reader, global::BravaRex.LensDistortion value)
         {
-            fixed (global::BravaRex.LensDistortion.Native* value2 = &value._Native)
-            {
-                NativeAtl.BinaryReader.Deserialize((NativeAtl.BinaryReader*) reader, value2);
-            }
+            Serializer_Read((NativeAtl.BinaryReader*) reader, value);
         }
 
         public static void Read(Stream stream, out global::BravaRex.LabeledPoint2D value)
@@ -566,20 +506,14 @@ namespace BravaRex.Serialization
         {
             unsafe
             {
-                fixed (global::BravaRex.LabeledPoint2D.Native* value2 = &value._Native)
-                {
-                    NativeAtl.BinaryReader.Deserialize((void*) data, deepCopy, value2);
-                }
+                Serializer_Read(data, out value, deepCopy);
             }
         }
 
         [EditorBrowsable(EditorBrowsableState.Never)]
         public static unsafe void Read(void* reader, out global::BravaRex.LabeledPoint2D value)
         {
-            fixed (global::BravaRex.LabeledPoint2D.Native* value2 = &value._Native)
-            {
-                NativeAtl.BinaryReader.Deserialize((NativeAtl.BinaryReader*) reader, value2);
-            }
+            Serializer_Read((NativeAtl.BinaryReader*) reader, out value);
         }
 
         /// <summary>
@@ -613,20 +547,14 @@ namespace BravaRex.Serialization
         {
             unsafe
             {
-                fixed (global::BravaRex.KNNModel.Native* value2 = &value._Native)
-                {
-                    NativeAtl.BinaryReader.Deserialize((void*) data, deepCopy, value2);
-                }
+                Serializer_Read(data, value, deepCopy);
             }
         }
 
         [EditorBrowsable(EditorBrowsableState.Never)]
         public static unsafe void Read(void* reader, global::BravaRex.KNNModel value)
         {
-            fixed (global::BravaRex.KNNModel.Native* value2 = &value._Native)
-            {
-                NativeAtl.BinaryReader.Deserialize((NativeAtl.BinaryReader*) reader, value2);
-            }
+            Serializer_Read((NativeAtl.BinaryReader*) reader, value);
         }
 
         /// <summary>
@@ -659,20 +587,14 @@ namespace BravaRex.Serialization
         {
             unsafe
             {
-                fixed (global::BravaRex.Interval.Native* value2 = &value._Native)
-                {
-                    NativeAtl.BinaryReader.Deserialize((void*) data, deepCopy, value2);
-                }
+                Serializer_Read(data, out value, deepCopy);
             }
         }
 
         [EditorBrowsable(EditorBrowsableState.Never)]
         public static unsafe void Read(void* reader, out global::BravaRex.Interval value)
         {
-            fixed (global::BravaRex.Interval.Native* value2 = &value._Native)
-            {
-                NativeAtl.BinaryReader.Deserialize((NativeAtl.BinaryReader*) reader, value2);
-            }
+            Serializer_Read((NativeAtl.BinaryReader*) reader, out value);
         }
 
         public static void Read(Stream stream, out global::BravaRex.IntensityThresholdParams value)
@@ -702,20 +624,14 @@ namespace BravaRex.Serialization
         {
             unsafe
             {
-                fixed (global::BravaRex.IntensityThresholdParams.Native* value2 = &value._Native)
-                {
-                    NativeAtl.BinaryReader.Deserialize((void*) data, deepCopy, value2);
-                }
+                Serializer_Read(data, out value, deepCopy);
             }
         }
 
         [EditorBrowsable(EditorBrowsableState.Never)]
         public static unsafe void Read(void* reader, out global::BravaRex.IntensityThresholdParams value)
         {
-            fixed (global::BravaRex.IntensityThresholdParams.Native* value2 = &value._Native)
-            {
-                NativeAtl.BinaryReader.Deserialize((NativeAtl.BinaryReader*) reader, value2);
-            }
+            Serializer_Read((NativeAtl.BinaryReader*) reader, out value);
         }
 
         /// <summary>
@@ -797,20 +713,14 @@ namespace BravaRex.Serialization
         {
             unsafe
             {
-                fixed (global::BravaRex.ImageValueCoordinateTransform.Native* value2 = &value._Native)
-                {
-                    NativeAtl.BinaryReader.Deserialize((void*) data, deepCopy, value2);
-                }
+                Serializer_Read(data, value, deepCopy);
             }
         }
 
         [EditorBrowsable(EditorBrowsableState.Never)]
         public static unsafe void Read(void* reader, global::BravaRex.ImageValueCoordinateTransform value)
         {
-            fixed (global::BravaRex.ImageValueCoordinateTransform.Native* value2 = &value._Native)
-            {
-                NativeAtl.BinaryReader.Deserialize((NativeAtl.BinaryReader*) reader, value2);
-            }
+            Serializer_Read((NativeAtl.BinaryReader*) reader, value);
         }
 
         public static void Read(Stream stream, out global::BravaRex.ImageLocationCoordinateTransform value)
@@ -840,20 +750,14 @@ namespace BravaRex.Serialization
         {
             unsafe
             {
-                fixed (global::BravaRex.ImageLocationCoordinateTransform.Native* value2 = &value._Native)
-                {
-                    NativeAtl.BinaryReader.Deserialize((void*) data, deepCopy, value2);
-                }
+                Serializer_Read(data, out value, deepCopy);
             }
         }
 
         [EditorBrowsable(EditorBrowsableState.Never)]
         public static unsafe void Read(void* reader, out global::BravaRex.ImageLocationCoordinateTransform value)
         {
-            fixed (global::BravaRex.ImageLocationCoordinateTransform.Native* value2 = &value._Native)
-            {
-                NativeAtl.BinaryReader.Deserialize((NativeAtl.BinaryReader*) reader, value2);
-            }
+            Serializer_Read((NativeAtl.BinaryReader*) reader, out value);
         }
 
         public static void Read(Stream stream, out global::BravaRex.ImageLocalExtremaVerification value)
@@ -883,20 +787,14 @@ namespace BravaRex.Serialization
         {
             unsafe
             {
-                fixed (global::BravaRex.ImageLocalExtremaVerification.Native* value2 = &value._Native)
-                {
-                    NativeAtl.BinaryReader.Deserialize((void*) data, deepCopy, value2);
-                }
+                Serializer_Read(data, out value, deepCopy);
             }
         }
 
         [EditorBrowsable(EditorBrowsableState.Never)]
         public static unsafe void Read(void* reader, out global::BravaRex.ImageLocalExtremaVerification value)
         {
-            fixed (global::BravaRex.ImageLocalExtremaVerification.Native* value2 = &value._Native)
-            {
-                NativeAtl.BinaryReader.Deserialize((NativeAtl.BinaryReader*) reader, value2);
-            }
+            Serializer_Read((NativeAtl.BinaryReader*) reader, out value);
         }
 
         /// <summary>
@@ -929,20 +827,14 @@ namespace BravaRex.Serialization
         {
             unsafe
             {
-                fixed (global::BravaRex.ImageFormat.Native* value2 = &value._Native)
-                {
-                    NativeAtl.BinaryReader.Deserialize((void*) data, deepCopy, value2);
-                }
+                Serializer_Read(data, out value, deepCopy);
             }
         }
 
         [EditorBrowsable(EditorBrowsableState.Never)]
         public static unsafe void Read(void* reader, out global::BravaRex.ImageFormat value)
         {
-            fixed (global::BravaRex.ImageFormat.Native* value2 = &value._Native)
-            {
-                NativeAtl.BinaryReader.Deserialize((NativeAtl.BinaryReader*) reader, value2);
-            }
+            Serializer_Read((NativeAtl.BinaryReader*) reader, out value);
         }
 
         /// <summary>
@@ -975,23 +867,17 @@ namespace BravaRex.Serialization
         {
             unsafe
             {
-                fixed (global::BravaRex.Image.Native* value2 = &value._Native)
-                {
-                    // With deepCopy false the native side receives the same buffer pointer.
-                    // Whether the result depends on that buffer afterwards is decided by the
-                    // native deserializer, so the default overload uses true.
-                    NativeAtl.BinaryReader.Deserialize((void*) data, deepCopy, value2);
-                }
+                // With deepCopy false the native side receives the same buffer pointer.
+                // Whether the result depends on that buffer afterwards is decided by the
+                // native deserializer, so the default overload uses true.
+                Serializer_Read(data, value, deepCopy);
             }
         }
 
         [EditorBrowsable(EditorBrowsableState.Never)]
         public static unsafe void Read(void* reader, global::BravaRex.Image value)
         {
-            fixed (global::BravaRex.Image.Native* value2 = &value._Native)
-            {
-                NativeAtl.BinaryReader.Deserialize((NativeAtl.BinaryReader*) reader, value2);
-            }
+            Serializer_Read((NativeAtl.BinaryReader*) reader, value);
         }
 
         /// <summary>
@@ -1024,20 +910,14 @@ namespace BravaRex.Serialization
         {
             unsafe
             {
-                fixed (global::BravaRex.HoughCircle.Native* value2 = &value._Native)
-                {
-                    NativeAtl.BinaryReader.Deserialize((void*) data, deepCopy, value2);
-                }
+                Serializer_Read(data, ref value, deepCopy);
             }
         }
 
         [EditorBrowsable(EditorBrowsableState.Never)]
         public static unsafe void Read(void* reader, [In] [Out] ref global::BravaRex.HoughCircle value)
         {
-            fixed (global::BravaRex.HoughCircle.Native* value2 = &value._Native)
-            {
-                NativeAtl.BinaryReader.Deserialize((NativeAtl.BinaryReader*) reader, value2);
-            }
+            Serializer_Read((NativeAtl.BinaryReader*) reader, ref value);
         }
 
         public static void Read(Stream stream, out global::BravaRex.HistogramExtremum value)
@@ -1067,20 +947,14 @@ namespace BravaRex.Serialization
         {
             unsafe
             {
-                fixed (global::BravaRex.HistogramExtremum.Native* value2 = &value._Native)
-                {
-                    NativeAtl.BinaryReader.Deserialize((void*) data, deepCopy, value2);
-                }
+                Serializer_Read(data, out value, deepCopy);
             }
         }
 
         [EditorBrowsable(EditorBrowsableState.Never)]
         public static unsafe void Read(void* reader, out global::BravaRex.HistogramExtremum value)
         {
-            fixed (global::BravaRex.HistogramExtremum.Native* value2 = &value._Native)
-            {
-                NativeAtl.BinaryReader.Deserialize((NativeAtl.BinaryReader*) reader, value2);
-            }
+            Serializer_Read((NativeAtl.BinaryReader*) reader, out value);
         }
 
         /// <summary>
@@ -1113,20 +987,14 @@ namespace BravaRex.Serialization
         {
             unsafe
             {
-                fixed (global::BravaRex.Histogram.Native* value2 = &value._Native)
-                {
-                    NativeAtl.BinaryReader.Deserialize((void*) data, deepCopy, value2);
-                }
+                Serializer_Read(data, value, deepCopy);
             }
         }
 
         [EditorBrowsable(EditorBrowsableState.Never)]
         public static unsafe void Read(void* reader, global::BravaRex.Histogram value)
         {
-            fixed (global::BravaRex.Histogram.Native* value2 = &value._Native)
-            {
-                NativeAtl.BinaryReader.Deserialize((NativeAtl.BinaryReader*) reader, value2);
-            }
+            Serializer_Read((NativeAtl.BinaryReader*) reader, value);
         }
 
         public static void Read(Stream stream, global::BravaRex.Heatmap value)
@@ -1156,20 +1024,14 @@ namespace BravaRex.Serialization
         {
             unsafe
             {
-                fixed (global::BravaRex.Heatmap.Native* value2 = &value._Native)
-                {
-                    NativeAtl.BinaryReader.Deserialize((void*) data, deepCopy, value2);
-                }
+                Serializer_Read(data, value, deepCopy);
             }
         }
 
         [EditorBrowsable(EditorBrowsableState.Never)]
         public static unsafe void Read(void* reader, global::BravaRex.Heatmap value)
         {
-            fixed (global::BravaRex.Heatmap.Native* value2 = &value._Native)
-            {
-                NativeAtl.BinaryReader.Deserialize((NativeAtl.BinaryReader*) reader, value2);
-            }
+            Serializer_Read((NativeAtl.BinaryReader*) reader, value);
         }
 
         /// <summary>
@@ -1202,20 +1064,14 @@ namespace BravaRex.Serialization
         {
             unsafe
             {
-                fixed (global::BravaRex.Hash.Native* value2 = &value._Native)
-                {
-                    NativeAtl.BinaryReader.Deserialize((void*) data, deepCopy, value2);
-                }
+                Serializer_Read(data, out value, deepCopy);
             }
         }
 
         [EditorBrowsable(EditorBrowsableState.Never)]
         public static unsafe void Read(void* reader, out global::BravaRex.Hash value)
         {
-            fixed (global::BravaRex.Hash.Native* value2 = &value._Native)
-            {
-                NativeAtl.BinaryReader.Deserialize((NativeAtl.BinaryReader*) reader, value2);
-            }
+            Serializer_Read((NativeAtl.BinaryReader*) reader, out value);
         }
 
         /// <summary>
@@ -1249,20 +1105,14 @@ namespace BravaRex.Serialization
         {
             unsafe
             {
-                fixed (global::BravaRex.GrayModel.Native* value2 = &value._Native)
-                {
-                    NativeAtl.BinaryReader.Deserialize((void*) data, deepCopy, value2);
-                }
+                Serializer_Read(data, value, deepCopy);
             }
         }
 
         [EditorBrowsable(EditorBrowsableState.Never)]
         public static unsafe void Read(void* reader, global::BravaRex.GrayModel value)
         {
-            fixed (global::BravaRex.GrayModel.Native* value2 = &value._Native)
-            {
-                NativeAtl.BinaryReader.Deserialize((NativeAtl.BinaryReader*) reader, value2);
-            }
+            Serializer_Read((NativeAtl.BinaryReader*) reader, value);
         }
 
         public static void Read(Stream stream, global::BravaRex.GrayGoldenTemplate value)
@@ -1292,20 +1142,14 @@ namespace BravaRex.Serialization
         {
             unsafe
             {
-                fixed (global::BravaRex.GrayGoldenTemplate.Native* value2 = &value._Native)
-                {
-                    NativeAtl.BinaryReader.Deserialize((void*) data, deepCopy, value2);
-                }
+                Serializer_Read(data, value, deepCopy);
             }
         }
 
         [EditorBrowsable(EditorBrowsableState.Never)]
         public static unsafe void Read(void* reader, global::BravaRex.GrayGoldenTemplate value)
         {
-            fixed (global::BravaRex.GrayGoldenTemplate.Native* value2 = &value._Native)
-            {
-                NativeAtl.BinaryReader.Deserialize((NativeAtl.BinaryReader*) reader, value2);
-            }
+            Serializer_Read((NativeAtl.BinaryReader*) reader, value);
         }
 
         /// <summary>
@@ -1339,20 +1183,14 @@ namespace BravaRex.Serialization
         {
             unsafe
             {
-                fixed (global::BravaRex.GoProfile.Native* value2 = &value._Native)
-                {
-                    NativeAtl.BinaryReader.Deserialize((void*) data, deepCopy, value2);
-                }
+                Serializer_Read(data, value, deepCopy);
             }
         }
 
         [EditorBrowsable(EditorBrowsableState.Never)]
         public static unsafe void Read(void* reader, global::BravaRex.GoProfile value)
         {
-            fixed (global::BravaRex.GoProfile.Native* value2 = &value._Native)
-            {
-                NativeAtl.BinaryReader.Deserialize((NativeAtl.BinaryReader*) reader, value2);
-            }
+            Serializer_Read((NativeAtl.BinaryReader*) reader, value);
         }
 
         public static void Read(Stream stream, global::BravaRex.GoPointPlot value)
