@@ -83,5 +83,16 @@ namespace Program.Tests
             Assert.Equal(0f, system.Angle);
             Assert.Equal(1f, system.Scale);
         }
+
+        [Fact]
+        public void SerializerLoadRejectsBadPathsBeforeReading()
+        {
+            Assert.Throws<System.ArgumentNullException>(() => BravaRex.Serialization.Serializer.Load<Box>(null));
+            Assert.Throws<System.ArgumentException>(() => BravaRex.Serialization.Serializer.Load<Box>("  "));
+            string missing = System.IO.Path.Combine(System.IO.Path.GetTempPath(), System.Guid.NewGuid().ToString("N"));
+            var e = Assert.Throws<System.IO.FileNotFoundException>(() => BravaRex.Serialization.Serializer.Load<Box>(missing));
+            Assert.Equal(missing, e.FileName);
+            Assert.Contains("Box", e.Message);
+        }
     }
 }
