@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using WelreVio.Program;
-using ZENLEVIO.Common.Executor;
+using static ZENLEVIO.Common.Executor;
 
 namespace WelreVio.Execution
 {

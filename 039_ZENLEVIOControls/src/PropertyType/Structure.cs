@@ -25,7 +25,7 @@ namespace ZENLEVIO.Controls.PropertyType
     /// </summary>
     protected string ValueAsText = "";
 
-    public Structure(PropertiesControl controller, string name, Type garmetraType, Struct value, BaseProperty parent, Data defaultData)
+    public Structure(PropertiesControl controller, string name, Garmetra.Type garmetraType, Struct value, BaseProperty parent, Data defaultData)
       : base(controller, name, garmetraType, value, parent)
     {
       CreateStructChilds(defaultData);
@@ -39,10 +39,10 @@ namespace ZENLEVIO.Controls.PropertyType
     {
       ValueAsText = "";
 
-      if (LiteralUnion.Value.TypeKind != TypeKind.KIND_LIST)
+      if (LiteralUnion.Value.TypeKind != TypeKind.LIST)
         return;
 
-      Type unwrappedFullType = FullType;
+      Garmetra.Type unwrappedFullType = FullType;
       // Optional and conditional wrappers are stripped so the field types come from the inner
       // struct type.
       if (Optional || Conditional)
@@ -57,14 +57,14 @@ namespace ZENLEVIO.Controls.PropertyType
         Struct fieldValue = e[1].asStruct();
 
         // add field and value
-        Type fType = unwrappedFullType.asStructType().GetFieldType(i);
-        if (fType.GetRootType().Kind == TypeKind.KIND_OPTIONAL || fType.GetRootType().Kind == TypeKind.KIND_AUTO)
+        Garmetra.Type fType = unwrappedFullType.asStructType().GetFieldType(i);
+        if (fType.GetRootType().Kind == TypeKind.OPTIONAL || fType.GetRootType().Kind == TypeKind.ANY)
           HasNullableValues = true;
 
         // Default data for a field comes from the caller's struct data if given. Otherwise it
         // comes from the struct type's field default, or from fresh data of the field type.
         Data fieldData = null;
-        if (data != null && data.TypeKind == Garmetra.TypeKind.KIND_STRUCT)
+        if (data != null && data.TypeKind == Garmetra.TypeKind.STRUCT)
           fieldData = data.asStruct()[i];
 
         if (fieldData == null)
@@ -133,7 +133,7 @@ namespace ZENLEVIO.Controls.PropertyType
 
     public override void UpdateChilds()
     {
-      if (LiteralUnion.Value.TypeKind != TypeKind.KIND_LIST)
+      if (LiteralUnion.Value.TypeKind != TypeKind.LIST)
         return;
 
       // if structure has no properties, rebuild it with default mode

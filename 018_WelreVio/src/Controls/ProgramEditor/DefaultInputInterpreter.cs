@@ -17,7 +17,6 @@ namespace WelreVio.Controls.ProgramEditor
     using ZENLEVIO.Forms;
     using ZENLEVIO.Common;
     using TallaRo;
-    using TallaRo.ProgramItems;
 
     // Provides interactions with program view.
     internal sealed class DefaultInputInterpreter : IViewInputInterpreter, IDragDropHandler, IImageToolTipProvider
@@ -1616,7 +1615,7 @@ namespace WelreVio.Controls.ProgramEditor
             return this.currentTipDocument != null && !this.currentTipLocation.IsEmpty;
         }
 
-        Size IImageToolTipProvider.GetSize(Point location)
+        System.Drawing.Size IImageToolTipProvider.GetSize(Point location)
         {
             if (this.currentTipDocument == null)
             {

@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.Collections.Generic;
 using System.Linq;
 using TallaRo.Drawing;
@@ -11,8 +12,6 @@ using WF = System.Windows.Forms;
 using AV = TallaRo;
 using TallaRo.Controls;
 using TallaRo.Controls.Drawing;
-using WelreVio.Controls.ProgramBrowser;
-using TallaRo.Program.Stock.GeometricShapes;
 using static ZENLEVIO.Common.Translator;
 
 namespace WelreVio.Controls.ProgramEditor

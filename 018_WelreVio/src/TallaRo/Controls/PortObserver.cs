@@ -3,12 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using Garmetra;
 using TallaRo.Results;
+using WelreVio;
 using WelreVio.Program;
 using ZENLEVIO.Common;
 using Type = Garmetra.Type;
 using Port = WelreVio.Program.Port;
 using TallaRo.Controls.GarmetraLinq;
-using FP.Interface;
 
 
 namespace TallaRo.Controls
