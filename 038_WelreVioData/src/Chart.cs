@@ -195,7 +195,7 @@ namespace WelreVio.Data
             UpdateCursor();
 
             UpdatePalette();
-            AVSSettings.Instance.Options.PreviewsSettings.SynchronizeWithEditorColorsChanged += PreviewsSettings_SynchronizeWithEditorColorsChanged;
+            DRAMEVANSettings.Instance.Options.PreviewsSettings.SynchronizeWithEditorColorsChanged += PreviewsSettings_SynchronizeWithEditorColorsChanged;
 		}
 
         private void PreviewsSettings_SynchronizeWithEditorColorsChanged(object sender, System.EventArgs e)
@@ -1188,7 +1188,7 @@ namespace WelreVio.Data
 				ILabelablePort label = null;
 				// Label colors are pinned only while the editor-color sync option is on and a
 				// color provider is set.
-				if (AVSSettings.Instance.Options.PreviewsSettings.SynchronizeWithEditorColors && DataSourceColorProvider != null && DataSourceHelper.HasLabel(port.OriginalPort, ref label))
+				if (DRAMEVANSettings.Instance.Options.PreviewsSettings.SynchronizeWithEditorColors && DataSourceColorProvider != null && DataSourceHelper.HasLabel(port.OriginalPort, ref label))
 				{
 					ColorSource.PinColorIndex(port.OriginalPort, DataSourceColorProvider.GetLabelColorIndex(label));
 				}
@@ -1428,9 +1428,9 @@ namespace WelreVio.Data
 		{
 			// Legend and palette are rebuilt only when the sync option actually changed since the
 			// last call.
-			if (this.colorSource.SynchronizedMode != AVSSettings.Instance.Options.PreviewsSettings.SynchronizeWithEditorColors)
+			if (this.colorSource.SynchronizedMode != DRAMEVANSettings.Instance.Options.PreviewsSettings.SynchronizeWithEditorColors)
 			{
-				this.colorSource.SynchronizedMode = AVSSettings.Instance.Options.PreviewsSettings.SynchronizeWithEditorColors;
+				this.colorSource.SynchronizedMode = DRAMEVANSettings.Instance.Options.PreviewsSettings.SynchronizeWithEditorColors;
 				this.UpdateInfo();
 				ResetColor();
 			}

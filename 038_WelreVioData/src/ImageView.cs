@@ -271,9 +271,9 @@ namespace WelreVio.Data {
 
 			// These handlers are removed in Dispose. Without that, the settings singleton would
 			// keep every disposed view reachable.
-			AVSSettings.Instance.Options.PreviewsSettings.DisplayRegionBorderChanged += DisplaySettingsChanged;
-			AVSSettings.Instance.Options.PreviewsSettings.DisplaySelectionBoxChanged += DisplaySettingsChanged;
-			AVSSettings.Instance.Options.PreviewsSettings.SynchronizeWithEditorColorsChanged += DisplaySettingsChanged;
+			DRAMEVANSettings.Instance.Options.PreviewsSettings.DisplayRegionBorderChanged += DisplaySettingsChanged;
+			DRAMEVANSettings.Instance.Options.PreviewsSettings.DisplaySelectionBoxChanged += DisplaySettingsChanged;
+			DRAMEVANSettings.Instance.Options.PreviewsSettings.SynchronizeWithEditorColorsChanged += DisplaySettingsChanged;
 
 			SubscribeToToolset();
 
@@ -777,9 +777,9 @@ namespace WelreVio.Data {
 				// from reaching a half-disposed view.
 				UnsubscribeFromToolset();
 
-				AVSSettings.Instance.Options.PreviewsSettings.DisplayRegionBorderChanged -= DisplaySettingsChanged;
-				AVSSettings.Instance.Options.PreviewsSettings.DisplaySelectionBoxChanged -= DisplaySettingsChanged;
-				AVSSettings.Instance.Options.PreviewsSettings.SynchronizeWithEditorColorsChanged -= DisplaySettingsChanged;
+				DRAMEVANSettings.Instance.Options.PreviewsSettings.DisplayRegionBorderChanged -= DisplaySettingsChanged;
+				DRAMEVANSettings.Instance.Options.PreviewsSettings.DisplaySelectionBoxChanged -= DisplaySettingsChanged;
+				DRAMEVANSettings.Instance.Options.PreviewsSettings.SynchronizeWithEditorColorsChanged -= DisplaySettingsChanged;
 
 				if (backgroundItem != null) {
 					backgroundItem.Dispose();
@@ -857,8 +857,8 @@ namespace WelreVio.Data {
 		private void ResetPalette() {
 			// The palette is reset only when the setting actually changed, because recoloring
 			// would reassign layer colors.
-			if (primitiveColors.SynchronizedMode != AVSSettings.Instance.Options.PreviewsSettings.SynchronizeWithEditorColors) {
-				primitiveColors.SynchronizedMode = AVSSettings.Instance.Options.PreviewsSettings.SynchronizeWithEditorColors;
+			if (primitiveColors.SynchronizedMode != DRAMEVANSettings.Instance.Options.PreviewsSettings.SynchronizeWithEditorColors) {
+				primitiveColors.SynchronizedMode = DRAMEVANSettings.Instance.Options.PreviewsSettings.SynchronizeWithEditorColors;
 				UpdatePrimitiveColors();
 			}
 		}
@@ -2418,7 +2418,7 @@ namespace WelreVio.Data {
 			showIndicesMenu.Checked = IsIndexingEnabled;
 			contextMenuStrip.Items.Add(showIndicesMenu);
 			contextMenuStrip.Items.Add(new ToolStripMenuItem(Translator.Tr("Synchronize Colors with Program Editor"), Resources.view_synchronize_colors_16px,
-				new EventHandler(SynchronizeColorsWithProgramEditor_Click)) { Checked = AVSSettings.Instance.Options.PreviewsSettings.SynchronizeWithEditorColors, CheckOnClick = true});
+				new EventHandler(SynchronizeColorsWithProgramEditor_Click)) { Checked = DRAMEVANSettings.Instance.Options.PreviewsSettings.SynchronizeWithEditorColors, CheckOnClick = true});
 			
 
 			contextMenuStrip.Show(this, location);
@@ -2726,7 +2726,7 @@ namespace WelreVio.Data {
 		}
 
 		private void SynchronizeColorsWithProgramEditor_Click(object sender, EventArgs e) {
-			AVSSettings.Instance.Options.PreviewsSettings.SynchronizeWithEditorColors = (sender as ToolStripMenuItem).Checked;
+			DRAMEVANSettings.Instance.Options.PreviewsSettings.SynchronizeWithEditorColors = (sender as ToolStripMenuItem).Checked;
 		}
 
 		private void showIndicesMenuItem_Click(object sender, EventArgs e) {
@@ -2920,7 +2920,7 @@ namespace WelreVio.Data {
 					coloredItem = item;
 					noncoloredItems.Remove(item);
 				}
-				else if (AVSSettings.Instance.Options.PreviewsSettings.SynchronizeWithEditorColors && DataSourceColorProvider != null && DataSourceHelper.HasLabel(item.Port.OriginalPort, out labelSource)) {
+				else if (DRAMEVANSettings.Instance.Options.PreviewsSettings.SynchronizeWithEditorColors && DataSourceColorProvider != null && DataSourceHelper.HasLabel(item.Port.OriginalPort, out labelSource)) {
 					item.LayerColorIndex = DataSourceColorProvider.GetLabelColorIndex(labelSource);
 					primitiveColors.PinColorIndex(item.Port.OriginalPort, item.LayerColorIndex);
 					item.LayerColoringEnabled = false;
@@ -2970,7 +2970,7 @@ namespace WelreVio.Data {
 			// show selection border
 			if (selectedPrimitiveItem != null &&
 				selectedPrimitiveItem.Primitive.Mode == ImagePrimitives.BasePrimitive.PrimitiveMode.GraphicsLike &&
-				AVSSettings.Instance.Options.PreviewsSettings.DisplaySelectionBox) {
+				DRAMEVANSettings.Instance.Options.PreviewsSettings.DisplaySelectionBox) {
 				RectangleF boundingBox = selectedPrimitiveItem.Primitive.GetBoundingBox();
 
 				// transform to control coordinates
@@ -3801,7 +3801,7 @@ namespace WelreVio.Data {
 		/// </summary>
 		private Rectangle warningRectangle;
 
-		private PreviewQualityLevel Quality { get { return AVSSettings.Instance.Options.PreviewsSettings.Quality; } }
+		private PreviewQualityLevel Quality { get { return DRAMEVANSettings.Instance.Options.PreviewsSettings.Quality; } }
 
 		/// <summary>
 		/// Current index of image list item for ImageViews.

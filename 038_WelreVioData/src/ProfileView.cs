@@ -1335,7 +1335,7 @@ namespace WelreVio.Data
                 ColorSource.ResetToCurrent();
 
                 bool matchingColor = false;
-                if (AVSSettings.Instance.Options.PreviewsSettings.SynchronizeWithEditorColors)//synchronize colors option switch
+                if (DRAMEVANSettings.Instance.Options.PreviewsSettings.SynchronizeWithEditorColors)//synchronize colors option switch
                 {
                     if (item is ChartPortItem ci && ci.Port.OriginalPort.HasLabel(out var _))
                     {

@@ -21,7 +21,7 @@ namespace WelreVio.Data
             value = quality;
             // The item starts checked only when its level matches the quality currently stored in
             // the settings.
-            this.Checked = AVSSettings.Instance.Options.PreviewsSettings.PreviewQuality == quality;
+            this.Checked = DRAMEVANSettings.Instance.Options.PreviewsSettings.PreviewQuality == quality;
         }
 
         /// <summary>
@@ -32,7 +32,7 @@ namespace WelreVio.Data
         {
             // The setting is written before base.OnClick, so Click handlers already see the new
             // quality level.
-            AVSSettings.Instance.Options.PreviewsSettings.PreviewQuality = value;
+            DRAMEVANSettings.Instance.Options.PreviewsSettings.PreviewQuality = value;
             base.OnClick(e);
         }
 	}

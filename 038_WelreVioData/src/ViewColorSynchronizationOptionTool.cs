@@ -22,12 +22,12 @@ namespace WelreVio.Data
         {
             // The view argument is ignored: this setting is global, so toggling it on one preview
             // affects all previews.
-            return AVSSettings.Instance.Options.PreviewsSettings.SynchronizeWithEditorColors;
+            return DRAMEVANSettings.Instance.Options.PreviewsSettings.SynchronizeWithEditorColors;
         }
 
         public override void SetValue(bool value, IDataView view)
         {
-            AVSSettings.Instance.Options.PreviewsSettings.SynchronizeWithEditorColors = value;
+            DRAMEVANSettings.Instance.Options.PreviewsSettings.SynchronizeWithEditorColors = value;
         }
     }
 

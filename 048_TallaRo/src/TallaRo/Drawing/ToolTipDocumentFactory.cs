@@ -108,7 +108,7 @@ namespace TallaRo.Drawing
                 document.AddText(" " + port.Name);
                 // The alias and type details are shown only when diagnostic painting is turned on,
                 // and only for expression outputs or expression inputs.
-                if (AVSSettings.Instance.Options.ProgramEditorSettings.PaintDiagnosticInfo)
+                if (DRAMEVANSettings.Instance.Options.ProgramEditorSettings.PaintDiagnosticInfo)
                     if (((port as FilterInstanceOutput)?.OutputType as ExpressionOutput) is { } outputExpression)
                         document
                             .FeedLine()

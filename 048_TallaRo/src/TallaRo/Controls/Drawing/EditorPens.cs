@@ -45,12 +45,12 @@ namespace TallaRo.Controls.Drawing
         /// </summary>
         public static void ResetConnectionShadowPen()
         {
-            if(ConnectionLineShadow == null || ConnectionLineShadow.Color != EditorColors.ConnectionLineShadow || ConnectionLineShadow.Width != WelreVio.AVSSettings.Instance.Options.ProgramEditorSettings.ProgramEditorConnectionLineWidth * 2)
+            if(ConnectionLineShadow == null || ConnectionLineShadow.Color != EditorColors.ConnectionLineShadow || ConnectionLineShadow.Width != WelreVio.DRAMEVANSettings.Instance.Options.ProgramEditorSettings.ProgramEditorConnectionLineWidth * 2)
             {
                 ConnectionLineShadow?.Dispose();
                 ConnectionLineShadow = new Pen(EditorColors.Workspace)
                 {
-                    Width = WelreVio.AVSSettings.Instance.Options.ProgramEditorSettings.ProgramEditorConnectionLineWidth * 2
+                    Width = WelreVio.DRAMEVANSettings.Instance.Options.ProgramEditorSettings.ProgramEditorConnectionLineWidth * 2
                 };
             }
         }

@@ -40,7 +40,7 @@ namespace TallaRo.ProgramEditor.Drawing
 		{
 			// When diagnostic execution is switched off, diagnostic ports are painted as inactive.
 			// An expanded GarmetraTypedInput also counts as inactive, whatever its parent's mode is.
-			if (!AVSSettings.Instance.Options.ExecutionInDiagnosticsMode && (IsPortExecutedInDiagnosticMode(port) || port.IsDiagnostic) || port is GarmetraTypedInput && (port as GarmetraTypedInput).IsExpanded)
+			if (!DRAMEVANSettings.Instance.Options.ExecutionInDiagnosticsMode && (IsPortExecutedInDiagnosticMode(port) || port.IsDiagnostic) || port is GarmetraTypedInput && (port as GarmetraTypedInput).IsExpanded)
 				return true;
 			var input = port as FilterInstanceInput;
 			if (input != null)
@@ -79,7 +79,7 @@ namespace TallaRo.ProgramEditor.Drawing
 				description |= PortDescription.Input;
 			else
 				description |= PortDescription.Output;
-			if (AVSSettings.Instance.Options.ExecutionInDiagnosticsMode)
+			if (DRAMEVANSettings.Instance.Options.ExecutionInDiagnosticsMode)
 			{
 				// The diagnostic flag is only added while diagnostic execution is on. When it is
 				// off, the same ports have already been marked Inactive by IsPortDisabled.
