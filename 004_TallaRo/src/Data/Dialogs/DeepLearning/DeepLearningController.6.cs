@@ -8,7 +8,6 @@ using System.Threading;
 using System.Windows.Forms;
 using TallaRo.Data.Dialogs.DeepLearning.Config;
 using TallaRo.Data.Dialogs.DeepLearning.Windows;
-using TallaRo.Data.Properties;
 using ZENLEVIO.Common;
 using ZENLEVIO.Forms;
 using ThumbnailManager;

@@ -2,7 +2,6 @@ using WelreVio.Data;
 using ZENLEVIO.Forms;
 using System;
 using System.Windows.Forms;
-using static TallaRo.Data.Dialogs.DeepLearning.Enums;
 using TallaRo.Data.Dialogs.DeepLearning.Properties;
 
 namespace TallaRo.Data.Dialogs.DeepLearning

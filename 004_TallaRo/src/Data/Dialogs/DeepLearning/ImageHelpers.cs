@@ -7,7 +7,7 @@ using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
 
-using trans = TallaRo.Data.Translator;
+using trans = TallaRo.Data.Dialogs.Translator;
 
 namespace TallaRo.Data.Dialogs.DeepLearning
 {
@@ -44,7 +44,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning
 
                 using (var resized = new BravaRex.Image())
                 {
-                    BravaRexKit.AVL.ResizeImage(source, (int)newWidth, (int)newHeight, BravaRex.ResizeMethod.AntiAliasing, resized);
+                    BravaRexKit.AVL.ResizeImage(source, (int)newWidth, (int)newHeight, BravaRex.ResizeMethod.Area, resized);
                     source.Reset(resized);
                 }
             }
@@ -118,7 +118,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning
             using (var outImage = new BravaRex.Image())
             {
                 BravaRexKit.AVL.ResizeImage(ioImage, width, height,
-                        BravaRex.ResizeMethod.AntiAliasing, outImage);
+                        BravaRex.ResizeMethod.Area, outImage);
                 ioImage.Reset(outImage);
             }
         }
@@ -128,7 +128,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning
             return image.Width != targetWidth || image.Height != targetHeight;
         }
 
-        public static void ResizeImageIfNeeded(BravaRex.Image image, int targetWidth, int targetHeight, BravaRex.ResizeMethod mode = BravaRex.ResizeMethod.AntiAliasing)
+        public static void ResizeImageIfNeeded(BravaRex.Image image, int targetWidth, int targetHeight, BravaRex.ResizeMethod mode = BravaRex.ResizeMethod.Area)
         {
             if (!ImageNeedsResize(image, targetWidth, targetHeight))
                 return;
@@ -239,7 +239,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning
             if (inputImage.Width != origin.Width || inputImage.Height != origin.Height)
             {
                 BravaRexKit.AVL.ResizeImage(inputImage, origin.Width, origin.Height,
-                        BravaRex.ResizeMethod.AntiAliasing, heatmapMask);
+                        BravaRex.ResizeMethod.Area, heatmapMask);
             }
             else
             {
@@ -314,7 +314,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning
 
             // scale image if not matching with crop
             if (inputImage.Width != origin.Width || inputImage.Height != origin.Height)
-                BravaRexKit.AVL.ResizeImage(inputImage, origin.Width, origin.Height, BravaRex.ResizeMethod.AntiAliasing, heatmapMask);
+                BravaRexKit.AVL.ResizeImage(inputImage, origin.Width, origin.Height, BravaRex.ResizeMethod.Area, heatmapMask);
             else
             {
                 heatmapMask.Dispose();
@@ -464,7 +464,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning
             using (var resized = new BravaRex.Image())
             {
                 BravaRexKit.AVL.ResizeImage(image, width, height,
-                    BravaRex.ResizeMethod.AntiAliasing, resized);
+                    BravaRex.ResizeMethod.Area, resized);
                 return resized.CreateBitmap();
             }
         }

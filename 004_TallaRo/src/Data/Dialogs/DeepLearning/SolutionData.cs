@@ -8,5 +8,5 @@ namespace TallaRo.Data.Dialogs.DeepLearning
 	/// <summary>
 	/// Uses an out parameter, so an implementation must assign data on every path.
 	/// </summary>
-	public delegate void RequestElementDataDelegate(TrainingElement element, out Communication.SolutionData data);
+	public delegate void RequestElementDataDelegate(TrainingElement element, out SolutionData data);
 }

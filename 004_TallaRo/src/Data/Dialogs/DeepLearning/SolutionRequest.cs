@@ -6,9 +6,9 @@ using System.Threading;
 using TallaRo.Data.Dialogs.DeepLearning.Communication;
 using TallaRo.Data.Dialogs.DeepLearning.Config;
 using BravaRex;
+using Size = System.Drawing.Size;
 using Common;
 using Image = BravaRex.Image;
-using Point = BravaRex.Point;
 using Region = BravaRex.Region;
 
 namespace TallaRo.Data.Dialogs.DeepLearning

@@ -2,7 +2,6 @@ using WelreVio.Data;
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using Studio = TallaRo.Data.Infrastructure.Studio;
 
 namespace TallaRo.Data.Dialogs.TrainingEditorBase
 {

@@ -5,7 +5,6 @@ using BravaRex;
 using ZENLEVIO.Common;
 using System.Drawing;
 using System.Windows.Forms;
-using IAvlPaletteNet = BravaRex.Graphics.IPalette;
 
 namespace TallaRo.Data.Dialogs.TrainingEditorBase
 {
