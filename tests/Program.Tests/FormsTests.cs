@@ -266,4 +266,28 @@ namespace Program.Tests
             Assert.Throws<ArgumentException>(() => Geometry.PointProjectionOntoLine(new Geometry.Line(0, 0, 1), new PointF(0, 0)));
         }
     }
+
+    public class PropertyRowTests
+    {
+        // The row kind follows the value's literal; a nil value takes its shape from the default data.
+        [Theory]
+        [InlineData("FileList", "", ZENLEVIO.Controls.PropertyType.RValue.Type.Structure)]
+        [InlineData("FileList", "*", ZENLEVIO.Controls.PropertyType.RValue.Type.Structure)]
+        [InlineData("Integer", "Array", ZENLEVIO.Controls.PropertyType.RValue.Type.Array)]
+        [InlineData("Integer", "", ZENLEVIO.Controls.PropertyType.RValue.Type.Normal)]
+        public void RowKindFollowsTheLiteralOrTheDefaultOfANilValue(string typeName, string wrap, ZENLEVIO.Controls.PropertyType.RValue.Type expected)
+        {
+            // Wrapped types are built here, not registered, as other tests share the environment.
+            var type = Garmetra.Type.Env.GetType(typeName);
+            bool nil = wrap == "*";
+            if (nil)
+                type = new Garmetra.OptionalType(type);
+            else if (wrap == "Array")
+                type = new Garmetra.ListType(type);
+            var value = Garmetra.Type.WriteDataToRValue(type.NewData());
+            Assert.Equal(nil, value["Literal"].asUnion().TypeName == "Null");
+            var defaultData = ZENLEVIO.Controls.PropertyType.RValue.CreateDefaultData(type);
+            Assert.Equal(expected, ZENLEVIO.Controls.PropertyType.RValue.GetRValueType(value, defaultData, type));
+        }
+    }
 }
