@@ -1975,7 +1975,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning
         /// focused control. The Alt+F-key combinations run their action and then fall through, so
         /// the base class still sees them.
         /// </summary>
-        protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
+        protected override bool ProcessCmdKey(ref System.Windows.Forms.Message msg, Keys keyData)
         {
             if (keyData == Keys.Escape)
             {

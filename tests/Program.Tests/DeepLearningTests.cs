@@ -1,0 +1,121 @@
+using System;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Text;
+using System.Xml;
+using TallaRo.Data.Dialogs.DeepLearning;
+using TallaRo.Data.Dialogs.DeepLearning.Communication;
+using Xunit;
+
+namespace Program.Tests
+{
+    public class DeepLearningTests
+    {
+        // A request sent over a loopback socket, as the client sends it to the training service.
+        static string SendOverSocket(IRequest request)
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            try
+            {
+                using (var client = new TcpClient())
+                {
+                    client.Connect(IPAddress.Loopback, ((IPEndPoint)listener.LocalEndpoint).Port);
+                    using (var server = listener.AcceptSocket())
+                    {
+                        server.ReceiveTimeout = 5000;
+                        request.Process(client.Client);
+                        var buffer = new byte[4096];
+                        var text = new StringBuilder();
+                        while (!text.ToString().EndsWith("\r\n\r\n", StringComparison.Ordinal))
+                            text.Append(Encoding.UTF8.GetString(buffer, 0, server.Receive(buffer)));
+                        return text.ToString();
+                    }
+                }
+            }
+            finally
+            {
+                listener.Stop();
+            }
+        }
+
+        [Fact]
+        public void RequestsAreFramedUtf8AndPathIsEscaped()
+        {
+            Assert.Equal("<Ping/>ł\r\n\r\n", SendOverSocket(new SendStringRequest("<Ping/>ł")));
+
+            var obtain = (IRequest)Activator.CreateInstance(
+                typeof(SendStringRequest).Assembly.GetType("TallaRo.Data.Dialogs.DeepLearning.ObtainResultRequest"),
+                BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new object[] { @"C:\a<b&c" }, null);
+            Assert.Equal(@"<ObtainInformation><Path>C:\a&lt;b&amp;c</Path></ObtainInformation>" + "\r\n\r\n", SendOverSocket(obtain));
+        }
+
+        [Fact]
+        public void StatusAnswerIsRead()
+        {
+            var answer = RequestAnswer.Deserialize(
+                "<Status><Error></Error><ModelVersion><Major>2</Major><Minor>7</Minor></ModelVersion>" +
+                "<Parameters><Postprocessing><Open>TRUE</Open><Blur>yes</Blur><Threshold>0.25</Threshold></Postprocessing>" +
+                "<Preprocessing><ToGrayscale>True</ToGrayscale></Preprocessing></Parameters>" +
+                "<Roi><X>3</X><Y>4</Y><FrameWidth>640</FrameWidth><FrameHeight>480</FrameHeight></Roi></Status>");
+
+            Assert.Equal("", answer.Error);
+            Assert.Null(answer.Ok);
+            Assert.Equal(2, answer.ModelVersion.Major);
+            Assert.Equal(7, answer.ModelVersion.Minor);
+            Assert.True(answer.Parameters.Postprocessing.Open);
+            Assert.False(answer.Parameters.Postprocessing.Blur);
+            Assert.Equal(0.25f, answer.Parameters.Postprocessing.Threshold);
+            Assert.Equal("Preprocessing", answer.Parameters.Preprocessing.LocalName);
+            Assert.Equal(640, answer.Roi.FrameWidth);
+
+            Assert.NotNull(RequestAnswer.Deserialize("<Status><Ok/></Status>").Ok);
+            Assert.Null(RequestAnswer.Deserialize("<Status><Error>"));
+        }
+
+        [Fact]
+        public void PreprocessingIsWrittenForTheService()
+        {
+            var text = new SerializationPreprocessingParameters
+            {
+                ToGrayscale = true,
+                ClearToRoi = false,
+                Size = new System.Drawing.Size(32, 16)
+            }.Serialize();
+
+            var root = new XmlDocument();
+            root.LoadXml(text);
+            Assert.Equal("True", root.DocumentElement["ToGrayscale"].InnerText);
+            Assert.Equal("False", root.DocumentElement["Clear"].InnerText);
+            Assert.Equal("32", root.DocumentElement["Size"]["Width"].InnerText);
+        }
+
+        [Fact]
+        public void ProgressMessageIsRead()
+        {
+            var xml = new XmlDocument();
+            xml.LoadXml("<Progress><Stage>training</Stage><Phase><Current>3</Current><Total>10</Total>" +
+                "<Step><Current>1</Current><Total>4</Total></Step><Validation>0.5</Validation></Phase>" +
+                "<Statistics><Loss> 0.125 </Loss></Statistics></Progress>");
+            var info = (ProgressInfo)Activator.CreateInstance(typeof(ProgressInfo),
+                BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { xml.DocumentElement }, null);
+
+            Assert.Equal(3, info.Phase.Current);
+            Assert.Equal(10, info.Phase.Total);
+            Assert.Equal(4, info.Step.Value.Total);
+            Assert.Equal("0.5", info.Other["Validation"]);
+            Assert.Equal("0.125", info.Statistics["Loss"]);
+        }
+
+        [Theory]
+        [InlineData(1, 9, 2, 0, true)]
+        [InlineData(2, 1, 2, 3, true)]
+        [InlineData(2, 3, 2, 3, false)]
+        [InlineData(3, 0, 2, 9, false)]
+        public void ModelVersionComparesMajorFirst(int major1, int minor1, int major2, int minor2, bool older)
+        {
+            Assert.Equal(older, new ModelVersion(major1, minor1) < new ModelVersion(major2, minor2));
+        }
+    }
+}
