@@ -271,9 +271,9 @@ namespace WelreVio.Data {
 
 			// These handlers are removed in Dispose. Without that, the settings singleton would
 			// keep every disposed view reachable.
-			AVSSettings.Instance.Options.PreviewsSettings.DisplayRegionBorderChanged += DisplaySettingsChanged;
-			AVSSettings.Instance.Options.PreviewsSettings.DisplaySelectionBoxChanged += DisplaySettingsChanged;
-			AVSSettings.Instance.Options.PreviewsSettings.SynchronizeWithEditorColorsChanged += DisplaySettingsChanged;
+			DRAMEVANSettings.Instance.Options.PreviewsSettings.DisplayRegionBorderChanged += DisplaySettingsChanged;
+			DRAMEVANSettings.Instance.Options.PreviewsSettings.DisplaySelectionBoxChanged += DisplaySettingsChanged;
+			DRAMEVANSettings.Instance.Options.PreviewsSettings.SynchronizeWithEditorColorsChanged += DisplaySettingsChanged;
 
 			SubscribeToToolset();
 
@@ -777,9 +777,9 @@ namespace WelreVio.Data {
 				// from reaching a half-disposed view.
 				UnsubscribeFromToolset();
 
-				AVSSettings.Instance.Options.PreviewsSettings.DisplayRegionBorderChanged -= DisplaySettingsChanged;
-				AVSSettings.Instance.Options.PreviewsSettings.DisplaySelectionBoxChanged -= DisplaySettingsChanged;
-				AVSSettings.Instance.Options.PreviewsSettings.SynchronizeWithEditorColorsChanged -= DisplaySettingsChanged;
+				DRAMEVANSettings.Instance.Options.PreviewsSettings.DisplayRegionBorderChanged -= DisplaySettingsChanged;
+				DRAMEVANSettings.Instance.Options.PreviewsSettings.DisplaySelectionBoxChanged -= DisplaySettingsChanged;
+				DRAMEVANSettings.Instance.Options.PreviewsSettings.SynchronizeWithEditorColorsChanged -= DisplaySettingsChanged;
 
 				if (backgroundItem != null) {
 					backgroundItem.Dispose();
@@ -857,8 +857,8 @@ namespace WelreVio.Data {
 		private void ResetPalette() {
 			// The palette is reset only when the setting actually changed, because recoloring
 			// would reassign layer colors.
-			if (primitiveColors.SynchronizedMode != AVSSettings.Instance.Options.PreviewsSettings.SynchronizeWithEditorColors) {
-				primitiveColors.SynchronizedMode = AVSSettings.Instance.Options.PreviewsSettings.SynchronizeWithEditorColors;
+			if (primitiveColors.SynchronizedMode != DRAMEVANSettings.Instance.Options.PreviewsSettings.SynchronizeWithEditorColors) {
+				primitiveColors.SynchronizedMode = DRAMEVANSettings.Instance.Options.PreviewsSettings.SynchronizeWithEditorColors;
 				UpdatePrimitiveColors();
 			}
 		}
@@ -1491,7 +1491,7 @@ namespace WelreVio.Data {
 
 					// No data, an empty stream, or a Void type all clear the image, and the image
 					// no longer counts as a list.
-					if (data == null || data.IsEmpty || data.Type.Kind == Garmetra.TypeKind.Void) {
+					if (data == null || data.IsEmpty || data.Type.Kind == Garmetra.TypeKind.NULL) {
 						originalBuffer.Reset();
 						hasImageList = false;
 						info = Translator.Tr("(No data)");
@@ -1538,13 +1538,13 @@ namespace WelreVio.Data {
 
 				// Only one wrapper is removed. A value with nested wrappers falls through to the
 				// "(No image)" branch.
-				if (imageData.TypeKind == Garmetra.TypeKind.Conditional) {
+				if (imageData.TypeKind == Garmetra.TypeKind.CONDITIONAL) {
 					imageData = imageData.asConditional().Value;
-				} else if (imageData.TypeKind == Garmetra.TypeKind.Optional) {
+				} else if (imageData.TypeKind == Garmetra.TypeKind.OPTIONAL) {
 					imageData = imageData.asOptional().Value;
 				}
 
-				if (imageData.TypeKind == Garmetra.TypeKind.List) {
+				if (imageData.TypeKind == Garmetra.TypeKind.LIST) {
 					// Lists of lists are not paged, and the navigator is hidden for them.
 					if (arrayRank >= 1) {
 						originalBuffer.Reset();
@@ -1570,7 +1570,7 @@ namespace WelreVio.Data {
 				}
 
 				hasImageList = (arrayRank > 0);
-				if (imageData.TypeKind != Garmetra.TypeKind.Structure || imageData.TypeName != "Image") {
+				if (imageData.TypeKind != Garmetra.TypeKind.STRUCT || imageData.TypeName != "Image") {
 					originalBuffer.Reset();
 					info = Translator.Tr("(No image)");
 					return;
@@ -1832,7 +1832,7 @@ namespace WelreVio.Data {
 			void OnDataChanged(PortStreamRef data) {
 				DisposeBitmap();
 
-				if (data == null || data.IsEmpty || data.Type.Kind == Garmetra.TypeKind.Void) {
+				if (data == null || data.IsEmpty || data.Type.Kind == Garmetra.TypeKind.NULL) {
 					ResetMap();
 					hasArray = false;
 					info = Translator.Tr("(No data)");
@@ -1859,13 +1859,13 @@ namespace WelreVio.Data {
 					return;
 				}
 
-				if (mapData.TypeKind == Garmetra.TypeKind.Conditional) {
+				if (mapData.TypeKind == Garmetra.TypeKind.CONDITIONAL) {
 					mapData = mapData.asConditional().Value;
-				} else if (mapData.TypeKind == Garmetra.TypeKind.Optional) {
+				} else if (mapData.TypeKind == Garmetra.TypeKind.OPTIONAL) {
 					mapData = mapData.asOptional().Value;
 				}
 
-				if (mapData.TypeKind == Garmetra.TypeKind.List) {
+				if (mapData.TypeKind == Garmetra.TypeKind.LIST) {
 					// Nested lists of maps are not paged and show as no data.
 					if (arrayRank >= 1) {
 						ResetMap();
@@ -1889,7 +1889,7 @@ namespace WelreVio.Data {
 				}
 
 				hasArray = (arrayRank > 0);
-				if (mapData.TypeKind != Garmetra.TypeKind.Structure || mapData.TypeName != "SpatialMap") {
+				if (mapData.TypeKind != Garmetra.TypeKind.STRUCT || mapData.TypeName != "SpatialMap") {
 					ResetMap();
 					info = Translator.Tr("(No data)");
 					return;
@@ -2035,20 +2035,20 @@ namespace WelreVio.Data {
 			/// </summary>
 			private int FindElementCount(Garmetra.Reader reader, Garmetra.Type type) {
 				switch (type.Kind) {
-				case Garmetra.TypeKind.List:
+				case Garmetra.TypeKind.LIST:
 					return reader.ReadI32();
-				case Garmetra.TypeKind.Optional: {
+				case Garmetra.TypeKind.OPTIONAL: {
 						if (!reader.ReadBool())
 							return 0;
 						return FindElementCount(reader, type.asOptionalType().ItemType);
 					}
-				case Garmetra.TypeKind.Conditional: {
+				case Garmetra.TypeKind.CONDITIONAL: {
 						if (!reader.ReadBool())
 							return 0;
 						return FindElementCount(reader, type.asConditionalType().ItemType);
 					}
-				case Garmetra.TypeKind.Constant:
-				case Garmetra.TypeKind.Alias:
+				case Garmetra.TypeKind.TYPEREF:
+				case Garmetra.TypeKind.TYPEDEF:
 					return FindElementCount(reader, type.GetRootType());
 				default:
 					return 1;
@@ -2089,7 +2089,7 @@ namespace WelreVio.Data {
 					primitive = null;
 				}
 
-				if (data == null || data.IsEmpty || data.Type.Kind == Garmetra.TypeKind.Void) {
+				if (data == null || data.IsEmpty || data.Type.Kind == Garmetra.TypeKind.NULL) {
 					// Without data, a primitive is still made from the port type so the layer
 					// shows its kind with "(No data)".
 					if (Port.IsValid && Port.DataType.IsValid) {
@@ -2418,7 +2418,7 @@ namespace WelreVio.Data {
 			showIndicesMenu.Checked = IsIndexingEnabled;
 			contextMenuStrip.Items.Add(showIndicesMenu);
 			contextMenuStrip.Items.Add(new ToolStripMenuItem(Translator.Tr("Synchronize Colors with Program Editor"), Resources.view_synchronize_colors_16px,
-				new EventHandler(SynchronizeColorsWithProgramEditor_Click)) { Checked = AVSSettings.Instance.Options.PreviewsSettings.SynchronizeWithEditorColors, CheckOnClick = true});
+				new EventHandler(SynchronizeColorsWithProgramEditor_Click)) { Checked = DRAMEVANSettings.Instance.Options.PreviewsSettings.SynchronizeWithEditorColors, CheckOnClick = true});
 			
 
 			contextMenuStrip.Show(this, location);
@@ -2726,7 +2726,7 @@ namespace WelreVio.Data {
 		}
 
 		private void SynchronizeColorsWithProgramEditor_Click(object sender, EventArgs e) {
-			AVSSettings.Instance.Options.PreviewsSettings.SynchronizeWithEditorColors = (sender as ToolStripMenuItem).Checked;
+			DRAMEVANSettings.Instance.Options.PreviewsSettings.SynchronizeWithEditorColors = (sender as ToolStripMenuItem).Checked;
 		}
 
 		private void showIndicesMenuItem_Click(object sender, EventArgs e) {
@@ -2920,7 +2920,7 @@ namespace WelreVio.Data {
 					coloredItem = item;
 					noncoloredItems.Remove(item);
 				}
-				else if (AVSSettings.Instance.Options.PreviewsSettings.SynchronizeWithEditorColors && DataSourceColorProvider != null && DataSourceHelper.HasLabel(item.Port.OriginalPort, out labelSource)) {
+				else if (DRAMEVANSettings.Instance.Options.PreviewsSettings.SynchronizeWithEditorColors && DataSourceColorProvider != null && DataSourceHelper.HasLabel(item.Port.OriginalPort, out labelSource)) {
 					item.LayerColorIndex = DataSourceColorProvider.GetLabelColorIndex(labelSource);
 					primitiveColors.PinColorIndex(item.Port.OriginalPort, item.LayerColorIndex);
 					item.LayerColoringEnabled = false;
@@ -2970,7 +2970,7 @@ namespace WelreVio.Data {
 			// show selection border
 			if (selectedPrimitiveItem != null &&
 				selectedPrimitiveItem.Primitive.Mode == ImagePrimitives.BasePrimitive.PrimitiveMode.GraphicsLike &&
-				AVSSettings.Instance.Options.PreviewsSettings.DisplaySelectionBox) {
+				DRAMEVANSettings.Instance.Options.PreviewsSettings.DisplaySelectionBox) {
 				RectangleF boundingBox = selectedPrimitiveItem.Primitive.GetBoundingBox();
 
 				// transform to control coordinates
@@ -3801,7 +3801,7 @@ namespace WelreVio.Data {
 		/// </summary>
 		private Rectangle warningRectangle;
 
-		private PreviewQualityLevel Quality { get { return AVSSettings.Instance.Options.PreviewsSettings.Quality; } }
+		private PreviewQualityLevel Quality { get { return DRAMEVANSettings.Instance.Options.PreviewsSettings.Quality; } }
 
 		/// <summary>
 		/// Current index of image list item for ImageViews.
