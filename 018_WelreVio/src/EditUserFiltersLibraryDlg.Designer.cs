@@ -306,7 +306,7 @@ namespace WelreVio {
 			this.loadFileDll32Path.BrowseDialogDescription = "";
 			this.loadFileDll32Path.FileName = "";
 			this.loadFileDll32Path.Filter = "";
-			this.loadFileDll32Path.LoaderMode = ZENLEVIO.Controls.LoadFile.Mode.File;
+			this.loadFileDll32Path.LoaderMode = ZENLEVIO.Controls.LoadFile.Mode.FileMode;
 			this.loadFileDll32Path.Location = new System.Drawing.Point(177, 10);
 			this.loadFileDll32Path.Name = "loadFileDll32Path";
 			this.loadFileDll32Path.ReadOnly = false;
@@ -322,7 +322,7 @@ namespace WelreVio {
 			this.loadFileDll64Path.BrowseDialogDescription = "";
 			this.loadFileDll64Path.FileName = "";
 			this.loadFileDll64Path.Filter = "";
-			this.loadFileDll64Path.LoaderMode = ZENLEVIO.Controls.LoadFile.Mode.File;
+			this.loadFileDll64Path.LoaderMode = ZENLEVIO.Controls.LoadFile.Mode.FileMode;
 			this.loadFileDll64Path.Location = new System.Drawing.Point(177, 10);
 			this.loadFileDll64Path.Name = "loadFileDll64Path";
 			this.loadFileDll64Path.ReadOnly = false;
@@ -338,7 +338,7 @@ namespace WelreVio {
 			this.loadFileSolutionPath.BrowseDialogDescription = "";
 			this.loadFileSolutionPath.FileName = "";
 			this.loadFileSolutionPath.Filter = "";
-			this.loadFileSolutionPath.LoaderMode = ZENLEVIO.Controls.LoadFile.Mode.File;
+			this.loadFileSolutionPath.LoaderMode = ZENLEVIO.Controls.LoadFile.Mode.FileMode;
 			this.loadFileSolutionPath.Location = new System.Drawing.Point(177, 10);
 			this.loadFileSolutionPath.Name = "loadFileSolutionPath";
 			this.loadFileSolutionPath.ReadOnly = false;

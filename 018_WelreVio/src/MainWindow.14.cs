@@ -1,3 +1,4 @@
+using AVSSettings = WelreVio.DRAMEVANSettings;
 using TallaRo;
 using WelreVio.Controls.ProgramEditor;
 using WelreVio.Controls.ProgramEditor.Dialogs;

@@ -1,3 +1,4 @@
+using AVSSettings = WelreVio.DRAMEVANSettings;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -198,7 +199,7 @@ namespace WelreVio
 
         UserControlsLoader.AddSourceDir(Application.StartupPath, true);
         UserControlsLoader.AddSourceDir(AVSSettings.LocalDirectory, true);
-        UserControlsLoader.AddPredefinedLibrary("HMI.ShapeDesigners.dll");
+        UserControlsLoader.AddPredefinedLibrary(typeof(HMI.ShapeDesigners.HmiControlsProvider).Assembly.Location);
 
         SetSplashText(Translator.Tr("Loading hint image resources..."));
         ToolTipRenderer.RegisterResources<ProgramEditor>();

@@ -1,5 +1,6 @@
 #region Using directives
 
+using AVSSettings = WelreVio.DRAMEVANSettings;
 using System;
 using System.Linq;
 using System.Resources;

@@ -1,3 +1,4 @@
+using AVSSettings = WelreVio.DRAMEVANSettings;
 using WelreVio.Program;
 using WelreVio.Repository;
 using ZENLEVIO.Common;

@@ -1,3 +1,4 @@
+using AVSSettings = WelreVio.DRAMEVANSettings;
 using TallaRo;
 using ZENLEVIO.Common;
 using WelreVio.Program;

@@ -1,3 +1,4 @@
+using AVSSettings = WelreVio.DRAMEVANSettings;
 using TallaRo;
 using WelreVio.Repository;
 using ZENLEVIO.Common;

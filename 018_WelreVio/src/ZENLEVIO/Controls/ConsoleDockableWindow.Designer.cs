@@ -81,7 +81,7 @@ namespace ZENLEVIO.Controls
             this.tscSecurityLevel.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
             this.tscSecurityLevel.Items.AddRange(new object[] {
             TallaRo.LogLevel.Warning,
-            TallaRo.LogLevel.Information,
+            TallaRo.LogLevel.Info,
             TallaRo.LogLevel.Debug});
             this.tscSecurityLevel.Name = "tscSecurityLevel";
             this.tscSecurityLevel.Size = new System.Drawing.Size(121, 21);

@@ -1,3 +1,4 @@
+using AVSSettings = WelreVio.DRAMEVANSettings;
 using System;
 using WelreVio.Controls;
 using ZENLEVIO.Common;
@@ -277,7 +278,7 @@ namespace ZENLEVIO.Controls
             }
             tscSecurityLevel.Items.AddRange(new object[] {
             TallaRo.LogLevel.Warning,
-            TallaRo.LogLevel.Information,
+            TallaRo.LogLevel.Info,
             TallaRo.LogLevel.Debug});
             tscSecurityLevel.SelectedItem = value;
         }

@@ -52,7 +52,7 @@ namespace ZENLEVIO.Forms
                     return AttachmentType.File;
                 }
 
-                return AttachmentType.WebSite; 
+                return AttachmentType.Url; 
             }
         }
         /// <summary>
@@ -60,7 +60,7 @@ namespace ZENLEVIO.Forms
         /// </summary>
         public bool ShowOnStartup
         {
-            get { return showOnStartup.Checked && Type == AttachmentType.WebSite; }
+            get { return showOnStartup.Checked && Type == AttachmentType.Url; }
         }
 
         private static ICurrentProgramFilePathProvider currentProgramPathProvider;
@@ -140,7 +140,7 @@ namespace ZENLEVIO.Forms
 
             // Filter is set twice (also in Retranslate) with the same value.
             fileDialog.Filter = Translator.Tr("All files") + "(*.*)|*.*";
-            if (type == AttachmentType.WebSite)
+            if (type == AttachmentType.Url)
                 this.showOnStartup.Checked = showOnStartup && !startupDisabled;
 
             // Reading the path after the controls are set up lets the relative/absolute buttons be
@@ -166,7 +166,7 @@ namespace ZENLEVIO.Forms
             SelectingFileForm.UpdateButtonsState(fileLocationTextBox.Text, buttonMakePathRelative, buttonMakePathAbsolute, projectDirectory);
 
             InitTip();
-            (this as ITranslatableControl).RegisterTranslation();
+            Translator.RegisterTranslation(this);
             // With no initial value the dialog opens empty with OK disabled; textChanged
             // re-enables it once both fields are filled.
             if (string.IsNullOrEmpty(fileName))
@@ -277,7 +277,7 @@ namespace ZENLEVIO.Forms
         /// </summary>
         private void textChanged(object sender, EventArgs e)
         {
-            btnOK.Enabled = (AttachmentName != string.Empty) && ((FileName != string.Empty && Type == AttachmentType.File) || (Url != string.Empty && Type == AttachmentType.WebSite));
+            btnOK.Enabled = (AttachmentName != string.Empty) && ((FileName != string.Empty && Type == AttachmentType.File) || (Url != string.Empty && Type == AttachmentType.Url));
 
             if (sender == fileLocationTextBox)
             {
@@ -313,7 +313,7 @@ namespace ZENLEVIO.Forms
 
         private void typeChanged(object sender, EventArgs e)
         {
-            btnOK.Enabled = (AttachmentName != string.Empty) && ((FileName != string.Empty && Type == AttachmentType.File) || (Url != string.Empty && Type == AttachmentType.WebSite));
+            btnOK.Enabled = (AttachmentName != string.Empty) && ((FileName != string.Empty && Type == AttachmentType.File) || (Url != string.Empty && Type == AttachmentType.Url));
             if (fileSelected.Checked)
             {
                 SelectingFileForm.UpdateButtonsState(fileLocationTextBox.Text, buttonMakePathRelative, buttonMakePathAbsolute, projectDirectory);
