@@ -360,3 +360,30 @@ namespace Program.Tests
         }
     }
 }
+
+namespace Program.Tests
+{
+    public class HmiCatalogTests
+    {
+        [Fact]
+        public void TypingInTheCatalogSearchBoxListsMatchesAndCancelRestoresTheCategories()
+        {
+            using (var container = new HMI.Design.ControlsCatalogContainer())
+            {
+                var catalog = container.ControlsCatalog;
+                catalog.AddToolboxItem(new System.Drawing.Design.ToolboxItem(typeof(Button)) { DisplayName = "Button" }, "Inputs");
+                catalog.AddToolboxItem(new System.Drawing.Design.ToolboxItem(typeof(Label)) { DisplayName = "Label" }, "Indicators");
+                var searchBox = (ZENLEVIO.Controls.SearchBox)container.Controls[1];
+                int categories = catalog.Items.Count;
+
+                searchBox.SearchText = "butt";
+                Assert.True(searchBox.IsSearchActive);
+                Assert.Single(catalog.Items);
+
+                searchBox.CancelSearch();
+                Assert.False(searchBox.IsSearchActive);
+                Assert.Equal(categories, catalog.Items.Count);
+            }
+        }
+    }
+}
