@@ -6,6 +6,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using WelreVio.Repository;
 using WelreVio.Properties;
+using ZENLEVIO.Common;
 
 namespace WelreVio.Toolbox
 {

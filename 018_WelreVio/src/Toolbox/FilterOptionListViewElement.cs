@@ -45,7 +45,7 @@ namespace WelreVio.Toolbox
             // showing the level they need.
             if ( (int)item.UserLevel > (int)AVSSettings.Instance.UserLevel )
             {
-                var img = item.UserLevel == UserLevel.Advanced ? Resources.user : Resources.user_blue;
+                var img = item.UserLevel == UserLevel.Advanced ? Properties.Resources.user : Properties.Resources.user_blue;
                 
                 // The badge is centred on the icon: with description images, (95 - 72) / 2 = 11 px
                 // from the left.

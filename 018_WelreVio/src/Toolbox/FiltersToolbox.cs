@@ -124,7 +124,7 @@ namespace WelreVio.Toolbox
 						        {
 						            // An Unknown user level shows every filter regardless of its
 						            // required level.
-						            if (filter.UserLevel <= AVSSettings.Instance.UserLevel || AVSSettings.Instance.UserLevel == UserProfileLevel.Unknown)
+						            if (filter.UserLevel <= AVSSettings.Instance.UserLevel || AVSSettings.Instance.UserLevel == UserLevel.None)
 						            {
 						                groupToAdd.Add(filter);
 						                filters.Add(filter);
@@ -142,7 +142,7 @@ namespace WelreVio.Toolbox
 						        }
 						        else
 						        {
-						            Log.Instance.WriteMessage(LogLevel.INFO, string.Format("Missing filter: {0}", toolboxElement.Filter));
+						            Log.Instance.WriteMessage(LogLevel.Info, string.Format("Missing filter: {0}", toolboxElement.Filter));
 						        }
 						    }
 						    else if (!string.IsNullOrEmpty(toolboxElement.Group))
@@ -157,7 +157,7 @@ namespace WelreVio.Toolbox
 						        allLite &= nativeFiltersInGroup.All(i => i.IsDisabledInLite);
 						        anyNativeItem |= nativeFiltersInGroup.Any();
 
-						        foreach (var filter in subgroupItems.Where(filter => filter.UserLevel <= AVSSettings.Instance.UserLevel || AVSSettings.Instance.UserLevel == UserProfileLevel.Unknown))
+						        foreach (var filter in subgroupItems.Where(filter => filter.UserLevel <= AVSSettings.Instance.UserLevel || AVSSettings.Instance.UserLevel == UserLevel.None))
 						        {
 						            groupToAdd.Add(filter);
 						            filters.Add(filter);
@@ -168,7 +168,7 @@ namespace WelreVio.Toolbox
 						        // group fully hidden by user level is not logged.
 						        if (subgroupItems.Count == 0)
 						        {
-						            Log.Instance.WriteMessage(LogLevel.INFO, string.Format("No elements were added from group: {0}", toolboxElement.Group));
+						            Log.Instance.WriteMessage(LogLevel.Info, string.Format("No elements were added from group: {0}", toolboxElement.Group));
 						        }
 						    }
 						}
@@ -323,7 +323,7 @@ namespace WelreVio.Toolbox
 			}
 			catch (Exception ex)
 			{
-				Log.Instance.WriteMessage(LogLevel.ERROR, "Unable to load the toolbox description. " + ex.Message);
+				Log.Instance.WriteMessage(LogLevel.Error, "Unable to load the toolbox description. " + ex.Message);
 				// On failure the out value is an empty description, but callers stop on the false
 				// result.
 				description = new ToolboxDescription();
@@ -344,7 +344,7 @@ namespace WelreVio.Toolbox
 				// Image.FromFile keeps the file open for the life of the image.
 				return Image.FromFile(path);
 			}
-            Log.Instance.WriteMessage(LogLevel.INFO, string.Format("Missing image icon {0} in toolbox.", name));
+            Log.Instance.WriteMessage(LogLevel.Info, string.Format("Missing image icon {0} in toolbox.", name));
 		    return null;
 		}
 

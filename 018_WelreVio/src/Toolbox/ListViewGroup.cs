@@ -296,7 +296,7 @@ namespace WelreVio.Toolbox
 
             if (!AlwaysOpen)
             {
-                var toggleButton = Collapsed ? Resources.plus : Resources.minus;
+                var toggleButton = Collapsed ? Properties.Resources.plus : Properties.Resources.minus;
                 // The 9x9 glyph is centred in the unscaled bar height and then scaled: (18 - 9) /
                 // 2 = 4.
                 g.DrawImage(toggleButton, Scale(6), Scale((BarHeight - 9) / 2), Scale(9), Scale(9));
