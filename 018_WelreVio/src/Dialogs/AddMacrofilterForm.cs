@@ -43,7 +43,7 @@ namespace WelreVio.Dialogs
             var item = structuresListView.FindItem(lastUsedStructure);
 
             // The remembered type can be missing from the list, for example Task or WorkerTask
-            // when the user level is Inspector. In that case it falls back to Step and resets the
+            // when the user level is Basic. In that case it falls back to Step and resets the
             // static value.
             if (item == null)
             {
@@ -99,9 +99,9 @@ namespace WelreVio.Dialogs
                         Tr("This macrofilter structure is used for conditional processing when simple conditional connections or classification filters are not enough."))
             });
 
-            // Task and WorkerTask are left out at the Inspector level, so FindItem can return null
+            // Task and WorkerTask are left out at the Basic level, so FindItem can return null
             // for them in the constructor.
-            if (AVSSettings.Instance.UserLevel != UserLevel.Inspector)
+            if (AVSSettings.Instance.UserLevel != UserLevel.Basic)
             {
                 items.Add(new StructuresListView.ListItem
                 {
@@ -296,17 +296,17 @@ namespace WelreVio.Dialogs
             switch (type)
             {
                 case ProgramMacrofilterType.Step:
-                    return model.GetNewUniqueMacroName(MacroStructure.Cmacro);
+                    return model.GetNewUniqueMacroName(MacroStructure.Step);
                 case ProgramMacrofilterType.Task:
-                    return model.GetNewUniqueMacroName(MacroStructure.Thread);
+                    return model.GetNewUniqueMacroName(MacroStructure.Task);
                 case ProgramMacrofilterType.VariantStep:
-                    return model.GetNewUniqueMacroName(MacroStructure.Variant);
+                    return model.GetNewUniqueMacroName(MacroStructure.VariantStep);
                 case ProgramMacrofilterType.WorkerTask:
                     // WorkerTask passes a literal string, unlike the other types, which pass
                     // MacroStructure values.
                     return model.GetNewUniqueMacroName("WorkerTask");
                 default:
-                    return model.GetNewUniqueMacroName(MacroStructure.Cmacro);
+                    return model.GetNewUniqueMacroName(MacroStructure.Step);
             }
         }
 
