@@ -131,7 +131,7 @@ namespace WelreVio
 			}
 		}
 
-		private void ChangeService_BeforePortRemoved(object sender, PortEventArgs e)
+		private void ChangeService_BeforePortRemoved(object sender, Program.PortEventArgs e)
 		{
 			IPortAttributesContainer attributes = e.Port as IPortAttributesContainer;
 			if (attributes != null)

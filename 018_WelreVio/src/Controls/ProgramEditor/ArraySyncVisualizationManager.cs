@@ -104,7 +104,7 @@ namespace WelreVio.Controls.ProgramEditor
 
             // The cast is valid only because FilterKind.Native is checked first; &&
             // short-circuits.
-            return filterInstanceInput.ParentFilter.FilterType.FilterKind == FilterKind.Native &&
+            return filterInstanceInput.ParentFilter.FilterType.FilterKind == FilterKind.NativeFilter &&
                 ((NativeFilterRepoItem)filterInstanceInput.ParentFilter.FilterType).ArraySyncAttributes.IsInputUsedInArraySyncAnalysis(filterInstanceInput);
         }
 

@@ -50,12 +50,12 @@ namespace WelreVio.Controls.ProgramEditor
 
             // DefaultIfEmpty makes a side with no ports count as 0 instead of failing.
             var inputsHeight = block.Components.OfType<PortConnector>()
-                .Where(c => c.ConnectorType == PortConnectorType.Input)
+                .Where(c => c.ConnectorType == PortConnectorType.Primary)
                 .OfType<BlockPortConnector>()
                 .Select(c => c.ParentContainer.PortVisualizer.GetSize(c).Height)
                 .DefaultIfEmpty().Sum();
             var outputHeight = block.Components.OfType<PortConnector>()
-                .Where(c => c.ConnectorType == PortConnectorType.Output)
+                .Where(c => c.ConnectorType == PortConnectorType.Secondary)
                 .OfType<BlockPortConnector>()
                 .Select(c => c.ParentContainer.PortVisualizer.GetSize(c).Height)
                 .DefaultIfEmpty().Sum();

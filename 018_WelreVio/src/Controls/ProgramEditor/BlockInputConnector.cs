@@ -34,7 +34,7 @@ namespace WelreVio.Controls.ProgramEditor {
                     (Port as MacrofilterVariantOutput).Parent.DefaultSourceInput == null));
 
                 // Expanded inputs never show their default value.
-                return isDefault && ConnectorType == PortConnectorType.Output && !IsExpanded;
+                return isDefault && ConnectorType == PortConnectorType.Secondary && !IsExpanded;
             }
         }
 

@@ -70,7 +70,7 @@ namespace WelreVio.Controls.ProgramEditor
                     parts.Add(new TextLabelPart(">", LabelProperties.None));
                 }
 
-                if (instance.FilterType.FilterKind == FilterKind.QueueAccess)
+                if (instance.FilterType.FilterKind == FilterKind.QueueAccessBlock)
                 {
                     parts.Add(new TextLabelPart("(", LabelProperties.None));
                     // Assumes every queue-access filter type is a QueueAccessRepoItem; any other

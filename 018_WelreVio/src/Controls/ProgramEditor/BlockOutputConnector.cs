@@ -50,7 +50,7 @@ namespace WelreVio.Controls.ProgramEditor {
             {
                 return
                     // default data register output
-                    (BlockPortType == BlockPortType.MacrofilterRegisterStart && ConnectorType == PortConnectorType.Output && !IsConnected);
+                    (BlockPortType == BlockPortType.MacrofilterRegisterStart && ConnectorType == PortConnectorType.Secondary && !IsConnected);
             }
         }
 

@@ -169,9 +169,9 @@ namespace WelreVio.Controls.ProgramEditor
         public override Point HotPoint {
             get {
                 switch (ConnectorType) {
-                    case Program.Linq.PortConnectorType.Input:
+                    case Program.Linq.PortConnectorType.Primary:
                         return new Point(rect.Left, rect.Top + rect.Height / 2 + 1);
-                    case Program.Linq.PortConnectorType.Output:
+                    case Program.Linq.PortConnectorType.Secondary:
                         return new Point(rect.Right + 1, rect.Top + rect.Height / 2 + 1);
                     default:
                         // Any other connector type has no attachment point, and Point.Empty is
@@ -295,7 +295,7 @@ namespace WelreVio.Controls.ProgramEditor
         {
             if (data != null)
             {
-                if (data.TypeKind == Garmetra.TypeKind.Nil)
+                if (data.TypeKind == Garmetra.TypeKind.NULL)
                     return string.Empty;
 
                 if (ContainsStringData(data.Type))
@@ -322,15 +322,15 @@ namespace WelreVio.Controls.ProgramEditor
             }
             switch (type.Kind)
             {
-                case Garmetra.TypeKind.String:
+                case Garmetra.TypeKind.STRING:
                     return true;
-                case Garmetra.TypeKind.Conditional:
+                case Garmetra.TypeKind.CONDITIONAL:
                     return ContainsStringData(type.asConditionalType().ItemType);
-                case Garmetra.TypeKind.Optional:
+                case Garmetra.TypeKind.OPTIONAL:
                     return ContainsStringData(type.asOptionalType().ItemType);
-                case Garmetra.TypeKind.List:
+                case Garmetra.TypeKind.LIST:
                     return ContainsStringData(type.asListType().ItemsType);
-                case Garmetra.TypeKind.Enumeration:
+                case Garmetra.TypeKind.ENUM:
                 case Garmetra.TypeKind.Custom:
                     return ContainsStringData(type.GetRootType());
             }
@@ -344,7 +344,7 @@ namespace WelreVio.Controls.ProgramEditor
         /// </summary>
         private void FormatStringData(Garmetra.Data data, StringBuilder builder)
         {
-            if (data.TypeKind == Garmetra.TypeKind.Optional)
+            if (data.TypeKind == Garmetra.TypeKind.OPTIONAL)
             {
                 if (!data.IsNil)
                 {
@@ -355,7 +355,7 @@ namespace WelreVio.Controls.ProgramEditor
                     builder.Append("Nil");
                 }
             }
-            else if (data.TypeKind == Garmetra.TypeKind.Conditional)
+            else if (data.TypeKind == Garmetra.TypeKind.CONDITIONAL)
             {
                 if (!data.IsNil)
                 {
@@ -366,11 +366,11 @@ namespace WelreVio.Controls.ProgramEditor
                     builder.Append("Nil");
                 }
             }
-            else if (data.TypeKind == Garmetra.TypeKind.String)
+            else if (data.TypeKind == Garmetra.TypeKind.STRING)
             {
                 builder.Append($"\"{data.ToString()}\"");
             }
-            else if (data.TypeKind == Garmetra.TypeKind.List)
+            else if (data.TypeKind == Garmetra.TypeKind.LIST)
             {
                 builder.Append('{');
                 // The ';' separator is written only between items, so an empty list gives "{}" and
@@ -415,10 +415,10 @@ namespace WelreVio.Controls.ProgramEditor
             Rectangle bounds = rect;
             switch (ConnectorType)
             {
-                case Program.Linq.PortConnectorType.Output:
+                case Program.Linq.PortConnectorType.Secondary:
                     bounds.Width += (int)ParentContainer.Canvas.Settings.SnapSize;
                     break;
-                case Program.Linq.PortConnectorType.Input:
+                case Program.Linq.PortConnectorType.Primary:
                     // The rectangle is shifted left and widened by the same amount, so its right
                     // edge stays where it was and the zone reaches only outward.
                     bounds.X -= (int)ParentContainer.Canvas.Settings.SnapSize;

@@ -140,7 +140,7 @@ namespace WelreVio.Controls.ProgramEditor {
 		protected override IEnumerable<IBlock> GetSectionBlocks(MacrofilterVariantSection section) {
 			foreach (FilterInstance instance in section.Instances) {
 				switch (instance.FilterType.FilterKind) {
-					case FilterKind.ExpressionFilter:
+					case FilterKind.ExpressionsFilter:
 						yield return new ExpressionBlock(this, GetBlockLayoutManager<ExpressionBlock>(), arraySyncManager, instance);
 						break;
 					case FilterKind.TextFilter:
@@ -149,7 +149,7 @@ namespace WelreVio.Controls.ProgramEditor {
 					case FilterKind.GlobalParameterFilter:
 						yield return new GlobalParameterAccessBlock(this, GetBlockLayoutManager<GlobalParameterAccessBlock>(), arraySyncManager, instance);
 						break;
-					case FilterKind.QueueFilter:
+					case FilterKind.QueueAccessBlock:
 						yield return new QueueAccessBlock(this, GetBlockLayoutManager<QueueAccessBlock>(), arraySyncManager, instance);
 						break;
 					default:

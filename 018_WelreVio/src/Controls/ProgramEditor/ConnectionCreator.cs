@@ -272,28 +272,28 @@ namespace WelreVio.Controls.ProgramEditor
 				// true decides the result. The rejections must stay ahead of the offers that would
 				// otherwise match the same pair.
 				yield return new ConnectionDisposition(
-					(e1, e2, v) => e1.Type == ProgramElementType.Queue && (e2.Type != ProgramElementType.FilterInstance || !(e2.FilterInstance.FilterType.FilterKind == FilterKind.QueueOperation)),
-					HighlightType.Rejected, Tr("Queues can only be dropped on Queue access blocks"));
+					(e1, e2, v) => e1.Type == ProgramElementType.Queue && (e2.Type != ProgramElementType.FilterInstance || !(e2.FilterInstance.FilterType.FilterKind == FilterKind.QueueAccessBlock)),
+					HighlightType.Invalid, Tr("Queues can only be dropped on Queue access blocks"));
 				// Two input-side elements or two output-side elements can never be linked. This is
 				// checked early so that later rules only ever see one side of each kind.
 				yield return new ConnectionDisposition(
 					(e1, e2, v) => FindInputs(e1, v).Any() && FindInputs(e2, v).Any() || FindOutput(e1, null) != null && FindOutput(e2, null) != null,
-					HighlightType.Rejected, connectionPortsWarning);
+					HighlightType.Invalid, connectionPortsWarning);
 				yield return new ConnectionDisposition(
-					(e1, e2, v) => e1.IsPort && e1.Port.Invalid, HighlightType.Rejected, Tr("Cannot use an invalid port to create another port"));
+					(e1, e2, v) => e1.IsPort && e1.Port.Invalid, HighlightType.Invalid, Tr("Cannot use an invalid port to create another port"));
 				yield return new ConnectionDisposition(
-					(e1, e2, v) => (e1.Type == ProgramElementType.Connection || e1.Type == ProgramElementType.BundleConnection) && e1.Connection.Invalid, HighlightType.Rejected, Tr("Cannot use a connection from an invalid port to create another port"));
+					(e1, e2, v) => (e1.Type == ProgramElementType.Connection || e1.Type == ProgramElementType.BundleConnection) && e1.Connection.Invalid, HighlightType.Invalid, Tr("Cannot use a connection from an invalid port to create another port"));
 				// The instance index is the filter's position in the program, and data may only
 				// flow to a later filter. Example: an output of the filter at index 5 dropped on
 				// the filter at index 2 is rejected, since 2 < 5.
 				yield return new ConnectionDisposition(
 					(e1, e2, v) => (
 						(e2.Type == ProgramElementType.FilterInstance && e1.IsAnyOf(ProgramElementType.FilterInstanceOutput, ProgramElementType.ExternalFilterOutput) && e2.FilterInstance.FindInstanceIndex() < e1.FilterInstanceOutput.ParentFilter.FindInstanceIndex())),
-					HighlightType.Rejected, connectionDirectionWarning);
+					HighlightType.Invalid, connectionDirectionWarning);
 				yield return new ConnectionDisposition(
 					(e1, e2, v) => e2.Type == ProgramElementType.FilterInstance && e1.Type == ProgramElementType.FilterInstanceVaribleMarker &&
 							e1.DataSource is IFilterInstancePort && e2.FilterInstance.FindInstanceIndex() < (e1.DataSource as IFilterInstancePort).ParentFilter.FindInstanceIndex(),
-					HighlightType.Rejected, connectionDirectionWarning);
+					HighlightType.Invalid, connectionDirectionWarning);
 				yield return new ConnectionDisposition(
 					(e1, e2, v) =>
 					{
@@ -307,10 +307,10 @@ namespace WelreVio.Controls.ProgramEditor
 						}
 						return false;
 					},
-					HighlightType.Rejected, connectionDirectionWarning);
+					HighlightType.Invalid, connectionDirectionWarning);
 				yield return new ConnectionDisposition(
 					(e1, e2, v) => e2.Type == ProgramElementType.Input && e1.IsOutputPort || e2.Type == ProgramElementType.Output && e1.IsInputPort,
-					HighlightType.Rejected, connectionDirectionWarning);
+					HighlightType.Invalid, connectionDirectionWarning);
 				yield return new ConnectionDisposition(
 					(e1, e2, v) =>
 					{
@@ -326,38 +326,38 @@ namespace WelreVio.Controls.ProgramEditor
 						}
 						return false;
 					},
-					HighlightType.Rejected, connectionDirectionWarning);
+					HighlightType.Invalid, connectionDirectionWarning);
 				// DefaultIfEmpty falls back to e2's own index, so a bundle with no filter-instance
 				// destinations compares the index with itself and is not rejected. Example:
 				// destinations at indices 3 and 5 give a minimum of 3, so dropping on the filter
 				// at 4 is rejected because 4 > 3.
 				yield return new ConnectionDisposition(
 					(e1, e2, v) => e2.Type == ProgramElementType.FilterInstance && e1.Type == ProgramElementType.BundleConnection && e2.FilterInstance.FindInstanceIndex() > e1.Connections.Select(c => c.DestinationPort).OfType<FilterInstanceInput>().Select(fii => fii.ParentFilter.FindInstanceIndex()).DefaultIfEmpty(e2.FilterInstance.FindInstanceIndex()).Min(),
-					HighlightType.Rejected, connectionDirectionWarning);
+					HighlightType.Invalid, connectionDirectionWarning);
 				yield return new ConnectionDisposition(
 					(e1, e2, v) => e2.Type == ProgramElementType.FilterInstance && e1.IsAnyOf(ProgramElementType.Connection, ProgramElementType.ConnectionPort) && (e1.ConnectionSourcePort is FilterInstanceOutput) &&
 								e2.FilterInstance.FindInstanceIndex() < (e1.ConnectionSourcePort as FilterInstanceOutput).ParentFilter.FindInstanceIndex(),
-					HighlightType.Rejected, connectionDirectionWarning);
+					HighlightType.Invalid, connectionDirectionWarning);
 				// This catches upward flow after the elements are mapped to concrete ports. It
 				// covers element kinds that the rules above do not name.
 				yield return new ConnectionDisposition(
 					(e1, e2, v) => MapPorts(e1, e2, v).Any(map => map.Item1 is FilterInstanceOutput output && map.Item2 is FilterInstanceInput input && input.ParentFilter.FindInstanceIndex() < output.ParentFilter.FindInstanceIndex()),
-					HighlightType.Rejected, connectionDirectionWarning);
+					HighlightType.Invalid, connectionDirectionWarning);
 				// A block inside an encrypted module may only use global parameters of its own
 				// module. Global parameters from the same module are still allowed.
 				yield return new ConnectionDisposition(
 					(e1, e2, v) => e2.IsBlockKind && e1.Type == ProgramElementType.GlobalParameter &&
 					e1.GlobalParameter.ParentModule != e2.ParentMacrofilter.ParentModule && e2.ParentMacrofilter.ParentModule.IsEncrypted,
-					HighlightType.Rejected, Tr("Filters in encrypted modules cannot use Global Parameters from other modules"));
+					HighlightType.Invalid, Tr("Filters in encrypted modules cannot use Global Parameters from other modules"));
 				yield return new ConnectionDisposition(
 					(e1, e2, v) => e1.Type == ProgramElementType.HmiOutput && e2.IsOutputPort,
-					HighlightType.Rejected, connectionPortsWarning);
+					HighlightType.Invalid, connectionPortsWarning);
 				yield return new ConnectionDisposition(
 					(e1, e2, v) => e1.Type == ProgramElementType.HmiOutput && e2.IsBlockPort,
 					(e1, e2, v) =>
 					{
 						string error;
-						return (e1.HmiOutput.CanConnectWith(e2.Port, out error) ? HighlightType.Accepted : HighlightType.Rejected);
+						return (e1.HmiOutput.CanConnectWith(e2.Port, out error) ? HighlightType.Valid : HighlightType.Invalid);
 					},
 					(e1, e2, v) =>
 					{
@@ -369,7 +369,7 @@ namespace WelreVio.Controls.ProgramEditor
 				yield return new ConnectionDisposition(
 					(e1,e2,v) => e2.IsAnyOf(ProgramElementType.FilterInstance, ProgramElementType.Output) && e1.Type == ProgramElementType.GlobalParameter &&
 						e1.GlobalParameter?.Access == GlobalParameterAccess.Private && e1.GlobalParameter?.ParentModule != e2.ParentMacrofilter.ParentModule,
-					(e1,e2,v) => HighlightType.Rejected,
+					(e1,e2,v) => HighlightType.Invalid,
 					(e1,e2,v) => e2.Type == ProgramElementType.FilterInstance ? Tr("Cannot connect private global parameter to filter in another module") : Tr("Cannot connect private global parameter to macrofilter outputs in another module"));
 				// Guide20 marks "connect into this block" from an input. Pure filters are offered
 				// even when they currently show no outputs.
@@ -387,7 +387,7 @@ namespace WelreVio.Controls.ProgramEditor
 				// A default output marker on a global parameter access block asks for a new port.
 				// Read blocks get an output and write blocks get an input.
 				yield return new ConnectionDisposition(
-					(e1, e2, v) => e1.Type == ProgramElementType.DefaultOutputMarker && e2.Type == ProgramElementType.FilterInstance && e2.FilterInstance.FilterType.FilterKind == FilterKind.GlobalParameterAccess,
+					(e1, e2, v) => e1.Type == ProgramElementType.DefaultOutputMarker && e2.Type == ProgramElementType.FilterInstance && e2.FilterInstance.FilterType.FilterKind == FilterKind.ParameterAccessBlock,
 					(e1, e2, v) => ExtractHighlight((ModelElementHost e1g, ModelElementHost e2g, MacrofilterVariant vg, out HighlightType off, out string oif) =>
 					{
 						off = HighlightType.None;
@@ -434,7 +434,7 @@ namespace WelreVio.Controls.ProgramEditor
 					{
 						if (e2.Type == ProgramElementType.FilterInstance)
 						{
-							if (e2.FilterInstance.FilterType.FilterKind == FilterKind.GlobalParameterAccess)
+							if (e2.FilterInstance.FilterType.FilterKind == FilterKind.ParameterAccessBlock)
 							{
 								return true;
 							}
@@ -456,7 +456,7 @@ namespace WelreVio.Controls.ProgramEditor
 								}
 								else
 								{
-									off = HighlightType.Rejected;
+									off = HighlightType.Invalid;
 									oif = Tr("Cannot add output to WriteParameter filter");
 								}
 							}
@@ -466,7 +466,7 @@ namespace WelreVio.Controls.ProgramEditor
 								{
 									if (e1g.Type != ProgramElementType.GlobalParameter)
 									{
-										off = HighlightType.Rejected;
+										off = HighlightType.Invalid;
 										oif = Tr("Cannot add input to ReadParameter filter");
 									}
 									else
@@ -486,7 +486,7 @@ namespace WelreVio.Controls.ProgramEditor
 
 								if (g.IsReadBlock)
 								{
-									off = HighlightType.Rejected;
+									off = HighlightType.Invalid;
 									oif = Tr("Cannot add input to ReadParameter filter");
 								}
 								else if (g.IsWriteBlock)
@@ -513,7 +513,7 @@ namespace WelreVio.Controls.ProgramEditor
 								}
 								else
 								{
-									off = HighlightType.Rejected;
+									off = HighlightType.Invalid;
 									oif = Tr("Cannot add output to WriteParameter filter");
 								}
 							}
@@ -523,7 +523,7 @@ namespace WelreVio.Controls.ProgramEditor
 								{
 									if (e1g.Type != ProgramElementType.GlobalParameter)
 									{
-										off = HighlightType.Rejected;
+										off = HighlightType.Invalid;
 										oif = Tr("Cannot add input to ReadParameter filter");
 									}
 									else
@@ -542,7 +542,7 @@ namespace WelreVio.Controls.ProgramEditor
 							{
 								if (g.IsReadBlock)
 								{
-									off = HighlightType.Rejected;
+									off = HighlightType.Invalid;
 									oif = Tr("Cannot add input to ReadParameter filter");
 								}
 								else if (g.IsWriteBlock)
@@ -554,10 +554,10 @@ namespace WelreVio.Controls.ProgramEditor
 						}
 					}, e1, e2, v));
 				yield return new ConnectionDisposition(
-					(e1, e2, v) => e1.Type == ProgramElementType.DefaultOutputMarker && e2.Type == ProgramElementType.FilterInstance && e2.FilterInstance.FilterType.FilterKind == FilterKind.Formula,
+					(e1, e2, v) => e1.Type == ProgramElementType.DefaultOutputMarker && e2.Type == ProgramElementType.FilterInstance && e2.FilterInstance.FilterType.FilterKind == FilterKind.ExpressionsFilter,
 					HighlightType.Guide30, Tr("Create Input/Output"));
 				yield return new ConnectionDisposition(
-					(e1, e2, v) => e2.Type == ProgramElementType.FilterInstance && e2.FilterInstance.FilterType.FilterKind == FilterKind.Formula,
+					(e1, e2, v) => e2.Type == ProgramElementType.FilterInstance && e2.FilterInstance.FilterType.FilterKind == FilterKind.ExpressionsFilter,
 					(e1, e2, v) => ExtractHighlight((ModelElementHost e1g, ModelElementHost e2g, MacrofilterVariant vg, out HighlightType off, out string oif) =>
 					{
 						off = HighlightType.None;
@@ -589,12 +589,12 @@ namespace WelreVio.Controls.ProgramEditor
 						}
 					}, e1, e2, v));
 				yield return new ConnectionDisposition(
-					(e1, e2, v) => e1.Type == ProgramElementType.DefaultOutputMarker && e2.Type == ProgramElementType.FilterInstance && e2.FilterInstance.FilterType.FilterKind == FilterKind.Macrofilter,
+					(e1, e2, v) => e1.Type == ProgramElementType.DefaultOutputMarker && e2.Type == ProgramElementType.FilterInstance && e2.FilterInstance.FilterType.FilterKind == FilterKind.MacroFilter,
 					HighlightType.Guide30, Tr("Create Macrofilter Input/Output"));
 				// Ports can only be added when the macrofilter allows it. Otherwise the reason it
 				// gives is shown as the refusal.
 				yield return new ConnectionDisposition(
-					(e1, e2, v) => e2.Type == ProgramElementType.FilterInstance && e2.FilterInstance.FilterType.FilterKind == FilterKind.Macrofilter,
+					(e1, e2, v) => e2.Type == ProgramElementType.FilterInstance && e2.FilterInstance.FilterType.FilterKind == FilterKind.MacroFilter,
 					(e1, e2, v) => ExtractHighlight((ModelElementHost e1g, ModelElementHost e2g, MacrofilterVariant vg, out HighlightType off, out string oif) =>
 					{
 						off = HighlightType.None;
@@ -612,7 +612,7 @@ namespace WelreVio.Controls.ProgramEditor
 							}
 							else
 							{
-								off = HighlightType.Rejected;
+								off = HighlightType.Invalid;
 								oif = noneCanBeCreatedReason;
 							}
 						}
@@ -626,7 +626,7 @@ namespace WelreVio.Controls.ProgramEditor
 							}
 							else
 							{
-								off = HighlightType.Rejected;
+								off = HighlightType.Invalid;
 								oif = noneCanBeCreatedReason;
 							}
 						}
@@ -646,7 +646,7 @@ namespace WelreVio.Controls.ProgramEditor
 							}
 							else
 							{
-								off = HighlightType.Rejected;
+								off = HighlightType.Invalid;
 								oif = noneCanBeCreatedReason;
 							}
 						}
@@ -660,7 +660,7 @@ namespace WelreVio.Controls.ProgramEditor
 							}
 							else
 							{
-								off = HighlightType.Rejected;
+								off = HighlightType.Invalid;
 								oif = noneCanBeCreatedReason;
 							}
 						}
@@ -669,26 +669,26 @@ namespace WelreVio.Controls.ProgramEditor
 				// macrofilters the drop is shown as refused instead of silently doing nothing.
 				yield return new ConnectionDisposition(
 					(e1, e2, v) => e2.Type == ProgramElementType.Input && e1.Type != ProgramElementType.HmiInput && FindInputs(e1, v).Any(),
-					(e1, e2, v) => e2.ParentMacrofilter.UseType == MacroUseType.Normal ? HighlightType.Guide30 : HighlightType.Rejected,
+					(e1, e2, v) => e2.ParentMacrofilter.UseType == MacroUseType.Normal ? HighlightType.Guide30 : HighlightType.Invalid,
 					(e1, e2, v) => e2.ParentMacrofilter.UseType == MacroUseType.Normal ? Tr("Add Macrofilter Input") : Tr("Cannot add input to special use macrofilter"));
 				yield return new ConnectionDisposition(
 					(e1, e2, v) => e2.Type == ProgramElementType.Output && e1.Type != ProgramElementType.HmiOutput && e1.Type != ProgramElementType.Queue && FindOutput(e1, null) != null,
-					(e1, e2, v) => e2.ParentMacrofilter.UseType == MacroUseType.Normal ? HighlightType.Guide20 : HighlightType.Rejected,
+					(e1, e2, v) => e2.ParentMacrofilter.UseType == MacroUseType.Normal ? HighlightType.Guide20 : HighlightType.Invalid,
 					(e1, e2, v) => e2.ParentMacrofilter.UseType == MacroUseType.Normal ? Tr("Add Macrofilter Output") : Tr("Cannot add output to special use macrofilter"));
 				yield return new ConnectionDisposition(
 					(e1, e2, v) => e2.Type == ProgramElementType.RegisterInput && e1.Type != ProgramElementType.HmiInput && FindInputs(e1, v).Any(),
-					(e1, e2, v) => e2.ParentMacrofilter.UseType == MacroUseType.Normal ? HighlightType.Guide30 : HighlightType.Rejected,
+					(e1, e2, v) => e2.ParentMacrofilter.UseType == MacroUseType.Normal ? HighlightType.Guide30 : HighlightType.Invalid,
 					(e1, e2, v) => e2.ParentMacrofilter.UseType == MacroUseType.Normal ? Tr("Add Macrofilter Register") : Tr("Cannot add input to special use macrofilter"));
 				yield return new ConnectionDisposition(
 					(e1, e2, v) => e2.Type == ProgramElementType.RegisterOutput && e1.Type != ProgramElementType.HmiInput && FindOutput(e1, null) != null,
-					(e1, e2, v) => e2.ParentMacrofilter.UseType == MacroUseType.Normal ? HighlightType.Guide30 : HighlightType.Rejected,
+					(e1, e2, v) => e2.ParentMacrofilter.UseType == MacroUseType.Normal ? HighlightType.Guide30 : HighlightType.Invalid,
 					(e1, e2, v) => e2.ParentMacrofilter.UseType == MacroUseType.Normal ? Tr("Add Macrofilter Register") : Tr("Cannot add input to special use macrofilter"));
 				// A pair that is already linked is accepted without asking the program again.
 				// Validate then flags it as already connected.
 				yield return new ConnectionDisposition(
 					(e1, e2, v) => MapPorts(e1, e2, v)
 						.Any(map => map.Item2 != null && map.Item2.IsConnected && map.Item2.Connection.SourcePort == map.Item1),
-					HighlightType.Accepted);
+					HighlightType.Valid);
 				// This is the last rule. It applies only when e2 is a port and every mapped pair
 				// has both an output and an input, and its result depends on the program's own
 				// compatibility check.
@@ -701,11 +701,11 @@ namespace WelreVio.Controls.ProgramEditor
 						// If every pair passes, error stays empty.
 						if (MapPorts(e1g, e2g, vg).All(map => map.Item2.ParentProgram.CanConnectPorts(map.Item1, map.Item2, out error)))
 						{
-							off = HighlightType.Accepted;
+							off = HighlightType.Valid;
 						}
 						else
 						{
-							off = HighlightType.Rejected;
+							off = HighlightType.Invalid;
 						}
 
 						oif = error;
@@ -715,11 +715,11 @@ namespace WelreVio.Controls.ProgramEditor
 						string error = string.Empty;
 						if (MapPorts(e1g, e2g, vg).All(map => map.Item2.ParentProgram.CanConnectPorts(map.Item1, map.Item2, out error)))
 						{
-							off = HighlightType.Accepted;
+							off = HighlightType.Valid;
 						}
 						else
 						{
-							off = HighlightType.Rejected;
+							off = HighlightType.Invalid;
 						}
 
 						oif = error;
@@ -1242,12 +1242,12 @@ namespace WelreVio.Controls.ProgramEditor
 					currentInfo = disposition.GetInfo(e1, e2, this.View.MacrofilterVariant);
 					// Every highlight other than Rejected counts as a valid drop, including the
 					// Guide offers that create ports.
-					isValid = (currentHighlight != HighlightType.Rejected);
+					isValid = (currentHighlight != HighlightType.Invalid);
 					if (currentHighlight != HighlightType.None)
 					{
 						HighlightService.Highlight(e2, currentHighlight);
 					}
-					if (currentHighlight == HighlightType.Accepted)
+					if (currentHighlight == HighlightType.Valid)
 					{
 						if (ConnectionDisposition.MapPorts(e1, e2, this.View.MacrofilterVariant).Any(map => map.Item1 != null && map.Item2 != null &&
 								 map.Item2.IsConnected && map.Item2.Connection.SourcePort == map.Item1))
@@ -1738,7 +1738,7 @@ namespace WelreVio.Controls.ProgramEditor
 
 			switch (this.currentHighlight)
 			{
-				case HighlightType.Rejected:
+				case HighlightType.Invalid:
 					document.AddImage("error_16px");
 					break;
 

@@ -117,7 +117,7 @@ namespace WelreVio.Controls.ProgramEditor
             Keys shortcut;
             switch (structure)
             {
-                case MacroStructure.StraightLine:
+                case MacroStructure.Step:
                     name = Tr("Add New Step Here");
                     image = Resources.macro_step_16px;
                     shortcut = Keys.S | Keys.Shift | Keys.Control;
@@ -127,7 +127,7 @@ namespace WelreVio.Controls.ProgramEditor
                     image = Resources.macro_variant_16px;
                     shortcut = Keys.V | Keys.Shift | Keys.Control;
                     break;
-                case MacroStructure.Loop:
+                case MacroStructure.Task:
                     name = Tr("Add New Task Here");
                     image = Resources.macro_task_16px;
                     shortcut = Keys.T | Keys.Shift | Keys.Control;
@@ -155,13 +155,13 @@ namespace WelreVio.Controls.ProgramEditor
         }
 
         private ToolStripItem AddNewStep(FilterInsertionSlot slot, MacrofilterInstance macrofilterInstance)
-            => AddNewMacrofilter(MacroStructure.StraightLine, slot, macrofilterInstance);
+            => AddNewMacrofilter(MacroStructure.Step, slot, macrofilterInstance);
 
         private ToolStripItem AddNewVariantStep(FilterInsertionSlot slot, MacrofilterInstance macrofilterInstance)
             => AddNewMacrofilter(MacroStructure.VariantStep, slot, macrofilterInstance);
 
         private ToolStripItem AddNewTask(FilterInsertionSlot slot, MacrofilterInstance macrofilterInstance)
-            => AddNewMacrofilter(MacroStructure.Loop, slot, macrofilterInstance);
+            => AddNewMacrofilter(MacroStructure.Task, slot, macrofilterInstance);
 
         private ToolStripItem AddNewFilter(FilterInsertionSlot slot) =>
             CreateItem(Tr("Add New Filter Here"), Resources.filter, (s, a) => OnFilterInsertionRequested(slot),
@@ -250,7 +250,7 @@ namespace WelreVio.Controls.ProgramEditor
             Keys shortcutKeys = Keys.None;
             switch (structure)
             {
-                case MacroStructure.StraightLine:
+                case MacroStructure.Step:
                     {
                         name = Tr("Extract Step");
                         image = Resources.macro_step_16px;
@@ -263,7 +263,7 @@ namespace WelreVio.Controls.ProgramEditor
                         image = Resources.macro_variant_16px;
                         break;
                     }
-                case MacroStructure.Loop:
+                case MacroStructure.Task:
                     {
                         name = Tr("Extract Task (loop)");
                         image = Resources.macro_task_16px;
@@ -289,7 +289,7 @@ namespace WelreVio.Controls.ProgramEditor
         /// item is disabled when no instances are given or when any instance is invalid.
         /// </summary>
         private ToolStripItem ExtractStep(MacrofilterVariant variant, MacrofilterInstance macrofilterInstance, params FilterInstance[] instances)
-            => ExtractMacrofilter(MacroStructure.StraightLine, variant, macrofilterInstance, false, instances);
+            => ExtractMacrofilter(MacroStructure.Step, variant, macrofilterInstance, false, instances);
 
         private ToolStripItem ExtractVariantStepIf(MacrofilterVariant variant, MacrofilterInstance macrofilterInstance, params FilterInstance[] instances)
             => ExtractMacrofilter(MacroStructure.VariantStep, variant, macrofilterInstance, true, instances);
@@ -298,7 +298,7 @@ namespace WelreVio.Controls.ProgramEditor
             => ExtractMacrofilter(MacroStructure.VariantStep, variant, macrofilterInstance, false, instances);
 
         private ToolStripItem ExtractTask(MacrofilterVariant variant, MacrofilterInstance macrofilterInstance, params FilterInstance[] instances)
-            => ExtractMacrofilter(MacroStructure.Loop, variant, macrofilterInstance, false, instances);
+            => ExtractMacrofilter(MacroStructure.Task, variant, macrofilterInstance, false, instances);
 
         /// <summary>
         /// The warning text is picked by port type: macrofilter register, macrofilter input, or any
@@ -422,11 +422,11 @@ namespace WelreVio.Controls.ProgramEditor
         /// </summary>
         public ToolStripItem EditInput(FilterInstanceInput input, bool isDefault)
         {
-            if (input.ParentFilter.FilterType.FilterKind == FilterKind.Expression)
+            if (input.ParentFilter.FilterType.FilterKind == FilterKind.ExpressionsFilter)
             {
                 return EditExpressionInput(input);
             }
-            else if (input.ParentFilter.FilterType.FilterKind == FilterKind.Macrofilter && !input.IsVirtual)
+            else if (input.ParentFilter.FilterType.FilterKind == FilterKind.MacroFilter && !input.IsVirtual)
             {
                 // If InputType is not a MacrofilterInput, the cast yields null and that null is
                 // passed on.
@@ -441,7 +441,7 @@ namespace WelreVio.Controls.ProgramEditor
         /// </summary>
         public ToolStripItem EditOutput(FilterInstanceOutput output)
         {
-            if (output.ParentFilter.FilterType.FilterKind == FilterKind.Expression)
+            if (output.ParentFilter.FilterType.FilterKind == FilterKind.ExpressionsFilter)
             {
                 string name = Tr("Edit Output");
                 EventHandler handler = (s, a) => programModifier.EditExpressionOutput(output);
@@ -453,7 +453,7 @@ namespace WelreVio.Controls.ProgramEditor
                         DialogCaller = true
                     });
             }
-            else if (output.ParentFilter.FilterType.FilterKind == FilterKind.Macrofilter && !output.IsVirtual)
+            else if (output.ParentFilter.FilterType.FilterKind == FilterKind.MacroFilter && !output.IsVirtual)
             {
                 return EditMacrofilterOutput(output.OutputType as MacrofilterOutput, false);
             }
@@ -488,7 +488,7 @@ namespace WelreVio.Controls.ProgramEditor
                     Group = ToolStripItemGroup.EditClass,
                     Default = false,
                     DialogCaller = true,
-                    Disabled = !(input.ParentFilter.FilterType.FilterKind == FilterKind.Expression)
+                    Disabled = !(input.ParentFilter.FilterType.FilterKind == FilterKind.ExpressionsFilter)
                 });
         }
 

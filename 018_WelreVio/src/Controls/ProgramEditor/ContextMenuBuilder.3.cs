@@ -52,7 +52,7 @@ namespace WelreVio.Controls.ProgramEditor
                         },
                         new EditorToolStripItemDescription{Group = ToolStripItemGroup.EditClass, Disabled = input.ParentModule.IsLocked}
                     );
-                case FilterKind.Macrofilter:
+                case FilterKind.MacroFilter:
                     // Macrofilter inputs reuse the dedicated item. A non-MacrofilterInput type
                     // reaches it as null.
                     return RemoveMacrofilterInput((((GarmetraTypedInput)input)).InputType as MacrofilterInput);
@@ -104,7 +104,7 @@ namespace WelreVio.Controls.ProgramEditor
                         },
                         new EditorToolStripItemDescription{Group = ToolStripItemGroup.EditClass, Disabled = output.ParentModule.IsLocked}
                     );
-                case FilterKind.Macrofilter:
+                case FilterKind.MacroFilter:
                     return RemoveMacrofilterOutput(output.OutputType as MacrofilterOutput);
                 case FilterKind.GlobalParameter:
                     return CreateItem

@@ -277,7 +277,7 @@ namespace WelreVio.Controls.ProgramEditor
 				yield break;
 			}
 
-			if (filterInstance.FilterType.FilterKind == FilterKind.Macrofilter)
+			if (filterInstance.FilterType.FilterKind == FilterKind.MacroFilter)
 			{
 				// FilterKind.Macrofilter is expected to imply a Macrofilter type; otherwise null
 				// is passed on to the add-port items.
@@ -287,12 +287,12 @@ namespace WelreVio.Controls.ProgramEditor
 				yield return this.AddMacrofilterInput(macrofilter);
 				yield return this.AddMacrofilterOutput(macrofilter);
 			}
-			else if (filterInstance.FilterType.FilterKind == FilterKind.Formula)
+			else if (filterInstance.FilterType.FilterKind == FilterKind.ExpressionsFilter)
 			{
 				yield return this.AddFormulaInput(filterInstance);
 				yield return this.AddFormulaOutput(filterInstance);
 			}
-			else if (filterInstance.FilterType.FilterKind == FilterKind.GlobalParameterAccess)
+			else if (filterInstance.FilterType.FilterKind == FilterKind.ParameterAccessBlock)
 			{
 				if (filterInstance.FilterType is GlobalParameterAccessRepoItem accessRepoItem)
 				{
@@ -306,7 +306,7 @@ namespace WelreVio.Controls.ProgramEditor
 					}
 				}
 			}
-			else if (filterInstance.FilterType.FilterKind == FilterKind.Native)
+			else if (filterInstance.FilterType.FilterKind == FilterKind.NativeFilter)
 			{
 				if (filterInstance.FilterType is NativeFilterRepoItem native && native.HasDefaultEditor)
 				{

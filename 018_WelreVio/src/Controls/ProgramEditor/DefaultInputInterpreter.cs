@@ -492,7 +492,7 @@ namespace WelreVio.Controls.ProgramEditor
                 case (Keys.Control | Keys.M):
                     {
                         if (this.SelectionService.GetSelectedFilterInstances().Count() != 1 ||
-                            this.SelectionService.GetSelectedFilterInstances().First().FilterType.FilterKind == FilterKind.Comment)
+                            this.SelectionService.GetSelectedFilterInstances().First().FilterType.FilterKind == FilterKind.CommentBlock)
                         {
                             break;
                         }
@@ -700,7 +700,7 @@ namespace WelreVio.Controls.ProgramEditor
                                 this.SelectionService.GetSelectionType() == SelectionType.InstanceBlocks)
                             {
                                 FilterInstance block = this.SelectionService.GetSelectedFilterInstances().First();
-                                if (block.FilterType.FilterKind == FilterKind.Expression)
+                                if (block.FilterType.FilterKind == FilterKind.ExpressionsFilter)
                                 {
                                     // An expression block with outputs opens its first output for
                                     // editing. A block without outputs instead triggers the
@@ -714,7 +714,7 @@ namespace WelreVio.Controls.ProgramEditor
                                         actionElement.Activate(null, this.ViewController, HotElementActivationMethod.Programatic);
                                     }
                                 }
-                                else if (block.FilterType.FilterKind == FilterKind.Comment)
+                                else if (block.FilterType.FilterKind == FilterKind.CommentBlock)
                                 {
                                     View.EditComment(block);
                                 }

@@ -24,7 +24,7 @@ namespace WelreVio.Controls.ProgramEditor
         {
             // Only expression filters are accepted. Any other filter kind throws before any
             // component is created.
-            if (filterInstance.FilterType.FilterKind != Repository.FilterKind.Expression)
+            if (filterInstance.FilterType.FilterKind != Repository.FilterKind.ExpressionsFilter)
                 throw new ArgumentException("Cannot create expression block for non-expression filter");
 
             expressionPresenter = new ExpressionPresenter(filterInstance, view, this) { Border = true };

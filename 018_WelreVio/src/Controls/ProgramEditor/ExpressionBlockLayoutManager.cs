@@ -37,13 +37,13 @@ namespace WelreVio.Controls.ProgramEditor
 			var arrowWidth = (int)ArrowRenderer.MeasureArrow(ArrowElement.Arrow, ArrowDirection.Left, context.Scale).Width;
 			// A short normal input connection takes an arrow width on the left and narrows the
 			// label; a short lifetime connection only narrows it.
-			if (IsInputConnectedShortly(blockComponents.OfType<BlockInputConnector>().FirstOrDefault(input => input.ConnectorType == PortConnectorType.Normal)))
+			if (IsInputConnectedShortly(blockComponents.OfType<BlockInputConnector>().FirstOrDefault(input => input.ConnectorType == PortConnectorType.Primary)))
 			{
 				defaultInputXOffset = arrowWidth;
 				widthOffset -= arrowWidth;
 			}
 
-			if (IsInputConnectedShortly(blockComponents.OfType<BlockInputConnector>().FirstOrDefault(input => input.ConnectorType == PortConnectorType.Lifetime)))
+			if (IsInputConnectedShortly(blockComponents.OfType<BlockInputConnector>().FirstOrDefault(input => input.ConnectorType == PortConnectorType.Secondary)))
 			{
 				widthOffset -= arrowWidth;
 			}
@@ -123,8 +123,8 @@ namespace WelreVio.Controls.ProgramEditor
 			// The height is the larger of the normal and lifetime column sums, and an empty column
 			// counts as one minimum-height connector. Example: three normal inputs at minimum
 			// height h against no lifetime inputs gives max(3h, h) = 3h.
-			return Math.Max(inputComponents.Where(connector => connector.ConnectorType == PortConnectorType.Normal).Select(GetDefaultConnectorHeight).DefaultIfEmpty(BlockPortConnector.MinimumHeight).Sum(),
-			                inputComponents.Where(connector => connector.ConnectorType == PortConnectorType.Lifetime).Select(GetDefaultConnectorHeight).DefaultIfEmpty(BlockPortConnector.MinimumHeight).Sum());
+			return Math.Max(inputComponents.Where(connector => connector.ConnectorType == PortConnectorType.Primary).Select(GetDefaultConnectorHeight).DefaultIfEmpty(BlockPortConnector.MinimumHeight).Sum(),
+			                inputComponents.Where(connector => connector.ConnectorType == PortConnectorType.Secondary).Select(GetDefaultConnectorHeight).DefaultIfEmpty(BlockPortConnector.MinimumHeight).Sum());
 		}
 
 		protected virtual int GetScriptsAreaHeight(int width, IEnumerable<ExpressionPresenter> expressionComponents)
@@ -136,8 +136,8 @@ namespace WelreVio.Controls.ProgramEditor
 		{
 			// Outputs must also fit every hot link but the first, which sits in the inputs area;
 			// with no such links that column adds 0, not a minimum height.
-			return Math.Max(Math.Max(blockComponents.OfType<BlockOutputConnector>().Where(connector => connector.ConnectorType == PortConnectorType.Normal).Select(GetDefaultConnectorHeight).DefaultIfEmpty(BlockPortConnector.MinimumHeight).Sum(),
-			   blockComponents.OfType<BlockOutputConnector>().Where(connector => connector.ConnectorType == PortConnectorType.Lifetime).Select(GetDefaultConnectorHeight).DefaultIfEmpty(BlockPortConnector.MinimumHeight).Sum()),
+			return Math.Max(Math.Max(blockComponents.OfType<BlockOutputConnector>().Where(connector => connector.ConnectorType == PortConnectorType.Primary).Select(GetDefaultConnectorHeight).DefaultIfEmpty(BlockPortConnector.MinimumHeight).Sum(),
+			   blockComponents.OfType<BlockOutputConnector>().Where(connector => connector.ConnectorType == PortConnectorType.Secondary).Select(GetDefaultConnectorHeight).DefaultIfEmpty(BlockPortConnector.MinimumHeight).Sum()),
 			   blockComponents.OfType<HotLink>().Skip(1).Select(link => link.GetPreferredSize().Height).DefaultIfEmpty().Sum());
 		}
 	}

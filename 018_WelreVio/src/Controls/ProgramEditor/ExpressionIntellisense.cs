@@ -660,7 +660,7 @@ namespace WelreVio.Controls.ProgramEditor
             if (function.Type == WelreVio.Expressions.IdentifierType.Type && function.Signatures.Count == 1 && Garmetra.Type.Env.HasType(function.Name))
             {
                 var typeHint = Garmetra.Type.Env.GetType(function.Name).GetRootType();
-                if (typeHint.Kind == Garmetra.TypeKind.Struct && typeHint.asStructType().FieldCount == function.Signatures.First().Split(',').Length)
+                if (typeHint.Kind == Garmetra.TypeKind.STRUCT && typeHint.asStructType().FieldCount == function.Signatures.First().Split(',').Length)
                 {
                     errorStructType = typeHint.asStructType();
                 }

@@ -1458,7 +1458,7 @@ namespace WelreVio.Controls.ProgramEditor
             {
                 // The connector's hot point is used when one exists. Otherwise the row edge
                 // midpoint is used, on the left for input types and on the right for outputs.
-                return BlockConnector?.HotPoint ?? new Point(((IConnectableOrigin)this).ConnectorType == PortConnectorType.Input ? Bounds.Left : Bounds.Right, Bounds.Top + Bounds.Height / 2);
+                return BlockConnector?.HotPoint ?? new Point(((IConnectableOrigin)this).ConnectorType == PortConnectorType.Primary ? Bounds.Left : Bounds.Right, Bounds.Top + Bounds.Height / 2);
             }
 
             Port IConnectableOrigin.Port => ((CustomFilterType)Output.Parent).Instance.FindOutput(Output);

@@ -103,7 +103,7 @@ namespace WelreVio.Controls.ProgramEditor
                 var point = new Point();
                 // Outputs anchor on the left edge of the rectangle; inputs anchor one pixel past
                 // the right edge. Vertically the anchor is always the middle of the rectangle.
-                if (ConnectorType == PortConnectorType.Output)
+                if (ConnectorType == PortConnectorType.Secondary)
                 {
                     point.X = Rect.X;
                 }
@@ -120,7 +120,7 @@ namespace WelreVio.Controls.ProgramEditor
                 // Inverse of the getter: the rectangle is moved so that the getter returns the
                 // assigned point again, keeping width and height.
                 int x; 
-                if (ConnectorType == PortConnectorType.Output)
+                if (ConnectorType == PortConnectorType.Secondary)
                 {
                     x = value.X;
                 }
@@ -149,11 +149,11 @@ namespace WelreVio.Controls.ProgramEditor
         {
             // The tooltip is placed at the canvas frame edge on the connector's side: the left
             // frame edge for outputs, the right frame edge for inputs.
-            point = new Point(ConnectorType == PortConnectorType.Output
+            point = new Point(ConnectorType == PortConnectorType.Secondary
                                   ? View.Canvas.Frame.Left
                                   : (View.Canvas.Frame.Width + View.Canvas.Frame.Left),
                               Location.Y - Size.Height/2);
-            direction = ConnectorType == PortConnectorType.Output ? ToolTipDirection.Left : ToolTipDirection.Right;
+            direction = ConnectorType == PortConnectorType.Secondary ? ToolTipDirection.Left : ToolTipDirection.Right;
         }
 
         /// <summary>
@@ -198,7 +198,7 @@ namespace WelreVio.Controls.ProgramEditor
                 // The hot point is one pixel outside the rectangle on the opposite side from
                 // Location: left of the rectangle for inputs, right of it for outputs, shifted by
                 // HotPointOffset.
-                if (ConnectorType != PortConnectorType.Output)
+                if (ConnectorType != PortConnectorType.Secondary)
                     return new Point(HotPointOffset.X + Rect.Left - 1, HotPointOffset.Y + Rect.Top + Rect.Height / 2);
                 return new Point(HotPointOffset.X + Rect.Right + 1, HotPointOffset.Y + Rect.Top + Rect.Height / 2);
             }
@@ -236,7 +236,7 @@ namespace WelreVio.Controls.ProgramEditor
             // fifth at the tip.
             var height = rect.Height/5;
             Point[] pathPoints;
-            if (ConnectorType == PortConnectorType.Output)
+            if (ConnectorType == PortConnectorType.Secondary)
             {
                 pathPoints = new[]
                     {
@@ -317,7 +317,7 @@ namespace WelreVio.Controls.ProgramEditor
                     var imgSize = image.Size.Rescale();
                     // The error icon sits over the outer edge on the connector's side and is
                     // raised 12 scaled pixels above centre.
-                    e.Graphics.DrawImage(image, ConnectorType == PortConnectorType.Output
+                    e.Graphics.DrawImage(image, ConnectorType == PortConnectorType.Secondary
                                                               ? rect.Right -
                                                                 6.Rescale()
                                                               : rect.Left - imgSize.Width + 6.Rescale(),

@@ -98,7 +98,7 @@ namespace WelreVio.Controls.ProgramEditor
 				// A variant counts as its own kind only when the macrofilter is a variant
 				// collection or the variant itself has macro structure; otherwise the container
 				// acts as the plain macrofilter.
-				if (this.MacrofilterVariant != null && (this.Macrofilter.Structure == MacroStructure.VariantCollection
+				if (this.MacrofilterVariant != null && (this.Macrofilter.Structure == MacroStructure.VariantStep
 														|| this.MacrofilterVariant.Structure == VariantStructure.Macro))
 				{
 					return FilterContainerKind.Variant;
@@ -138,7 +138,7 @@ namespace WelreVio.Controls.ProgramEditor
 			this.Macrofilter = instance.MacrofilterClass;
 			// Variant collections leave the variant null here, so Kind reports Macrofilter until a
 			// variant is chosen.
-			if (this.Macrofilter.Structure == MacroStructure.VariantCollection)
+			if (this.Macrofilter.Structure == MacroStructure.VariantStep)
 			{
 				this.MacrofilterVariant = null;
 			}
@@ -292,7 +292,7 @@ namespace WelreVio.Controls.ProgramEditor
 			// The same variant rule as Kind, so a container converted to a view source and back
 			// keeps its variant.
 			if (viewSource.MacrofilterVariant != null && (viewSource.MacrofilterVariant.Structure == VariantStructure.Macro
-														|| viewSource.MacrofilterVariant.ParentMacro.Structure == MacroStructure.VariantCollection))
+														|| viewSource.MacrofilterVariant.ParentMacro.Structure == MacroStructure.VariantStep))
 			{
 				return new FilterContainer(viewSource.MacrofilterVariant, viewSource.MacrofilterInstance);
 			}
@@ -317,7 +317,7 @@ namespace WelreVio.Controls.ProgramEditor
 		{
 			container = FilterContainer.Empty;
 			MacrofilterVariant variant = null;
-			if (macro.Structure == MacroStructure.VariantCollection)
+			if (macro.Structure == MacroStructure.VariantStep)
 			{
 				// For variant collections the variant last used by this instance is preferred; an
 				// index with no matching variant falls back to the default, then the first
@@ -378,7 +378,7 @@ namespace WelreVio.Controls.ProgramEditor
 			if (filter.ParentMacro.IsBrowsable == false)
 				return false;
 
-			if (filter.FilterType.FilterKind != FilterKind.Macrofilter)
+			if (filter.FilterType.FilterKind != FilterKind.MacroFilter)
 				return false;
 
 			if (!(filter.FilterType is Macrofilter macro) || !macro.IsBrowsable || macro.Variants.Any() == false)

@@ -58,9 +58,9 @@ namespace WelreVio.Controls.ProgramEditor
                 {
                     switch (Canvas.Settings.FilterIconSize)
                     {
-                        case FilterIconSize.Size24:
+                        case FilterIconSize.Small:
                             return new Size(TinyIconSize, TinyIconSize);
-                        case FilterIconSize.Size48:
+                        case FilterIconSize.Large:
                             return new Size(MediumIconSize, MediumIconSize);
                         default:
                             return new Size(SmallIconSize, SmallIconSize);
@@ -70,9 +70,9 @@ namespace WelreVio.Controls.ProgramEditor
                 // size.
                 switch (Canvas.Settings.FilterIconSize)
                 {
-                    case FilterIconSize.Size24:
+                    case FilterIconSize.Small:
                         return new Size(SmallIconSize, SmallIconSize);
-                    case FilterIconSize.Size48:
+                    case FilterIconSize.Large:
                         return new Size(LargeIconSize, LargeIconSize);
                     default:
                         return new Size(MediumIconSize, MediumIconSize);
@@ -93,12 +93,12 @@ namespace WelreVio.Controls.ProgramEditor
                 {
                     switch (Canvas.Settings.FilterIconSize)
                     {
-                        case FilterIconSize.Size24:
-                            return FilterIconSize.Size16;
-                        case FilterIconSize.Size48:
-                            return FilterIconSize.Size32;
+                        case FilterIconSize.Small:
+                            return FilterIconSize.Tiny;
+                        case FilterIconSize.Large:
+                            return FilterIconSize.Medium;
                         default:
-                            return FilterIconSize.Size24;
+                            return FilterIconSize.Small;
                     }
                 }
                 // Outside the console view the setting is returned as is, with no default. A
@@ -146,350 +146,350 @@ namespace WelreVio.Controls.ProgramEditor
         {
             get;
 
-        } = new MacrofilterIcon(FilterIconSize.Size16, MacrofilterIconType.Task, true);
+        } = new MacrofilterIcon(FilterIconSize.Tiny, MacrofilterIconType.Task, true);
 
         public static MacrofilterIcon Task24
         {
             get;
 
-        } = new MacrofilterIcon(FilterIconSize.Size24, MacrofilterIconType.Task, true);
+        } = new MacrofilterIcon(FilterIconSize.Small, MacrofilterIconType.Task, true);
 
         public static MacrofilterIcon Task32
         {
             get;
 
-        } = new MacrofilterIcon(FilterIconSize.Size32, MacrofilterIconType.Task, true);
+        } = new MacrofilterIcon(FilterIconSize.Medium, MacrofilterIconType.Task, true);
 
         public static MacrofilterIcon Task48
         {
             get;
 
-        } = new MacrofilterIcon(FilterIconSize.Size48, MacrofilterIconType.Task, true);
+        } = new MacrofilterIcon(FilterIconSize.Large, MacrofilterIconType.Task, true);
 
 
         public static MacrofilterIcon BackgroundTask16
         {
             get;
 
-        } = new MacrofilterIcon(FilterIconSize.Size16, MacrofilterIconType.BackgroundTask, true);
+        } = new MacrofilterIcon(FilterIconSize.Tiny, MacrofilterIconType.BackgroundTask, true);
 
         public static MacrofilterIcon BackgroundTask24
         {
             get;
 
-        } = new MacrofilterIcon(FilterIconSize.Size24, MacrofilterIconType.BackgroundTask, true);
+        } = new MacrofilterIcon(FilterIconSize.Small, MacrofilterIconType.BackgroundTask, true);
 
         public static MacrofilterIcon BackgroundTask32
         {
             get;
 
-        } = new MacrofilterIcon(FilterIconSize.Size32, MacrofilterIconType.BackgroundTask, true);
+        } = new MacrofilterIcon(FilterIconSize.Medium, MacrofilterIconType.BackgroundTask, true);
 
         public static MacrofilterIcon BackgroundTask48
         {
             get;
 
-        } = new MacrofilterIcon(FilterIconSize.Size48, MacrofilterIconType.BackgroundTask, true);
+        } = new MacrofilterIcon(FilterIconSize.Large, MacrofilterIconType.BackgroundTask, true);
 
 
         public static MacrofilterIcon Step16
         {
             get;
 
-        } = new MacrofilterIcon(FilterIconSize.Size16, MacrofilterIconType.Step, true);
+        } = new MacrofilterIcon(FilterIconSize.Tiny, MacrofilterIconType.Step, true);
 
         public static MacrofilterIcon Step24
         {
             get;
 
-        } = new MacrofilterIcon(FilterIconSize.Size24, MacrofilterIconType.Step, true);
+        } = new MacrofilterIcon(FilterIconSize.Small, MacrofilterIconType.Step, true);
 
         public static MacrofilterIcon Step32
         {
             get;
 
-        } = new MacrofilterIcon(FilterIconSize.Size32, MacrofilterIconType.Step, true);
+        } = new MacrofilterIcon(FilterIconSize.Medium, MacrofilterIconType.Step, true);
 
         public static MacrofilterIcon Step48
         {
             get;
 
-        } = new MacrofilterIcon(FilterIconSize.Size48, MacrofilterIconType.Step, true);
+        } = new MacrofilterIcon(FilterIconSize.Large, MacrofilterIconType.Step, true);
 
 
         public static MacrofilterIcon Variant16
         {
             get;
 
-        } = new MacrofilterIcon(FilterIconSize.Size16, MacrofilterIconType.Variant, true);
+        } = new MacrofilterIcon(FilterIconSize.Tiny, MacrofilterIconType.Variant, true);
 
         public static MacrofilterIcon Variant24
         {
             get;
 
-        } = new MacrofilterIcon(FilterIconSize.Size24, MacrofilterIconType.Variant, true);
+        } = new MacrofilterIcon(FilterIconSize.Small, MacrofilterIconType.Variant, true);
 
         public static MacrofilterIcon Variant32
         {
             get;
 
-        } = new MacrofilterIcon(FilterIconSize.Size32, MacrofilterIconType.Variant, true);
+        } = new MacrofilterIcon(FilterIconSize.Medium, MacrofilterIconType.Variant, true);
 
         public static MacrofilterIcon Variant48
         {
             get;
 
-        } = new MacrofilterIcon(FilterIconSize.Size48, MacrofilterIconType.Variant, true);
+        } = new MacrofilterIcon(FilterIconSize.Large, MacrofilterIconType.Variant, true);
 
 
         public static MacrofilterIcon TaskPrivate16
         {
             get;
 
-        } = new MacrofilterIcon(FilterIconSize.Size16, MacrofilterIconType.Task, false);
+        } = new MacrofilterIcon(FilterIconSize.Tiny, MacrofilterIconType.Task, false);
 
         public static MacrofilterIcon TaskPrivate24
         {
             get;
 
-        } = new MacrofilterIcon(FilterIconSize.Size24, MacrofilterIconType.Task, false);
+        } = new MacrofilterIcon(FilterIconSize.Small, MacrofilterIconType.Task, false);
 
         public static MacrofilterIcon TaskPrivate32
         {
             get;
 
-        } = new MacrofilterIcon(FilterIconSize.Size32, MacrofilterIconType.Task, false);
+        } = new MacrofilterIcon(FilterIconSize.Medium, MacrofilterIconType.Task, false);
 
         public static MacrofilterIcon TaskPrivate48
         {
             get;
 
-        } = new MacrofilterIcon(FilterIconSize.Size48, MacrofilterIconType.Task, false);
+        } = new MacrofilterIcon(FilterIconSize.Large, MacrofilterIconType.Task, false);
 
 
         public static MacrofilterIcon BackgroundTaskPrivate16
         {
             get;
 
-        } = new MacrofilterIcon(FilterIconSize.Size16, MacrofilterIconType.BackgroundTask, false);
+        } = new MacrofilterIcon(FilterIconSize.Tiny, MacrofilterIconType.BackgroundTask, false);
 
         public static MacrofilterIcon BackgroundTaskPrivate24
         {
             get;
 
-        } = new MacrofilterIcon(FilterIconSize.Size24, MacrofilterIconType.BackgroundTask, false);
+        } = new MacrofilterIcon(FilterIconSize.Small, MacrofilterIconType.BackgroundTask, false);
 
         public static MacrofilterIcon BackgroundTaskPrivate32
         {
             get;
 
-        } = new MacrofilterIcon(FilterIconSize.Size32, MacrofilterIconType.BackgroundTask, false);
+        } = new MacrofilterIcon(FilterIconSize.Medium, MacrofilterIconType.BackgroundTask, false);
 
         public static MacrofilterIcon BackgroundTaskPrivate48
         {
             get;
 
-        } = new MacrofilterIcon(FilterIconSize.Size48, MacrofilterIconType.BackgroundTask, false);
+        } = new MacrofilterIcon(FilterIconSize.Large, MacrofilterIconType.BackgroundTask, false);
 
 
         public static MacrofilterIcon StepPrivate16
         {
             get;
 
-        } = new MacrofilterIcon(FilterIconSize.Size16, MacrofilterIconType.Step, false);
+        } = new MacrofilterIcon(FilterIconSize.Tiny, MacrofilterIconType.Step, false);
 
         public static MacrofilterIcon StepPrivate24
         {
             get;
 
-        } = new MacrofilterIcon(FilterIconSize.Size24, MacrofilterIconType.Step, false);
+        } = new MacrofilterIcon(FilterIconSize.Small, MacrofilterIconType.Step, false);
 
         public static MacrofilterIcon StepPrivate32
         {
             get;
 
-        } = new MacrofilterIcon(FilterIconSize.Size32, MacrofilterIconType.Step, false);
+        } = new MacrofilterIcon(FilterIconSize.Medium, MacrofilterIconType.Step, false);
 
         public static MacrofilterIcon StepPrivate48
         {
             get;
 
-        } = new MacrofilterIcon(FilterIconSize.Size48, MacrofilterIconType.Step, false);
+        } = new MacrofilterIcon(FilterIconSize.Large, MacrofilterIconType.Step, false);
 
 
         public static MacrofilterIcon VariantPrivate16
         {
             get;
 
-        } = new MacrofilterIcon(FilterIconSize.Size16, MacrofilterIconType.Variant, false);
+        } = new MacrofilterIcon(FilterIconSize.Tiny, MacrofilterIconType.Variant, false);
 
         public static MacrofilterIcon VariantPrivate24
         {
             get;
 
-        } = new MacrofilterIcon(FilterIconSize.Size24, MacrofilterIconType.Variant, false);
+        } = new MacrofilterIcon(FilterIconSize.Small, MacrofilterIconType.Variant, false);
 
         public static MacrofilterIcon VariantPrivate32
         {
             get;
 
-        } = new MacrofilterIcon(FilterIconSize.Size32, MacrofilterIconType.Variant, false);
+        } = new MacrofilterIcon(FilterIconSize.Medium, MacrofilterIconType.Variant, false);
 
         public static MacrofilterIcon VariantPrivate48
         {
             get;
 
-        } = new MacrofilterIcon(FilterIconSize.Size48, MacrofilterIconType.Variant, false);
+        } = new MacrofilterIcon(FilterIconSize.Large, MacrofilterIconType.Variant, false);
 
 
         public static MacrofilterIcon Inputs16
         {
             get;
 
-        } = new MacrofilterIcon(FilterIconSize.Size16, MacrofilterIconType.Inputs, true);
+        } = new MacrofilterIcon(FilterIconSize.Tiny, MacrofilterIconType.Inputs, true);
 
         public static MacrofilterIcon Inputs24
         {
             get;
 
-        } = new MacrofilterIcon(FilterIconSize.Size24, MacrofilterIconType.Inputs, true);
+        } = new MacrofilterIcon(FilterIconSize.Small, MacrofilterIconType.Inputs, true);
 
         public static MacrofilterIcon Inputs32
         {
             get;
 
-        } = new MacrofilterIcon(FilterIconSize.Size32, MacrofilterIconType.Inputs, true);
+        } = new MacrofilterIcon(FilterIconSize.Medium, MacrofilterIconType.Inputs, true);
 
         public static MacrofilterIcon Inputs48
         {
             get;
 
-        } = new MacrofilterIcon(FilterIconSize.Size48, MacrofilterIconType.Inputs, true);
+        } = new MacrofilterIcon(FilterIconSize.Large, MacrofilterIconType.Inputs, true);
 
 
         public static MacrofilterIcon Outputs16
         {
             get;
 
-        } = new MacrofilterIcon(FilterIconSize.Size16, MacrofilterIconType.Outputs, true);
+        } = new MacrofilterIcon(FilterIconSize.Tiny, MacrofilterIconType.Outputs, true);
 
         public static MacrofilterIcon Outputs24
         {
             get;
 
-        } = new MacrofilterIcon(FilterIconSize.Size24, MacrofilterIconType.Outputs, true);
+        } = new MacrofilterIcon(FilterIconSize.Small, MacrofilterIconType.Outputs, true);
 
         public static MacrofilterIcon Outputs32
         {
             get;
 
-        } = new MacrofilterIcon(FilterIconSize.Size32, MacrofilterIconType.Outputs, true);
+        } = new MacrofilterIcon(FilterIconSize.Medium, MacrofilterIconType.Outputs, true);
 
         public static MacrofilterIcon Outputs48
         {
             get;
 
-        } = new MacrofilterIcon(FilterIconSize.Size48, MacrofilterIconType.Outputs, true);
+        } = new MacrofilterIcon(FilterIconSize.Large, MacrofilterIconType.Outputs, true);
 
 
         public static MacrofilterIcon RegisterInputs16
         {
             get;
 
-        } = new MacrofilterIcon(FilterIconSize.Size16, MacrofilterIconType.RegisterInputs, true);
+        } = new MacrofilterIcon(FilterIconSize.Tiny, MacrofilterIconType.RegisterInputs, true);
 
         public static MacrofilterIcon RegisterInputs24
         {
             get;
 
-        } = new MacrofilterIcon(FilterIconSize.Size24, MacrofilterIconType.RegisterInputs, true);
+        } = new MacrofilterIcon(FilterIconSize.Small, MacrofilterIconType.RegisterInputs, true);
 
         public static MacrofilterIcon RegisterInputs32
         {
             get;
 
-        } = new MacrofilterIcon(FilterIconSize.Size32, MacrofilterIconType.RegisterInputs, true);
+        } = new MacrofilterIcon(FilterIconSize.Medium, MacrofilterIconType.RegisterInputs, true);
 
         public static MacrofilterIcon RegisterInputs48
         {
             get;
 
-        } = new MacrofilterIcon(FilterIconSize.Size48, MacrofilterIconType.RegisterInputs, true);
+        } = new MacrofilterIcon(FilterIconSize.Large, MacrofilterIconType.RegisterInputs, true);
 
 
         public static MacrofilterIcon RegisterOutputs16
         {
             get;
 
-        } = new MacrofilterIcon(FilterIconSize.Size16, MacrofilterIconType.RegisterOutputs, true);
+        } = new MacrofilterIcon(FilterIconSize.Tiny, MacrofilterIconType.RegisterOutputs, true);
 
         public static MacrofilterIcon RegisterOutputs24
         {
             get;
 
-        } = new MacrofilterIcon(FilterIconSize.Size24, MacrofilterIconType.RegisterOutputs, true);
+        } = new MacrofilterIcon(FilterIconSize.Small, MacrofilterIconType.RegisterOutputs, true);
 
         public static MacrofilterIcon RegisterOutputs32
         {
             get;
 
-        } = new MacrofilterIcon(FilterIconSize.Size32, MacrofilterIconType.RegisterOutputs, true);
+        } = new MacrofilterIcon(FilterIconSize.Medium, MacrofilterIconType.RegisterOutputs, true);
 
         public static MacrofilterIcon RegisterOutputs48
         {
             get;
 
-        } = new MacrofilterIcon(FilterIconSize.Size48, MacrofilterIconType.RegisterOutputs, true);
+        } = new MacrofilterIcon(FilterIconSize.Large, MacrofilterIconType.RegisterOutputs, true);
 
 
         public static MacrofilterIcon StartPorts16
         {
             get;
 
-        } = new MacrofilterIcon(FilterIconSize.Size16, MacrofilterIconType.StartPorts, true);
+        } = new MacrofilterIcon(FilterIconSize.Tiny, MacrofilterIconType.StartPorts, true);
 
         public static MacrofilterIcon StartPorts24
         {
             get;
 
-        } = new MacrofilterIcon(FilterIconSize.Size24, MacrofilterIconType.StartPorts, true);
+        } = new MacrofilterIcon(FilterIconSize.Small, MacrofilterIconType.StartPorts, true);
 
         public static MacrofilterIcon StartPorts32
         {
             get;
 
-        } = new MacrofilterIcon(FilterIconSize.Size32, MacrofilterIconType.StartPorts, true);
+        } = new MacrofilterIcon(FilterIconSize.Medium, MacrofilterIconType.StartPorts, true);
 
         public static MacrofilterIcon StartPorts48
         {
             get;
 
-        } = new MacrofilterIcon(FilterIconSize.Size48, MacrofilterIconType.StartPorts, true);
+        } = new MacrofilterIcon(FilterIconSize.Large, MacrofilterIconType.StartPorts, true);
 
 
         public static MacrofilterIcon EndPorts16
         {
             get;
 
-        } = new MacrofilterIcon(FilterIconSize.Size16, MacrofilterIconType.EndPorts, true);
+        } = new MacrofilterIcon(FilterIconSize.Tiny, MacrofilterIconType.EndPorts, true);
 
         public static MacrofilterIcon EndPorts24
         {
             get;
 
-        } = new MacrofilterIcon(FilterIconSize.Size24, MacrofilterIconType.EndPorts, true);
+        } = new MacrofilterIcon(FilterIconSize.Small, MacrofilterIconType.EndPorts, true);
 
         public static MacrofilterIcon EndPorts32
         {
             get;
 
-        } = new MacrofilterIcon(FilterIconSize.Size32, MacrofilterIconType.EndPorts, true);
+        } = new MacrofilterIcon(FilterIconSize.Medium, MacrofilterIconType.EndPorts, true);
 
         public static MacrofilterIcon EndPorts48
         {
             get;
 
-        } = new MacrofilterIcon(FilterIconSize.Size48, MacrofilterIconType.EndPorts, true);
+        } = new MacrofilterIcon(FilterIconSize.Large, MacrofilterIconType.EndPorts, true);
 
         #endregion
 
@@ -597,7 +597,7 @@ namespace WelreVio.Controls.ProgramEditor
             Image defaultFilterIcon = null;
             switch (filterType.FilterKind)
             {
-                case FilterKind.Macrofilter:
+                case FilterKind.MacroFilter:
                     var macrofilter = filterType as Macrofilter;
                     if (macrofilter != null)
                     {
@@ -613,7 +613,7 @@ namespace WelreVio.Controls.ProgramEditor
                                     GetMacrofilterIcon(new MacrofilterIcon(IconSize, MacrofilterIconType.BackgroundTask)) :
                                     GetMacrofilterIcon(new MacrofilterIcon(IconSize, MacrofilterIconType.Task));
                                 break;
-                            case MacroStructure.Variant:
+                            case MacroStructure.VariantStep:
                                 defaultFilterIcon = GetMacrofilterIcon(new MacrofilterIcon(IconSize, MacrofilterIconType.Variant));
                                 break;
                         }

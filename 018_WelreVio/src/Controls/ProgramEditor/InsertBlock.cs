@@ -1041,7 +1041,7 @@ namespace WelreVio.Controls.ProgramEditor
             case "step":
               return MacroStructure.Step;
             case "variant":
-              return MacroStructure.Variant;
+              return MacroStructure.VariantStep;
             case "task":
               return MacroStructure.Task;
             default:

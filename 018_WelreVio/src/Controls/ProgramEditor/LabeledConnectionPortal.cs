@@ -32,7 +32,7 @@ namespace WelreVio.Controls.ProgramEditor
                 }
 
                 var connectionType = Connection.Type & WelreVio.Controls.ProgramEditor.ConnectionLines.ConnectionEdgeType.Primary;
-                return connectionType != 0 ? PortConnectorType.Input : PortConnectorType.Output;
+                return connectionType != 0 ? PortConnectorType.Primary : PortConnectorType.Secondary;
             }
         }
 

@@ -45,9 +45,9 @@ namespace WelreVio.Controls.ProgramEditor
                 yield return new ForkPortDecorator(connector);
             }
             else if (connector.Port is FilterInstanceInput &&
-                     ((FilterInstanceInput)connector.Port).ParentFilter.FilterType.FilterKind == Repository.FilterKind.Macrofilter &&
+                     ((FilterInstanceInput)connector.Port).ParentFilter.FilterType.FilterKind == Repository.FilterKind.MacroFilter &&
                      ((FilterInstanceInput)connector.Port).ParentFilter.FilterType is Macrofilter macro &&
-                     macro.Structure == MacroStructure.Fork &&
+                     macro.Structure == MacroStructure.VariantStep &&
                      string.Equals(macro.Fork.Name, connector.Port.Name))
             {
                 yield return new ForkPortDecorator(connector);
@@ -107,7 +107,7 @@ namespace WelreVio.Controls.ProgramEditor
             {
                 var decoratorWidth = decorators.Select(decorator => decorator.MinimumSize.Width).DefaultIfEmpty().Sum();
                 rect.Width -= decoratorWidth;
-                if (connector.ConnectorType == Program.Linq.PortConnectorType.Output ||
+                if (connector.ConnectorType == Program.Linq.PortConnectorType.Secondary ||
                     DRAMEVANSettings.Instance.Options.ProgramEditorSettings.EditorViewType == EditorViewType.CompactFork)
                 {
                     rect.X += decoratorWidth;
@@ -150,7 +150,7 @@ namespace WelreVio.Controls.ProgramEditor
                     // less five, so a long label is clipped and never overflows.
                     labelSize.Width = Math.Min(labelSize.Width + 4, targetRect.Width - 5);
                     Rectangle labelRect = new Rectangle(
-                        connector.ConnectorType == Program.Linq.PortConnectorType.Input ? targetRect.Left + 3 : targetRect.Right - labelSize.Width -2,
+                        connector.ConnectorType == Program.Linq.PortConnectorType.Primary ? targetRect.Left + 3 : targetRect.Right - labelSize.Width -2,
                         targetRect.Top + (targetRect.Height - labelSize.Height) / 2 + 1,
                         labelSize.Width,
                         labelSize.Height);

@@ -75,7 +75,7 @@ namespace WelreVio.Controls.ProgramEditor
             /// </summary>
             private Point GetPortInnerHotPoint(PortConnector connector)
             {
-                if (connector.ConnectorType == PortConnectorType.Input)
+                if (connector.ConnectorType == PortConnectorType.Primary)
                 {
                     return new Point(
                         connector.Location.X + connector.Size.Width,
@@ -97,7 +97,7 @@ namespace WelreVio.Controls.ProgramEditor
             {
                 if (this.sourceConnector != null && this.destinationConnector != null)
                 {
-                    int direction = this.sourceConnector.ConnectorType == PortConnectorType.Input ? 1 : -1;
+                    int direction = this.sourceConnector.ConnectorType == PortConnectorType.Primary ? 1 : -1;
                     Point sstart = this.GetPortInnerHotPoint(this.sourceConnector);
 
                     this.points[0] = this.GetPortInnerHotPoint(this.sourceConnector);
@@ -112,7 +112,7 @@ namespace WelreVio.Controls.ProgramEditor
                 }
                 else if (this.destinationConnector != null)
                 {
-                    int direction = this.destinationConnector.ConnectorType == PortConnectorType.Input ? 1 : -1;
+                    int direction = this.destinationConnector.ConnectorType == PortConnectorType.Primary ? 1 : -1;
 
                     Point end = this.GetPortInnerHotPoint(this.destinationConnector);
 
@@ -124,7 +124,7 @@ namespace WelreVio.Controls.ProgramEditor
                 }
                 else if (this.sourceConnector != null)
                 {
-                    int direction = this.sourceConnector.ConnectorType == PortConnectorType.Input ? 1 : -1;
+                    int direction = this.sourceConnector.ConnectorType == PortConnectorType.Primary ? 1 : -1;
                     this.points[0] = this.GetPortInnerHotPoint(this.sourceConnector);
                     this.points[1] = new Point((int)(points[0].X + GetInnerConnectionShift() * (1 + Column * 0.5f) * direction), points[0].Y);
                     // With no destination, the line leaves the source and runs down to the block's
@@ -151,7 +151,7 @@ namespace WelreVio.Controls.ProgramEditor
                     ArrowRenderer.DrawArrow(
                         e,
                         ArrowElement.SmallArrowOnProgramEditorInnerConnection,
-                        this.destinationConnector.ConnectorType == PortConnectorType.Input ? ArrowDirection.Right : ArrowDirection.Left,
+                        this.destinationConnector.ConnectorType == PortConnectorType.Primary ? ArrowDirection.Right : ArrowDirection.Left,
                         this.points[this.points.Length - 1],
                         pen.Color,
                         0.6f * this.parentBlock.View.Canvas.Settings.ProgramEditorScale,

@@ -781,7 +781,7 @@ namespace WelreVio.Controls.ProgramEditor
             // variant. That is the variant the child sits under, or the Default label when none is
             // recorded, and then the first variant if no match is found. Other parents are opened
             // by instance alone.
-            if (parentMacro.Structure == MacroStructure.Event || parentMacro.Variants.Count > 1)
+            if (parentMacro.Structure == MacroStructure.VariantStep || parentMacro.Variants.Count > 1)
             {
                 var parentVariant = parentMacro.FindVariant(instance.ParentVariantLabel ?? VariantLabel.Default) ?? parentMacro.Variants.First();
                 this.SelectedContainer = new FilterContainer(parentVariant, instance.ParentInstance);
@@ -1383,17 +1383,17 @@ namespace WelreVio.Controls.ProgramEditor
                     break;
 
                 case Keys.Control | Keys.Shift | Keys.S:
-                    this.programEditor.Canvas.CreateMacrofilterAndAddInstance(MacroStructure.Sequential);
+                    this.programEditor.Canvas.CreateMacrofilterAndAddInstance(MacroStructure.Step);
                     handled = true;
                     break;
 
                 case Keys.Control | Keys.Shift | Keys.T:
-                    this.programEditor.Canvas.CreateMacrofilterAndAddInstance(MacroStructure.Single);
+                    this.programEditor.Canvas.CreateMacrofilterAndAddInstance(MacroStructure.Task);
                     handled = true;
                     break;
 
                 case Keys.Control | Keys.Shift | Keys.V:
-                    this.programEditor.Canvas.CreateMacrofilterAndAddInstance(MacroStructure.Event);
+                    this.programEditor.Canvas.CreateMacrofilterAndAddInstance(MacroStructure.VariantStep);
                     handled = true;
                     break;
 

@@ -244,13 +244,13 @@ namespace WelreVio.Controls.ProgramEditor
             {
                 switch (instance.FilterType.FilterKind)
                 {
-                    case FilterKind.Comment:
+                    case FilterKind.CommentBlock:
                         yield return new CommentBlock(this, GetBlockLayoutManager<CommentBlock>(), null, instance);
                         break;
-                    case FilterKind.Expression:
+                    case FilterKind.ExpressionsFilter:
                         yield return new MinimalExpressionBlock(this, GetBlockLayoutManager<MinimalExpressionBlock>(), instance);
                         break;
-                    case FilterKind.GlobalParameterAccess:
+                    case FilterKind.ParameterAccessBlock:
                         yield return new MinimalGlobalParameterAccessBlock(this, GetBlockLayoutManager<MinimalGlobalParameterAccessBlock>(), instance);
                         break;
                     default:

@@ -107,21 +107,21 @@ namespace WelreVio.Controls.ProgramEditor
         {
             switch (type.Kind)
             {
-                case TypeKind.OptionalType:
+                case TypeKind.OPTIONAL:
                     BuildPortMarkers(type.asOptionalType().ItemType, builder);
                     builder.Append("*");
                     break;
-                case TypeKind.ConditionalType:
+                case TypeKind.CONDITIONAL:
                     BuildPortMarkers(type.asConditionalType().ItemType, builder);
                     builder.Append("?");
                     break;
-                case TypeKind.TypeDefinition:
+                case TypeKind.TYPEDEF:
                     BuildPortMarkers(type.asTypeDef().GetBaseType(), builder);
                     break;
-                case TypeKind.TypeReference:
+                case TypeKind.TYPEREF:
                     BuildPortMarkers(type.asTypeRef().DirectType(), builder);
                     break;
-                case TypeKind.ListType:
+                case TypeKind.LIST:
                     BuildPortMarkers(type.asListType().ItemsType, builder);
                     builder.Append("[ ]");
                     break;
@@ -154,7 +154,7 @@ namespace WelreVio.Controls.ProgramEditor
                 for (int i = 0; i < structType.FieldCount; i++)
                 {
                     var fieldType = structType.GetFieldType(i).GetRootType();
-                    if (fieldType.Kind == TypeKind.BlobType || fieldType.Kind == TypeKind.ListType)
+                    if (fieldType.Kind == TypeKind.BLOB || fieldType.Kind == TypeKind.LIST)
                     {
                         result = true;
                         break;
@@ -226,7 +226,7 @@ namespace WelreVio.Controls.ProgramEditor
         /// </summary>
         protected virtual void GetTipLocation(out Point point, out ToolTipDirection direction)
         {
-            if (Port.GetPortType() == PortConnectorType.Output && View.Canvas.Settings.EditorViewType != EditorViewType.Tree)
+            if (Port.GetPortType() == PortConnectorType.Secondary && View.Canvas.Settings.EditorViewType != EditorViewType.Tree)
             {
                 point = new Point(Location.X, Location.Y);
                 direction = ToolTipDirection.Left;

@@ -1185,7 +1185,7 @@ namespace WelreVio.Controls.ProgramEditor
             }
             else if (command == "CreateVariant")
             {
-                CreateMacrofilterAndAddInstance(MacroStructure.Variant, mousePosition);
+                CreateMacrofilterAndAddInstance(MacroStructure.VariantStep, mousePosition);
             }
             else if (command == "CreateTask")
             {
@@ -2595,7 +2595,7 @@ namespace WelreVio.Controls.ProgramEditor
                             if (selectionService.GetSelectionType() == SelectionType.InstanceBlocks)//Editing a filter
                             {
                                 FilterInstance instance = selectionService.GetSelectedFilterInstances().First();
-                                if (instance.FilterType.FilterKind == FilterKind.Macrofilter)
+                                if (instance.FilterType.FilterKind == FilterKind.MacroFilter)
                                 {
                                     NavigateInsideFilter(instance);
                                 }

@@ -69,7 +69,7 @@ namespace WelreVio.Controls.ProgramEditor
 
 					// Only Variant macros let the user restrict which variants the register
 					// modifies. Any other structure assigns all the macro's variants.
-					if (register.ParentMacro.Structure == MacroStructure.Variant)
+					if (register.ParentMacro.Structure == MacroStructure.VariantStep)
 						register.VariantsModifingRegister = dlg.VariantsModifingRegister.ToList();
 					else
 						register.VariantsModifingRegister = register.ParentMacro.Variants;
@@ -262,7 +262,7 @@ namespace WelreVio.Controls.ProgramEditor
 				case MacroStructure.Task:
 					messageTitle = Tr("Extracting Task macrofilter");
 					break;
-				case MacroStructure.Variant:
+				case MacroStructure.VariantStep:
 					messageTitle = Tr("Extracting Variant Step macrofilter");
 					break;
 			}
@@ -275,7 +275,7 @@ namespace WelreVio.Controls.ProgramEditor
 				case MacroStructure.Task:
 					messageText = Tr("Enter macrofilter name");
 					break;
-				case MacroStructure.Variant:
+				case MacroStructure.VariantStep:
 					messageText = isVariantIf ? Tr("Enter macrofilter name") : Tr("Page 1/2: Enter macrofilter name");
 					break;
 			}
@@ -301,7 +301,7 @@ namespace WelreVio.Controls.ProgramEditor
 				};
 				parameters.Buttons = MessageBoxButtons.OKCancel;
 				parameters.Icon = MessageBoxIcon.Question;
-				parameters.CustomOKText = structure == MacroStructure.Variant && !isVariantIf ? Tr("&Next") : Tr("&Extract");
+				parameters.CustomOKText = structure == MacroStructure.VariantStep && !isVariantIf ? Tr("&Next") : Tr("&Extract");
 
 
 				DialogResult result = ZENLEVIO.Forms.MessageBox.ShowCustom(parameters);
@@ -345,7 +345,7 @@ namespace WelreVio.Controls.ProgramEditor
 						transformedMappings = macroExtractDesc.GetTransformedMappings(transform);
 				}
 
-				if (structure == MacroStructure.Variant)
+				if (structure == MacroStructure.VariantStep)
 				{
 					// A Variant extraction that does not come from an if-style conversion asks the
 					// user for the forking port on a second page. The if-style case builds a Bool

@@ -312,7 +312,7 @@ namespace WelreVio.Controls.ProgramEditor
 			case MacroStructure.Task:
 				title = Translator.Tr("Creating a new Task macrofilter");
 				break;
-			case MacroStructure.Variant:
+			case MacroStructure.VariantStep:
 				title = Translator.Tr("Creating a new Variant Step macrofilter");
 				break;
 			default:
@@ -327,7 +327,7 @@ namespace WelreVio.Controls.ProgramEditor
 			case MacroStructure.Task:
 				header = Translator.Tr("Enter macrofilter name");
 				break;
-			case MacroStructure.Variant:
+			case MacroStructure.VariantStep:
 				header = Translator.Tr("Page 1/2: Enter macrofilter name");
 				break;
 			default:
@@ -348,7 +348,7 @@ namespace WelreVio.Controls.ProgramEditor
 						InputText = macroName,
 						Buttons = MessageBoxButtons.OKCancel,
 						Icon = MessageBoxIcon.Question,
-						CustomOKText = structure == MacroStructure.Variant ? Translator.Tr("&Next") : Translator.Tr("C&reate")
+						CustomOKText = structure == MacroStructure.VariantStep ? Translator.Tr("&Next") : Translator.Tr("C&reate")
 					};
 
 					DialogResult result = MessageBox.ShowCustom(args);
@@ -375,7 +375,7 @@ namespace WelreVio.Controls.ProgramEditor
 			case MacroStructure.Task:
 				result_item = parentProgram.AddEmptyTaskMacrofilter(macroName, parentModule, MacroAccess.Public, false, "");
 				break;
-			case MacroStructure.Variant:
+			case MacroStructure.VariantStep:
 				// Creation errors from the fork definition show a message and reopen the form.
 				// Cancelling the form leaves result_item null, so null is returned for a Variant
 				// as well.
@@ -510,7 +510,7 @@ namespace WelreVio.Controls.ProgramEditor
 						item.SetAccess(form.MacroAccess);
 						item.SetModule(form.ProgramModule);
 					}
-					if (item.Structure == MacroStructure.Variant)
+					if (item.Structure == MacroStructure.VariantStep)
 						item.SetFork(form.ForkPort);
 					if (item.Structure == MacroStructure.Task)
 						item.SetReleaseMemory(form.ReleaseMemory);

@@ -293,11 +293,11 @@ namespace WelreVio.Controls.ProgramEditor
 						(connectionMaker.IsRootAnOutput && connectionMaker.EndElement.FilterInstance.Inputs.Any()) ||
 						(!connectionMaker.IsRootAnOutput && connectionMaker.EndElement.FilterInstance.Outputs.Any()))
 						return await ChooseExistingPortAsync(connectionMaker, variant);
-					if (connectionMaker.EndElement.FilterInstance.FilterType.FilterKind == FilterKind.Expression)
+					if (connectionMaker.EndElement.FilterInstance.FilterType.FilterKind == FilterKind.ExpressionsFilter)
 						return await AddExpressionPort(connectionMaker, variant);
-					if (connectionMaker.EndElement.FilterInstance.FilterType.FilterKind == FilterKind.Macro)
+					if (connectionMaker.EndElement.FilterInstance.FilterType.FilterKind == FilterKind.MacroFilter)
 						return AddMacrofilterPort(connectionMaker, variant);
-					if (connectionMaker.EndElement.FilterInstance.FilterType.FilterKind == FilterKind.ParameterAccess)
+					if (connectionMaker.EndElement.FilterInstance.FilterType.FilterKind == FilterKind.ParameterAccessBlock)
 					{
 						// Existing ports are offered if any global parameter can be reached here.
 						// That means one from the same module, or one with read-write access.

@@ -31,7 +31,7 @@ namespace WelreVio.Controls.ProgramEditor
 			// only added when the user picks an entry.
 			clone = variant.ParentProgram.CreateModelDeepCopy();
 			clone.CreateMacroDefaultInstances();
-			if (connectionMaker.EndElement.Type == ProgramElementType.FilterInstance && connectionMaker.EndElement.FilterInstance.FilterType.FilterKind == FilterKind.Macro)
+			if (connectionMaker.EndElement.Type == ProgramElementType.FilterInstance && connectionMaker.EndElement.FilterInstance.FilterType.FilterKind == FilterKind.MacroFilter)
 			{
 				items.Add(new ToolStripMenuItem(connectionMaker.IsRootAnOutput ? (Translator.Tr("New Macrofilter Input") + "...") : (Translator.Tr("New Macrofilter Output") + "..."), connectionMaker.IsRootAnOutput ? Properties.Resources.add_macrofilterInput : Properties.Resources.add_macrofilterOutput)
 				{
@@ -39,7 +39,7 @@ namespace WelreVio.Controls.ProgramEditor
 				});
 				num++;
 			}
-			else if (connectionMaker.EndElement.Type == ProgramElementType.FilterInstance && connectionMaker.EndElement.FilterInstance.FilterType.FilterKind == FilterKind.Expression)
+			else if (connectionMaker.EndElement.Type == ProgramElementType.FilterInstance && connectionMaker.EndElement.FilterInstance.FilterType.FilterKind == FilterKind.ExpressionsFilter)
 			{
 				items.Add(new ToolStripMenuItem(connectionMaker.IsRootAnOutput ? (Translator.Tr("New Input") + "...") : (Translator.Tr("New Output") + "..."))
 				{
@@ -308,7 +308,7 @@ namespace WelreVio.Controls.ProgramEditor
 
 		public ExpressionInput AddExpressionInput(FilterInstance expressionInstance, string name, PinDataType dataType = null, PinDataType fullDataType = null)
 		{
-			if (expressionInstance.FilterType.FilterKind != FilterKind.Expression)
+			if (expressionInstance.FilterType.FilterKind != FilterKind.ExpressionsFilter)
 			{
 				throw new ArgumentException("Cannot add expression input to filter instance that is not an expression");
 			}

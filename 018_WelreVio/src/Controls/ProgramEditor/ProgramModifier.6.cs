@@ -48,7 +48,7 @@ namespace WelreVio.Controls.ProgramEditor
 
                     // Only a macro block can take a new port. Another filter kind leaves the
                     // result null.
-                    if (connectionMaker.EndElement.FilterInstance.FilterType.FilterKind == FilterKind.Macro)
+                    if (connectionMaker.EndElement.FilterInstance.FilterType.FilterKind == FilterKind.MacroFilter)
                     {
                         var macro = connectionMaker.EndElement.FilterInstance.FilterType as Macrofilter;
                         if (macro != null)

@@ -23,7 +23,7 @@ namespace WelreVio.Controls.ProgramEditor
             if (connectionMaker.EndElement.Type != ProgramElementType.Filter)
                 throw new ArgumentException("Invalid end element of connection maker.");
 
-            if (connectionMaker.EndElement.FilterInstance.FilterType.FilterKind != FilterKind.Expression)
+            if (connectionMaker.EndElement.FilterInstance.FilterType.FilterKind != FilterKind.ExpressionsFilter)
                 throw new ArgumentException("Cannot add expression port to the non-expression filter.");
 
             // Ranged types are reduced to their plain type and generic types are dropped, so the

@@ -205,11 +205,11 @@ namespace WelreVio.Controls.ProgramEditor
 				// the clipboard. A nil value is passed on unchanged.
 				if (valueToCopy != null && !valueToCopy.IsNil)
 				{
-					if (valueToCopy.TypeKind == TypeKind.Conditional)
+					if (valueToCopy.TypeKind == TypeKind.CONDITIONAL)
 					{
 						valueToCopy = valueToCopy.asConditional().Value;
 					}
-					else if (valueToCopy.TypeKind == TypeKind.Optional)
+					else if (valueToCopy.TypeKind == TypeKind.OPTIONAL)
 					{
 						valueToCopy = valueToCopy.asOptional().Value;
 					}
@@ -467,7 +467,7 @@ namespace WelreVio.Controls.ProgramEditor
 				throw new ArgumentNullException("newFork");
 			// Forks exist only in variant macrofilters, so any other structure is rejected before
 			// validation.
-			if (newFork.ParentMacro.Structure != MacroStructure.Variant)
+			if (newFork.ParentMacro.Structure != MacroStructure.VariantStep)
 				throw new ApplicationException("Can't set a fork for non-variant macrofilter.");
 
 			if (UserActionValidator.ValidateAction(ProblemVisualiser, parentControl, newFork.ParentMacro, delegate(Macrofilter sibling)

@@ -146,7 +146,7 @@ namespace WelreVio.Controls.ProgramEditor
 
             var output = (FilterInstanceOutput) port;
 
-            if (output.ParentFilter.FilterType.FilterKind != FilterKind.Expression)
+            if (output.ParentFilter.FilterType.FilterKind != FilterKind.ExpressionsFilter)
                 return null;
 
             var presenter = Blocks
@@ -880,7 +880,7 @@ namespace WelreVio.Controls.ProgramEditor
                         ib => ib.FilterInstance == programElement.FilterInstance);
 
                 case ProgramElementType.FilterInstanceOutput:
-                    if (programElement.FilterInstanceOutput.ParentFilter.FilterType.FilterKind == FilterKind.Expression)
+                    if (programElement.FilterInstanceOutput.ParentFilter.FilterType.FilterKind == FilterKind.ExpressionsFilter)
                     {
                         var block = Blocks.OfType<IFilterInstanceBlock>()
                             .FirstOrDefault(ib =>

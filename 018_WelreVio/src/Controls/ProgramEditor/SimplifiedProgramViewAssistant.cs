@@ -33,7 +33,7 @@ namespace WelreVio.Controls.ProgramEditor
             if (outputType is ExpressionOutput)
             {
                 var exprOutput = ProgramModifier.ProgramView.ViewSource.MacrofilterVariant.Instances
-                    .Where(instance => instance.FilterType.FilterKind == FilterKind.Expression)
+                    .Where(instance => instance.FilterType.FilterKind == FilterKind.ExpressionsFilter)
                     .SelectMany(instance => instance.Outputs)
                     .FirstOrDefault(o => o.OutputType == outputType);
 
@@ -58,7 +58,7 @@ namespace WelreVio.Controls.ProgramEditor
             if (e.Instance.ParentProgram.ChangeService.UndoEngine != null && e.Instance.ParentProgram.ChangeService.UndoEngine.UndoInProgress)
                 return;
             
-            if (e.Instance.FilterType.FilterKind != FilterKind.Native)
+            if (e.Instance.FilterType.FilterKind != FilterKind.NativeFilter)
                 return;
             
             var disableAutoLabeling = false;

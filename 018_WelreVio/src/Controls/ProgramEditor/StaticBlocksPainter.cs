@@ -18,12 +18,12 @@ namespace WelreVio.Controls.ProgramEditor
                 case EditorViewType.Typical:
                 case EditorViewType.Detailed:
                     // Expression filters get their own block classes in every view type.
-                    return instance.FilterType.FilterKind == FilterKind.ExpressionFilter
+                    return instance.FilterType.FilterKind == FilterKind.ExpressionsFilter
                         ? new ExpressionBlock(view, new ExpressionBlockLayoutManager(view.Canvas), null, instance)
                         : new InstanceBlock(view, new CompactBlockLayoutManager(view.Canvas), (ArraySyncVisualizationManager)null, instance);
 
                 case EditorViewType.Minimal:
-                    return instance.FilterType.FilterKind == FilterKind.ExpressionFilter
+                    return instance.FilterType.FilterKind == FilterKind.ExpressionsFilter
                         ? new MinimalExpressionBlock(view, new MinimalBlockLayoutManager<MinimalExpressionBlockTemplate>(view.Canvas), instance)
                         : new MinimalInstanceBlock(view, new MinimalBlockLayoutManager<MinimalBlockTemplate>(view.Canvas), instance);
 
@@ -46,7 +46,7 @@ namespace WelreVio.Controls.ProgramEditor
                 case MacroStructure.Task:
                     shell = temporaryModel.AddEmptyTaskMacrofilter(prototype.Name, temporaryModel.MainModule, prototype.Access, prototype.ReleaseMemory);
                     break;
-                case MacroStructure.Variant:
+                case MacroStructure.VariantStep:
                     // A variant macrofilter needs a forking register, so an integer register named
                     // "regTmp" is created just for the preview.
                     shell = temporaryModel.AddEmptyVariantMacrofilter(prototype.Name, temporaryModel.MainModule, "regTmp", PinDataType.IntegerType, prototype.Access);

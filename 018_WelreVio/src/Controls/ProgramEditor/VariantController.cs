@@ -110,7 +110,7 @@ namespace WelreVio.Controls.ProgramEditor
 			}
 			protected void ResetListBoxItems()
 			{
-				if (Macrofilter != null && Macrofilter.Structure == MacroStructure.Switch)
+				if (Macrofilter != null && Macrofilter.Structure == MacroStructure.VariantStep)
 				{
 					List<MacrofilterVariant> items = new List<MacrofilterVariant>();
 					foreach (MacrofilterVariant variant in Macrofilter.Variants)
@@ -651,7 +651,7 @@ namespace WelreVio.Controls.ProgramEditor
 			// The strip is shown only for switch-structured macros; IsEmpty is checked first so
 			// the variant is not read on an empty source. Stopping here drops any running slide,
 			// and Stop also navigates to its target.
-			this.Visible = !editor.ViewSource.IsEmpty &&  editor.ViewSource.MacrofilterVariant.ParentMacro.Structure == MacroStructure.Switch;
+			this.Visible = !editor.ViewSource.IsEmpty &&  editor.ViewSource.MacrofilterVariant.ParentMacro.Structure == MacroStructure.VariantStep;
 			Stop();
 			Invalidate();
 		}
@@ -941,7 +941,7 @@ namespace WelreVio.Controls.ProgramEditor
 			if (ProgramView == null)
 				return;
 			if (e.Button == MouseButtons.Left &&
-				ProgramView.MacrofilterVariant != null && ProgramView.MacrofilterVariant.ParentMacro.Structure == MacroStructure.Switch
+				ProgramView.MacrofilterVariant != null && ProgramView.MacrofilterVariant.ParentMacro.Structure == MacroStructure.VariantStep
 				&& !animator.Enabled)
 			{
 				if (leftButtonRect.Contains(e.Location))

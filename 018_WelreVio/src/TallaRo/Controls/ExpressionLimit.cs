@@ -113,10 +113,10 @@ namespace TallaRo.Controls
 
 	        switch (type.GetBasicType().ToGarmetraType().Kind)
 	        {
-	            case Garmetra.TypeKind.Int:
-	            case Garmetra.TypeKind.Long:
+	            case Garmetra.TypeKind.INT:
+	            case Garmetra.TypeKind.LONG:
 	            case Garmetra.TypeKind.Real:
-	            case Garmetra.TypeKind.Double:
+	            case Garmetra.TypeKind.DOUBLE:
 
 	                return true;
 	        }
@@ -1097,12 +1097,12 @@ namespace TallaRo.Controls
 
 				switch (type.ToGarmetraType().Kind)
 				{
-					case Garmetra.TypeKind.Int:
+					case Garmetra.TypeKind.INT:
 						if (int.TryParse(value, out var intValue))
 							return new IntLimitValue(intValue);
 						throw new FormatException(Translator.Tr(@"'{0}' is not a valid Integer value.", value));
 
-					case Garmetra.TypeKind.Long:
+					case Garmetra.TypeKind.LONG:
 						if (long.TryParse(value.TrimEnd('l', 'L'), out var longValue))
 							return new LongLimitValue(longValue);
 						throw new FormatException(Translator.Tr(@"'{0}' is not a valid Long value.", value));
@@ -1112,17 +1112,17 @@ namespace TallaRo.Controls
 							return new FloatLimitValue(floatValue);
 						throw new FormatException(Translator.Tr(@"'{0}' is not a valid Real value.", value));
 
-					case Garmetra.TypeKind.Double:
+					case Garmetra.TypeKind.DOUBLE:
 						if (double.TryParse(value.Replace(",", ".").TrimEnd('d', 'D'), NumberStyles.Float, FloatingPointNumberFormatInfo, out var doubleValue))
 							return new DoubleLimitValue(doubleValue);
 						throw new FormatException(Translator.Tr(@"'{0}' is not a valid Double value.", value));
 
-					case Garmetra.TypeKind.Bool:
+					case Garmetra.TypeKind.BOOL:
 						if (bool.TryParse(value, out var boolValue))
 							return new BoolLimitValue(boolValue);
 						throw new FormatException(Translator.Tr(@"'{0}' is not a valid Bool value.", value));
 
-					case Garmetra.TypeKind.String:
+					case Garmetra.TypeKind.STRING:
 						if (value.StartsWith("\"") && value.EndsWith("\""))
 							return new StringLimitValue(value.Substring(1, value.Length - 2));
 						throw new FormatException(Translator.Tr(@"String values must be decorated with double quotes ("")."));

@@ -124,12 +124,12 @@ namespace TallaRo.Controls
 			portType = portType.Skip(ref reader, path).GetRootType();
 			switch (portType.Kind)
 			{
-				case TypeKind.Cond:
+				case TypeKind.CONDITIONAL:
 					if (!reader.ReadBool())
 						return null;
 					portType = portType.asConditionalType().ItemType.GetRootType();
 					break;
-				case TypeKind.Optional:
+				case TypeKind.OPTIONAL:
 					if (!reader.ReadBool())
 						return null;
 					portType = portType.asOptionalType().ItemType.GetRootType();
@@ -143,7 +143,7 @@ namespace TallaRo.Controls
 						return reader.ReadI32() / 2 / Garmetra.FloatType.DataSize;
 					return null;
 			}
-			if (portType.Kind == TypeKind.Array)
+			if (portType.Kind == TypeKind.LIST)
 			{
 				return reader.ReadI32();
 			}
@@ -158,14 +158,14 @@ namespace TallaRo.Controls
 		{
 			if (type == null)
 				return string.Empty;
-			if (type.GetRootType().Kind == TypeKind.Cond)
+			if (type.GetRootType().Kind == TypeKind.CONDITIONAL)
 			{
 				// An unset conditional is shown as "Nil" and an unset optional as "Auto".
 				if (!reader.ReadBool())
 					return "Nil";
 				type = type.GetRootType().asConditionalType().ItemType;
 			}
-			else if (type.GetRootType().Kind == TypeKind.Optional)
+			else if (type.GetRootType().Kind == TypeKind.OPTIONAL)
 			{
 				if (!reader.ReadBool())
 					return "Auto";
@@ -173,24 +173,24 @@ namespace TallaRo.Controls
 			}
 			switch (type.GetRootType().Kind)
 			{
-				case TypeKind.I32:
+				case TypeKind.INT:
 					return Garmetra.Formatter.Format(reader.ReadI32());
-				case TypeKind.I64:
+				case TypeKind.LONG:
 					return Garmetra.Formatter.Format(reader.ReadI64());
-				case TypeKind.F32:
+				case TypeKind.FLOAT:
 					return Garmetra.Formatter.Format(reader.ReadF32());
-				case TypeKind.F64:
+				case TypeKind.DOUBLE:
 					return Garmetra.Formatter.Format(reader.ReadF64());
-				case TypeKind.Bool:
+				case TypeKind.BOOL:
 					return reader.ReadBool() ? Translator.Tr("True") : Translator.Tr("False");
-				case TypeKind.Str:
+				case TypeKind.STRING:
 					return reader.ReadString();
-				case TypeKind.Enum:
+				case TypeKind.ENUM:
 					{
 						var enumType = type.GetRootType().asEnumType();
 						return enumType.GetItemIdent(reader.ReadI32());
 					}
-				case TypeKind.Struct:
+				case TypeKind.STRUCT:
 					{
 						var structType = type.GetRootType().asStructType();
 						if (structType.FieldCount <= 2 &&
@@ -202,7 +202,7 @@ namespace TallaRo.Controls
 								+ "}";
 						return "{...}";
 					}
-				case TypeKind.Array:
+				case TypeKind.LIST:
 					return string.Format("{0}: {1}", Translator.Tr("Size"), reader.ReadI32());
 			}
 			return string.Empty;
@@ -255,12 +255,12 @@ namespace TallaRo.Controls
 		{
 			switch (type.Kind)
 			{
-				case TypeKind.NamedRef:
+				case TypeKind.TYPEREF:
 				case TypeKind.Local:
 					return FindBaseType(type.GetRootType());
-				case TypeKind.Cond:
+				case TypeKind.CONDITIONAL:
 					return FindBaseType(type.asConditionalType().ItemType);
-				case TypeKind.Optional:
+				case TypeKind.OPTIONAL:
 					return FindBaseType(type.asOptionalType().ItemType);
 				default:
 					return type;
@@ -295,15 +295,15 @@ namespace TallaRo.Controls
 		{
 			switch (type.Kind)
 			{
-				case TypeKind.I32:
+				case TypeKind.INT:
 					return *((int*)ptr.ToPointer());
-				case TypeKind.I64:
+				case TypeKind.LONG:
 					return *((long*)ptr.ToPointer());
-				case TypeKind.F32:
+				case TypeKind.FLOAT:
 					return *((float*)ptr.ToPointer());
-				case TypeKind.F64:
+				case TypeKind.DOUBLE:
 					return *((double*)ptr.ToPointer());
-				case TypeKind.Cond:
+				case TypeKind.CONDITIONAL:
 					{
 						// The flag is read as a 4-byte int and the payload starts 4 bytes after
 						// it.
@@ -312,14 +312,14 @@ namespace TallaRo.Controls
 							return ExtractDouble(new IntPtr(((byte*)ptr.ToPointer()) + 4), type.asConditionalType().ItemType);
 						break;
 					}
-				case TypeKind.Optional:
+				case TypeKind.OPTIONAL:
 					{
 						bool fill = (*((int*)ptr.ToPointer())) != 0;
 						if (fill)
 							return ExtractDouble(new IntPtr(((byte*)ptr.ToPointer()) + 4), type.asOptionalType().ItemType);
 						break;
 					}
-				case TypeKind.NamedRef:
+				case TypeKind.TYPEREF:
 					{
 						return ExtractDouble(ptr, type.GetRootType());
 					}
@@ -416,7 +416,7 @@ namespace TallaRo.Controls
 			}
 			var type = data.Type.GetRootType();
 			var reader = new Garmetra.Reader((byte*)data.Ptr.ToPointer(), int.MaxValue);
-			if (type.Kind == TypeKind.Cond || type.Kind == TypeKind.Optional)
+			if (type.Kind == TypeKind.CONDITIONAL || type.Kind == TypeKind.OPTIONAL)
 			{
 				if (!reader.ReadBool())
 				{
@@ -425,16 +425,16 @@ namespace TallaRo.Controls
 				}
 				switch (type.Kind)
 				{
-					case TypeKind.Cond:
+					case TypeKind.CONDITIONAL:
 						type = type.asConditionalType().ItemType;
 						break;
-					case TypeKind.Optional:
+					case TypeKind.OPTIONAL:
 						type = type.asOptionalType().ItemType;
 						break;
 				}
 			}
 			// If the root type is not an array, CanExpand keeps its previous value.
-			if (type.GetRootType().Kind == TypeKind.Array)
+			if (type.GetRootType().Kind == TypeKind.LIST)
 			{
 				// Only an array with at least one element can be expanded.
 				CanExpand = reader.ReadI32() > 0;
@@ -469,16 +469,16 @@ namespace TallaRo.Controls
 
 			switch (type.ToGarmetraType().GetRootType().Kind)
 			{
-				case TypeKind.Bool:
-				case TypeKind.I32:
-				case TypeKind.I64:
-				case TypeKind.F32:
-				case TypeKind.F64:
-				case TypeKind.Str:
-				case TypeKind.Enum:
+				case TypeKind.BOOL:
+				case TypeKind.INT:
+				case TypeKind.LONG:
+				case TypeKind.FLOAT:
+				case TypeKind.DOUBLE:
+				case TypeKind.STRING:
+				case TypeKind.ENUM:
 					return true;
-				case TypeKind.Cond:
-				case TypeKind.Optional:
+				case TypeKind.CONDITIONAL:
+				case TypeKind.OPTIONAL:
 					return IsArrayElementTypeSupported(type.GetBasicType());
 			}
 			return false;

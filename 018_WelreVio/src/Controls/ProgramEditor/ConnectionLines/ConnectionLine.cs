@@ -869,7 +869,7 @@ namespace WelreVio.Controls.ProgramEditor.ConnectionLines
                 switch (State)
                 {
                 case ConnectionState.Static:
-                    return PortConnectorType.None;
+                    return PortConnectorType.Unknown;
                 case ConnectionState.ReconnectingOutput:
                     return DestinationPortConnector.ConnectorType;
                 case ConnectionState.Prolonging:

@@ -232,7 +232,7 @@ namespace WelreVio.Controls.ProgramEditor.Dialogs
                 case PortType.Register:
                     // Only a register in a fork-based macrofilter gets the "set in variants" list;
                     // in every other case that panel is hidden.
-                    noDefaultValue = macrofilter.Structure == Program.MacroStructure.ForkBased;
+                    noDefaultValue = macrofilter.Structure == Program.MacroStructure.VariantStep;
                     this.rangesPanel.Visible = false;
                     this.fromInputPanel.Visible = true;
                     this.typeComboBoxWarning1.TargetName = Translator.Tr("a Macrofilter Register");
@@ -598,7 +598,7 @@ namespace WelreVio.Controls.ProgramEditor.Dialogs
                 // The fork port of a fork-based macrofilter may hold nillable types, but only
                 // those DataHelper accepts as fork types. A type name that throws while parsing is
                 // treated as not allowed.
-                if (this.macrofilter.Structure == Program.MacroStructure.ForkBased && this.macrofilter.Fork.Name == value)
+                if (this.macrofilter.Structure == Program.MacroStructure.VariantStep && this.macrofilter.Fork.Name == value)
                 {
                     this.typeComboBox.AllowNillableTypes = true;
                     this.typeComboBox.PopulateTypes(this.commonTypes.ToList(), this.garmetraTypes.ToList(), this.userTypes.ToList(), typeName =>

@@ -42,7 +42,7 @@ namespace WelreVio.Controls.ProgramEditor.Layout
             int arrowsSpace =
                 (int)(ArrowRenderer.MeasureArrow(ArrowElement.ArrowCross, ArrowDirection.LeftUp, Canvas.Settings.ProgramEditorScale).Width * 1.3f);
 
-            var primaryConnectorContainer = inputs.FirstOrDefault(input => input.ConnectorType == PortConnectorType.Input);
+            var primaryConnectorContainer = inputs.FirstOrDefault(input => input.ConnectorType == PortConnectorType.Primary);
             var isInputConnectedShortly = IsInputConnectedShortly(primaryConnectorContainer);
             if (isInputConnectedShortly)
             {
@@ -51,7 +51,7 @@ namespace WelreVio.Controls.ProgramEditor.Layout
             }
 
             // The second check uses the first connector of Output type in the same input sequence.
-            var secondaryConnectorContainer = inputs.FirstOrDefault(input => input.ConnectorType == PortConnectorType.Output);
+            var secondaryConnectorContainer = inputs.FirstOrDefault(input => input.ConnectorType == PortConnectorType.Secondary);
             var isOutputConnectedShortly = IsInputConnectedShortly(secondaryConnectorContainer);
             if (isOutputConnectedShortly)
                 rightSideWidth -= arrowsSpace;
@@ -164,8 +164,8 @@ namespace WelreVio.Controls.ProgramEditor.Layout
             if (!connectors.Any())
                 return;
 
-            int connectorCountLeft = connectors.Count(c => c.ConnectorType == PortConnectorType.Input);
-            int connectorCountRight = connectors.Count(c => c.ConnectorType == PortConnectorType.Output);
+            int connectorCountLeft = connectors.Count(c => c.ConnectorType == PortConnectorType.Primary);
+            int connectorCountRight = connectors.Count(c => c.ConnectorType == PortConnectorType.Secondary);
 
             int heightLeft = 0, heightRight = 0;
 
@@ -185,7 +185,7 @@ namespace WelreVio.Controls.ProgramEditor.Layout
             if (connectorCountLeft > 0 || connectorCountRight > 0)
             {
                 foreach (IPortConnector connector in connectors)
-                    if (connector.ConnectorType == PortConnectorType.Input)
+                    if (connector.ConnectorType == PortConnectorType.Primary)
                     {
                         if (currentConnectorIndex == connectorCountLeft - 1)
                             heightLeft = containerRect.Bottom - currentTop;
@@ -196,7 +196,7 @@ namespace WelreVio.Controls.ProgramEditor.Layout
 
                         currentConnectorIndex++;
                     }
-                    else if (connector.ConnectorType == PortConnectorType.Output)
+                    else if (connector.ConnectorType == PortConnectorType.Secondary)
                     {
                         if (currentConnectorIndexRight == connectorCountRight - 1)
                             heightRight = containerRect.Bottom - currentTopRight;

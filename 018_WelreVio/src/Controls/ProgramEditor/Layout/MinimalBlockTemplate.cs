@@ -77,7 +77,7 @@ namespace WelreVio.Controls.ProgramEditor.Layout {
 			// belongs to a macro filter instance.
 			IEnumerable<BlockPortConnector> inputs = components.OfType<BlockPortConnector>()
 				.Where(c => c.IsInput && (c.BlockPortType != BlockComponentType.DataFlowPort ||
-											c.Port is Program.IFilterInstancePort inst && inst.ParentFilter.FilterType.FilterKind == Repository.FilterKind.Macro));
+											c.Port is Program.IFilterInstancePort inst && inst.ParentFilter.FilterType.FilterKind == Repository.FilterKind.MacroFilter));
 			// The new line keeps outputs on their own line below the name and inputs, and is
 			// skipped when there are no inputs so no empty line is left.
 			if (inputs.Any()) {

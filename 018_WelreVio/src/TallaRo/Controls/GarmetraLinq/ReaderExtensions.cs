@@ -19,9 +19,9 @@ namespace TallaRo.Controls.GarmetraLinq
         {
             switch (type.Kind)
             {
-                case TypeKind.Conditional:
+                case TypeKind.CONDITIONAL:
                     return FindRootType(type.asConditionalType().ItemType);
-                case TypeKind.Optional:
+                case TypeKind.OPTIONAL:
                     return FindRootType(type.asOptionalType().ItemType);
                 case TypeKind.Port:
                 case TypeKind.Variant:
@@ -48,12 +48,12 @@ namespace TallaRo.Controls.GarmetraLinq
 
             // Only one conditional or optional layer is removed here, so a doubly wrapped parent
             // falls through and yields null.
-            if (parentType.Kind == TypeKind.Conditional)
+            if (parentType.Kind == TypeKind.CONDITIONAL)
                 parentType = parentType.asConditionalType().ItemType.GetRootType();
-            else if (parentType.Kind == TypeKind.Optional)
+            else if (parentType.Kind == TypeKind.OPTIONAL)
                 parentType = parentType.asOptionalType().ItemType.GetRootType();
 
-            if (parentType.Kind == TypeKind.Struct)
+            if (parentType.Kind == TypeKind.STRUCT)
             {
                 if (path.CurrentElement.IsPropertyElement)
                 {
@@ -62,7 +62,7 @@ namespace TallaRo.Controls.GarmetraLinq
                 }
             }
 
-            if (parentType.Kind == TypeKind.List)
+            if (parentType.Kind == TypeKind.LIST)
             {
                 if (path.CurrentElement.IsArrayElement)
                 {
@@ -85,7 +85,7 @@ namespace TallaRo.Controls.GarmetraLinq
 
             foreach (var pathElem in path.Elements)
             {
-                if (type.Kind == TypeKind.Array && declTypeOfMember.Name == "Path" && pathElem.IsArrayElement)
+                if (type.Kind == TypeKind.LIST && declTypeOfMember.Name == "Path" && pathElem.IsArrayElement)
                 {
                     // Vector is sometimes converted to a polyline so a cast is required
 
@@ -121,12 +121,12 @@ namespace TallaRo.Controls.GarmetraLinq
                 if (type.Kind == TypeKind.Unknown)
                     return type;
 
-                if (type.Kind == TypeKind.Conditional || type.Kind == TypeKind.Optional)
+                if (type.Kind == TypeKind.CONDITIONAL || type.Kind == TypeKind.OPTIONAL)
                 {
                     // A false presence flag means no value follows, so nothing further can be
                     // read.
                     if (!reader.ReadBool()) return new NullType();
-                    type = type.Kind == TypeKind.Conditional
+                    type = type.Kind == TypeKind.CONDITIONAL
                         ? type.asConditionalType().ItemType
                         : type.asOptionalType().ItemType;
                 }
@@ -137,7 +137,7 @@ namespace TallaRo.Controls.GarmetraLinq
                 else if (pathElem.IsArrayElement)
                 {
                     type = FindRootType(type);
-                    if (type.Kind == TypeKind.List)
+                    if (type.Kind == TypeKind.LIST)
                     {
                         var listType = type.asListType();
                         type = listType.ItemsType;
