@@ -305,7 +305,7 @@ namespace WelreVio.Controls.ProgramEditor {
 			switch (programElement.Type) {
 				case ProgramElementType.Instance:
 					return FilterInstanceBlocks.FirstOrDefault(ib => ib.FilterInstance == programElement.FilterInstance);
-				case ProgramElementType.Connection:
+				case ProgramElementType.ConnectionLine:
 				case ProgramElementType.MacrofilterConnection:
 					return Elements.OfType<ConnectionLines.ConnectionLinesBunch>().SelectMany(bunch => bunch.ConnectionLines)
 						.FirstOrDefault(c => c.Connection == programElement.Connection);

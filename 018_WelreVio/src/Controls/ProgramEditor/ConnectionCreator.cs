@@ -128,7 +128,7 @@ namespace WelreVio.Controls.ProgramEditor
 				OutputPort output;
 				switch (element.Type)
 				{
-					case ProgramElementType.Connection:
+					case ProgramElementType.ConnectionLine:
 					case ProgramElementType.ConnectionPort:
 					case ProgramElementType.ConnectionLabel:
 						output = element.Connection.SourcePort;
@@ -282,7 +282,7 @@ namespace WelreVio.Controls.ProgramEditor
 				yield return new ConnectionDisposition(
 					(e1, e2, v) => e1.IsPort && e1.Port.Invalid, HighlightType.Invalid, Tr("Cannot use an invalid port to create another port"));
 				yield return new ConnectionDisposition(
-					(e1, e2, v) => (e1.Type == ProgramElementType.Connection || e1.Type == ProgramElementType.BundleConnection) && e1.Connection.Invalid, HighlightType.Invalid, Tr("Cannot use a connection from an invalid port to create another port"));
+					(e1, e2, v) => (e1.Type == ProgramElementType.ConnectionLine || e1.Type == ProgramElementType.BundleConnection) && e1.Connection.Invalid, HighlightType.Invalid, Tr("Cannot use a connection from an invalid port to create another port"));
 				// The instance index is the filter's position in the program, and data may only
 				// flow to a later filter. Example: an output of the filter at index 5 dropped on
 				// the filter at index 2 is rejected, since 2 < 5.
@@ -335,7 +335,7 @@ namespace WelreVio.Controls.ProgramEditor
 					(e1, e2, v) => e2.Type == ProgramElementType.FilterInstance && e1.Type == ProgramElementType.BundleConnection && e2.FilterInstance.FindInstanceIndex() > e1.Connections.Select(c => c.DestinationPort).OfType<FilterInstanceInput>().Select(fii => fii.ParentFilter.FindInstanceIndex()).DefaultIfEmpty(e2.FilterInstance.FindInstanceIndex()).Min(),
 					HighlightType.Invalid, connectionDirectionWarning);
 				yield return new ConnectionDisposition(
-					(e1, e2, v) => e2.Type == ProgramElementType.FilterInstance && e1.IsAnyOf(ProgramElementType.Connection, ProgramElementType.ConnectionPort) && (e1.ConnectionSourcePort is FilterInstanceOutput) &&
+					(e1, e2, v) => e2.Type == ProgramElementType.FilterInstance && e1.IsAnyOf(ProgramElementType.ConnectionLine, ProgramElementType.ConnectionPort) && (e1.ConnectionSourcePort is FilterInstanceOutput) &&
 								e2.FilterInstance.FindInstanceIndex() < (e1.ConnectionSourcePort as FilterInstanceOutput).ParentFilter.FindInstanceIndex(),
 					HighlightType.Invalid, connectionDirectionWarning);
 				// This catches upward flow after the elements are mapped to concrete ports. It
@@ -971,7 +971,7 @@ namespace WelreVio.Controls.ProgramEditor
 		{
 			get
 			{
-				return StartElement.Type == ProgramElementType.Connection || StartElement.Type == ProgramElementType.BundleConnection;
+				return StartElement.Type == ProgramElementType.ConnectionLine || StartElement.Type == ProgramElementType.BundleConnection;
 			}
 		}
 
@@ -997,7 +997,7 @@ namespace WelreVio.Controls.ProgramEditor
 				{
 					return Cursors.Default;
 				}
-				else if (startElement.Type == ProgramElementType.Connection ||
+				else if (startElement.Type == ProgramElementType.ConnectionLine ||
 						 startElement.Type == ProgramElementType.BundleConnection)
 				{
 					return TallaRo.Studio.Cursors.ClosedHand;
@@ -1028,7 +1028,7 @@ namespace WelreVio.Controls.ProgramEditor
 			// rely on OS drag events.
 			if (mode == CreatorMode.Connection && connectionRenderer != null)
 			{
-				if (startElement.Type == ProgramElementType.Connection ||
+				if (startElement.Type == ProgramElementType.ConnectionLine ||
 					startElement.Type == ProgramElementType.BundleConnection)
 				{
 					connectionRenderer.BeginReconnection(this);
@@ -1117,7 +1117,7 @@ namespace WelreVio.Controls.ProgramEditor
 			}
 			switch (element.Type)
 			{
-				case ProgramElementType.Connection:
+				case ProgramElementType.ConnectionLine:
 				case ProgramElementType.ConnectionPort:
 				case ProgramElementType.ConnectionLabel:
 					return element.Connection.SourcePort;
@@ -1134,7 +1134,7 @@ namespace WelreVio.Controls.ProgramEditor
 			}
 			switch (element.Type)
 			{
-				case ProgramElementType.Connection:
+				case ProgramElementType.ConnectionLine:
 				case ProgramElementType.ConnectionPort:
 				case ProgramElementType.ConnectionLabel:
 					return element.Connection.SourcePort;
@@ -1171,7 +1171,7 @@ namespace WelreVio.Controls.ProgramEditor
 				// otherwise from the target. This happens before the comment check so that a
 				// comment target still updates them.
 				inputs = FindInputs(e1)?.ToList() ?? FindInputs(e2)?.ToList();
-				if (e2.Type == ProgramElementType.Comment)
+				if (e2.Type == ProgramElementType.CommentBlock)
 				{
 					return;
 				}
@@ -1220,7 +1220,7 @@ namespace WelreVio.Controls.ProgramEditor
 				{
 					return;
 				}
-				if (e1.Type == ProgramElementType.Connection && e2.Type == ProgramElementType.FilterInstance &&
+				if (e1.Type == ProgramElementType.ConnectionLine && e2.Type == ProgramElementType.FilterInstance &&
 					e1.Connection.SourcePort is IFilterInstancePort && (e1.Connection.SourcePort as IFilterInstancePort).ParentFilter == e2.FilterInstance)
 				{
 					return;
@@ -1397,7 +1397,7 @@ namespace WelreVio.Controls.ProgramEditor
 				this.Finish(true);
 				switch (StartElement.Type)
 				{
-					case ProgramElementType.Connection:
+					case ProgramElementType.ConnectionLine:
 						this.ViewController.ProgramModifier.RemoveConnection(StartElement.Connection);
 						break;
 

@@ -2600,7 +2600,7 @@ namespace WelreVio.Controls.ProgramEditor
                                     NavigateInsideFilter(instance);
                                 }
                             }
-                            else if (viewController.CurrentElement.Type == ProgramElementType.Connection)
+                            else if (viewController.CurrentElement.Type == ProgramElementType.ConnectionLine)
                             {
                                 ProgramModifier.RenameConnectionLabels(viewController.CurrentElement.LabelablePort);
                             }

@@ -104,7 +104,7 @@ namespace WelreVio.Controls.ProgramEditor
 						.Select(input => input.Connection)
 						.ToList();
 				}
-				else if (connectionMaker.StartElement.Type == ProgramElementType.Connection)
+				else if (connectionMaker.StartElement.Type == ProgramElementType.ConnectionLine)
 				{
 					connectionsToRemoveBecauseOfReconnecting = new List<Connection> { connectionMaker.StartElement.Connection };
 				}
@@ -146,7 +146,7 @@ namespace WelreVio.Controls.ProgramEditor
 					bool showMessageBoxForReconnecting = false;
 					if (connectionMaker.Reconnecting)
 					{
-						if (connectionMaker.StartElement.Type == ProgramElementType.Connection)
+						if (connectionMaker.StartElement.Type == ProgramElementType.ConnectionLine)
 						{
 							// When a wire is dragged to a new source, the warning is shown only if
 							// some input would end up fed by an output outside the chosen set.

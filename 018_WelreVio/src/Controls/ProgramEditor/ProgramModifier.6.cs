@@ -99,7 +99,7 @@ namespace WelreVio.Controls.ProgramEditor
 
                 // A connection that starts at a comment returns null, even though a port may
                 // already have been added above.
-                if (connectionMaker.StartElement.Type == ProgramElementType.Comment)
+                if (connectionMaker.StartElement.Type == ProgramElementType.CommentBlock)
                     return null;
 
                 return result;

@@ -66,8 +66,8 @@ namespace WelreVio.Controls.ProgramEditor
                 case ProgramElementType.StaticConnection:
                 case ProgramElementType.NonConstantConnection:
                     return SelectionType.Connections;
-                case ProgramElementType.MacroFilterInput:
-                case ProgramElementType.MacroFilterOutput:
+                case ProgramElementType.MacrofilterInput:
+                case ProgramElementType.MacrofilterOutput:
                 case ProgramElementType.MacroFilterVariantStart:
                 case ProgramElementType.MacroFilterVariantEnd:
                     return SelectionType.MacrofilterIOBlocks;
@@ -203,8 +203,8 @@ namespace WelreVio.Controls.ProgramEditor
                     break;
                 case ProgramElementType.CommentBlock:
                 case ProgramElementType.FilterInstance:
-                case ProgramElementType.MacroFilterInput:
-                case ProgramElementType.MacroFilterOutput:
+                case ProgramElementType.MacrofilterInput:
+                case ProgramElementType.MacrofilterOutput:
                 case ProgramElementType.MacroFilterVariantStart:
                 case ProgramElementType.MacroFilterVariantEnd:
                     // Block-kind items exclude one another unless both lie in macrofilter sections
@@ -235,7 +235,7 @@ namespace WelreVio.Controls.ProgramEditor
                     incompatible.UnionWith(elements.Where(e => e.Type == ProgramElementType.FilterInstance));
                     break;
                 case ProgramElementType.InputMacroConnector:
-                    incompatible.UnionWith(elements.Where(e => e.Type == ProgramElementType.MacroFilterInput));
+                    incompatible.UnionWith(elements.Where(e => e.Type == ProgramElementType.MacrofilterInput));
                     break;
                 case ProgramElementType.VariantInputMacroConnector:
                     incompatible.UnionWith(elements.Where(e => e.Type == ProgramElementType.MacroFilterVariantStart));
@@ -245,11 +245,11 @@ namespace WelreVio.Controls.ProgramEditor
                     // macrofilter input blocks only when its base port belongs to a
                     // MacrofilterInput.
                     incompatible.UnionWith(elements.Where(
-                        e => (e.Type == ProgramElementType.MacroFilterInput && reference.MacrofilterVariantStartPortProperty.BasePort.Parent is MacrofilterInput) ||
+                        e => (e.Type == ProgramElementType.MacrofilterInput && reference.MacrofilterVariantStartPortProperty.BasePort.Parent is MacrofilterInput) ||
                                 (e.Type == ProgramElementType.MacroFilterVariantStart)));
                     break;
                 case ProgramElementType.OutputMacroConnector:
-                    incompatible.UnionWith(elements.Where(e => e.Type == ProgramElementType.MacroFilterOutput));
+                    incompatible.UnionWith(elements.Where(e => e.Type == ProgramElementType.MacrofilterOutput));
                     break;
                 case ProgramElementType.VariantOutputMacroConnector:
                     incompatible.UnionWith(elements.Where(e => e.Type == ProgramElementType.MacroFilterVariantEnd));
@@ -259,7 +259,7 @@ namespace WelreVio.Controls.ProgramEditor
                     // "as" with "?." turns a non-MacrofilterEndPortProperty parent into a
                     // non-match instead.
                     incompatible.UnionWith(elements.Where(
-                        e => (e.Type == ProgramElementType.MacroFilterOutput && (((VariantEndPort)reference.MacrofilterVariantEndPortProperty).Parent as MacrofilterEndPortProperty)?.BasePort is MacrofilterOutput) ||
+                        e => (e.Type == ProgramElementType.MacrofilterOutput && (((VariantEndPort)reference.MacrofilterVariantEndPortProperty).Parent as MacrofilterEndPortProperty)?.BasePort is MacrofilterOutput) ||
                                 (e.Type == ProgramElementType.MacroFilterVariantEnd)));
                     break;
             }
