@@ -323,7 +323,7 @@ namespace WelreVio.Controls.ProgramEditor
 
         public AutoCompleteActivatorType GetAutoCompleteActivatorType(string text, int position, out int startPosition)
         {
-            AutoCompleteActivatorType result = AutoCompleteActivatorType.Default;
+            AutoCompleteActivatorType result = AutoCompleteActivatorType.None;
             int contextStartPosition = position;
 
             // Lazy means the tokenizer runs only for branches that need to know whether the
@@ -360,7 +360,7 @@ namespace WelreVio.Controls.ProgramEditor
                 {
                     if (!isStringLiteral.Value)
                     {
-                        result = AutoCompleteActivatorType.Identifier;
+                        result = AutoCompleteActivatorType.Activator;
                     }
                     else
                     {
@@ -377,12 +377,12 @@ namespace WelreVio.Controls.ProgramEditor
                 if (text[contextStartPosition] == '.' && !isStringLiteral.Value)
                 {
                     contextStartPosition++;
-                    result = AutoCompleteActivatorType.MemberAccess;
+                    result = AutoCompleteActivatorType.ContextChanger;
                 }
                 else if (contextStartPosition > 0 && text[contextStartPosition] == ':' && text[contextStartPosition - 1] == ':' && !isStringLiteral.Value)
                 {
                     contextStartPosition++;
-                    result = AutoCompleteActivatorType.Identifier;
+                    result = AutoCompleteActivatorType.Activator;
                 }
             }
 
