@@ -223,6 +223,16 @@ namespace BravaRex
         {
             get { return m_center.Y; }
         }
+
+        public float InnerRadius
+        {
+            get { return Math.Min(m_radius1, m_radius2); }
+        }
+
+        public float OuterRadius
+        {
+            get { return Math.Max(m_radius1, m_radius2); }
+        }
         #endregion
         #region Fields
 

@@ -31,6 +31,39 @@ namespace BravaRex
         {
         }
 
+        /// <summary>
+        /// An owned image holding a copy of the given pixels: taken from the pointer when it is
+        /// set, else from the managed array.
+        /// </summary>
+        public Image(int width, int height, int pitch, PlainType type, int depth, byte[] data, IntPtr pointer)
+            : this()
+        {
+            if (pointer != IntPtr.Zero)
+            {
+                Reset(width, height, pitch, type, depth, pointer);
+            }
+            else
+            {
+                Reset(width, height, pitch, type, depth, data);
+            }
+        }
+
+        /// <summary>
+        /// True when the image holds pixels.
+        /// </summary>
+        public bool Valid
+        {
+            get { return !IsDisposed && Width > 0 && Height > 0 && Data != IntPtr.Zero; }
+        }
+
+        /// <summary>
+        /// The preview conversion shows one, three or four channels.
+        /// </summary>
+        public bool ValidPreviewDepth
+        {
+            get { return Depth == 1 || Depth == 3 || Depth == 4; }
+        }
+
         public unsafe int Width
         {
             get
@@ -121,6 +154,17 @@ namespace BravaRex
         }
 
         /// <summary>
+        /// Copies the pixels of the given managed buffer into this image.
+        /// </summary>
+        public unsafe void Reset(int width, int height, int pitch, PlainType type, int depth, byte[] data)
+        {
+            fixed (byte* p = data)
+            {
+                Reset(width, height, pitch, type, depth, new IntPtr(p));
+            }
+        }
+
+        /// <summary>
         /// Makes this image a copy of the other one's pixels.
         /// </summary>
         public unsafe void Reset(Image other)
@@ -145,6 +189,45 @@ namespace BravaRex
                 VideoBoxBase.VideoPreviewConversion.ConvertImageToPreviewBuffer(Width, Height, Depth, (int)Type, Pitch, Data,
                     four ? VideoBoxBase.VideoPreviewConversion.PreviewPixelFormat.X8R8G8B8 : VideoBoxBase.VideoPreviewConversion.PreviewPixelFormat.R8G8B8,
                     bits.Stride, bits.Scan0);
+            }
+            finally
+            {
+                bitmap.UnlockBits(bits);
+            }
+            return bitmap;
+        }
+
+        /// <summary>
+        /// A new 24 bpp bitmap of the given size. The native conversion scales the pixels; at high
+        /// quality the full-size bitmap is resampled bicubically instead. The caller owns it.
+        /// </summary>
+        public System.Drawing.Bitmap CreateBitmap(int width, int height, bool highQuality)
+        {
+            if (width == Width && height == Height)
+            {
+                return CreateBitmap();
+            }
+            if (highQuality)
+            {
+                using (var full = CreateBitmap())
+                {
+                    var scaled = new System.Drawing.Bitmap(width, height, full.PixelFormat);
+                    using (var g = System.Drawing.Graphics.FromImage(scaled))
+                    {
+                        g.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.HighQualityBicubic;
+                        g.PixelOffsetMode = System.Drawing.Drawing2D.PixelOffsetMode.HighQuality;
+                        g.DrawImage(full, 0, 0, width, height);
+                    }
+                    return scaled;
+                }
+            }
+            var format = System.Drawing.Imaging.PixelFormat.Format24bppRgb;
+            var bitmap = new System.Drawing.Bitmap(width, height, format);
+            var bits = bitmap.LockBits(new System.Drawing.Rectangle(0, 0, width, height), System.Drawing.Imaging.ImageLockMode.WriteOnly, format);
+            try
+            {
+                VideoBoxBase.VideoPreviewConversion.ConvertImageToPreviewBuffer(Width, Height, Depth, (int)Type, Pitch, Data,
+                    width, height, VideoBoxBase.VideoPreviewConversion.PreviewPixelFormat.R8G8B8, bits.Stride, bits.Scan0);
             }
             finally
             {

@@ -27,7 +27,7 @@ namespace TallaRo
             Point = 2,
         }
 
-        public static float PointToPointDistance(PointF p1, PointF p2)
+        public static float PointToPointDistance(this PointF p1, PointF p2)
         {
             return (float) Math.Sqrt((p1.X - p2.X) * (p1.X - p2.X) + (p1.Y - p2.Y) * (p1.Y - p2.Y));
         }
@@ -396,7 +396,7 @@ namespace TallaRo
             return result;
         }
 
-        public static RectangleF UnionRect(RectangleF rect, PointF point)
+        public static RectangleF UnionRect(this RectangleF rect, PointF point)
         {
             return RectangleF.FromLTRB(
                 Math.Min(rect.Left, point.X),
@@ -405,7 +405,7 @@ namespace TallaRo
                 Math.Max(rect.Bottom, point.Y));
         }
 
-        public static RectangleF UnionRect(RectangleF rect, RectangleF rect2)
+        public static RectangleF UnionRect(this RectangleF rect, RectangleF rect2)
         {
             return RectangleF.FromLTRB(
                 Math.Min(rect.Left, rect2.Left),
@@ -505,12 +505,12 @@ namespace TallaRo
             return new RectangleF(x - radius, y - radius, radius * 2, radius * 2);
         }
 
-        public static RectangleF GetCircleBoundingRectangle(Point center, float radius)
+        public static RectangleF GetCircleBoundingRectangle(this Point center, float radius)
         {
             return GetCircleBoundingRectangle(center.X, center.Y, radius);
         }
 
-        public static RectangleF GetCircleBoundingRectangle(PointF center, float radius)
+        public static RectangleF GetCircleBoundingRectangle(this PointF center, float radius)
         {
             return GetCircleBoundingRectangle(center.X, center.Y, radius);
         }

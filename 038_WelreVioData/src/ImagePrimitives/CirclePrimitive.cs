@@ -23,7 +23,7 @@ namespace WelreVio.Data.ImagePrimitives
                 return false;
             }
 
-            var circle = BravaRex.Garmetra.Convert.ToCircle2D(new IntPtr(data));
+            var circle = BravaRex.Garmetra.Convert.ToCircle2D(new IntPtr(data), true);
             this.center = new PointF(circle.Center.X, circle.Center.Y);
             this.radius = circle.Radius;
             return true;

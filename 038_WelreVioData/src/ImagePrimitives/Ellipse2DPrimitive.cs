@@ -32,7 +32,7 @@ namespace WelreVio.Data.ImagePrimitives
                 return false;
             }
 
-            this.ellipse = BravaRex.Garmetra.Convert.ToEllipse2D(new IntPtr(data));
+            this.ellipse = BravaRex.Garmetra.Convert.ToEllipse2D(new IntPtr(data), true);
 
             this.Center = new PointF(this.ellipse.Center.X, this.ellipse.Center.Y);
             this.Angle = this.ellipse.Angle;

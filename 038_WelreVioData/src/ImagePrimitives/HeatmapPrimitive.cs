@@ -161,7 +161,7 @@ namespace WelreVio.Data.ImagePrimitives
 
             // We separate the image to an image and move its content into a .Net Bitmap object
             // because this will allow us to use optimized rendering path (scrolling, zooming).
-            using (var heatmap = BravaRex.Garmetra.Convert.ToHeatmap(new IntPtr(data)))
+            using (var heatmap = BravaRex.Garmetra.Convert.ToHeatmap(new IntPtr(data), true))
             using (var image = new BravaRex.Image())
             {
                 try

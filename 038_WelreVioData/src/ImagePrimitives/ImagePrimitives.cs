@@ -482,7 +482,7 @@ namespace WelreVio.Data.ImagePrimitives
             return (*(int*) (&f) & 0x7fffffff) < 0x7f800000;
         }
 
-        public static bool IsFinite(PointF p)
+        public static bool IsFinite(this PointF p)
         {
             return IsFinite(p.X) && IsFinite(p.Y);
         }

@@ -20,7 +20,7 @@ namespace WelreVio.Data.ImagePrimitives
                 return false;
             }
 
-            OcrResult result = BravaRex.Garmetra.Convert.ToOcrResult(new System.IntPtr(data));
+            OcrResult result = BravaRex.Garmetra.Convert.ToOcrResult(new System.IntPtr(data), true);
 
             this.SetRectangle(result.Box);
 

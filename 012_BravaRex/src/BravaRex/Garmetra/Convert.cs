@@ -93,7 +93,7 @@ public partial class Convert {
    }else   if(data.TypeName == "Region") {
     // The region is only an intermediate here, so it is disposed once the image has been produced,
     // including when that conversion throws.
-    Region r = ToRegion (data);
+    Region r = ToRegion (data, true);
     try {
      return ToImage (r);
     } finally {
@@ -107,6 +107,14 @@ public partial class Convert {
   }else {
    return null;
   }
+ }
+ /// <summary>
+ /// A new image of the region's frame with the region's pixels set, drawn by the native library.
+ /// </summary>
+ public static Image ToImage(Region region) {
+  var image = new Image ();
+  BravaRexKit.AVL.RegionToImage (region, image);
+  return image;
  }
  public static Region ToRegion(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy) {
   // This follows the same pattern as the image reader. The mode comes from deepCopy, the limit is
