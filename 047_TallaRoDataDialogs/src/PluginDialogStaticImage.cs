@@ -146,7 +146,7 @@ namespace TallaRo.Data.Dialogs
                     if (this.dataBlob == null)
                     {
                         BlobType blobType = new BlobType();
-                        blobType.SetSetting(TypeSettings.StructureValuesAreAlwaysNonNull, true);
+                        blobType.SetSetting(TypeSettings.ACCESS, true);
                         Garmetra.Type type = this.pluginType == PluginType.StaticImage ? (Garmetra.Type) new TypeDef("StaticImage", blobType) : (Garmetra.Type) new TypeDef("HmiIcon", blobType);
                         dataBlob = type.NewData().asBlob();
                     }
