@@ -27,7 +27,9 @@ namespace TallaRo.Data.Dialogs
     internal enum ModelType
     {
         EdgeModel,
-        GrayModel
+        GrayModel,
+        EdgeModel2,
+        PatModel2D
     }
 
     public enum QualityMode
