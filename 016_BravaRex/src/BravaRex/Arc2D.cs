@@ -19,6 +19,14 @@ namespace BravaRex
 		/// <summary>
 		/// Provides a strong equality guarantee. The operator == can be less exact.
 		/// </summary>
+		public Arc2D(Point2D center, Single radius, Single startAngle, Single sweepAngle)
+		{
+			m_center = center;
+			m_radius = radius;
+			m_startAngle = startAngle;
+			m_sweepAngle = sweepAngle;
+		}
+
 		public static bool Equals(Arc2D lhs, Arc2D rhs)
 		{
 			return lhs.Equals(rhs);

@@ -158,6 +158,17 @@ namespace BravaRex
             }
         }
 
+        public unsafe Point2D this[int index]
+        {
+            get
+            {
+                AssertDisposed();
+                Point2D res = Module1.GetPathElement(GetNativePtr(), index);
+                GC.KeepAlive(this);
+                return res;
+            }
+        }
+
         /// <summary>
         /// Copies the elements into a new array.
         /// </summary>

@@ -515,6 +515,11 @@ namespace TallaRo
             return GetCircleBoundingRectangle(center.X, center.Y, radius);
         }
 
+        public static PointF Add(this PointF p1, PointF p2)
+        {
+            return new PointF(p1.X + p2.X, p1.Y + p2.Y);
+        }
+
         public static PointF RotatePoint(float x, float y, float ox, float oy, float angle)
         {
             float dx = x - ox;

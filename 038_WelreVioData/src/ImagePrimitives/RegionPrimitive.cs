@@ -244,9 +244,9 @@ namespace WelreVio.Data.ImagePrimitives
                 cacheBitmap = null;
             }
             if (cacheBitmap == null)
-                cacheBitmap = new Bitmap(width, height, PixelFormat.Format8bppIndexed);
+                cacheBitmap = new Bitmap(width, height, System.Drawing.Imaging.PixelFormat.Format8bppIndexed);
             double cacheScale = Math.Min(1.0, t.Scale);
-            BitmapData bitmapData = cacheBitmap.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.WriteOnly, PixelFormat.Format8bppIndexed);
+            BitmapData bitmapData = cacheBitmap.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.WriteOnly, System.Drawing.Imaging.PixelFormat.Format8bppIndexed);
             try
             {
                 // The ratio matches how the main image is downscaled, so region pixels line up
