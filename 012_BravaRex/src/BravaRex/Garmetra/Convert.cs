@@ -93,7 +93,7 @@ public partial class Convert {
    }else   if(data.TypeName == "Region") {
     // The region is only an intermediate here, so it is disposed once the image has been produced,
     // including when that conversion throws.
-    Region r = ToRegion (data);
+    Region r = ToRegion (data, true);
     try {
      return ToImage (r);
     } finally {
@@ -107,6 +107,14 @@ public partial class Convert {
   }else {
    return null;
   }
+ }
+ /// <summary>
+ /// A new image of the region's frame with the region's pixels set, drawn by the native library.
+ /// </summary>
+ public static Image ToImage(Region region) {
+  var image = new Image ();
+  BravaRexKit.AVL.RegionToImage (region, image);
+  return image;
  }
  public static Region ToRegion(IntPtr data, [MarshalAs(UnmanagedType.U1)] bool deepCopy) {
   // This follows the same pattern as the image reader. The mode comes from deepCopy, the limit is
@@ -379,25 +387,25 @@ public partial class Convert {
   return Module1.SegmentInstancesModelIdToData (value, deepCopy, "SegmentInstancesModelId");
  }
  public static global::Garmetra.Data ToGarmetra(IList<SegmentFittingField> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy) {
-  return Module1.SegmentFittingFieldListToData (value, deepCopy, "SegmentFittingFieldArray");
+  return Module1.SerializeGarmetraIListOfSegmentFittingField (value, deepCopy, "SegmentFittingFieldArray");
  }
  public static global::Garmetra.Data ToGarmetra(SegmentFittingField value, [MarshalAs(UnmanagedType.U1)] bool deepCopy) {
-  return Module1.SegmentFittingFieldToData (value, deepCopy, "SegmentFittingField");
+  return Module1.SerializeGarmetraSegmentFittingField (value, deepCopy, "SegmentFittingField");
  }
  public static global::Garmetra.Data ToGarmetra(IList<Segment3D> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy) {
-  return Module1.Segment3DListToData (value, deepCopy, "Segment3DArray");
+  return Module1.SerializeGarmetraIListOfSegment3D (value, deepCopy, "Segment3DArray");
  }
  public static global::Garmetra.Data ToGarmetra(Segment3D value, [MarshalAs(UnmanagedType.U1)] bool deepCopy) {
-  return Module1.Segment3DToData (value, deepCopy, "Segment3D");
+  return Module1.SerializeGarmetraSegment3D (value, deepCopy, "Segment3D");
  }
  public static global::Garmetra.Data ToGarmetra(IList<Segment2D> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy) {
-  return Module1.Segment2DListToData (value, deepCopy, "Segment2DArray");
+  return Module1.SerializeGarmetraIListOfSegment2D (value, deepCopy, "Segment2DArray");
  }
  public static global::Garmetra.Data ToGarmetra(Segment2D value, [MarshalAs(UnmanagedType.U1)] bool deepCopy) {
-  return Module1.Segment2DToData (value, deepCopy, "Segment2D");
+  return Module1.SerializeGarmetraSegment2D (value, deepCopy, "Segment2D");
  }
  public static global::Garmetra.Data ToGarmetra(IList<SamplingParams> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy) {
-  return Module1.SamplingParamsListToData (value, deepCopy, "SamplingParamsArray");
+  return Module1.SerializeGarmetra (value, deepCopy, "SamplingParamsArray");
  }
  public static global::Garmetra.Data ToGarmetra(SamplingParams value, [MarshalAs(UnmanagedType.U1)] bool deepCopy) {
   return Module1.SamplingParamsToData (value, deepCopy, "SamplingParams");

@@ -48,7 +48,7 @@ namespace WelreVio.Controls.ProgramEditor
 
                     // Only a macro block can take a new port. Another filter kind leaves the
                     // result null.
-                    if (connectionMaker.EndElement.FilterInstance.FilterType.FilterKind == FilterKind.Macro)
+                    if (connectionMaker.EndElement.FilterInstance.FilterType.FilterKind == FilterKind.MacroFilter)
                     {
                         var macro = connectionMaker.EndElement.FilterInstance.FilterType as Macrofilter;
                         if (macro != null)
@@ -99,7 +99,7 @@ namespace WelreVio.Controls.ProgramEditor
 
                 // A connection that starts at a comment returns null, even though a port may
                 // already have been added above.
-                if (connectionMaker.StartElement.Type == ProgramElementType.Comment)
+                if (connectionMaker.StartElement.Type == ProgramElementType.CommentBlock)
                     return null;
 
                 return result;
