@@ -72,5 +72,20 @@ namespace Program.Tests
             Assert.Equal(dialog, manager.GetDialogEditor(typeName)?.GetType());
             Assert.Equal(inline, manager.GetInlineEditor(typeName)?.GetType());
         }
-    }
+            // Model settings file: a saved range loads back; a legacy PyramidHeight sets the max level.
+        [Fact]
+        public void ModelParametersSaveAndLoad()
+        {
+            var saved = new ParametersManager(ModelType.PatModel2D);
+            var loaded = new ParametersManager(ModelType.GrayModel);
+            loaded.Deserialize(saved.Serialize());
+            Assert.Equal(-180, loaded.CurrentParameters.MinAngle);
+            Assert.Equal(180, loaded.CurrentParameters.MaxAngle);
+            Assert.True(loaded.CurrentParameters.ShowEdges);
+
+            loaded.Deserialize(System.Text.Encoding.UTF8.GetBytes("<ModelParameters><PyramidHeight>4</PyramidHeight></ModelParameters>"));
+            Assert.Equal(4, loaded.CurrentParameters.MaxPyramidLevel);
+            Assert.Equal(1, loaded.CurrentParameters.EdgeCompleteness);
+        }
+}
 }
