@@ -1,3 +1,4 @@
+using AVSSettings = WelreVio.DRAMEVANSettings;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -131,7 +132,7 @@ namespace WelreVio
 			}
 		}
 
-		private void ChangeService_BeforePortRemoved(object sender, PortEventArgs e)
+		private void ChangeService_BeforePortRemoved(object sender, Program.PortEventArgs e)
 		{
 			IPortAttributesContainer attributes = e.Port as IPortAttributesContainer;
 			if (attributes != null)

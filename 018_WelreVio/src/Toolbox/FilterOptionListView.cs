@@ -1,3 +1,4 @@
+using AVSSettings = WelreVio.DRAMEVANSettings;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -5,6 +6,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using WelreVio.Repository;
 using WelreVio.Properties;
+using ZENLEVIO.Common;
 
 namespace WelreVio.Toolbox
 {

@@ -1185,7 +1185,7 @@ namespace WelreVio.Controls.ProgramEditor
             }
             else if (command == "CreateVariant")
             {
-                CreateMacrofilterAndAddInstance(MacroStructure.Variant, mousePosition);
+                CreateMacrofilterAndAddInstance(MacroStructure.VariantStep, mousePosition);
             }
             else if (command == "CreateTask")
             {
@@ -2595,12 +2595,12 @@ namespace WelreVio.Controls.ProgramEditor
                             if (selectionService.GetSelectionType() == SelectionType.InstanceBlocks)//Editing a filter
                             {
                                 FilterInstance instance = selectionService.GetSelectedFilterInstances().First();
-                                if (instance.FilterType.FilterKind == FilterKind.Macrofilter)
+                                if (instance.FilterType.FilterKind == FilterKind.MacroFilter)
                                 {
                                     NavigateInsideFilter(instance);
                                 }
                             }
-                            else if (viewController.CurrentElement.Type == ProgramElementType.Connection)
+                            else if (viewController.CurrentElement.Type == ProgramElementType.ConnectionLine)
                             {
                                 ProgramModifier.RenameConnectionLabels(viewController.CurrentElement.LabelablePort);
                             }
