@@ -11,6 +11,8 @@ using Garmetra;
 using AVL = BravaRexKit.AVL;
 using Image = BravaRex.Image;
 using Nullable = BravaRex.Nullable;
+using Environment = System.Environment;
+using Double = System.Double;
 
 namespace TallaRo.Data.Dialogs
 {
@@ -309,7 +311,7 @@ namespace TallaRo.Data.Dialogs
 							AVL.SetParallelComputing((threadNum != 1), threadNum < 1 ? 1 : threadNum);
 						}
 
-						Settings.IsDiagnosticModeEnabled = false;
+						BravaRexKit.Settings.IsDiagnosticModeEnabled = false;
 
 						if (Parameters.ModelType == ModelType.GrayModel)
 						{
