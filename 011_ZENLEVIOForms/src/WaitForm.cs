@@ -29,7 +29,7 @@ namespace ZENLEVIO.Forms
         /// </summary>
         public event EventHandler Shown = delegate { };
 
-        public WaitForm(string title, string header, string message, EventHandler cancelHandler = null)
+        public WaitForm(string title, string header, string message = "", EventHandler cancelHandler = null)
         {
             UI = new WaitFormUI();
 

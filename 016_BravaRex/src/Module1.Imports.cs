@@ -922,6 +922,15 @@ internal partial class Module1
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe void ResetSpatialMap(selriren.SpatialMap* p0, BravaRex.ImageFormat p1, int p2, int p3, int p4, BravaRex.InterpolationMethod p5, void* p6, void* p7);
+
+	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+	[SuppressUnmanagedCodeSecurity]
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal static extern unsafe bool ProbeSpatialMapPointOffset(selriren.SpatialMap* p0, int p1, int p2, float* p3, float* p4);
+
+	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe NativeAtl.BinaryReader* CreateBinaryReader(byte* p0, ulong p1);
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
@@ -1880,6 +1889,10 @@ internal partial class Module1
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe BravaRex.Point2D GetPathElement(selriren.Path* p0, int p1);
+
+	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe void ResetPath(selriren.Path* p0, BravaRex.Point2D* p1, int p2, [MarshalAs(UnmanagedType.U1)] bool p3);
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]

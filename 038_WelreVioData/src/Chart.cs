@@ -622,7 +622,7 @@ namespace WelreVio.Data
                         // A labeled port with a pinned palette index uses that color and does not
                         // move the palette forward. Unlabeled ports take the next palette color in
                         // order.
-                        if (DataSourceHelper.HasLabel(portItem.Port.OriginalPort, ref label))
+                        if (DataSourceHelper.HasLabel(portItem.Port.OriginalPort, out label))
                         {
                             var color2 = ColorSource.GetPinnedColorIndex(portItem.Port.OriginalPort);
                             if (color2 != null)
@@ -650,7 +650,7 @@ namespace WelreVio.Data
                 ColorSource.ResetToCurrent();
                 var currentTone = true;
                 ILabelablePort label = null;
-                if (DataSourceHelper.HasLabel(range.Port.OriginalPort, ref label))
+                if (DataSourceHelper.HasLabel(range.Port.OriginalPort, out label))
                 {
                     var color = ColorSource.GetPinnedColorIndex(range.Port.OriginalPort);
                     if (color != null)
@@ -1188,7 +1188,7 @@ namespace WelreVio.Data
 				ILabelablePort label = null;
 				// Label colors are pinned only while the editor-color sync option is on and a
 				// color provider is set.
-				if (DRAMEVANSettings.Instance.Options.PreviewsSettings.SynchronizeWithEditorColors && DataSourceColorProvider != null && DataSourceHelper.HasLabel(port.OriginalPort, ref label))
+				if (DRAMEVANSettings.Instance.Options.PreviewsSettings.SynchronizeWithEditorColors && DataSourceColorProvider != null && DataSourceHelper.HasLabel(port.OriginalPort, out label))
 				{
 					ColorSource.PinColorIndex(port.OriginalPort, DataSourceColorProvider.GetLabelColorIndex(label));
 				}
@@ -1219,7 +1219,7 @@ namespace WelreVio.Data
 					ILabelablePort label = null;
 					// Here currentTone is true for labeled ports, and the palette moves forward
 					// only for unlabeled ones, as in UpdateInfo.
-					var currentTone = DataSourceHelper.HasLabel(serie.Port.OriginalPort, ref label);
+					var currentTone = DataSourceHelper.HasLabel(serie.Port.OriginalPort, out label);
 					if (currentTone)
 					{
 						var color = ColorSource.GetPinnedColorIndex(serie.Port.OriginalPort);

@@ -16,7 +16,15 @@ namespace WelreVio.Data
         AdjustUnit = 1,
         AddDataPadding = 2,
         DisableTinyScales = 4,
+        AutoUnit = 8,
         ColumnSeries = 16,
+        ExpandToFit = 32,
+        KeepDrawnUnit = 64,
+        CrossAsUnit = 128,
+        UnitVisible = 256,
+        LabelVisible = 512,
+        AutomaticLabelMinimum = 1024,
+        AutomaticLabelMaximum = 2048,
     }
 
     /// <summary>

@@ -331,7 +331,7 @@ namespace WelreVio.Data
                 double min = 0.0d;
                 if (h != null && !h.IsNil)
                 {
-                    histogram = AvlLib.Garmetra.Convert.ToHistogram(h);
+                    histogram = AvlLib.Garmetra.Convert.ToHistogram(h, true);
 
                     if (!histogram.Empty)
                     {
@@ -339,8 +339,8 @@ namespace WelreVio.Data
                         float value;
                         // The bin and value outputs are discarded; only the extreme bin value is
                         // kept for the Y range. An empty histogram keeps 0 for both.
-                        BravaRex.AVL.HistogramMaximum(histogram, AvlLib.HistogramInterpolationMethod.HistogramInterpolationNone, out bin, out value, out max);
-                        BravaRex.AVL.HistogramMinimum(histogram, AvlLib.HistogramInterpolationMethod.HistogramInterpolationNone, out bin, out value, out min);
+                        BravaRexKit.AVL.HistogramMaximum(histogram, AvlLib.HistogramInterpolationMethod.Linear, out bin, out value, out max);
+                        BravaRexKit.AVL.HistogramMinimum(histogram, AvlLib.HistogramInterpolationMethod.Linear, out bin, out value, out min);
                     }
                 }
                 else

@@ -21,6 +21,7 @@ using WelreVio;
 using WelreVio.Data.Properties;
 
 namespace WelreVio.Data {
+	using Resources = Properties.Resources;
 
 	/// <summary>
 	/// Data view used to display image data and image primitives.
@@ -570,10 +571,10 @@ namespace WelreVio.Data {
 
 				double zoomX;
 				double zoomY;
-				// Horizontal means zoom in here: the ratio of client size to the selected
+				// Zooming in: the ratio of client size to the selected
 				// rectangle multiplies the current scale. For example, a 200 px wide selection in
 				// an 800 px client at scale 1 gives 4.
-				if (ZoomDirection.Horizontal == zoomDirection) {
+				if (ZoomDirection.In == zoomDirection) {
 					zoomX = (double)ClientSize.Width / (double)rect.Size.Width * currentTransform.Scale;
 					zoomY = (double)ClientSize.Height / (double)rect.Size.Height * currentTransform.Scale;
 				} else {
@@ -619,9 +620,9 @@ namespace WelreVio.Data {
 
 				ResetStateError();
 				currentZoomMode = ZoomMode.Manual;
-				// Horizontal stands for zooming in and anything else for zooming out, in the same
+				// In zooms in and anything else zooms out, in the same
 				// way as in ZoomToRectangle.
-				if (direction == ZoomDirection.Horizontal) {
+				if (direction == ZoomDirection.In) {
 					currentTransform.ZoomIn(location);
 				} else {
 					currentTransform.ZoomOut(location);
@@ -2969,7 +2970,7 @@ namespace WelreVio.Data {
 
 			// show selection border
 			if (selectedPrimitiveItem != null &&
-				selectedPrimitiveItem.Primitive.Mode == ImagePrimitives.BasePrimitive.PrimitiveMode.GraphicsLike &&
+				selectedPrimitiveItem.Primitive.Mode == ImagePrimitives.BasePrimitive.PrimitiveMode.PrimitiveLike &&
 				DRAMEVANSettings.Instance.Options.PreviewsSettings.DisplaySelectionBox) {
 				RectangleF boundingBox = selectedPrimitiveItem.Primitive.GetBoundingBox();
 
@@ -3801,7 +3802,7 @@ namespace WelreVio.Data {
 		/// </summary>
 		private Rectangle warningRectangle;
 
-		private PreviewQualityLevel Quality { get { return DRAMEVANSettings.Instance.Options.PreviewsSettings.Quality; } }
+		private PreviewQualityLevel Quality { get { return DRAMEVANSettings.Instance.Options.PreviewsSettings.PreviewQuality; } }
 
 		/// <summary>
 		/// Current index of image list item for ImageViews.

@@ -896,7 +896,7 @@ namespace WelreVio.Data
             var tagResources = ToolTipRenderer.GetTagResources(
                 toolTipRow.Port.OriginalPort,
                 ParentView.DataSourceColorProvider,
-                convertToGrayscale: true);
+                isPortPreviewed: true);
 
             foreach (var resource in tagResources)
                 yield return resource;

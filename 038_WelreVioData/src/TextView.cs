@@ -416,7 +416,7 @@ namespace WelreVio.Data
 				ILabelablePort labelablePort = null;
 				for(int col = 0; col<ColumnCount; col++)
 				{
-					if(ColumnCount==1 && DataSourceHelper.HasLabel(Entity.Port.OriginalPort, ref labelablePort))
+					if(ColumnCount==1 && DataSourceHelper.HasLabel(Entity.Port.OriginalPort, out labelablePort))
 						maxColumnWidth = Math.Max(maxColumnWidth, TextRenderer.MeasureText(labelablePort.DataSourceLabel, EditorFonts.BlockPort).Width + IntersectionSpaceWidth);
 					else
 						maxColumnWidth = Math.Max(maxColumnWidth, TextRenderer.MeasureText(this[0, col], Parent.HeaderFont).Width + IntersectionSpaceWidth);
@@ -1281,12 +1281,12 @@ namespace WelreVio.Data
 						// With no matching property port, a tooltip is assembled by hand from the
 						// parent port and the field type.
 						if(propertyPort != null)
-							return ToolTipDocumentFactory.CreatePortDocument(propertyPort, ToolTipDocumentFactory.PortDocumentParts.Header | ToolTipDocumentFactory.PortDocumentParts.DataType | ToolTipDocumentFactory.PortDocumentParts.Properties, null, a => new InstancedPort(propertyPort, rows[cell.Row].Port.Port.ParentInstance));
+							return ToolTipDocumentFactory.CreatePortDocument(propertyPort, ToolTipDocumentFactory.PreviewPortDocumentFormat, null, a => new InstancedPort(propertyPort, rows[cell.Row].Port.Port.ParentInstance));
 						else
 							return new ToolTipDocument().AddPortIcon(parentPort).AddText(" ").AddTypeName(StructOutputAnalyzer.GetPortType(parentPort.DataType, structRow.FieldName)).AddText(" ").AddText(structRow.Name).FeedLine().AddText(parentPort.FullLocationDescription + ". " + Tr("Property") + ": " + structRow.FieldName, FontStyle.Italic);
 					}
 					else
-						return ToolTipDocumentFactory.CreatePortDocument(rows[cell.Row].Port.Port.OriginalPort, ToolTipDocumentFactory.PortDocumentParts.Header | ToolTipDocumentFactory.PortDocumentParts.DataType | ToolTipDocumentFactory.PortDocumentParts.Properties);
+						return ToolTipDocumentFactory.CreatePortDocument(rows[cell.Row].Port.Port.OriginalPort, ToolTipDocumentFactory.PreviewPortDocumentFormat);
 				}
 				return null;
 			}
@@ -2007,6 +2007,14 @@ namespace WelreVio.Data
 				{
 					Port = port;
 					this.Data = data;
+				}
+
+				/// <summary>
+				/// The caption of the port's header cell: the port's name.
+				/// </summary>
+				public string GetPortCaption()
+				{
+					return Port.Name;
 				}
 			}
 		}
@@ -3277,7 +3285,7 @@ namespace WelreVio.Data
 
 		bool HasArraysSection
 		{
-			get{ return sections.OfType<TextViewPortsSection>().Any(s => (s.Mode & TextViewSectionMode.TableAsAppendix) > 0); }
+			get{ return sections.OfType<TextViewPortsSection>().Any(s => (s.Mode & TextViewSectionMode.Multirow) > 0); }
 		}
 
 		bool HasNonEmptyArray
@@ -3299,7 +3307,7 @@ namespace WelreVio.Data
 
 		IEnumerable<ITextViewPortsSection> ArraySections
 		{
-			get{ return sections.OfType<ITextViewPortsSection>().Where(s => (s.Mode&TextViewSectionMode.TableAsAppendix)>0); }
+			get{ return sections.OfType<ITextViewPortsSection>().Where(s => (s.Mode&TextViewSectionMode.Multirow)>0); }
 		}
 
 		int RowCount
@@ -3503,7 +3511,7 @@ namespace WelreVio.Data
 								case CellType.ColumnHeader:
 									// For array sections a column drag covers the tallest array's
 									// rows.
-									if((currentSection.Mode & TextViewSectionMode.TableAsAppendix) > 0)
+									if((currentSection.Mode & TextViewSectionMode.Multirow) > 0)
 									{
 										selectionManager.Select(Math.Min(location.Column, clickedCell.Column),
 																clickedCell.Row + 1,

@@ -51,7 +51,7 @@ namespace ThumbnailManager
         public ImageFormat GetOriginalImgFormat()
         {
             originalImgFormat = new ImageFormat();
-            Serializer.Read(imgFormatInBytes, ref originalImgFormat);
+            Serializer.Read(imgFormatInBytes, out originalImgFormat);
             return originalImgFormat;
         }
 

@@ -208,6 +208,38 @@ namespace Program.Tests
             public event EditPluginChangeEvent EditChange { add { } remove { } }
         }
 
+        // Thumbnail cache file: a cache of thumbs loads; one that carries any other type (here the
+        // dictionary's comparer), or is no cache at all, loads as an empty cache.
+        [Theory]
+        [InlineData("thumbs", 1)]
+        [InlineData("other type", 0)]
+        [InlineData("garbage", 0)]
+        public void ThumbnailCacheLoadsOnlyThumbs(string content, int count)
+        {
+            var directory = System.IO.Path.Combine(System.IO.Path.GetTempPath(), Guid.NewGuid().ToString());
+            System.IO.Directory.CreateDirectory(directory);
+            try
+            {
+                using (var file = System.IO.File.Create(System.IO.Path.Combine(directory, "thumbs.data")))
+                {
+                    var thumbs = content == "other type"
+                        ? new Dictionary<string, ThumbnailManager.BravaRexThumb>(StringComparer.OrdinalIgnoreCase)
+                        : new Dictionary<string, ThumbnailManager.BravaRexThumb>();
+                    thumbs["a.png"] = (ThumbnailManager.BravaRexThumb)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(ThumbnailManager.BravaRexThumb));
+                    if (content == "garbage")
+                        file.Write(new byte[] { 1, 2, 3 }, 0, 3);
+                    else
+                        new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Serialize(file, thumbs);
+                }
+                using (var repository = new ThumbnailManager.Repository.ThumbnailRepository(directory))
+                    Assert.Equal(count, repository.Count);
+            }
+            finally
+            {
+                System.IO.Directory.Delete(directory, true);
+            }
+        }
+
         // A port of a given type, outside any program.
         class TypedPort : Port
         {

@@ -327,6 +327,17 @@ namespace BravaRex
             }
         }
 
+        public unsafe double this[int index]
+        {
+            get
+            {
+                AssertDisposed();
+                double res = Module1.GetHistogramElement(GetNativePtr(), index);
+                GC.KeepAlive(this);
+                return res;
+            }
+        }
+
         /// <summary>
         /// Copies the elements into a new array.
         /// </summary>

@@ -282,7 +282,10 @@ namespace BravaRex
         YellowRed = 8 /* 0x8 */,
         Viridis = 9 /* 0x9 */,
         Turbo = 10 /* 0xA */,
-        Paint = 11 /* 0xB */
+        Paint = 11 /* 0xB */,
+        Inferno = 12 /* 0xC */,
+        Hot = 13 /* 0xD */,
+        HeatColors = 14 /* 0xE */
     }
     
 

@@ -236,6 +236,40 @@ namespace BravaRex
             return bitmap;
         }
 
+        /// <summary>
+        /// The pixel at (x, y), one value a channel. The caller keeps x and y inside the image.
+        /// </summary>
+        public unsafe Pixel GetPixel(int x, int y)
+        {
+            int depth = Depth;
+            PlainType type = Type;
+            byte* row = (byte*)Data.ToPointer() + (long)y * Pitch;
+            float[] channels = new float[depth];
+            for (int c = 0; c < depth; ++c)
+            {
+                int i = x * depth + c;
+                switch (type)
+                {
+                    case PlainType.Int8: channels[c] = ((sbyte*)row)[i]; break;
+                    case PlainType.UInt8: channels[c] = row[i]; break;
+                    case PlainType.Int16: channels[c] = ((short*)row)[i]; break;
+                    case PlainType.UInt16: channels[c] = ((ushort*)row)[i]; break;
+                    case PlainType.Int32: channels[c] = ((int*)row)[i]; break;
+                    default: channels[c] = ((float*)row)[i]; break;
+                }
+            }
+            GC.KeepAlive(this);
+            return new Pixel(channels);
+        }
+
+        /// <summary>
+        /// Writes the image to a file; the library picks the file format by its extension.
+        /// </summary>
+        public void Save(string fileName)
+        {
+            BravaRexKit.AVL.SaveImage(this, fileName);
+        }
+
         public static bool Equals(Image lhs, Image rhs)
         {
             return lhs == null ? rhs == null : lhs.Equals(rhs);

@@ -71,6 +71,14 @@ namespace BravaRex
             m_depth = depth;
             m_pitchAlignment = pitchAlignment;
         }
+        /// <summary>
+        /// The format of the image: its size, type and depth, and the alignment its row pitch keeps
+        /// (the largest power of two dividing the pitch, at most 16 bytes).
+        /// </summary>
+        public ImageFormat(BravaRex.Image image)
+            : this(image.Width, image.Height, image.Type, image.Depth, System.Math.Min(16, image.Pitch & -image.Pitch))
+        {
+        }
         #endregion
 
         #region Hash and String

@@ -198,6 +198,19 @@ namespace BravaRex {
     {
 
         /// <summary>
+        /// An open two-point path from the segment's first point to its second.
+        /// </summary>
+        public unsafe Path(BravaRex.Segment2D segment)
+            : this()
+        {
+            BravaRex.Point2D* points = stackalloc BravaRex.Point2D[2];
+            points[0] = segment.Point1;
+            points[1] = segment.Point2;
+            Module1.ResetPath(GetNativeRef(), points, 2, false);
+            GC.KeepAlive(this);
+        }
+
+        /// <summary>
         /// Runs a comparison operation on the two objects and checks if they are considered equal
         /// </summary>
         /// <param name="lhs"></param>

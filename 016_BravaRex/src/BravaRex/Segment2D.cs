@@ -11,6 +11,11 @@ namespace BravaRex {
 			m_point2 = point2;
 		}
 
+		public Segment2D(float x1, float y1, float x2, float y2)
+			: this(new BravaRex.Point2D(x1, y1), new BravaRex.Point2D(x2, y2))
+		{
+		}
+
 		[return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
 		public static bool Equals(BravaRex.Segment2D lhs, BravaRex.Segment2D rhs)
 		{

@@ -18,7 +18,7 @@ namespace WelreVio.Data.ImagePrimitives
         private Size size;
         private string lastError;
 
-        public ColorPalette Palette { get; set; } = ColorPalette.ColorPaletteInferno;
+        public ColorPalette Palette { get; set; } = ColorPalette.Inferno;
 
         public override PrimitiveMode Mode => PrimitiveMode.ImageLike;
 

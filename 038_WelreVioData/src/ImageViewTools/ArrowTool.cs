@@ -35,7 +35,7 @@ namespace WelreVio.Data.ImageViewTools
 
         public override Image Icon
         {
-            get { return Resources.Pointer; }
+            get { return Properties.Resources.Pointer; }
         }
 
         public override string Tip { get; set; }

@@ -41,7 +41,7 @@ namespace WelreVio.Data.ImageViewTools
 
         public override Image Icon
         {
-            get { return Resources.PickerIcon; }
+            get { return Properties.Resources.PickerIcon; }
         }
 
         public override string Tip { get; set; }

@@ -10,7 +10,7 @@ namespace WelreVio.Data.ImageViewTools
 	{
 		public override Image Icon
 		{
-			get { return Resources.view_indexes_22px; }
+			get { return Properties.Resources.view_indexes_22px; }
 		}
 
 		public override String Tip

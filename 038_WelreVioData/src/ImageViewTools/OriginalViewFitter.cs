@@ -18,7 +18,7 @@ namespace WelreVio.Data.ImageViewTools
 
         public Image Icon
         {
-            get { return Resources.view_adjust_to_original_22px; }
+            get { return Properties.Resources.view_adjust_to_original_22px; }
         }
 
         public string Tip

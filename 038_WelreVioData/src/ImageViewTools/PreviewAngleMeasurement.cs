@@ -165,7 +165,7 @@ namespace WelreVio.Data.ImageViewTools
             {
                 view.DisplayMeasurementValue(
                         Translator.Tr("Angle"),
-                        String.Format("{0:F1}°", GetValues(view)[0]), Angle_Copied);
+                        string.Format("{0:F1}°", GetValues(view)[0]), Angle_Copied);
             }
             catch (OverflowException)
             {

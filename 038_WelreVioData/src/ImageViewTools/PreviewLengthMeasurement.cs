@@ -129,7 +129,7 @@ namespace WelreVio.Data.ImageViewTools
                 decimal[] values = GetValues(view);
                 // Only an OverflowException gets the fallback text. Any other exception from
                 // GetValues propagates.
-                view.DisplayMeasurementValue(Translator.Tr("Length"), String.Format("{0:F1}px", values[0]), Length_Copied);
+                view.DisplayMeasurementValue(Translator.Tr("Length"), string.Format("{0:F1}px", values[0]), Length_Copied);
             }
             catch (OverflowException)
             {

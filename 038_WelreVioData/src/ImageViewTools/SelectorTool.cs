@@ -23,7 +23,7 @@ namespace WelreVio.Data.ImageViewTools
             Tip = Translator.Tr("Measures a rectangle on the preview.");
         }
 
-        public override Image Icon { get { return Resources.rectangle_tool; } }
+        public override Image Icon { get { return Properties.Resources.rectangle_tool; } }
 
         public override string Tip { get; set; }
 

@@ -19,7 +19,7 @@ namespace WelreVio.Data.ImageViewTools
 
         public Image Icon
         {
-            get { return Resources.view_adjust_to_window_22px; }
+            get { return Properties.Resources.view_adjust_to_window_22px; }
         }
 
         public string Tip

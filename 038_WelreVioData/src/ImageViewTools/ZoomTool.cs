@@ -12,7 +12,7 @@ namespace WelreVio.Data.ImageViewTools
         public ZoomTool()
         {
             // The starting cursor is zoom in; UpdateToolMode switches it once Ctrl is seen.
-            Cursor = Studio.Cursors.ZoomIn;
+            Cursor = TallaRo.Studio.Cursors.ZoomIn;
             Retranslate();
         }
 
@@ -21,7 +21,7 @@ namespace WelreVio.Data.ImageViewTools
             Tip = Translator.Tr("Zooms in and out the current image");
         }
 
-        public override Image Icon { get { return Resources.ZoomIcon; } }
+        public override Image Icon { get { return Properties.Resources.ZoomIcon; } }
 
         public override string Tip { get; set; }
 
@@ -192,12 +192,12 @@ namespace WelreVio.Data.ImageViewTools
                 // Only Ctrl alone selects zoom out; Ctrl with Shift or Alt still zooms in.
                 if ((Control.ModifierKeys) == Keys.Control)
                 {
-                    Cursor = Studio.Cursors.ZoomOut;
+                    Cursor = TallaRo.Studio.Cursors.ZoomOut;
                     zoomDirection = ZoomDirection.Out;
                 }
                 else
                 {
-                    Cursor = Studio.Cursors.ZoomIn;
+                    Cursor = TallaRo.Studio.Cursors.ZoomIn;
                     zoomDirection = ZoomDirection.In;
                 }
             }

@@ -1986,9 +1986,9 @@ namespace WelreVio.Data.View3D
         static View3D()
         {
             var toolset = DataViewToolset<View3D>.Instance;
-            var rotateTool = new View3DToolboxTool(Resources.Tool3DRotate, Translator.Tr("Rotate"), ToolType.Rotate);
+            var rotateTool = new View3DToolboxTool(Properties.Resources.Tool3DRotate, Translator.Tr("Rotate"), ToolType.Rotate);
             toolset.RegisterTool(rotateTool);
-            toolset.RegisterTool(new View3DToolboxTool(Resources.Tool3DPan, Translator.Tr("Pan"), ToolType.Pan));
+            toolset.RegisterTool(new View3DToolboxTool(Properties.Resources.Tool3DPan, Translator.Tr("Pan"), ToolType.Pan));
             toolset.RegisterTool(new View3DResetViewTool());
             toolset.RegisterTool(new ViewInfoOptionTool());
             toolset.RegisterTool(new View3DShowIndicesTool());

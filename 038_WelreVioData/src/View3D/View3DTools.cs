@@ -6,6 +6,8 @@ using View3D;
 
 namespace WelreVio.Data.View3D
 {
+    using Resources = Properties.Resources;
+
     /// <summary>
     /// Grid plane picker for the 3D preview; each command index is cast directly to
     /// View3DGridDisplayMode, so indexes 0 to 3 must match the enum's values in order.
