@@ -140,7 +140,13 @@ namespace WelreVio.Program
 			/// Said that connection mode of an outgoing connection from macrofilter's input needs
 			/// the whole macrofilter to be conditional.
 			/// </summary>
-			ConditionalBySection = 1 << 10
+			ConditionalBySection = 1 << 10,
+
+			/// <summary>
+			/// Drawing flag.
+			/// Said that the mode is drawn for the input side of a connection.
+			/// </summary>
+			ModePurpose = 1 << 11
 		}
 
 		/// <summary>

@@ -261,7 +261,7 @@ namespace TallaRo.Drawing
 
         private static void AppendConnectionDetails(Port port, ToolTipDocument document)
         {
-            // An invalid connection or connection mode is drawn in red and gets the Error mode
+            // An invalid connection or connection mode is drawn in red and gets the Invalid mode
             // icon.
             System.Drawing.Color getConnectionColor(Connection connection) => connection.IsValid && connection.Mode.IsValid
                 ? System.Drawing.Color.Black
@@ -270,7 +270,7 @@ namespace TallaRo.Drawing
             ConnectionMode.ModeFlags getConnectionMode(Connection connection) =>
                 connection.IsValid && connection.Mode.IsValid
                     ? connection.Mode.GetFlags()
-                    : ConnectionMode.ModeFlags.Error;
+                    : ConnectionMode.ModeFlags.Invalid;
             
             if (!port.IsConnected)
                 return;
@@ -297,7 +297,7 @@ namespace TallaRo.Drawing
             else if (port is InputPort inputPort)
             {
                 document.FeedLine();
-                document.AddImage(getConnectionMode(inputPort.Connection).ToString(), string.Empty, isDisabled: false);
+                document.AddImage(getConnectionMode(inputPort.Connection).ToString(), string.Empty);
                 // A source that belongs to a filter instance gets no port icon, only its label or
                 // location.
                 if (!(inputPort.Connection.SourcePort is IFilterInstancePort))

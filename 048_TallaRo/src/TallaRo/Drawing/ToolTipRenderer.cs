@@ -269,10 +269,7 @@ namespace TallaRo.Drawing
                 var size = ConnectionArrowRenderer.ArrowSchemeSize;
                 if (graphics != null) {
                     Rectangle renum = new Rectangle(location.X, location.Y + (lineHeight - size.Height) / 2, size.Width, size.Height);
-                    // Any tag that is not a bool draws the arrow highlighted. Only an explicit
-                    // false draws it plain.
-                    var highlighted = !(tag is bool highlighted_) || highlighted_;
-                    ConnectionArrowRenderer.DrawScheme(graphics, mode, renum, isHighlighted: highlighted);
+                    ConnectionArrowRenderer.DrawScheme(graphics, mode, renum, rightDirection: true);
                 }
                 return size;
             });
@@ -293,7 +290,7 @@ namespace TallaRo.Drawing
             }
             if (sourceLabelablePort is object) yield return PortPainter.GetLabelResource(sourceLabelablePort, colorProvider);
             if (port.ParentMacro is Macrofilter macro) {
-                foreach (var labelPort in macro.GetAvailableDataSources(validTagSource: (port as IFilterInstancePort)?.ParentFilter)) {
+                foreach (var labelPort in macro.GetAvailableDataSources((port as IFilterInstancePort)?.ParentFilter)) {
                     yield return PortPainter.GetLabelResource(labelPort, colorProvider);
                 }
             }

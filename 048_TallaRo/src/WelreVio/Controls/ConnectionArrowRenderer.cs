@@ -37,7 +37,7 @@ namespace WelreVio.Controls
                                                                                             new float[] { 0, 0, 0, 0, 1 }, 
                                                                                         });
         
-        private static Image ArrowsImage { get; } = Resources.select_input_types_arrows;
+        private static Image ArrowsImage { get; } = TallaRo.ProgramEditor.Drawing.Properties.Resources.select_input_types_arrows;
 
         /// <summary>
         /// ArrowsImage above is already set, since static initialisers run in textual order.
@@ -49,7 +49,7 @@ namespace WelreVio.Controls
         /// <summary>
         /// Derives the mode from the two pin types and always draws the output column, left to
         /// right, in black. Example: a rank-1, non-nillable array of nillable items feeding a
-        /// non-nillable scalar gives ArrayCountNotNilableItems, which is row 4.
+        /// non-nillable scalar gives ArrayWithConditionals, which is row 4.
         /// </summary>
         public static void DrawScheme(Graphics graphics, PinDataType outputType, PinDataType inputType, Rectangle destRect)
         {
@@ -59,20 +59,20 @@ namespace WelreVio.Controls
             {
                 if (outputType.GetArrayItemType().IsNillable && !inputType.IsNillable)
                 {
-                    scheme = outputType.IsNillable ? ModeFlags.ArrayCountNilableItems : ModeFlags.ArrayCountNotNilableItems;
+                    scheme = outputType.IsNillable ? ModeFlags.ArrayWithConditionals | ModeFlags.Optional : ModeFlags.ArrayWithConditionals;
                 }
                 else
                 {
-                    scheme = outputType.IsNillable ? ModeFlags.ArrayCount | ModeFlags.Nillable : ModeFlags.ArrayCount;
+                    scheme = outputType.IsNillable ? ModeFlags.ArrayPure | ModeFlags.Optional : ModeFlags.ArrayPure;
                 }
             }
             else if(outputType.IsNillable && !inputType.IsNillable)
             {
-                scheme = ModeFlags.Nillable;
+                scheme = ModeFlags.Optional;
             }
             else
             {
-                scheme = ModeFlags.None;
+                scheme = ModeFlags.Normal;
             }
 
             DrawScheme(graphics, scheme, destRect, true);
@@ -82,40 +82,40 @@ namespace WelreVio.Controls
         {
             int type;
             bool isInput = (mode & ModeFlags.ModePurpose) == ModeFlags.ModePurpose;
-            // Invalid, Automatic and ModePurpose are masked out so they choose only the tint and
+            // Invalid, Conversion and ModePurpose are masked out so they choose only the tint and
             // column, not the row. Any combination not listed draws nothing.
-            switch (mode & ~(ModeFlags.Invalid | ModeFlags.Automatic | ModeFlags.ModePurpose))
+            switch (mode & ~(ModeFlags.Invalid | ModeFlags.Conversion | ModeFlags.ModePurpose))
             {
-                case ModeFlags.None:
+                case ModeFlags.Normal:
                     type = 0;
                     break;
-                // Nillable and Conditional share a row; the same holds for each pair below.
-                case ModeFlags.Nillable:
+                // Optional and Conditional share a row; the same holds for each pair below.
+                case ModeFlags.Optional:
                 case ModeFlags.Conditional:
                     type = 1;
                     break;
-                case ModeFlags.ArrayCount:
+                case ModeFlags.ArrayPure:
                     type = 2;
                     break;
-                case ModeFlags.ArrayCount | ModeFlags.Nillable:
-                case ModeFlags.ArrayCount | ModeFlags.Conditional:
+                case ModeFlags.ArrayPure | ModeFlags.Optional:
+                case ModeFlags.ArrayPure | ModeFlags.Conditional:
                     type = 3;
                     break;
-                case ModeFlags.ArrayCountNotNilableItems:
-                case ModeFlags.IterationCountNotNilableItems:
+                case ModeFlags.ArrayWithConditionals:
+                case ModeFlags.ArrayWithOptionals:
                     type = 4;
                     break;
-                case ModeFlags.ArrayCountNilableItems:
-                case ModeFlags.ArrayCountNotNilableItems | ModeFlags.Conditional:
-                case ModeFlags.IterationCountNotNilableItems | ModeFlags.Nillable:
-                case ModeFlags.IterationCountNotNilableItems | ModeFlags.Conditional:
+                case ModeFlags.ArrayWithConditionals | ModeFlags.Optional:
+                case ModeFlags.ArrayWithConditionals | ModeFlags.Conditional:
+                case ModeFlags.ArrayWithOptionals | ModeFlags.Optional:
+                case ModeFlags.ArrayWithOptionals | ModeFlags.Conditional:
                     type = 5;
                     break;
-                case ModeFlags.IterationCount:
+                case ModeFlags.Singleton:
                     type = 6;
                     break;
-                case ModeFlags.IterationCount | ModeFlags.Nillable:
-                case ModeFlags.IterationCount | ModeFlags.Conditional:
+                case ModeFlags.Singleton | ModeFlags.Optional:
+                case ModeFlags.Singleton | ModeFlags.Conditional:
                     type = 7;
                     break;
                 default:

@@ -350,8 +350,8 @@ namespace TallaRo.Controls.Drawing
             // Zoom is a percentage: 150 gives 1.5, which turns the 9pt block type font into
             // 13.5pt.
             var zoom = (float)WelreVio.DRAMEVANSettings.Instance.Options.ProgramEditorSettings.ProgramEditorZoom / 100F;
-            // In Formula view, block type names take the expression size, 8.25 instead of 9.
-            var blockTypeSize = WelreVio.DRAMEVANSettings.Instance.Options.ProgramEditorSettings.EditorViewType == WelreVio.EditorViewType.Formula
+            // In Minimal view, block type names take the expression size, 8.25 instead of 9.
+            var blockTypeSize = WelreVio.DRAMEVANSettings.Instance.Options.ProgramEditorSettings.EditorViewType == WelreVio.EditorViewType.Minimal
                 ? GetFontSize(BaseExpressionFontSize, zoom)
                 : GetFontSize(BaseBlockTypeFontSize, zoom);
             

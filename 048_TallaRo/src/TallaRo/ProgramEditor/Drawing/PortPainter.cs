@@ -137,9 +137,9 @@ namespace TallaRo.ProgramEditor.Drawing
 		private static TextFormatFlags GetTextFormatFlags(Port port)
 		{
 			TextFormatFlags flags = TextFormatFlags.NoPrefix | TextFormatFlags.SingleLine | TextFormatFlags.VerticalCenter | TextFormatFlags.WordEllipsis | TextFormatFlags.PreserveGraphicsClipping | TextFormatFlags.PreserveGraphicsTranslateTransform | TextFormatFlags.NoPadding;
-			// Input labels keep left alignment, because TextFormatFlags.Default adds no bits.
+			// Primary labels keep left alignment, because TextFormatFlags.Default adds no bits.
 			// Other ports are right-aligned so their text sits next to the connector side.
-			if (port.GetPortType() == PortConnectorType.Input)
+			if (port.GetPortType() == PortConnectorType.Primary)
 				flags |= TextFormatFlags.Default;
 			else
 				flags |= TextFormatFlags.Right;
@@ -205,7 +205,7 @@ namespace TallaRo.ProgramEditor.Drawing
 				// then pinned to the same side the text is aligned to.
 				issuesLineRect.Width = Math.Min(labelWidth, issuesLineRect.Width);
 				HorizontalAlignment lineAlignment;
-				if (port.GetPortType() == PortConnectorType.Input)
+				if (port.GetPortType() == PortConnectorType.Primary)
 				{
 					issuesLineRect.X = textRect.Left;
 					lineAlignment = HorizontalAlignment.Left;
