@@ -8,6 +8,7 @@ using BravaRex;
 using BravaRexKit;
 using Garmetra;
 using Region = BravaRex.Region;
+using Size = System.Drawing.Size;
 
 #endregion
 
@@ -379,7 +380,7 @@ namespace TallaRo.Data.Dialogs {
                 AVL.RegionUnion(region, actuallyNewPoints, unionResult);
                 // The new points are grown by one pixel before being shrunk to a quarter, so thin
                 // strokes still show up in the mipmap.
-                AVL.DilateRegion(actuallyNewPoints, KernelShape.Square, 1, alreadyThere);
+                AVL.DilateRegion(actuallyNewPoints, KernelShape.Box, 1, alreadyThere);
                 AVL.ResizeRegion(alreadyThere, Math.Max(1, Region.FrameWidth / 4), Math.Max(1, actuallyNewPoints.FrameHeight / 4), mipmapShape);
 
                 DrawRegion(this.bitmap, actuallyNewPoints, Color.White);
@@ -414,7 +415,7 @@ namespace TallaRo.Data.Dialogs {
                 }
 
                 AVL.RegionDifference(region, actuallyPointsToClear, unionResult);
-                AVL.DilateRegion(actuallyPointsToClear, KernelShape.Square, 1, intersectionMipmap);
+                AVL.DilateRegion(actuallyPointsToClear, KernelShape.Box, 1, intersectionMipmap);
                 AVL.ResizeRegion(intersectionMipmap, Math.Max(1, Region.FrameWidth / 4), Math.Max(1, actuallyPointsToClear.FrameHeight / 4), mipmapShape);
 
                 DrawRegion(this.bitmap, actuallyPointsToClear, Color.Black);
@@ -431,7 +432,7 @@ namespace TallaRo.Data.Dialogs {
         protected unsafe void DrawRegion(Bitmap image, Region toDraw, Color color)
         {
             PointRun[] runs = toDraw.ToArray();
-            var bitmapData = image.LockBits(new Rectangle(0, 0, image.Width, image.Height), System.Drawing.Imaging.ImageLockMode.WriteOnly, PixelFormat.Format32bppArgb);
+            var bitmapData = image.LockBits(new Rectangle(0, 0, image.Width, image.Height), System.Drawing.Imaging.ImageLockMode.WriteOnly, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
             try
             {
                 byte* address = (byte*)bitmapData.Scan0.ToPointer();
@@ -525,7 +526,7 @@ namespace TallaRo.Data.Dialogs {
                     return new Rectangle2D();
 
                 Box boundingBox = new Box();
-                AVL.RegionBoundingBox(region, ref boundingBox);
+                AVL.RegionBoundingBox(region, out boundingBox);
                 return new Rectangle2D(boundingBox.X, boundingBox.Y, 0, boundingBox.Width, boundingBox.Height);
             }
         }
