@@ -104,19 +104,105 @@ namespace Program.Tests
             Assert.Null(Handlers.GetInlineEditor("Both2D"));
         }
 
-        // View choice for a port: the view with the strongest support wins; ports of unknown or
-        // unsupported types get no view.
+        // View choice for a port: the view with the strongest support wins, the studio's own views
+        // first on a tie (NumberView also takes Integer as its main type); ports of unknown types
+        // get no view.
         [Theory]
-        [InlineData("Integer", typeof(NumberView))]
-        [InlineData("Real", typeof(NumberView))]
-        [InlineData("String", typeof(ScalarView))]
-        [InlineData("Bool", null)]
+        [InlineData("Integer", typeof(TextView))]
+        [InlineData("Real", typeof(TextView))]
+        [InlineData("Image", typeof(ImageView))]
+        [InlineData("Histogram", typeof(HistogramView))]
+        [InlineData("Profile", typeof(ProfileView))]
         [InlineData("NoSuchType", null)]
         public void ViewChosenForAPort(string typeName, Type view)
         {
+            if (typeName != "NoSuchType")
+                VisionType(typeName);
             var port = new TypedPort(typeName);
             Assert.Equal(view, Handlers.FindDataViewType(port));
             Assert.Equal(view != null, Handlers.IsPortViewable(port));
+        }
+
+        // The vision library's types come from the filter library; a test gives the ones it needs
+        // a name (their layout is read by the primitives themselves).
+        static Garmetra.Type VisionType(string name)
+        {
+            if (!Garmetra.Type.Env.HasType(name))
+                Garmetra.Type.Env.AddTypeDef(name, new Garmetra.StructType());
+            return Garmetra.Type.Env.GetType(name);
+        }
+
+        // A primitive loaded, as the image view loads it, from a port's data stream.
+        static T Primitive<T>(string typeName, params float[] values) where T : WelreVio.Data.ImagePrimitives.BasePrimitive, new()
+        {
+            var primitive = new T();
+            var pinned = System.Runtime.InteropServices.GCHandle.Alloc(values, System.Runtime.InteropServices.GCHandleType.Pinned);
+            try
+            {
+                var type = typeName.EndsWith("?") ? Garmetra.Type.Env.GetType(typeName) : VisionType(typeName);
+                Assert.True(primitive.SetData(ZENLEVIO.Common.PortStreamRef.FromStream(type, pinned.AddrOfPinnedObject())));
+            }
+            finally
+            {
+                pinned.Free();
+            }
+            return primitive;
+        }
+
+        // Segment hit test: within the tolerance of the segment or of its ends; a zero-length
+        // segment is never hit.
+        [Theory]
+        [InlineData(0, 0, 10, 0, 5, 0.9, true)]
+        [InlineData(0, 0, 10, 0, 5, 1.1, false)]
+        [InlineData(0, 0, 10, 0, 10.6, 0.6, true)]
+        [InlineData(0, 0, 10, 0, 10.8, 0.8, false)]
+        [InlineData(0, 10, 10, 0, 5, 5, true)]
+        [InlineData(3, 3, 3, 3, 3, 3, false)]
+        public void SegmentIsHitNearItsLine(float x1, float y1, float x2, float y2, double x, double y, bool hit)
+        {
+            var segment = Primitive<WelreVio.Data.ImagePrimitives.Segment2DPrimitive>("Segment2D", x1, y1, x2, y2);
+            Assert.Equal(hit, segment.HitTest(x, y, 1));
+        }
+
+        // Bounding boxes: an axis-aligned segment still gets a (thin) box; a point gets a pixel
+        // around it, and a point off the plane (NaN) none and no hit; a nil value has no data.
+        [Fact]
+        public void PrimitivesHaveTheirBoundingBoxes()
+        {
+            var segment = Primitive<WelreVio.Data.ImagePrimitives.Segment2DPrimitive>("Segment2D", 2, 5, 8, 5);
+            Assert.Equal(new RectangleF(2, 5, 6, 0.001f), segment.GetBoundingBox());
+
+            var point = Primitive<WelreVio.Data.ImagePrimitives.Point2DPrimitive>("Point2D", 4, 6);
+            Assert.Equal(new RectangleF(3.5f, 5.5f, 1, 1), point.GetBoundingBox());
+            Assert.True(point.HitTest(5.9, 4.1, 1));
+            Assert.False(point.HitTest(6.1, 6, 1));
+
+            var offPlane = Primitive<WelreVio.Data.ImagePrimitives.Point2DPrimitive>("Point2D", float.NaN, 6);
+            Assert.True(offPlane.GetBoundingBox().IsEmpty);
+            Assert.False(offPlane.HitTest(0, 6, 100));
+
+            var nil = Primitive<WelreVio.Data.ImagePrimitives.Point2DPrimitive>("Point2D?", 0);
+            Assert.True(nil.HasNilData);
+            Assert.True(nil.GetBoundingBox().IsEmpty);
+            Assert.False(nil.HitTest(0, 0, 100));
+        }
+
+        // Drawing colours: in synchronized mode a colour pinned to a port is taken last in the
+        // sequence; optimized mode ignores pins.
+        [Theory]
+        [InlineData(true, 1)]
+        [InlineData(false, 0)]
+        public void PinnedColourComesLastInTheSequence(bool synchronized, int first)
+        {
+            using (var colors = new TallaRo.Data.Visualization.ColorSource { SynchronizedMode = synchronized })
+            {
+                colors.PinColorIndex(new TypedPort("Integer"), 0);
+                colors.Reset();
+                Assert.Equal(first, colors.CurrentColorIndex);
+                for (int i = 1; i < colors.ColorsCount; i++)
+                    colors.MoveToNextColor();
+                Assert.Equal(synchronized ? 0 : colors.ColorsCount - 1, colors.CurrentColorIndex);
+            }
         }
 
         [Fact]
