@@ -532,7 +532,7 @@ namespace WelreVio.Data
 				{
 					// Without AutoUnit the tick step starts as a tenth of the visible range
 					// rounded up to a power of ten, e.g. range 37 gives 3.7, then 10.
-					DrawnUnit = (ScreenToAxis(Length) - dataMinimum) / 10;
+					DrawnUnit = Math.Abs(ScreenToAxis(Length) - ScreenToAxis(0)) / 10;
 					DrawnUnit = (float)Math.Pow(10.0, Math.Ceiling(Math.Log10(DrawnUnit)));
 					// A step of exactly 1 is divided by ten while two steps take more than the
 					// axis length, but not below 0.01; any other step is halved at most once.
@@ -546,7 +546,7 @@ namespace WelreVio.Data
 						if ((6 * (AxisToScreen(2 * DrawnUnit) - AxisToScreen(DrawnUnit)) > Length) && DrawnUnit >= 0.002f)
 							DrawnUnit /= 2;
 					}
-					DrawnUnitWidth = AxisToScreen(2 * DrawnUnit) - AxisToScreen(DrawnUnit);
+					DrawnUnitWidth = Math.Abs(AxisToScreen(2 * DrawnUnit) - AxisToScreen(DrawnUnit));
 				}
 
 				// Steps wider than a quarter of the axis are split into fifths, unless the step is

@@ -3771,11 +3771,11 @@ namespace WelreVio.Data {
 
 		private ulong frequency;
 
-		[System.Runtime.InteropServices.DllImport("KERNEL32")]
-		private static extern bool QueryPerformanceCounter(out ulong lpPerformanceCount);
+		// The performance counter through Stopwatch (which reads QueryPerformanceCounter on
+		// Windows), so the view also starts where kernel32 is not there.
+		private static bool QueryPerformanceCounter(out ulong lpPerformanceCount) { lpPerformanceCount = (ulong)Stopwatch.GetTimestamp(); return true; }
 
-		[System.Runtime.InteropServices.DllImport("KERNEL32")]
-		private static extern bool QueryPerformanceFrequency(out ulong lpFrequency);
+		private static bool QueryPerformanceFrequency(out ulong lpFrequency) { lpFrequency = (ulong)Stopwatch.Frequency; return true; }
 
 		/// <summary>
 		/// Indicates number of visible image updates to calculate average image item update time

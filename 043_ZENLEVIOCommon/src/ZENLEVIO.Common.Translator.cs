@@ -380,7 +380,7 @@ namespace ZENLEVIO.Common
             return string.Format(translatedString, formatParameters);
         }
 
-        public static string Tr(this string toTranslate)
+        public static string Tr(string toTranslate)
         {
             return TrContext(toTranslate, "");
         }
@@ -587,5 +587,18 @@ namespace ZENLEVIO.Common
             return "en"; // Default Language
         }
 
+    }
+
+    /// <summary>
+    /// "text".Tr(): the same translation as Translator.Tr(text). It stands in its own class so that
+    /// a one-argument Tr(text) under "using static Translator" still takes the plain overload, not
+    /// the format overload (which would read "{0}" in the text as a missing argument).
+    /// </summary>
+    public static class TranslatorExtensions
+    {
+        public static string Tr(this string toTranslate)
+        {
+            return Translator.Tr(toTranslate);
+        }
     }
 }

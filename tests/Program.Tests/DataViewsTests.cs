@@ -121,6 +121,9 @@ namespace Program.Tests
             var port = new TypedPort(typeName);
             Assert.Equal(view, Handlers.FindDataViewType(port));
             Assert.Equal(view != null, Handlers.IsPortViewable(port));
+            using (Handlers.CreateDataView(port) as IDisposable)
+            {
+            }
         }
 
         // The vision library's types come from the filter library; a test gives the ones it needs
