@@ -311,7 +311,7 @@ namespace TallaRo.Shapes {
             SuspendChangeEvents();
 
             switch (Mode) {
-                case ArcMode.CircuitaryArc: {
+                case ArcMode.Bend: {
                         PointF p1 = points.ElementAt(0);
                         PointF p2;
                         PointF mid;

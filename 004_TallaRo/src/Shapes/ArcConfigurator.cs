@@ -172,7 +172,7 @@ namespace TallaRo.Shapes
     }
     else if (Mode == ArcMode.Bend)
     {
-     Cursor.Position = new Point((int)(screenStartPosition.X + Cursor.Position.X) / 2, (int)(screenStartPosition.Y + Cursor.Position.Y) / 2);
+     Cursor.Position = new System.Drawing.Point((int)(screenStartPosition.X + Cursor.Position.X) / 2, (int)(screenStartPosition.Y + Cursor.Position.Y) / 2);
      SetController(Display.ViewToShapeSpace(Display.ScreenToView(Cursor.Position)));
      currentStatus = Data.Dialogs.Translator.Tr("Click to define arc bend.");
      return true;

@@ -199,7 +199,7 @@ namespace TallaRo.Shapes
     }
     return;
    }
-   if ((Arc.State & Arc.StateFlags.Mapped) > Arc.StateFlags.None)
+   if ((Arc.State & ShapeState.Mapped) > ShapeState.None)
    {
     controllers[0] = Arc.Anchors[0];
     controllers[1] = new PointF((Arc.Anchors[0].X + Arc.Anchors[1].X) / 2f, (Arc.Anchors[0].Y + Arc.Anchors[1].Y) / 2f);

@@ -4,7 +4,6 @@ using System.Drawing.Drawing2D;
 using System.Linq;
 using System.Windows.Forms;
 using TallaRo.Data;
-using TallaRo.Drawing;
 using WelreVio.Drawing;
 using AVLType = BravaRex.Rectangle2D;
 
@@ -86,7 +85,7 @@ namespace TallaRo.Shapes
             {
                 if (BoxBoundableShape == null) return false;
                 if (BoxBoundableShape.RatioRelation == RatioConstraint.Required) return true;
-                if (BoxBoundableShape.RatioRelation.HasFlag(RatioConstraint.Optional) &&
+                if (BoxBoundableShape.RatioRelation.HasFlag(RatioConstraint.Supported) &&
                     ((Control.ModifierKeys & Keys.Shift) == Keys.Shift)) return true;
                 return false;
             }
@@ -555,7 +554,7 @@ namespace TallaRo.Shapes
             }
             return false;
         }
-        protected override void PaintController(PaintEventArgs e, Rectangle rect, System.Drawing.Pen facePen, System.Drawing.Pen backgroundPen, int index)
+        protected override void PaintController(PaintEventArgs e, System.Drawing.Rectangle rect, System.Drawing.Pen facePen, System.Drawing.Pen backgroundPen, int index)
         {
             if (index == Rotator)
             {
@@ -625,7 +624,7 @@ namespace TallaRo.Shapes
                     maxx = Math.Max(maxx, pcorners[i].X);
                     maxy = Math.Max(maxy, pcorners[i].Y);
                 }
-                var bounds = new Rectangle((int)minx, (int)miny, (int)(maxx-minx), (int)(maxy-miny));
+                var bounds = new System.Drawing.Rectangle((int)minx, (int)miny, (int)(maxx-minx), (int)(maxy-miny));
                 if (e.ClipRectangle.IntersectsWith(bounds))
                 {
                     // Draws only when an edge crosses the clip area or the clip area holds the

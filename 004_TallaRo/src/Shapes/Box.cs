@@ -296,7 +296,7 @@ namespace TallaRo.Shapes
 			viewCorner.X = Math.Min(Display.ClientRectangle.Right + penOffset, viewCorner.X);
 			viewCorner.Y = Math.Min(Display.ClientRectangle.Bottom + penOffset, viewCorner.Y);
 
-			var rect = Rectangle.FromLTRB(viewLocation.X, viewLocation.Y, viewCorner.X, viewCorner.Y);
+			var rect = System.Drawing.Rectangle.FromLTRB(viewLocation.X, viewLocation.Y, viewCorner.X, viewCorner.Y);
 
 			if (Brush != null)
 				e.Graphics.FillRectangle(Brush, rect);
@@ -313,8 +313,8 @@ namespace TallaRo.Shapes
 
 			// The extremes of the points are rounded to whole pixels. For example, the points
 			// (2.4,7.6) and (9.5,3.1) give location (2,3) and corner (10,8).
-			Point location = new Point((int)Math.Round(points.Min(p => p.X)), (int)Math.Round(points.Min(p => p.Y)));
-			Point corner = new Point((int)Math.Round(points.Max(p => p.X)), (int)Math.Round(points.Max(p => p.Y)));
+			System.Drawing.Point location = new System.Drawing.Point((int)Math.Round(points.Min(p => p.X)), (int)Math.Round(points.Min(p => p.Y)));
+			System.Drawing.Point corner = new System.Drawing.Point((int)Math.Round(points.Max(p => p.X)), (int)Math.Round(points.Max(p => p.Y)));
 
 			// The key checks use equality, so Shift alone, Ctrl alone and Shift+Ctrl are separate
 			// cases. Any other modifier combination falls through to the standard resize.
@@ -322,8 +322,8 @@ namespace TallaRo.Shapes
 			{
 				// Resize with keeping the square shape.
 				var side = Math.Max(Math.Abs(corner.X - location.X), Math.Abs(corner.Y - location.Y));
-				var point = Point.Round(points.First());
-				var previousPoint = Point.Round(points.Last());
+				var point = System.Drawing.Point.Round(points.First());
+				var previousPoint = System.Drawing.Point.Round(points.Last());
 				// The square grows away from the first point, toward the side where the last point
 				// lies.
 				this.X = point.X < previousPoint.X ? location.X : point.X - side;
@@ -334,7 +334,7 @@ namespace TallaRo.Shapes
 			else if (Control.ModifierKeys == Keys.Control)
 			{
 				// Resize symmetrically.
-				var point = Point.Round(points.First());
+				var point = System.Drawing.Point.Round(points.First());
 				// The first point is the centre. For example, a centre at (10,10) with extents of
 				// 3 and 4 gives X=7, Y=6, Width=6, Height=8.
 				this.X = point.X - Math.Abs(corner.X - location.X);
@@ -346,7 +346,7 @@ namespace TallaRo.Shapes
 			{
 				// Resize symmetrically with keeping the square shape.
 				var side = Math.Max(Math.Abs(corner.X - location.X), Math.Abs(corner.Y - location.Y));
-				var point = Point.Round(points.First());
+				var point = System.Drawing.Point.Round(points.First());
 				this.X = point.X - side;
 				this.Y = point.Y - side;
 				this.Width = side + side;

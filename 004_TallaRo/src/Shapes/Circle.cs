@@ -138,7 +138,7 @@ namespace TallaRo.Shapes
 				return;
 			}
 			BeginPaint(e);
-			Point location = Display.ShapeSpaceToView(Center, system);
+			System.Drawing.Point location = Display.ShapeSpaceToView(Center, system);
 			float num = Radius * Display.Scale / Display.AdditionalAverageScale;
 			System.Drawing.Rectangle rect = System.Drawing.Rectangle.FromLTRB((int)((float)location.X - num * system.Scale), (int)((float)location.Y - num * system.Scale), (int)((float)location.X + num * system.Scale), (int)((float)location.Y + num * system.Scale));
 			e.Graphics.DrawEllipse(pen, rect);

@@ -66,7 +66,7 @@ namespace TallaRo.Shapes
 				return;
 			}
 			BeginPaint(e);
-			Point point = Display.ShapeSpaceToView(new PointF(X, Y), system);
+			System.Drawing.Point point = Display.ShapeSpaceToView(new PointF(X, Y), system);
 			float width = Width * Display.Scale * Display.CoordinateSystem.Scale;
 			float height = Height * Display.Scale * Display.CoordinateSystem.Scale;
 			e.Graphics.TranslateTransform(point.X, point.Y);

@@ -32,7 +32,7 @@ namespace TallaRo.Shapes
 	/// matching bits of State.
 	/// </summary>
 	[Flags]
-	public enum ShapeState { None = 0, Hidden = 1, Selected = 2, Frozen = 4, Invalid = 8, Loaded = 16, Reference = 32 }
+	public enum ShapeState { None = 0, Hidden = 1, Selected = 2, Frozen = 4, Invalid = 8, Loaded = 16, Reference = 32, Hovered = 64, Modified = 128, Mapped = 256 }
 	#endregion
 
 	/// <summary>

@@ -54,12 +54,12 @@ namespace TallaRo.Shapes
         [Browsable(true), TypeConverter(typeof(FloatConverter))]
         public float A
         {
-            get { return line.A; }
+            get { return line.CoefficientA; }
             set
             {
                 if (value != A)
                 {
-                    line.A = value;
+                    line.CoefficientA = value;
                     OnChanged();
                 }
             }
@@ -67,12 +67,12 @@ namespace TallaRo.Shapes
         [Browsable(true), TypeConverter(typeof(FloatConverter))]
         public float B
         {
-            get { return line.B; }
+            get { return line.CoefficientB; }
             set
             {
                 if (value != B)
                 {
-                    line.B = value;
+                    line.CoefficientB = value;
                     OnChanged();
                 }
             }
@@ -80,12 +80,12 @@ namespace TallaRo.Shapes
         [Browsable(true), TypeConverter(typeof(FloatConverter))]
         public float C
         {
-            get { return line.C; }
+            get { return line.CoefficientC; }
             set
             {
                 if (value != C)
                 {
-                    line.C = value;
+                    line.CoefficientC = value;
                     OnChanged();
                 }
             }
@@ -121,8 +121,8 @@ namespace TallaRo.Shapes
             var pts = new System.Drawing.PointF[2];
             if ((Math.Abs(A) < 0.001f) && (Math.Abs(B) < 0.001f))
                 return pts;
-            var p1 = Display.ViewToShapeSpace(new Point(0, 0));
-            var p2 = Display.ViewToShapeSpace(new Point(Display.ClientRectangle.Width, Display.ClientRectangle.Height));
+            var p1 = Display.ViewToShapeSpace(new System.Drawing.Point(0, 0));
+            var p2 = Display.ViewToShapeSpace(new System.Drawing.Point(Display.ClientRectangle.Width, Display.ClientRectangle.Height));
 
             // A near-zero B is a vertical line at x = -C/A; a near-zero A is a horizontal line at
             // y = -C/B.
@@ -192,7 +192,7 @@ namespace TallaRo.Shapes
         }
         public override float GetPointDistance(System.Drawing.PointF location)
         {
-            return Geometry.PointToLineDistance(new TallaRo.Line(line.A, line.B, line.C), location);
+            return Geometry.PointToLineDistance(new Geometry.Line(line.CoefficientA, line.CoefficientB, line.CoefficientC), location);
         }
         public override System.Drawing.RectangleF GetBoundingBox()
         {

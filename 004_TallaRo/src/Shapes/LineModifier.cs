@@ -173,7 +173,7 @@ namespace TallaRo.Shapes
 				if (Line == null || !Line.HasValidDirectionParameters)
 					return;
 				var loc = Display.ViewToShapeSpace(e.Location);
-				Pivot = Geometry.PointProjectionOntoLine(new TallaRo.Line(Line.Line2D.A,Line.Line2D.B,Line.Line2D.C), loc);
+				Pivot = Geometry.PointProjectionOntoLine(new Geometry.Line(Line.Line2D.CoefficientA,Line.Line2D.CoefficientB,Line.Line2D.CoefficientC), loc);
 				PaintPivot = GetControllerIndexAtLocation(loc) == 1;
 			}
 		}

@@ -18,7 +18,7 @@ namespace TallaRo.Shapes
 	[Browsable(true)]
 	internal class Location : Shape, IJointsContainer
 	{
-		Point point;
+		System.Drawing.Point point;
 
 		public override string Name
 		{
@@ -191,7 +191,7 @@ namespace TallaRo.Shapes
 			{
 				// Rounded to whole pixels. Because the comparison is against the unrounded value,
 				// an equal rounded position can still raise a change event.
-				point = Point.Round(value);
+				point = System.Drawing.Point.Round(value);
 				OnChanged();
 			}
 		}

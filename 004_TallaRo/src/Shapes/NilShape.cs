@@ -3,7 +3,6 @@ using Garmetra;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
-using ASeq = Garmetra.ASequence;
 using TallaRo.Data;
 
 namespace TallaRo.Shapes

@@ -226,6 +226,29 @@ namespace TallaRo.Shapes
 			UpdateBoundingBox();
 		}
 
+		/// <summary>
+		/// The inverse of Export: the Points blob holds X then Y of each point as 32-bit floats.
+		/// </summary>
+		public override unsafe void Import(Garmetra.Data data)
+		{
+			var node = data.asStruct();
+			byte[] bytes = node["Points"].asBlob().Data ?? new byte[0];
+			SuspendChangeEvents();
+			points.Clear();
+			fixed (byte* stream = bytes)
+			{
+				if (stream != null)
+				{
+					var reader = new Reader(stream, bytes.Length);
+					for (int i = 0; i < bytes.Length / 8; ++i)
+						points.Add(new PointF(reader.ReadF32(), reader.ReadF32()));
+				}
+			}
+			closed = node["Closed"].asBool().Value;
+			OnChanged();
+			ResumeChangeEvents(true);
+		}
+
 		public override Garmetra.Data Export()
 		{
 			var data = Garmetra.Type.Env.NewData("Path");

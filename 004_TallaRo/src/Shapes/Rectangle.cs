@@ -177,7 +177,7 @@ namespace TallaRo.Shapes
                 new PointF(width, -depth),
                 new PointF(2 * width, 0)
             };
-            using (var tmx = new Matrix())
+            using (var tmx = new System.Drawing.Drawing2D.Matrix())
             {
                 tmx.Translate(viewCorners[0].X, viewCorners[0].Y);
                 tmx.Rotate(this.rectangle.Angle);

@@ -1210,7 +1210,7 @@ namespace TallaRo.Shapes
         public void Draw(Graphics graphics)
         {
             if (configurator != null)
-                configurator.Paint(new PaintEventArgs(graphics, Rectangle.Round(graphics.ClipBounds)));
+                configurator.Paint(new PaintEventArgs(graphics, System.Drawing.Rectangle.Round(graphics.ClipBounds)));
 		}
 
 		#endregion

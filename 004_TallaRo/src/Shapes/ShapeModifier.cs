@@ -168,7 +168,7 @@ namespace TallaRo.Shapes
         /// <param name="facePen">pen preconfigured for drawing controller's foreground</param>
         /// <param name="backgroundPen">pen preconfigures for drawing controller's background</param>
         /// <param name="index">Index of a controller being painted</param>
-        protected virtual void PaintController(PaintEventArgs e, Rectangle rect, Pen facePen, Pen backgroundPen, Int32 index)
+        protected virtual void PaintController(PaintEventArgs e, System.Drawing.Rectangle rect, Pen facePen, Pen backgroundPen, Int32 index)
         {
             e.Graphics.DrawRectangle(backgroundPen, rect);
             e.Graphics.DrawRectangle(facePen, rect);
@@ -197,7 +197,7 @@ namespace TallaRo.Shapes
                     // never reached from this loop.
                     if (GetControllerState(index) != ControllerState.Unavailable)
                     {
-                        Rectangle r = Rectangle.Round(RectangleF.FromLTRB
+                        System.Drawing.Rectangle r = System.Drawing.Rectangle.Round(RectangleF.FromLTRB
                          (
                          controllers[index].X - pointSize, controllers[index].Y - pointSize,
                          controllers[index].X + pointSize, controllers[index].Y + pointSize

@@ -604,8 +604,8 @@ namespace TallaRo.Shapes
                         // corners, with coordinates truncated to whole pixels. For example, a
                         // rectangle from (10.7, 5.2) to (40.9, 30.1) is converted from (10, 5) and
                         // (40, 30).
-                        PointF point1 = display.ViewToShapeSpace(new Point((int)selectionRect.Left, (int)selectionRect.Top));
-                        PointF point2 = display.ViewToShapeSpace(new Point((int)selectionRect.Right, (int)selectionRect.Bottom));
+                        PointF point1 = display.ViewToShapeSpace(new System.Drawing.Point((int)selectionRect.Left, (int)selectionRect.Top));
+                        PointF point2 = display.ViewToShapeSpace(new System.Drawing.Point((int)selectionRect.Right, (int)selectionRect.Bottom));
 
                         RectangleF shapeSelectionRect = RectangleF.FromLTRB(point1.X, point1.Y, point2.X, point2.Y);
 
@@ -752,7 +752,7 @@ namespace TallaRo.Shapes
             if (CurrentModifier != null)
             {
                 // The modifier paints in the current graphics transform, which is shape space.
-                CurrentModifier.Paint(new PaintEventArgs(graphics, Rectangle.Round(graphics.ClipBounds)));
+                CurrentModifier.Paint(new PaintEventArgs(graphics, System.Drawing.Rectangle.Round(graphics.ClipBounds)));
             }
 
             // Draws range select rectangle:
@@ -765,7 +765,7 @@ namespace TallaRo.Shapes
                     // The selection rectangle is in view coordinates, so the transform is reset
                     // for drawing and then restored.
                     graphics.ResetTransform();
-                    graphics.DrawRectangle(Pens.AliceBlue, Rectangle.Round(selectionRect));
+                    graphics.DrawRectangle(Pens.AliceBlue, System.Drawing.Rectangle.Round(selectionRect));
 
                     graphics.Restore(gstate);
                 }

@@ -83,22 +83,22 @@ namespace TallaRo.Shapes
             if (Math.Abs(a) < 0.001f) throw new ArgumentException("'a' cannot equals to 0.0.");
             if (Math.Abs(b) < 0.001f) throw new ArgumentException("'b' cannot equals to 0.0.");
 
-            if (Math.Abs(line.B) < 0.001f && Math.Abs(line.A) > 0.001f)
+            if (Math.Abs(line.CoefficientB) < 0.001f && Math.Abs(line.CoefficientA) > 0.001f)
             {
-                float y2 = 1 - line.C * line.C / (line.A * line.A * a * a);
+                float y2 = 1 - line.CoefficientC * line.CoefficientC / (line.CoefficientA * line.CoefficientA * a * a);
 
                 if (y2 >= 0)
                 {
                     y2 = b * (float)Math.Sqrt(y2);
-                    p1 = new PointF(-line.C / line.A, -y2);
-                    p2 = new PointF(-line.C / line.A, y2);
+                    p1 = new PointF(-line.CoefficientC / line.CoefficientA, -y2);
+                    p2 = new PointF(-line.CoefficientC / line.CoefficientA, y2);
                 }
             }
             else
             {
-                float A = line.B * line.B * b * b + line.A * line.A * a * a;
-                float B = 2 * line.A * line.C * a * a;
-                float C = a * a * (line.C * line.C - line.B * line.B * b * b);
+                float A = line.CoefficientB * line.CoefficientB * b * b + line.CoefficientA * line.CoefficientA * a * a;
+                float B = 2 * line.CoefficientA * line.CoefficientC * a * a;
+                float C = a * a * (line.CoefficientC * line.CoefficientC - line.CoefficientB * line.CoefficientB * b * b);
                 float D = B * B - 4 * A * C;
 
                 if (D >= 0)
@@ -107,9 +107,9 @@ namespace TallaRo.Shapes
                     float sqrD = (float)Math.Sqrt(D);
 
                     x1 = (-B - sqrD) / 2 / A;
-                    p1 = new PointF(x1, (-line.C - line.A * x1) / line.B);
+                    p1 = new PointF(x1, (-line.CoefficientC - line.CoefficientA * x1) / line.CoefficientB);
                     x2 = (-B + sqrD) / 2 / A;
-                    p2 = new PointF(x2, (-line.C - line.A * x2) / line.B);
+                    p2 = new PointF(x2, (-line.CoefficientC - line.CoefficientA * x2) / line.CoefficientB);
                 }
             }
         }

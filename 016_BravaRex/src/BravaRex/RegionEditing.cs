@@ -5,8 +5,9 @@ using System.Security;
 
 namespace BravaRex
 {
-    // Region building and Rectangle2D construction used by the region editors: a region of a
-    // given frame, filled from runs, cleared, reframed, or made a copy of another one.
+    // Constructors the shape and region editors build their values with: a region of a given
+    // frame (filled from runs, cleared, reframed, or made a copy of another one), a path through
+    // points, and the geometry values from their plain coordinates.
 
     public partial class Region
     {
@@ -61,6 +62,98 @@ namespace BravaRex
         }
     }
 
+    public partial class Path
+    {
+        /// <summary>
+        /// A path through the given points, closed or open.
+        /// </summary>
+        public unsafe Path(Point2D[] points, bool closed)
+            : this()
+        {
+            foreach (var point in points)
+            {
+                Module1.AddPathElement(GetNativeRef(), point);
+            }
+            Module1.SetPathClosed(GetNativeRef(), closed);
+            GC.KeepAlive(this);
+        }
+
+        /// <summary>
+        /// The open path from the segment's first point to its second.
+        /// </summary>
+        public Path(Segment2D segment)
+            : this(new[] { segment.Point1, segment.Point2 }, false)
+        {
+        }
+    }
+
+    public partial struct Arc2D
+    {
+        public Arc2D(float centerX, float centerY, float radius, float startAngle, float sweepAngle)
+            : this(new Point2D(centerX, centerY), radius, startAngle, sweepAngle)
+        {
+        }
+    }
+
+    public partial struct Circle2D
+    {
+        public Circle2D(float centerX, float centerY, float radius)
+        {
+            m_center = new Point2D(centerX, centerY);
+            m_radius = radius;
+        }
+    }
+
+    public partial struct Ellipse2D
+    {
+        public Ellipse2D(float centerX, float centerY, float angle, float width, float height)
+            : this(new Point2D(centerX, centerY), angle, width, height)
+        {
+        }
+    }
+
+    public partial struct Segment2D
+    {
+        public Segment2D(float x1, float y1, float x2, float y2)
+            : this(new Point2D(x1, y1), new Point2D(x2, y2))
+        {
+        }
+    }
+
+    public partial struct Line2D
+    {
+        /// <summary>
+        /// The line a*x + b*y + c = 0.
+        /// </summary>
+        public Line2D(float a, float b, float c)
+        {
+            m_a = a;
+            m_b = b;
+            m_c = c;
+        }
+    }
+
+    public partial struct Ring2D
+    {
+        public Ring2D(Point2D center, float innerRadius, float outerRadius)
+        {
+            m_center = center;
+            m_radius1 = innerRadius;
+            m_radius2 = outerRadius;
+        }
+    }
+
+    public partial struct ImageFormat
+    {
+        /// <summary>
+        /// The format of the given image, with the default pitch alignment.
+        /// </summary>
+        public ImageFormat(Image image)
+            : this(image.Width, image.Height, image.Type, image.Depth, Default.PitchAlignment)
+        {
+        }
+    }
+
     public partial struct Rectangle2D
     {
         public Rectangle2D(float x, float y, float angle, float width, float height)
@@ -86,4 +179,12 @@ internal partial class Module1
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void SetRegionFrame(selriren.Region* p0, int p1, int p2);
+
+    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+    [SuppressUnmanagedCodeSecurity]
+    internal static extern unsafe void AddPathElement(selriren.Path* p0, BravaRex.Point2D p1);
+
+    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+    [SuppressUnmanagedCodeSecurity]
+    internal static extern unsafe void SetPathClosed(selriren.Path* p0, [MarshalAs(UnmanagedType.U1)] bool p1);
 }

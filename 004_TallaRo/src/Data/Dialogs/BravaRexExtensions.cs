@@ -10,7 +10,7 @@ namespace TallaRo.Data.Dialogs
             using (var image = new BravaRex.Image())
             {
                 BravaRexKit.AVL.RegionToImage(region, image);
-                image.Save(path);
+                BravaRexKit.AVL.SaveImage(image, path);
             }
         }
 

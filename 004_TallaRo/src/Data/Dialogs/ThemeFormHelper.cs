@@ -2,6 +2,8 @@ using ZENLEVIO.Controls;
 using System.Drawing;
 using System.Windows.Forms;
 
+using TallaRo.Controls;
+
 namespace TallaRo.Data.Dialogs
 {
     public static class ThemeFormHelper

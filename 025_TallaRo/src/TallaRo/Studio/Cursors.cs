@@ -21,5 +21,7 @@ namespace TallaRo.Studio
         public static Cursor ZoomIn => System.Windows.Forms.Cursors.Cross;
 
         public static Cursor ZoomOut => System.Windows.Forms.Cursors.Cross;
+
+        public static Cursor Rotate => System.Windows.Forms.Cursors.Hand;
     }
 }

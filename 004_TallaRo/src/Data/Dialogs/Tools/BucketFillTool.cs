@@ -7,6 +7,8 @@ using BravaRexKit;
 using Image = BravaRex.Image;
 using Region = BravaRex.Region;
 
+using TallaRo.Controls;
+
 namespace TallaRo.Data.Dialogs.Tools
 {
     /// <summary>

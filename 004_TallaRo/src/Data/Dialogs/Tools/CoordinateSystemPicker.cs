@@ -6,6 +6,8 @@ using System.Windows.Forms;
 
 using WelreVio.Data;
 
+using TallaRo.Controls;
+
 namespace TallaRo.Data.Dialogs.Tools
 {
     internal class CoordinateSystemEventArgs : EventArgs

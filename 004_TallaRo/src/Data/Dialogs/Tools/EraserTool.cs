@@ -1,5 +1,7 @@
 using System.Drawing;
 
+using TallaRo.Controls;
+
 namespace TallaRo.Data.Dialogs.Tools
 {
     /// <summary>

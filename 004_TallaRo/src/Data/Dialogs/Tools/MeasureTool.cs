@@ -6,6 +6,8 @@ using System.Drawing;
 using System.Windows.Forms;
 using Image = BravaRex.Image;
 
+using TallaRo.Controls;
+
 namespace TallaRo.Data.Dialogs.Tools
 {
     /// <summary>

@@ -1,6 +1,8 @@
 using System.Drawing;
 using System.Windows.Forms;
 
+using TallaRo.Controls;
+
 namespace TallaRo.Data.Dialogs.Tools
 {
     /// <summary>

@@ -5,6 +5,8 @@ using System.Drawing;
 using System.Windows.Forms;
 using Region = BravaRex.Region;
 
+using TallaRo.Controls;
+
 namespace TallaRo.Data.Dialogs.Tools
 {
     /// <summary>

@@ -5,6 +5,8 @@ using System.Windows.Forms;
 using BravaRex;
 using Rectangle = System.Drawing.Rectangle;
 
+using TallaRo.Controls;
+
 namespace TallaRo.Data.Dialogs.Tools
 {
 	public abstract class RegionDrawToolBase : RegionPanTool, IUndoableTool

@@ -8,6 +8,8 @@ using BravaRex;
 using BravaRexKit;
 #endregion
 
+using TallaRo.Controls;
+
 namespace TallaRo.Data.Dialogs.Tools
 {
 	internal class RegionEllipseTool : RegularRegionToolBase

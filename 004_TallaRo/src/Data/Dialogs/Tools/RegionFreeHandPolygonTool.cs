@@ -2,6 +2,8 @@ using System.Drawing;
 using System.Windows.Forms;
 using System;
 
+using TallaRo.Controls;
+
 namespace TallaRo.Data.Dialogs.Tools
 {
 	internal class RegionFreeHandPolygonTool : RegionPolygonTool

@@ -1,6 +1,8 @@
 using System.Drawing;
 using System.Windows.Forms;
 
+using TallaRo.Controls;
+
 namespace TallaRo.Data.Dialogs.Tools
 {
 	public class RegionPanTool : PanToolBase
@@ -46,9 +48,9 @@ namespace TallaRo.Data.Dialogs.Tools
 				float moveY = (e.Y - dragStart.Y) / viewPanel.Scale;
 				if (sizingDirection != SizingDirection.None && e.Button == MouseButtons.Left)
 				{
-					if (sizingDirection.HasFlag(SizingDirection.Bottom))
+					if (sizingDirection.HasFlag(SizingDirection.Vertical))
 						regionSizePreview.Height = viewPanel.CurrentLayer.Size.Height + moveY;
-					if (sizingDirection.HasFlag(SizingDirection.Right))
+					if (sizingDirection.HasFlag(SizingDirection.Horizontal))
 						regionSizePreview.Width = viewPanel.CurrentLayer.Size.Width + moveX;
 					SetStatus(ToolStatus.Modifying);
 					return true;

@@ -10,6 +10,8 @@ using BravaRex;
 using BravaRexKit;
 #endregion
 
+using TallaRo.Controls;
+
 namespace TallaRo.Data.Dialogs.Tools
 {
 	internal class RegionPolygonTool : RegionDrawToolBase

@@ -7,6 +7,8 @@ using TallaRo.Shapes;
 using Garmetra;
 using Rectangle = TallaRo.Shapes.Rectangle;
 
+using TallaRo.Controls;
+
 namespace TallaRo.Data.Dialogs.Tools
 {
     /// <summary>
@@ -617,9 +619,27 @@ namespace TallaRo.Data.Dialogs.Tools
             DrawPolygon(points);
         }
 
+        /// <summary>
+        /// The points of an exported Path: its Points blob holds X then Y of each as 32-bit floats.
+        /// </summary>
+        private static unsafe List<PointF> ExtractPointsFromGarmetraPath(Struct path)
+        {
+            var points = new List<PointF>();
+            byte[] bytes = path["Points"].asBlob().Data ?? new byte[0];
+            fixed (byte* stream = bytes)
+            {
+                if (stream == null)
+                    return points;
+                var reader = new Garmetra.Reader(stream, bytes.Length);
+                for (int i = 0; i < bytes.Length / 8; ++i)
+                    points.Add(new PointF(reader.ReadF32(), reader.ReadF32()));
+            }
+            return points;
+        }
+
         protected override void ApplyToolToRegion(Struct str)
         {
-            var points = ExtractPointsFromGarmetraPath();
+            var points = ExtractPointsFromGarmetraPath(str);
             FinalDrawPath(points.ToArray());
         }
     }

@@ -5,6 +5,8 @@ using System.Windows.Forms;
 using System.Collections.Generic;
 
 
+using TallaRo.Controls;
+
 namespace TallaRo.Data.Dialogs.Tools
 {
     /// <summary>

@@ -7,6 +7,8 @@ using System.Windows.Forms;
 using TallaRo.Studio;
 
 
+using TallaRo.Controls;
+
 namespace TallaRo.Data.Dialogs.Tools
 {
     /// <summary>
