@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
+using TallaRo.Data.Dialogs;
 using BravaRex;
 using BravaRex.Garmetra;
 using Region = BravaRex.Region;

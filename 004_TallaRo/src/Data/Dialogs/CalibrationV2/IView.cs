@@ -8,7 +8,7 @@ using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
 using System.Windows.Forms.DataVisualization.Charting;
-using static TallaRo.Data.Dialogs.View;
+using static TallaRo.Data.Dialogs.CalibrationV2.View;
 
 namespace TallaRo.Data.Dialogs.CalibrationV2
 {

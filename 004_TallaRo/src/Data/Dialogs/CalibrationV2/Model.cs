@@ -380,7 +380,7 @@ namespace TallaRo.Data.Dialogs.CalibrationV2
 			return true;
 		}
 
-		public void SetController(IController newController) => controller = newController;
+		internal void SetController(IController newController) => controller = newController;
 
 		#endregion
 		#region IElementsProvider implementation

@@ -8,10 +8,12 @@ using System.Windows.Forms;
 using TallaRo.Controls;
 using TallaRo.Data.Dialogs.RegionEditor;
 using TallaRo.Data.Dialogs.Tools;
-using TallaRo.Data.Properties;
+using TallaRo.Data.Dialogs.Properties;
 using TallaRo.Shapes;
 using BravaRex;
-using Translator = TallaRo.Controls.Translator;
+using Path = BravaRex.Path;
+using Size = System.Drawing.Size;
+using Translator = TallaRo.Data.Dialogs.Translator;
 using ZENLEVIO.Controls;
 
 namespace TallaRo.Data.Dialogs.CalibrationV2

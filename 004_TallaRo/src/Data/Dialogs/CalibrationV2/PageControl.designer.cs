@@ -1,6 +1,8 @@
 using System.Windows.Forms;
 using ZENLEVIO.Controls;
 
+using TallaRo.Controls;
+
 namespace TallaRo.Data.Dialogs.CalibrationV2
 {
     partial class PageControl

@@ -13,6 +13,7 @@ using Convert = BravaRex.Garmetra.Convert;
 using Control = System.Windows.Forms.Control;
 using Point = System.Drawing.Point;
 using Size = System.Drawing.Size;
+using Image = System.Drawing.Image;
 using Math = System.Math;
 
 namespace TallaRo.Data.Dialogs.OcrEditors

@@ -6,6 +6,8 @@ using TallaRo.Studio;
 using WelreVio;
 using WelreVio.Data;
 
+using TallaRo.Controls;
+
 namespace TallaRo.Data.Dialogs.OcrEditors
 {
     partial class OcrTrainerForm

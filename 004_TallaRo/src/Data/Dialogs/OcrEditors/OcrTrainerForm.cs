@@ -28,6 +28,8 @@ using MessageBox = ZENLEVIO.Forms.MessageBox;
 using Cursors = TallaRo.Studio.Cursors;
 
 
+using TallaRo.Controls;
+
 namespace TallaRo.Data.Dialogs.OcrEditors
 {
     public partial class OcrTrainerForm : Form, IPluginForm<OcrTrainerForm.Configuration>

@@ -12,6 +12,7 @@ using ZENLEVIO.Common;
 using ZENLEVIO.Controls;
 using IDisplay = TallaRo.Data.IDisplay;
 using Size = System.Drawing.Size;
+using ContextMenuStrip = System.Windows.Forms.ContextMenuStrip;
 using TallaRo.Controls;
 using WelreVio.Controls;
 using TallaRo.Data.Dialogs.Properties;

@@ -10,7 +10,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using GridSearch;
+using TallaRo.GridSearch;
 
 namespace TallaRo.Data.Dialogs.ShapeRegion
 {

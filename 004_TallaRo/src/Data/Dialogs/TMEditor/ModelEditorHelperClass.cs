@@ -5,7 +5,7 @@ using System.Windows.Forms;
 using BravaRex;
 
 using ZENLEVIO.Forms;
-using GridSearch;
+using TallaRo.GridSearch;
 using WelreVio.Data;
 
 namespace TallaRo.Data.Dialogs.TMEditor

@@ -1,5 +1,7 @@
 using System.Windows.Forms;
 
+using TallaRo.Controls;
+
 namespace TallaRo.Data.Dialogs.CalibrationV2.Pages
 {
 	partial class SpatialMapPage

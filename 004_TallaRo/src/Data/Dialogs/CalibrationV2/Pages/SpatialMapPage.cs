@@ -8,6 +8,7 @@ using TallaRo.Data.Dialogs.CalibrationV2.Controls;
 using TallaRo.Data.Dialogs.Properties;
 using TallaRo.Shapes;
 using BravaRex;
+using Path = BravaRex.Path;
 using ZENLEVIO.Forms;
 using Point = TallaRo.Shapes.Point;
 

@@ -13,7 +13,7 @@ using System.Drawing;
 using System.Linq;
 using System.Text;
 using System.Windows.Forms;
-using IElement = TallaRo.Data.Dialogs.CalibrationV2.IElement;
+using IElement = TallaRo.Data.Dialogs.IElement;
 using Rectangle = TallaRo.Shapes.Rectangle;
 using Point = TallaRo.Shapes.Point;
 using Line = TallaRo.Shapes.Segment;

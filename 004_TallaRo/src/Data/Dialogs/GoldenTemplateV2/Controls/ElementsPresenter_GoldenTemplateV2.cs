@@ -1,6 +1,6 @@
 namespace TallaRo.Data.Dialogs.GoldenTemplateV2.Controls
 {
-    internal class ElementsPresenter_GoldenTemplateV2 : ElementsPresenterControl
+    internal class ElementsPresenter_GoldenTemplateV2 : ElementsPresenterControl.ElementsPresenterControl
     {
         public ElementsPresenter_GoldenTemplateV2()
         {
