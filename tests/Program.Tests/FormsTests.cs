@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
@@ -6,6 +7,13 @@ using System.Text;
 using System.Windows.Forms;
 using TallaRo;
 using TallaRo.Colors;
+using TallaRo.Controls;
+using TallaRo.Drawing;
+using TallaRo.Results;
+using WelreVio;
+using ConnectionArrowRenderer = WelreVio.Controls.ConnectionArrowRenderer;
+using WelreVio.Program;
+using WelreVio.Repository;
 using Xunit;
 using ZENLEVIO.Common;
 using FormsMessageBox = ZENLEVIO.Forms.MessageBox;
@@ -288,6 +296,117 @@ namespace Program.Tests
             Assert.Equal(nil, value["Literal"].asUnion().TypeName == "Null");
             var defaultData = ZENLEVIO.Controls.PropertyType.RValue.CreateDefaultData(type);
             Assert.Equal(expected, ZENLEVIO.Controls.PropertyType.RValue.GetRValueType(value, defaultData, type));
+        }
+    }
+
+    public class GridTests
+    {
+        private class Source : IGridDataSource
+        {
+            public int Populated;
+            public event EventHandler<GridDataSourceChangeEventArgs> Changed;
+            public event EventHandler RowCountChanged;
+            public int RowCount => 0;
+            public void PopulateColumns(GridColumnCollection columns, Grid grid)
+            {
+                Populated++;
+                columns.Add(new GridTextColumn());
+            }
+            public IEnumerable<IGridRow> GetRows(int position, int count) => Enumerable.Empty<IGridRow>();
+            public bool ExpandRow(IGridRow row) => false;
+            public bool CollapseRow(IGridRow row) => false;
+            public bool InvalidateRowCount() => false;
+            public void Raise(GridDataSourceChangeType type) => Changed?.Invoke(this, new GridDataSourceChangeEventArgs { ChangeType = type });
+        }
+
+        private class NoEntries : ObserverRowFactory
+        {
+            public override IRowEntryEnumerator GetRowEntryEnumerator(IEnumerable<IObserver> observables) => throw new NotSupportedException();
+        }
+
+        [Fact]
+        public void ColumnsAreRebuiltOnlyOnColumnChangesOfTheCurrentSource()
+        {
+            using (var grid = new Grid())
+            {
+                var first = new Source();
+                grid.DataSource = first;
+                Assert.Equal(1, first.Populated);
+                first.Raise(GridDataSourceChangeType.Rows);
+                Assert.Equal(1, first.Populated);
+                first.Raise(GridDataSourceChangeType.Columns);
+                Assert.Equal(2, first.Populated);
+                Assert.Equal(1, grid.Columns.Count);
+
+                // A replaced source no longer drives the grid; no source means no columns.
+                var second = new Source();
+                grid.DataSource = second;
+                first.Raise(GridDataSourceChangeType.Both);
+                Assert.Equal(2, first.Populated);
+                Assert.Equal(1, second.Populated);
+                grid.DataSource = null;
+                Assert.Equal(0, grid.Columns.Count);
+            }
+        }
+
+        [Fact]
+        public void ChangesWhileSuspendedAreReportedOnceWhenTheOutermostSuspensionEnds()
+        {
+            var factory = new NoEntries();
+            var observers = new ObserverCollection(factory);
+            var raised = new List<GridDataSourceChangeType>();
+            observers.Changed += (s, e) => raised.Add(e.ChangeType);
+
+            observers.SuspendEvents();
+            observers.SuspendEvents();
+            factory.FreezeArrayItems = true;
+            factory.FreezeArrayItems = false;
+            observers.ResumeEvents(true);
+            Assert.Empty(raised);
+            observers.ResumeEvents(true);
+            Assert.Equal(GridDataSourceChangeType.Rows, Assert.Single(raised));
+
+            // Nothing pending: resuming raises nothing.
+            observers.SuspendEvents();
+            observers.ResumeEvents(true);
+            Assert.Single(raised);
+        }
+    }
+
+    public class ToolTipTests
+    {
+        private class EmptyRepository : IRepository
+        {
+            public IRepoItem FindItem(string name) => null;
+            public IEnumerable<IRepoItem> Items => Enumerable.Empty<IRepoItem>();
+        }
+
+        [Theory]
+        [InlineData("Hello, world", new[] { "Hello", ",", " ", "world" })]
+        [InlineData("a  b\nc", new[] { "a", "  ", "b", "\n", "c" })]
+        [InlineData(" \n", new[] { " \n" })]
+        public void TextSplitsIntoWordsSpacesPunctuationAndLineBreaks(string text, string[] tokens)
+        {
+            Assert.Equal(tokens, ToolTipRenderer.SplitSpanToken(text));
+        }
+
+        // The tip of a connected port shows the connection's arrow, an invalid connection's too:
+        // the factory names it by the mode and the renderer draws the picture under that name.
+        [Theory]
+        [InlineData("Integer", "Integer", "Normal")]
+        [InlineData("Integer?", "Integer", "Invalid")]
+        public void AConnectedPortsTipShowsTheArrowOfItsMode(string sourceType, string destinationType, string arrowName)
+        {
+            var program = new ProgramModel(new EmptyRepository());
+            var macro = program.AddEmptyStepMacrofilter("Step1", program.MainModule, MacroAccess.Public);
+            var input = macro.AddInput("inValue", new PinDataType(sourceType));
+            var end = macro.AddOutput("outValue", new PinDataType(destinationType)).GetVariantPort(macro.Variants[0]);
+            Connection.MakeConnection(input.Port, end, program);
+            Assert.Equal(arrowName, ToolTipRenderer.GetArrowResourceName(end.Connection));
+
+            var document = ToolTipDocumentFactory.CreatePortDocument(end, ToolTipDocumentFactory.PortDocumentParts.Connections);
+            var arrows = ToolTipRenderer.GetArrowResources(end.Connection).ToArray();
+            Assert.Contains(document.Spans, span => span.GetImageSize(out _, arrows) == ConnectionArrowRenderer.ArrowSchemeSize);
         }
     }
 }
