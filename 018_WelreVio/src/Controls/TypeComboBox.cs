@@ -250,19 +250,19 @@ namespace WelreVio.Controls
 			{
 				switch( type.GetCoreType().ToGarmetraType().GetRootType().Kind )
 				{
-					case Garmetra.TypeKind.Enum:
+					case Garmetra.TypeKind.ENUM:
 						return ProgramEditor.intellisense_enum;
 
-					case Garmetra.TypeKind.Bool:
-					case Garmetra.TypeKind.Int:
-					case Garmetra.TypeKind.Real:
-					case Garmetra.TypeKind.String:
-					case Garmetra.TypeKind.Image:
-					case Garmetra.TypeKind.Region:
+					case Garmetra.TypeKind.BOOL:
+					case Garmetra.TypeKind.INT:
+					case Garmetra.TypeKind.FLOAT:
+					case Garmetra.TypeKind.STRING:
+					case Garmetra.TypeKind.BLOB:
+					case Garmetra.TypeKind.UNION:
 						return ProgramEditor.intellisense_member;
 
-					case Garmetra.TypeKind.Struct:
-					case Garmetra.TypeKind.Array:
+					case Garmetra.TypeKind.STRUCT:
+					case Garmetra.TypeKind.LIST:
 						return ProgramEditor.intellisense_constructor;
 				}
 			}

@@ -74,7 +74,7 @@ namespace WelreVio.Controls.ProgramEditor
 		{
 			View = view;
 			ArraySyncVisualizationManager = arraySyncVisualizationManager;
-		    Icon = new BlockTypeIcon(this, view.Canvas.Settings.EditorViewType == EditorViewType.Minimap ? this : null);
+		    Icon = new BlockTypeIcon(this, view.Canvas.Settings.EditorViewType == EditorViewType.Minimal ? this : null);
 		    Body = new BlockBody(this);
             LayoutManager = layoutManager;
 		}
@@ -783,7 +783,7 @@ namespace WelreVio.Controls.ProgramEditor
 				if (lastExecutionResult != value)
 				{
 					lastExecutionResult = value;
-					if (Canvas.Settings.EditorViewType != EditorViewType.Minimap)
+					if (Canvas.Settings.EditorViewType != EditorViewType.Minimal)
 					{
 					    Color blockColor = BackgroundColor;
 						foreach (var link in Components.OfType<HotLink>())

@@ -1,3 +1,4 @@
+using AVSSettings = WelreVio.DRAMEVANSettings;
 using WelreVio.Controls.ProgramEditor.ConnectionLines;
 using WelreVio.Program;
 using System.Collections.Generic;

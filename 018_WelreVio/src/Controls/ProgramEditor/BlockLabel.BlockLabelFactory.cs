@@ -1,3 +1,4 @@
+using AVSSettings = WelreVio.DRAMEVANSettings;
 using System;
 using System.Drawing;
 using System.Linq;
@@ -35,7 +36,7 @@ namespace WelreVio.Controls.ProgramEditor
                 // and before the template and queue parts added below.
                 int index = 0;
                 if (view.Canvas.Settings.ShowInstanceIndices
-                && view.Canvas.Settings.EditorViewType != EditorViewType.LowLevel)
+                && view.Canvas.Settings.EditorViewType != EditorViewType.Minimal)
                 {
                     parts.Add(new TextLabelPart(instance.FindInstanceIndex() + ". ", LabelProperties.None));
                     index++;
@@ -166,7 +167,7 @@ namespace WelreVio.Controls.ProgramEditor
                     int finalIndex = index;
                     string name;
                     string optionName;
-                    if (view.Canvas.Settings.EditorViewType == EditorViewType.LowLevel && instance.FilterType.Group.HasShortAlternative)
+                    if (view.Canvas.Settings.EditorViewType == EditorViewType.Minimal && instance.FilterType.Group.HasShortAlternative)
                     {
                         name = instance.FilterType.Group.ShortName;
                         optionName = instance.FilterType.Group.ShortOption;
@@ -180,7 +181,7 @@ namespace WelreVio.Controls.ProgramEditor
                     parts.Insert(finalIndex, new TextLabelPart(name, LabelProperties.Ellipseable) { Indication = indication });
                     string colon = ":";
                     // The low-level view uses a bare colon to save space.
-                    if (view.Canvas.Settings.EditorViewType != EditorViewType.LowLevel)
+                    if (view.Canvas.Settings.EditorViewType != EditorViewType.Minimal)
                         colon += " ";
 
                     parts.Insert(finalIndex + 1, new TextLabelPart(colon, LabelProperties.None));
@@ -203,7 +204,7 @@ namespace WelreVio.Controls.ProgramEditor
 
                     // The short native name is used only in the low-level view and only when it is
                     // not blank.
-                    if (view.Canvas.Settings.EditorViewType == EditorViewType.LowLevel
+                    if (view.Canvas.Settings.EditorViewType == EditorViewType.Minimal
                     && instance.FilterType is NativeFilterRepoItem native && !string.IsNullOrWhiteSpace(native.ShortName))
                         name = native.ShortName;
                     else
@@ -364,11 +365,11 @@ namespace WelreVio.Controls.ProgramEditor
                 // The low-level view shows titles in upper case with the region title font.
                 string T(string name)
                 {
-                    return (view.Canvas.Settings.EditorViewType == EditorViewType.LowLevel) ? name.ToUpperInvariant() : name;
+                    return (view.Canvas.Settings.EditorViewType == EditorViewType.Minimal) ? name.ToUpperInvariant() : name;
                 }
                 Font GetFont()
                 {
-                    return (view.Canvas.Settings.EditorViewType == EditorViewType.LowLevel) ? EditorFonts.RegionTitle : EditorFonts.BlockType;
+                    return (view.Canvas.Settings.EditorViewType == EditorViewType.Minimal) ? EditorFonts.RegionTitle : EditorFonts.BlockType;
                 }
                 switch (blockType)
                 {
@@ -486,7 +487,7 @@ namespace WelreVio.Controls.ProgramEditor
             /// </summary>
             internal static bool DoesDataRequireLabel(Garmetra.Data data)
             {
-                if (data == null || data.Type.Kind == Garmetra.TypeKind.Void)
+                if (data == null || data.Type.Kind == Garmetra.TypeKind.NULL)
                 {
                     return false;
                 }

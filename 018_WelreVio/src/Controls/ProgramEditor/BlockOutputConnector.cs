@@ -1,3 +1,4 @@
+using AVSSettings = WelreVio.DRAMEVANSettings;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
@@ -60,7 +61,7 @@ namespace WelreVio.Controls.ProgramEditor {
             {
                 // In the macro editor an expression output shows its issues when every instance
                 // input is hidden, because otherwise nothing would show them.
-                if (View.Canvas.Settings.EditorViewType == EditorViewType.MacroEditor)
+                if (View.Canvas.Settings.EditorViewType == EditorViewType.Minimal)
                 {
                     if (Port is FilterInstanceOutput output && output.OutputType is ExpressionOutput)
                     {

@@ -331,7 +331,7 @@ namespace WelreVio.Controls.ProgramEditor
                 case Garmetra.TypeKind.LIST:
                     return ContainsStringData(type.asListType().ItemsType);
                 case Garmetra.TypeKind.ENUM:
-                case Garmetra.TypeKind.Custom:
+                case Garmetra.TypeKind.STRUCT:
                     return ContainsStringData(type.GetRootType());
             }
             return false;

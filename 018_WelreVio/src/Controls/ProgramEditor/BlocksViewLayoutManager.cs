@@ -1,3 +1,4 @@
+using AVSSettings = WelreVio.DRAMEVANSettings;
 using System;
 using System.Drawing;
 using System.Collections.Generic;
@@ -93,12 +94,12 @@ namespace WelreVio.Controls.ProgramEditor
 
 			if (watchVisible)
 				if ((from c in View.Blocks.SelectMany(block => block.Connectors).OfType<BlockInputConnector>()
-					 where !c.IsConnected && c.ConnectorType == Program.Linq.PortConnectorType.Optional && !string.IsNullOrEmpty(c.FormattedDefaultValue)
+					 where !c.IsConnected && c.ConnectorType == Program.Linq.PortConnectorType.Secondary && !string.IsNullOrEmpty(c.FormattedDefaultValue)
 					 select c).Any())
 					watchMaxUsefulWidth = Math.Min(
 						DefaultsWatch.OptimalWidth,
 						(from c in View.Blocks.SelectMany(block => block.Connectors).OfType<BlockInputConnector>()
-						 where !c.IsConnected && c.ConnectorType == Program.Linq.PortConnectorType.Optional
+						 where !c.IsConnected && c.ConnectorType == Program.Linq.PortConnectorType.Secondary
 						 select TextRenderer.MeasureText(c.FormattedDefaultValue, EditorFonts.Comment, Size.Empty, TextFormatFlags.NoPrefix | TextFormatFlags.SingleLine).Width + 10).Max()
 						);
 				else
@@ -345,7 +346,7 @@ namespace WelreVio.Controls.ProgramEditor
 					fiche.HotPointOffset = Point.Empty;
 					// Necessary fiches sit at the left edge. Optional ones sit at the watch's left
 					// edge, or at the program's right edge when there is no watch.
-					if (fiche.ConnectorType == Program.Linq.PortConnectorType.Necessary)
+					if (fiche.ConnectorType == Program.Linq.PortConnectorType.Primary)
 					{
 						p.X = 0;
 					}
@@ -435,7 +436,7 @@ namespace WelreVio.Controls.ProgramEditor
 					int leftColumns = parent.View.Elements.OfType<ConnectionLinesBunch>().SelectMany(b => b.ConnectionLines)
 						.Where(line => line.MarginCoordinates.LeftColumnId > 0).Select(line => line.MarginCoordinates.LeftColumnId).DefaultIfEmpty().Max();
 					int fichesMargin = GetFicheMargin(parent.View.FloatingConnectors.OfType<FicheConnector>()
-						.Where(f => f.ConnectorType == Program.Linq.PortConnectorType.Necessary));
+						.Where(f => f.ConnectorType == Program.Linq.PortConnectorType.Primary));
 					// Column ids start at 1, so N columns take N Units plus the widest fiche
 					// stack. The extra 1 + FirstColumnShift is added only when at least one column
 					// is used.
@@ -452,7 +453,7 @@ namespace WelreVio.Controls.ProgramEditor
 					int rightColumns = parent.View.Elements.OfType<ConnectionLinesBunch>().SelectMany(b => b.ConnectionLines)
 						.Where(line => line.MarginCoordinates.RightColumnId > 0).Select(line => line.MarginCoordinates.RightColumnId).DefaultIfEmpty().Max();
 					int fichesMargin = GetFicheMargin(parent.View.FloatingConnectors.OfType<FicheConnector>()
-						.Where(f => f.ConnectorType == Program.Linq.PortConnectorType.Optional));
+						.Where(f => f.ConnectorType == Program.Linq.PortConnectorType.Secondary));
 					int result = Unit * rightColumns + fichesMargin;
 					if (rightColumns > 0)
 						result += 1 + ConnectionLine.FirstColumnShift;
@@ -564,7 +565,7 @@ namespace WelreVio.Controls.ProgramEditor
 				int i = -1;
 				foreach (Block blk in parent.View.Blocks)
 				{
-					i += blk.Connectors.Where(c => c.ConnectorType == Program.Linq.PortConnectorType.Node).Count();
+					i += blk.Connectors.Where(c => c.ConnectorType == Program.Linq.PortConnectorType.Primary).Count();
 					if (blk == block)
 						break;
 				}
@@ -645,7 +646,7 @@ namespace WelreVio.Controls.ProgramEditor
 								if ((line.Type & ConnectionEdgeType.Complex) > 0)
 									secondaryBottom.Add(new ConnectionYYDescription(
 										GetConnectorProgramId(port),
-										GetLastConnectorIdInBlock(block, Program.Linq.PortConnectorType.Necessary)));
+										GetLastConnectorIdInBlock(block, Program.Linq.PortConnectorType.Primary)));
 								primaryBottom.Add(new ConnectionYYDescription(
 									GetConnectorProgramId(port),
 									GetConnectorProgramId((BlockPortConnector)line.DestinationPortConnector)));
@@ -659,7 +660,7 @@ namespace WelreVio.Controls.ProgramEditor
 								if ((line.Type & ConnectionEdgeType.Complex) > 0)
 									primaryBottom.Add(new ConnectionYYDescription(
 										GetConnectorProgramId(port),
-										GetLastConnectorIdInBlock(block, Program.Linq.PortConnectorType.Optional)));
+										GetLastConnectorIdInBlock(block, Program.Linq.PortConnectorType.Secondary)));
 								secondaryBottom.Add(new ConnectionYYDescription(
 									GetConnectorProgramId(port),
 									GetConnectorProgramId((BlockPortConnector)line.DestinationPortConnector)));

@@ -1,3 +1,4 @@
+using AVSSettings = WelreVio.DRAMEVANSettings;
 #region Using Directives
 
 using System;
@@ -29,7 +30,7 @@ namespace WelreVio.Controls.ProgramEditor {
 
 			// Inner connections of MacrofilterIOBlock are highlighted if port in outer connection is highlighted
 			List<Port> selectedPorts = SelectionService.SelectedElements
-				.Where(element => element.Type == ProgramElementType.MacrofilterInstanceInput || element.Type == ProgramElementType.MacrofilterInstanceOutput)
+				.Where(element => element.Type == ProgramElementType.MacrofilterInputs || element.Type == ProgramElementType.MacrofilterOutputs)
 				.Select(element => element.Port).ToList();
 			// Only regions whose first block is a MacrofilterIOBlock are visited. Every inner line
 			// is reset to unhighlighted first, so highlighting does not linger from an earlier
@@ -143,10 +144,10 @@ namespace WelreVio.Controls.ProgramEditor {
 					case FilterKind.ExpressionsFilter:
 						yield return new ExpressionBlock(this, GetBlockLayoutManager<ExpressionBlock>(), arraySyncManager, instance);
 						break;
-					case FilterKind.TextFilter:
+					case FilterKind.CommentBlock:
 						yield return new CommentBlock(this, GetBlockLayoutManager<CommentBlock>(), arraySyncManager, instance);
 						break;
-					case FilterKind.GlobalParameterFilter:
+					case FilterKind.ParameterAccessBlock:
 						yield return new GlobalParameterAccessBlock(this, GetBlockLayoutManager<GlobalParameterAccessBlock>(), arraySyncManager, instance);
 						break;
 					case FilterKind.QueueAccessBlock:
@@ -303,38 +304,38 @@ namespace WelreVio.Controls.ProgramEditor {
 				return result;
 			}
 			switch (programElement.Type) {
-				case ProgramElementType.Instance:
+				case ProgramElementType.FilterInstance:
 					return FilterInstanceBlocks.FirstOrDefault(ib => ib.FilterInstance == programElement.FilterInstance);
 				case ProgramElementType.ConnectionLine:
-				case ProgramElementType.MacrofilterConnection:
+				case ProgramElementType.ConnectionArrow:
 					return Elements.OfType<ConnectionLines.ConnectionLinesBunch>().SelectMany(bunch => bunch.ConnectionLines)
 						.FirstOrDefault(c => c.Connection == programElement.Connection);
-				case ProgramElementType.ConnectionCollection:
+				case ProgramElementType.ConnectionsRoot:
 					// Picks the first bunch whose connections are all part of the requested
 					// collection, so a bunch that covers only a subset of the collection also
 					// matches.
 					return Elements.OfType<ConnectionLines.ConnectionLinesBunch>().FirstOrDefault(bunch => bunch.ConnectionLines.Select(c => c.Connection).All(c => programElement.Connections.Contains(c)));
 				case ProgramElementType.FilterInstanceInput:
-				case ProgramElementType.GlobalParameterAccessInput:
+				case ProgramElementType.ExpressionInstanceInput:
 					return (from instance in FilterInstanceBlocks
 							where instance.FilterInstance == programElement.FilterInstanceInput.ParentFilter
 							from ib in instance.Connectors
 							select ib).FirstOrDefault(con => con.Port == programElement.Port);
 				case ProgramElementType.FilterInstanceOutput:
-				case ProgramElementType.GlobalParameterAccessOutput:
+				case ProgramElementType.ExpressionInstanceOutput:
 					return (from instance in FilterInstanceBlocks
 							where instance.FilterInstance == programElement.FilterInstanceOutput.ParentFilter
 							from ib in instance.Connectors
 							select ib).FirstOrDefault(con => con.Port == programElement.Port);
-				case ProgramElementType.MacrofilterInstanceInput:
+				case ProgramElementType.MacrofilterInputs:
 					// BlockType is treated as flags. An IO block matches when it has every bit of
 					// the requested type.
 					return MacrofilterIOBlocks.FirstOrDefault(b => (b.BlockType & MacrofilterBlockType.Inputs) == MacrofilterBlockType.Inputs);
-				case ProgramElementType.MacrofilterInstanceOutput:
+				case ProgramElementType.MacrofilterOutputs:
 					return MacrofilterIOBlocks.FirstOrDefault(b => (b.BlockType & MacrofilterBlockType.Outputs) == MacrofilterBlockType.Outputs);
-				case ProgramElementType.MacrofilterInstanceRegister:
+				case ProgramElementType.AcquisitionRegister:
 					return MacrofilterIOBlocks.FirstOrDefault(b => (b.BlockType & MacrofilterBlockType.PrevRegisters) == MacrofilterBlockType.PrevRegisters);
-				case ProgramElementType.MacrofilterInstanceNextRegister:
+				case ProgramElementType.ProcessingRegister:
 					return MacrofilterIOBlocks.FirstOrDefault(b => (b.BlockType & MacrofilterBlockType.NextRegisters) == MacrofilterBlockType.NextRegisters);
 				case ProgramElementType.MacrofilterInput:
 					var inputIO = MacrofilterIOBlocks.FirstOrDefault(b => (b.BlockType & MacrofilterBlockType.Inputs) == MacrofilterBlockType.Inputs);
@@ -348,34 +349,34 @@ namespace WelreVio.Controls.ProgramEditor {
 						return null;
 					}
 					return outputIO.Connectors.FirstOrDefault(p => p.Port is MacrofilterVariantOutput && ((MacrofilterVariantOutput)p.Port).Parent == programElement.MacrofilterOutput);
-				case ProgramElementType.MacrofilterRegisterInput:
-				case ProgramElementType.MacrofilterBeginInput:
-				case ProgramElementType.MacrofilterFreeInput:
+				case ProgramElementType.RegisterVariantStartPort:
+				case ProgramElementType.MacrofilterVariantInput:
+				case ProgramElementType.MacrofilterVariantStartPortProperty:
 					return MacrofilterIOBlocks.Where(b => (b.BlockType & MacrofilterBlockType.StartPorts) != 0).SelectMany(b => b.Connectors).FirstOrDefault(p => p.Port == programElement.Port);
-				case ProgramElementType.MacrofilterRegisterOutput:
-				case ProgramElementType.MacrofilterEndOutput:
-				case ProgramElementType.MacrofilterFreeOutput:
+				case ProgramElementType.RegisterVariantEndPort:
+				case ProgramElementType.MacrofilterVariantOutput:
+				case ProgramElementType.MacrofilterVariantEndPortProperty:
 					return MacrofilterIOBlocks.Where(b => (b.BlockType & MacrofilterBlockType.EndPorts) != 0).SelectMany(b => b.Connectors).FirstOrDefault(p => p.Port == programElement.Port);
-				case ProgramElementType.ExternalInput:
+				case ProgramElementType.HmiInput:
 					return FloatingConnectors.OfType<ExternalInputsHub>().FirstOrDefault(hub => hub.Inputs.Any(input => input == programElement.HmiInput));
-				case ProgramElementType.ExternalGlobalParameter:
-				case ProgramElementType.MacrofilterInstanceGlobalParameter:
-				case ProgramElementType.HmiInstanceGlobalParameter:
+				case ProgramElementType.GlobalParameter:
+				case ProgramElementType.LinkParameterPort:
+				case ProgramElementType.HmiOutput:
 					return FloatingConnectors.OfType<ExternalOutputConnector>().FirstOrDefault(connector => connector.Port == programElement.Port);
-				case ProgramElementType.HmiGlobalOutput:
+				case ProgramElementType.ParameterPortal:
 					return FloatingConnectors.OfType<ExternalOutputConnector>().FirstOrDefault(connector => connector.Port == programElement.Connection.DestinationPort);
-				case ProgramElementType.DataViewsTrigger:
+				case ProgramElementType.Port:
 					return Blocks.OfType<IProgramElementsContainer>().ElementsOfType<PortConnector>().Cast<IPortConnector>().Concat(FloatingConnectors)
 						.FirstOrDefault(connector => connector.Port == programElement.Port);
-				case ProgramElementType.DataSource:
+				case ProgramElementType.DataConnectionSource:
 					return programElement.DataSource.GetOutputs().SelectMany(o => Blocks.OfType<IProgramElementsContainer>().ElementsOfType<PortConnector>().Where(c => c.Port == o)).FirstOrDefault();
-				case ProgramElementType.ExternalOutput:
+				case ProgramElementType.ConnectionLabel:
 					if (programElement.Connection.IsUsingLabel) {
 						return FloatingConnectors.OfType<LabeledConnectionPortal>().FirstOrDefault(portal => portal.DestinationConnector.Port == programElement.Connection.DestinationPort);
 					}
 					// Falls through to return null when the external output does not use a label.
 					break;
-				case ProgramElementType.ExternalInputCollection:
+				case ProgramElementType.ExternalInputs:
 					return FloatingConnectors.OfType<ExternalInputsHub>().FirstOrDefault(hub => ((programElement.ExternalInputs.FirstOrDefault()) as InputPort)?.Connection.SourcePort == hub.SourceOutput);
 			}
 			return null;
@@ -481,7 +482,7 @@ namespace WelreVio.Controls.ProgramEditor {
 			connectorPath[3] = probeLocation;
 
 			int arrowLength = (int)ArrowRenderer.MeasureArrowLength(ArrowElement.Convention, AVSSettings.Instance.Options.ProgramEditorSettings.ProgramEditorScale);
-			if (rootConnector.ConnectorType == Program.Linq.PortConnectorType.InputProvider) {
+			if (rootConnector.ConnectorType == Program.Linq.PortConnectorType.Primary) {
 				//Provider's connector
 				connectorPath[1] = new Point(Math.Max(Canvas.Frame.Left + 2, Math.Min(connectorPath[0].X - (rootConnector.IsInput ? arrowLength + HighDPIHelper.Rescale(5) : HighDPIHelper.Rescale(5)), probeLocation.X - (int)(1.5f * arrowLength))), connectorPath[0].Y);
 			} else {
@@ -498,7 +499,7 @@ namespace WelreVio.Controls.ProgramEditor {
 			if (points != null && points.Length > 1) {
 				// The arrow is drawn at the origin for inputs and at the probe end otherwise. It
 				// points right for providers and left for other connectors.
-				ArrowRenderer.DrawArrow(args, ArrowElement.Convention, (origin.ConnectorType == Program.Linq.PortConnectorType.InputProvider ? ConnectionLines.ArrowDirection.Right : ConnectionLines.ArrowDirection.Left), points[origin.IsInput ? 0 : points.Length - 1], linePen.Color, Canvas.Settings.ProgramEditorScale, Color.Transparent);
+				ArrowRenderer.DrawArrow(args, ArrowElement.Convention, (origin.ConnectorType == Program.Linq.PortConnectorType.Primary ? ConnectionLines.ArrowDirection.Right : ConnectionLines.ArrowDirection.Left), points[origin.IsInput ? 0 : points.Length - 1], linePen.Color, Canvas.Settings.ProgramEditorScale, Color.Transparent);
 				args.Graphics.DrawLines(linePen, points);
 			}
 		}
@@ -534,7 +535,7 @@ namespace WelreVio.Controls.ProgramEditor {
 				// A reconnection dropped on nothing restores the original selection. A collection
 				// is reselected line by line.
 				if (connectionMaker.EndElement.IsEmpty && connectionMaker.Reconnecting) {
-					if (connectionMaker.StartElement.Type == ProgramElementType.ConnectionCollection) {
+					if (connectionMaker.StartElement.Type == ProgramElementType.ConnectionsRoot) {
 						SelectionService.Select(connectionMaker.StartElement.Connections.Select(c => ModelElementHost.CreateConnectionLine(c)));
 					} else {
 						SelectionService.Select(connectionMaker.StartElement);

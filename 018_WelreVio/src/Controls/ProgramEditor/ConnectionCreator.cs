@@ -1,3 +1,4 @@
+using AVSSettings = WelreVio.DRAMEVANSettings;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -374,16 +375,16 @@ namespace WelreVio.Controls.ProgramEditor
 				// Guide20 marks "connect into this block" from an input. Pure filters are offered
 				// even when they currently show no outputs.
 				yield return new ConnectionDisposition(
-					(e1, e2, v) => e2.Type == ProgramElementType.FilterInstance && FindInputs(e1, v).Any() && (e2.FilterInstance.FilterType.FilterKind == FilterKind.Pure || e2.FilterInstance.Outputs.Any()),
-					HighlightType.Guide20, Tr("Connect with") + "...");
+					(e1, e2, v) => e2.Type == ProgramElementType.FilterInstance && FindInputs(e1, v).Any() && (e2.FilterInstance.FilterType.FilterKind == FilterKind.ExpressionsFilter || e2.FilterInstance.Outputs.Any()),
+					HighlightType.AddInput, Tr("Connect with") + "...");
 				// Guide30 marks the output-to-input direction. Queues are excluded here because
 				// only queue access blocks accept them, as the first rule enforces.
 				yield return new ConnectionDisposition(
-					(e1, e2, v) => e2.Type == ProgramElementType.FilterInstance && MapPorts(e1, e2, v).Any() && e1.Type != ProgramElementType.Queue && (e2.FilterInstance.FilterType.FilterKind == FilterKind.Pure || e2.FilterInstance.Inputs.Any()),
-					HighlightType.Guide30, Tr("Connect with") + "...");
+					(e1, e2, v) => e2.Type == ProgramElementType.FilterInstance && MapPorts(e1, e2, v).Any() && e1.Type != ProgramElementType.Queue && (e2.FilterInstance.FilterType.FilterKind == FilterKind.ExpressionsFilter || e2.FilterInstance.Inputs.Any()),
+					HighlightType.AddOutput, Tr("Connect with") + "...");
 				yield return new ConnectionDisposition(
-					(e1, e2, v) => e2.Type == ProgramElementType.FilterInstance && e1.IsHmiOutput && (e2.FilterInstance.FilterType.FilterKind == FilterKind.Pure || e2.FilterInstance.Inputs.Any()),
-					HighlightType.Guide30, Tr("Connect with") + "...");
+					(e1, e2, v) => e2.Type == ProgramElementType.FilterInstance && e1.IsHmiOutput && (e2.FilterInstance.FilterType.FilterKind == FilterKind.ExpressionsFilter || e2.FilterInstance.Inputs.Any()),
+					HighlightType.AddOutput, Tr("Connect with") + "...");
 				// A default output marker on a global parameter access block asks for a new port.
 				// Read blocks get an output and write blocks get an input.
 				yield return new ConnectionDisposition(
@@ -397,12 +398,12 @@ namespace WelreVio.Controls.ProgramEditor
 						{
 							if (g.IsReadBlock)
 							{
-								off = HighlightType.Guide30;
+								off = HighlightType.AddOutput;
 								oif = Tr("Add Global Parameter Output");
 							}
 							else if (g.IsWriteBlock)
 							{
-								off = HighlightType.Guide20;
+								off = HighlightType.AddInput;
 								oif = Tr("Add Global Parameter Input");
 							}
 						}
@@ -416,12 +417,12 @@ namespace WelreVio.Controls.ProgramEditor
 						{
 							if (g.IsReadBlock)
 							{
-								off = HighlightType.Guide30;
+								off = HighlightType.AddOutput;
 								oif = Tr("Add Global Parameter Output");
 							}
 							else if (g.IsWriteBlock)
 							{
-								off = HighlightType.Guide20;
+								off = HighlightType.AddInput;
 								oif = Tr("Add Global Parameter Input");
 							}
 						}
@@ -451,7 +452,7 @@ namespace WelreVio.Controls.ProgramEditor
 							{
 								if (g.IsReadBlock)
 								{
-									off = HighlightType.Guide30;
+									off = HighlightType.AddOutput;
 									oif = Tr("Add Global Parameter Output");
 								}
 								else
@@ -471,13 +472,13 @@ namespace WelreVio.Controls.ProgramEditor
 									}
 									else
 									{
-										off = HighlightType.Guide30;
+										off = HighlightType.AddOutput;
 										oif = Tr("Add Global Parameter Output");
 									}
 								}
 								else if (g.IsWriteBlock)
 								{
-									off = HighlightType.Guide30;
+									off = HighlightType.AddOutput;
 									oif = Tr("Add Global Parameter Input");
 								}
 							}
@@ -491,7 +492,7 @@ namespace WelreVio.Controls.ProgramEditor
 								}
 								else if (g.IsWriteBlock)
 								{
-									off = HighlightType.Guide30;
+									off = HighlightType.AddOutput;
 									oif = Tr("Add Global Parameter Input");
 								}
 							}
@@ -508,7 +509,7 @@ namespace WelreVio.Controls.ProgramEditor
 							{
 								if (g.IsReadBlock)
 								{
-									off = HighlightType.Guide30;
+									off = HighlightType.AddOutput;
 									oif = Tr("Add Global Parameter Output");
 								}
 								else
@@ -528,13 +529,13 @@ namespace WelreVio.Controls.ProgramEditor
 									}
 									else
 									{
-										off = HighlightType.Guide30;
+										off = HighlightType.AddOutput;
 										oif = Tr("Add Global Parameter Output");
 									}
 								}
 								else if (g.IsWriteBlock)
 								{
-									off = HighlightType.Guide30;
+									off = HighlightType.AddOutput;
 									oif = Tr("Add Global Parameter Input");
 								}
 							}
@@ -547,7 +548,7 @@ namespace WelreVio.Controls.ProgramEditor
 								}
 								else if (g.IsWriteBlock)
 								{
-									off = HighlightType.Guide30;
+									off = HighlightType.AddOutput;
 									oif = Tr("Add Global Parameter Input");
 								}
 							}
@@ -555,7 +556,7 @@ namespace WelreVio.Controls.ProgramEditor
 					}, e1, e2, v));
 				yield return new ConnectionDisposition(
 					(e1, e2, v) => e1.Type == ProgramElementType.DefaultOutputMarker && e2.Type == ProgramElementType.FilterInstance && e2.FilterInstance.FilterType.FilterKind == FilterKind.ExpressionsFilter,
-					HighlightType.Guide30, Tr("Create Input/Output"));
+					HighlightType.AddOutput, Tr("Create Input/Output"));
 				yield return new ConnectionDisposition(
 					(e1, e2, v) => e2.Type == ProgramElementType.FilterInstance && e2.FilterInstance.FilterType.FilterKind == FilterKind.ExpressionsFilter,
 					(e1, e2, v) => ExtractHighlight((ModelElementHost e1g, ModelElementHost e2g, MacrofilterVariant vg, out HighlightType off, out string oif) =>
@@ -564,12 +565,12 @@ namespace WelreVio.Controls.ProgramEditor
 						oif = null;
 						if (FindInputs(e1g, vg).FirstOrDefault() != null)
 						{
-							off = HighlightType.Guide20;
+							off = HighlightType.AddInput;
 							oif = Tr("Create Output");
 						}
 						else if ((e1g.Type == ProgramElementType.GlobalParameter || e1g.Type == ProgramElementType.HmiOutput || FindOutput(e1g, null) != null) && e1g.Type != ProgramElementType.Queue)
 						{
-							off = HighlightType.Guide30;
+							off = HighlightType.AddOutput;
 							oif = Tr("Create Input");
 						}
 					}, e1, e2, v),
@@ -579,18 +580,18 @@ namespace WelreVio.Controls.ProgramEditor
 						oif = null;
 						if (FindInputs(e1g, vg).FirstOrDefault() != null)
 						{
-							off = HighlightType.Guide20;
+							off = HighlightType.AddInput;
 							oif = Tr("Create Output");
 						}
 						else if ((e1g.Type == ProgramElementType.GlobalParameter || e1g.Type == ProgramElementType.HmiOutput || FindOutput(e1g, null) != null) && e1g.Type != ProgramElementType.Queue)
 						{
-							off = HighlightType.Guide30;
+							off = HighlightType.AddOutput;
 							oif = Tr("Create Input");
 						}
 					}, e1, e2, v));
 				yield return new ConnectionDisposition(
 					(e1, e2, v) => e1.Type == ProgramElementType.DefaultOutputMarker && e2.Type == ProgramElementType.FilterInstance && e2.FilterInstance.FilterType.FilterKind == FilterKind.MacroFilter,
-					HighlightType.Guide30, Tr("Create Macrofilter Input/Output"));
+					HighlightType.AddOutput, Tr("Create Macrofilter Input/Output"));
 				// Ports can only be added when the macrofilter allows it. Otherwise the reason it
 				// gives is shown as the refusal.
 				yield return new ConnectionDisposition(
@@ -607,7 +608,7 @@ namespace WelreVio.Controls.ProgramEditor
 							string noneCanBeCreatedReason;
 							if (m.CanAddPorts(out noneCanBeCreatedReason))
 							{
-								off = HighlightType.Guide20;
+								off = HighlightType.AddInput;
 								oif = Tr("Create Macrofilter Output");
 							}
 							else
@@ -621,7 +622,7 @@ namespace WelreVio.Controls.ProgramEditor
 							string noneCanBeCreatedReason;
 							if (m.CanAddPorts(out noneCanBeCreatedReason))
 							{
-								off = HighlightType.Guide30;
+								off = HighlightType.AddOutput;
 								oif = Tr("Create Macrofilter Input");
 							}
 							else
@@ -641,7 +642,7 @@ namespace WelreVio.Controls.ProgramEditor
 							string noneCanBeCreatedReason;
 							if (m.CanAddPorts(out noneCanBeCreatedReason))
 							{
-								off = HighlightType.Guide20;
+								off = HighlightType.AddInput;
 								oif = Tr("Create Macrofilter Output");
 							}
 							else
@@ -655,7 +656,7 @@ namespace WelreVio.Controls.ProgramEditor
 							string noneCanBeCreatedReason;
 							if (m.CanAddPorts(out noneCanBeCreatedReason))
 							{
-								off = HighlightType.Guide30;
+								off = HighlightType.AddOutput;
 								oif = Tr("Create Macrofilter Input");
 							}
 							else
@@ -669,19 +670,19 @@ namespace WelreVio.Controls.ProgramEditor
 				// macrofilters the drop is shown as refused instead of silently doing nothing.
 				yield return new ConnectionDisposition(
 					(e1, e2, v) => e2.Type == ProgramElementType.Input && e1.Type != ProgramElementType.HmiInput && FindInputs(e1, v).Any(),
-					(e1, e2, v) => e2.ParentMacrofilter.UseType == MacroUseType.Normal ? HighlightType.Guide30 : HighlightType.Invalid,
+					(e1, e2, v) => e2.ParentMacrofilter.UseType == MacroUseType.Normal ? HighlightType.AddOutput : HighlightType.Invalid,
 					(e1, e2, v) => e2.ParentMacrofilter.UseType == MacroUseType.Normal ? Tr("Add Macrofilter Input") : Tr("Cannot add input to special use macrofilter"));
 				yield return new ConnectionDisposition(
 					(e1, e2, v) => e2.Type == ProgramElementType.Output && e1.Type != ProgramElementType.HmiOutput && e1.Type != ProgramElementType.Queue && FindOutput(e1, null) != null,
-					(e1, e2, v) => e2.ParentMacrofilter.UseType == MacroUseType.Normal ? HighlightType.Guide20 : HighlightType.Invalid,
+					(e1, e2, v) => e2.ParentMacrofilter.UseType == MacroUseType.Normal ? HighlightType.AddInput : HighlightType.Invalid,
 					(e1, e2, v) => e2.ParentMacrofilter.UseType == MacroUseType.Normal ? Tr("Add Macrofilter Output") : Tr("Cannot add output to special use macrofilter"));
 				yield return new ConnectionDisposition(
 					(e1, e2, v) => e2.Type == ProgramElementType.RegisterInput && e1.Type != ProgramElementType.HmiInput && FindInputs(e1, v).Any(),
-					(e1, e2, v) => e2.ParentMacrofilter.UseType == MacroUseType.Normal ? HighlightType.Guide30 : HighlightType.Invalid,
+					(e1, e2, v) => e2.ParentMacrofilter.UseType == MacroUseType.Normal ? HighlightType.AddOutput : HighlightType.Invalid,
 					(e1, e2, v) => e2.ParentMacrofilter.UseType == MacroUseType.Normal ? Tr("Add Macrofilter Register") : Tr("Cannot add input to special use macrofilter"));
 				yield return new ConnectionDisposition(
 					(e1, e2, v) => e2.Type == ProgramElementType.RegisterOutput && e1.Type != ProgramElementType.HmiInput && FindOutput(e1, null) != null,
-					(e1, e2, v) => e2.ParentMacrofilter.UseType == MacroUseType.Normal ? HighlightType.Guide30 : HighlightType.Invalid,
+					(e1, e2, v) => e2.ParentMacrofilter.UseType == MacroUseType.Normal ? HighlightType.AddOutput : HighlightType.Invalid,
 					(e1, e2, v) => e2.ParentMacrofilter.UseType == MacroUseType.Normal ? Tr("Add Macrofilter Register") : Tr("Cannot add input to special use macrofilter"));
 				// A pair that is already linked is accepted without asking the program again.
 				// Validate then flags it as already connected.
@@ -1067,7 +1068,7 @@ namespace WelreVio.Controls.ProgramEditor
 			using (new ServiceTransaction(HighlightService))
 			{
 				HighlightService.Clear();
-				HighlightService.Highlight(FindPort(StartElement), View.MacrofilterInstance, HighlightType.Guide40);
+				HighlightService.Highlight(FindPort(StartElement), View.MacrofilterInstance, HighlightType.Source);
 				if (AVSSettings.Instance.Options.ProgramEditorSettings.HighlightCompatiblePorts)
 				{
 					ConnectionLines.IConnectionMaker maker = this;
@@ -1080,7 +1081,7 @@ namespace WelreVio.Controls.ProgramEditor
 					{
 						ports = View.VisitElements<BlockOutputConnector>(View.Canvas.Frame).Where(connector => maker.CanConnectWith(connector.Port)).Select(connector => connector.Port);
 					}
-					this.HighlightService.Highlight(ports, this.View.MacrofilterInstance, HighlightType.Guide40);
+					this.HighlightService.Highlight(ports, this.View.MacrofilterInstance, HighlightType.Source);
 				}
 			}
 		}
@@ -1216,7 +1217,7 @@ namespace WelreVio.Controls.ProgramEditor
 					return;
 				}
 				// Special filters never take connections by drag.
-				if (e2.Type == ProgramElementType.FilterInstance && e2.FilterInstance.FilterType.FilterKind == FilterKind.Special)
+				if (e2.Type == ProgramElementType.FilterInstance && e2.FilterInstance.FilterType.FilterKind == FilterKind.UnknownFilter)
 				{
 					return;
 				}
@@ -1303,7 +1304,7 @@ namespace WelreVio.Controls.ProgramEditor
 			}
 			if (connectorFromView != null && connectorFromView.Port != null && connectorFromView.Port.IsValid)
 			{
-				HighlightService.Highlight(connectorFromView.Port, View.MacrofilterInstance, HighlightType.Guide60);
+				HighlightService.Highlight(connectorFromView.Port, View.MacrofilterInstance, HighlightType.Source);
 				isMouseOverControl = false;
 				DataObject obj = new DataObject();
 				obj.SetData(typeof(Port), connectorFromView.Port);
@@ -1742,10 +1743,10 @@ namespace WelreVio.Controls.ProgramEditor
 					document.AddImage("error_16px");
 					break;
 
-				case HighlightType.Guide10:
-				case HighlightType.Guide20:
-				case HighlightType.Guide50:
-				case HighlightType.Guide30:
+				case HighlightType.AddPrimaryPort:
+				case HighlightType.AddInput:
+				case HighlightType.AddSecondaryPort:
+				case HighlightType.AddOutput:
 					document.AddImage("add_16px");
 					break;
 			}

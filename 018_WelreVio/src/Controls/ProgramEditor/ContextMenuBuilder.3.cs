@@ -33,7 +33,7 @@ namespace WelreVio.Controls.ProgramEditor
             // always-disabled item so the menu layout stays stable.
             switch (input.ParentFilter.FilterType.FilterKind)
             {
-                case FilterKind.Filter:
+                case FilterKind.NativeFilter:
                     return CreateItem
                     (
                         Tr("Remove Input"),
@@ -56,7 +56,7 @@ namespace WelreVio.Controls.ProgramEditor
                     // Macrofilter inputs reuse the dedicated item. A non-MacrofilterInput type
                     // reaches it as null.
                     return RemoveMacrofilterInput((((GarmetraTypedInput)input)).InputType as MacrofilterInput);
-                case FilterKind.GlobalParameter:
+                case FilterKind.ParameterAccessBlock:
                     return CreateItem
                     (
                         Tr("Remove Input"),
@@ -79,7 +79,7 @@ namespace WelreVio.Controls.ProgramEditor
         {
             switch (output.ParentFilter.FilterType.FilterKind)
             {
-                case FilterKind.Filter:
+                case FilterKind.NativeFilter:
                     return CreateItem
                     (
                         Tr("Remove Output"),
@@ -106,7 +106,7 @@ namespace WelreVio.Controls.ProgramEditor
                     );
                 case FilterKind.MacroFilter:
                     return RemoveMacrofilterOutput(output.OutputType as MacrofilterOutput);
-                case FilterKind.GlobalParameter:
+                case FilterKind.ParameterAccessBlock:
                     return CreateItem
                     (
                         Tr("Remove Output"),

@@ -1,3 +1,4 @@
+using AVSSettings = WelreVio.DRAMEVANSettings;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -360,7 +361,7 @@ namespace WelreVio.Controls.ProgramEditor
             }
 
             var executableInstances = selectionService.GetSelectedFilterInstances()
-                .Where(instance => instance.FilterType.FilterKind != FilterKind.ArrayDisplayFilter);
+                .Where(instance => instance.FilterType.FilterKind != FilterKind.CommentBlock);
 
             // Selected array display filters are excluded from the instances these commands act
             // on, but the Any checks below still look at the full selection, so a command can
@@ -433,7 +434,7 @@ namespace WelreVio.Controls.ProgramEditor
             {
                 // In the Advanced view input ports are left out, so only outputs can be shown or
                 // hidden there.
-                if (port is InputPort && EditorSettings.EditorViewType == EditorViewType.Advanced)
+                if (port is InputPort && EditorSettings.EditorViewType == EditorViewType.Minimal)
                 {
                     continue;
                 }

@@ -1,3 +1,4 @@
+using AVSSettings = WelreVio.DRAMEVANSettings;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -270,7 +271,7 @@ namespace WelreVio.Controls.ProgramEditor
 		/// </summary>
 		public IEnumerable<ToolStripItem> GetFilterInstanceContextMenuItems(FilterInstance filterInstance, MacrofilterInstance macrofilterInstance)
 		{
-			if (filterInstance.FilterType.FilterKind == FilterKind.GlobalParameterDefinition)
+			if (filterInstance.FilterType.FilterKind == FilterKind.ParameterAccessBlock)
 			{
 				yield return RemoveInstance(filterInstance);
 				yield return this.Edit(filterInstance, macrofilterInstance);

@@ -1,3 +1,4 @@
+using AVSSettings = WelreVio.DRAMEVANSettings;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -249,7 +250,7 @@ namespace WelreVio.Controls.ProgramEditor
             {
                 if (siblingPort.GetType() != port.GetType())
                     return false;
-                if (EditorSettings.EditorViewType == EditorViewType.FilterList)
+                if (EditorSettings.EditorViewType == EditorViewType.Compact)
                     return false;
                 if (siblingPort is  ExpressionOutput exOut)
                 {
@@ -279,7 +280,7 @@ namespace WelreVio.Controls.ProgramEditor
             {
                 if (siblingPort.GetType() != port.GetType())
                     return false;
-                if (EditorSettings.EditorViewType == EditorViewType.FilterList)
+                if (EditorSettings.EditorViewType == EditorViewType.Compact)
                     return true;
                 if (port is ExpressionOutput)
                     return true;

@@ -17,6 +17,7 @@ namespace WelreVio.Controls.ProgramEditor
     using ZENLEVIO.Forms;
     using ZENLEVIO.Common;
     using TallaRo;
+    using Size = System.Drawing.Size;
 
     // Provides interactions with program view.
     internal sealed class DefaultInputInterpreter : IViewInputInterpreter, IDragDropHandler, IImageToolTipProvider

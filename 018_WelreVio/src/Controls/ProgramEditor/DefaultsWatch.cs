@@ -1,3 +1,4 @@
+using AVSSettings = WelreVio.DRAMEVANSettings;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;

@@ -926,7 +926,7 @@ namespace WelreVio.Controls.ProgramEditor
 
         public void Paint(PaintEventArgs args)
         {
-            if (View.Canvas.Settings.EditorViewType != EditorViewType.Comparison) args.Graphics.FillRectangle(Brushes.White, Bounds);
+            if (View.Canvas.Settings.EditorViewType != EditorViewType.Compact) args.Graphics.FillRectangle(Brushes.White, Bounds);
             if (Active)
             {
                 args.Graphics.FillRectangle(EditorBrushes.BlockBackground, Bounds);
@@ -964,7 +964,7 @@ namespace WelreVio.Controls.ProgramEditor
             {
                 using (SolidBrush readonlyBrush = new SolidBrush(Color.FromArgb(128, EditorColors.InactiveReadonlyBlockBackground)))
                 {
-                    if (View.Canvas.Settings.EditorViewType == EditorViewType.Comparison && Rows.Any())
+                    if (View.Canvas.Settings.EditorViewType == EditorViewType.Compact && Rows.Any())
                     {
                         foreach (IBlockComponent overlay in Rows)
                         {
@@ -1004,7 +1004,7 @@ namespace WelreVio.Controls.ProgramEditor
         {
             // In the comparison view, only the output rows are hit, not the empty space beside
             // them.
-            if (View.Canvas.Settings.EditorViewType == EditorViewType.Comparison && outputRows.Any())
+            if (View.Canvas.Settings.EditorViewType == EditorViewType.Compact && outputRows.Any())
             {
                 return outputRows.Where(r => r.Bounds.Contains(location)).Any();
             }
@@ -1038,7 +1038,7 @@ namespace WelreVio.Controls.ProgramEditor
             if (!tipPositionHint.IsEmpty)
             {
                 tipLocation = new Point(tipPositionHint.Right, tipPositionHint.Top);
-                if (View.Canvas.Settings.EditorViewType != EditorViewType.Comparison)
+                if (View.Canvas.Settings.EditorViewType != EditorViewType.Compact)
                 {
                     tipLocation.X = Bounds.Right;
                 }
@@ -1231,7 +1231,7 @@ namespace WelreVio.Controls.ProgramEditor
             string formula = GenerateEditBoxText(Intellisense);
             var presenterSize = new Rectangle(Point.Empty, presenterVisualization.Size);
             SciTextRenderer.RenderText(presenterVisualization, Intellisense, formula, EditorFonts.Expression, presenterSize, GetLineMargin(), Box_Painted);
-            if (View.Canvas.Settings.EditorViewType == EditorViewType.Comparison)
+            if (View.Canvas.Settings.EditorViewType == EditorViewType.Compact)
             {
                 using (Graphics presenterGraphics = Graphics.FromImage(presenterVisualization))
                 {
@@ -1483,13 +1483,13 @@ namespace WelreVio.Controls.ProgramEditor
             {
                 // Row outlines are drawn only in the comparison view and only for rows with a
                 // block connector.
-                if (BlockConnector == null || BlockConnector.ParentContainer.View.Canvas.Settings.EditorViewType != EditorViewType.Comparison)
+                if (BlockConnector == null || BlockConnector.ParentContainer.View.Canvas.Settings.EditorViewType != EditorViewType.Compact)
                 {
                     return;
                 }
                 bool isConnected = BlockConnector.IsConnected;
                 bool portPreview = BlockConnector.ParentContainer.View.RequestIsPortPreviewed(BlockConnector.Port);
-                if (Highlight.HighlightType == HighlightType.Selection)
+                if (Highlight.HighlightType == HighlightType.Selected)
                 {
                     using (SolidBrush highlightBrush = new SolidBrush(Color.FromArgb(64, Color.DodgerBlue)))
                     {

@@ -11,6 +11,7 @@ using WelreVio.Repository;
 using ZENLEVIO.Common;
 using ZENLEVIO.Forms;
 using String = Garmetra.String;
+using Environment = System.Environment;
 
 namespace WelreVio.Controls.ProgramEditor
 {

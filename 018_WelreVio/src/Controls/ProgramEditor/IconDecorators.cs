@@ -1,3 +1,4 @@
+using AVSSettings = WelreVio.DRAMEVANSettings;
 using System;
 using TallaRo.Controls;
 using TallaRo.Controls.Drawing;
@@ -114,9 +115,9 @@ namespace WelreVio.Controls.ProgramEditor
             // In the block logic view every port counts; in other views only hidden ports count,
             // since visible ports show their own icons.
             var portProblems =
-                ParentElement.Ports.Where(p => ParentElement.Canvas.Settings.EditorViewType ==  EditorViewType.BlockLogic || (p as IHideablePort)?.IsHidden == true)
+                ParentElement.Ports.Where(p => ParentElement.Canvas.Settings.EditorViewType ==  EditorViewType.Full || (p as IHideablePort)?.IsHidden == true)
                     .SelectMany(p => p.GetIssues());
-            if (ParentElement.Canvas.Settings.EditorViewType == EditorViewType.BlockLogic)
+            if (ParentElement.Canvas.Settings.EditorViewType == EditorViewType.Full)
             {
                 // In the block logic view, broken connections on inputs are added, because they
                 // are reported here rather than on the connection line.
@@ -168,7 +169,7 @@ namespace WelreVio.Controls.ProgramEditor
             var foundIconSize = GetIconSize();
             // Output-side connectors get the icon to their right and others to their left, centred
             // vertically on the connector.
-            if (connector.Port.GetPortType() == PortConnectorType.From)
+            if (connector.Port.GetPortType() == PortConnectorType.Primary)
             {
                 return new Rectangle(connector.Location.X + connector.Size.Width,
                     connector.Location.Y + (connector.Size.Height - foundIconSize.Height) / 2,
@@ -297,7 +298,7 @@ namespace WelreVio.Controls.ProgramEditor
         protected override Rectangle GetIconRect()
         {
             Size size = MinimumSize;
-            if (AVSSettings.Instance.Options.ProgramEditorSettings.EditorViewType == EditorViewType.BlockLogic)
+            if (AVSSettings.Instance.Options.ProgramEditorSettings.EditorViewType == EditorViewType.Full)
                 return new Rectangle(new Point(ParentElement.Icon.Bounds.Right - size.Width,
                     ParentElement.Icon.Bounds.Bottom - size.Height), size);
             else
@@ -493,7 +494,7 @@ namespace WelreVio.Controls.ProgramEditor
         {
             get
             {
-                if (this.connectorType == PortConnectorType.From)
+                if (this.connectorType == PortConnectorType.Primary)
                 {
                     // On output connectors the area hugs the right edge; on the other side it hugs
                     // the left edge.
@@ -526,7 +527,7 @@ namespace WelreVio.Controls.ProgramEditor
                 // Doubling the width turns the bounds into a square around a full circle. For
                 // input connectors the square is shifted left so that only its right half lies on
                 // the connector. For example, 6x12 becomes 12x12, then 8x8 after the inset.
-                if (this.connectorType == PortConnectorType.To)
+                if (this.connectorType == PortConnectorType.Secondary)
                     rect.X -= rect.Width;
                 rect.Width += rect.Width;
 
@@ -546,9 +547,9 @@ namespace WelreVio.Controls.ProgramEditor
                             // GDI+ angles run clockwise from the x axis, so starting at 90 draws
                             // the left half and starting at 270 draws the right half, which is the
                             // half lying inside the connector.
-                            e.Graphics.FillPie(brush, rect, (ParentElement.ConnectorType == PortConnectorType.From) 
+                            e.Graphics.FillPie(brush, rect, (ParentElement.ConnectorType == PortConnectorType.Primary) 
                                 ? 90 : 270, 180);
-                            e.Graphics.DrawArc(pen, rect, (ParentElement.ConnectorType == PortConnectorType.From) 
+                            e.Graphics.DrawArc(pen, rect, (ParentElement.ConnectorType == PortConnectorType.Primary) 
                                 ? 90 : 270, 180);
                         }
                     }
@@ -557,10 +558,10 @@ namespace WelreVio.Controls.ProgramEditor
                 {
                     using (Brush brush = new LinearGradientBrush(rect, Color.Red, Color.White, LinearGradientMode.Vertical))
                     {
-                        e.Graphics.FillPie(brush, rect, (ParentElement.ConnectorType == PortConnectorType.From) ? 90 : 270, 180);
+                        e.Graphics.FillPie(brush, rect, (ParentElement.ConnectorType == PortConnectorType.Primary) ? 90 : 270, 180);
                     }
 
-                    e.Graphics.DrawArc(Pens.Black, rect, (ParentElement.ConnectorType == PortConnectorType.From) ? 90 : 270, 180);
+                    e.Graphics.DrawArc(Pens.Black, rect, (ParentElement.ConnectorType == PortConnectorType.Primary) ? 90 : 270, 180);
 
                 }
             }
@@ -641,9 +642,9 @@ namespace WelreVio.Controls.ProgramEditor
             var resourceIconSize = Resources.ProgramEditor.fork.Size.Rescale();
             // Outside the block logic view the icon sits beside the connector on its outer side.
             // In that view it sits inside the connector, 1 px from its left and top.
-            if (ParentElement.View.Canvas.Settings.EditorViewType != EditorViewType.BlockLogic)
+            if (ParentElement.View.Canvas.Settings.EditorViewType != EditorViewType.Full)
             {
-                if (ParentElement.ConnectorType == PortConnectorType.From)
+                if (ParentElement.ConnectorType == PortConnectorType.Primary)
                 {
                     return new Rectangle(ParentElement.Bounds.Right, ParentElement.Bounds.Top + (ParentElement.Bounds.Height - resourceIconSize.Height) / 2, resourceIconSize.Width, resourceIconSize.Height);
                 }

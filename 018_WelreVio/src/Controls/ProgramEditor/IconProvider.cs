@@ -16,7 +16,7 @@ using Size = System.Drawing.Size;
 
 namespace WelreVio.Controls.ProgramEditor
 {
-    using ProgramEditor = WelreVio.Resources.ProgramEditor;
+    using ProgramEditorImages = WelreVio.Resources.ProgramEditor;
 
     /// <summary>
     /// Supplies block icons for one program canvas, sized from the canvas settings. It owns the
@@ -54,7 +54,7 @@ namespace WelreVio.Controls.ProgramEditor
         {
             get
             {
-                if (Canvas.Settings.EditorViewType == EditorViewType.Console)
+                if (Canvas.Settings.EditorViewType == EditorViewType.Full)
                 {
                     switch (Canvas.Settings.FilterIconSize)
                     {
@@ -89,7 +89,7 @@ namespace WelreVio.Controls.ProgramEditor
         {
             get
             {
-                if (Canvas.Settings.EditorViewType == EditorViewType.Console)
+                if (Canvas.Settings.EditorViewType == EditorViewType.Full)
                 {
                     switch (Canvas.Settings.FilterIconSize)
                     {
@@ -136,7 +136,7 @@ namespace WelreVio.Controls.ProgramEditor
                 case MacrofilterBlockType.Outputs:
                     return GetMacrofilterIcon(new MacrofilterIcon(IconSize, MacrofilterIconType.Outputs));
                 default:
-                    return ProgramEditor.arrow_filter;
+                    return ProgramEditorImages.arrow_filter;
             }
         }
 
@@ -500,56 +500,56 @@ namespace WelreVio.Controls.ProgramEditor
         /// </summary>
         private readonly Dictionary<MacrofilterIcon, Image> macrofilterIcons = new Dictionary<MacrofilterIcon, Image>
         {
-            { Task16, ProgramEditor.macro_task_16px},
-            { Task24, ProgramEditor.macro_task_24px},
-            { Task32, ProgramEditor.macro_task_32px},
-            { Task48, ProgramEditor.macro_task_48px},
-            { BackgroundTask16, ProgramEditor.macro_background_task_16px },
-            { BackgroundTask24, ProgramEditor.macro_background_task_24px },
-            { BackgroundTask32, ProgramEditor.macro_background_task_32px },
-            { BackgroundTask48, ProgramEditor.macro_background_task_48px },
-            { Step16, ProgramEditor.macro_step_16px},
-            { Step24, ProgramEditor.macro_step_24px},
-            { Step32, ProgramEditor.macro_step_32px},
-            { Step48, ProgramEditor.macro_step_48px},
-            { Variant16, ProgramEditor.macro_variant_16px},
-            { Variant24, ProgramEditor.macro_variant_24px},
-            { Variant32, ProgramEditor.macro_variant_32px},
-            { Variant48, ProgramEditor.macro_variant_48px},
+            { Task16, ProgramEditorImages.macro_task_16px},
+            { Task24, ProgramEditorImages.macro_task_24px},
+            { Task32, ProgramEditorImages.macro_task_32px},
+            { Task48, ProgramEditorImages.macro_task_48px},
+            { BackgroundTask16, ProgramEditorImages.macro_background_task_16px },
+            { BackgroundTask24, ProgramEditorImages.macro_background_task_24px },
+            { BackgroundTask32, ProgramEditorImages.macro_background_task_32px },
+            { BackgroundTask48, ProgramEditorImages.macro_background_task_48px },
+            { Step16, ProgramEditorImages.macro_step_16px},
+            { Step24, ProgramEditorImages.macro_step_24px},
+            { Step32, ProgramEditorImages.macro_step_32px},
+            { Step48, ProgramEditorImages.macro_step_48px},
+            { Variant16, ProgramEditorImages.macro_variant_16px},
+            { Variant24, ProgramEditorImages.macro_variant_24px},
+            { Variant32, ProgramEditorImages.macro_variant_32px},
+            { Variant48, ProgramEditorImages.macro_variant_48px},
 
-            { TaskPrivate16, ProgramEditor.macro_task_locked_16px},
-            { TaskPrivate24, ProgramEditor.macro_task_locked_24px},
-            { TaskPrivate32, ProgramEditor.macro_task_locked_32px},
-            { TaskPrivate48, ProgramEditor.macro_task_locked_48px},
-            { BackgroundTaskPrivate16, ProgramEditor.macro_background_task_locked_16px },
-            { BackgroundTaskPrivate24, ProgramEditor.macro_background_task_locked_24px },
-            { BackgroundTaskPrivate32, ProgramEditor.macro_background_task_locked_32px },
-            { BackgroundTaskPrivate48, ProgramEditor.macro_background_task_locked_48px },
-            { StepPrivate16, ProgramEditor.macro_step_locked_16px},
-            { StepPrivate24, ProgramEditor.macro_step_locked_24px},
-            { StepPrivate32, ProgramEditor.macro_step_locked_32px},
-            { StepPrivate48, ProgramEditor.macro_step_locked_48px},
-            { VariantPrivate16, ProgramEditor.macro_variant_locked_16px},
-            { VariantPrivate24, ProgramEditor.macro_variant_locked_24px},
-            { VariantPrivate32, ProgramEditor.macro_variant_locked_32px},
-            { VariantPrivate48, ProgramEditor.macro_variant_locked_48px},
+            { TaskPrivate16, ProgramEditorImages.macro_task_locked_16px},
+            { TaskPrivate24, ProgramEditorImages.macro_task_locked_24px},
+            { TaskPrivate32, ProgramEditorImages.macro_task_locked_32px},
+            { TaskPrivate48, ProgramEditorImages.macro_task_locked_48px},
+            { BackgroundTaskPrivate16, ProgramEditorImages.macro_background_task_locked_16px },
+            { BackgroundTaskPrivate24, ProgramEditorImages.macro_background_task_locked_24px },
+            { BackgroundTaskPrivate32, ProgramEditorImages.macro_background_task_locked_32px },
+            { BackgroundTaskPrivate48, ProgramEditorImages.macro_background_task_locked_48px },
+            { StepPrivate16, ProgramEditorImages.macro_step_locked_16px},
+            { StepPrivate24, ProgramEditorImages.macro_step_locked_24px},
+            { StepPrivate32, ProgramEditorImages.macro_step_locked_32px},
+            { StepPrivate48, ProgramEditorImages.macro_step_locked_48px},
+            { VariantPrivate16, ProgramEditorImages.macro_variant_locked_16px},
+            { VariantPrivate24, ProgramEditorImages.macro_variant_locked_24px},
+            { VariantPrivate32, ProgramEditorImages.macro_variant_locked_32px},
+            { VariantPrivate48, ProgramEditorImages.macro_variant_locked_48px},
 
-            { Inputs16, ProgramEditor.macrofilter_inputs_16px },
-            { Inputs24, ProgramEditor.macrofilter_inputs_24px },
-            { Inputs32, ProgramEditor.macrofilter_inputs_32px },
-            { Inputs48, ProgramEditor.macrofilter_inputs_48px },
-            { Outputs16, ProgramEditor.macrofilter_outputs_16px },
-            { Outputs24, ProgramEditor.macrofilter_outputs_24px },
-            { Outputs32, ProgramEditor.macrofilter_outputs_32px },
-            { Outputs48, ProgramEditor.macrofilter_outputs_48px },
-            { RegisterInputs16, ProgramEditor.prev_registers_16px },
-            { RegisterInputs24, ProgramEditor.prev_registers_24px },
-            { RegisterInputs32, ProgramEditor.prev_registers_32px },
-            { RegisterInputs48, ProgramEditor.prev_registers_48px },
-            { RegisterOutputs16, ProgramEditor.next_registers_16px },
-            { RegisterOutputs24, ProgramEditor.next_registers_24px },
-            { RegisterOutputs32, ProgramEditor.next_registers_32px },
-            { RegisterOutputs48, ProgramEditor.next_registers_48px }
+            { Inputs16, ProgramEditorImages.macrofilter_inputs_16px },
+            { Inputs24, ProgramEditorImages.macrofilter_inputs_24px },
+            { Inputs32, ProgramEditorImages.macrofilter_inputs_32px },
+            { Inputs48, ProgramEditorImages.macrofilter_inputs_48px },
+            { Outputs16, ProgramEditorImages.macrofilter_outputs_16px },
+            { Outputs24, ProgramEditorImages.macrofilter_outputs_24px },
+            { Outputs32, ProgramEditorImages.macrofilter_outputs_32px },
+            { Outputs48, ProgramEditorImages.macrofilter_outputs_48px },
+            { RegisterInputs16, ProgramEditorImages.prev_registers_16px },
+            { RegisterInputs24, ProgramEditorImages.prev_registers_24px },
+            { RegisterInputs32, ProgramEditorImages.prev_registers_32px },
+            { RegisterInputs48, ProgramEditorImages.prev_registers_48px },
+            { RegisterOutputs16, ProgramEditorImages.next_registers_16px },
+            { RegisterOutputs24, ProgramEditorImages.next_registers_24px },
+            { RegisterOutputs32, ProgramEditorImages.next_registers_32px },
+            { RegisterOutputs48, ProgramEditorImages.next_registers_48px }
         };
 
         public Image GetFilterInstanceIcon(FilterInstance filterInstance)
@@ -619,15 +619,15 @@ namespace WelreVio.Controls.ProgramEditor
                         }
                     }
                     break;
-                case FilterKind.Filter:
-                case FilterKind.Wire:
-                case FilterKind.MacrofilterInputBlock:
-                    defaultFilterIcon = ProgramEditor.arrow_filter;
+                case FilterKind.NativeFilter:
+                case FilterKind.UnknownFilter:
+                case FilterKind.QueueAccessBlock:
+                    defaultFilterIcon = ProgramEditorImages.arrow_filter;
                     break;
             }
             if (defaultFilterIcon == null)
             {
-                defaultFilterIcon = ProgramEditor.unknown_filter;
+                defaultFilterIcon = ProgramEditorImages.unknown_filter;
             }
             return defaultFilterIcon;
         }
@@ -642,7 +642,7 @@ namespace WelreVio.Controls.ProgramEditor
             {
                 return macrofilterIcons[icon];
             }
-            return ProgramEditor.unknown_filter;
+            return ProgramEditorImages.unknown_filter;
         }
 
         /// <summary>

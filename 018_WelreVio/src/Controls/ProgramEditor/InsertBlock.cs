@@ -1,3 +1,4 @@
+using AVSSettings = WelreVio.DRAMEVANSettings;
 namespace WelreVio.Controls.ProgramEditor
 {
   using System.Diagnostics.CodeAnalysis;
@@ -294,7 +295,7 @@ namespace WelreVio.Controls.ProgramEditor
         if (selected != null)
         {
           if (selected.Value.Type == ProgramElementType.FilterInstance
-            && selected.Value.FilterInstance.FilterType.FilterKind == FilterKind.Symbolic)
+            && selected.Value.FilterInstance.FilterType.FilterKind == FilterKind.ExpressionsFilter)
           {
             await this.View.ViewController.ProgramModifier.AddExpressionOutput(selected.Value.FilterInstance, "outName", true, null);
           }
@@ -333,7 +334,7 @@ namespace WelreVio.Controls.ProgramEditor
       box.Styles[ScintillaNET.Style.Default].ForeColor = Color.Black;
       box.Styles[ScintillaNET.Style.Default].BackColor = EditorColors.BlockBackground;
 
-      if (View.Canvas.Settings.EditorViewType == EditorViewType.MinimalNodeEditor)
+      if (View.Canvas.Settings.EditorViewType == EditorViewType.Minimal)
       {
         // Height is fixed inside Macrofilter port and should correspond BlockHeight in MinimalLayoutManager
         box.MaximumSize = new Size(MinimalLayoutManager.MaximumBlockWidth, EditorFonts.Expression.Height);

@@ -1,3 +1,4 @@
+using AVSSettings = WelreVio.DRAMEVANSettings;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -97,7 +98,7 @@ namespace WelreVio.Controls.ProgramEditor
           && port is IHideablePort 
           && ((IHideablePort)port).IsHidden)
       {
-        return this.Canvas.Settings.EditorViewType == EditorViewType.FullSize;
+        return this.Canvas.Settings.EditorViewType == EditorViewType.Full;
       }
 
       return true;
@@ -143,7 +144,7 @@ namespace WelreVio.Controls.ProgramEditor
       // settings are then overwritten for this block.
       this.CommentEditor = commentEditor ?? new InlineCommentEditor(view);
       // Nano view shows the comment in its reduced form.
-      this.CommentEditor.MinimalMode = view.Canvas.Settings.EditorViewType == EditorViewType.NanoView;
+      this.CommentEditor.MinimalMode = view.Canvas.Settings.EditorViewType == EditorViewType.Minimal;
       this.CommentEditor.Padding = CommentPadding;
       this.CommentEditor.ParentBlock = this;
       // The editor reads and writes the comment through the filter instance captured here, so the
@@ -166,7 +167,7 @@ namespace WelreVio.Controls.ProgramEditor
     protected virtual IEnumerable<BlockPortConnector> CreateConnectors(bool checkArraySync)
     {
       // Hidden inputs appear only in the full-size view, and must still pass the connector check.
-      foreach (var port in Ports.OfType<FilterInstanceInput>().Where(input => !input.IsHidden || this.Canvas.Settings.EditorViewType == EditorViewType.FullSize).Where(this.CanCreateConnector))
+      foreach (var port in Ports.OfType<FilterInstanceInput>().Where(input => !input.IsHidden || this.Canvas.Settings.EditorViewType == EditorViewType.Full).Where(this.CanCreateConnector))
       {
         var asyncVisualization = checkArraySync ? GetArraySyncVisualization(port, null, View.MacrofilterInstance) : null;
 
@@ -250,9 +251,9 @@ namespace WelreVio.Controls.ProgramEditor
     {
       // Instantiators, operators and predicates accept drops even without ports; other kinds need
       // at least one port.
-      if (FilterInstance != null && (FilterInstance.FilterType.FilterKind == FilterKind.Instantiator
-        || FilterInstance.FilterType.FilterKind == FilterKind.Operator
-        || FilterInstance.FilterType.FilterKind == FilterKind.Predicate
+      if (FilterInstance != null && (FilterInstance.FilterType.FilterKind == FilterKind.ExpressionsFilter
+        || FilterInstance.FilterType.FilterKind == FilterKind.ParameterAccessBlock
+        || FilterInstance.FilterType.FilterKind == FilterKind.QueueAccessBlock
         || FilterInstance.Ports.Any()))
         if (ActiveRect.Contains(location))
           return Connectors.All(ic => !ic.ContainsPoint(location));

@@ -64,7 +64,7 @@ namespace WelreVio.Controls.ProgramEditor
         /// </summary>
         private IEnumerable<IDecorator<BlockPortConnector>> GetInnerDecorators(BlockPortConnector blockConnector)
         {
-            if (Canvas.Settings.EditorViewType == EditorViewType.CompactFork)
+            if (Canvas.Settings.EditorViewType == EditorViewType.Compact)
             {
                 foreach (var decorator in blockConnector.Decorators.OfType<ForkPortDecorator>())
                 {
@@ -108,7 +108,7 @@ namespace WelreVio.Controls.ProgramEditor
                 var decoratorWidth = decorators.Select(decorator => decorator.MinimumSize.Width).DefaultIfEmpty().Sum();
                 rect.Width -= decoratorWidth;
                 if (connector.ConnectorType == Program.Linq.PortConnectorType.Secondary ||
-                    DRAMEVANSettings.Instance.Options.ProgramEditorSettings.EditorViewType == EditorViewType.CompactFork)
+                    DRAMEVANSettings.Instance.Options.ProgramEditorSettings.EditorViewType == EditorViewType.Compact)
                 {
                     rect.X += decoratorWidth;
                 }
@@ -136,7 +136,7 @@ namespace WelreVio.Controls.ProgramEditor
             {
                 // In the CompactFork view variant start and end ports skip the label painting and
                 // get the ordinary port painting.
-                if (!(DRAMEVANSettings.Instance.Options.ProgramEditorSettings.EditorViewType == EditorViewType.CompactFork &&
+                if (!(DRAMEVANSettings.Instance.Options.ProgramEditorSettings.EditorViewType == EditorViewType.Compact &&
                      (connector.Port is VariantStartPort || connector.Port is VariantEndPort)))
                 {
                      var labelText = labelSource.DataSourceLabel;
@@ -216,7 +216,7 @@ namespace WelreVio.Controls.ProgramEditor
                 // An output port shows the label of its data source when it has one; in the
                 // CompactFork view a variant start port keeps its own name.
                 if (!(port is VariantStartPort && DRAMEVANSettings.Instance.Options.ProgramEditorSettings
-                          .EditorViewType == EditorViewType.CompactFork) &&
+                          .EditorViewType == EditorViewType.Compact) &&
                     DataSourceHelper.GetLabelSource((OutputPort) port) is ILabelablePort labelPort &&
                     labelPort.HasLabel)
                 {

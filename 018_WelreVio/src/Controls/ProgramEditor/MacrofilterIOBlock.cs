@@ -1,3 +1,4 @@
+using AVSSettings = WelreVio.DRAMEVANSettings;
 namespace WelreVio.Controls.ProgramEditor
 {
     using TallaRo.Controls.Drawing;
@@ -9,6 +10,7 @@ namespace WelreVio.Controls.ProgramEditor
     using System.Collections.Generic;
     using System.Linq;
     using System.Drawing;
+    using ArrowDirection = WelreVio.Controls.ProgramEditor.ConnectionLines.ArrowDirection;
     using System.Windows.Forms;
     using System.Drawing.Drawing2D;
 
@@ -362,7 +364,7 @@ namespace WelreVio.Controls.ProgramEditor
             {
                 CommentEditor = new InlineCommentEditor(view)
                 {
-                    MinimalMode = view.Canvas.Settings.EditorViewType == EditorViewType.FlowChart,
+                    MinimalMode = view.Canvas.Settings.EditorViewType == EditorViewType.Minimal,
                     Padding = CommentPadding,
                     ParentBlock = this
                 };
@@ -391,7 +393,7 @@ namespace WelreVio.Controls.ProgramEditor
             link.CanHide = true;
             link.Visible = DefaultQuickCommandElementVisibility;
             // In the flow-chart view the link has no background of its own.
-            link.BackgroundColor = View.Canvas.Settings.EditorViewType == EditorViewType.FlowChart ? Color.Transparent : BackgroundColor;
+            link.BackgroundColor = View.Canvas.Settings.EditorViewType == EditorViewType.Minimal ? Color.Transparent : BackgroundColor;
 
             return link;
         }

@@ -1,3 +1,4 @@
+using AVSSettings = WelreVio.DRAMEVANSettings;
 #region References
 
 using System;
@@ -263,14 +264,14 @@ namespace WelreVio.Controls.ProgramEditor
 		{
 			// Runner blocks show every input. Flow-control blocks show inputs that are not hidden
 			// or are invalid. All other blocks show only inputs with issues at the selected level.
-			if (FilterInstance.FilterType.FilterKind == FilterKind.GARMETRARunner)
+			if (FilterInstance.FilterType.FilterKind == FilterKind.MacroFilter)
 			{
 				foreach (var input in Ports.OfType<FilterInstanceInput>())
 				{
 					yield return new BlockInputConnector(input, this);
 				}
 			}
-			else if (FilterInstance.FilterType.FilterKind == FilterKind.FlowControl)
+			else if (FilterInstance.FilterType.FilterKind == FilterKind.QueueAccessBlock)
 			{
 				foreach (var input in Ports.OfType<FilterInstanceInput>().
 					Where(port => !port.IsHidden || !port.IsValid || !port.InputType.IsValid))

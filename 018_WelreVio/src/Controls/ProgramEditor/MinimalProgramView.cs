@@ -1,3 +1,4 @@
+using AVSSettings = WelreVio.DRAMEVANSettings;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -288,48 +289,48 @@ namespace WelreVio.Controls.ProgramEditor
 
                 // Macrofilter outputs and end ports are looked up on the start-port IO blocks,
                 // where they appear as connectors in this view.
-                case ProgramElementType.MacrofilterOutputPort:
-                case ProgramElementType.MacrofilterEndPort:
-                case ProgramElementType.MacrofilterCompoundEndPortProperty:
+                case ProgramElementType.MacrofilterVariantInput:
+                case ProgramElementType.RegisterVariantStartPort:
+                case ProgramElementType.MacrofilterVariantStartPortProperty:
                     return MacrofilterIOBlocks
                         .Where(block => (block.BlockType & MacrofilterBlockType.StartPorts) != 0)
                         .SelectMany(block => block.Connectors)
                         .FirstOrDefault(connector => connector.Port == programElement.Port);
 
-                case ProgramElementType.MacrofilterVariantEndPort:
+                case ProgramElementType.Port:
                     {
                         return Blocks.OfType<IProgramElementsContainer>().ElementsOfType<IPortConnector>().FirstOrDefault(
                             connector => connector.Port == programElement.Port);
                     }
 
-                case ProgramElementType.MacrofilterInputPort:
-                case ProgramElementType.MacrofilterCompoundEndPortPropertyAccessor:
+                case ProgramElementType.FilterInstanceInput:
+                case ProgramElementType.ExpressionInstanceInput:
                     return FilterInstanceBlocks.Where(block => block.FilterInstance == programElement.FilterInstanceInput.ParentFilter).SelectMany(block => block.Connectors).FirstOrDefault(connector => connector.Port == programElement.Port);
 
-                case ProgramElementType.MacrofilterVariantInput:
-                case ProgramElementType.MacrofilterVariantPropertyInput:
+                case ProgramElementType.FilterInstanceOutput:
+                case ProgramElementType.ExpressionInstanceOutput:
                     return FilterInstanceBlocks.Where(block => block.FilterInstance == programElement.FilterInstanceOutput.ParentFilter).SelectMany(block => block.Connectors).FirstOrDefault(connector => connector.Port == programElement.Port);
 
                 // Register and subnetwork output cases resolve to a whole IO block, not to a
                 // single connector.
-                case ProgramElementType.MacrofilterRegisterPort:
+                case ProgramElementType.MacrofilterInputs:
                     return MacrofilterIOBlocks
                         .FirstOrDefault(block => (block.BlockType & MacrofilterBlockType.Inputs) == MacrofilterBlockType.Inputs);
 
-                case ProgramElementType.MacrofilterSubnetworkOutputPort:
+                case ProgramElementType.MacrofilterOutputs:
                     return MacrofilterIOBlocks
                         .FirstOrDefault(block => (block.BlockType & MacrofilterBlockType.Outputs) == MacrofilterBlockType.Outputs);
 
-                case ProgramElementType.MacrofilterRegisterPortTypeVariant:
+                case ProgramElementType.AcquisitionRegister:
                     return MacrofilterIOBlocks
                         .FirstOrDefault(block => (block.BlockType & MacrofilterBlockType.PrevRegisters) == MacrofilterBlockType.PrevRegisters);
 
-                case ProgramElementType.MacrofilterRegisterPortTypeVariantInverted:
+                case ProgramElementType.ProcessingRegister:
                     return MacrofilterIOBlocks
                         .FirstOrDefault(block => (block.BlockType & MacrofilterBlockType.NextRegisters) == MacrofilterBlockType.NextRegisters);
                 #endregion
 
-                case ProgramElementType.FilterInstanceOutput:
+                case ProgramElementType.DataConnectionSource:
                     var output = programElement.DataSource as FilterInstanceOutput;
                     if (output != null)
                         return Blocks.OfType<IFilterInstanceBlock>().Where(b => b.FilterInstance == output.ParentFilter).SelectMany(b => b.Connectors).FirstOrDefault(connector => connector.Port == output);
@@ -337,9 +338,9 @@ namespace WelreVio.Controls.ProgramEditor
                     // connector in every container block is searched.
                     return Blocks.OfType<IProgramElementsContainer>().ElementsOfType<IPortConnector>().FirstOrDefault(connector => connector.Port == programElement.Port);
 
-                case ProgramElementType.SubnetworkInputPort:
-                case ProgramElementType.SubnetworkInverseRegisterPort:
-                case ProgramElementType.SubnetworkCompoundInversePortAccessor:
+                case ProgramElementType.MacrofilterVariantOutput:
+                case ProgramElementType.RegisterVariantEndPort:
+                case ProgramElementType.MacrofilterVariantEndPortProperty:
                     return MacrofilterIOBlocks
                         .Where(block => (block.BlockType & MacrofilterBlockType.EndPorts) != 0)
                         .SelectMany(block => block.Connectors).FirstOrDefault(connector => connector.Port == programElement.Port);
@@ -443,7 +444,7 @@ namespace WelreVio.Controls.ProgramEditor
                             HighlightService.Clear();
                             HighlightService.Highlight(
                                 portsToHighlight,
-                                ViewSource.MacrofilterInstance, HighlightType.Connection);
+                                ViewSource.MacrofilterInstance, HighlightType.Connected);
                         }
                     }
                 }

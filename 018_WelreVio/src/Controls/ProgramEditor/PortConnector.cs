@@ -1,3 +1,4 @@
+using AVSSettings = WelreVio.DRAMEVANSettings;
 using TallaRo.Drawing;
 using WelreVio.Controls.ProgramEditor.ConnectionLines;
 using WelreVio.Program;
@@ -73,7 +74,7 @@ namespace WelreVio.Controls.ProgramEditor
             {
                 // The port type is computed on first use and kept; while Port is null it stays
                 // Unset and is looked up again on the next call.
-                if (type == PortConnectorType.Unset && Port != null)
+                if (type == PortConnectorType.Unknown && Port != null)
                     type = Port.GetPortType();
 
                 return type;
@@ -226,7 +227,7 @@ namespace WelreVio.Controls.ProgramEditor
         /// </summary>
         protected virtual void GetTipLocation(out Point point, out ToolTipDirection direction)
         {
-            if (Port.GetPortType() == PortConnectorType.Secondary && View.Canvas.Settings.EditorViewType != EditorViewType.Tree)
+            if (Port.GetPortType() == PortConnectorType.Secondary && View.Canvas.Settings.EditorViewType != EditorViewType.Full)
             {
                 point = new Point(Location.X, Location.Y);
                 direction = ToolTipDirection.Left;

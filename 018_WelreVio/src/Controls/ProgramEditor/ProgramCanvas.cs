@@ -1,3 +1,4 @@
+using AVSSettings = WelreVio.DRAMEVANSettings;
 using System;
 using System.Runtime.InteropServices;
 using System.Drawing;
@@ -1263,7 +1264,7 @@ namespace WelreVio.Controls.ProgramEditor
             if (problem is ConnectionProblem)
             {
                 Connection connection = ((ConnectionProblem)problem).Connection;
-                HighlightConnection(connection, HighlightType.ProblemElement);
+                HighlightConnection(connection, HighlightType.Invalid);
                 ModelElementHost connectionHost = default(ModelElementHost);
                 if (ModelElementHost.TryCreate(connection, this.ViewSource.MacrofilterInstance, ref connectionHost))
                 {
@@ -1273,7 +1274,7 @@ namespace WelreVio.Controls.ProgramEditor
             else if (problem is ExpressionInputNotUsed)
             {
                 SelectFilterInstance(((ExpressionInputNotUsed)problem).ParentFilter, true);
-                HighlightPort(((ExpressionInputNotUsed)problem).Port, HighlightType.ProblemElement);
+                HighlightPort(((ExpressionInputNotUsed)problem).Port, HighlightType.Invalid);
                 ScrollToSelection(showFull: true);
             }
             else if (problem is FilterProblem)
@@ -1298,7 +1299,7 @@ namespace WelreVio.Controls.ProgramEditor
                 Port pathForkPort = problemVariant.Ports.FirstOrDefault(p => p.Name.Equals(problem.ParentMacrofilterVariant.ParentMacro.Fork.Name));
                 if (pathForkPort != null)
                 {
-                    highlightService.Highlight(pathForkPort, View.MacrofilterInstance, HighlightType.ProblemElement);
+                    highlightService.Highlight(pathForkPort, View.MacrofilterInstance, HighlightType.Invalid);
                 }
 
             }
@@ -2637,12 +2638,12 @@ namespace WelreVio.Controls.ProgramEditor
                         break;
                     case Keys.M | Keys.Shift | Keys.Control: // show as simple Macrofilter
                         ke.Handled = true;
-                        AVSSettings.Instance.Options.ProgramEditorSettings.EditorViewType = EditorViewType.MacrofilterFlat;
+                        AVSSettings.Instance.Options.ProgramEditorSettings.EditorViewType = EditorViewType.Minimal;
                         break;
 
                     case Keys.O | Keys.Shift | Keys.Control: // show step on program level
                         ke.Handled = true;
-                        AVSSettings.Instance.Options.ProgramEditorSettings.EditorViewType = EditorViewType.StepOnProgramLevel;
+                        AVSSettings.Instance.Options.ProgramEditorSettings.EditorViewType = EditorViewType.Compact;
                         break;
 
                     case Keys.F | Keys.Shift | Keys.Control: // show as Full Editor

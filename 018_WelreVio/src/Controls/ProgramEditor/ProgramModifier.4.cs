@@ -1,3 +1,4 @@
+using AVSSettings = WelreVio.DRAMEVANSettings;
 using WelreVio.Controls.ProgramEditor.ConnectionLines;
 using WelreVio.Data;
 using WelreVio.Program;
@@ -289,7 +290,7 @@ namespace WelreVio.Controls.ProgramEditor
 					// Lambda filters, and filters that already have ports on the side being
 					// connected to, offer their existing ports. A new port is created only when
 					// that side has none.
-					if ((connectionMaker.EndElement.FilterInstance.FilterType.FilterKind == FilterKind.Lambda) ||
+					if ((connectionMaker.EndElement.FilterInstance.FilterType.FilterKind == FilterKind.MacroFilter) ||
 						(connectionMaker.IsRootAnOutput && connectionMaker.EndElement.FilterInstance.Inputs.Any()) ||
 						(!connectionMaker.IsRootAnOutput && connectionMaker.EndElement.FilterInstance.Outputs.Any()))
 						return await ChooseExistingPortAsync(connectionMaker, variant);

@@ -47,7 +47,7 @@ namespace WelreVio.Controls.ProgramEditor
 				});
 				num++;
 			}
-			else if (connectionMaker.EndElement.Type == ProgramElementType.FilterInstance && connectionMaker.EndElement.FilterInstance.FilterType.FilterKind == FilterKind.GlobalParameters)
+			else if (connectionMaker.EndElement.Type == ProgramElementType.FilterInstance && connectionMaker.EndElement.FilterInstance.FilterType.FilterKind == FilterKind.ParameterAccessBlock)
 			{
 				if (connectionMaker.EndElement.FilterInstance.FilterType is GlobalParameterAccessRepoItem globalParameterAccessRepoItem)
 				{
@@ -376,7 +376,7 @@ namespace WelreVio.Controls.ProgramEditor
 							// on Windows; with "outX" the selection starts at 10 and has length 1,
 							// covering only "X".
 							int num = stringBuilder.Length;
-							if (ProgramView.Canvas.Settings.EditorViewType == EditorViewType.ActModul)
+							if (ProgramView.Canvas.Settings.EditorViewType == EditorViewType.Compact)
 							{
 								// Substring assumes name starts with "out", as it does for names
 								// built in AddExpressionPort with that prefix; a shorter name

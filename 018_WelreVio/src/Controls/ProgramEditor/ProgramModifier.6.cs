@@ -1,3 +1,4 @@
+using AVSSettings = WelreVio.DRAMEVANSettings;
 using TallaRo.ProgramEditor.Drawing;
 using WelreVio.Controls.ProgramEditor.ConnectionLines;
 using WelreVio.Controls.ProgramEditor.Dialogs;
@@ -662,11 +663,11 @@ namespace WelreVio.Controls.ProgramEditor
             // Custom maps to Advanced and AllPorts to All; every other view type gives Base.
             var viewType = AVSSettings.Instance.Options.ProgramEditorSettings.EditorViewType;
             PortVisibilityLevel result = PortVisibilityLevel.Base;
-            if (viewType == EditorViewType.Custom)
+            if (viewType == EditorViewType.PreviewedCompact)
             {
                 result = PortVisibilityLevel.Advanced;
             }
-            else if (viewType == EditorViewType.AllPorts)
+            else if (viewType == EditorViewType.Full)
             {
                 result = PortVisibilityLevel.All;
             }

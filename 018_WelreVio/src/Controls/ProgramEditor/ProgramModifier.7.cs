@@ -1,3 +1,4 @@
+using AVSSettings = WelreVio.DRAMEVANSettings;
 namespace WelreVio.Controls.ProgramEditor
 {
     using WelreVio.Controls.ProgramEditor.Dialogs;
@@ -133,7 +134,7 @@ namespace WelreVio.Controls.ProgramEditor
 
                 // The initial port visibility follows the editor view. The image-processing view
                 // gets Image and every other view gets Main.
-                var visibilityLevel = ProgramView.Canvas.Settings.EditorViewType == EditorViewType.ImageProcessing
+                var visibilityLevel = ProgramView.Canvas.Settings.EditorViewType == EditorViewType.PreviewedCompact
                         ? PortVisibilityLevel.Image
                         : PortVisibilityLevel.Main;
                 // The instance is created with true for the fourth argument only while the program
@@ -226,7 +227,7 @@ namespace WelreVio.Controls.ProgramEditor
                             {
                                 try
                                 {
-                                    var visibilityLevel = ProgramView.Canvas.Settings.EditorViewType == EditorViewType.ImageProcessing
+                                    var visibilityLevel = ProgramView.Canvas.Settings.EditorViewType == EditorViewType.PreviewedCompact
                                             ? PortVisibilityLevel.Image
                                             : PortVisibilityLevel.Main;
                                     newFilterInstance = section.AddInstanceAt(repoItem,
@@ -646,7 +647,7 @@ namespace WelreVio.Controls.ProgramEditor
         internal void UnhideConnection(Connection connection)
         {
             connection.RemoveLabel();
-            this.highlightService.Highlight(connection, ProgramView.MacrofilterInstance, HighlightType.UnhideConnection);
+            this.highlightService.Highlight(connection, ProgramView.MacrofilterInstance, HighlightType.Expose);
         }
 
         public void SetDataSourceLabel(WelreVio.Program.ILabelablePort port)

@@ -1057,7 +1057,7 @@ namespace WelreVio.Controls.ProgramEditor
                         if (showGrabSuggestions && sectionRegion.Section.SectionType == MacrofilterVariantSectionType.Acquisition)
                             type = HighlightType.GrabSectionSuggestion;
                         else
-                            type = HighlightType.GenericSectionSuggestion;
+                            type = HighlightType.Suggestion;
 
                         HighlightService.Highlight(ModelElementHostProvider.ToElementHost(sectionRegion.Section, MacrofilterInstance), type);
                     }
@@ -1117,7 +1117,7 @@ namespace WelreVio.Controls.ProgramEditor
 
                 elements.Add(new Region(string.Empty, blocks, this, GetFicheConnectors(blocks))
                 {
-                    Visible = Canvas.Settings.EditorViewType == EditorViewType.Wide
+                    Visible = Canvas.Settings.EditorViewType == EditorViewType.Full
                 });
             }
 
@@ -1165,7 +1165,7 @@ namespace WelreVio.Controls.ProgramEditor
             if (elements.OfType<SectionRegion>().Count() == 1)
             {
                 foreach (var region in elements.OfType<Region>().Skip(1))
-                    region.Visible = Canvas.Settings.EditorViewType == EditorViewType.Wide;
+                    region.Visible = Canvas.Settings.EditorViewType == EditorViewType.Full;
             }
         }
 
@@ -1413,7 +1413,7 @@ namespace WelreVio.Controls.ProgramEditor
 
                     // Fiche connectors extend leftward from their Location, so their horizontal
                     // test runs from X - Width to X instead of X to X + Width.
-                    if (fe != null && fe.ConnectorType == WelreVio.Program.Linq.PortConnectorType.Fiche)
+                    if (fe != null && fe.ConnectorType == WelreVio.Program.Linq.PortConnectorType.Secondary)
                     {
                         return e.Location.X >= rect.Left && e.Location.X - e.Size.Width <= rect.Right;
                     }
@@ -1447,7 +1447,7 @@ namespace WelreVio.Controls.ProgramEditor
 
                     var fe = e as FicheConnector;
 
-                    if (fe != null && fe.ConnectorType == WelreVio.Program.Linq.PortConnectorType.Fiche)
+                    if (fe != null && fe.ConnectorType == WelreVio.Program.Linq.PortConnectorType.Secondary)
                     {
                         return e.Location.X >= rect.Left && e.Location.X - e.Size.Width <= rect.Right;
                     }

@@ -22,7 +22,7 @@ namespace WelreVio.Controls.ProgramEditor
                 case EditorViewType.Compact:
                     view = new CompactProgramView(canvas, highlightService, selectionService, dataSourceColorProvider);
                     break;
-                case EditorViewType.Default:
+                case EditorViewType.PreviewedCompact:
                 case EditorViewType.Full:
                     view = new FullProgramView(canvas, highlightService, selectionService, dataSourceColorProvider);
                     break;

@@ -20,11 +20,11 @@ namespace WelreVio.Controls.ProgramEditor
             {
                 switch (el.Type)
                 {
-                    case ProgramElementType.CompleteConnection:
-                    case ProgramElementType.NonConstantConnection:
+                    case ProgramElementType.ConnectionLine:
+                    case ProgramElementType.ConnectionArrow:
                         yield return el.Connection;
                         break;
-                    case ProgramElementType.StaticConnection:
+                    case ProgramElementType.ConnectionsRoot:
                         foreach (var conn in el.Connections)
                             yield return conn;
                         break;
@@ -62,33 +62,33 @@ namespace WelreVio.Controls.ProgramEditor
             switch(elementType)
             {
                 case ProgramElementType.FilterInstance: return SelectionType.InstanceBlocks;
-                case ProgramElementType.CompleteConnection:
-                case ProgramElementType.StaticConnection:
-                case ProgramElementType.NonConstantConnection:
+                case ProgramElementType.ConnectionLine:
+                case ProgramElementType.ConnectionsRoot:
+                case ProgramElementType.ConnectionArrow:
                     return SelectionType.Connections;
-                case ProgramElementType.MacrofilterInput:
-                case ProgramElementType.MacrofilterOutput:
-                case ProgramElementType.MacroFilterVariantStart:
-                case ProgramElementType.MacroFilterVariantEnd:
+                case ProgramElementType.MacrofilterInputs:
+                case ProgramElementType.MacrofilterOutputs:
+                case ProgramElementType.AcquisitionRegister:
+                case ProgramElementType.ProcessingRegister:
                     return SelectionType.MacrofilterIOBlocks;
-                case ProgramElementType.ConstantProducer:
-                case ProgramElementType.UnusableConstantProducer:
-                case ProgramElementType.LabelableLink:
+                case ProgramElementType.GlobalParameter:
+                case ProgramElementType.Queue:
+                case ProgramElementType.LinkParameterPort:
                 case ProgramElementType.HmiInput:
                     return SelectionType.ExternalConnectors;
-                case ProgramElementType.InputBlockConnector:
-                case ProgramElementType.InputMacroConnector:
-                case ProgramElementType.OutputBlockConnector:
-                case ProgramElementType.OutputMacroConnector:
-                case ProgramElementType.VariantInputBlockConnector:
-                case ProgramElementType.VariantInputMacroConnector:
-                case ProgramElementType.VariantOutputBlockConnector:
-                case ProgramElementType.VariantOutputMacroConnector:
-                case ProgramElementType.MacroFilterVariantStartConnector:
-                case ProgramElementType.MacroFilterVariantEndConnector:
+                case ProgramElementType.FilterInstanceInput:
+                case ProgramElementType.MacrofilterVariantInput:
+                case ProgramElementType.FilterInstanceOutput:
+                case ProgramElementType.MacrofilterVariantOutput:
+                case ProgramElementType.ExpressionInstanceInput:
+                case ProgramElementType.RegisterVariantStartPort:
+                case ProgramElementType.ExpressionInstanceOutput:
+                case ProgramElementType.RegisterVariantEndPort:
+                case ProgramElementType.MacrofilterVariantStartPortProperty:
+                case ProgramElementType.MacrofilterVariantEndPortProperty:
                     return SelectionType.BlockConnector;
-                case ProgramElementType.Label: return SelectionType.ConnectionLabels;
-                case ProgramElementType.DataSourceProducer: return SelectionType.DataSourceConnector;
+                case ProgramElementType.ConnectionLabel: return SelectionType.ConnectionLabels;
+                case ProgramElementType.DataConnectionSource: return SelectionType.DataSourceConnector;
                 // Types not listed here, such as HMI bindings and comment blocks, add no flag to
                 // the combined selection type.
                 default: return SelectionType.None;
@@ -158,24 +158,24 @@ namespace WelreVio.Controls.ProgramEditor
             HashSet<ModelElementHost> incompatible = new HashSet<ModelElementHost>();
             switch(reference.Type)
             {
-                case ProgramElementType.HmiBinding:
+                case ProgramElementType.HmiOutput:
                     incompatible.UnionWith(elements.Where(h => h.Type == ProgramElementType.HmiInput || h.IsHmiOutput));
                     break;
-                case ProgramElementType.ConstantProducer:
+                case ProgramElementType.GlobalParameter:
                 case ProgramElementType.GlobalParameterProducer:
-                case ProgramElementType.UnusableConstantProducer:
+                case ProgramElementType.Queue:
                     // Only a constant producer backed by a GlobalParameterPort may sit beside HMI
                     // bindings; global parameter producers and unusable constant producers always
                     // push them out.
-                    if (reference.Type != ProgramElementType.ConstantProducer || !(reference.GlobalParameter is GlobalParameterPort))
-                        incompatible.UnionWith(elements.Where(h => h.Type == ProgramElementType.HmiBinding));
+                    if (reference.Type != ProgramElementType.GlobalParameter || !(reference.GlobalParameter is GlobalParameterPort))
+                        incompatible.UnionWith(elements.Where(h => h.Type == ProgramElementType.HmiOutput));
                     break;
-                case ProgramElementType.CompleteConnection:
-                case ProgramElementType.NonConstantConnection:
-                case ProgramElementType.HmiConnection:
+                case ProgramElementType.ConnectionLine:
+                case ProgramElementType.ConnectionArrow:
+                case ProgramElementType.ParameterPortal:
                     incompatible.UnionWith(elements.Where(e => e.IsConnection));
                     break;
-                case ProgramElementType.DataSourceProducer:
+                case ProgramElementType.DataConnectionSource:
                     // A data source producer clashes with the matching port host in every instance
                     // and variant of its parent macrofilter. TryCreatePortHost may leave host
                     // null; such a null entry can never equal a selected element, so it has no
@@ -193,20 +193,20 @@ namespace WelreVio.Controls.ProgramEditor
                     // A data source and a label on the same port exclude each other, in both
                     // directions; the Label case mirrors this test.
                     incompatible.UnionWith(elements.Where(
-                            e => e.Type == ProgramElementType.Label &&
+                            e => e.Type == ProgramElementType.ConnectionLabel &&
                             e.LabelablePort == reference.DataSource));
                     break;
-                case ProgramElementType.Label:
+                case ProgramElementType.ConnectionLabel:
                     incompatible.UnionWith(elements.Where(
-                            e => e.Type == ProgramElementType.DataSourceProducer &&
+                            e => e.Type == ProgramElementType.DataConnectionSource &&
                             e.DataSource == reference.LabelablePort));
                     break;
                 case ProgramElementType.CommentBlock:
                 case ProgramElementType.FilterInstance:
-                case ProgramElementType.MacrofilterInput:
-                case ProgramElementType.MacrofilterOutput:
-                case ProgramElementType.MacroFilterVariantStart:
-                case ProgramElementType.MacroFilterVariantEnd:
+                case ProgramElementType.MacrofilterInputs:
+                case ProgramElementType.MacrofilterOutputs:
+                case ProgramElementType.AcquisitionRegister:
+                case ProgramElementType.ProcessingRegister:
                     // Block-kind items exclude one another unless both lie in macrofilter sections
                     // with parent variants and those variants differ. So blocks from two different
                     // variants may stay selected together, while anything outside a variant
@@ -219,13 +219,13 @@ namespace WelreVio.Controls.ProgramEditor
                             !reference.ParentMacrofilterSection.HasParentVariant ||
                                 e.ParentMacrofilterSection.ParentVariant == reference.ParentMacrofilterSection.ParentVariant)));
                     break;
-                case ProgramElementType.InputBlockConnector:
-                case ProgramElementType.OutputBlockConnector:
-                case ProgramElementType.VariantInputBlockConnector:
-                case ProgramElementType.VariantOutputBlockConnector:
+                case ProgramElementType.FilterInstanceInput:
+                case ProgramElementType.FilterInstanceOutput:
+                case ProgramElementType.ExpressionInstanceInput:
+                case ProgramElementType.ExpressionInstanceOutput:
                     incompatible.UnionWith(elements.Where(e => e.Type == ProgramElementType.FilterInstance));
                     break;
-                case ProgramElementType.DataSourceConnector:
+                case ProgramElementType.Port:
                     var port = reference.Port;
                     var outputPort = port as IFilterInstancePort;
                     // A data source connector whose port is not an IFilterInstancePort clashes
@@ -234,33 +234,33 @@ namespace WelreVio.Controls.ProgramEditor
                         break;
                     incompatible.UnionWith(elements.Where(e => e.Type == ProgramElementType.FilterInstance));
                     break;
-                case ProgramElementType.InputMacroConnector:
-                    incompatible.UnionWith(elements.Where(e => e.Type == ProgramElementType.MacrofilterInput));
+                case ProgramElementType.MacrofilterVariantInput:
+                    incompatible.UnionWith(elements.Where(e => e.Type == ProgramElementType.MacrofilterInputs));
                     break;
-                case ProgramElementType.VariantInputMacroConnector:
-                    incompatible.UnionWith(elements.Where(e => e.Type == ProgramElementType.MacroFilterVariantStart));
+                case ProgramElementType.RegisterVariantStartPort:
+                    incompatible.UnionWith(elements.Where(e => e.Type == ProgramElementType.AcquisitionRegister));
                     break;
-                case ProgramElementType.MacroFilterVariantStartConnector:
+                case ProgramElementType.MacrofilterVariantStartPortProperty:
                     // A variant start connector always drops variant start blocks, and drops
                     // macrofilter input blocks only when its base port belongs to a
                     // MacrofilterInput.
                     incompatible.UnionWith(elements.Where(
-                        e => (e.Type == ProgramElementType.MacrofilterInput && reference.MacrofilterVariantStartPortProperty.BasePort.Parent is MacrofilterInput) ||
-                                (e.Type == ProgramElementType.MacroFilterVariantStart)));
+                        e => (e.Type == ProgramElementType.MacrofilterInputs && reference.MacrofilterVariantStartPortProperty.BasePort.Parent is MacrofilterInput) ||
+                                (e.Type == ProgramElementType.AcquisitionRegister)));
                     break;
-                case ProgramElementType.OutputMacroConnector:
-                    incompatible.UnionWith(elements.Where(e => e.Type == ProgramElementType.MacrofilterOutput));
+                case ProgramElementType.MacrofilterVariantOutput:
+                    incompatible.UnionWith(elements.Where(e => e.Type == ProgramElementType.MacrofilterOutputs));
                     break;
-                case ProgramElementType.VariantOutputMacroConnector:
-                    incompatible.UnionWith(elements.Where(e => e.Type == ProgramElementType.MacroFilterVariantEnd));
+                case ProgramElementType.RegisterVariantEndPort:
+                    incompatible.UnionWith(elements.Where(e => e.Type == ProgramElementType.ProcessingRegister));
                     break;
-                case ProgramElementType.MacroFilterVariantEndConnector:
+                case ProgramElementType.MacrofilterVariantEndPortProperty:
                     // The cast to VariantEndPort throws if the property holds another type; the
                     // "as" with "?." turns a non-MacrofilterEndPortProperty parent into a
                     // non-match instead.
                     incompatible.UnionWith(elements.Where(
-                        e => (e.Type == ProgramElementType.MacrofilterOutput && (((VariantEndPort)reference.MacrofilterVariantEndPortProperty).Parent as MacrofilterEndPortProperty)?.BasePort is MacrofilterOutput) ||
-                                (e.Type == ProgramElementType.MacroFilterVariantEnd)));
+                        e => (e.Type == ProgramElementType.MacrofilterOutputs && (((VariantEndPort)reference.MacrofilterVariantEndPortProperty).Parent as MacrofilterEndPortProperty)?.BasePort is MacrofilterOutput) ||
+                                (e.Type == ProgramElementType.ProcessingRegister)));
                     break;
             }
             // Whatever a rule matched, only elements in the same parent macrofilter as the

@@ -15,8 +15,8 @@ namespace WelreVio.Controls.ProgramEditor
         {
             switch (view.Canvas.Settings.EditorViewType)
             {
-                case EditorViewType.Typical:
-                case EditorViewType.Detailed:
+                case EditorViewType.Compact:
+                case EditorViewType.Full:
                     // Expression filters get their own block classes in every view type.
                     return instance.FilterType.FilterKind == FilterKind.ExpressionsFilter
                         ? new ExpressionBlock(view, new ExpressionBlockLayoutManager(view.Canvas), null, instance)
@@ -105,7 +105,7 @@ namespace WelreVio.Controls.ProgramEditor
             // set.
             var portVisibilityLevel = PortVisibilityLevel.Required;
 
-            if (view.Canvas.Settings.EditorViewType != EditorViewType.Typical)
+            if (view.Canvas.Settings.EditorViewType != EditorViewType.Compact)
             {
                 portVisibilityLevel = PortVisibilityLevel.Detailed;
             }
@@ -113,7 +113,7 @@ namespace WelreVio.Controls.ProgramEditor
             return GetBlock(
                     previewModel.Main.Variants[0].DefaultSection.AddInstance(
                             repo,
-                            !String.IsNullOrWhiteSpace(typeParam) ? new PinDataType(typeParam) : (PinDataType)null,
+                            !string.IsNullOrWhiteSpace(typeParam) ? new PinDataType(typeParam) : (PinDataType)null,
                             true, portVisibilityLevel), view);
         }
     }

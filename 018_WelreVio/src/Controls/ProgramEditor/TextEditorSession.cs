@@ -1,3 +1,4 @@
+using AVSSettings = WelreVio.DRAMEVANSettings;
 using System;
 using System.Linq;
 using System.Windows.Forms;
@@ -46,7 +47,7 @@ namespace WelreVio.Controls.ProgramEditor
       this.BoundsGetter = boundsGetter ?? throw new ArgumentNullException("boundsGetter");
       this.Font = font;
 
-      WelreVio.AVSSettings.Instance.Options.ProgramEditorSettings.ProgramEditorZoomChanged += this.ProgramEditorSettings_ProgramEditorZoomChanged;
+      AVSSettings.Instance.Options.ProgramEditorSettings.ProgramEditorZoomChanged += this.ProgramEditorSettings_ProgramEditorZoomChanged;
     }
 
     private void TextBox_PreviewKeyDown(object sender, PreviewKeyDownEventArgs e)
@@ -172,7 +173,7 @@ namespace WelreVio.Controls.ProgramEditor
           host.Dispose();
         }
         ((IDisposable)Control).Dispose();
-        WelreVio.AVSSettings.Instance.Options.ProgramEditorSettings.ProgramEditorZoomChanged -= this.ProgramEditorSettings_ProgramEditorZoomChanged;
+        AVSSettings.Instance.Options.ProgramEditorSettings.ProgramEditorZoomChanged -= this.ProgramEditorSettings_ProgramEditorZoomChanged;
       }
     }
   }

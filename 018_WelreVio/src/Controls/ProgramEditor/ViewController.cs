@@ -356,12 +356,12 @@ namespace WelreVio.Controls.ProgramEditor
                                 if (element.IsOutputPort)
                                 {
                                     highlightService.Highlight(((OutputPort)element.Port).Connections, View.MacrofilterInstance,
-                                                               HighlightType.PortConnection);
+                                                               HighlightType.Connected);
                                 }
                                 else if (element.IsInputPort)
                                 {
                                     highlightService.Highlight(((InputPort)element.Port).Connection, View.MacrofilterInstance,
-                                                               HighlightType.PortConnection);
+                                                               HighlightType.Connected);
                                 }
                             }
                         }
@@ -381,12 +381,12 @@ namespace WelreVio.Controls.ProgramEditor
                         else if (element.Type == ProgramElementType.Instance)
                         {
                             selectionService.Select(element);
-                            highlightService.Highlight(element.Connection, View.MacrofilterInstance, HighlightType.PortConnection);
+                            highlightService.Highlight(element.Connection, View.MacrofilterInstance, HighlightType.Connected);
                         }
                         else if (element.Type == ProgramElementType.Outputs)
                         {
                             selectionService.Select(element);
-                            highlightService.Highlight(element.ExternalInputs.Select(ei => ei.Connection), View.MacrofilterInstance, HighlightType.PortConnection);
+                            highlightService.Highlight(element.ExternalInputs.Select(ei => ei.Connection), View.MacrofilterInstance, HighlightType.Connected);
                         }
                         else if (element.Type == ProgramElementType.GlobalParameterInitialization || element.Type == ProgramElementType.QueueInitialization)
                         {
@@ -489,7 +489,7 @@ namespace WelreVio.Controls.ProgramEditor
                 }
                 foreach (var cn in connections.Distinct())
                 {
-                    highlightService.Highlight(cn, View.MacrofilterInstance, HighlightType.PortConnection);
+                    highlightService.Highlight(cn, View.MacrofilterInstance, HighlightType.Connected);
                 }
             }
         }
@@ -502,17 +502,17 @@ namespace WelreVio.Controls.ProgramEditor
         {
             foreach (var port in selectionService.GetSelectedConnections().SelectMany(c => new Port[] { c.SourcePort, c.DestinationPort }))
             {
-                highlightService.Highlight(port, View.MacrofilterInstance, HighlightType.PortConnection);
+                highlightService.Highlight(port, View.MacrofilterInstance, HighlightType.Connected);
                 if (port is IFilterInstancePort)
                 {
-                    highlightService.Highlight(ModelElementHostProvider.ToElementHost(  ((IFilterInstancePort)port).ParentFilter , View.MacrofilterInstance), HighlightType.PortConnection);
+                    highlightService.Highlight(ModelElementHostProvider.ToElementHost(  ((IFilterInstancePort)port).ParentFilter , View.MacrofilterInstance), HighlightType.Connected);
                 }else if (port is VariantStartPort)
                 {
-                    highlightService.Highlight(ModelElementHost.CreateMacrofilterInputs(View.ViewSource.MacrofilterVariant, View.MacrofilterInstance), HighlightType.PortConnection);
+                    highlightService.Highlight(ModelElementHost.CreateMacrofilterInputs(View.ViewSource.MacrofilterVariant, View.MacrofilterInstance), HighlightType.Connected);
                 }
                 else if(port is VariantEndPort)
                 {
-                    highlightService.Highlight(ModelElementHost.CreateMacrofilterOutputs(View.ViewSource.MacrofilterVariant, View.MacrofilterInstance), HighlightType.PortConnection);
+                    highlightService.Highlight(ModelElementHost.CreateMacrofilterOutputs(View.ViewSource.MacrofilterVariant, View.MacrofilterInstance), HighlightType.Connected);
                 }
             }
         }
@@ -768,7 +768,7 @@ namespace WelreVio.Controls.ProgramEditor
                 pt.Y += ProgramCanvas.Frame.Y;
                 ModelElementHost element = View.GetElementAtLocation(pt);
                 if (element.Type == ProgramElementType.FilterInstance
-                    && (element.FilterInstance.FilterType.FilterKind == FilterKind.InputMacrofilter || element.FilterInstance.FilterType.FilterKind == FilterKind.OutputMacrofilter))
+                    && (element.FilterInstance.FilterType.FilterKind == FilterKind.MacroFilter || element.FilterInstance.FilterType.FilterKind == FilterKind.MacroFilter))
                 {
                     InputInterpreter = GetDefaultInterpreter();
                 }

@@ -115,7 +115,7 @@ namespace TallaRo.Controls
 	        {
 	            case Garmetra.TypeKind.INT:
 	            case Garmetra.TypeKind.LONG:
-	            case Garmetra.TypeKind.Real:
+	            case Garmetra.TypeKind.FLOAT:
 	            case Garmetra.TypeKind.DOUBLE:
 
 	                return true;
@@ -1107,7 +1107,7 @@ namespace TallaRo.Controls
 							return new LongLimitValue(longValue);
 						throw new FormatException(Translator.Tr(@"'{0}' is not a valid Long value.", value));
 
-					case Garmetra.TypeKind.Real:
+					case Garmetra.TypeKind.FLOAT:
 						if (float.TryParse(value.Replace(",", "."), NumberStyles.Float, FloatingPointNumberFormatInfo, out var floatValue))
 							return new FloatLimitValue(floatValue);
 						throw new FormatException(Translator.Tr(@"'{0}' is not a valid Real value.", value));

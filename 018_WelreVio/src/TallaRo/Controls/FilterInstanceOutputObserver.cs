@@ -248,7 +248,7 @@ namespace TallaRo.Controls
             {
                 return null;
             }
-            if (type.GetRootType().Kind == Garmetra.TypeKind.Conditional)
+            if (type.GetRootType().Kind == Garmetra.TypeKind.CONDITIONAL)
             {
                 if (!reader.ReadBool())
                 {
@@ -256,7 +256,7 @@ namespace TallaRo.Controls
                 }
                 type = type.GetRootType().asConditionalType().ItemType;
             }
-            else if (type.GetRootType().Kind == Garmetra.TypeKind.Optional)
+            else if (type.GetRootType().Kind == Garmetra.TypeKind.OPTIONAL)
             {
                 if (!reader.ReadBool())
                 {
@@ -265,11 +265,11 @@ namespace TallaRo.Controls
                 type = type.GetRootType().asOptionalType().ItemType;
             }
             Garmetra.Type rootType = type.GetRootType();
-            if (rootType.Kind == Garmetra.TypeKind.Bool)
+            if (rootType.Kind == Garmetra.TypeKind.BOOL)
             {
                 return reader.ReadBool();
             }
-            if (rootType.Kind == Garmetra.TypeKind.List)
+            if (rootType.Kind == Garmetra.TypeKind.LIST)
             {
                 int count = reader.ReadI32();
                 if (count <= 0)
@@ -277,7 +277,7 @@ namespace TallaRo.Controls
                     return null;
                 }
                 Garmetra.Type itemType = rootType.asListType().ItemsType.GetRootType();
-                if (itemType.Kind == Garmetra.TypeKind.Bool)
+                if (itemType.Kind == Garmetra.TypeKind.BOOL)
                 {
                     for (int i = 0; i < count; i++)
                     {
@@ -419,7 +419,7 @@ namespace TallaRo.Controls
         {
             switch (type.Kind)
             {
-                case Garmetra.TypeKind.Tuple:
+                case Garmetra.TypeKind.STRUCT:
                     if ("OutputStatistics".Equals(type.Name))
                     {
                         float stat1 = reader.ReadF32();
@@ -432,13 +432,13 @@ namespace TallaRo.Controls
                         return new ValueStatistics(stat1, stat2, stat3, stat4, optionalStat1, optionalStat2);
                     }
                     break;
-                case Garmetra.TypeKind.Conditional:
+                case Garmetra.TypeKind.CONDITIONAL:
                     if (reader.ReadBool())
                     {
                         return ExtractStatistics(type.asConditionalType().ItemType, reader);
                     }
                     return null;
-                case Garmetra.TypeKind.Optional:
+                case Garmetra.TypeKind.OPTIONAL:
                     if (reader.ReadBool())
                     {
                         return ExtractStatistics(type.asOptionalType().ItemType, reader);
@@ -452,19 +452,19 @@ namespace TallaRo.Controls
         {
             switch (type.Kind)
             {
-                case Garmetra.TypeKind.Conditional:
+                case Garmetra.TypeKind.CONDITIONAL:
                     if (reader.ReadBool())
                     {
                         return ExtractStatusStats(type.asConditionalType().ItemType, reader);
                     }
                     return null;
-                case Garmetra.TypeKind.Optional:
+                case Garmetra.TypeKind.OPTIONAL:
                     if (reader.ReadBool())
                     {
                         return ExtractStatusStats(type.asOptionalType().ItemType, reader);
                     }
                     return null;
-                case Garmetra.TypeKind.List:
+                case Garmetra.TypeKind.LIST:
                     if ("StatusStats".Equals(type.asListType().ItemsType.Name))
                     {
                         int count = reader.ReadI32();
@@ -479,7 +479,7 @@ namespace TallaRo.Controls
                         }
                     }
                     break;
-                case Garmetra.TypeKind.Tuple:
+                case Garmetra.TypeKind.STRUCT:
                     if ("StatusStats".Equals(type.Name))
                     {
                         return new StatusStats(reader.ReadI32(), reader.ReadI32());
@@ -493,7 +493,7 @@ namespace TallaRo.Controls
         {
             switch (type.Kind)
             {
-                case Garmetra.TypeKind.Conditional:
+                case Garmetra.TypeKind.CONDITIONAL:
                     if (reader.ReadBool())
                     {
                         return ExtractStatus(type.asConditionalType().ItemType, reader);
@@ -501,15 +501,15 @@ namespace TallaRo.Controls
                     // Unlike GetIsAccepted(path), an empty list here gives null while an absent
                     // value gives false.
                     return false;
-                case Garmetra.TypeKind.Optional:
+                case Garmetra.TypeKind.OPTIONAL:
                     if (reader.ReadBool())
                     {
                         return ExtractStatus(type.asOptionalType().ItemType, reader);
                     }
                     return false;
-                case Garmetra.TypeKind.Bool:
+                case Garmetra.TypeKind.BOOL:
                     return reader.ReadBool();
-                case Garmetra.TypeKind.List:
+                case Garmetra.TypeKind.LIST:
                     int count = reader.ReadI32();
                     if (count == 0)
                     {
@@ -517,7 +517,7 @@ namespace TallaRo.Controls
                     }
                     Garmetra.Type itemType = type.asListType().ItemsType;
                     bool status = true;
-                    if (itemType.Kind == Garmetra.TypeKind.Bool)
+                    if (itemType.Kind == Garmetra.TypeKind.BOOL)
                     {
                         // The condition uses a non-short-circuit & but the loop still ends once
                         // status is false, leaving later items unread.

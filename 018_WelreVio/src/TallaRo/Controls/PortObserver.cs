@@ -134,7 +134,7 @@ namespace TallaRo.Controls
 						return null;
 					portType = portType.asOptionalType().ItemType.GetRootType();
 					break;
-				case TypeKind.Primitive:
+				case TypeKind.BLOB:
 					// Path data is stored as a byte count of interleaved X and Y floats; e.g. 64
 					// bytes with 4-byte floats gives 64 / 2 / 4 = 8 points.
 					var parentType = data.Type.GetType(path.GetParentPath());
@@ -256,7 +256,7 @@ namespace TallaRo.Controls
 			switch (type.Kind)
 			{
 				case TypeKind.TYPEREF:
-				case TypeKind.Local:
+				case TypeKind.TYPEDEF:
 					return FindBaseType(type.GetRootType());
 				case TypeKind.CONDITIONAL:
 					return FindBaseType(type.asConditionalType().ItemType);

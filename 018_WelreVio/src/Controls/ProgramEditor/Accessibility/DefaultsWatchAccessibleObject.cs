@@ -32,7 +32,7 @@ namespace WelreVio.Controls.ProgramEditor.Accessibility
       {
         // The preview is only meaningful in the Flow view. In other views it is reported as
         // unavailable.
-        if (control.Settings.EditorViewType != EditorViewType.Flow)
+        if (control.Settings.EditorViewType != EditorViewType.PreviewedCompact)
           return AccessibleStates.Unavailable;
         return AccessibleStates.Default;
       }
@@ -48,7 +48,7 @@ namespace WelreVio.Controls.ProgramEditor.Accessibility
       // until a new wrapper is built.
       watchedItems = watch.View.Blocks
         .SelectMany(block => block.Connectors.OfType<BlockInputConnector>()
-          .Where(c => c.ConnectorType == Program.Linq.PortConnectorType.DefaultValue && !c.IsConnected))
+          .Where(c => c.ConnectorType == Program.Linq.PortConnectorType.Secondary && !c.IsConnected))
         .Select(connector => new DefaultsWatchItemAccessibleObject(watch, connector, control))
         .OfType<AccessibleObject>().ToList();
       watch.AccessibleObject = this;

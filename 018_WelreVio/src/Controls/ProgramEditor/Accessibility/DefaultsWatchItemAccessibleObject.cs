@@ -36,7 +36,7 @@ namespace WelreVio.Controls.ProgramEditor.Accessibility
       {
         // Items become unavailable once connected, because the snapshot keeps connectors that were
         // connected after it was taken.
-        if (Connector.IsConnected || EditorPanel.Settings.EditorViewType != EditorViewType.Flow)
+        if (Connector.IsConnected || EditorPanel.Settings.EditorViewType != EditorViewType.PreviewedCompact)
           return AccessibleStates.Unavailable;
         return AccessibleStates.Default;
       }

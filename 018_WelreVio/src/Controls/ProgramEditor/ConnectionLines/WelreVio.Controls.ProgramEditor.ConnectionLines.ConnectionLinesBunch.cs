@@ -1,3 +1,4 @@
+using AVSSettings = WelreVio.DRAMEVANSettings;
 using TallaRo.Controls;
 using TallaRo.Controls.Drawing;
 using TallaRo.Drawing;

@@ -1,3 +1,4 @@
+using AVSSettings = WelreVio.DRAMEVANSettings;
 using System;
 using System.Windows.Forms;
 using System.Collections.Generic;
@@ -9,6 +10,7 @@ using ZENLEVIO.Forms;
 using ZENLEVIO.Common;
 using ScintillaNET;
 using WelreVio.Expressions;
+using MessageBox = ZENLEVIO.Forms.MessageBox;
 
 namespace WelreVio.Controls.ProgramEditor.Dialogs
 {

@@ -1,3 +1,4 @@
+using AVSSettings = WelreVio.DRAMEVANSettings;
 namespace WelreVio.Controls.ProgramEditor.Dialogs
 {
     using System;

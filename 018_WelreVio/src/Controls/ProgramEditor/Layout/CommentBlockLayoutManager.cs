@@ -49,7 +49,7 @@ namespace WelreVio.Controls.ProgramEditor.Layout
             {
                 switch (Canvas.Settings.EditorViewType)
                 {
-                    case EditorViewType.Expanded:
+                    case EditorViewType.Full:
                         return ((IBlockComponent)cb.CommentEditor).GetSize(System.Drawing.Size.Empty).Width;
                 }
             }

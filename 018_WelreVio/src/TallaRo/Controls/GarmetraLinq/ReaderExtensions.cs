@@ -23,8 +23,8 @@ namespace TallaRo.Controls.GarmetraLinq
                     return FindRootType(type.asConditionalType().ItemType);
                 case TypeKind.OPTIONAL:
                     return FindRootType(type.asOptionalType().ItemType);
-                case TypeKind.Port:
-                case TypeKind.Variant:
+                case TypeKind.TYPEREF:
+                case TypeKind.TYPEDEF:
                     return FindRootType(type.GetRootType());
                 default:
                     return type;
@@ -115,10 +115,10 @@ namespace TallaRo.Controls.GarmetraLinq
                     }
                 }
 
-                if (type.Kind == TypeKind.Port)
+                if (type.Kind == TypeKind.TYPEREF)
                     type = type.GetRootType();
 
-                if (type.Kind == TypeKind.Unknown)
+                if (type.Kind == TypeKind.NULL)
                     return type;
 
                 if (type.Kind == TypeKind.CONDITIONAL || type.Kind == TypeKind.OPTIONAL)
