@@ -109,7 +109,7 @@ namespace WelreVio.Controls.ProgramEditor
 				{
 					yield return element.Port as InputPort;
 				}
-				else if (element.Type == ProgramElementType.BundleConnection)
+				else if (element.Type == ProgramElementType.ConnectionsRoot)
 				{
 					// Only destinations in the shown variant or in no variant at all take part, so
 					// a bundle spanning several variants maps to the visible ones only.
@@ -130,7 +130,7 @@ namespace WelreVio.Controls.ProgramEditor
 				switch (element.Type)
 				{
 					case ProgramElementType.ConnectionLine:
-					case ProgramElementType.ConnectionPort:
+					case ProgramElementType.ConnectionArrow:
 					case ProgramElementType.ConnectionLabel:
 						output = element.Connection.SourcePort;
 						break;
@@ -283,16 +283,16 @@ namespace WelreVio.Controls.ProgramEditor
 				yield return new ConnectionDisposition(
 					(e1, e2, v) => e1.IsPort && e1.Port.Invalid, HighlightType.Invalid, Tr("Cannot use an invalid port to create another port"));
 				yield return new ConnectionDisposition(
-					(e1, e2, v) => (e1.Type == ProgramElementType.ConnectionLine || e1.Type == ProgramElementType.BundleConnection) && e1.Connection.Invalid, HighlightType.Invalid, Tr("Cannot use a connection from an invalid port to create another port"));
+					(e1, e2, v) => (e1.Type == ProgramElementType.ConnectionLine || e1.Type == ProgramElementType.ConnectionsRoot) && e1.Connection.Invalid, HighlightType.Invalid, Tr("Cannot use a connection from an invalid port to create another port"));
 				// The instance index is the filter's position in the program, and data may only
 				// flow to a later filter. Example: an output of the filter at index 5 dropped on
 				// the filter at index 2 is rejected, since 2 < 5.
 				yield return new ConnectionDisposition(
 					(e1, e2, v) => (
-						(e2.Type == ProgramElementType.FilterInstance && e1.IsAnyOf(ProgramElementType.FilterInstanceOutput, ProgramElementType.ExternalFilterOutput) && e2.FilterInstance.FindInstanceIndex() < e1.FilterInstanceOutput.ParentFilter.FindInstanceIndex())),
+						(e2.Type == ProgramElementType.FilterInstance && e1.IsAnyOf(ProgramElementType.FilterInstanceOutput, ProgramElementType.ExpressionInstanceOutput) && e2.FilterInstance.FindInstanceIndex() < e1.FilterInstanceOutput.ParentFilter.FindInstanceIndex())),
 					HighlightType.Invalid, connectionDirectionWarning);
 				yield return new ConnectionDisposition(
-					(e1, e2, v) => e2.Type == ProgramElementType.FilterInstance && e1.Type == ProgramElementType.FilterInstanceVaribleMarker &&
+					(e1, e2, v) => e2.Type == ProgramElementType.FilterInstance && e1.Type == ProgramElementType.DataConnectionSource &&
 							e1.DataSource is IFilterInstancePort && e2.FilterInstance.FindInstanceIndex() < (e1.DataSource as IFilterInstancePort).ParentFilter.FindInstanceIndex(),
 					HighlightType.Invalid, connectionDirectionWarning);
 				yield return new ConnectionDisposition(
@@ -310,14 +310,14 @@ namespace WelreVio.Controls.ProgramEditor
 					},
 					HighlightType.Invalid, connectionDirectionWarning);
 				yield return new ConnectionDisposition(
-					(e1, e2, v) => e2.Type == ProgramElementType.Input && e1.IsOutputPort || e2.Type == ProgramElementType.Output && e1.IsInputPort,
+					(e1, e2, v) => e2.Type == ProgramElementType.MacrofilterInputs && e1.IsOutputPort || e2.Type == ProgramElementType.MacrofilterOutputs && e1.IsInputPort,
 					HighlightType.Invalid, connectionDirectionWarning);
 				yield return new ConnectionDisposition(
 					(e1, e2, v) =>
 					{
 						if (e2.Type == ProgramElementType.FilterInstance)
 						{
-							if (e1.Type == ProgramElementType.FilterInstanceInput || e1.Type == ProgramElementType.ExternalFilterInput)
+							if (e1.Type == ProgramElementType.FilterInstanceInput || e1.Type == ProgramElementType.ExpressionInstanceInput)
 							{
 								// This is the mirror case: an input may only take data from a
 								// filter above it. An input of the filter at index 2 dropped on
@@ -333,10 +333,10 @@ namespace WelreVio.Controls.ProgramEditor
 				// destinations at indices 3 and 5 give a minimum of 3, so dropping on the filter
 				// at 4 is rejected because 4 > 3.
 				yield return new ConnectionDisposition(
-					(e1, e2, v) => e2.Type == ProgramElementType.FilterInstance && e1.Type == ProgramElementType.BundleConnection && e2.FilterInstance.FindInstanceIndex() > e1.Connections.Select(c => c.DestinationPort).OfType<FilterInstanceInput>().Select(fii => fii.ParentFilter.FindInstanceIndex()).DefaultIfEmpty(e2.FilterInstance.FindInstanceIndex()).Min(),
+					(e1, e2, v) => e2.Type == ProgramElementType.FilterInstance && e1.Type == ProgramElementType.ConnectionsRoot && e2.FilterInstance.FindInstanceIndex() > e1.Connections.Select(c => c.DestinationPort).OfType<FilterInstanceInput>().Select(fii => fii.ParentFilter.FindInstanceIndex()).DefaultIfEmpty(e2.FilterInstance.FindInstanceIndex()).Min(),
 					HighlightType.Invalid, connectionDirectionWarning);
 				yield return new ConnectionDisposition(
-					(e1, e2, v) => e2.Type == ProgramElementType.FilterInstance && e1.IsAnyOf(ProgramElementType.ConnectionLine, ProgramElementType.ConnectionPort) && (e1.ConnectionSourcePort is FilterInstanceOutput) &&
+					(e1, e2, v) => e2.Type == ProgramElementType.FilterInstance && e1.IsAnyOf(ProgramElementType.ConnectionLine, ProgramElementType.ConnectionArrow) && (e1.ConnectionSourcePort is FilterInstanceOutput) &&
 								e2.FilterInstance.FindInstanceIndex() < (e1.ConnectionSourcePort as FilterInstanceOutput).ParentFilter.FindInstanceIndex(),
 					HighlightType.Invalid, connectionDirectionWarning);
 				// This catches upward flow after the elements are mapped to concrete ports. It
@@ -368,7 +368,7 @@ namespace WelreVio.Controls.ProgramEditor
 				// This rule is checked for both filter instances and macrofilter outputs, but the
 				// message depends on which of them e2 is.
 				yield return new ConnectionDisposition(
-					(e1,e2,v) => e2.IsAnyOf(ProgramElementType.FilterInstance, ProgramElementType.Output) && e1.Type == ProgramElementType.GlobalParameter &&
+					(e1,e2,v) => e2.IsAnyOf(ProgramElementType.FilterInstance, ProgramElementType.MacrofilterOutputs) && e1.Type == ProgramElementType.GlobalParameter &&
 						e1.GlobalParameter?.Access == GlobalParameterAccess.Private && e1.GlobalParameter?.ParentModule != e2.ParentMacrofilter.ParentModule,
 					(e1,e2,v) => HighlightType.Invalid,
 					(e1,e2,v) => e2.Type == ProgramElementType.FilterInstance ? Tr("Cannot connect private global parameter to filter in another module") : Tr("Cannot connect private global parameter to macrofilter outputs in another module"));
@@ -388,7 +388,7 @@ namespace WelreVio.Controls.ProgramEditor
 				// A default output marker on a global parameter access block asks for a new port.
 				// Read blocks get an output and write blocks get an input.
 				yield return new ConnectionDisposition(
-					(e1, e2, v) => e1.Type == ProgramElementType.DefaultOutputMarker && e2.Type == ProgramElementType.FilterInstance && e2.FilterInstance.FilterType.FilterKind == FilterKind.ParameterAccessBlock,
+					(e1, e2, v) => e1.Type == ProgramElementType.Port && e2.Type == ProgramElementType.FilterInstance && e2.FilterInstance.FilterType.FilterKind == FilterKind.ParameterAccessBlock,
 					(e1, e2, v) => ExtractHighlight((ModelElementHost e1g, ModelElementHost e2g, MacrofilterVariant vg, out HighlightType off, out string oif) =>
 					{
 						off = HighlightType.None;
@@ -555,7 +555,7 @@ namespace WelreVio.Controls.ProgramEditor
 						}
 					}, e1, e2, v));
 				yield return new ConnectionDisposition(
-					(e1, e2, v) => e1.Type == ProgramElementType.DefaultOutputMarker && e2.Type == ProgramElementType.FilterInstance && e2.FilterInstance.FilterType.FilterKind == FilterKind.ExpressionsFilter,
+					(e1, e2, v) => e1.Type == ProgramElementType.Port && e2.Type == ProgramElementType.FilterInstance && e2.FilterInstance.FilterType.FilterKind == FilterKind.ExpressionsFilter,
 					HighlightType.AddOutput, Tr("Create Input/Output"));
 				yield return new ConnectionDisposition(
 					(e1, e2, v) => e2.Type == ProgramElementType.FilterInstance && e2.FilterInstance.FilterType.FilterKind == FilterKind.ExpressionsFilter,
@@ -590,7 +590,7 @@ namespace WelreVio.Controls.ProgramEditor
 						}
 					}, e1, e2, v));
 				yield return new ConnectionDisposition(
-					(e1, e2, v) => e1.Type == ProgramElementType.DefaultOutputMarker && e2.Type == ProgramElementType.FilterInstance && e2.FilterInstance.FilterType.FilterKind == FilterKind.MacroFilter,
+					(e1, e2, v) => e1.Type == ProgramElementType.Port && e2.Type == ProgramElementType.FilterInstance && e2.FilterInstance.FilterType.FilterKind == FilterKind.MacroFilter,
 					HighlightType.AddOutput, Tr("Create Macrofilter Input/Output"));
 				// Ports can only be added when the macrofilter allows it. Otherwise the reason it
 				// gives is shown as the refusal.
@@ -669,19 +669,19 @@ namespace WelreVio.Controls.ProgramEditor
 				// Only macrofilters with the normal use type accept new ports. For special-use
 				// macrofilters the drop is shown as refused instead of silently doing nothing.
 				yield return new ConnectionDisposition(
-					(e1, e2, v) => e2.Type == ProgramElementType.Input && e1.Type != ProgramElementType.HmiInput && FindInputs(e1, v).Any(),
+					(e1, e2, v) => e2.Type == ProgramElementType.MacrofilterInputs && e1.Type != ProgramElementType.HmiInput && FindInputs(e1, v).Any(),
 					(e1, e2, v) => e2.ParentMacrofilter.UseType == MacroUseType.Normal ? HighlightType.AddOutput : HighlightType.Invalid,
 					(e1, e2, v) => e2.ParentMacrofilter.UseType == MacroUseType.Normal ? Tr("Add Macrofilter Input") : Tr("Cannot add input to special use macrofilter"));
 				yield return new ConnectionDisposition(
-					(e1, e2, v) => e2.Type == ProgramElementType.Output && e1.Type != ProgramElementType.HmiOutput && e1.Type != ProgramElementType.Queue && FindOutput(e1, null) != null,
+					(e1, e2, v) => e2.Type == ProgramElementType.MacrofilterOutputs && e1.Type != ProgramElementType.HmiOutput && e1.Type != ProgramElementType.Queue && FindOutput(e1, null) != null,
 					(e1, e2, v) => e2.ParentMacrofilter.UseType == MacroUseType.Normal ? HighlightType.AddInput : HighlightType.Invalid,
 					(e1, e2, v) => e2.ParentMacrofilter.UseType == MacroUseType.Normal ? Tr("Add Macrofilter Output") : Tr("Cannot add output to special use macrofilter"));
 				yield return new ConnectionDisposition(
-					(e1, e2, v) => e2.Type == ProgramElementType.RegisterInput && e1.Type != ProgramElementType.HmiInput && FindInputs(e1, v).Any(),
+					(e1, e2, v) => e2.Type == ProgramElementType.AcquisitionRegister && e1.Type != ProgramElementType.HmiInput && FindInputs(e1, v).Any(),
 					(e1, e2, v) => e2.ParentMacrofilter.UseType == MacroUseType.Normal ? HighlightType.AddOutput : HighlightType.Invalid,
 					(e1, e2, v) => e2.ParentMacrofilter.UseType == MacroUseType.Normal ? Tr("Add Macrofilter Register") : Tr("Cannot add input to special use macrofilter"));
 				yield return new ConnectionDisposition(
-					(e1, e2, v) => e2.Type == ProgramElementType.RegisterOutput && e1.Type != ProgramElementType.HmiInput && FindOutput(e1, null) != null,
+					(e1, e2, v) => e2.Type == ProgramElementType.ProcessingRegister && e1.Type != ProgramElementType.HmiInput && FindOutput(e1, null) != null,
 					(e1, e2, v) => e2.ParentMacrofilter.UseType == MacroUseType.Normal ? HighlightType.AddOutput : HighlightType.Invalid,
 					(e1, e2, v) => e2.ParentMacrofilter.UseType == MacroUseType.Normal ? Tr("Add Macrofilter Register") : Tr("Cannot add input to special use macrofilter"));
 				// A pair that is already linked is accepted without asking the program again.
@@ -919,10 +919,9 @@ namespace WelreVio.Controls.ProgramEditor
 					// Macrofilter outputs and variant ends take the port's declared type as it is.
 					switch (EndElement.Type)
 					{
-						case ProgramElementType.Output:
-						case ProgramElementType.VariantOutput:
-						case ProgramElementType.VariantEndPort:
-						case ProgramElementType.RegisterVariantOutput:
+						case ProgramElementType.MacrofilterOutputs:
+						case ProgramElementType.MacrofilterVariantOutput:
+						case ProgramElementType.MacrofilterVariantEndPortProperty:
 						case ProgramElementType.RegisterVariantEndPort:
 							return port.DataType;
 					}
@@ -972,7 +971,7 @@ namespace WelreVio.Controls.ProgramEditor
 		{
 			get
 			{
-				return StartElement.Type == ProgramElementType.ConnectionLine || StartElement.Type == ProgramElementType.BundleConnection;
+				return StartElement.Type == ProgramElementType.ConnectionLine || StartElement.Type == ProgramElementType.ConnectionsRoot;
 			}
 		}
 
@@ -999,7 +998,7 @@ namespace WelreVio.Controls.ProgramEditor
 					return Cursors.Default;
 				}
 				else if (startElement.Type == ProgramElementType.ConnectionLine ||
-						 startElement.Type == ProgramElementType.BundleConnection)
+						 startElement.Type == ProgramElementType.ConnectionsRoot)
 				{
 					return TallaRo.Studio.Cursors.ClosedHand;
 				}
@@ -1030,11 +1029,11 @@ namespace WelreVio.Controls.ProgramEditor
 			if (mode == CreatorMode.Connection && connectionRenderer != null)
 			{
 				if (startElement.Type == ProgramElementType.ConnectionLine ||
-					startElement.Type == ProgramElementType.BundleConnection)
+					startElement.Type == ProgramElementType.ConnectionsRoot)
 				{
 					connectionRenderer.BeginReconnection(this);
 				}
-				else if (startElement.Type == ProgramElementType.ConnectionPort)
+				else if (startElement.Type == ProgramElementType.ConnectionArrow)
 				{
 					ConnectionLine line = View.GetViewElement(startElement) as ConnectionLine;
 					if (line != null)
@@ -1099,7 +1098,7 @@ namespace WelreVio.Controls.ProgramEditor
 					return new List<InputPort> { element.Port as InputPort };
 				}
 			}
-			if (element.Type == ProgramElementType.BundleConnection)
+			if (element.Type == ProgramElementType.ConnectionsRoot)
 			{
 				return element.Connections.Where(c => c.DestinationPort != null).Where(c => c.DestinationPort.ParentMacroVariant == null || c.DestinationPort.ParentMacroVariant == View.MacrofilterVariant).Select(c => c.DestinationPort).ToList();
 			}
@@ -1119,7 +1118,7 @@ namespace WelreVio.Controls.ProgramEditor
 			switch (element.Type)
 			{
 				case ProgramElementType.ConnectionLine:
-				case ProgramElementType.ConnectionPort:
+				case ProgramElementType.ConnectionArrow:
 				case ProgramElementType.ConnectionLabel:
 					return element.Connection.SourcePort;
 				default:
@@ -1136,10 +1135,10 @@ namespace WelreVio.Controls.ProgramEditor
 			switch (element.Type)
 			{
 				case ProgramElementType.ConnectionLine:
-				case ProgramElementType.ConnectionPort:
+				case ProgramElementType.ConnectionArrow:
 				case ProgramElementType.ConnectionLabel:
 					return element.Connection.SourcePort;
-				case ProgramElementType.BundleConnection:
+				case ProgramElementType.ConnectionsRoot:
 					// For a bundle, the first connection's destination stands for the port.
 					return element.Connections.First().DestinationPort;
 				default:
@@ -1182,7 +1181,7 @@ namespace WelreVio.Controls.ProgramEditor
 				{
 					return;
 				}
-				if (e1.IsBlockPort || e1.Type == ProgramElementType.FilterInstanceVaribleMarker)
+				if (e1.IsBlockPort || e1.Type == ProgramElementType.DataConnectionSource)
 				{
 					if (e1.Port is IFilterInstancePort && e2.Type == ProgramElementType.FilterInstance && (e1.Port as IFilterInstancePort).ParentFilter == e2.FilterInstance)
 					{
@@ -1200,19 +1199,19 @@ namespace WelreVio.Controls.ProgramEditor
 						}
 					}
 				}
-				if (e1.Type == ProgramElementType.VariantInput && e2.IsAnyOf(ProgramElementType.Input, ProgramElementType.VariantInput))
+				if (e1.Type == ProgramElementType.MacrofilterVariantInput && e2.IsAnyOf(ProgramElementType.MacrofilterInputs, ProgramElementType.MacrofilterVariantInput))
 				{
 					return;
 				}
-				if (e1.Type == ProgramElementType.VariantOutput && e2.IsAnyOf(ProgramElementType.Output, ProgramElementType.VariantOutput))
+				if (e1.Type == ProgramElementType.MacrofilterVariantOutput && e2.IsAnyOf(ProgramElementType.MacrofilterOutputs, ProgramElementType.MacrofilterVariantOutput))
 				{
 					return;
 				}
-				if (e1.Type == ProgramElementType.RegisterVariantInput && e2.IsAnyOf(ProgramElementType.RegisterInput, ProgramElementType.RegisterVariantInput))
+				if (e1.Type == ProgramElementType.RegisterVariantStartPort && e2.IsAnyOf(ProgramElementType.AcquisitionRegister, ProgramElementType.RegisterVariantStartPort))
 				{
 					return;
 				}
-				if (e1.Type == ProgramElementType.RegisterVariantOutput && e2.IsAnyOf(ProgramElementType.RegisterOutput, ProgramElementType.RegisterVariantOutput))
+				if (e1.Type == ProgramElementType.RegisterVariantEndPort && e2.IsAnyOf(ProgramElementType.ProcessingRegister, ProgramElementType.RegisterVariantEndPort))
 				{
 					return;
 				}
@@ -1226,7 +1225,7 @@ namespace WelreVio.Controls.ProgramEditor
 				{
 					return;
 				}
-				if (e1.Type == ProgramElementType.BundleConnection && e2.Type == ProgramElementType.FilterInstance &&
+				if (e1.Type == ProgramElementType.ConnectionsRoot && e2.Type == ProgramElementType.FilterInstance &&
 					e1.Connections.Any(c => c.DestinationPort is IFilterInstancePort && (c.DestinationPort as IFilterInstancePort).ParentFilter == e2.FilterInstance))
 				{
 					return;
@@ -1402,7 +1401,7 @@ namespace WelreVio.Controls.ProgramEditor
 						this.ViewController.ProgramModifier.RemoveConnection(StartElement.Connection);
 						break;
 
-					case ProgramElementType.BundleConnection:
+					case ProgramElementType.ConnectionsRoot:
 						this.ViewController.ProgramModifier.RemoveConnections(StartElement.Connections);
 						break;
 				}

@@ -375,7 +375,7 @@ namespace WelreVio.Controls.ProgramEditor
         {
             // This query is lazy. Count(), Any() and the click handler each re-run it over the
             // elements array, so the click copies whatever the filter yields at click time.
-            var instances = elements.Where(el => el.IsAnyOf(ProgramElementType.FilterInstance, ProgramElementType.MacrofilterInstance)).
+            var instances = elements.Where(el => el.IsAnyOf(ProgramElementType.FilterInstance, ProgramElementType.CommentBlock)).
                 Select(el => el.FilterInstance);
 
             return CreateItem(
@@ -395,7 +395,7 @@ namespace WelreVio.Controls.ProgramEditor
 
         private ToolStripItem Cut(params ModelElementHost[] elements)
         {
-            var instances = elements.Where(el => el.IsAnyOf(ProgramElementType.FilterInstance, ProgramElementType.MacrofilterInstance)).
+            var instances = elements.Where(el => el.IsAnyOf(ProgramElementType.FilterInstance, ProgramElementType.CommentBlock)).
                                      Select(el => el.FilterInstance);
 
             return CreateItem(

@@ -574,7 +574,7 @@ namespace WelreVio.Controls.ProgramEditor
                         {
                             ModelElementHost element = this.SelectionService.SelectedElements.First();
                             ProgramElementType elementType = element.Type;
-                            if (!(elementType == ProgramElementType.FilterInstanceBlock || elementType == ProgramElementType.MacrofilterOutputPort))
+                            if (!(elementType == ProgramElementType.FilterInstance || elementType == ProgramElementType.MacrofilterOutputs))
                             {
                                 marker = BreakpointMarker.Empty;
                                 break;
@@ -614,7 +614,7 @@ namespace WelreVio.Controls.ProgramEditor
                             ProgramElementType elementType = element.Type;
                             switch (elementType)
                             {
-                                case ProgramElementType.InputBlockPort:
+                                case ProgramElementType.FilterInstanceInput:
                                     {
                                         if (!element.FilterInstanceInput.IsVirtual)
                                         {
@@ -647,7 +647,7 @@ namespace WelreVio.Controls.ProgramEditor
                                         break;
                                     }
 
-                                case ProgramElementType.OutputBlockPort:
+                                case ProgramElementType.FilterInstanceOutput:
                                     {
                                         if (!element.FilterInstanceOutput.IsVirtual)
                                         {
@@ -680,14 +680,14 @@ namespace WelreVio.Controls.ProgramEditor
                                         break;
                                     }
 
-                                case ProgramElementType.GlobalParameterPort:
+                                case ProgramElementType.GlobalParameter:
                                     {
                                         this.ProgramModifier.EditGlobalParameter(element.GlobalParameter as GlobalParameterPort);
                                         e.Handled = true;
                                         break;
                                     }
 
-                                case ProgramElementType.LinkPort:
+                                case ProgramElementType.LinkParameterPort:
                                     {
                                         this.ProgramModifier.EditLink(element.LinkParameterPort);
                                         e.Handled = true;
@@ -740,7 +740,7 @@ namespace WelreVio.Controls.ProgramEditor
                 {
                     this.ProgramModifier.RemoveFilterInstances(
                         this.SelectionService.SelectedElements
-                        .Where(element => element.Type == ProgramElementType.FilterInstanceBlock)
+                        .Where(element => element.Type == ProgramElementType.FilterInstance)
                         .Select(element => element.FilterInstance)
                         .ToList());
                 }
@@ -756,22 +756,22 @@ namespace WelreVio.Controls.ProgramEditor
                     {
                         switch (element.Type)
                         {
-                            case ProgramElementType.TextBlock:
-                            case ProgramElementType.FilterInstanceBlock:
+                            case ProgramElementType.CommentBlock:
+                            case ProgramElementType.FilterInstance:
                                 {
                                     this.ProgramModifier.RemoveFilterInstance(element.FilterInstance);
                                     break;
                                 }
 
-                            case ProgramElementType.ConnectionHorisontalLine:
-                            case ProgramElementType.ConnectionVerticalLine:
-                            case ProgramElementType.ConnectionSourcePort:
+                            case ProgramElementType.ConnectionLine:
+                            case ProgramElementType.ConnectionArrow:
+                            case ProgramElementType.ConnectionLabel:
                                 {
                                     this.ProgramModifier.RemoveConnection(element.Connection);
                                     break;
                                 }
 
-                            case ProgramElementType.ConnectionDestinationPort:
+                            case ProgramElementType.ParameterPortal:
                                 {
                                     // A destination port of a hidden connection is not deleted.
                                     // The connection is made visible instead.
@@ -779,7 +779,7 @@ namespace WelreVio.Controls.ProgramEditor
                                     break;
                                 }
 
-                            case ProgramElementType.GlobalParameterPort:
+                            case ProgramElementType.GlobalParameter:
                                 {
                                     // Removes connections of the global parameter within the current macrofilter.
                                     ProgramModifier.RemoveConnections(
@@ -791,7 +791,7 @@ namespace WelreVio.Controls.ProgramEditor
                                     );
                                     break;
                                 }
-                            case ProgramElementType.LinkTagPort:
+                            case ProgramElementType.ExternalInputs:
                                 {
                                     // Removes all connections of the link tag.
                                     ProgramModifier.RemoveConnections(
@@ -799,12 +799,12 @@ namespace WelreVio.Controls.ProgramEditor
                                     );
                                     break;
                                 }
-                            case ProgramElementType.QueueBlock:
+                            case ProgramElementType.DataConnectionSource:
                                 {
                                     ProgramModifier.RemoveDataSource(element.DataSource);
                                     break;
                                 }
-                            case ProgramElementType.LinkPort:
+                            case ProgramElementType.LinkParameterPort:
                                 {
                                     ProgramModifier.RemoveConnections(element.LinkParameterPort.Connections);
                                     break;
@@ -1228,7 +1228,7 @@ namespace WelreVio.Controls.ProgramEditor
                 using (this.HighlightService.BeginTransaction())
                 {
                     this.HighlightService.Clear();
-                    if (element.Type == ProgramElementType.FilterInstanceBlock)
+                    if (element.Type == ProgramElementType.FilterInstance)
                     {
                         if (element.FilterInstance.FilterType is GlobalParameterAccessRepoItem fIType)
                         {
@@ -1267,7 +1267,7 @@ namespace WelreVio.Controls.ProgramEditor
                 using (this.HighlightService.BeginTransaction())
                 {
                     this.HighlightService.Clear();
-                    if (element.Type == ProgramElementType.FilterInstanceBlock)
+                    if (element.Type == ProgramElementType.FilterInstance)
                     {
                         QueueAccessRepoItem fIType = element.FilterInstance.FilterType as QueueAccessRepoItem;
                         if (fIType != null)
@@ -1299,7 +1299,7 @@ namespace WelreVio.Controls.ProgramEditor
                 using (this.HighlightService.BeginTransaction())
                 {
                     this.HighlightService.Clear();
-                    if (element.Type == ProgramElementType.FilterInstanceBlock)
+                    if (element.Type == ProgramElementType.FilterInstance)
                     {
                         var _element = this.View.GetViewElement(element);
                         switch (element.FilterInstance.FilterType)
@@ -1330,21 +1330,21 @@ namespace WelreVio.Controls.ProgramEditor
                                 break;
                         }
                     }
-                    else if (element.Type == ProgramElementType.MacrofilterInputPort)
+                    else if (element.Type == ProgramElementType.MacrofilterInputs)
                     {
                         toolTip = new ToolTipDocument().AddImage("add_16px").AddText(" ")
                             .AddText(Translator.Tr("Create a new macrofilter input of type {0}", userType.Name));
                         this.HighlightService.Highlight(element, HighlightType.OutputIndicator);
                         drgevent.Effect = DragDropEffects.Link;
                     }
-                    else if (element.Type == ProgramElementType.MacrofilterOutputPort)
+                    else if (element.Type == ProgramElementType.MacrofilterOutputs)
                     {
                         toolTip = new ToolTipDocument().AddImage("add_16px").AddText(" ")
                             .AddText(Translator.Tr("Create a new macrofilter output of type {0}", userType.Name));
                         this.HighlightService.Highlight(element, HighlightType.OutputIndicator);
                         drgevent.Effect = DragDropEffects.Link;
                     }
-                    else if (element.Type == ProgramElementType.RegisterFirstInstance || element.Type == ProgramElementType.MacrofilterRegister)
+                    else if (element.Type == ProgramElementType.AcquisitionRegister || element.Type == ProgramElementType.MacrofilterRegister)
                     {
                         toolTip = new ToolTipDocument().AddImage("add_16px").AddText(" ")
                             .AddText(Translator.Tr("Create a new macrofilter register of type {0}", userType.Name));
@@ -1415,7 +1415,7 @@ namespace WelreVio.Controls.ProgramEditor
                         try
                         {
                             var element = this.View.GetElementAtLocation(position);
-                            if (element.Type == ProgramElementType.FilterInstanceBlock)
+                            if (element.Type == ProgramElementType.FilterInstance)
                             {
                                 // Parameters are attached only when the target block's module is
                                 // editable. Otherwise the drop is silently ignored.
@@ -1446,7 +1446,7 @@ namespace WelreVio.Controls.ProgramEditor
                     if (drgevent.Data.GetData(typeof(QueuePort)) is QueuePort queuePort)
                     {
                         var element = this.View.GetElementAtLocation(position);
-                        if (element.Type == ProgramElementType.FilterInstanceBlock)
+                        if (element.Type == ProgramElementType.FilterInstance)
                         {
                             if (element.FilterInstance.FilterType is QueueAccessRepoItem queueAccess)
                             {
@@ -1473,7 +1473,7 @@ namespace WelreVio.Controls.ProgramEditor
                 else if (drgevent.Data.TryGetData(out UserType userType))
                 {
                     var hoveredElement = this.View.GetElementAtLocation(position);
-                    if (hoveredElement.Type == ProgramElementType.FilterInstanceBlock)
+                    if (hoveredElement.Type == ProgramElementType.FilterInstance)
                     {
                         try
                         {
@@ -1565,18 +1565,18 @@ namespace WelreVio.Controls.ProgramEditor
                                 MessageBoxButtons.OK, MessageBoxIcon.Warning);
                         }
                     }
-                    else if (hoveredElement.Type == ProgramElementType.MacrofilterInputPort)
+                    else if (hoveredElement.Type == ProgramElementType.MacrofilterInputs)
                     {
                         this.ProgramModifier.AddMacrofilterInput(hoveredElement.ParentMacrofilter,
                             ProgramModifier.GetDefaultPortName(hoveredElement.ParentMacrofilter, "in"), new PinDataType(userType.Name));
                     }
-                    else if (hoveredElement.Type == ProgramElementType.MacrofilterOutputPort)
+                    else if (hoveredElement.Type == ProgramElementType.MacrofilterOutputs)
                     {
                         this.ProgramModifier.AddMacrofilterOutput(hoveredElement.ParentMacrofilter,
                             ProgramModifier.GetDefaultPortName(hoveredElement.ParentMacrofilter, "out"), new PinDataType(userType.Name));
                     }
                     else if (hoveredElement.Type == ProgramElementType.MacrofilterRegister ||
-                                hoveredElement.Type == ProgramElementType.RegisterFirstInstance)
+                                hoveredElement.Type == ProgramElementType.AcquisitionRegister)
                     {
                         this.ProgramModifier.AddMacrofilterRegister(hoveredElement.ParentMacrofilter,
                             ProgramModifier.GetDefaultPortName(hoveredElement.ParentMacrofilter, "reg"),

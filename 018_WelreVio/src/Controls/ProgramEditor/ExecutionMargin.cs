@@ -134,7 +134,7 @@ namespace WelreVio.Controls.ProgramEditor
 					case ProgramElementType.FilterInstance:
 						description = marker.Element.FilterInstance.ShortLocationDescription;
 						break;
-					case ProgramElementType.Outputs:
+					case ProgramElementType.MacrofilterOutputs:
 						description = Translator.Tr("{0} outputs", marker.Element.ParentMacrofilterVariant.ShortLocationDescription);
 						break;
 					default:
@@ -463,7 +463,7 @@ namespace WelreVio.Controls.ProgramEditor
 		public static BreakpointMarker FromElement(ModelElementHost element, ExecutionBreakPointLocation location, int position)
 		{
 			// if clean output set ignore
-			if (element.Type == ProgramElementType.Outputs)
+			if (element.Type == ProgramElementType.MacrofilterOutputs)
 			{
 				if (element.ParentMacrofilter.UseType == MacroUseType.CleanOutput)
 				{
@@ -538,7 +538,7 @@ namespace WelreVio.Controls.ProgramEditor
 					// Active when the element's stored breakpoint flags include this marker's
 					// location.
 					case ProgramElementType.FilterInstance when Element.FilterInstance.ExecutionBreakPointLocation.HasFlag(Location):
-					case ProgramElementType.Outputs when Element.ParentMacrofilterVariant.OutputsExecutionBreakpointLocation.HasFlag(Location):
+					case ProgramElementType.MacrofilterOutputs when Element.ParentMacrofilterVariant.OutputsExecutionBreakpointLocation.HasFlag(Location):
 						return BreakpointMarkerAppearance.Active;
 					default:
 						return BreakpointMarkerAppearance.None;

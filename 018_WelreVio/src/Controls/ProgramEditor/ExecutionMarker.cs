@@ -177,7 +177,7 @@ namespace WelreVio.Controls.ProgramEditor
         var nextBlockIndex = location.ExecutorInstanceIndex;
         var endIndex = ExecutorMapping.GetMacrofilterOutputsIndex(viewSource.MacrofilterVariant);
         // The condition allows one step past endIndex, so the last lookup uses endIndex + 1.
-        while (this.AnchorElement.Type != ProgramElementType.Block && nextBlockIndex <= endIndex)
+        while (this.AnchorElement.Type != ProgramElementType.FilterInstance && nextBlockIndex <= endIndex)
         {
           nextBlockIndex++;
           this.AnchorElement = ExecutorMapping.GetModelElementHostFromIndex(nextBlockIndex, location.MacrofilterVariant, location.MacrofilterInstance);
@@ -190,19 +190,19 @@ namespace WelreVio.Controls.ProgramEditor
       {
         var previousBlockIndex = location.ExecutorInstanceIndex;
         var beginningIndex = ExecutorMapping.GetMacrofilterInputsIndex(viewSource.Macrofilter);
-        while (this.AnchorElement.Type != ProgramElementType.Block && previousBlockIndex >= beginningIndex)
+        while (this.AnchorElement.Type != ProgramElementType.FilterInstance && previousBlockIndex >= beginningIndex)
         {
           previousBlockIndex--;
           this.AnchorElement = ExecutorMapping.GetModelElementHostFromIndex(previousBlockIndex, location.MacrofilterVariant, location.MacrofilterInstance);
           // Only a hit on a block sets BelowBlock, so a search that fails keeps any earlier
           // position.
-          if (this.AnchorElement.Type == ProgramElementType.Block)
+          if (this.AnchorElement.Type == ProgramElementType.FilterInstance)
             optimalMarkerPosition = ExecutionMarkerPosition.BelowBlock;
         }
       }
       switch (this.AnchorElement.Type)
       {
-        case ProgramElementType.Block:
+        case ProgramElementType.FilterInstance:
           // With no position chosen above, the innermost frame is marked below its block (the
           // block ran). A caller frame is framed whole, since its block is still running.
           if (optimalMarkerPosition != null)

@@ -717,10 +717,10 @@ namespace WelreVio.Controls.ProgramEditor
                         {
                             switch (element.Type)
                             {
-                                case ProgramElementType.MacrofilterInputsBlock:
+                                case ProgramElementType.MacrofilterInputs:
                                     newSelection.Add(ModelElementHost.CreateMacrofilterInputs(ViewSource.MacrofilterVariant, ViewSource.MacrofilterInstance));
                                     break;
-                                case ProgramElementType.MacrofilterOutputsBlock:
+                                case ProgramElementType.MacrofilterOutputs:
                                     newSelection.Add(ModelElementHost.CreateMacrofilterOutputs(ViewSource.MacrofilterVariant, ViewSource.MacrofilterInstance));
                                     break;
                                 case ProgramElementType.MacrofilterVariantInput:
@@ -2423,7 +2423,7 @@ namespace WelreVio.Controls.ProgramEditor
                     }
                     else
                     {
-                        if (elementHost.Type == ProgramElementType.FilterBox_Filter)
+                        if (elementHost.Type == ProgramElementType.GlobalParameter)
                         {
                             GlobalParameterPort port = elementHost.GlobalParameter as GlobalParameterPort;
                             if (port != null)
@@ -2670,8 +2670,8 @@ namespace WelreVio.Controls.ProgramEditor
                     case ProgramElementType.FilterInstance:
                         repoItem = selectedElement.FilterInstance.FilterType;
                         break;
-                    case ProgramElementType.MacrofilterInputsBlock:
-                    case ProgramElementType.MacrofilterOutputsBlock:
+                    case ProgramElementType.MacrofilterInputs:
+                    case ProgramElementType.MacrofilterOutputs:
                         repoItem = selectedElement.ParentMacrofilter;
                         break;
                     case ProgramElementType.MacrofilterVariantInput:

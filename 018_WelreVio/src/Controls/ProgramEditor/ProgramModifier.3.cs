@@ -78,7 +78,7 @@ namespace WelreVio.Controls.ProgramEditor
 			List<Connection> connectionsToRemoveBecauseOfReconnecting = null;
 
 			// check output on temp global prams
-			if (connectionMaker.StartElement.Type == ProgramElementType.OutputPort)
+			if (connectionMaker.StartElement.Type == ProgramElementType.GlobalParameter)
 			{
 				if (inputs.Count > 0)
 				{
@@ -96,7 +96,7 @@ namespace WelreVio.Controls.ProgramEditor
 
 			if (connectionMaker.Reconnecting)
 			{
-				if (connectionMaker.StartElement.Type == ProgramElementType.Input)
+				if (connectionMaker.StartElement.Type == ProgramElementType.ConnectionsRoot)
 				{
 					// On a reconnect started from an input, the current connections of all target
 					// inputs are the ones to replace.

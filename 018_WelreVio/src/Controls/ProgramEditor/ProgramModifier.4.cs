@@ -286,11 +286,11 @@ namespace WelreVio.Controls.ProgramEditor
 			var endElement = connectionMaker.EndElement;
 			switch (endElement.Type)
 			{
-				case ProgramElementType.Lambda:
+				case ProgramElementType.FilterInstance:
 					// Lambda filters, and filters that already have ports on the side being
 					// connected to, offer their existing ports. A new port is created only when
 					// that side has none.
-					if ((connectionMaker.EndElement.FilterInstance.FilterType.FilterKind == FilterKind.MacroFilter) ||
+					if ((connectionMaker.EndElement.FilterInstance.FilterType.FilterKind == FilterKind.NativeFilter) ||
 						(connectionMaker.IsRootAnOutput && connectionMaker.EndElement.FilterInstance.Inputs.Any()) ||
 						(!connectionMaker.IsRootAnOutput && connectionMaker.EndElement.FilterInstance.Outputs.Any()))
 						return await ChooseExistingPortAsync(connectionMaker, variant);
@@ -309,10 +309,10 @@ namespace WelreVio.Controls.ProgramEditor
 					}
 					// Any other filter kind on a lambda end element adds no port.
 					return null;
-				case ProgramElementType.LinkArrows:
-				case ProgramElementType.InputInstance:
-				case ProgramElementType.OutputInstance:
-				case ProgramElementType.PortsBlock:
+				case ProgramElementType.AcquisitionRegister:
+				case ProgramElementType.MacrofilterInputs:
+				case ProgramElementType.MacrofilterOutputs:
+				case ProgramElementType.ProcessingRegister:
 					return AddMacrofilterPort(connectionMaker, variant);
 				default:
 					return null;

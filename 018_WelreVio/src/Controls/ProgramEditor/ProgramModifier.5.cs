@@ -232,7 +232,7 @@ namespace WelreVio.Controls.ProgramEditor
 			// flag is true only when the drag started from a global parameter access whose
 			// effective type is defined. The null PinDataType relies on IsDefined being callable
 			// on null, which is an extension call.
-			bool flag = ((connectionMaker.StartElement.Type != ProgramElementType.GlobalParameterAccess) ? ((PinDataType)null) : connectionMaker.StartElement.Port.EffectiveType).IsDefined();
+			bool flag = ((connectionMaker.StartElement.Type != ProgramElementType.GlobalParameter) ? ((PinDataType)null) : connectionMaker.StartElement.Port.EffectiveType).IsDefined();
 			// flag2 decides whether the chosen pinDataType is written onto the new port after
 			// creation.
 			bool flag2 = true;

@@ -31,7 +31,7 @@ namespace WelreVio.Controls.ProgramEditor
                 var dataType = GetStartElementDataType(connectionMaker, false);
                 var startName = GetStartElementName(connectionMaker);
                 var isArray = dataType != null && dataType.IsArray;
-                if(connectionMaker.EndElement.Type == ProgramElementType.Filter)
+                if(connectionMaker.EndElement.Type == ProgramElementType.FilterInstance)
                 {
                     PinDataType dataTypeToReturn;
 
@@ -71,14 +71,14 @@ namespace WelreVio.Controls.ProgramEditor
                         }
                     }
                 }
-                else if (connectionMaker.EndElement.Type == ProgramElementType.MacroInput)
+                else if (connectionMaker.EndElement.Type == ProgramElementType.MacrofilterInputs)
                 {
                     var mInput = AddMacrofilterInput(connectionMaker.EndElement.ParentMacrofilter, GetDefaultPortName(connectionMaker.EndElement.ParentMacrofilter, 
                         "in", ProgramModel.CreatePortName(startName, isArray, true)), dataType);
                     if (mInput != null)
                         result = mInput.Port;
                 }
-                else if (connectionMaker.EndElement.Type == ProgramElementType.MacroOutput)
+                else if (connectionMaker.EndElement.Type == ProgramElementType.MacrofilterOutputs)
                 {
                     var outputDiagnostic = connectionMaker.IsRootDiagnostic;
                     var mOutput = AddMacrofilterOutput(connectionMaker.EndElement.ParentMacrofilter,
@@ -87,13 +87,13 @@ namespace WelreVio.Controls.ProgramEditor
                     if (mOutput != null)
                         result = mOutput.GetVariantPort(connectionMaker.EndElement.ParentMacrofilterVariant);
                 }
-                else if (connectionMaker.EndElement.IsAnyOf(ProgramElementType.MacroRegisterRead, ProgramElementType.MacroRegisterWrite))
+                else if (connectionMaker.EndElement.IsAnyOf(ProgramElementType.AcquisitionRegister, ProgramElementType.ProcessingRegister))
                 {
                     // dataType is dereferenced without a null check on this branch.
                     var outputRegisterModif = AddMacrofilterRegister(connectionMaker.EndElement.ParentMacrofilter,
                         GetDefaultPortName(connectionMaker.EndElement.ParentMacrofilter, "reg", ProgramModel.CreatePortName(startName, isArray, true)), dataType.GetTypeName());
                     if (outputRegisterModif != null)
-                        result = (connectionMaker.EndElement.Type == ProgramElementType.MacroRegisterWrite) ?
+                        result = (connectionMaker.EndElement.Type == ProgramElementType.ProcessingRegister) ?
                             outputRegisterModif.EndPort.GetVariantPort(connectionMaker.EndElement.ParentMacrofilterVariant) :
                             outputRegisterModif.StartPort.Port;
                 }
@@ -546,7 +546,7 @@ namespace WelreVio.Controls.ProgramEditor
             // setting it otherwise, so other locations are kept.
             switch(elementHost.Type)
             {
-                case ProgramElementType.Filter:
+                case ProgramElementType.FilterInstance:
                     elementHost = marker.Element;
                     if (elementHost.FilterInstance.ExecutionBreakPointLocation.HasFlag(marker.Location))
                     {
@@ -560,7 +560,7 @@ namespace WelreVio.Controls.ProgramEditor
                     }
                     break;
 
-                case ProgramElementType.MacroOutput:
+                case ProgramElementType.MacrofilterOutputs:
                     elementHost = marker.Element;
                     if (elementHost.ParentMacrofilterVariant.OutputsExecutionBreakpointLocation.HasFlag(marker.Location))
                     {

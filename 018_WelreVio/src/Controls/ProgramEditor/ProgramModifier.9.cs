@@ -20,7 +20,7 @@ namespace WelreVio.Controls.ProgramEditor
         /// </summary>
         public async Task<Port> AddExpressionPortAsync(ConnectionLines.IConnectionMaker connectionMaker, MacrofilterVariant variant)
         {
-            if (connectionMaker.EndElement.Type != ProgramElementType.Filter)
+            if (connectionMaker.EndElement.Type != ProgramElementType.FilterInstance)
                 throw new ArgumentException("Invalid end element of connection maker.");
 
             if (connectionMaker.EndElement.FilterInstance.FilterType.FilterKind != FilterKind.ExpressionsFilter)
@@ -69,7 +69,7 @@ namespace WelreVio.Controls.ProgramEditor
 
             // The port is created before this check, so a placeholder start still changes the
             // block.
-            if (connectionMaker.StartElement.Type == ProgramElementType.AddPortPlace)
+            if (connectionMaker.StartElement.Type == ProgramElementType.Port)
                 return null;
 
             return port;

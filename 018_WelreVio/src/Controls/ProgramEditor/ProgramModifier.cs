@@ -293,7 +293,7 @@ namespace WelreVio.Controls.ProgramEditor
 			// it goes just after the last selected instance. Otherwise it goes to the end.
 			if (selectionService.GetSelectionType() == SelectionType.MacrofilterIOBlocks)
 			{
-				if (selectionService.SelectedElements.Last().Type == ProgramElementType.AnnotationIOBlock)
+				if (selectionService.SelectedElements.Last().Type == ProgramElementType.MacrofilterOutputs)
 				{
 					Paste(section, macrofilterInstance, section.Instances.Count);
 				}

@@ -706,7 +706,7 @@ namespace WelreVio.Controls.ProgramEditor
                     case ProgramElementType.MacrofilterOutputs:
                         return MacrofilterVariant.Sections.Last();
 
-                    case ProgramElementType.ProgramInput:
+                    case ProgramElementType.GlobalParameter:
                         var port = element.GlobalParameter.Connections
                             .Select(c => c.DestinationPort)
                             .Where(input => input.ParentMacroVariant == MacrofilterVariant)
@@ -902,11 +902,11 @@ namespace WelreVio.Controls.ProgramEditor
                     }
                     break;
 
-                case ProgramElementType.SectionStructure:
+                case ProgramElementType.MacrofilterVariantSection:
                     return Elements.OfType<SectionRegion>().FirstOrDefault(
                         sr => sr.Section == programElement.MacrofilterVariantSection);
 
-                case ProgramElementType.ExpressionInline:
+                case ProgramElementType.ExpressionRepoItem:
                     return Blocks.OfType<IFilterInstanceBlock>()
                         .Where(instanceBlock =>
                             instanceBlock.FilterInstance.FilterType == programElement.ExpressionRepoItem)

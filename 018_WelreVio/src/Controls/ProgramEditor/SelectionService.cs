@@ -162,7 +162,7 @@ namespace WelreVio.Controls.ProgramEditor
                     incompatible.UnionWith(elements.Where(h => h.Type == ProgramElementType.HmiInput || h.IsHmiOutput));
                     break;
                 case ProgramElementType.GlobalParameter:
-                case ProgramElementType.GlobalParameterProducer:
+                case ProgramElementType.LinkParameterPort:
                 case ProgramElementType.Queue:
                     // Only a constant producer backed by a GlobalParameterPort may sit beside HMI
                     // bindings; global parameter producers and unusable constant producers always

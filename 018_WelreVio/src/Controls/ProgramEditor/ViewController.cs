@@ -312,7 +312,7 @@ namespace WelreVio.Controls.ProgramEditor
                             }
                         }
 
-                        if (element.Type == ProgramElementType.CustomFilterExpression)
+                        if (element.Type == ProgramElementType.ExpressionRepoItem)
                         {
                             // A custom filter expression is resolved to the host of its filter
                             // instance, so the branches below treat it as a block.
@@ -350,7 +350,7 @@ namespace WelreVio.Controls.ProgramEditor
 
                             // A port connector or a connected port stays selected and shows its
                             // connections, whichever branch above ran.
-                            if (element.Type == ProgramElementType.BlockPortConnector || element.Port.IsConnected)
+                            if (element.Type == ProgramElementType.DataConnectionSource || element.Port.IsConnected)
                             {
                                 selectionService.Select(element);
                                 if (element.IsOutputPort)
@@ -378,17 +378,17 @@ namespace WelreVio.Controls.ProgramEditor
                             selectionService.Clear(host => host.IsPort);
                             HighlightSelectedBlockConnections();
                         }
-                        else if (element.Type == ProgramElementType.Instance)
+                        else if (element.Type == ProgramElementType.ConnectionLabel)
                         {
                             selectionService.Select(element);
                             highlightService.Highlight(element.Connection, View.MacrofilterInstance, HighlightType.Connected);
                         }
-                        else if (element.Type == ProgramElementType.Outputs)
+                        else if (element.Type == ProgramElementType.ExternalInputs)
                         {
                             selectionService.Select(element);
                             highlightService.Highlight(element.ExternalInputs.Select(ei => ei.Connection), View.MacrofilterInstance, HighlightType.Connected);
                         }
-                        else if (element.Type == ProgramElementType.GlobalParameterInitialization || element.Type == ProgramElementType.QueueInitialization)
+                        else if (element.Type == ProgramElementType.GlobalParameter || element.Type == ProgramElementType.Queue)
                         {
                             selectionService.Clear();
                             selectionService.Select(element);
@@ -405,7 +405,7 @@ namespace WelreVio.Controls.ProgramEditor
                             var connectionElement = element;
                             // A connection source is mapped to its connection line, so the same
                             // connection is selected whichever part was pressed.
-                            if (connectionElement.Type == ProgramElementType.ConnectionSource)
+                            if (connectionElement.Type == ProgramElementType.ConnectionArrow)
                             {
                                 connectionElement = ModelElementHost.CreateConnectionLine(element.Connection);
                             }
@@ -433,7 +433,7 @@ namespace WelreVio.Controls.ProgramEditor
                                 }
                             }
                         }
-                        else if (element.Type == ProgramElementType.ConnectionLine)
+                        else if (element.Type == ProgramElementType.ConnectionsRoot)
                         {
                             selectionService.Clear();
                             // Of the overlapping lines, the one with the highest ZIndex (the one
@@ -476,13 +476,13 @@ namespace WelreVio.Controls.ProgramEditor
                             connections.AddRange(el.FilterInstance.Inputs.Where(input => input.IsConnected).Select(input => input.Connection));
                             connections.AddRange(el.FilterInstance.Outputs.Where(output => output.IsConnected).SelectMany(output => output.Connections));
                             break;
-                        case ProgramElementType.Body:
+                        case ProgramElementType.MacrofilterInputs:
                             // For Body the variant inputs are used and for Result the variant
                             // outputs, so these blocks show the connections at the macrofilter
                             // boundary.
                             connections.AddRange(el.ParentMacrofilterVariant.Inputs.Where(input => input.IsConnected).SelectMany(input => input.Connections));
                             break;
-                        case ProgramElementType.Result:
+                        case ProgramElementType.MacrofilterOutputs:
                             connections.AddRange(el.ParentMacrofilterVariant.Outputs.Where(output => output.IsConnected).Select(output => output.Connection));
                             break;
                     }
@@ -967,7 +967,7 @@ namespace WelreVio.Controls.ProgramEditor
                         res = GetInstanceMoverInterpreter();
                         break;
                     }
-                case ProgramElementType.FilterInstanceSetter:
+                case ProgramElementType.CommentBlock:
                     {
                         if (!(res is ConnectionCreator))
                         {
@@ -986,11 +986,11 @@ namespace WelreVio.Controls.ProgramEditor
             ModelElementHost startElement = ModelElementHost.Empty;
             switch (element.Type)
             {
-                case ProgramElementType.ConnectionSource:
+                case ProgramElementType.ConnectionArrow:
                 case ProgramElementType.ConnectionLine:
-                case ProgramElementType.RegisterChangeBlock:
-                case ProgramElementType.Instance:
-                case ProgramElementType.BlockPortConnector:
+                case ProgramElementType.ConnectionsRoot:
+                case ProgramElementType.ConnectionLabel:
+                case ProgramElementType.DataConnectionSource:
                     {
                         startElement = element;
                         break;
