@@ -140,7 +140,18 @@ namespace WelreVio.Program
 			/// Said that connection mode of an outgoing connection from macrofilter's input needs
 			/// the whole macrofilter to be conditional.
 			/// </summary>
-			ConditionalBySection = 1 << 10
+			ConditionalBySection = 1 << 10,
+
+			/// <summary>
+			/// Data-passing marks the program editor draws on a connection's arrow.
+			/// </summary>
+			Skip = 1 << 11,
+			InitializeOnly = 1 << 12,
+			Const = 1 << 13,
+			Readonly = 1 << 14,
+			Init = 1 << 15,
+			Reinit = 1 << 16,
+			Mutable = 1 << 17
 		}
 
 		/// <summary>

@@ -6,6 +6,11 @@ namespace WelreVio.Program
 	public enum ProgramProblemLevel
     {
         /// <summary>
+        /// No problem.
+        /// </summary>
+        None = 0,
+
+        /// <summary>
         /// Informational message.
         /// </summary>
         Info = 1,

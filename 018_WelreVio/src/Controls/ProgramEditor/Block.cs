@@ -632,9 +632,9 @@ namespace WelreVio.Controls.ProgramEditor
 			{
 				switch (Canvas?.Settings.QuickCommandAccess)
 				{
-					case QuickCommandAccess.Always:
+					case QuickCommandAccess.ShowAlways:
 						return true;
-					case QuickCommandAccess.BlockSelected:
+					case QuickCommandAccess.ShowOnSelection:
 						return Selected;
 				}
 				return false;
@@ -651,13 +651,13 @@ namespace WelreVio.Controls.ProgramEditor
 			var update = false;
 			switch (Canvas.Settings.QuickCommandAccess)
 			{
-				case QuickCommandAccess.Always:
+				case QuickCommandAccess.ShowAlways:
 					visibility = true;
 					break;
-				case QuickCommandAccess.HoverOver:
+				case QuickCommandAccess.ShowOnHover:
 					visibility = ((IHotElement)this).IsHot;
 					break;
-				case QuickCommandAccess.BlockSelected:
+				case QuickCommandAccess.ShowOnSelection:
 					visibility = Selected;
 					break;
 			}
@@ -727,7 +727,7 @@ namespace WelreVio.Controls.ProgramEditor
 
 	            foreach (var connector in Connectors) yield return connector;
 
-	            if (HiddenPortsButton != null && Canvas.Settings.QuickCommandAccess != QuickCommandAccess.Never)
+	            if (HiddenPortsButton != null && Canvas.Settings.QuickCommandAccess != QuickCommandAccess.Hide)
 	                yield return HiddenPortsButton;
 			}
 		}

@@ -31,7 +31,7 @@ namespace WelreVio.Controls.ProgramEditor {
                     (BlockPortType == BlockPortType.InstanceInput && !IsConnected) ||
                     (BlockPortType == BlockPortType.MacrofilterRegisterEnd && !IsConnected) ||
                     (BlockPortType == BlockPortType.MacrofilterEndProperty && !IsConnected) ||
-                    (BlockPortType == BlockPortType.MacrofilterOutput && (!IsConnected || Port.ParentMacro.Structure == MacroStructure.Standard &&
+                    (BlockPortType == BlockPortType.MacrofilterOutput && (!IsConnected || Port.ParentMacro.Structure == MacroStructure.Step &&
                     (Port as MacrofilterVariantOutput).Parent.DefaultSourceInput == null));
 
                 // Expanded inputs never show their default value.

@@ -97,8 +97,8 @@ namespace WelreVio.Controls.ProgramEditor
                 // Tip content is built lazily, so issues are collected only when the tip is shown
                 // and reflect the state at that time.
                 if (allowIndicators
-                && (instance.GetIssues(ProgramProblemLevel.Notice.AndHigher()).Any()
-                || instance.Ports.Where(p => p.HasIssues(ProgramProblemLevel.Notice.AndHigher())).Any()))
+                && (instance.GetIssues(ProgramProblemLevel.Question.AndHigher()).Any()
+                || instance.Ports.Where(p => p.HasIssues(ProgramProblemLevel.Question.AndHigher())).Any()))
                 {
                     indicatorTipDocument = () =>
                     {
@@ -107,7 +107,7 @@ namespace WelreVio.Controls.ProgramEditor
 
                         // Instance and port issues are merged and shown with the most severe
                         // first.
-                        foreach (var issue in instance.GetIssues(ProgramProblemLevel.Notice.AndHigher()).Concat(instance.Ports.SelectMany(p => p.GetIssues(ProgramProblemLevel.Notice.AndHigher()))).OrderByDescending(x => x.Level))
+                        foreach (var issue in instance.GetIssues(ProgramProblemLevel.Question.AndHigher()).Concat(instance.Ports.SelectMany(p => p.GetIssues(ProgramProblemLevel.Question.AndHigher()))).OrderByDescending(x => x.Level))
                         {
                             if (i++ > 0)
                                 document.FeedLine();
@@ -142,8 +142,8 @@ namespace WelreVio.Controls.ProgramEditor
                 // warning colour, through CreateQuestion for notices.
                 if (allowIndicators)
                 {
-                    if (instance.Ports.Where(p => p.HasIssues(ProgramProblemLevel.Critical.Single())).Any()
-                    || instance.GetIssues(ProgramProblemLevel.Critical.Single()).Any())
+                    if (instance.Ports.Where(p => p.HasIssues(ProgramProblemLevel.Error.Single())).Any()
+                    || instance.GetIssues(ProgramProblemLevel.Error.Single()).Any())
                     {
                         indication = Indication.CreateInvalid(indicatorTipDocument, ToolTipRenderer.GetLabelResources(instance.Outputs, view.DataSourceColorProvider));
                     }
@@ -152,8 +152,8 @@ namespace WelreVio.Controls.ProgramEditor
                     {
                         indication = Indication.CreateWarning(indicatorTipDocument, ToolTipRenderer.GetLabelResources(instance.Outputs, view.DataSourceColorProvider));
                     }
-                    else if (instance.Ports.Where(p => p.HasIssues(ProgramProblemLevel.Notice.AndHigher())).Any()
-                    || instance.GetIssues(ProgramProblemLevel.Notice.AndHigher()).Any())
+                    else if (instance.Ports.Where(p => p.HasIssues(ProgramProblemLevel.Question.AndHigher())).Any()
+                    || instance.GetIssues(ProgramProblemLevel.Question.AndHigher()).Any())
                     {
                         indication = Indication.CreateQuestion(indicatorTipDocument, ToolTipRenderer.GetLabelResources(instance.Outputs, view.DataSourceColorProvider));
                     }

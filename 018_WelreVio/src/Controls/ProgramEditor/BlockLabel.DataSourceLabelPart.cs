@@ -29,17 +29,17 @@ namespace WelreVio.Controls.ProgramEditor
                 ColorProvider = colorProvider;
                 Issues = issues.Where(i => !i.IsIgnored);
                 BackgroundColor = ColorProvider.GetLabelColor(Labelable);
-                // Levels are sorted ascending and the last one is taken, giving the highest; Ok
+                // Levels are sorted ascending and the last one is taken, giving the highest; None
                 // when there are none.
-                ProgramProblemLevel borderProblemLevel = Issues.Select(i => i.Level).OrderBy(level => level).DefaultIfEmpty(ProgramProblemLevel.Ok).Last();
+                ProgramProblemLevel borderProblemLevel = Issues.Select(i => i.Level).OrderBy(level => level).DefaultIfEmpty(ProgramProblemLevel.None).Last();
 
                 switch (borderProblemLevel)
                 {
-                    case ProgramProblemLevel.Notice:
+                    case ProgramProblemLevel.Question:
                     case ProgramProblemLevel.Warning:
                         BorderColor = EditorColors.Warning;
                         break;
-                    case ProgramProblemLevel.Critical:
+                    case ProgramProblemLevel.Error:
                         BorderColor = Color.Red;
                         // Critical issues drop the fill so the red border stands out.
                         BackgroundColor = Color.Transparent;

@@ -481,7 +481,7 @@ namespace WelreVio.Controls.ProgramEditor {
 			}
 			connectorPath[3] = probeLocation;
 
-			int arrowLength = (int)ArrowRenderer.MeasureArrowLength(ArrowElement.Convention, AVSSettings.Instance.Options.ProgramEditorSettings.ProgramEditorScale);
+			int arrowLength = (int)ArrowRenderer.MeasureArrowLength(ArrowElement.Normal, AVSSettings.Instance.Options.ProgramEditorSettings.ProgramEditorScale);
 			if (rootConnector.ConnectorType == Program.Linq.PortConnectorType.Primary) {
 				//Provider's connector
 				connectorPath[1] = new Point(Math.Max(Canvas.Frame.Left + 2, Math.Min(connectorPath[0].X - (rootConnector.IsInput ? arrowLength + HighDPIHelper.Rescale(5) : HighDPIHelper.Rescale(5)), probeLocation.X - (int)(1.5f * arrowLength))), connectorPath[0].Y);
@@ -499,7 +499,7 @@ namespace WelreVio.Controls.ProgramEditor {
 			if (points != null && points.Length > 1) {
 				// The arrow is drawn at the origin for inputs and at the probe end otherwise. It
 				// points right for providers and left for other connectors.
-				ArrowRenderer.DrawArrow(args, ArrowElement.Convention, (origin.ConnectorType == Program.Linq.PortConnectorType.Primary ? ConnectionLines.ArrowDirection.Right : ConnectionLines.ArrowDirection.Left), points[origin.IsInput ? 0 : points.Length - 1], linePen.Color, Canvas.Settings.ProgramEditorScale, Color.Transparent);
+				ArrowRenderer.DrawArrow(args, ArrowElement.Normal, (origin.ConnectorType == Program.Linq.PortConnectorType.Primary ? ConnectionLines.ArrowDirection.Right : ConnectionLines.ArrowDirection.Left), points[origin.IsInput ? 0 : points.Length - 1], linePen.Color, Canvas.Settings.ProgramEditorScale, Color.Transparent);
 				args.Graphics.DrawLines(linePen, points);
 			}
 		}

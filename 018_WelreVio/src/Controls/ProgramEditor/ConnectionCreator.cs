@@ -170,7 +170,7 @@ namespace WelreVio.Controls.ProgramEditor
 				{
 					if (string.Equals(variant.ParentMacro.Fork.Name, output.Name))
 					{
-						if (input.ParentMacroSection == null || input.ParentMacroSection.SectionType != MacrofilterVariantSectionType.Always)
+						if (input.ParentMacroSection == null || input.ParentMacroSection.SectionType != MacrofilterVariantSectionType.Acquire)
 						{
 							output = variant.ParentMacro.ForkWithDroppedNullability;
 						}
@@ -872,7 +872,7 @@ namespace WelreVio.Controls.ProgramEditor
 			var section = input.ParentMacroSection;
 			// A null section counts as not Always, so it also prefers the dropped-nullability
 			// output.
-			if (section?.SectionType != MacrofilterVariantSectionType.Always)
+			if (section?.SectionType != MacrofilterVariantSectionType.Acquire)
 			{
 				return outputs.FirstOrDefault(output => output is DroppedNullabilityInputPort) ?? outputs.FirstOrDefault();
 			}

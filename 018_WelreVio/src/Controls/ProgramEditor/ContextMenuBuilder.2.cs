@@ -527,7 +527,7 @@ namespace WelreVio.Controls.ProgramEditor
                     Group = ToolStripItemGroup.EditClass,
                     Default = isDefault,
                     DialogCaller = true,
-                    Disabled = input.ParentMacro.UseType != MacroUseType.None || input.ParentModule.IsLocked
+                    Disabled = input.ParentMacro.UseType != MacroUseType.Normal || input.ParentModule.IsLocked
                 });
         }
     }

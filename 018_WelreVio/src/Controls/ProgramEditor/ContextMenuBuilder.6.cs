@@ -357,7 +357,7 @@ namespace WelreVio.Controls.ProgramEditor
 				v.Dispose();
 			}
 
-			yield return this.ToggleBreakPoint(new BreakpointMarker(ModelElementHostProvider.ToElementHost(filterInstance, macrofilterInstance), ExecutionBreakPointLocation.After));
+			yield return this.ToggleBreakPoint(new BreakpointMarker(ModelElementHostProvider.ToElementHost(filterInstance, macrofilterInstance), ExecutionBreakPointLocation.AfterStepExecution));
 		}
 
 		public IEnumerable<ToolStripItem> GetMacrofilterBlockContextMenuItems(MacrofilterVariant macrofilterVariant, MacrofilterBlockType macrofilterBlockType, MacrofilterInstance macrofilterInstance)
@@ -399,7 +399,7 @@ namespace WelreVio.Controls.ProgramEditor
 
             // Exact equality here, unlike the flag tests above, so the register availability
             // submenu appears only for a block that is purely Outputs.
-            if (macrofilterVariant.ParentMacro.Structure == MacroStructure.Universal && macrofilterBlockType == MacrofilterBlockType.Outputs)
+            if (macrofilterVariant.ParentMacro.Structure == MacroStructure.VariantStep && macrofilterBlockType == MacrofilterBlockType.Outputs)
             {
                 ToolStripMenuItem m = new ToolStripMenuItem(Tr("Register Availability in This Variant")) { Tag = ToolStripItemGroup.Port };
                 if (macrofilterVariant.ParentMacro.Registers.Count > 0)
@@ -426,7 +426,7 @@ namespace WelreVio.Controls.ProgramEditor
             {
                 var outputsElement = ModelElementHost.CreateMacrofilterOutputs(macrofilterVariant, macrofilterInstance);
                 yield return this.ToggleBreakPoint(new BreakpointMarker(outputsElement,
-                    ExecutionBreakPointLocation.After));
+                    ExecutionBreakPointLocation.AfterStepExecution));
                 yield return this.RunUntilHere(outputsElement);
             }
         }

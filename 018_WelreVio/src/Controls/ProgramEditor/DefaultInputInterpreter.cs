@@ -529,7 +529,7 @@ namespace WelreVio.Controls.ProgramEditor
                                 this.View.MacrofilterVariant,
                                 this.View.MacrofilterInstance,
                                 this.SelectionService.GetSelectedFilterInstances().ToList(),
-                                MacroStructure.WithMultipleOutputs,
+                                MacroStructure.Step,
                                 false);
                             e.Handled = true;
                         }

@@ -142,7 +142,7 @@ namespace WelreVio.Controls.ProgramEditor
 						return null;
 				}
 
-				if (marker.Location == ExecutionBreakPointLocation.BeforeExecution)
+				if (marker.Location == ExecutionBreakPointLocation.BeforeStepExecution)
 				{
 					document.AddText(Translator.Tr("Pauses the program before the execution of the {0}.", description));
 				}
@@ -187,7 +187,7 @@ namespace WelreVio.Controls.ProgramEditor
 			{
 				var cleanOutputs = ModelElementHost.CreateMacrofilterOutputs(this.Canvas.View.ViewSource.MacrofilterVariant, null);
 
-				var lastSlotBeforeExecutionMarker = BreakpointMarker.FromElement(cleanOutputs, ExecutionBreakPointLocation.BeforeExecution, lastBlock.BoundingRect.Top);
+				var lastSlotBeforeExecutionMarker = BreakpointMarker.FromElement(cleanOutputs, ExecutionBreakPointLocation.BeforeStepExecution, lastBlock.BoundingRect.Top);
 				if (!lastSlotBeforeExecutionMarker.IsEmpty)
 				{
 					// This assumes at least one marker already exists; an empty list would throw
@@ -195,7 +195,7 @@ namespace WelreVio.Controls.ProgramEditor
 					this.markers[this.markers.Count - 1] = lastSlotBeforeExecutionMarker;
 				}
 
-				var lastSlotAfterExecutionMarker = BreakpointMarker.FromElement(cleanOutputs, ExecutionBreakPointLocation.AfterExecution, lastBlock.BoundingRect.Bottom);
+				var lastSlotAfterExecutionMarker = BreakpointMarker.FromElement(cleanOutputs, ExecutionBreakPointLocation.AfterStepExecution, lastBlock.BoundingRect.Bottom);
 
 				if (!lastSlotAfterExecutionMarker.IsEmpty)
 				{
@@ -465,11 +465,11 @@ namespace WelreVio.Controls.ProgramEditor
 			// if clean output set ignore
 			if (element.Type == ProgramElementType.MacrofilterOutputs)
 			{
-				if (element.ParentMacrofilter.UseType == MacroUseType.CleanOutput)
+				if (element.ParentMacrofilter.UseType == MacroUseType.EventHandler)
 				{
 					return BreakpointMarker.Empty;
 				}
-				else if (location == ExecutionBreakPointLocation.BeforeExecution && element.ParentMacrofilter.Registers.Count > 0 && element.ParentMacrofilterVariant.SectionFinalization.Instances.Count == 0)
+				else if (location == ExecutionBreakPointLocation.BeforeStepExecution && element.ParentMacrofilter.Registers.Count > 0 && element.ParentMacrofilterVariant.SectionFinalization.Instances.Count == 0)
 				{
 					return BreakpointMarker.Empty;
 				}
@@ -477,7 +477,7 @@ namespace WelreVio.Controls.ProgramEditor
 			else if (element.Type == ProgramElementType.FilterInstance)
 			{
 				// hide break marker if is computed by the last visible step 
-				if (location == ExecutionBreakPointLocation.AfterExecution && element.ParentMacrofilter.UseType != MacroUseType.CleanOutput && element.ParentMacrofilterSection.HasParentVariant)
+				if (location == ExecutionBreakPointLocation.AfterStepExecution && element.ParentMacrofilter.UseType != MacroUseType.EventHandler && element.ParentMacrofilterSection.HasParentVariant)
 				{
 					var lastSection = element.ParentMacrofilterSection.ParentVariant.AvailableSections.Where(s => s.Visible).Last();
 					var currentSection = element.ParentMacrofilterSection;
@@ -500,14 +500,14 @@ namespace WelreVio.Controls.ProgramEditor
 				// First choice: pause before the step that sits at the slot index.
 				if (insertionSlot.Section.Instances.ElementAtOrDefault(insertionSlot.Index) is var filterInstance && filterInstance != null)
 				{
-					marker = BreakpointMarker.FromElement(ModelElementHostProvider.ToElementHost(filterInstance, null), ExecutionBreakPointLocation.BeforeExecution, insertionSlot.GapPosition);
+					marker = BreakpointMarker.FromElement(ModelElementHostProvider.ToElementHost(filterInstance, null), ExecutionBreakPointLocation.BeforeStepExecution, insertionSlot.GapPosition);
 				}
 
 				// Past the end of the last visible section, the slot becomes the before-outputs
 				// marker.
 				if (marker.IsEmpty && insertionSlot.Section.HasParentVariant && insertionSlot.Section == insertionSlot.Section.ParentVariant.AvailableSections.Where(s => s.Visible).LastOrDefault())
 				{
-					marker = BreakpointMarker.FromElement(ModelElementHost.CreateMacrofilterOutputs(insertionSlot.Section.ParentVariant, null), ExecutionBreakPointLocation.BeforeExecution, insertionSlot.GapPosition);
+					marker = BreakpointMarker.FromElement(ModelElementHost.CreateMacrofilterOutputs(insertionSlot.Section.ParentVariant, null), ExecutionBreakPointLocation.BeforeStepExecution, insertionSlot.GapPosition);
 				}
 
 				// At the end of any other non-empty section, the slot becomes an after-execution
@@ -516,7 +516,7 @@ namespace WelreVio.Controls.ProgramEditor
 				{
 					if (insertionSlot.Section.Instances.ElementAtOrDefault(insertionSlot.Index - 1) is var previousInstance && previousInstance != null)
 					{
-						marker = BreakpointMarker.FromElement(ModelElementHostProvider.ToElementHost(previousInstance, null), ExecutionBreakPointLocation.AfterExecution, insertionSlot.GapPosition);
+						marker = BreakpointMarker.FromElement(ModelElementHostProvider.ToElementHost(previousInstance, null), ExecutionBreakPointLocation.AfterStepExecution, insertionSlot.GapPosition);
 					}
 				}
 			}

@@ -149,7 +149,7 @@ namespace WelreVio.Controls.ProgramEditor
           // LastOrDefault then takes the last remaining instance, or null when no instance is in
           // that section.
           var conditionalInstance = viewSource.MacrofilterVariant.Instances.SkipWhile(
-            instance => instance.ParentSection.SectionType != MacrofilterVariantSectionType.ConditionalCode).LastOrDefault();
+            instance => instance.ParentSection.SectionType != MacrofilterVariantSectionType.Process).LastOrDefault();
           AnchorElement = conditionalInstance == null
             ? ModelElementHost.Empty
             : ModelElementHostProvider.ToElementHost(conditionalInstance, viewSource.MacrofilterInstance);
@@ -157,7 +157,7 @@ namespace WelreVio.Controls.ProgramEditor
           {
             // Flow macros get no outputs marker, so the anchor stays empty and the block search
             // below runs.
-            if (viewSource.Macrofilter.UseType != MacroUseType.FlowMacro)
+            if (viewSource.Macrofilter.UseType != MacroUseType.WorkerTask)
             {
               AnchorElement = ModelElementHost.CreateMacrofilterOutputs(viewSource.MacrofilterVariant, viewSource.MacrofilterInstance);
               optimalMarkerPosition = ExecutionMarkerPosition.OverBlock;

@@ -98,13 +98,13 @@ namespace WelreVio.Controls.ProgramEditor
                     yield return expressionPresenter;
                 foreach (IBlockComponent conn in Connectors.OfType<IBlockComponent>())
                     yield return conn;
-                if (Canvas.Settings.QuickCommandAccess != QuickCommandAccess.Off && addInputsLink != null)
+                if (Canvas.Settings.QuickCommandAccess != QuickCommandAccess.Hide && addInputsLink != null)
                      yield return this.addInputsLink;
                     
-                if (Canvas.Settings.QuickCommandAccess != QuickCommandAccess.Off && addOutputsLink != null)
+                if (Canvas.Settings.QuickCommandAccess != QuickCommandAccess.Hide && addOutputsLink != null)
                     yield return this.addOutputsLink;
                     
-                if (Canvas.Settings.QuickCommandAccess != QuickCommandAccess.Off && HiddenPortsButton != null)
+                if (Canvas.Settings.QuickCommandAccess != QuickCommandAccess.Hide && HiddenPortsButton != null)
                     yield return HiddenPortsButton;
                 yield break;
             }

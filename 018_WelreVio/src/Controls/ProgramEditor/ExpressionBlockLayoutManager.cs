@@ -34,7 +34,7 @@ namespace WelreVio.Controls.ProgramEditor
 
 			int defaultInputXOffset = 0;
 			int widthOffset = 0;
-			var arrowWidth = (int)ArrowRenderer.MeasureArrow(ArrowElement.Arrow, ArrowDirection.Left, context.Scale).Width;
+			var arrowWidth = (int)ArrowRenderer.MeasureArrow(ArrowElement.Normal, ArrowDirection.Left, context.Scale).Width;
 			// A short normal input connection takes an arrow width on the left and narrows the
 			// label; a short lifetime connection only narrows it.
 			if (IsInputConnectedShortly(blockComponents.OfType<BlockInputConnector>().FirstOrDefault(input => input.ConnectorType == PortConnectorType.Primary)))

@@ -67,9 +67,9 @@ namespace WelreVio.Controls.ProgramEditor
         {
             desc = macroDescriptor;
             var transforms = macroDescriptor.AvailableTransforms;
-            hasConditional = (transforms & Program.MacroExtractDescriptor.TransformType.Conditional) != 0;
-            hasArray = (transforms & Program.MacroExtractDescriptor.TransformType.Array) != 0;
-            hasItem = (transforms & Program.MacroExtractDescriptor.TransformType.Item) != 0;
+            hasConditional = (transforms & Program.MacroExtractDescriptor.TransformType.DropConditional) != 0;
+            hasArray = (transforms & Program.MacroExtractDescriptor.TransformType.DropArray) != 0;
+            hasItem = (transforms & Program.MacroExtractDescriptor.TransformType.DropItem) != 0;
             if (hasConditional)
                 radioConditionalMode.Image = CreateHelperImage(ArrowType.Conditional);
             if (hasArray)
@@ -132,15 +132,15 @@ namespace WelreVio.Controls.ProgramEditor
         public Program.MacroExtractDescriptor.TransformType GetSelectedOption()
         {
             if (hasItem && radioItemMode.Checked)
-                return Program.MacroExtractDescriptor.TransformType.Item;
+                return Program.MacroExtractDescriptor.TransformType.DropItem;
 
             if (hasArray && radioArrayMode.Checked)
-                return Program.MacroExtractDescriptor.TransformType.Array;
+                return Program.MacroExtractDescriptor.TransformType.DropArray;
 
             if (hasConditional && radioConditionalMode.Checked)
-                return Program.MacroExtractDescriptor.TransformType.Conditional;
+                return Program.MacroExtractDescriptor.TransformType.DropConditional;
 
-            return Program.MacroExtractDescriptor.TransformType.None;
+            return Program.MacroExtractDescriptor.TransformType.NoChange;
         }
 
         /// <summary>

@@ -99,7 +99,7 @@ namespace WelreVio.Controls.ProgramEditor
 				// collection or the variant itself has macro structure; otherwise the container
 				// acts as the plain macrofilter.
 				if (this.MacrofilterVariant != null && (this.Macrofilter.Structure == MacroStructure.VariantStep
-														|| this.MacrofilterVariant.Structure == VariantStructure.Macro))
+														|| this.MacrofilterVariant.Structure == VariantStructure.ErrorHandler))
 				{
 					return FilterContainerKind.Variant;
 				}
@@ -291,7 +291,7 @@ namespace WelreVio.Controls.ProgramEditor
 		{
 			// The same variant rule as Kind, so a container converted to a view source and back
 			// keeps its variant.
-			if (viewSource.MacrofilterVariant != null && (viewSource.MacrofilterVariant.Structure == VariantStructure.Macro
+			if (viewSource.MacrofilterVariant != null && (viewSource.MacrofilterVariant.Structure == VariantStructure.ErrorHandler
 														|| viewSource.MacrofilterVariant.ParentMacro.Structure == MacroStructure.VariantStep))
 			{
 				return new FilterContainer(viewSource.MacrofilterVariant, viewSource.MacrofilterInstance);

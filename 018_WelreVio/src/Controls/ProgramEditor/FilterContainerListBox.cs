@@ -696,7 +696,7 @@ namespace WelreVio.Controls.ProgramEditor
 			SuspendExpansionEvents();
 			try
 			{
-				UpdateItemCollapseStates(item => item.FilterContainer.Macrofilter.Structure != MacroStructure.Primitive && (item.Level > 6 || item.Level > 2 && item.FilterContainer.Macrofilter.Structure == MacroStructure.TreeBranching));
+				UpdateItemCollapseStates(item => item.FilterContainer.Macrofilter.Structure != MacroStructure.Step && (item.Level > 6 || item.Level > 2 && item.FilterContainer.Macrofilter.Structure == MacroStructure.Task));
 				UpdateItemCollapseStates(item => true, item =>
 				{
 					if (item.FilterContainer.Kind == FilterContainerKind.Macrofilter)
@@ -719,7 +719,7 @@ namespace WelreVio.Controls.ProgramEditor
 				{
 					if (item.FilterContainer.Kind == FilterContainerKind.Macrofilter)
 					{
-						if (item.FilterContainer.Macrofilter.Structure == MacroStructure.TreeBranching)
+						if (item.FilterContainer.Macrofilter.Structure == MacroStructure.Task)
 						{
 							return item.ChildrenCount > 1;
 						}
@@ -740,7 +740,7 @@ namespace WelreVio.Controls.ProgramEditor
 		/// </summary>
 		private void AddInstancesOfMacro(MacrofilterInstance instance)
 		{
-			if (!instance.MacrofilterClass.IsBrowsable && instance.MacrofilterClass.Access != MacroAccess.ReadOnly)
+			if (!instance.MacrofilterClass.IsBrowsable && instance.MacrofilterClass.Access != MacroAccess.Public)
 			{
 				return;
 			}
@@ -812,7 +812,7 @@ namespace WelreVio.Controls.ProgramEditor
 					var fc = items[i].FilterContainer;
 					foreach (var macrofilterVariant in fc.Macrofilter.Variants)
 					{
-						if (macrofilterVariant.ParentMacro.Structure == MacroStructure.Composite || macrofilterVariant.Structure == VariantStructure.Selected)
+						if (macrofilterVariant.ParentMacro.Structure == MacroStructure.VariantStep || macrofilterVariant.Structure == VariantStructure.ErrorHandler)
 						{
 							items.Insert(i + 1 + j, new NavigationItem(new FilterContainer(macrofilterVariant, items[i].FilterContainer.MacrofilterInstance)));
 							j++;
@@ -978,12 +978,12 @@ namespace WelreVio.Controls.ProgramEditor
 				// For a non-composite macro that has a non-Selected variant, that first variant's
 				// children hang directly under the macro, and each Selected variant gets its own
 				// node. Every other macro gets one node per variant.
-				if (macro.Structure != MacroStructure.Composite)
+				if (macro.Structure != MacroStructure.VariantStep)
 				{
-					if (macro.Variants.Any(v => v.Structure != VariantStructure.Selected))
+					if (macro.Variants.Any(v => v.Structure != VariantStructure.ErrorHandler))
 					{
-						PopulateTree(macro.Variants.First(v => v.Structure != VariantStructure.Selected), parent.FilterContainer.MacrofilterInstance, parent);
-						foreach (var variant in macro.Variants.Where(v => v.Structure == VariantStructure.Selected))
+						PopulateTree(macro.Variants.First(v => v.Structure != VariantStructure.ErrorHandler), parent.FilterContainer.MacrofilterInstance, parent);
+						foreach (var variant in macro.Variants.Where(v => v.Structure == VariantStructure.ErrorHandler))
 						{
 							//selected variant
 							PopulateTree(variant, parent.FilterContainer.MacrofilterInstance, AddNewItem(new FilterContainer(variant, parent.FilterContainer.MacrofilterInstance), parent));
@@ -1094,7 +1094,7 @@ namespace WelreVio.Controls.ProgramEditor
 						// the same parent instance. If no such row exists, the selection is left
 						// unchanged.
 						if (item.FilterContainer.Kind == FilterContainerKind.Macrofilter
-							&& item.FilterContainer.Macrofilter.Structure == MacroStructure.Composite)
+							&& item.FilterContainer.Macrofilter.Structure == MacroStructure.VariantStep)
 						{
 							var variant = ChooseVariant(item.FilterContainer.Macrofilter, item.FilterContainer.MacrofilterInstance);
 							if (variant != null && !variant.ParentMacro.IsBrowsable)

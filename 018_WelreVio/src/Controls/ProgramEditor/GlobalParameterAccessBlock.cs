@@ -94,7 +94,7 @@ namespace WelreVio.Controls.ProgramEditor
 				}
 				// The add-port links are shown only when quick command access is enabled in the
 				// canvas settings.
-				if (Canvas.Settings.QuickCommandAccess != QuickCommandAccess.None)
+				if (Canvas.Settings.QuickCommandAccess != QuickCommandAccess.Hide)
 				{
 					if (this.addInputLink != null)
 					{

@@ -229,7 +229,7 @@ namespace WelreVio.Controls.ProgramEditor
             // A level that matches no case gives no icon, and Draw then paints nothing.
             switch (IssueLevel)
             {
-                case ProgramProblemLevel.Information:
+                case ProgramProblemLevel.Info:
                     return Resources.ProgramEditor.info_16px;
                 case ProgramProblemLevel.Question:
                     return Resources.ProgramEditor.question_16px;

@@ -1435,17 +1435,17 @@ namespace WelreVio.Controls.ProgramEditor
         {
           case Program.MacroStructure.Step:
             {
-              this.PreviewRepoItem = this.previewModel.AddEmptyStepMacrofilter(name ?? "StepMacroPreview", this.previewModel.MainModule, MacroAccess.Local, "");
+              this.PreviewRepoItem = this.previewModel.AddEmptyStepMacrofilter(name ?? "StepMacroPreview", this.previewModel.MainModule, MacroAccess.Private, "");
             }
             break;
           case Program.MacroStructure.Task:
             {
-              this.PreviewRepoItem = this.previewModel.AddEmptyTaskMacrofilter(name ?? "TaskMacroPreview", this.previewModel.MainModule, MacroAccess.Local, false, "");
+              this.PreviewRepoItem = this.previewModel.AddEmptyTaskMacrofilter(name ?? "TaskMacroPreview", this.previewModel.MainModule, MacroAccess.Private, false, "");
             }
             break;
           case Program.MacroStructure.Variant:
             {
-              this.PreviewRepoItem = this.previewModel.AddEmptyVariantMacrofilter(name ?? "VariantMacroPreview", this.previewModel.MainModule, "regName", PinDataType.IntegerType, MacroAccess.Local, null, "");
+              this.PreviewRepoItem = this.previewModel.AddEmptyVariantMacrofilter(name ?? "VariantMacroPreview", this.previewModel.MainModule, "regName", PinDataType.IntegerType, MacroAccess.Private, null, "");
             }
             break;
           default:

@@ -233,10 +233,10 @@ namespace WelreVio.Controls.ProgramEditor
         yield return new DisabledBlockDecorator(this);
 
       // Both flags may be set at once, giving a breakpoint marker before and after the block.
-      if (FilterInstance.ExecutionBreakPointLocation.HasFlag(ExecutionBreakPointLocation.BeforeFilter))
+      if (FilterInstance.ExecutionBreakPointLocation.HasFlag(ExecutionBreakPointLocation.BeforeStepExecution))
         yield return new ProgramBreakPointDecorator(this, BreakPointDecoratorPosition.BeforeBlock);
 
-      if (FilterInstance.ExecutionBreakPointLocation.HasFlag(ExecutionBreakPointLocation.AfterFilter))
+      if (FilterInstance.ExecutionBreakPointLocation.HasFlag(ExecutionBreakPointLocation.AfterStepExecution))
         yield return new ProgramBreakPointDecorator(this, BreakPointDecoratorPosition.AfterBlock);
     }
 

@@ -68,7 +68,7 @@ namespace WelreVio.Controls.ProgramEditor
 
             private float GetInnerConnectionShift()
             {
-                return ArrowRenderer.MeasureArrowLength(ArrowElement.SmallArrow, AVSSettings.Instance.Options.ProgramEditorSettings.ProgramEditorScale);
+                return ArrowRenderer.MeasureArrowLength(ArrowElement.Normal, AVSSettings.Instance.Options.ProgramEditorSettings.ProgramEditorScale);
             }
 
             /// <summary>
@@ -152,7 +152,7 @@ namespace WelreVio.Controls.ProgramEditor
                 {
                     ArrowRenderer.DrawArrow(
                         e,
-                        ArrowElement.SmallArrowOnProgramEditorInnerConnection,
+                        ArrowElement.Normal,
                         this.destinationConnector.ConnectorType == PortConnectorType.Primary ? ArrowDirection.Right : ArrowDirection.Left,
                         this.points[this.points.Length - 1],
                         pen.Color,
@@ -211,7 +211,7 @@ namespace WelreVio.Controls.ProgramEditor
                 }
 
                 // Add-port links appear only when quick commands are enabled.
-                if (Canvas.Settings.QuickCommandAccess != QuickCommandAccess.None)
+                if (Canvas.Settings.QuickCommandAccess != QuickCommandAccess.Hide)
                 {
                     foreach (HotLink link in addPortLinks)
                     {
@@ -341,7 +341,7 @@ namespace WelreVio.Controls.ProgramEditor
 
             // Input and output links are offered only for macros used as filters. Register links
             // are offered for every use type.
-            if (macrofilterVariant.ParentMacro.UseType == Program.MacroUseType.Filter)
+            if (macrofilterVariant.ParentMacro.UseType == Program.MacroUseType.Normal)
             {
                 if ((BlockType & MacrofilterBlockType.Inputs) == MacrofilterBlockType.Inputs)
                     addPortLinks.Add(CreateLink(Translator.Tr("Add Input"), MacrofilterBlockType.Inputs));
@@ -352,7 +352,7 @@ namespace WelreVio.Controls.ProgramEditor
             if ((BlockType & MacrofilterBlockType.NextRegisters) == MacrofilterBlockType.NextRegisters)
                 addPortLinks.Add(CreateLink(Translator.Tr("Add Register"), MacrofilterBlockType.NextRegisters));
 
-            if (macrofilterVariant.ParentMacro.UseType == Program.MacroUseType.Filter)
+            if (macrofilterVariant.ParentMacro.UseType == Program.MacroUseType.Normal)
             {
                 if ((BlockType & MacrofilterBlockType.Outputs) == MacrofilterBlockType.Outputs)
                     addPortLinks.Add(CreateLink(Translator.Tr("Add Output"), MacrofilterBlockType.Outputs));
@@ -407,11 +407,11 @@ namespace WelreVio.Controls.ProgramEditor
             // one decorator is yielded before the block and one after it.
             if (BlockType == MacrofilterBlockType.Outputs)
             {
-                if (this.MacrofilterVariant.OutputsExecutionBreakpointLocation.HasFlag(Program.ExecutionBreakPointLocation.BeforeProcessing))
+                if (this.MacrofilterVariant.OutputsExecutionBreakpointLocation.HasFlag(Program.ExecutionBreakPointLocation.BeforeStepExecution))
                 {
                     yield return new ProgramBreakPointDecorator(this, BreakPointDecoratorPosition.BeforeBlock);
                 }
-                if (this.MacrofilterVariant.OutputsExecutionBreakpointLocation.HasFlag(Program.ExecutionBreakPointLocation.AfterProcessing))
+                if (this.MacrofilterVariant.OutputsExecutionBreakpointLocation.HasFlag(Program.ExecutionBreakPointLocation.AfterStepExecution))
                 {
                     yield return new ProgramBreakPointDecorator(this, BreakPointDecoratorPosition.AfterBlock);
                 }

@@ -282,7 +282,7 @@ namespace WelreVio.Controls.ProgramEditor
 			else
 			{
 				foreach (var input in Ports.OfType<FilterInstanceInput>().
-					Where(port => port.HasIssues(ProgramProblemLevel.Ignored.Single())))
+					Where(port => port.HasIssues(ProgramProblemLevel.Info.Single())))
 				{
 					yield return new BlockInputConnector(input, this);
 				}

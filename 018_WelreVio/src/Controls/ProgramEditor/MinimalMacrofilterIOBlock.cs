@@ -113,7 +113,7 @@ namespace WelreVio.Controls.ProgramEditor
 
             if ((this.BlockType & MacrofilterBlockType.Inputs) == MacrofilterBlockType.Inputs)
             {
-                if (this.MacrofilterVariant.ParentMacro.UseType == MacroUseType.ShowAlways)
+                if (this.MacrofilterVariant.ParentMacro.UseType == MacroUseType.Normal)
                 {
                     yield return this.GetCreatorCommand(Translator.Tr("Add Input") + "...", WelreVio.Properties.Resources.add_macrofilterInput, MacrofilterBlockType.Inputs);
                 }
@@ -128,7 +128,7 @@ namespace WelreVio.Controls.ProgramEditor
 
             if ((this.BlockType & MacrofilterBlockType.Outputs) == MacrofilterBlockType.Outputs)
             {
-                if (this.MacrofilterVariant.ParentMacro.UseType == MacroUseType.ShowAlways)
+                if (this.MacrofilterVariant.ParentMacro.UseType == MacroUseType.Normal)
                 {
                     yield return this.GetCreatorCommand(Translator.Tr("Add Output") + "...", WelreVio.Properties.Resources.add_macrofilterOutput, MacrofilterBlockType.Outputs);
                 }

@@ -129,7 +129,7 @@ namespace WelreVio.Controls.ProgramEditor
 			{
 				// Collapsed "multiple" macrofilters show the active variant label, or the first
 				// one, after the name. List items show their variants as child rows instead.
-				if(item.Macrofilter.Structure == MacroStructure.Multiple && !listItem)
+				if(item.Macrofilter.Structure == MacroStructure.VariantStep && !listItem)
 				{
 					var variant = item.Macrofilter.FindActiveVariant() ?? item.Macrofilter.Variants.FirstOrDefault();
 					if(variant!=null)

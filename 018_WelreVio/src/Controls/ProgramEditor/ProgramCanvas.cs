@@ -137,7 +137,7 @@ namespace WelreVio.Controls.ProgramEditor
                     {
                         blocks.Add(MacrofilterIoInputsBlock);
                     }
-                    blocks.AddRange(SelectSectionBlocks(MacrofilterVariantSectionType.MainSection));
+                    blocks.AddRange(SelectSectionBlocks(MacrofilterVariantSectionType.Process));
                     if (MacrofilterIoOutputsBlock != null)
                     {
                         blocks.Add(MacrofilterIoOutputsBlock);

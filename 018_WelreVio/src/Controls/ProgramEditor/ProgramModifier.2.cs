@@ -321,7 +321,7 @@ namespace WelreVio.Controls.ProgramEditor
 
 			try
 			{
-				var transform = MacroExtractDescriptor.TransformType.None;
+				var transform = MacroExtractDescriptor.TransformType.NoChange;
 				IDictionary<OutputPort, PinDataType> transformedMappings = null;
 				VariantMacroExtractDescriptor variantsMacroDesc = null;
 
@@ -330,7 +330,7 @@ namespace WelreVio.Controls.ProgramEditor
 				// The input-types dialog appears only when the analysis offers some transform.
 				// Cancelling it aborts the extraction. Choosing None leaves the mappings null, so
 				// the input types are kept as they are.
-				if (macroExtractDesc != null && macroExtractDesc.AvailableTransforms != MacroExtractDescriptor.TransformType.None)
+				if (macroExtractDesc != null && macroExtractDesc.AvailableTransforms != MacroExtractDescriptor.TransformType.NoChange)
 				{
 					using (var extractMacroInputTypesDialog = new ExtractMacroInputTypesDialog())
 					{
@@ -342,7 +342,7 @@ namespace WelreVio.Controls.ProgramEditor
 						transform = extractMacroInputTypesDialog.GetSelectedOption();
 					}
 
-					if (transform != MacroExtractDescriptor.TransformType.None)
+					if (transform != MacroExtractDescriptor.TransformType.NoChange)
 						transformedMappings = macroExtractDesc.GetTransformedMappings(transform);
 				}
 

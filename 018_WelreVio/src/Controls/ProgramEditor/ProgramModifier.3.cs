@@ -501,7 +501,7 @@ namespace WelreVio.Controls.ProgramEditor
 					// Setting the module and the access are done in opposite order depending on
 					// the target access: a Protected macrofilter is moved first and then
 					// restricted, and any other access is widened before it is moved.
-					if (form.MacroAccess == MacroAccess.Protected)
+					if (form.MacroAccess == MacroAccess.Private)
 					{
 						item.SetModule(form.ProgramModule);
 						item.SetAccess(form.MacroAccess);
@@ -539,7 +539,7 @@ namespace WelreVio.Controls.ProgramEditor
 		public void RemoveMacrofilterInput(MacrofilterInput input)
 		{
 			// Inputs of a fork macrofilter are never removed here.
-			if (input.ParentMacro.UseType == MacroUseType.Fork)
+			if (input.ParentMacro.UseType == MacroUseType.EventHandler)
 				return;
 
 			if (IsEditable(input.ParentModule) == false)

@@ -303,7 +303,7 @@ namespace WelreVio.Controls.ProgramEditor
 						// Existing ports are offered if any global parameter can be reached here.
 						// That means one from the same module, or one with read-write access.
 						// Otherwise a new parameter-access port is made.
-						if (variant.ParentProgram.AllGlobalParameters.Where(p => p.ParentModule == variant.ParentModule || p.Access == GlobalParameterAccess.ReadWrite).Any())
+						if (variant.ParentProgram.AllGlobalParameters.Where(p => p.ParentModule == variant.ParentModule || p.Access == GlobalParameterAccess.Public).Any())
 							return await ChooseExistingPortAsync(connectionMaker, variant);
 						return GetParameterAccessPort(connectionMaker, null);
 					}

@@ -171,7 +171,7 @@ namespace WelreVio.Controls.ProgramEditor
 			// are excluded.
 			List<ToolStripItem> items = ProgramView.ViewController.ContextMenuBuilder.GetGlobalParameterItems(from _parameter in ProgramView.ViewSource.Macrofilter.ParentProgram.AllGlobalParameters
 																											  where !ProgramView.ViewSource.Macrofilter.ParentModule.IsEncrypted || ((Port)_parameter).ParentModule == ProgramView.ViewSource.Macrofilter.ParentModule
-																											  where ((GlobalParameterBase)_parameter).Access == GlobalParameterAccess.GLOBAL || ((Port)_parameter).ParentModule == ProgramView.ViewSource.Macrofilter.ParentModule
+																											  where ((GlobalParameterBase)_parameter).Access == GlobalParameterAccess.Public || ((Port)_parameter).ParentModule == ProgramView.ViewSource.Macrofilter.ParentModule
 																											  where !accessItem.HasParameter(_parameter)
 																											  select _parameter, (GlobalParameterPort _parameter) => (Func<ToolStripItem, Task<GlobalParameterPort>>)((ToolStripItem _) => Task.FromResult(_parameter)), () => (Func<ToolStripItem, Task<GlobalParameterPort>>)((ToolStripItem _) => Task.FromResult(CreateGlobalParameter(ProgramView.MacrofilterVariant.ParentModule, null))), null);
 			// The menu opens just below the element. Skip(1) assumes the first item is the "new
@@ -448,7 +448,7 @@ namespace WelreVio.Controls.ProgramEditor
 					parameter = CreateGlobalParameter(connectionMaker.EndElement.FilterInstance.ParentModule, defaultName, pinDataType, data);
 					// A parameter created private in a different module than the macrofilter's
 					// cannot be used here, so it is discarded after the warning.
-					if (parameter != null && ((Port)parameter).ParentModule != connectionMaker.EndElement.ParentMacrofilter.ParentModule && ((GlobalParameterBase)parameter).Access == GlobalParameterAccess.PRIVATEaccess)
+					if (parameter != null && ((Port)parameter).ParentModule != connectionMaker.EndElement.ParentMacrofilter.ParentModule && ((GlobalParameterBase)parameter).Access == GlobalParameterAccess.Private)
 					{
 						ZENLEVIO.Forms.MessageBox.Show(parentControl, "", Translator.Tr("Inaccessible Global Parameter"), Translator.Tr("Use of Global Parameters private in other modules is forbidden."), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 						parameter = null;

@@ -281,7 +281,7 @@ namespace WelreVio.Controls.ProgramEditor
 
                             // Only hybrid macrofilters limit the register to the variants ticked
                             // in the dialog; other structures use every variant.
-                            if (macrofilter.Structure == MacroStructure.Hybrid)
+                            if (macrofilter.Structure == MacroStructure.VariantStep)
                                 usedVariants = dialog.VariantsModifingRegister.ToList();
                             else
                                 usedVariants = macrofilter.Variants;
@@ -662,14 +662,14 @@ namespace WelreVio.Controls.ProgramEditor
         {
             // Custom maps to Advanced and AllPorts to All; every other view type gives Base.
             var viewType = AVSSettings.Instance.Options.ProgramEditorSettings.EditorViewType;
-            PortVisibilityLevel result = PortVisibilityLevel.Base;
+            PortVisibilityLevel result = PortVisibilityLevel.Minimal;
             if (viewType == EditorViewType.PreviewedCompact)
             {
-                result = PortVisibilityLevel.Advanced;
+                result = PortVisibilityLevel.Compact;
             }
             else if (viewType == EditorViewType.Full)
             {
-                result = PortVisibilityLevel.All;
+                result = PortVisibilityLevel.Full;
             }
             return result;
         }

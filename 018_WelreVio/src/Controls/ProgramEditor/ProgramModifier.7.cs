@@ -135,8 +135,8 @@ namespace WelreVio.Controls.ProgramEditor
                 // The initial port visibility follows the editor view. The image-processing view
                 // gets Image and every other view gets Main.
                 var visibilityLevel = ProgramView.Canvas.Settings.EditorViewType == EditorViewType.PreviewedCompact
-                        ? PortVisibilityLevel.Image
-                        : PortVisibilityLevel.Main;
+                        ? PortVisibilityLevel.Compact
+                        : PortVisibilityLevel.Minimal;
                 // The instance is created with true for the fourth argument only while the program
                 // is in the LiveVisionStudioState.
                 instance = section.AddInstanceAt(repoItem, paramType, index,
@@ -171,7 +171,7 @@ namespace WelreVio.Controls.ProgramEditor
             {
                 switch (macrofilter.UseType)
                 {
-                    case MacroUseType.Main:
+                    case MacroUseType.Normal:
                         // A Main-type macrofilter is refused only when it is the Main macro
                         // itself. Any other Main-type macro falls through to a normal add.
                         if (macrofilter.IsMain)
@@ -182,13 +182,13 @@ namespace WelreVio.Controls.ProgramEditor
                             return null;
                         }
                         break;
-                    case MacroUseType.OnEvent:
+                    case MacroUseType.EventHandler:
                         ZENLEVIO.Forms.MessageBox.Show(Translator.Tr("Cannot add an Event handling macrofilter"),
                             Translator.Tr(
                                 "Event handling macrofilters can exist only at the top level of the macrofilter call hierarchy."),
                             MessageBoxButtons.OK, MessageBoxIcon.Warning);
                         return null;
-                    case MacroUseType.OnRemoteRequest:
+                    case MacroUseType.WorkerTask:
                         ZENLEVIO.Forms.MessageBox.Show(Translator.Tr("Cannot add a Worker Task macrofilter"),
                             Translator.Tr(
                                 "Worker Task macrofilters can exist only at the top level of the macrofilter call hierarchy."),
@@ -228,8 +228,8 @@ namespace WelreVio.Controls.ProgramEditor
                                 try
                                 {
                                     var visibilityLevel = ProgramView.Canvas.Settings.EditorViewType == EditorViewType.PreviewedCompact
-                                            ? PortVisibilityLevel.Image
-                                            : PortVisibilityLevel.Main;
+                                            ? PortVisibilityLevel.Compact
+                                            : PortVisibilityLevel.Minimal;
                                     newFilterInstance = section.AddInstanceAt(repoItem,
                                         PinDataType.Uninstantiated, index,
                                         true, visibilityLevel);

@@ -687,8 +687,8 @@ namespace WelreVio.Controls.ProgramEditor
             {
                 // Without one source per variant, with a single section, or when the macro is
                 // pulled, there is only the default section to choose.
-                if (MacrofilterVariant.ParentMacro.Structure != MacroStructure.OneSourcePerVariant ||
-                    MacrofilterVariant.Structure == VariantStructure.SingleSection || MacrofilterVariant.ParentMacro.UseType == MacroUseType.Pull)
+                if (MacrofilterVariant.ParentMacro.Structure != MacroStructure.VariantStep ||
+                    MacrofilterVariant.Structure == VariantStructure.Basic || MacrofilterVariant.ParentMacro.UseType == MacroUseType.WorkerTask)
                     return MacrofilterVariant.DefaultSection;
 
                 // The section follows the last selected element; when nothing matches, the
@@ -1054,7 +1054,7 @@ namespace WelreVio.Controls.ProgramEditor
                     {
                         HighlightType type;
 
-                        if (showGrabSuggestions && sectionRegion.Section.SectionType == MacrofilterVariantSectionType.Acquisition)
+                        if (showGrabSuggestions && sectionRegion.Section.SectionType == MacrofilterVariantSectionType.Acquire)
                             type = HighlightType.GrabSectionSuggestion;
                         else
                             type = HighlightType.Suggestion;
@@ -1096,9 +1096,9 @@ namespace WelreVio.Controls.ProgramEditor
         {
             var macrofilter = ViewSource.Macrofilter;
             var variant = ViewSource.MacrofilterVariant;
-            bool hasTimingSection = variant.Structure == VariantStructure.OneModePerCycle;
-            bool isPull = macrofilter.UseType == MacroUseType.Pull;
-            bool isSingleSourcePerVariant = macrofilter.Structure == MacroStructure.OneSourcePerVariant;
+            bool hasTimingSection = variant.Structure == VariantStructure.ErrorHandler;
+            bool isPull = macrofilter.UseType == MacroUseType.WorkerTask;
+            bool isSingleSourcePerVariant = macrofilter.Structure == MacroStructure.VariantStep;
 
             if (!macrofilter.IsEntryPoint)
             {

@@ -588,7 +588,7 @@ namespace WelreVio.Controls.ProgramEditor
     public override int GetMinExpandedHeight()
     {
       // Minimum expanded height: ten title heights for diagram sections, four for all others.
-      return this.Section.SectionType == MacrofilterVariantSectionType.Diagram ? this.Title.Size.Height * 10 : this.Title.Size.Height * 4;
+      return this.Section.SectionType == MacrofilterVariantSectionType.Process ? this.Title.Size.Height * 10 : this.Title.Size.Height * 4;
     }
 
     public override bool ContainsPoint(SD.Point point)

@@ -103,11 +103,11 @@ namespace WelreVio.Controls.ProgramEditor
 
             // Typical view shows only required ports; Minimal and Detailed both show the detailed
             // set.
-            var portVisibilityLevel = PortVisibilityLevel.Required;
+            var portVisibilityLevel = PortVisibilityLevel.Minimal;
 
             if (view.Canvas.Settings.EditorViewType != EditorViewType.Compact)
             {
-                portVisibilityLevel = PortVisibilityLevel.Detailed;
+                portVisibilityLevel = PortVisibilityLevel.Full;
             }
 
             return GetBlock(

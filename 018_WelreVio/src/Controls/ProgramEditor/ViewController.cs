@@ -881,7 +881,7 @@ namespace WelreVio.Controls.ProgramEditor
                 }
                 else
                 {
-                    quickInsertionSlot = insertionSlots.Where(s => s.Section.SectionType == MacrofilterVariantSectionType.Body).Last();
+                    quickInsertionSlot = insertionSlots.Where(s => s.Section.SectionType == MacrofilterVariantSectionType.Process).Last();
                 }
             }
             View.BeginQuickFilterInsertion(quickInsertionSlot);

@@ -26,7 +26,7 @@ namespace TallaRo.Controls
 				return WelreVio.ProgramAnalysis.OutputProperty.CreateCustomProperty(string.Format("[{0}]", CurrentIndex),
 					elementType,
 					elementType,
-					WelreVio.ProgramAnalysis.OutputPropertyFamily.ArrayItem);
+					WelreVio.ProgramAnalysis.OutputPropertyFamily.ArrayExtensions);
 			}
 		}
 

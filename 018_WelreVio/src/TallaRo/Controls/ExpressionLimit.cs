@@ -170,7 +170,7 @@ namespace TallaRo.Controls
 			}
 
 		    foreach (var property in (StructOutputAnalyzer.EnumerateProperties(type, propertyName.ToString(), true)
-	            .Where(p => (p.Family & (OutputPropertyFamily.Status | OutputPropertyFamily.Indexer | OutputPropertyFamily.Statistics)) == OutputPropertyFamily.None)
+	            .Where(p => (p.Family & (OutputPropertyFamily.Status | OutputPropertyFamily.ArrayExtensions | OutputPropertyFamily.Statistics)) == OutputPropertyFamily.None)
 	            .Where(p => propertyName.IsEmpty || !propertyName.EndsWith(p.Name)).Take(1)))
 			{
 				foreach (var item in GetTips(type, propertyName + property.Name))

@@ -134,13 +134,13 @@ namespace TallaRo.Controls
         {
             suggestionReason = null;
 
-            if (section.SectionType == MacrofilterVariantSectionType.Acquisition && FilterProviderHost.IsAquisitionItem)
+            if (section.SectionType == MacrofilterVariantSectionType.Acquire && FilterProviderHost.IsAquisitionItem)
             {
                 suggestionReason = Translator.Tr("Image acquisition filters are suggested to be dropped into the ACQUIRE section.");
                 return true;
             }
 
-            if (section.SectionType == MacrofilterVariantSectionType.Initialization && FilterProviderHost.IsInitializationItem)
+            if (section.SectionType == MacrofilterVariantSectionType.Initialize && FilterProviderHost.IsInitializationItem)
             {
                 return true;
             }
@@ -158,7 +158,7 @@ namespace TallaRo.Controls
                 var availableSections = this.View.MacrofilterVariant.AvailableSections;
                 // With one or no visible section and no suggested initialization section, a hint
                 // would point nowhere useful, so none are shown.
-                if (this.View.Elements.OfType<SectionRegion>().Count() <= 1 && !availableSections.Where(s => s.SectionType == MacrofilterVariantSectionType.Initialization && IsSectionSuggested(s, out string reason)).Any())
+                if (this.View.Elements.OfType<SectionRegion>().Count() <= 1 && !availableSections.Where(s => s.SectionType == MacrofilterVariantSectionType.Initialize && IsSectionSuggested(s, out string reason)).Any())
                     return;
 
                 var location = this.ViewController.ProgramCanvas.Frame;

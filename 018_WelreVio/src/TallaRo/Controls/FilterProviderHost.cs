@@ -54,8 +54,8 @@ namespace TallaRo.Controls
         }
 
 
-        public bool IsAquisitionItem => IsRepoItemDefaultForSection(item, MacrofilterVariantSectionType.Acquisition);
-        public bool IsInitializationItem => IsRepoItemDefaultForSection(item, MacrofilterVariantSectionType.Initialization);
+        public bool IsAquisitionItem => IsRepoItemDefaultForSection(item, MacrofilterVariantSectionType.Acquire);
+        public bool IsInitializationItem => IsRepoItemDefaultForSection(item, MacrofilterVariantSectionType.Initialize);
 
 
         private static bool IsRepoItemDefaultForSection(object item, MacrofilterVariantSectionType section)

@@ -677,14 +677,14 @@ namespace TallaRo.Controls
 
             IEnumerable<OutputProperty> properties = null;
             OutputPropertyFamily typeFamily = 
-                OutputPropertyFamily.Structural | 
-                OutputPropertyFamily.Derived  | 
-                OutputPropertyFamily.CoreProperty | 
-                OutputPropertyFamily.RollOver;
+                OutputPropertyFamily.TypeFields | 
+                OutputPropertyFamily.Extension  | 
+                OutputPropertyFamily.NilExtensions | 
+                OutputPropertyFamily.ArrayExtensions;
             // A flat list keeps only roll-over properties, because every other property is
             // expected to appear through its own observer.
             if (FlatList)
-                typeFamily &= ~(OutputPropertyFamily.Structural | OutputPropertyFamily.Derived | OutputPropertyFamily.CoreProperty);
+                typeFamily &= ~(OutputPropertyFamily.TypeFields | OutputPropertyFamily.Extension | OutputPropertyFamily.NilExtensions);
             
             var allTypes = dataType
                 .EnumerateProperties(typeFamily, true); //In the first step get all properties without inner types
@@ -701,7 +701,7 @@ namespace TallaRo.Controls
                     }
                     // On a non-array value with no array connection modifier, roll-over properties
                     // are always listed.
-                    if (!dataType.IsArray && connectionModifier.ArrayRank == 0 && ((int) p.Family & (int) OutputPropertyFamily.RollOver) == (int) OutputPropertyFamily.RollOver)
+                    if (!dataType.IsArray && connectionModifier.ArrayRank == 0 && ((int) p.Family & (int) OutputPropertyFamily.ArrayExtensions) == (int) OutputPropertyFamily.ArrayExtensions)
                         return true; //Roll over properties must be always distinguished despite that list is not flat
                     // Any other property is listed only when some observer watches a sub-property
                     // under it with the same base name. For example, "Out.Box" is listed when

@@ -55,7 +55,7 @@ namespace WelreVio.Controls.ProgramEditor.Accessibility
                     toolTipGetter: () => GetDecoratorTip(decorator as IToolTipProvider, decorator.Bounds.Location))
                 {
                     Name = decorator.GetType().Name,
-                    ProblemLevel = (decorator as IssuesDecorator<T>)?.IssueLevel ?? Program.ProgramProblemLevel.Unknown,
+                    ProblemLevel = (decorator as IssuesDecorator<T>)?.IssueLevel ?? Program.ProgramProblemLevel.None,
                     DecoratedObject = decoratedObject
                 };
         }

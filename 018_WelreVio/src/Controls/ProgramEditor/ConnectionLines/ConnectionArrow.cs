@@ -58,7 +58,7 @@ namespace WelreVio.Controls.ProgramEditor.ConnectionLines {
 		private static ArrowElement GetLineArrowElements(ConnectionLine line) {
 			// An arrow into the external inputs hub is always a circle, whatever the mode.
 			if (line.DestinationPortConnector is WelreVio.Controls.ProgramEditor.ExternalInputsHub) {
-				return ArrowElement.Circle;
+				return ArrowElement.Conversion;
 			}
 
 			// Array and Conditional are masked out because they do not change the shape, and a
@@ -66,68 +66,68 @@ namespace WelreVio.Controls.ProgramEditor.ConnectionLines {
 			// Mutable|Skip case.
 			switch (
 				(line.Connection.IsBroken
-					? Program.ConnectionMode.ModeFlags.None
+					? Program.ConnectionMode.ModeFlags.Normal
 					: line.Connection.Mode.GetFlags())
-				& ~(Program.ConnectionMode.ModeFlags.Array | Program.ConnectionMode.ModeFlags.Conditional)
+				& ~(Program.ConnectionMode.ModeFlags.ArrayPure | Program.ConnectionMode.ModeFlags.Conditional)
 				) {
-				case Program.ConnectionMode.ModeFlags.None:
-					return ArrowElement.HalfLine;
+				case Program.ConnectionMode.ModeFlags.Normal:
+					return ArrowElement.Normal;
 				case Program.ConnectionMode.ModeFlags.Skip:
-					return ArrowElement.HalfLine | ArrowElement.Ex;
+					return ArrowElement.Normal | ArrowElement.Ex;
 				case Program.ConnectionMode.ModeFlags.InitializeOnly:
-					return ArrowElement.Star | ArrowElement.HalfLine;
+					return ArrowElement.Star | ArrowElement.Normal;
 				case Program.ConnectionMode.ModeFlags.InitializeOnly | Program.ConnectionMode.ModeFlags.Skip:
-					return ArrowElement.Star | ArrowElement.HalfLine | ArrowElement.Ex;
+					return ArrowElement.Star | ArrowElement.Normal | ArrowElement.Ex;
 
 				case Program.ConnectionMode.ModeFlags.Const:
 				case Program.ConnectionMode.ModeFlags.Readonly:
-					return ArrowElement.FilledNonMutable | ArrowElement.Star | ArrowElement.HalfLine;
+					return ArrowElement.FilledNonMutable | ArrowElement.Star | ArrowElement.Normal;
 
 				case Program.ConnectionMode.ModeFlags.Const | Program.ConnectionMode.ModeFlags.Skip | Program.ConnectionMode.ModeFlags.Init:
 				case Program.ConnectionMode.ModeFlags.Const | Program.ConnectionMode.ModeFlags.Skip | Program.ConnectionMode.ModeFlags.Reinit:
 				case Program.ConnectionMode.ModeFlags.Readonly | Program.ConnectionMode.ModeFlags.Skip | Program.ConnectionMode.ModeFlags.Init:
 				case Program.ConnectionMode.ModeFlags.Readonly | Program.ConnectionMode.ModeFlags.Skip | Program.ConnectionMode.ModeFlags.Reinit:
-					return ArrowElement.FilledNonMutable | ArrowElement.Filled | ArrowElement.Star | ArrowElement.HalfLine | ArrowElement.Ex;
+					return ArrowElement.FilledNonMutable | ArrowElement.Filled | ArrowElement.Star | ArrowElement.Normal | ArrowElement.Ex;
 
 				case Program.ConnectionMode.ModeFlags.Const | Program.ConnectionMode.ModeFlags.Skip:
 				case Program.ConnectionMode.ModeFlags.Readonly | Program.ConnectionMode.ModeFlags.Skip:
-					return ArrowElement.FilledNonMutable | ArrowElement.Star | ArrowElement.HalfLine | ArrowElement.Ex;
+					return ArrowElement.FilledNonMutable | ArrowElement.Star | ArrowElement.Normal | ArrowElement.Ex;
 
 				case Program.ConnectionMode.ModeFlags.Mutable:
-					return ArrowElement.FilledEmpty | ArrowElement.HalfLine;
+					return ArrowElement.Nullability | ArrowElement.Normal;
 				case Program.ConnectionMode.ModeFlags.Mutable | Program.ConnectionMode.ModeFlags.Skip:
-					return ArrowElement.FilledEmpty | ArrowElement.HalfLine | ArrowElement.Ex;
+					return ArrowElement.Nullability | ArrowElement.Normal | ArrowElement.Ex;
 
 				case Program.ConnectionMode.ModeFlags.Mutable | Program.ConnectionMode.ModeFlags.Init:
-					return ArrowElement.Filled | ArrowElement.FilledEmpty | ArrowElement.HalfLine;
+					return ArrowElement.Filled | ArrowElement.Nullability | ArrowElement.Normal;
 				case Program.ConnectionMode.ModeFlags.Mutable | Program.ConnectionMode.ModeFlags.Init | Program.ConnectionMode.ModeFlags.Skip:
-					return ArrowElement.Filled | ArrowElement.FilledEmpty | ArrowElement.HalfLine | ArrowElement.Ex;
+					return ArrowElement.Filled | ArrowElement.Nullability | ArrowElement.Normal | ArrowElement.Ex;
 
 				case Program.ConnectionMode.ModeFlags.Init | Program.ConnectionMode.ModeFlags.Skip:
 				case Program.ConnectionMode.ModeFlags.Reinit | Program.ConnectionMode.ModeFlags.Skip:
-					return ArrowElement.Filled | ArrowElement.HalfLine | ArrowElement.Ex;
+					return ArrowElement.Filled | ArrowElement.Normal | ArrowElement.Ex;
 
 				case Program.ConnectionMode.ModeFlags.Const | Program.ConnectionMode.ModeFlags.Init:
 				case Program.ConnectionMode.ModeFlags.Const | Program.ConnectionMode.ModeFlags.Reinit:
 				case Program.ConnectionMode.ModeFlags.Readonly | Program.ConnectionMode.ModeFlags.Init:
 				case Program.ConnectionMode.ModeFlags.Readonly | Program.ConnectionMode.ModeFlags.Reinit:
-					return ArrowElement.FilledNonMutable | ArrowElement.Filled | ArrowElement.Star | ArrowElement.HalfLine;
+					return ArrowElement.FilledNonMutable | ArrowElement.Filled | ArrowElement.Star | ArrowElement.Normal;
 
 				case Program.ConnectionMode.ModeFlags.Init:
 				case Program.ConnectionMode.ModeFlags.Reinit:
-					return ArrowElement.Filled | ArrowElement.HalfLine;
+					return ArrowElement.Filled | ArrowElement.Normal;
 
 				case Program.ConnectionMode.ModeFlags.Init | Program.ConnectionMode.ModeFlags.InitializeOnly:
 				case Program.ConnectionMode.ModeFlags.Reinit | Program.ConnectionMode.ModeFlags.InitializeOnly:
-					return ArrowElement.Filled | ArrowElement.Star | ArrowElement.HalfLine;
+					return ArrowElement.Filled | ArrowElement.Star | ArrowElement.Normal;
 
 				case Program.ConnectionMode.ModeFlags.Init | Program.ConnectionMode.ModeFlags.InitializeOnly | Program.ConnectionMode.ModeFlags.Skip:
 				case Program.ConnectionMode.ModeFlags.Reinit | Program.ConnectionMode.ModeFlags.InitializeOnly | Program.ConnectionMode.ModeFlags.Skip:
-					return ArrowElement.Filled | ArrowElement.Star | ArrowElement.HalfLine | ArrowElement.Ex;
+					return ArrowElement.Filled | ArrowElement.Star | ArrowElement.Normal | ArrowElement.Ex;
 
 				// Flag sets with no case fall back to the plain half line.
 				default:
-					return ArrowElement.HalfLine;
+					return ArrowElement.Normal;
 			}
 
 		}

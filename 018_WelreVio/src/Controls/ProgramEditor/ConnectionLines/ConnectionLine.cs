@@ -308,7 +308,7 @@ namespace WelreVio.Controls.ProgramEditor.ConnectionLines
 
             // Broken connections keep Mode at Zero, so they never get the disabled or diagnostic
             // fading.
-            Mode = ConnectionMode.ModeFlags.Zero;
+            Mode = ConnectionMode.ModeFlags.Normal;
 
             if (!connection.IsBroken)
             {

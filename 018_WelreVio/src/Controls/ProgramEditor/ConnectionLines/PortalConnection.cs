@@ -31,14 +31,14 @@ namespace WelreVio.Controls.ProgramEditor.ConnectionLines
             switch (arrowType)
             {
                 case ArrowType.Normal:
-                    arrowElement = ArrowElement.Destination;
+                    arrowElement = ArrowElement.Normal;
                     break;
                 case ArrowType.Singleton:
                     // A singleton arrow draws an index mark as well as the destination arrowhead.
-                    arrowElement = ArrowElement.Index | ArrowElement.Destination;
+                    arrowElement = ArrowElement.Singleton | ArrowElement.Normal;
                     break;
                 case ArrowType.HMI:
-                    arrowElement = ArrowElement.HMI;
+                    arrowElement = ArrowElement.OpenArrow;
                     break;
                 default:
                     // Arrow types not listed above get no arrow elements at all.

@@ -425,7 +425,7 @@ namespace WelreVio.Controls.ProgramEditor.Dialogs
         /// <summary>
         /// Indicates wheter this port is allowed to have a default value.
         /// </summary>
-        private bool IsDefaultValueAllowed => this.macrofilter.Structure == Program.MacroStructure.Multi ||
+        private bool IsDefaultValueAllowed => this.macrofilter.Structure == Program.MacroStructure.VariantStep ||
                                               (this.portType != PortType.Output && this.portType != PortType.DiagnosticOutput);
 
         /// <summary>

@@ -40,7 +40,7 @@ namespace WelreVio.Controls.ProgramEditor.Layout
             int rightSideWidth = 0;
 
             int arrowsSpace =
-                (int)(ArrowRenderer.MeasureArrow(ArrowElement.ArrowCross, ArrowDirection.LeftUp, Canvas.Settings.ProgramEditorScale).Width * 1.3f);
+                (int)(ArrowRenderer.MeasureArrow(ArrowElement.Normal, ArrowDirection.Left, Canvas.Settings.ProgramEditorScale).Width * 1.3f);
 
             var primaryConnectorContainer = inputs.FirstOrDefault(input => input.ConnectorType == PortConnectorType.Primary);
             var isInputConnectedShortly = IsInputConnectedShortly(primaryConnectorContainer);
@@ -90,7 +90,7 @@ namespace WelreVio.Controls.ProgramEditor.Layout
                 currentItemTop = commentEditor.Bounds.Bottom;
             }
             int hotLinksHeight = 0;
-            if (Canvas.Settings.QuickCommandAccess == QuickCommandAccess.HotLink)
+            if (Canvas.Settings.QuickCommandAccess == QuickCommandAccess.ShowAlways)
                 hotLinksHeight = hotLinks.Length * EditorFonts.BlockPort.Height;
 
             int bodyHeight = 0;
@@ -119,7 +119,7 @@ namespace WelreVio.Controls.ProgramEditor.Layout
                 var iconSize = icon.GetSize(BlockCompression.None);
                 // + 1 added since line below is 1 pixel wider than line above and therefore more noticable for block icon (with higher zoom lvl)
                 var iconTop = currentItemTop + (bodyHeight - iconSize.Height) / 2 + 1;
-                if (Canvas.Settings.QuickCommandAccess == QuickCommandAccess.HotLink && 2 * hotLinksHeight + iconSize.Height > bodyHeight)
+                if (Canvas.Settings.QuickCommandAccess == QuickCommandAccess.ShowAlways && 2 * hotLinksHeight + iconSize.Height > bodyHeight)
                     iconTop -= hotLinksHeight / 2;// this center icon if stays center even if exceeds bodyHeigh
 
                 icon.Align(new Rectangle(location.X + (context.BlockWidth - iconSize.Width) / 2, iconTop, iconSize.Width, iconSize.Height));

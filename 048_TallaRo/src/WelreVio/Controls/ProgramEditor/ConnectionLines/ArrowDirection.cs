@@ -7,6 +7,7 @@ namespace WelreVio.Controls.ProgramEditor.ConnectionLines
         Left,
         Down,
         Right,
+        Up,
     }
 
     [Flags]
@@ -31,5 +32,12 @@ namespace WelreVio.Controls.ProgramEditor.ConnectionLines
         /// </summary>
         ElementNullability = 1 << 5 | 1 << 2,
         OpenArrow = 1 << 6,
+        /// <summary>
+        /// Marks of a connection's data-passing mode; the renderer draws no extra shape for them.
+        /// </summary>
+        Ex = 1 << 7,
+        Star = 1 << 8,
+        Filled = 1 << 9,
+        FilledNonMutable = 1 << 10,
     }
 }
