@@ -275,7 +275,7 @@ namespace WelreVio.Controls
 		{
 			// Completion replaces text up to the current completion position. The acceptor is
 			// stored because the Closed handler needs it to tell navigation from a click.
-			e.AcceptBehavior = AutoCompleteAcceptHandler.CurrentCompletePosition;
+			e.AcceptBehavior = AutoCompleteAcceptHandler.Close;
 			lastListAcceptor = e.Acceptor;
 		}
 
@@ -289,7 +289,7 @@ namespace WelreVio.Controls
 			if( autoComplete.IsSelectionComplete )
 			{
 				if( ( e.CloseReason == ToolStripDropDownCloseReason.ItemClicked ) ||
-					( e.CloseReason == ToolStripDropDownCloseReason.Keyboard && lastListAcceptor == AutoCompleteAcceptor.ListNavigation ) )
+					( e.CloseReason == ToolStripDropDownCloseReason.Keyboard && lastListAcceptor == AutoCompleteAcceptor.Enter ) )
 				{
 					// The caret is moved to the end after a clicked or keyboard-navigated
 					// completion, so the completed text is not left selected.
@@ -299,7 +299,7 @@ namespace WelreVio.Controls
 
 			// Keyboard acceptance from list navigation raises TypeAccepted. A mouse click does not
 			// raise it here.
-			if( e.CloseReason == ToolStripDropDownCloseReason.Keyboard && lastListAcceptor == AutoCompleteAcceptor.ListNavigation )
+			if( e.CloseReason == ToolStripDropDownCloseReason.Keyboard && lastListAcceptor == AutoCompleteAcceptor.Enter )
 			{
 				OnTypeAccepted();
 			}
@@ -318,12 +318,12 @@ namespace WelreVio.Controls
 				// After a '?' or '*' the completion starts right behind the last such character,
 				// so only the part typed after the modifier is completed.
 				e.StartIndex = cropText.LastIndexOfAny( new[] {'?', '*'} ) + 1;
-				e.Type = AutoCompleteActivatorType.AlwaysComplete;
+				e.Type = AutoCompleteActivatorType.Activator;
 			}
 			else
 			{
 				e.StartIndex = 0;
-				e.Type = AutoCompleteActivatorType.MatchStyleCaseless;
+				e.Type = AutoCompleteActivatorType.Activator;
 			}
 		}
 

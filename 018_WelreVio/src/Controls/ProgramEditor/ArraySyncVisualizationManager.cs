@@ -174,8 +174,8 @@ namespace WelreVio.Controls.ProgramEditor
                     // kind is replaced.
                     if (problem.Inputs.Contains(endPortProperty))
                         return manual ?
-                            new InputsArraySynchronization(baseVariantPorts, ArraysSynchronization.ManualSynchronizedButContainsDifferentAttr) :
-                            new InputsArraySynchronization(baseVariantPorts, ArraysSynchronization.MarkedAsSynchronizedButNoAttrFound);
+                            new InputsArraySynchronization(baseVariantPorts, ArraysSynchronization.ManuallyMarkedAsSynchronized) :
+                            new InputsArraySynchronization(baseVariantPorts, ArraysSynchronization.Desynchronized);
                     }
             }
             return null;

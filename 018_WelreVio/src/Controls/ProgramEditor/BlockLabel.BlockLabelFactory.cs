@@ -468,7 +468,7 @@ namespace WelreVio.Controls.ProgramEditor
                     if (DoesDataRequireLabel(data))
                     {
                         parts.Add(new TextLabelPart("=", LabelProperties.None) { Padding = padding });
-                        parts.Add(new TextLabelPart(data.GetDisplayText(GarmetraDisplaySettings.LowLevel), LabelProperties.Ellipseable) { Padding = padding });
+                        parts.Add(new TextLabelPart(data.GetDisplayText(GarmetraDisplaySettings.None), LabelProperties.Ellipseable) { Padding = padding });
                     }
                 }
 

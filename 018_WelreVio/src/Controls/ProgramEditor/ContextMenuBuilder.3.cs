@@ -442,7 +442,7 @@ namespace WelreVio.Controls.ProgramEditor
             // implemented are never listed.
             if (supportedViews.Count > 1)
             {
-                foreach (var description in supportedViews.Where(desc => (desc.GetPortSupportLevel(port.OriginalPort) == PortSupportType.Full)))
+                foreach (var description in supportedViews.Where(desc => (desc.GetPortSupportLevel(port.OriginalPort) == PortSupportType.Main)))
                 {
                     // Copied into a local so each click handler keeps its own description.
                     var foreachDescription = description;
@@ -450,14 +450,14 @@ namespace WelreVio.Controls.ProgramEditor
                 }
                 // The separator appears only when at least one full-support entry was added above
                 // it.
-                if (supportedViews.Any(desc => (desc.GetPortSupportLevel(port.OriginalPort) == PortSupportType.Full)))
+                if (supportedViews.Any(desc => (desc.GetPortSupportLevel(port.OriginalPort) == PortSupportType.Main)))
                 {
                     item.DropDownItems.Add(new ToolStripSeparator());
                 }
                 foreach (var description in supportedViews.Where(desc =>
                 {
                     var level = desc.GetPortSupportLevel(port.OriginalPort);
-                    return level != PortSupportType.Full && level != PortSupportType.NotImplemented;
+                    return level != PortSupportType.Main && level != PortSupportType.None;
                 }))
                 {
                     var foreachDescription = description;

@@ -320,7 +320,7 @@ namespace WelreVio.Controls.ProgramEditor
 					arraySync = null;
 				}
 
-				if (arraySync == null || (arraySync.Problem != null && arraySync.Problem.SynchronizationState != ArraysSynchronization.AlreadySynchronized))
+				if (arraySync == null || (arraySync.Problem != null && arraySync.Problem.SynchronizationState != ArraysSynchronization.Synchronized))
 				{
 					return MarkAsSynchronized(arraySync, input.ParentMacro, problemDesc);
 				}
@@ -333,7 +333,7 @@ namespace WelreVio.Controls.ProgramEditor
 		{
 			// When arraySync is null, doMark is true. The item is disabled in that case, so the
 			// handler never reads arraySync.Problem.
-			bool doMark = arraySync?.Problem.SynchronizationState != ArraysSynchronization.MarkedManually;
+			bool doMark = arraySync?.Problem.SynchronizationState != ArraysSynchronization.ManuallyMarkedAsSynchronized;
 			return CreateItem(doMark ? Translator.Tr("Mark Arrays as Synchronized") : Translator.Tr("Unmark Arrays as Synchronized"),
 				WelreVio.Properties.Resources.array_sync,
 				(s, e) =>

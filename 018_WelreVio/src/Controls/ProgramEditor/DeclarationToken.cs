@@ -33,7 +33,7 @@ namespace WelreVio.Controls.ProgramEditor
 		}
 
 		/// <summary>Gets a value indicating whether the token is empty.</summary>
-		public bool IsEmpty => Position == 0 && Type == DeclarationTokenType.NotDefined && string.IsNullOrEmpty(Text);
+		public bool IsEmpty => Position == 0 && Type == DeclarationTokenType.Unknown && string.IsNullOrEmpty(Text);
 
 		/// <inheritdoc />
 		public bool Equals(DeclarationToken other)

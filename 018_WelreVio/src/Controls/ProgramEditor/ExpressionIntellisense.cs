@@ -348,7 +348,7 @@ namespace WelreVio.Controls.ProgramEditor
             // is made here.
             if (char.IsDigit(text[contextStartPosition]))
             {
-                result = AutoCompleteActivatorType.Number;
+                result = AutoCompleteActivatorType.Deactivator;
             }
             else if (char.IsLetter(text[contextStartPosition]))
             {
@@ -364,12 +364,12 @@ namespace WelreVio.Controls.ProgramEditor
                     }
                     else
                     {
-                        result = AutoCompleteActivatorType.Number;
+                        result = AutoCompleteActivatorType.Deactivator;
                     }
                 }
                 else
                 {
-                    result = AutoCompleteActivatorType.Number;
+                    result = AutoCompleteActivatorType.Deactivator;
                 }
             }
             else
@@ -1457,7 +1457,7 @@ namespace WelreVio.Controls.ProgramEditor
                                 // A label that clashes with another one gets a numeric suffix
                                 // starting at 2, e.g. "pt", then "pt2", then "pt3", until it is no
                                 // longer reported as already existing.
-                                for (int number = 2; IsValidAliasOn() == WelreVio.Expressions.IdentifierValidationResult.AlreadyExists; ++number)
+                                for (int number = 2; IsValidAliasOn() == WelreVio.Expressions.IdentifierValidationResult.AlreadyInUse; ++number)
                                 {
                                     alias = string.Format("{0}{1}", declaration.Label.Text, number);
                                 }
@@ -1499,7 +1499,7 @@ namespace WelreVio.Controls.ProgramEditor
                                     outputName += "Name";
                                 }
 
-                                for (int number = 2; IsValidNameOn() == WelreVio.Expressions.IdentifierValidationResult.AlreadyExists; ++number)
+                                for (int number = 2; IsValidNameOn() == WelreVio.Expressions.IdentifierValidationResult.AlreadyInUse; ++number)
                                 {
                                     outputName = $"{outputNamePrefix}{number}";
                                 }

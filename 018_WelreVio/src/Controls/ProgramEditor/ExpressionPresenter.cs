@@ -903,7 +903,7 @@ namespace WelreVio.Controls.ProgramEditor
             {
                 // The formula is written back and a fresh display intellisense is built only when
                 // the module is editable and the close reason is None, Abandoned or Executing.
-                if ((reason == InlineEditorCloseReason.None || reason == InlineEditorCloseReason.Abandoned || reason == InlineEditorCloseReason.Executing) &&
+                if ((reason == InlineEditorCloseReason.Accepted || reason == InlineEditorCloseReason.Abandoned || reason == InlineEditorCloseReason.Executing) &&
                     View.ViewController.ProgramModifier.IsEditable(View.ViewSource.Macrofilter.ParentModule))
                 {
                     intellisense.UpdateRepoItem(FilterInstance);
@@ -1105,10 +1105,10 @@ namespace WelreVio.Controls.ProgramEditor
 
             switch (compression)
             {
-                case BlockCompression.Independent:
+                case BlockCompression.None:
                     return unlimitedWidthSize;
-                case BlockCompression.Compressed:
-                case BlockCompression.Packed:
+                case BlockCompression.Name:
+                case BlockCompression.Full:
                     // Check if an expression can fit smaller width
                     if (unlimitedWidthSize.Width > MinWidth)
                     {

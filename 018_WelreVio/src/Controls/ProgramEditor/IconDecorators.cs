@@ -537,7 +537,7 @@ namespace WelreVio.Controls.ProgramEditor
                 // black outline otherwise.
                 if (arraySyncVisualization.Problem == null ||
                     arraySyncVisualization.Problem.SynchronizationState == ArraysSynchronization.Synchronized ||
-                    arraySyncVisualization.Problem.SynchronizationState == ArraysSynchronization.NotApplicable)
+                    arraySyncVisualization.Problem.SynchronizationState == ArraysSynchronization.Unknown)
                 {
                     using (Pen pen = new Pen(arraySyncVisualization.Color))
                     {

@@ -151,7 +151,7 @@ namespace WelreVio.Controls.ProgramEditor
 
     public override InstanceExecutionResult GetExecutionResults()
     {
-      return new InstanceExecutionResult(ZENLEVIO.Common.Executor.ItemStatus.BREAK);
+      return new InstanceExecutionResult(ZENLEVIO.Common.Executor.ItemStatus.INACTIVE);
     }
 
     protected override bool IsBlockDisactivatedByNonDiagnosticExecution => false;

@@ -53,7 +53,7 @@ namespace WelreVio.Controls.ProgramEditor
 				else
 					return item.Macrofilter.Name + ghost;
 			}
-			else if (navigationView == NavigationView.ByMacro)
+			else if (navigationView == NavigationView.Tree)
 			{
 				if (item.Kind == FilterContainerKind.Variant)
 				{

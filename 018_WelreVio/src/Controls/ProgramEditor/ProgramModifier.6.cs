@@ -190,7 +190,7 @@ namespace WelreVio.Controls.ProgramEditor
             var dialog = new MacrofilterPortDefinitionDlg(this, macrofilter.ParentProgram.GetUsedTypeNames(true),
                  PinDataTypesHelper.GetPossiblePortTypeNames(false), UserTypeRepository.GetUserTypeNames(),
                     diagnosticOutputOrRegularOutputInDiagnosticMode ? ZENLEVIO.Common.Translator.Tr("Add Macrofilter Diagnostic Output") : ZENLEVIO.Common.Translator.Tr("Add Macrofilter Output"),
-                    macrofilter, (diagnosticOutputOrRegularOutputInDiagnosticMode ? PortType.Check : PortType.Output),
+                    macrofilter, (diagnosticOutputOrRegularOutputInDiagnosticMode ? PortType.DiagnosticOutput : PortType.Output),
                     ImageProvider, name, ProblemVisualiser);
 
             // Generic or invalid types leave the type box empty.

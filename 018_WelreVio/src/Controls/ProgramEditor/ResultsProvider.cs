@@ -23,7 +23,7 @@ namespace WelreVio.Controls.ProgramEditor
         {
             // In the minimal visualization mode, I/O panels never show results, whatever was
             // recorded.
-            if (macrofilterInstance == null || AVSSettings.Instance.Options.ProgramVisualization == ProgramVisualizationMode.Minimal)
+            if (macrofilterInstance == null || AVSSettings.Instance.Options.ProgramVisualization == ProgramVisualizationMode.DisableVisualization)
             {
                 return InstanceExecutionResult.Empty;
             }

@@ -611,7 +611,7 @@ namespace WelreVio.Controls.ProgramEditor
                 // A plain click on one item of a multi-selection made only of elements reduces the
                 // selection to that item. This is done on release, not on press, so pressing on a
                 // selected block can still drag the whole group.
-                if (selectionService.Size > 1 && selectionService.IsSelected(element) && (selectionService.GetSelectionType() & ~SelectionType.Element) == 0)
+                if (selectionService.Size > 1 && selectionService.IsSelected(element) && (selectionService.GetSelectionType() & ~SelectionType.Blocks) == 0)
                 {
                     using (selectionService.BeginTransaction(ProgramCanvas.GetControl()))
                     {

@@ -414,7 +414,7 @@ namespace TallaRo.Controls
                         break;
 
                         case FilterProviderHostType.GrouppedItemSet:
-                        case FilterProviderHostType.RepoItemsSet:
+                        case FilterProviderHostType.ItemSet:
                             IRepoItem singleItem = null;
                             int eligibleItems = 0;
                             if(this.FilterProviderHost.Type == FilterProviderHostType.GrouppedItemSet)

@@ -722,8 +722,8 @@ namespace TallaRo.Controls
                     // The connection modifier is appended unless the type already ends in a
                     // reference and the modifier also starts with one. This avoids stacking two
                     // reference modifiers.
-                    if(!dataTypeMaskSegments.EndsWith(DataTypePatternSegment.MutableReference) && !dataTypeMaskSegments.EndsWith(DataTypePatternSegment.ImmutableReference) ||
-                       !connectionModifier.StartsWith(DataTypePatternSegment.MutableReference) && !connectionModifier.StartsWith(DataTypePatternSegment.ImmutableReference))
+                    if(!dataTypeMaskSegments.EndsWith(DataTypePatternSegment.Conditional) && !dataTypeMaskSegments.EndsWith(DataTypePatternSegment.Optional) ||
+                       !connectionModifier.StartsWith(DataTypePatternSegment.Conditional) && !connectionModifier.StartsWith(DataTypePatternSegment.Optional))
                         dataTypeMaskSegments = dataTypeMaskSegments.Append(connectionModifier);
                     return OutputProperty.CreateCustomProperty(p.Name, p.Type.GetCoreType().AppendModifiers(dataTypeMaskSegments), p.Usage, p.Family);
                  });

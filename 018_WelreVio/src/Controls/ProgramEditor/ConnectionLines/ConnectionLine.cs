@@ -599,7 +599,7 @@ namespace WelreVio.Controls.ProgramEditor.ConnectionLines
         /// </summary>
         private ConnectionEdgeType GetConnectionType(IOutputConnector sourcePortConnector, IInputConnector destinationPortConnector)
         {
-            ConnectionEdgeType connectionEdgeType = ConnectionEdgeType.None;
+            ConnectionEdgeType connectionEdgeType = default(ConnectionEdgeType);
 
             if (sourcePortConnector.ConnectorType == PortConnectorType.Primary)
             {

@@ -220,13 +220,13 @@ namespace WelreVio.Controls.ProgramEditor.ConnectionLines
 					{
 						(connectionLines[i].DestinationPortConnector as FicheConnector).ResetSize();
 					}
-					// Once a bunch has more than one line, each nullable line is switched to
-					// Complex. Lines ending at an external inputs hub keep their Nullable flag.
-					// For example, a Nullable line with a second line added becomes Complex.
-					if (connectionLines.Count > 1 && !(connectionLines[i].DestinationPortConnector is ExternalInputsHub) && (connectionLines[i].Type & ConnectionEdgeType.Nullable) != 0)
+					// Once a bunch has more than one line, each short line is switched to
+					// Complex. Lines ending at an external inputs hub keep their Short flag.
+					// For example, a Short line with a second line added becomes Complex.
+					if (connectionLines.Count > 1 && !(connectionLines[i].DestinationPortConnector is ExternalInputsHub) && (connectionLines[i].Type & ConnectionEdgeType.Short) != 0)
 					{
 						ConnectionLine connectionLine2 = connectionLines[i];
-						connectionLine2.Type = (connectionLine2.Type & ~ConnectionEdgeType.Nullable) | ConnectionEdgeType.Complex;
+						connectionLine2.Type = (connectionLine2.Type & ~ConnectionEdgeType.Short) | ConnectionEdgeType.Complex;
 					}
 				}
 				return true;

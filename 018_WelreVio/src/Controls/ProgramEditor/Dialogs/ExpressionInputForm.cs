@@ -148,7 +148,7 @@ namespace WelreVio.Controls.ProgramEditor.Dialogs
             typeComboBoxWarning1.Visible = false;
             typeLabel.Visible = false;
             // Whether the user level is Beginner is passed to the type selector.
-            bool beginnerUser = AVSSettings.Instance.UserLevel == UserLevel.Beginner;
+            bool beginnerUser = AVSSettings.Instance.UserLevel == UserLevel.Basic;
             typeSelector.InitType(fullDataType, dataType, beginnerUser);
             typeSelector.Visible = true;
             selectorTypeLabel.Visible = true;

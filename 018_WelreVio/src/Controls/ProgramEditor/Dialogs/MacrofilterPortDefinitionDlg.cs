@@ -183,7 +183,7 @@ namespace WelreVio.Controls.ProgramEditor.Dialogs
             this.problemVisualizer = problemVisualizer;
             this.InitializeComponent();
 
-            this.defaultValuePropertiesControl.HideColumn(ColumnName.Category);
+            this.defaultValuePropertiesControl.HideColumn(ColumnName.PropertyType);
             this.Text = caption;
 
             // Creates copy of all types (Sorting will modify order)
@@ -262,7 +262,7 @@ namespace WelreVio.Controls.ProgramEditor.Dialogs
             this.ResetRangeEditor();
 
             // hide tooltip for demo
-            if (AVSSettings.Instance.UserLevel == UserLevel.Demo)
+            if (AVSSettings.Instance.UserLevel == UserLevel.None)
             {
                 this.tooltipPanel.Visible = false;
             }
@@ -546,7 +546,7 @@ namespace WelreVio.Controls.ProgramEditor.Dialogs
             {
                 this.typeComboBox.Visible = false;
                 this.typeComboBoxWarning1.Visible = false;
-                bool avlUserLevel = AVSSettings.Instance.UserLevel == UserLevel.Demo;
+                bool avlUserLevel = AVSSettings.Instance.UserLevel == UserLevel.None;
                 this.typeSelector.InitType(fullDataType, type, avlUserLevel, null);
                 this.typeSelector.Visible = true;
                 this.basicsPanel.Height = this.typeSelector.Bottom + TallaRo.Controls.HighDPIHelper.Rescale(8);
@@ -1020,7 +1020,7 @@ namespace WelreVio.Controls.ProgramEditor.Dialogs
                 {
                     // Only inputs whose type is exactly the same as the port type are offered as
                     // the source of the default.
-                    if (this.currentType.Equals(inpt.DataType, PinDataType.TypeEquality.ExactlyTheSame))
+                    if (this.currentType.Equals(inpt.DataType, PinDataType.TypeEquality.FullExpresionEquality))
                     {
                         this.inputsComboBox.Items.Add(inpt);
                     }
