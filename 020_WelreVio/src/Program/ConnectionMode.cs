@@ -143,15 +143,21 @@ namespace WelreVio.Program
 			ConditionalBySection = 1 << 10,
 
 			/// <summary>
+			/// Drawing flag.
+			/// Said that the mode is drawn for the input side of a connection.
+			/// </summary>
+			ModePurpose = 1 << 11,
+
+			/// <summary>
 			/// Data-passing marks the program editor draws on a connection's arrow.
 			/// </summary>
-			Skip = 1 << 11,
-			InitializeOnly = 1 << 12,
-			Const = 1 << 13,
-			Readonly = 1 << 14,
-			Init = 1 << 15,
-			Reinit = 1 << 16,
-			Mutable = 1 << 17
+			Skip = 1 << 12,
+			InitializeOnly = 1 << 13,
+			Const = 1 << 14,
+			Readonly = 1 << 15,
+			Init = 1 << 16,
+			Reinit = 1 << 17,
+			Mutable = 1 << 18
 		}
 
 		/// <summary>
