@@ -1,3 +1,4 @@
+using AVSSettings = WelreVio.DRAMEVANSettings;
 using WelreVio.Controls.ProgramEditor.ConnectionLines;
 using WelreVio.Program;
 using System.Collections.Generic;
@@ -30,7 +31,7 @@ namespace WelreVio.Controls.ProgramEditor {
                     (BlockPortType == BlockPortType.InstanceInput && !IsConnected) ||
                     (BlockPortType == BlockPortType.MacrofilterRegisterEnd && !IsConnected) ||
                     (BlockPortType == BlockPortType.MacrofilterEndProperty && !IsConnected) ||
-                    (BlockPortType == BlockPortType.MacrofilterOutput && (!IsConnected || Port.ParentMacro.Structure == MacroStructure.Standard &&
+                    (BlockPortType == BlockPortType.MacrofilterOutput && (!IsConnected || Port.ParentMacro.Structure == MacroStructure.Step &&
                     (Port as MacrofilterVariantOutput).Parent.DefaultSourceInput == null));
 
                 // Expanded inputs never show their default value.

@@ -1,3 +1,4 @@
+using AVSSettings = WelreVio.DRAMEVANSettings;
 using System;
 using System.Runtime.InteropServices;
 using System.Drawing;
@@ -136,7 +137,7 @@ namespace WelreVio.Controls.ProgramEditor
                     {
                         blocks.Add(MacrofilterIoInputsBlock);
                     }
-                    blocks.AddRange(SelectSectionBlocks(MacrofilterVariantSectionType.MainSection));
+                    blocks.AddRange(SelectSectionBlocks(MacrofilterVariantSectionType.Process));
                     if (MacrofilterIoOutputsBlock != null)
                     {
                         blocks.Add(MacrofilterIoOutputsBlock);
@@ -716,10 +717,10 @@ namespace WelreVio.Controls.ProgramEditor
                         {
                             switch (element.Type)
                             {
-                                case ProgramElementType.MacrofilterInputsBlock:
+                                case ProgramElementType.MacrofilterInputs:
                                     newSelection.Add(ModelElementHost.CreateMacrofilterInputs(ViewSource.MacrofilterVariant, ViewSource.MacrofilterInstance));
                                     break;
-                                case ProgramElementType.MacrofilterOutputsBlock:
+                                case ProgramElementType.MacrofilterOutputs:
                                     newSelection.Add(ModelElementHost.CreateMacrofilterOutputs(ViewSource.MacrofilterVariant, ViewSource.MacrofilterInstance));
                                     break;
                                 case ProgramElementType.MacrofilterVariantInput:
@@ -1263,7 +1264,7 @@ namespace WelreVio.Controls.ProgramEditor
             if (problem is ConnectionProblem)
             {
                 Connection connection = ((ConnectionProblem)problem).Connection;
-                HighlightConnection(connection, HighlightType.ProblemElement);
+                HighlightConnection(connection, HighlightType.Invalid);
                 ModelElementHost connectionHost = default(ModelElementHost);
                 if (ModelElementHost.TryCreate(connection, this.ViewSource.MacrofilterInstance, ref connectionHost))
                 {
@@ -1273,7 +1274,7 @@ namespace WelreVio.Controls.ProgramEditor
             else if (problem is ExpressionInputNotUsed)
             {
                 SelectFilterInstance(((ExpressionInputNotUsed)problem).ParentFilter, true);
-                HighlightPort(((ExpressionInputNotUsed)problem).Port, HighlightType.ProblemElement);
+                HighlightPort(((ExpressionInputNotUsed)problem).Port, HighlightType.Invalid);
                 ScrollToSelection(showFull: true);
             }
             else if (problem is FilterProblem)
@@ -1298,7 +1299,7 @@ namespace WelreVio.Controls.ProgramEditor
                 Port pathForkPort = problemVariant.Ports.FirstOrDefault(p => p.Name.Equals(problem.ParentMacrofilterVariant.ParentMacro.Fork.Name));
                 if (pathForkPort != null)
                 {
-                    highlightService.Highlight(pathForkPort, View.MacrofilterInstance, HighlightType.ProblemElement);
+                    highlightService.Highlight(pathForkPort, View.MacrofilterInstance, HighlightType.Invalid);
                 }
 
             }
@@ -2422,7 +2423,7 @@ namespace WelreVio.Controls.ProgramEditor
                     }
                     else
                     {
-                        if (elementHost.Type == ProgramElementType.FilterBox_Filter)
+                        if (elementHost.Type == ProgramElementType.GlobalParameter)
                         {
                             GlobalParameterPort port = elementHost.GlobalParameter as GlobalParameterPort;
                             if (port != null)
@@ -2637,12 +2638,12 @@ namespace WelreVio.Controls.ProgramEditor
                         break;
                     case Keys.M | Keys.Shift | Keys.Control: // show as simple Macrofilter
                         ke.Handled = true;
-                        AVSSettings.Instance.Options.ProgramEditorSettings.EditorViewType = EditorViewType.MacrofilterFlat;
+                        AVSSettings.Instance.Options.ProgramEditorSettings.EditorViewType = EditorViewType.Minimal;
                         break;
 
                     case Keys.O | Keys.Shift | Keys.Control: // show step on program level
                         ke.Handled = true;
-                        AVSSettings.Instance.Options.ProgramEditorSettings.EditorViewType = EditorViewType.StepOnProgramLevel;
+                        AVSSettings.Instance.Options.ProgramEditorSettings.EditorViewType = EditorViewType.Compact;
                         break;
 
                     case Keys.F | Keys.Shift | Keys.Control: // show as Full Editor
@@ -2669,8 +2670,8 @@ namespace WelreVio.Controls.ProgramEditor
                     case ProgramElementType.FilterInstance:
                         repoItem = selectedElement.FilterInstance.FilterType;
                         break;
-                    case ProgramElementType.MacrofilterInputsBlock:
-                    case ProgramElementType.MacrofilterOutputsBlock:
+                    case ProgramElementType.MacrofilterInputs:
+                    case ProgramElementType.MacrofilterOutputs:
                         repoItem = selectedElement.ParentMacrofilter;
                         break;
                     case ProgramElementType.MacrofilterVariantInput:
