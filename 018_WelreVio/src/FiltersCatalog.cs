@@ -2,6 +2,7 @@ using AVSSettings = WelreVio.DRAMEVANSettings;
 using WelreVio.FiltersCatalogItems;
 using WelreVio.Repository;
 using ZENLEVIO.Common;
+using static ZENLEVIO.Controls.FiltersTree;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

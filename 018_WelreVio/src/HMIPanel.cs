@@ -19,6 +19,7 @@ using HMI;
 using HMI.Data;
 using HMI.Design;
 using HMI.Design.Data;
+using PortsEventArgs = HMI.Design.PortsEventArgs;
 
 namespace WelreVio
 {

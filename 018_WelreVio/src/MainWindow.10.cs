@@ -20,6 +20,7 @@ using WelreVio.Controls.ProgramEditor;
 using WelreVio.Program;
 using WelreVio.Execution;
 using MacrofilterEventArgs = WelreVio.Execution.MacrofilterEventArgs;
+using PortsEventArgs = WelreVio.Execution.PortsEventArgs;
 using WelreVio.Repository;
 using WelreVio.Properties;
 using System.Management;
@@ -413,7 +414,7 @@ namespace WelreVio
 
 			// Only outputs whose filter still holds incomplete results need a refresh after a
 			// rerun.
-			return staticItem.ExecutionResults.Status == ZENLEVIO.Common.Executor.ItemStatus.IncompleteResults;
+			return staticItem.ExecutionResults.Status == ZENLEVIO.Common.Executor.ItemStatus.ACTIVE_DESYNCHRONIZED;
 		}
 
 		private void programExecutor_ItemRerunCompleted(object sender, ItemRerunCompletedEventArgs e)

@@ -16,10 +16,9 @@ using ZENLEVIO.Controls;
 using TallaRo.Controls;
 using HMI;
 using HMI.Data;
-using Type = WelreVio.Program.Type;
+using PropertyType = ZENLEVIO.Controls.PropertyType;
 using System.Security;
 using WelreVio.Execution;
-using SymbolList = WelreVio.Controls.ProgramEditor.SymbolList;
 
 namespace WelreVio
 {

@@ -8,12 +8,12 @@ using System.Windows.Forms;
 using TallaRo.Controls;
 using TallaRo.Controls.PortLinq;
 using TallaRo.Results;
+using WelreVio.Controls.ProgramEditor;
 using WelreVio.Execution;
 using WelreVio.Program;
 using WelreVio.Repository;
 using ZENLEVIO.Common;
 using ZENLEVIO.Controls;
-using FPSAVSStudioMessageBoxes = ZENLEVIO.Forms.MessageBox.FPSAVSStudioMessageBoxes;
 
 namespace WelreVio
 {

@@ -19,7 +19,6 @@ using TallaRo.MRI.Generator;
 using WelreVio.CodeGeneration;
 using WelreVio.Controls;
 using WelreVio.Controls.ProgramEditor;
-using CodeGeneratorTypes = WelreVio.CodeGeneration.Types;
 using WelreVio.Expressions;
 using WelreVio.Program;
 using WelreVio.ProgramAnalysis;
@@ -31,7 +30,6 @@ using ZENLEVIO.Forms;
 using WelreVio.Program.Problems;
 
 using AVGarmetra = Garmetra;
-using AVType = TallaRo.Avl.Type;
 
 namespace WelreVio
 {

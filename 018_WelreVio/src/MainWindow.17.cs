@@ -22,7 +22,6 @@ namespace WelreVio
     using ZENLEVIO.Common;
     using ZENLEVIO.Controls;
     using ZENLEVIO.Forms;
-    using System.Windows.Forms.Integration;
     using Garmetra = global::Garmetra;
     using Microsoft.Win32;
     using System.Globalization;

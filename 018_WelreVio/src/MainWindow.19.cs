@@ -10,7 +10,6 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Text;
 using System.Windows.Forms;
-using FiltersTreeControl = WelreVio.FilterTree.FiltersTree;
 using System.Management;
 using System.Reflection;
 using HMI;

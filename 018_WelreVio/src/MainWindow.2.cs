@@ -18,14 +18,9 @@ using WelreVio.Repository;
 using WelreVio.Toolbox;
 using ZENLEVIO.Common;
 using ZENLEVIO.Controls;
+using static ZENLEVIO.Controls.FiltersTree;
 using ZENLEVIO.Forms;
 using SkinSoft.VisualStyler;
-using AvsException = ZENLEVIO.Common.Exceptions.ApplicationException;
-using DataFileTypes = WelreVio.Program.DataFileTypes;
-using Program = WelreVio.Program.Program;
-using RemarkShowStyle = WelreVio.Program.RemarkShowStyle;
-using Task = WelreVio.Program.Task;
-using TaskRunningState = ZENLEVIO.Common.ProgramExecutor.RunningState;
 using TD.SandDock;
 
 namespace WelreVio

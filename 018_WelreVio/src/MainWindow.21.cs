@@ -21,7 +21,6 @@ using WelreVio.Program;
 using WelreVio.Data;
 using WelreVio.Execution;
 using WelreVio.Controls.ProgramEditor;
-using NumericUpDown = TallaRo.Controls.NumericUpDown;
 using WelreVio.Repository;
 using ScintillaNET;
 using WelreVio.Properties;

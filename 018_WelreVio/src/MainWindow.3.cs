@@ -28,14 +28,12 @@ using WelreVio.SandDockDPIAware;
 using WelreVio.Source.MainWindow;
 using WelreVio.Source.MainWindow.Deploy;
 using ZENLEVIO.Common;
-using ZENLEVIO.Common.Library.Remote;
 using ZENLEVIO.Controls;
 using HMI;
 using Microsoft.Win32;
 using Settings;
 using SkinSoft.VisualStyler;
 using Logger = ZENLEVIO.Common.Log;
-using MessageBox = ZENLEVIO.Forms.MessageBox.MessageBox;
 using MessageBoxIcon = System.Windows.Forms.MessageBoxIcon;
 using VisualStylesExtender = SkinSoft.VisualStyler.VisualStylesExtender;
 

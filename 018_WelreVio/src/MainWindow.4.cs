@@ -9,7 +9,6 @@ using System.Windows.Forms;
 using TallaRo;
 using TallaRo.Controls;
 using TallaRo.Results;
-using SysaLor;
 using WelreVio.Controls.ProgramEditor;
 using WelreVio.Dialogs;
 using WelreVio.Execution;
@@ -21,8 +20,6 @@ using ZENLEVIO.Common.Languages;
 using ZENLEVIO.Controls;
 using ZENLEVIO.Forms;
 using TD.SandDock;
-using DataSourceHelper = WelreVio.Program.DataSourceHelper;
-using Settings = WelreVio.Controls.FilterRepoTree.Settings;
 using MessageBox = ZENLEVIO.Forms.MessageBox;
 
 namespace WelreVio

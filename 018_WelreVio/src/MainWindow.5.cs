@@ -21,6 +21,7 @@ using TD.SandDock;
 using System.ComponentModel;
 
 using WelreVio.SandDockDPIAware;
+using UserFiltersLibraryLoadingEventArgs = WelreVio.LocalUserFiltersManager.UserFiltersLibraryLoadingEventArgs;
 
 namespace WelreVio
 {

@@ -13,7 +13,6 @@ using WelreVio.Controls.ProgramEditor;
 using WelreVio.Execution;
 using WelreVio.Program;
 using WelreVio.SearchEngine;
-using FiltersTree;
 using ZENLEVIO.Common;
 using Microsoft.Win32;
 using Settings;

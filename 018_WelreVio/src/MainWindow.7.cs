@@ -15,7 +15,6 @@ using WelreVio.SandDockDPIAware;
 using WelreVio.Controls;
 using TD.SandDock;
 using WelreVio.Data;
-using CheckFilterConfigurationAlgorithm = WelreVio.Controls.ProgramEditor.CheckFilterConfigurationAlgorithm;
 using WelreVio.Properties;
 using Timer = System.Windows.Forms.Timer;
 using System.Security.Principal;

@@ -32,7 +32,7 @@ namespace WelreVio
     /// <summary>
     /// The main program form
     /// </summary>
-    public partial class MainWindow : Form, WelreVio.HMI.Core.IHMIServiceProvider, ITranslatableControl, IProgramProblemVisualizer, IProgramRunner, IProgramChangeMonitor, ICurrentProgramFilePathProvider
+    public partial class MainWindow : Form, IHMIServiceProvider, ITranslatableControl, IProgramProblemVisualizer, IProgramRunner, IProgramChangeMonitor, ICurrentProgramFilePathProvider
 	{
 		public LastExecutionParams LastExecutionParameters { get; private set; }
 

@@ -17,7 +17,6 @@ using WelreVio.Execution;
 using WelreVio.Program;
 using WelreVio.ProgramAnalysis;
 using WelreVio.Repository;
-using PluginsSupport = WelreVio.Execution.PluginsSupport;
 using ProgramEditor = WelreVio.Controls.ProgramEditor;
 using Problems = WelreVio.Program.Problems;
 using MessageBox = ZENLEVIO.Forms.MessageBox;

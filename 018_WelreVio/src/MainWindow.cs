@@ -5,7 +5,6 @@ using System.IO;
 using System.Security;
 using System.Threading;
 using System.Windows.Forms;
-using FiltersTree;
 using TD.SandDock;
 using Common;
 using TallaRo.Controls;
@@ -24,7 +23,6 @@ using WelreVio.SandDockDPIAware;
 using WelreVio.SearchEngine;
 using WelreVio.Source.MainWindow;
 using ZENLEVIO.Common;
-using HMIStandaloneWindow = WelreVio.HMI.HMIStandaloneWindow;
 namespace WelreVio {
     public partial class MainWindow
         : Form, IHMIServiceProvider, ITranslatableControl,

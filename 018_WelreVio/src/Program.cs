@@ -116,7 +116,7 @@ namespace WelreVio
 					return;
 				}
 
-				Log.Instance.WriteMessage(LogLevel.I, Translator.Tr("Working directory: {0}", workingDirectory));
+				Log.Instance.WriteMessage(LogLevel.Info, Translator.Tr("Working directory: {0}", workingDirectory));
 
 				if(args.Length > 0)
 				{
@@ -189,7 +189,7 @@ namespace WelreVio
 				if(!CheckNetFullInstalled())
 				{
 					string msg = Translator.Tr(".NET Framework Full cannot be detected. WelreVio may malfunction, especially when advanced features like HMI editor is used. Please, reinstall .NET Framework");
-					Log.Instance.WriteMessage(LogLevel.W, msg);
+					Log.Instance.WriteMessage(LogLevel.Warning, msg);
 					System.Windows.Forms.MessageBox.Show(msg, Translator.Tr("Error"), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);
 				}
 
@@ -201,7 +201,7 @@ namespace WelreVio
 			}
 			catch(Exception ex)
 			{
-				Log.Instance.WriteMessage(LogLevel.E, "FATAL EXCEPTION IN MAIN: " + CreateExceptionLog(ex));
+				Log.Instance.WriteMessage(LogLevel.Error, "FATAL EXCEPTION IN MAIN: " + CreateExceptionLog(ex));
 				Log.Instance.FlushLogToFile();
 				// The log is flushed before rethrowing so the fatal entry is on disk even if the
 				// process ends.
@@ -297,7 +297,7 @@ namespace WelreVio
 
 			if(!mutexCreated)
 			{
-				Log.Instance.WriteMessage(LogLevel.I, Translator.Tr("WelreVio is already running"));
+				Log.Instance.WriteMessage(LogLevel.Info, Translator.Tr("WelreVio is already running"));
 
 				// Settings are initialized here because this path runs before the normal
 				// AVSSettings.Init in Main, and the message box needs translations.

@@ -9,6 +9,7 @@ using WelreVio.Controls;
 using WelreVio.Controls.ProgramEditor;
 using WelreVio.Program;
 using ZENLEVIO.Common;
+using static ZENLEVIO.Controls.FiltersTree;
 using ZENLEVIO.Controls;
 using ZENLEVIO.Forms;
 using Settings;

@@ -2,7 +2,6 @@
 
 using System;
 using System.Linq;
-using FiltersTree;
 using ZENLEVIO.Controls;
 using ZENLEVIO.Common;
 using System.Windows.Forms;

@@ -1,6 +1,5 @@
 using TallaRo;
 using WelreVio.Program;
-using Expression = ZENLEVIO.Controls.Expression;
 using ZENLEVIO.Controls;
 
 namespace WelreVio

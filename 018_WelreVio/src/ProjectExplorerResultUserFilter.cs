@@ -1,6 +1,5 @@
 using TallaRo;
 using ZENLEVIO.Controls;
-using Expression = ZENLEVIO.Controls.Expression;
 using WelreVio.Program;
 using WelreVio.Repository;
 

@@ -8,6 +8,7 @@ using TallaRo.Controls;
 using HMI;
 using HMI.Design;
 using HMI.Design.Data;
+using ConnectionEventArgs = WelreVio.Program.ConnectionEventArgs;
 using ZENLEVIO.Common;
 using ZENLEVIO.Controls;
 using ZENLEVIO.Forms;

@@ -1,5 +1,6 @@
 using WelreVio.Toolbox;
 using ZENLEVIO.Controls;
+using static ZENLEVIO.Controls.FiltersTree;
 using System;
 using System.ComponentModel;
 using System.Drawing;

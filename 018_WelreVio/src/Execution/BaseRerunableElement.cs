@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using WelreVio.Program;
+using ZENLEVIO.Common;
 using static ZENLEVIO.Common.Executor;
 
 namespace WelreVio.Execution
@@ -34,7 +35,7 @@ namespace WelreVio.Execution
         private Exception lastRerunError;
         public Exception LastRerunError => lastRerunError;
 
-        private ProcessStatus lastRerunStatus = ProcessStatus.End;
+        private ProcessStatus lastRerunStatus = ProcessStatus.PROCESS_END;
         public ProcessStatus LastRerunStatus => lastRerunStatus;
 
         private bool isFinished;
@@ -108,7 +109,7 @@ namespace WelreVio.Execution
                     if (item != null && item.FilterHandle != IntPtr.Zero)
                     {
                         ProcessStatus status = Executor.Rerun(item.FilterHandle, item.Location.MacrofilterInstanceIndex);
-                        if (status == ProcessStatus.Error)
+                        if (status == ProcessStatus.PROCESS_ERROR)
                             isFinished = true;
                         lastRerunStatus = status;
                     }
@@ -154,10 +155,10 @@ namespace WelreVio.Execution
             ItemStatus itemStatus = filterRepoItem.ExecutionResults.Status;
             // Only filters with a known executed result are rerun. Skipped ones are rerun only
             // when acceptSkipped is true.
-            if (itemStatus == ItemStatus.Unknown || itemStatus == ItemStatus.NotExecuted || itemStatus == ItemStatus.Invalid)
+            if (itemStatus == ItemStatus.UNKNOWN_STATUS || itemStatus == ItemStatus.INACTIVE || itemStatus == ItemStatus.ABORTED)
                 return null;
 
-            if (!acceptSkipped && itemStatus == ItemStatus.Skipped)
+            if (!acceptSkipped && itemStatus == ItemStatus.SKIPPED)
                 return null;
 
             return new FilterItem

@@ -9,6 +9,8 @@ using HMI.Data;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using String = System.String;
+using Environment = System.Environment;
 
 namespace WelreVio.Execution
 {
@@ -510,7 +512,7 @@ namespace WelreVio.Execution
 
             foreach (Macrofilter macro in program.Macrofilters)
             {
-                if (macro.UseType == MacroUseType.HMIEventHandling && macro.Structure == MacroStructure.ExecutableTask)
+                if (macro.UseType == MacroUseType.EventHandler && macro.Structure == MacroStructure.Task)
                 {
                     macro.StartingInstance.CalculateExecutorId();
                     int executionUnit = ZENLEVIO.Common.Executor.CreateEventHandlingUnit(macro.Name);
@@ -531,7 +533,7 @@ namespace WelreVio.Execution
                 {
                     foreach (Macrofilter macro in program.AllMacrofilters)
                     {
-                        if (macro.UseType == MacroUseType.WorkerTask && macro.Structure == MacroStructure.ExecutableTask && !ReferenceEquals(macro, startMacrofilter) && !macro.WorkerTaskDisabled)
+                        if (macro.UseType == MacroUseType.WorkerTask && macro.Structure == MacroStructure.Task && !ReferenceEquals(macro, startMacrofilter) && !macro.WorkerTaskDisabled)
                         {
                             macro.StartingInstance.CalculateExecutorId();
                             int executionUnit = ZENLEVIO.Common.Executor.CreateExecutionUnit(macro.Name);
@@ -658,8 +660,8 @@ namespace WelreVio.Execution
 
             switch (thread.LastRunResult.Status)
             {
-                case ZENLEVIO.Common.Executor.ProcessStatus.HiddenBreak:
-                case ZENLEVIO.Common.Executor.ProcessStatus.AssertionFailed:
+                case ZENLEVIO.Common.Executor.ProcessStatus.PROCESS_STEP:
+                case ZENLEVIO.Common.Executor.ProcessStatus.PROCESS_ASSERTION:
                     ExecutionRawLocation location = thread.GetExecutionLocation();
                     bool activeInstance = thread.HasMoreIterations();
                     // match worker task to breakpoints if any
@@ -738,7 +740,7 @@ namespace WelreVio.Execution
             ZENLEVIO.Common.Executor.RunProcessStatus status = thread.LastRunResult;
             switch (status.Status)
             {
-                case ZENLEVIO.Common.Executor.ProcessStatus.Faulted:
+                case ZENLEVIO.Common.Executor.ProcessStatus.PROCESS_ERROR:
 
                     if (!status.IsErrorRethrow)
                     {
@@ -760,7 +762,7 @@ namespace WelreVio.Execution
                     }
 
                     break;
-                case ZENLEVIO.Common.Executor.ProcessStatus.AssertionFailed:
+                case ZENLEVIO.Common.Executor.ProcessStatus.PROCESS_ASSERTION:
 
                     LogExecutionError(thread.LastError);
                     if (ReferenceEquals(thread, this.trackedThread) && CheckIterationComplete(thread))
@@ -778,7 +780,7 @@ namespace WelreVio.Execution
 
                     break;
 
-                case ZENLEVIO.Common.Executor.ProcessStatus.HiddenBreak:
+                case ZENLEVIO.Common.Executor.ProcessStatus.PROCESS_STEP:
 
                     if (ReferenceEquals(thread, this.trackedThread) && CheckIterationComplete(thread))
                         pauseRequest |= PauseReason.IterationComplete;
@@ -788,7 +790,7 @@ namespace WelreVio.Execution
 
                 // Broken and Aborted report step-into and step-out only for the tracked thread. On
                 // other threads they only count as a yield.
-                case ZENLEVIO.Common.Executor.ProcessStatus.Broken:
+                case ZENLEVIO.Common.Executor.ProcessStatus.PROCESS_STEP_INTO:
 
                     // Component Step-Into hit
                     if (!ReferenceEquals(thread, this.trackedThread))
@@ -796,7 +798,7 @@ namespace WelreVio.Execution
                     OnStepInto(thread);
                     break;
 
-                case ZENLEVIO.Common.Executor.ProcessStatus.Aborted:
+                case ZENLEVIO.Common.Executor.ProcessStatus.PROCESS_STEP_OUT:
 
                     if (!ReferenceEquals(thread, this.trackedThread))
                         break;
@@ -804,10 +806,10 @@ namespace WelreVio.Execution
 
                     break;
 
-                case ZENLEVIO.Common.Executor.ProcessStatus.Paused:
+                case ZENLEVIO.Common.Executor.ProcessStatus.PROCESS_NONE:
                     break;
 
-                case ZENLEVIO.Common.Executor.ProcessStatus.Finished:
+                case ZENLEVIO.Common.Executor.ProcessStatus.PROCESS_END:
                 default:
                     return false;
             }
@@ -855,7 +857,7 @@ namespace WelreVio.Execution
                 {
                     // The main flow reaching its end ends the whole program, workers and HMI
                     // handlers included, by taking the cancel path.
-                    this.Cancel(this.mainThread.FinishedOnError ? StopReason.ExecutionError : StopReason.FinishedByExecutor);
+                    this.Cancel(this.mainThread.FinishedOnError ? StopReason.ExecutionError : StopReason.ProgramEnd);
                     return;
                 }
 
@@ -1243,7 +1245,7 @@ namespace WelreVio.Execution
                 if (nextInstance == null)
                     continue;
 
-                if (nextInstance.FilterType.FilterKind == FilterKind.Comment)
+                if (nextInstance.FilterType.FilterKind == FilterKind.CommentBlock)
                     continue;
 
                 ConnectionMode mode = nextInstance.InstanceMode;
@@ -1385,7 +1387,7 @@ namespace WelreVio.Execution
             if (this.Busy || !this.hasValidProgram)
             {
                 this.Cancel(StopReason.ExecutionError);
-                Log.Instance.WriteMessage(TallaRo.LogLevel.FatalError, Translator.Tr("Couldn't start program."));
+                Log.Instance.WriteMessage(TallaRo.LogLevel.Fatal, Translator.Tr("Couldn't start program."));
                 return false;
             }
             
@@ -1453,7 +1455,7 @@ namespace WelreVio.Execution
                 {
                     // Stopped on a macrofilter item, a step-over is run as step-into.
                     // CheckIterationComplete then decides where the step really ends.
-                    if (trackedThread.LastItemType == ZENLEVIO.Common.Executor.ItemType.Macrofilter)
+                    if (trackedThread.LastItemType == ZENLEVIO.Common.Executor.ItemType.FILTER)
                         mode = RunningMode.StepInto;
                 }
             
@@ -1495,7 +1497,7 @@ namespace WelreVio.Execution
 
             ZENLEVIO.Common.Executor.SetDiagnosticMode(AVSSettings.Instance.Options.ExecutionInDiagnosticsMode);
             ZENLEVIO.Common.Executor.SetAssertionErrorThrowingMode(AVSSettings.Instance.Options.BreakOnAssertionFailed);
-            ZENLEVIO.Common.Executor.SetGenerateDataForVisualization(AVSSettings.Instance.Options.ProgramVisualization != ProgramVisualizationMode.NoVisualization);
+            ZENLEVIO.Common.Executor.SetGenerateDataForVisualization(AVSSettings.Instance.Options.ProgramVisualization != ProgramVisualizationMode.DisableVisualization);
 
             RunWorkers();
             return true;
@@ -1716,7 +1718,7 @@ namespace WelreVio.Execution
         {
             try
             {
-                if (thread.LastItemType == ZENLEVIO.Common.Executor.ItemType.Port && HMIOutputsSynchronizationPointReached != null)
+                if (thread.LastItemType == ZENLEVIO.Common.Executor.ItemType.OUTPUTS && HMIOutputsSynchronizationPointReached != null)
                     // Outputs are assumed to be ready now
                     HMIOutputsSynchronizationPointReached(this, new MacrofilterEventArgs(thread.CurrentMacro, thread.CurrentMacroVariant, thread.CurrentMacroInstance));
                 if (thread.IsAtMacroBreakpoint && HMIInputsSynchronizationPointReached != null)
@@ -1735,13 +1737,13 @@ namespace WelreVio.Execution
         /// </summary>
         private bool HasSteppedOverActiveItem(ProgramExecutorThread thread)
         {
-            if (thread.LastItemType == ZENLEVIO.Common.Executor.ItemType.Comment)
+            if (thread.LastItemType == ZENLEVIO.Common.Executor.ItemType.UNKNOWN)
                 return false;
             if (thread.CurrentMacro == GetThreadStartMacrofilterName(thread))
-                return (thread.GetLastItemStatus() == ZENLEVIO.Common.Executor.ItemStatus.Active && 
-                    thread.LastItemType == ZENLEVIO.Common.Executor.ItemType.Task) || thread.IsAtMacroBreakpoint;
+                return (thread.GetLastItemStatus() == ZENLEVIO.Common.Executor.ItemStatus.ACTIVE && 
+                    thread.LastItemType == ZENLEVIO.Common.Executor.ItemType.FILTER) || thread.IsAtMacroBreakpoint;
             else
-                return thread.GetLastItemStatus() == ZENLEVIO.Common.Executor.ItemStatus.Active;
+                return thread.GetLastItemStatus() == ZENLEVIO.Common.Executor.ItemStatus.ACTIVE;
         }
 
         /// <summary>
@@ -1846,7 +1848,7 @@ namespace WelreVio.Execution
                 {
                     result = this.OnProgramExceptionOccured(this.mainThread, false);
                     var status = this.mainThread.LastRunResult;
-                    if (status.Status == ZENLEVIO.Common.Executor.ProcessStatus.AssertionFailed)
+                    if (status.Status == ZENLEVIO.Common.Executor.ProcessStatus.PROCESS_ASSERTION)
                         this.mainThread.ResetLastError();
                     if (result == ExecutionErrorMessageBoxResult.Abort)
                     {
@@ -1860,7 +1862,7 @@ namespace WelreVio.Execution
                 {
                     result = this.OnProgramExceptionOccured(this.hmiPumpThread, false);
                     var status = this.hmiPumpThread.LastRunResult;
-                    if (status.Status == ZENLEVIO.Common.Executor.ProcessStatus.AssertionFailed)
+                    if (status.Status == ZENLEVIO.Common.Executor.ProcessStatus.PROCESS_ASSERTION)
                         this.hmiPumpThread.ResetLastError();
                     if (result == ExecutionErrorMessageBoxResult.Abort)
                     {
@@ -1877,7 +1879,7 @@ namespace WelreVio.Execution
                     {
                         result = this.OnProgramExceptionOccured(task.Thread, false);
                         var status = task.Thread.LastRunResult;
-                        if (status.Status == ZENLEVIO.Common.Executor.ProcessStatus.AssertionFailed)
+                        if (status.Status == ZENLEVIO.Common.Executor.ProcessStatus.PROCESS_ASSERTION)
                             task.Thread.ResetLastError();
                         if (result == ExecutionErrorMessageBoxResult.Abort)
                         {
@@ -2057,9 +2059,9 @@ namespace WelreVio.Execution
                 if (fil != null)
                 {
                     if (!fil.ParentMacro.IsBrowsable)
-                        Log.Instance.WriteMessage(TallaRo.LogLevel.FatalError, Translator.Tr("Error in execution of encrypted module in {0}", fil.ParentModule.Name), new ConsoleSelectionObject(fil.ParentModule, SelectionType.Complex));
+                        Log.Instance.WriteMessage(TallaRo.LogLevel.Fatal, Translator.Tr("Error in execution of encrypted module in {0}", fil.ParentModule.Name), new ConsoleSelectionObject(fil.ParentModule, SelectionType.Complex));
                     else
-                        Log.Instance.WriteMessage(TallaRo.LogLevel.FatalError, Translator.Tr("Error in execution of instance #{0} in {1}", fil.FindInstanceIndex(), fil.ParentSection.ShortLocationDescription), new ConsoleSelectionObject(fil, SelectionType.Complex));
+                        Log.Instance.WriteMessage(TallaRo.LogLevel.Fatal, Translator.Tr("Error in execution of instance #{0} in {1}", fil.FindInstanceIndex(), fil.ParentSection.ShortLocationDescription), new ConsoleSelectionObject(fil, SelectionType.Complex));
                 }
                 else if (exloc.MacrofilterVariant != null)
                 {
@@ -2067,23 +2069,23 @@ namespace WelreVio.Execution
                     {
                         string msg;
                         ModelElementHost host = exloc.GetElementHost();
-                        if (host.Type == ProgramElementType.Inputs)
+                        if (host.Type == ProgramElementType.MacrofilterInputs)
                             msg = string.Format("Error in execution of Inputs in {0}", exloc.MacrofilterVariant.Name);
-                        else if (host.Type == ProgramElementType.Outputs)
+                        else if (host.Type == ProgramElementType.MacrofilterOutputs)
                             msg = string.Format("Error in execution of Outputs in {0}", exloc.MacrofilterVariant.Name);
                         else
                             msg = string.Format("Error in execution of block {0}", exloc.MacrofilterVariant.Name);
-                        Log.Instance.WriteMessage(TallaRo.LogLevel.FatalError, msg, new ConsoleSelectionObject(exloc.MacrofilterVariant, SelectionType.Complex));
+                        Log.Instance.WriteMessage(TallaRo.LogLevel.Fatal, msg, new ConsoleSelectionObject(exloc.MacrofilterVariant, SelectionType.Complex));
                     }
                 }
                 else
                 {
-                    Log.Instance.WriteMessage(TallaRo.LogLevel.FatalError, error.Message);
+                    Log.Instance.WriteMessage(TallaRo.LogLevel.Fatal, error.Message);
                 }
             }
             else
             {
-                Log.Instance.WriteMessage(TallaRo.LogLevel.FatalError, error.Message);
+                Log.Instance.WriteMessage(TallaRo.LogLevel.Fatal, error.Message);
             }
         }
 
@@ -2128,7 +2130,7 @@ namespace WelreVio.Execution
             {
                 return Tuple.Create<int, ProgramExecutorThread>(mainExecutionUnitId, mainThread);
             }
-            else if (materialized.UseType == MacroUseType.HMIEventHandling)
+            else if (materialized.UseType == MacroUseType.EventHandler)
             {
                 int eventHandlerExecutionUnit;
                 if (this.hmiHandlers != null && this.hmiHandlers.TryGetValue(materialized.Name, out eventHandlerExecutionUnit) && eventHandlerExecutionUnit >= 0)
@@ -2231,7 +2233,7 @@ namespace WelreVio.Execution
                 OnProgramExceptionOccured(element.LastRerunError, true, threadId);
                 return false;
             }
-            if (element.LastRerunStatus == ZENLEVIO.Common.Executor.ProcessStatus.Faulted)
+            if (element.LastRerunStatus == ZENLEVIO.Common.Executor.ProcessStatus.PROCESS_ERROR)
             {
                 Exception e;
                 FilterInstance fi = null;

@@ -137,7 +137,7 @@ namespace WelreVio.Execution
                 visualizationMode = mode;
         }
 
-        public void SetCurrentBreakMode(InspectionBreakMode mode, string macroBreakpoint)
+        public void SetCurrentBreakMode(InspectionBreakMode mode, string macroBreakpoint = null)
         {
             lock (stateLock)
             {
@@ -332,7 +332,7 @@ namespace WelreVio.Execution
                     // In Mri mode a task breakpoint forces inspection only with EveryIteration;
                     // every other visualization mode always inspects.
                     bool inspect =
-                        visualizationMode != ProgramVisualizationMode.Mri ||
+                        visualizationMode != ProgramVisualizationMode.UpdateOnceAnIteration ||
                         breakMode == InspectionBreakMode.EveryIteration;
                     if (inspect)
                         return true;
@@ -343,7 +343,7 @@ namespace WelreVio.Execution
                     // Same rule at the end of a program iteration, but Mri mode requires
                     // EveryProgramIteration.
                     bool inspect =
-                        visualizationMode != ProgramVisualizationMode.Mri ||
+                        visualizationMode != ProgramVisualizationMode.UpdateOnceAnIteration ||
                         breakMode == InspectionBreakMode.EveryProgramIteration;
                     if (inspect)
                         return true;
@@ -355,7 +355,7 @@ namespace WelreVio.Execution
                     return false;
 
                 //inspect HMI read instances
-                if (itemType == ItemType.FilterInstance && macroItem.HasHMIReads)
+                if (itemType == ItemType.FILTER && macroItem.HasHMIReads)
                     return true;
 
                 //standard breakpoint
@@ -367,11 +367,11 @@ namespace WelreVio.Execution
                 if (status.IsAtBreakPoint)
                 {
                     //mri breakpoint -> preview macros are inspected as well as HMI writes
-                    bool inspect = (visualizationMode != ProgramVisualizationMode.Mri && macroItem.NumPreviewRefs > 0) || macroItem.HasHMIWrites;
+                    bool inspect = (visualizationMode != ProgramVisualizationMode.UpdateOnceAnIteration && macroItem.NumPreviewRefs > 0) || macroItem.HasHMIWrites;
                     if (inspect)
                         return true;
                 }
-                else if (visualizationMode == ProgramVisualizationMode.Preview && macroItem.NumPreviewRefs > 0)
+                else if (visualizationMode == ProgramVisualizationMode.UpdateAfterEachFilter && macroItem.NumPreviewRefs > 0)
                     return true;
             }
 

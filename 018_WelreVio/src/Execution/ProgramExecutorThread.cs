@@ -302,7 +302,7 @@ namespace WelreVio.Execution
 		{
 			var location = new ExecutionRawLocation(currentMacro, currentMacroInstance, currentMacroVariant,
 				lastInstanceIndex);
-			if (lastItemType == Executor.ItemType.WParallel)
+			if (lastItemType == Executor.ItemType.FILTER)
 			{
 				string message = string.Format("{0} {1}",
 					Translator.Tr("Executor thrown an exception while executing filter"),
@@ -359,16 +359,16 @@ namespace WelreVio.Execution
 
 				// The macro location changes only when entering a new macro, so it is reread after
 				// completion, break or exception, or when none is known yet.
-				if (currentMacro == null || lastProcessStatus.Status == Executor.ProcessStatus.Complete ||
-					lastProcessStatus.Status == Executor.ProcessStatus.Break ||
-					lastProcessStatus.Status == Executor.ProcessStatus.Exception)
+				if (currentMacro == null || lastProcessStatus.Status == Executor.ProcessStatus.PROCESS_STEP_OUT ||
+					lastProcessStatus.Status == Executor.ProcessStatus.PROCESS_STEP_INTO ||
+					lastProcessStatus.Status == Executor.ProcessStatus.PROCESS_ERROR)
 				{
 					UpdateCurrentMacroExecutionLocation();
 				}
 
 				lastProcessStatus = result;
 
-				if (result.Status == Executor.ProcessStatus.Fail)
+				if (result.Status == Executor.ProcessStatus.PROCESS_END)
 				{
 					if (!Executor.IsExecutionFinishedSuccessfully(executionUnitId) && lastExecutionError == null)
 						SaveExecutionError();
@@ -377,7 +377,7 @@ namespace WelreVio.Execution
 					return true;
 				}
 
-				if (result.Status == Executor.ProcessStatus.Exception)
+				if (result.Status == Executor.ProcessStatus.PROCESS_ERROR)
 				{
 					if (lastExecutionError == null)
 					{
@@ -399,7 +399,7 @@ namespace WelreVio.Execution
 					rerunChanges.Dequeue().Synchronize();
 
 				// then check errors
-				if (result.Status == Executor.ProcessStatus.ErrorOccured)
+				if (result.Status == Executor.ProcessStatus.PROCESS_ASSERTION)
 				{
 					SaveExecutionError();
 					return true;
@@ -540,7 +540,7 @@ namespace WelreVio.Execution
 			currentMacroVariant = -1;
 			currentMacroInstance = -1;
 			lastInstanceIndex = -1;
-			lastItemType = Executor.ItemType.Unknown;
+			lastItemType = Executor.ItemType.UNKNOWN;
 			currentRerunElement = null;
 		}
 

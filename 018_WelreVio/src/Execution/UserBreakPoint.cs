@@ -84,18 +84,18 @@ namespace WelreVio.Execution
 		public static void AddVariantOutputs(MacrofilterVariant variant, HashSet<UserBreakPoint> breakpoints)
 		{
 			ExecutionBreakPointLocation location = variant.OutputsExecutionBreakpointLocation;
-			if ((location & ExecutionBreakPointLocation.Before) != 0)
+			if ((location & ExecutionBreakPointLocation.BeforeStepExecution) != 0)
 				breakpoints.Add(CreateBeforeVariantOutputs(variant));
-			if ((location & ExecutionBreakPointLocation.After) != 0)
+			if ((location & ExecutionBreakPointLocation.AfterStepExecution) != 0)
 				breakpoints.Add(CreateAfterVariantOutputs(variant));
 		}
 
 		private static void AddInstanceBreakpoints(FilterInstance instance, HashSet<UserBreakPoint> breakpoints)
 		{
 			ExecutionBreakPointLocation location = instance.ExecutionBreakPointLocation;
-			if ((location & ExecutionBreakPointLocation.Before) != 0)
+			if ((location & ExecutionBreakPointLocation.BeforeStepExecution) != 0)
 				breakpoints.Add(CreateBeforeInstance(instance));
-			if ((location & ExecutionBreakPointLocation.After) != 0)
+			if ((location & ExecutionBreakPointLocation.AfterStepExecution) != 0)
 				breakpoints.Add(CreateAfterInstance(instance));
 		}
 

@@ -1,5 +1,6 @@
 using ZENLEVIO.Common;
 using ZENLEVIO.Forms;
+using WelreVio.Controls;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
