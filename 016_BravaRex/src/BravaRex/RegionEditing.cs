@@ -77,14 +77,6 @@ namespace BravaRex
             Module1.SetPathClosed(GetNativeRef(), closed);
             GC.KeepAlive(this);
         }
-
-        /// <summary>
-        /// The open path from the segment's first point to its second.
-        /// </summary>
-        public Path(Segment2D segment)
-            : this(new[] { segment.Point1, segment.Point2 }, false)
-        {
-        }
     }
 
     public partial struct Arc2D
@@ -112,14 +104,6 @@ namespace BravaRex
         }
     }
 
-    public partial struct Segment2D
-    {
-        public Segment2D(float x1, float y1, float x2, float y2)
-            : this(new Point2D(x1, y1), new Point2D(x2, y2))
-        {
-        }
-    }
-
     public partial struct Line2D
     {
         /// <summary>
@@ -140,17 +124,6 @@ namespace BravaRex
             m_center = center;
             m_radius1 = innerRadius;
             m_radius2 = outerRadius;
-        }
-    }
-
-    public partial struct ImageFormat
-    {
-        /// <summary>
-        /// The format of the given image, with the default pitch alignment.
-        /// </summary>
-        public ImageFormat(Image image)
-            : this(image.Width, image.Height, image.Type, image.Depth, Default.PitchAlignment)
-        {
         }
     }
 
