@@ -302,6 +302,14 @@ namespace WelreVio
         }
 
         /// <summary>
+        /// A data source can be labelled only with a valid, concrete (non-generic) type.
+        /// </summary>
+        public bool IsLabelable()
+        {
+            return IsValid && !IsGeneric;
+        }
+
+        /// <summary>
         /// True if data type contains range.
         /// </summary>
         public bool IsRanged

@@ -125,6 +125,8 @@ namespace WelreVio.Controls.ProgramEditor
             // Clicking Upwards or Downwards must not close the submenu, so repeated moves can be
             // made without reopening the menu.
             parentItem.DropDown.Closing += DropDown_Closing;
+            bool CanMoveUp() => repoPorts != null && repoPorts.TakeWhile(p => p != port).Any();
+            bool CanMoveDown() => repoPorts != null && repoPorts.SkipWhile(p => p != port).Skip(1).Any();
             var moveUpItem = new ToolStripMenuItem(Translator.Tr("Upwards"))
             {
                 Enabled = CanMoveUp()
@@ -516,38 +518,25 @@ namespace WelreVio.Controls.ProgramEditor
             MacrofilterInstance macrofilterInstance, MacrofilterVariant macrofilterVariant, 
             FilterInsertionSlot? slot = null)
         {
-            if (element is BreakpointMarkerHost breakpointMarkerHost)
-            {
-                foreach (var item in GetBreakpointMenuItems(breakpointMarkerHost))
-                {
-                    yield return item;
-                }
-            }
-            else if (element is ProgramElementHost programElementHost)
-            {
-                if (programElementHost is SequenceArrowHost)
-                {
-                    // Sequence arrows record their type on a shared stack, which the size check
-                    // below reads.
-                    StackPopper.GetStack().Push(typeof(SequenceArrowHost));
-                }
-                foreach (var item in GetProgramEditorMenuItems(programElementHost))
-                {
-                    yield return item;
-                }
-            }
-            else if (element is MacrofilterEditorInputHost || element is MacrofilterEditorOutputDescriptorHost)
+            if (element.IsAnyOf(ProgramElementType.MacrofilterInput, ProgramElementType.MacrofilterOutput, ProgramElementType.MacrofilterRegister))
             {
                 foreach (var item in GetMacrosPortMenuItems(element))
                 {
                     yield return item;
                 }
             }
+            else
+            {
+                foreach (var item in GetProgramEditorMenuItems(element, macrofilterVariant, macrofilterInstance))
+                {
+                    yield return item;
+                }
+            }
 
             int maxToolstripInstancesToShowWholeMenu = 100;
-            // With more than 100 selected elements the default items are skipped, unless the last
-            // stack entry is ArrowHost.
-            if (selectionService.SelectedElements.Length <= maxToolstripInstancesToShowWholeMenu || StackPopper.GetStack().LastOrDefault() == typeof(ArrowHost))
+            // The default items belong to an insertion slot; with more than 100 selected elements
+            // they are skipped.
+            if (slot.HasValue && selectionService.SelectedElements.Count() <= maxToolstripInstancesToShowWholeMenu)
             {
                 foreach (var item in GetDefaultMenuItems(macrofilterVariant, macrofilterInstance, slot))
                 {

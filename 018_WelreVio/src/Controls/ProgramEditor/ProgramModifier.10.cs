@@ -1,0 +1,100 @@
+namespace WelreVio.Controls.ProgramEditor
+{
+    using WelreVio.Program;
+    using WelreVio.Repository;
+    using ZENLEVIO.Common;
+    using System.Collections.Generic;
+    using System.Linq;
+    using System.Windows.Forms;
+
+    /// <summary>
+    /// Port reordering and the label dialog behind labelling and renaming data sources.
+    /// </summary>
+    public partial class ProgramModifier
+    {
+        /// <summary>
+        /// Moves the port one place up among its siblings; the first sibling stays where it is.
+        /// </summary>
+        public void MoveUp(IMoveableItem port, IEnumerable<IRepoPort> siblings)
+        {
+            if (siblings != null && siblings.TakeWhile(sibling => sibling != port).Any())
+                port.Move(-1);
+        }
+
+        /// <summary>
+        /// Moves the port one place down among its siblings; the last sibling stays where it is.
+        /// </summary>
+        public void MoveDown(IMoveableItem port, IEnumerable<IRepoPort> siblings)
+        {
+            if (siblings != null && siblings.SkipWhile(sibling => sibling != port).Skip(1).Any())
+                port.Move(1);
+        }
+
+        /// <summary>
+        /// An invalid filter port can only be removed; no formula can be built on it.
+        /// </summary>
+        public bool HasInvalidPorts(Port port)
+        {
+            return !port.IsValid;
+        }
+
+        /// <summary>
+        /// Asks for a label for the port's data source and sets it; choosing the output name
+        /// instead leaves the port unlabelled.
+        /// </summary>
+        public void SetDataSourceLabel(Port port)
+        {
+            var source = port.GetLabelSource();
+            if (source == null || !IsEditable(port.ParentModule))
+                return;
+            var label = AskForLabelName(source, false);
+            if (!string.IsNullOrEmpty(label))
+                SetDataSourceLabel(source, label);
+        }
+
+        /// <summary>
+        /// Asks for a new name of the port's label. An empty answer removes the label and shows
+        /// the hidden connections again.
+        /// </summary>
+        public void RenameConnectionLabels(ILabelablePort port)
+        {
+            var label = AskForLabelName(port, true);
+            if (label == null)
+                return;
+            if (label.Length == 0)
+                RemoveDataSource(port);
+            else
+                SetDataSourceLabel(port, label);
+        }
+
+        /// <summary>
+        /// The label a connection is hidden under: the existing label of its source, or, when
+        /// askUser is set, a name chosen in the label dialog. Null when there is none.
+        /// </summary>
+        public string GetConnectionLabelName(Connection connection, bool askUser)
+        {
+            var source = connection.SourcePort.GetLabelSource();
+            if (source == null)
+                return null;
+            if (source.HasLabel)
+                return source.DataSourceLabel;
+            return askUser ? AskForLabelName(source, false) : null;
+        }
+
+        /// <summary>
+        /// Shows the label dialog for the port, proposing its current or a unique new name.
+        /// Returns null when cancelled and an empty string when the output name is chosen.
+        /// </summary>
+        private string AskForLabelName(ILabelablePort port, bool editing)
+        {
+            using (var form = new CreateLabelNameForm(editing, name => port.ValidatePortLabel(name)))
+            {
+                form.OutputName = port.GetOutputs().First().Name;
+                form.LabelName = port.HasLabel ? port.DataSourceLabel : port.CreateUniqueLabelName();
+                if (form.ShowDialog(parentControl) != DialogResult.OK)
+                    return null;
+                return form.IsLabelDefined ? form.LabelName : string.Empty;
+            }
+        }
+    }
+}
