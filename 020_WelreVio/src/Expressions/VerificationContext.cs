@@ -46,6 +46,9 @@ namespace WelreVio.Expressions
 		public string Tip { get; }
 
 		public IList<string> Signatures { get; }
+
+		/// <summary>Names written with a call: functions, built-in functions and constructors.</summary>
+		public bool IsFunctionLike => Type == IdentifierType.Function || Type == IdentifierType.BuiltInFunction || Type == IdentifierType.Constructor;
 	}
 
 	/// <summary>A place in a formula where a name is used.</summary>

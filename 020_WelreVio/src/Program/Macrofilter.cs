@@ -786,6 +786,19 @@ namespace WelreVio.Program
 
 		#region Ports
 
+		/// <summary>
+		/// Ports cannot be added to the startup macrofilter, to a root macrofilter (main or
+		/// special use) or to a macrofilter of a locked module; the reason tells which.
+		/// </summary>
+		public bool CanAddPorts(out string reason)
+		{
+			reason = IsStart ? Translator.Tr("Cannot add port to startup macrofilter")
+				: IsRoot ? Translator.Tr("Cannot add port to this macrofilter")
+				: parentModule.IsLocked ? Translator.Tr("Cannot add port to a macrofilter of a locked module")
+				: null;
+			return reason == null;
+		}
+
 		public MacrofilterInput AddInput(string portName, PinDataType type, string tip = "", Garmetra.Data defaultData = null)
 		{
 			if (IsMacroPortNameInUse(portName))

@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using WelreVio.Program;
+using WelreVio.Controls.ProgramEditor.Layout;
 using TallaRo.Controls;
 using TallaRo.Controls.Drawing;
 

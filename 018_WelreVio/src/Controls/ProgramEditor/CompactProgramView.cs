@@ -8,6 +8,7 @@ using System.Windows.Forms;
 using TallaRo.Controls;
 using WelreVio.Controls.ProgramEditor.ConnectionLines;
 using WelreVio.Program;
+using WelreVio.Controls.ProgramEditor.Layout;
 using WelreVio.Repository;
 
 #endregion // Using Directives

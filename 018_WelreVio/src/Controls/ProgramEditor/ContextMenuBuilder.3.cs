@@ -272,7 +272,7 @@ namespace WelreVio.Controls.ProgramEditor
                     using (var data = instancedPort.LockDataStream(150))
                     {
                         // Boolean values are never offered for copying, even when present.
-                        hasData = data != null && !data.IsEmpty && data.Type.Kind != PortType.Bool;
+                        hasData = data != null && !data.IsEmpty && data.Type.Kind != Garmetra.TypeKind.BOOL;
                     }
                 }
             }
@@ -504,25 +504,25 @@ namespace WelreVio.Controls.ProgramEditor
             {
                 case MacrofilterVariantStartPortProperty _:
                     text = Tr("Create Formula for This Macrofilter Input Property");
-                    click = (s, e) => SpreadsheetRoutines.CreateFormulaForPort(output);
+                    click = (s, e) => programModifier.CreateFormulaConnectedToMacroPort(output, macrofilterVariant);
                     break;
                 case MacrofilterVariantInput macrofilterVariantInput:
                 {
                     text = Tr("Create Formula for This Macrofilter Input");
-                    click = (s, e) => SpreadsheetRoutines.CreateFormulaForMacrofilterVariantInput(macrofilterVariantInput, macrofilterVariant);
+                    click = (s, e) => programModifier.CreateFormulaConnectedToMacroPort(macrofilterVariantInput, macrofilterVariant);
                     break;
                 }
                 case RegisterVariantStartPort registerVariantStartPort:
                 {
                     text = Tr("Create Formula for This Register...");
-                    click = (s, e) => SpreadsheetRoutines.CreateFormulaForRegisterVariantStartPort(registerVariantStartPort, macrofilterVariant);
+                    click = (s, e) => programModifier.CreateFormulaConnectedToMacroPort(registerVariantStartPort, macrofilterVariant);
                     break;
                 }
                 default:
                     text = Tr("Create Formula for This Output");
                     if (output is FilterInstanceOutput instanceOutput)
                     {
-                        click = (s, e) => SpreadsheetRoutines.CreateFormulaForFilterInstanceOutput(instanceOutput);
+                        click = (s, e) => programModifier.CreateFormulaConnectedToPort(instanceOutput);
                     }
                     else
                     {

@@ -338,7 +338,7 @@ namespace WelreVio.Controls.ProgramEditor
             yield return AddNewStep(insertionSlot, macrofilterInstance);
             yield return AddNewVariantStep(insertionSlot, macrofilterInstance);
             // Adding a task is offered only above the Light edition.
-            if (AVSSettings.Instance.UserLevel > Edition.Light)
+            if (AVSSettings.Instance.UserLevel > UserLevel.Basic)
             {
                 yield return AddNewTask(insertionSlot, macrofilterInstance);
             }
@@ -408,7 +408,7 @@ namespace WelreVio.Controls.ProgramEditor
                 yield return ExtractStep(macrofilterVariant, macrofilterInstance, selectionService.GetSelectedFilterInstances().ToArray());
                 yield return ExtractVariantStepIf(macrofilterVariant, macrofilterInstance, selectionService.GetSelectedFilterInstances().ToArray());
                 yield return ExtractVariantStepSwitch(macrofilterVariant, macrofilterInstance, selectionService.GetSelectedFilterInstances().ToArray());
-                if (AVSSettings.Instance.UserLevel > Edition.Light)
+                if (AVSSettings.Instance.UserLevel > UserLevel.Basic)
                 {
                     yield return ExtractTask(macrofilterVariant, macrofilterInstance, selectionService.GetSelectedFilterInstances().ToArray());
                 }

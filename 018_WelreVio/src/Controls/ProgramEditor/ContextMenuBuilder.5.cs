@@ -421,7 +421,7 @@ namespace WelreVio.Controls.ProgramEditor
 		private void PaintDataSource(ToolStripItem portItem, ILabelablePort lport, Graphics graphics)
 		{
 			var textSize = TextRenderer.MeasureText(graphics, lport.DataSourceLabel, portItem.Font);
-			var color = programModifier.ProgramView.DataSourceColorProvider.GetLabelColor(lport).Blend(Color.White, 0.5f);
+			var color = RGBColor.Blend(programModifier.ProgramView.DataSourceColorProvider.GetLabelColor(lport), Color.White, 0.5f);
 			// The label is drawn to the right of the image area: one and a half item heights in
 			// from the content left, minus 2 DPI-scaled pixels, and centered vertically. For
 			// example, with height 22 at 100% scale the label starts 31 px in.

@@ -83,7 +83,7 @@ namespace WelreVio.Controls.ProgramEditor
                 yield return new ToolStripSeparator();
                 if (!programModifier.HasInvalidPorts(instanceInput))
                 {
-                    ToolStripItem item = new ToolStripMenuItem(Tr("&Configure formula"), Images.NewFormulaImage, delegate
+                    ToolStripItem item = new ToolStripMenuItem(Tr("&Configure formula"), Properties.Resources.create_formula, delegate
                     {
                         programModifier.CreateFormulaConnectedToPort(instanceInput);
                     }) { Enabled = !instanceInput.IsConnected };
@@ -127,7 +127,7 @@ namespace WelreVio.Controls.ProgramEditor
 
                 if (!programModifier.HasInvalidPorts(output))
                 {
-                    ToolStripItem item = new ToolStripMenuItem(Tr("&Configure formula"), Images.NewFormulaImage, delegate
+                    ToolStripItem item = new ToolStripMenuItem(Tr("&Configure formula"), Properties.Resources.create_formula, delegate
                     {
                         programModifier.CreateFormulaConnectedToPort(output);
                     }) { Enabled = !output.IsConnected };

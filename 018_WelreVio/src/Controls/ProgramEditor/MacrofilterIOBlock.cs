@@ -508,7 +508,7 @@ namespace WelreVio.Controls.ProgramEditor
 
         public override Program.InstanceExecutionResult GetExecutionResults()
         {
-            return this.ResultsProvider.GetMacrofilterExecutionResults(this.View.MacrofilterVariant, this.View.MacrofilterInstance, BlockType);
+            return ResultsProvider.GetMacrofilterExecutionResults(this.View.MacrofilterVariant, this.View.MacrofilterInstance, BlockType);
         }
 
         #endregion Execution

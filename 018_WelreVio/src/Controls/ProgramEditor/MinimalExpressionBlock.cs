@@ -205,7 +205,7 @@ namespace WelreVio.Controls.ProgramEditor
 			PropertiesRect.Bounds = Rectangle.FromLTRB(Index.Bounds.Right, Presenter.Bounds.Bottom, outputsOffset + HighDPIHelper.Rescale(4), Index.Bounds.Bottom);
 			// The comment editor is left out so the body covers only the block itself; it is 2
 			// pixels taller above and below when there are script rows.
-			Rectangle blockBounds = BoundableComponents.Where(bc => bc != CommentEditor).Select(bc => bc.Bounds).GetBoundingRectangle();
+			Rectangle blockBounds = TallaRo.Geometry.GetBoundingRectangle(BoundableComponents.Where(bc => bc != CommentEditor).Select(bc => bc.Bounds));
 			if (Presenter.Rows.Any())
 			{
 				blockBounds.Inflate(0, 2);

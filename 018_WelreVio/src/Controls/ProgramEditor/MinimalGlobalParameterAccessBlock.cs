@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using WelreVio.Program;
 using FilterInstance = WelreVio.Program.FilterInstance;
 using ToolStripItem = System.Windows.Forms.ToolStripItem;

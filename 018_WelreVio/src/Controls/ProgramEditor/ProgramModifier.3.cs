@@ -288,7 +288,7 @@ namespace WelreVio.Controls.ProgramEditor
 
 		public Macrofilter CreateNewMacrofilter(MacrofilterVariantSection section, MacroStructure structure, string macroName = null)
 		{
-			FeedbackMessage description;
+			string description;
 
 			if (IsEditable(section.ParentModule) == false)
 				return null;

@@ -136,10 +136,9 @@ namespace WelreVio.Controls.ProgramEditor
                 var visibilityLevel = ProgramView.Canvas.Settings.EditorViewType == EditorViewType.ImageProcessing
                         ? PortVisibilityLevel.Image
                         : PortVisibilityLevel.Main;
-                // The instance is created with true for the fourth argument only while the program
-                // is in the LiveVisionStudioState.
-                instance = section.AddInstanceAt(repoItem, paramType, index,
-                    program.State == WelreVio.States.NoProgram.LiveVisionStudioState.Instance ? true : false,
+                // Default-expanded ports are expanded on the new instance, as when a filter is
+                // dropped on the program.
+                instance = section.AddInstanceAt(repoItem, paramType, index, true,
                         visibilityLevel);
                 return true;
             }

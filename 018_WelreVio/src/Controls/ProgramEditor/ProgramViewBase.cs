@@ -894,7 +894,7 @@ namespace WelreVio.Controls.ProgramEditor
 
                             if (connector != null)
                                 return block.Components.OfType<ExpressionPresenter>().FirstOrDefault()
-                                    .Elements
+                                    .Rows
                                     .OfType<ExpressionPresenter.ExpressionRowOverlay>()
                                     .Where(o => o.Output == programElement.FilterInstanceOutput.OutputType)
                                     .FirstOrDefault();
@@ -952,7 +952,7 @@ namespace WelreVio.Controls.ProgramEditor
                     break;
 
                 case ExpressionPresenter.ExpressionRowOverlay viewport:
-                    return ModelElementHost.CreateExpressionInstanceOutput((viewport.Port as FilterInstanceOutput), MacrofilterInstance);
+                    return ModelElementHost.CreateExpressionInstanceOutput((viewport.BlockConnector.Port as FilterInstanceOutput), MacrofilterInstance);
 
                 case ExpressionPresenter presenter:
                     return ModelElementHostProvider.ToElementHost(presenter.FilterInstance.FilterType as ExpressionRepoItem);

@@ -686,8 +686,8 @@ namespace TallaRo.Controls
             if (FlatList)
                 typeFamily &= ~(OutputPropertyFamily.Structural | OutputPropertyFamily.Derived | OutputPropertyFamily.CoreProperty);
             
-            var allTypes = dataType
-                .EnumerateProperties(typeFamily, true); //In the first step get all properties without inner types
+            var allTypes = StructOutputAnalyzer
+                .EnumerateProperties(dataType, typeFamily, true); //In the first step get all properties without inner types
                         
             properties = allTypes
                 .Where(p=>
