@@ -1,3 +1,4 @@
+using AVSSettings = WelreVio.DRAMEVANSettings;
 using System;
 using System.Drawing;
 using System.Linq;
@@ -35,7 +36,7 @@ namespace WelreVio.Controls.ProgramEditor
                 // and before the template and queue parts added below.
                 int index = 0;
                 if (view.Canvas.Settings.ShowInstanceIndices
-                && view.Canvas.Settings.EditorViewType != EditorViewType.LowLevel)
+                && view.Canvas.Settings.EditorViewType != EditorViewType.Minimal)
                 {
                     parts.Add(new TextLabelPart(instance.FindInstanceIndex() + ". ", LabelProperties.None));
                     index++;
@@ -96,8 +97,8 @@ namespace WelreVio.Controls.ProgramEditor
                 // Tip content is built lazily, so issues are collected only when the tip is shown
                 // and reflect the state at that time.
                 if (allowIndicators
-                && (instance.GetIssues(ProgramProblemLevel.Notice.AndHigher()).Any()
-                || instance.Ports.Where(p => p.HasIssues(ProgramProblemLevel.Notice.AndHigher())).Any()))
+                && (instance.GetIssues(ProgramProblemLevel.Question.AndHigher()).Any()
+                || instance.Ports.Where(p => p.HasIssues(ProgramProblemLevel.Question.AndHigher())).Any()))
                 {
                     indicatorTipDocument = () =>
                     {
@@ -106,7 +107,7 @@ namespace WelreVio.Controls.ProgramEditor
 
                         // Instance and port issues are merged and shown with the most severe
                         // first.
-                        foreach (var issue in instance.GetIssues(ProgramProblemLevel.Notice.AndHigher()).Concat(instance.Ports.SelectMany(p => p.GetIssues(ProgramProblemLevel.Notice.AndHigher()))).OrderByDescending(x => x.Level))
+                        foreach (var issue in instance.GetIssues(ProgramProblemLevel.Question.AndHigher()).Concat(instance.Ports.SelectMany(p => p.GetIssues(ProgramProblemLevel.Question.AndHigher()))).OrderByDescending(x => x.Level))
                         {
                             if (i++ > 0)
                                 document.FeedLine();
@@ -141,8 +142,8 @@ namespace WelreVio.Controls.ProgramEditor
                 // warning colour, through CreateQuestion for notices.
                 if (allowIndicators)
                 {
-                    if (instance.Ports.Where(p => p.HasIssues(ProgramProblemLevel.Critical.Single())).Any()
-                    || instance.GetIssues(ProgramProblemLevel.Critical.Single()).Any())
+                    if (instance.Ports.Where(p => p.HasIssues(ProgramProblemLevel.Error.Single())).Any()
+                    || instance.GetIssues(ProgramProblemLevel.Error.Single()).Any())
                     {
                         indication = Indication.CreateInvalid(indicatorTipDocument, ToolTipRenderer.GetLabelResources(instance.Outputs, view.DataSourceColorProvider));
                     }
@@ -151,8 +152,8 @@ namespace WelreVio.Controls.ProgramEditor
                     {
                         indication = Indication.CreateWarning(indicatorTipDocument, ToolTipRenderer.GetLabelResources(instance.Outputs, view.DataSourceColorProvider));
                     }
-                    else if (instance.Ports.Where(p => p.HasIssues(ProgramProblemLevel.Notice.AndHigher())).Any()
-                    || instance.GetIssues(ProgramProblemLevel.Notice.AndHigher()).Any())
+                    else if (instance.Ports.Where(p => p.HasIssues(ProgramProblemLevel.Question.AndHigher())).Any()
+                    || instance.GetIssues(ProgramProblemLevel.Question.AndHigher()).Any())
                     {
                         indication = Indication.CreateQuestion(indicatorTipDocument, ToolTipRenderer.GetLabelResources(instance.Outputs, view.DataSourceColorProvider));
                     }
@@ -166,7 +167,7 @@ namespace WelreVio.Controls.ProgramEditor
                     int finalIndex = index;
                     string name;
                     string optionName;
-                    if (view.Canvas.Settings.EditorViewType == EditorViewType.LowLevel && instance.FilterType.Group.HasShortAlternative)
+                    if (view.Canvas.Settings.EditorViewType == EditorViewType.Minimal && instance.FilterType.Group.HasShortAlternative)
                     {
                         name = instance.FilterType.Group.ShortName;
                         optionName = instance.FilterType.Group.ShortOption;
@@ -180,7 +181,7 @@ namespace WelreVio.Controls.ProgramEditor
                     parts.Insert(finalIndex, new TextLabelPart(name, LabelProperties.Ellipseable) { Indication = indication });
                     string colon = ":";
                     // The low-level view uses a bare colon to save space.
-                    if (view.Canvas.Settings.EditorViewType != EditorViewType.LowLevel)
+                    if (view.Canvas.Settings.EditorViewType != EditorViewType.Minimal)
                         colon += " ";
 
                     parts.Insert(finalIndex + 1, new TextLabelPart(colon, LabelProperties.None));
@@ -203,7 +204,7 @@ namespace WelreVio.Controls.ProgramEditor
 
                     // The short native name is used only in the low-level view and only when it is
                     // not blank.
-                    if (view.Canvas.Settings.EditorViewType == EditorViewType.LowLevel
+                    if (view.Canvas.Settings.EditorViewType == EditorViewType.Minimal
                     && instance.FilterType is NativeFilterRepoItem native && !string.IsNullOrWhiteSpace(native.ShortName))
                         name = native.ShortName;
                     else
@@ -364,11 +365,11 @@ namespace WelreVio.Controls.ProgramEditor
                 // The low-level view shows titles in upper case with the region title font.
                 string T(string name)
                 {
-                    return (view.Canvas.Settings.EditorViewType == EditorViewType.LowLevel) ? name.ToUpperInvariant() : name;
+                    return (view.Canvas.Settings.EditorViewType == EditorViewType.Minimal) ? name.ToUpperInvariant() : name;
                 }
                 Font GetFont()
                 {
-                    return (view.Canvas.Settings.EditorViewType == EditorViewType.LowLevel) ? EditorFonts.RegionTitle : EditorFonts.BlockType;
+                    return (view.Canvas.Settings.EditorViewType == EditorViewType.Minimal) ? EditorFonts.RegionTitle : EditorFonts.BlockType;
                 }
                 switch (blockType)
                 {
@@ -467,7 +468,7 @@ namespace WelreVio.Controls.ProgramEditor
                     if (DoesDataRequireLabel(data))
                     {
                         parts.Add(new TextLabelPart("=", LabelProperties.None) { Padding = padding });
-                        parts.Add(new TextLabelPart(data.GetDisplayText(GarmetraDisplaySettings.LowLevel), LabelProperties.Ellipseable) { Padding = padding });
+                        parts.Add(new TextLabelPart(data.GetDisplayText(GarmetraDisplaySettings.None), LabelProperties.Ellipseable) { Padding = padding });
                     }
                 }
 
@@ -486,7 +487,7 @@ namespace WelreVio.Controls.ProgramEditor
             /// </summary>
             internal static bool DoesDataRequireLabel(Garmetra.Data data)
             {
-                if (data == null || data.Type.Kind == Garmetra.TypeKind.Void)
+                if (data == null || data.Type.Kind == Garmetra.TypeKind.NULL)
                 {
                     return false;
                 }

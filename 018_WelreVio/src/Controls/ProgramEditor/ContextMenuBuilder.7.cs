@@ -1,3 +1,4 @@
+using AVSSettings = WelreVio.DRAMEVANSettings;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -78,12 +79,12 @@ namespace WelreVio.Controls.ProgramEditor
         {
             // Inputs and outputs follow the same pattern. A port with invalid ports is offered
             // removal instead of formula configuration.
-            if (element is FilterInstanceInput instanceInput)
+            if (element.Object is FilterInstanceInput instanceInput)
             {
                 yield return new ToolStripSeparator();
                 if (!programModifier.HasInvalidPorts(instanceInput))
                 {
-                    ToolStripItem item = new ToolStripMenuItem(Tr("&Configure formula"), Images.NewFormulaImage, delegate
+                    ToolStripItem item = new ToolStripMenuItem(Tr("&Configure formula"), Properties.Resources.create_formula, delegate
                     {
                         programModifier.CreateFormulaConnectedToPort(instanceInput);
                     }) { Enabled = !instanceInput.IsConnected };
@@ -121,13 +122,13 @@ namespace WelreVio.Controls.ProgramEditor
                     });
                 }
             }
-            else if (element is FilterInstanceOutput output)
+            else if (element.Object is FilterInstanceOutput output)
             {
                 yield return new ToolStripSeparator();
 
                 if (!programModifier.HasInvalidPorts(output))
                 {
-                    ToolStripItem item = new ToolStripMenuItem(Tr("&Configure formula"), Images.NewFormulaImage, delegate
+                    ToolStripItem item = new ToolStripMenuItem(Tr("&Configure formula"), Properties.Resources.create_formula, delegate
                     {
                         programModifier.CreateFormulaConnectedToPort(output);
                     }) { Enabled = !output.IsConnected };
@@ -199,21 +200,21 @@ namespace WelreVio.Controls.ProgramEditor
             {
                 yield return new ToolStripSeparator();
 
-                if (element is MacrofilterVariantInput variantInput)
+                if (element.Object is MacrofilterVariantInput variantInput)
                 {
                     yield return new ToolStripMenuItem(Tr("Use as modifier in formula"), Resources.ProgramEditor.formulaFX, delegate
                     {
                         programModifier.CreateFormulaConnectedToMacroPort(variantInput, macrofilterVariant);
                     });
                 }
-                else if (element is RegisterVariantStartPort startPort)
+                else if (element.Object is RegisterVariantStartPort startPort)
                 {
                     yield return new ToolStripMenuItem(Tr("Use as modifier in formula"), Resources.ProgramEditor.formulaFX, delegate
                     {
                         programModifier.CreateFormulaConnectedToMacroPort(startPort, macrofilterVariant);
                     });
                 }
-                else if (element is FilterInstanceOutput instanceOutput)
+                else if (element.Object is FilterInstanceOutput instanceOutput)
                 {
                     yield return new ToolStripMenuItem(Tr("Use in formula"), Resources.ProgramEditor.formulaFX, delegate
                     {
@@ -249,7 +250,7 @@ namespace WelreVio.Controls.ProgramEditor
             {
                 if (siblingPort.GetType() != port.GetType())
                     return false;
-                if (EditorSettings.EditorViewType == EditorViewType.FilterList)
+                if (EditorSettings.EditorViewType == EditorViewType.Compact)
                     return false;
                 if (siblingPort is  ExpressionOutput exOut)
                 {
@@ -279,7 +280,7 @@ namespace WelreVio.Controls.ProgramEditor
             {
                 if (siblingPort.GetType() != port.GetType())
                     return false;
-                if (EditorSettings.EditorViewType == EditorViewType.FilterList)
+                if (EditorSettings.EditorViewType == EditorViewType.Compact)
                     return true;
                 if (port is ExpressionOutput)
                     return true;

@@ -1,3 +1,4 @@
+using AVSSettings = WelreVio.DRAMEVANSettings;
 namespace WelreVio.Controls.ProgramEditor
 {
   using System.Diagnostics.CodeAnalysis;
@@ -12,6 +13,7 @@ namespace WelreVio.Controls.ProgramEditor
   using System;
   using System.Drawing;
   using System.Windows.Forms;
+  using ZENLEVIO.Common;
 
   internal class InsertBlock : Block, IEditableHotElement
   {
@@ -150,7 +152,7 @@ namespace WelreVio.Controls.ProgramEditor
 
     public override InstanceExecutionResult GetExecutionResults()
     {
-      return new InstanceExecutionResult(ZENLEVIO.Common.Executor.ItemStatus.BREAK);
+      return new InstanceExecutionResult(ZENLEVIO.Common.Executor.ItemStatus.INACTIVE);
     }
 
     protected override bool IsBlockDisactivatedByNonDiagnosticExecution => false;
@@ -294,7 +296,7 @@ namespace WelreVio.Controls.ProgramEditor
         if (selected != null)
         {
           if (selected.Value.Type == ProgramElementType.FilterInstance
-            && selected.Value.FilterInstance.FilterType.FilterKind == FilterKind.Symbolic)
+            && selected.Value.FilterInstance.FilterType.FilterKind == FilterKind.ExpressionsFilter)
           {
             await this.View.ViewController.ProgramModifier.AddExpressionOutput(selected.Value.FilterInstance, "outName", true, null);
           }
@@ -333,7 +335,7 @@ namespace WelreVio.Controls.ProgramEditor
       box.Styles[ScintillaNET.Style.Default].ForeColor = Color.Black;
       box.Styles[ScintillaNET.Style.Default].BackColor = EditorColors.BlockBackground;
 
-      if (View.Canvas.Settings.EditorViewType == EditorViewType.MinimalNodeEditor)
+      if (View.Canvas.Settings.EditorViewType == EditorViewType.Minimal)
       {
         // Height is fixed inside Macrofilter port and should correspond BlockHeight in MinimalLayoutManager
         box.MaximumSize = new Size(MinimalLayoutManager.MaximumBlockWidth, EditorFonts.Expression.Height);
@@ -829,10 +831,10 @@ namespace WelreVio.Controls.ProgramEditor
                     return null;
                 }
 
-                return document.FeedLine().AddText("Creates a new {0} Macrofilter and adds its instance to the program".Tr(item.Object.ToString()), FontStyle.Regular)
+                return document.FeedLine().AddText(Translator.Tr("Creates a new {0} Macrofilter and adds its instance to the program", item.Object.ToString()), FontStyle.Regular)
                   .FeedLine()
                   .AddImage("info_16px", null, null).AddText(" ", FontStyle.Regular)
-                  .AddText("Type a name after '{0}' to define the new macrofilter name.".Tr(item.Text), FontStyle.Regular);
+                  .AddText(Translator.Tr("Type a name after '{0}' to define the new macrofilter name.", item.Text), FontStyle.Regular);
               }
             }
             else
@@ -1434,17 +1436,17 @@ namespace WelreVio.Controls.ProgramEditor
         {
           case Program.MacroStructure.Step:
             {
-              this.PreviewRepoItem = this.previewModel.AddEmptyStepMacrofilter(name ?? "StepMacroPreview", this.previewModel.MainModule, MacroAccess.Local, "");
+              this.PreviewRepoItem = this.previewModel.AddEmptyStepMacrofilter(name ?? "StepMacroPreview", this.previewModel.MainModule, MacroAccess.Private, "");
             }
             break;
           case Program.MacroStructure.Task:
             {
-              this.PreviewRepoItem = this.previewModel.AddEmptyTaskMacrofilter(name ?? "TaskMacroPreview", this.previewModel.MainModule, MacroAccess.Local, false, "");
+              this.PreviewRepoItem = this.previewModel.AddEmptyTaskMacrofilter(name ?? "TaskMacroPreview", this.previewModel.MainModule, MacroAccess.Private, false, "");
             }
             break;
           case Program.MacroStructure.Variant:
             {
-              this.PreviewRepoItem = this.previewModel.AddEmptyVariantMacrofilter(name ?? "VariantMacroPreview", this.previewModel.MainModule, "regName", PinDataType.IntegerType, MacroAccess.Local, null, "");
+              this.PreviewRepoItem = this.previewModel.AddEmptyVariantMacrofilter(name ?? "VariantMacroPreview", this.previewModel.MainModule, "regName", PinDataType.IntegerType, MacroAccess.Private, null, "");
             }
             break;
           default:

@@ -1,3 +1,4 @@
+using AVSSettings = WelreVio.DRAMEVANSettings;
 #region References
 
 using System;
@@ -34,7 +35,7 @@ namespace WelreVio.Controls.ProgramEditor
 		protected override IEnumerable<IBlockComponent> BoundableComponents =>
 			new IBlockComponent[] { Body}.Concat(CommentEditor != null
 				? new[] {CommentEditor}
-				: Enumerable.Empty<BlockCommentEditor>())
+				: Enumerable.Empty<InlineCommentEditor>())
 				.Concat(from output in Components.OfType<BlockOutputConnector>()
 				        where output.Port.IsDiagnostic
 				        select output);
@@ -263,14 +264,14 @@ namespace WelreVio.Controls.ProgramEditor
 		{
 			// Runner blocks show every input. Flow-control blocks show inputs that are not hidden
 			// or are invalid. All other blocks show only inputs with issues at the selected level.
-			if (FilterInstance.FilterType.FilterKind == FilterKind.GARMETRARunner)
+			if (FilterInstance.FilterType.FilterKind == FilterKind.MacroFilter)
 			{
 				foreach (var input in Ports.OfType<FilterInstanceInput>())
 				{
 					yield return new BlockInputConnector(input, this);
 				}
 			}
-			else if (FilterInstance.FilterType.FilterKind == FilterKind.FlowControl)
+			else if (FilterInstance.FilterType.FilterKind == FilterKind.QueueAccessBlock)
 			{
 				foreach (var input in Ports.OfType<FilterInstanceInput>().
 					Where(port => !port.IsHidden || !port.IsValid || !port.InputType.IsValid))
@@ -281,7 +282,7 @@ namespace WelreVio.Controls.ProgramEditor
 			else
 			{
 				foreach (var input in Ports.OfType<FilterInstanceInput>().
-					Where(port => port.HasIssues(ProgramProblemLevel.Ignored.Single())))
+					Where(port => port.HasIssues(ProgramProblemLevel.Info.Single())))
 				{
 					yield return new BlockInputConnector(input, this);
 				}

@@ -1,3 +1,4 @@
+using AVSSettings = WelreVio.DRAMEVANSettings;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -77,7 +78,7 @@ namespace WelreVio.Controls.ProgramEditor
 			List<Connection> connectionsToRemoveBecauseOfReconnecting = null;
 
 			// check output on temp global prams
-			if (connectionMaker.StartElement.Type == ProgramElementType.OutputPort)
+			if (connectionMaker.StartElement.Type == ProgramElementType.GlobalParameter)
 			{
 				if (inputs.Count > 0)
 				{
@@ -95,7 +96,7 @@ namespace WelreVio.Controls.ProgramEditor
 
 			if (connectionMaker.Reconnecting)
 			{
-				if (connectionMaker.StartElement.Type == ProgramElementType.Input)
+				if (connectionMaker.StartElement.Type == ProgramElementType.ConnectionsRoot)
 				{
 					// On a reconnect started from an input, the current connections of all target
 					// inputs are the ones to replace.
@@ -288,7 +289,7 @@ namespace WelreVio.Controls.ProgramEditor
 
 		public Macrofilter CreateNewMacrofilter(MacrofilterVariantSection section, MacroStructure structure, string macroName = null)
 		{
-			FeedbackMessage description;
+			string description;
 
 			if (IsEditable(section.ParentModule) == false)
 				return null;
@@ -500,7 +501,7 @@ namespace WelreVio.Controls.ProgramEditor
 					// Setting the module and the access are done in opposite order depending on
 					// the target access: a Protected macrofilter is moved first and then
 					// restricted, and any other access is widened before it is moved.
-					if (form.MacroAccess == MacroAccess.Protected)
+					if (form.MacroAccess == MacroAccess.Private)
 					{
 						item.SetModule(form.ProgramModule);
 						item.SetAccess(form.MacroAccess);
@@ -538,7 +539,7 @@ namespace WelreVio.Controls.ProgramEditor
 		public void RemoveMacrofilterInput(MacrofilterInput input)
 		{
 			// Inputs of a fork macrofilter are never removed here.
-			if (input.ParentMacro.UseType == MacroUseType.Fork)
+			if (input.ParentMacro.UseType == MacroUseType.EventHandler)
 				return;
 
 			if (IsEditable(input.ParentModule) == false)

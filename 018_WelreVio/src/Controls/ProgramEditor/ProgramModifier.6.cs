@@ -1,3 +1,4 @@
+using AVSSettings = WelreVio.DRAMEVANSettings;
 using TallaRo.ProgramEditor.Drawing;
 using WelreVio.Controls.ProgramEditor.ConnectionLines;
 using WelreVio.Controls.ProgramEditor.Dialogs;
@@ -30,7 +31,7 @@ namespace WelreVio.Controls.ProgramEditor
                 var dataType = GetStartElementDataType(connectionMaker, false);
                 var startName = GetStartElementName(connectionMaker);
                 var isArray = dataType != null && dataType.IsArray;
-                if(connectionMaker.EndElement.Type == ProgramElementType.Filter)
+                if(connectionMaker.EndElement.Type == ProgramElementType.FilterInstance)
                 {
                     PinDataType dataTypeToReturn;
 
@@ -70,14 +71,14 @@ namespace WelreVio.Controls.ProgramEditor
                         }
                     }
                 }
-                else if (connectionMaker.EndElement.Type == ProgramElementType.MacroInput)
+                else if (connectionMaker.EndElement.Type == ProgramElementType.MacrofilterInputs)
                 {
                     var mInput = AddMacrofilterInput(connectionMaker.EndElement.ParentMacrofilter, GetDefaultPortName(connectionMaker.EndElement.ParentMacrofilter, 
                         "in", ProgramModel.CreatePortName(startName, isArray, true)), dataType);
                     if (mInput != null)
                         result = mInput.Port;
                 }
-                else if (connectionMaker.EndElement.Type == ProgramElementType.MacroOutput)
+                else if (connectionMaker.EndElement.Type == ProgramElementType.MacrofilterOutputs)
                 {
                     var outputDiagnostic = connectionMaker.IsRootDiagnostic;
                     var mOutput = AddMacrofilterOutput(connectionMaker.EndElement.ParentMacrofilter,
@@ -86,13 +87,13 @@ namespace WelreVio.Controls.ProgramEditor
                     if (mOutput != null)
                         result = mOutput.GetVariantPort(connectionMaker.EndElement.ParentMacrofilterVariant);
                 }
-                else if (connectionMaker.EndElement.IsAnyOf(ProgramElementType.MacroRegisterRead, ProgramElementType.MacroRegisterWrite))
+                else if (connectionMaker.EndElement.IsAnyOf(ProgramElementType.AcquisitionRegister, ProgramElementType.ProcessingRegister))
                 {
                     // dataType is dereferenced without a null check on this branch.
                     var outputRegisterModif = AddMacrofilterRegister(connectionMaker.EndElement.ParentMacrofilter,
                         GetDefaultPortName(connectionMaker.EndElement.ParentMacrofilter, "reg", ProgramModel.CreatePortName(startName, isArray, true)), dataType.GetTypeName());
                     if (outputRegisterModif != null)
-                        result = (connectionMaker.EndElement.Type == ProgramElementType.MacroRegisterWrite) ?
+                        result = (connectionMaker.EndElement.Type == ProgramElementType.ProcessingRegister) ?
                             outputRegisterModif.EndPort.GetVariantPort(connectionMaker.EndElement.ParentMacrofilterVariant) :
                             outputRegisterModif.StartPort.Port;
                 }
@@ -189,7 +190,7 @@ namespace WelreVio.Controls.ProgramEditor
             var dialog = new MacrofilterPortDefinitionDlg(this, macrofilter.ParentProgram.GetUsedTypeNames(true),
                  PinDataTypesHelper.GetPossiblePortTypeNames(false), UserTypeRepository.GetUserTypeNames(),
                     diagnosticOutputOrRegularOutputInDiagnosticMode ? ZENLEVIO.Common.Translator.Tr("Add Macrofilter Diagnostic Output") : ZENLEVIO.Common.Translator.Tr("Add Macrofilter Output"),
-                    macrofilter, (diagnosticOutputOrRegularOutputInDiagnosticMode ? PortType.Check : PortType.Output),
+                    macrofilter, (diagnosticOutputOrRegularOutputInDiagnosticMode ? PortType.DiagnosticOutput : PortType.Output),
                     ImageProvider, name, ProblemVisualiser);
 
             // Generic or invalid types leave the type box empty.
@@ -280,7 +281,7 @@ namespace WelreVio.Controls.ProgramEditor
 
                             // Only hybrid macrofilters limit the register to the variants ticked
                             // in the dialog; other structures use every variant.
-                            if (macrofilter.Structure == MacroStructure.Hybrid)
+                            if (macrofilter.Structure == MacroStructure.VariantStep)
                                 usedVariants = dialog.VariantsModifingRegister.ToList();
                             else
                                 usedVariants = macrofilter.Variants;
@@ -545,7 +546,7 @@ namespace WelreVio.Controls.ProgramEditor
             // setting it otherwise, so other locations are kept.
             switch(elementHost.Type)
             {
-                case ProgramElementType.Filter:
+                case ProgramElementType.FilterInstance:
                     elementHost = marker.Element;
                     if (elementHost.FilterInstance.ExecutionBreakPointLocation.HasFlag(marker.Location))
                     {
@@ -559,7 +560,7 @@ namespace WelreVio.Controls.ProgramEditor
                     }
                     break;
 
-                case ProgramElementType.MacroOutput:
+                case ProgramElementType.MacrofilterOutputs:
                     elementHost = marker.Element;
                     if (elementHost.ParentMacrofilterVariant.OutputsExecutionBreakpointLocation.HasFlag(marker.Location))
                     {
@@ -661,14 +662,14 @@ namespace WelreVio.Controls.ProgramEditor
         {
             // Custom maps to Advanced and AllPorts to All; every other view type gives Base.
             var viewType = AVSSettings.Instance.Options.ProgramEditorSettings.EditorViewType;
-            PortVisibilityLevel result = PortVisibilityLevel.Base;
-            if (viewType == EditorViewType.Custom)
+            PortVisibilityLevel result = PortVisibilityLevel.Minimal;
+            if (viewType == EditorViewType.PreviewedCompact)
             {
-                result = PortVisibilityLevel.Advanced;
+                result = PortVisibilityLevel.Compact;
             }
-            else if (viewType == EditorViewType.AllPorts)
+            else if (viewType == EditorViewType.Full)
             {
-                result = PortVisibilityLevel.All;
+                result = PortVisibilityLevel.Full;
             }
             return result;
         }
