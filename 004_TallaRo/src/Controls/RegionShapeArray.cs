@@ -5,6 +5,7 @@ using TallaRo.Data.Dialogs;
 using BravaRex;
 using BravaRex.Garmetra;
 using Region = BravaRex.Region;
+using Size = System.Drawing.Size;
 
 namespace TallaRo.Controls
 {

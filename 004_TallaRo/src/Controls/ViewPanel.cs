@@ -313,9 +313,10 @@ namespace TallaRo.Controls
         }
 
         /// <summary>
-        /// Records a step that restores its own state when undone to or redone to.
+        /// Records a step: an external one restores its own state when undone to or redone to,
+        /// a region step is the current layer's region.
         /// </summary>
-        internal void PushUndoableChange(IExternalUndoStep step)
+        internal void PushUndoableChange(IUndoStep step)
         {
             PushState(step);
         }
@@ -372,6 +373,11 @@ namespace TallaRo.Controls
                 if (state is IExternalUndoStep step)
                 {
                     step.Execute(this);
+                }
+                else if (state is RegionUndoStep regionStep)
+                {
+                    currentLayer?.Import(regionStep.Region);
+                    OnChangesCommitted(CommitSource.UndoRedo);
                 }
                 else
                 {

@@ -164,6 +164,11 @@ namespace TallaRo.Shapes
             }
         }
 
+        public ShapeModifierTool(IDisplay display, ShapesManager shapesManager, IShapeModifier modifier)
+            : this(display, shapesManager, new[] { modifier })
+        {
+        }
+
         public ShapeModifierTool(IDisplay display, ShapesManager shapesManager, ICollection<IShapeModifier> supportedModifiers)
         {
             this.display = display;

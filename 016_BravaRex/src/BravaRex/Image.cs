@@ -49,6 +49,25 @@ namespace BravaRex
         }
 
         /// <summary>
+        /// A copy of the bitmap's pixels as 8-bit channels: four when it has alpha, else three.
+        /// </summary>
+        public Image(System.Drawing.Bitmap bitmap)
+            : this()
+        {
+            bool alpha = System.Drawing.Image.IsAlphaPixelFormat(bitmap.PixelFormat);
+            var format = alpha ? System.Drawing.Imaging.PixelFormat.Format32bppArgb : System.Drawing.Imaging.PixelFormat.Format24bppRgb;
+            var bits = bitmap.LockBits(new System.Drawing.Rectangle(0, 0, bitmap.Width, bitmap.Height), System.Drawing.Imaging.ImageLockMode.ReadOnly, format);
+            try
+            {
+                Reset(bitmap.Width, bitmap.Height, bits.Stride, PlainType.UInt8, alpha ? 4 : 3, bits.Scan0);
+            }
+            finally
+            {
+                bitmap.UnlockBits(bits);
+            }
+        }
+
+        /// <summary>
         /// True when the image holds pixels.
         /// </summary>
         public bool Valid

@@ -12,6 +12,7 @@ using WelreVio.Data;
 using BravaRex;
 using BravaRexKit;
 using ZENLEVIO.Forms;
+using Size = System.Drawing.Size;
 
 #endregion
 
@@ -197,15 +198,15 @@ namespace TallaRo.Data.Dialogs {
 			{
 				return;
 			}
-			if (displayItem.TypeKind == Garmetra.TypeKind.Conditional)
+			if (displayItem.TypeKind == Garmetra.TypeKind.CONDITIONAL)
 			{
 				displayItem = displayItem.asConditional().Value;
 			}
-			if (displayItem.TypeKind == Garmetra.TypeKind.Optional)
+			if (displayItem.TypeKind == Garmetra.TypeKind.OPTIONAL)
 			{
 				displayItem = displayItem.asOptional().Value;
 			}
-			if (displayItem.TypeKind == Garmetra.TypeKind.List)
+			if (displayItem.TypeKind == Garmetra.TypeKind.LIST)
 			{
 				var list = displayItem.asList();
 				for (var i = 0; i < list.Count; ++i)

@@ -13,6 +13,16 @@ namespace WelreVio.Data
         File,
         MacrofilterRegister,
         StoredData,
-        EmptyResource
+        EmptyResource,
+        ROI,
+        Combined,
+        Local,
+        Global,
+        IntermediateOutput,
+        OutputCopy,
+        Saved,
+        Constant,
+        Runtime,
+        LoadedFromName
     }
 }

@@ -1007,9 +1007,9 @@ namespace TallaRo.Data.Dialogs.RegionEditor
                         // Keeps the original alpha so the transparent edges of the icon are
                         // unchanged; only the colour channels take the new values.
                         byte a1 = (byte)Math.Max(0, Math.Min(255, (int)originalColor.A));
-                        byte r1 = (byte)Math.Max(0, Math.Min(255, newColor.R));
-                        byte g1 = (byte)Math.Max(0, Math.Min(255, newColor.G));
-                        byte b1 = (byte)Math.Max(0, Math.Min(255, newColor.B));
+                        byte r1 = (byte)Math.Max(0, Math.Min(255, (int)newColor.R));
+                        byte g1 = (byte)Math.Max(0, Math.Min(255, (int)newColor.G));
+                        byte b1 = (byte)Math.Max(0, Math.Min(255, (int)newColor.B));
 
                         // set
                         *((byte*)ptr + 0) = b1;

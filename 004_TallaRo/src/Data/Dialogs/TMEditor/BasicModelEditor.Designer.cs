@@ -39,7 +39,7 @@ namespace TallaRo.Data.Dialogs.TMEditor
             this.backgroundSelector = new TallaRo.Data.Dialogs.BackgroundSelector();
             this.referenceImageLabel = new System.Windows.Forms.Label();
             this.InfoHolder = new System.Windows.Forms.Panel();
-            this.infoMessage = new TallaRo.Controls.InfoMessage();
+            this.infoMessage = new TallaRo.Data.Dialogs.InfoMessage();
             this.LeftPanel = new System.Windows.Forms.Panel();
             this.editTool = new TallaRo.Data.Dialogs.Tools.ToolButton();
             this.zoomToolButton = new TallaRo.Data.Dialogs.Tools.ToolButton();

@@ -1,3 +1,4 @@
+using TallaRo.Controls;
 using WelreVio.Data;
 
 namespace TallaRo.Data.Dialogs.TMEditor
