@@ -16,6 +16,7 @@ namespace WelreVio.Controls.ProgramEditor
     using System.Linq;
     using System.Windows.Forms;
     using EditorResources = WelreVio.Resources.ProgramEditor;
+    using ToolStripMenuItem = WelreVio.Controls.ToolStripMenuItem;
 
     public partial class ContextMenuBuilder : IEqualityComparer<ToolStripItem>, IComparer<ToolStripItem>
     {

@@ -849,7 +849,7 @@ namespace WelreVio.Controls.ProgramEditor
             if (declarations == null || declarations.Length == 0)
             {
                 // Outputs exist but nothing parsed, so one error covers the first character.
-                yield return new TextHint(ZENLEVIO.Common.Translator.Tr("Invalid formula definition"), 0, 1, TextHint.HintType.Error, null);
+                yield return new TextHint(ZENLEVIO.Common.Translator.Tr("Invalid formula definition"), 0, 1, TextHint.HintType.FormulaSyntaxError, null);
                 yield break;
             }
 
@@ -875,12 +875,12 @@ namespace WelreVio.Controls.ProgramEditor
 
                     if (!isNameValid)
                     {
-                        yield return new TextHint(message, declarations[declarationIndex].Name.Position, declarations[declarationIndex].Name.Length, TextHint.HintType.Error, matchedExpressions[declarationIndex]?.Output);
+                        yield return new TextHint(message, declarations[declarationIndex].Name.Position, declarations[declarationIndex].Name.Length, TextHint.HintType.FormulaSyntaxError, matchedExpressions[declarationIndex]?.Output);
                     }
                 }
                 else if (!declarations[declarationIndex].Label.IsValid)
                 {
-                    yield return new TextHint(ZENLEVIO.Common.Translator.Tr("Missing output name."), declarations[declarationIndex].StartIndex, 1, TextHint.HintType.Error, null);
+                    yield return new TextHint(ZENLEVIO.Common.Translator.Tr("Missing output name."), declarations[declarationIndex].StartIndex, 1, TextHint.HintType.FormulaSyntaxError, null);
                 }
 
                 if (declarations[declarationIndex].Label.IsMissing)
@@ -888,7 +888,7 @@ namespace WelreVio.Controls.ProgramEditor
                     yield return new TextHint(
                             ZENLEVIO.Common.Translator.Tr("Missing expected output label."),
                             declarations[declarationIndex].Label.Position, 1,
-                            TextHint.HintType.Error, matchedExpressions[declarationIndex]?.Output);
+                            TextHint.HintType.FormulaSyntaxError, matchedExpressions[declarationIndex]?.Output);
                 }
                 else if (declarations[declarationIndex].Label.IsValid)
                 {
@@ -907,7 +907,7 @@ namespace WelreVio.Controls.ProgramEditor
 
                         if (!isAliasValid)
                         {
-                            yield return new TextHint(message, declarations[declarationIndex].Label.Position, declarations[declarationIndex].Label.Length, TextHint.HintType.Error, matchedExpressions[declarationIndex].Output);
+                            yield return new TextHint(message, declarations[declarationIndex].Label.Position, declarations[declarationIndex].Label.Length, TextHint.HintType.FormulaSyntaxError, matchedExpressions[declarationIndex].Output);
                             // An invalid label is not used for the name fallback below.
                             alias = null;
                         }
@@ -933,17 +933,17 @@ namespace WelreVio.Controls.ProgramEditor
                     {
                         if (declarations[declarationIndex].Type.IsEmpty)
                         {
-                            yield return new TextHint(ZENLEVIO.Common.Translator.Tr("Deduced type '{0}' makes existing connection(s) invalid.", matchedExpressions[declarationIndex].TypeCache.GetTypeName()), declarations[declarationIndex].Expression.Position, declarations[declarationIndex].Expression.Length, TextHint.HintType.OutputIssue, matchedExpressions[declarationIndex].Output);
+                            yield return new TextHint(ZENLEVIO.Common.Translator.Tr("Deduced type '{0}' makes existing connection(s) invalid.", matchedExpressions[declarationIndex].TypeCache.GetTypeName()), declarations[declarationIndex].Expression.Position, declarations[declarationIndex].Expression.Length, TextHint.HintType.Info, matchedExpressions[declarationIndex].Output);
                         }
                         else
                         {
-                            yield return new TextHint(ZENLEVIO.Common.Translator.Tr("Type '{0}' makes existing connection(s) invalid.", matchedExpressions[declarationIndex].TypeCache.GetTypeName()), declarations[declarationIndex].Type.Position, declarations[declarationIndex].Type.Length, TextHint.HintType.OutputIssue, matchedExpressions[declarationIndex].Output);
+                            yield return new TextHint(ZENLEVIO.Common.Translator.Tr("Type '{0}' makes existing connection(s) invalid.", matchedExpressions[declarationIndex].TypeCache.GetTypeName()), declarations[declarationIndex].Type.Position, declarations[declarationIndex].Type.Length, TextHint.HintType.Info, matchedExpressions[declarationIndex].Output);
                         }
                     }
                     else if(declarations[declarationIndex].Type.IsValid)
                     {
                         yield return new TextHint($"{ZENLEVIO.Common.Translator.Tr("{0} is not a valid Data Type", declarations[declarationIndex].Type.Text)}", declarations[declarationIndex].Type.Position, declarations[declarationIndex].Type.Length,
-                            TextHint.HintType.Error, matchedExpressions[declarationIndex].Output);
+                            TextHint.HintType.FormulaSyntaxError, matchedExpressions[declarationIndex].Output);
                     }
                 }
                 else if (!declarations[declarationIndex].Type.IsEmpty)
@@ -951,7 +951,7 @@ namespace WelreVio.Controls.ProgramEditor
                     if (declarations[declarationIndex].Type.IsMissing)
                     {
                         yield return new TextHint(ZENLEVIO.Common.Translator.Tr("Missing expected type name."), declarations[declarationIndex].Type.Position, 1,
-                            TextHint.HintType.Error, matchedExpressions[declarationIndex]?.Output);
+                            TextHint.HintType.FormulaSyntaxError, matchedExpressions[declarationIndex]?.Output);
                     }
                     else
                     {
@@ -963,12 +963,12 @@ namespace WelreVio.Controls.ProgramEditor
                             if (!dataType.IsValid)
                             {
                                 typeVerification = new TextHint($"{ZENLEVIO.Common.Translator.Tr("{0} is not a valid Data Type", declarations[declarationIndex].Type.Text)}", declarations[declarationIndex].Type.Position,
-                                    declarations[declarationIndex].Type.Length, TextHint.HintType.Error, matchedExpressions[declarationIndex]?.Output);
+                                    declarations[declarationIndex].Type.Length, TextHint.HintType.FormulaSyntaxError, matchedExpressions[declarationIndex]?.Output);
                             }
                             else if (dataType.IsGeneric)
                             {
                                 typeVerification = new TextHint(ZENLEVIO.Common.Translator.Tr("Formula output type cannot be generic."), declarations[declarationIndex].Type.Position,
-                                    declarations[declarationIndex].Type.Length, TextHint.HintType.Error, matchedExpressions[declarationIndex]?.Output);
+                                    declarations[declarationIndex].Type.Length, TextHint.HintType.FormulaSyntaxError, matchedExpressions[declarationIndex]?.Output);
                             }
                             else
                             {
@@ -979,7 +979,7 @@ namespace WelreVio.Controls.ProgramEditor
                         catch (Exception ex)
                         {
                             typeVerification = new TextHint(ex.Message, declarations[declarationIndex].Type.Position,
-                                declarations[declarationIndex].Type.Length, TextHint.HintType.Error, matchedExpressions[declarationIndex]?.Output);
+                                declarations[declarationIndex].Type.Length, TextHint.HintType.FormulaSyntaxError, matchedExpressions[declarationIndex]?.Output);
                         }
 
                         if (!typeVerification.IsEmpty)
@@ -1016,7 +1016,7 @@ namespace WelreVio.Controls.ProgramEditor
                         foreach (var problem in problems)
                         {
                             yield return new TextHint(problem.ProblemDescription, validationSpan.Position, validationSpan.Length,
-                                problem.Level == Program.ProgramProblemLevel.Error ? TextHint.HintType.OutputError : TextHint.HintType.OutputIssue, matchedExpressions[declarationIndex]?.Output);
+                                problem.Level == Program.ProgramProblemLevel.Error ? TextHint.HintType.DeclarationError : TextHint.HintType.Info, matchedExpressions[declarationIndex]?.Output);
                         }
                     }
 
@@ -1664,11 +1664,11 @@ namespace WelreVio.Controls.ProgramEditor
                 {
                     var hints = Hints.Where(h => h.Position >= declaration.StartIndex && !(h.Position > declaration.EndIndex));
 
-                    if (hints.Where(h => h.Type == TextHint.HintType.Error || h.Type == TextHint.HintType.Warning).Any())
+                    if (hints.Where(h => h.Type == TextHint.HintType.FormulaSyntaxError || h.Type == TextHint.HintType.Warning).Any())
                     {
                         markDeclaration(declaration, 2);
                     }
-                    else if (hints.Where(h => h.Type == TextHint.HintType.OutputIssue).Any())
+                    else if (hints.Where(h => h.Type == TextHint.HintType.Info).Any())
                     {
                         markDeclaration(declaration, 1);
                     }

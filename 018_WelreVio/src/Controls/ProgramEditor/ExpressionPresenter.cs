@@ -223,7 +223,7 @@ namespace WelreVio.Controls.ProgramEditor
                                    // In the comparison view the width is not capped by the block;
                                    // otherwise the block width is the wrap limit.
                                    int maxWidth = int.MaxValue;
-                                   if (View.Canvas.Settings.EditorViewType != EditorViewType.Comparison)
+                                   if (View.Canvas.Settings.EditorViewType != EditorViewType.Compact)
                                    {
                                        maxWidth = ParentBlock.Width;
                                    }
@@ -246,7 +246,7 @@ namespace WelreVio.Controls.ProgramEditor
                                        }
                                    }
 
-                                   if (View.Canvas.Settings.EditorViewType == EditorViewType.Comparison)
+                                   if (View.Canvas.Settings.EditorViewType == EditorViewType.Compact)
                                    {
                                        measured.Width = Math.Min(MaxWidth, Math.Max(measured.Width, minimumWidth));
                                    }
@@ -368,12 +368,12 @@ namespace WelreVio.Controls.ProgramEditor
                                                                     }
                                                                 }
                                                                 if (inputPort != null)
-                                                                    return ToolTipDocumentFactory.CreatePortDocument(inputPort, ToolTipDocumentFactory.PortDocumentParts.DataType | ToolTipDocumentFactory.PortDocumentParts.Description);
+                                                                    return ToolTipDocumentFactory.CreatePortDocument(inputPort, ToolTipDocumentFactory.PortDocumentParts.Signature | ToolTipDocumentFactory.PortDocumentParts.Hint);
                                                                 break;
                                                             case IdentifierType.GlobalParameter:
                                                                 GlobalParameterPort parameter = View.ViewSource.Macrofilter.ParentProgram.FindGlobalParameter(info.Name);
                                                                 if (parameter != null)
-                                                                    return ToolTipDocumentFactory.CreatePortDocument(parameter, ToolTipDocumentFactory.PortDocumentParts.Description | ToolTipDocumentFactory.PortDocumentParts.DefaultValue);
+                                                                    return ToolTipDocumentFactory.CreatePortDocument(parameter, ToolTipDocumentFactory.PortDocumentParts.Hint | ToolTipDocumentFactory.PortDocumentParts.DefaultValue);
                                                                 break;
                                                             case IdentifierType.TextualOperator:
                                                                 removeText = true;
@@ -382,7 +382,7 @@ namespace WelreVio.Controls.ProgramEditor
                                                             case IdentifierType.PortOut:
                                                                 ExpressionIntellisense.Expression expression = Intellisense.Expressions.Where(e => e.Output.Name == info.Name).FirstOrDefault();
                                                                 if (expression != null)
-                                                                    return ToolTipDocumentFactory.CreatePortDocument(((CustomFilterType)expression.Output.Parent).Instance.FindOutput(expression.Output), ToolTipDocumentFactory.PortDocumentParts.DataType | ToolTipDocumentFactory.PortDocumentParts.Description);
+                                                                    return ToolTipDocumentFactory.CreatePortDocument(((CustomFilterType)expression.Output.Parent).Instance.FindOutput(expression.Output), ToolTipDocumentFactory.PortDocumentParts.Signature | ToolTipDocumentFactory.PortDocumentParts.Hint);
                                                                 // When no expression has this output name, the hint
                                                                 // falls back to an icon followed by the generic name
                                                                 // line.
@@ -397,9 +397,9 @@ namespace WelreVio.Controls.ProgramEditor
                                                         return doc.AddIf(!removeText, a => a.AddText(" ", FontStyle.Regular).AddText(info.Name, FontStyle.Regular))
                                                                   .AddIf(!string.IsNullOrEmpty(info.Tip), a => a.FeedLine().AddText(info.Tip, FontStyle.Regular));
                                                     case ILabelablePort port:
-                                                        return ToolTipDocumentFactory.CreatePortDocument(DataSourceHelper.GetOutputs(port).First(), ToolTipDocumentFactory.PortDocumentParts.Tag | ToolTipDocumentFactory.PortDocumentParts.DataType | ToolTipDocumentFactory.PortDocumentParts.Description);
+                                                        return ToolTipDocumentFactory.CreatePortDocument(DataSourceHelper.GetOutputs(port).First(), ToolTipDocumentFactory.PortDocumentParts.Tags | ToolTipDocumentFactory.PortDocumentParts.Signature | ToolTipDocumentFactory.PortDocumentParts.Hint);
                                                     case ExpressionOutput output:
-                                                        return ToolTipDocumentFactory.CreatePortDocument(((CustomFilterType)output.Parent).Instance.FindOutput(output), ToolTipDocumentFactory.PortDocumentParts.DataType | ToolTipDocumentFactory.PortDocumentParts.Description);
+                                                        return ToolTipDocumentFactory.CreatePortDocument(((CustomFilterType)output.Parent).Instance.FindOutput(output), ToolTipDocumentFactory.PortDocumentParts.Signature | ToolTipDocumentFactory.PortDocumentParts.Hint);
                                                     default:
                                                         return null;
                                                 }

@@ -85,12 +85,12 @@ namespace WelreVio.Controls.ProgramEditor
                 return
                     new ToolTipDocument()
                         .AddDocument(ToolTipDocumentFactory.CreatePortDocument(Port,
-                            ToolTipDocumentFactory.PortDocumentParts.Name))
+                            ToolTipDocumentFactory.PortDocumentParts.Signature))
                         .FeedLine()
                         .AddText(linkParameterPort.Path, FontStyle.Regular, SystemColors.ControlText)
                         .AddDocument(
                             ToolTipDocumentFactory.CreatePortDocument(Port,
-                                ToolTipDocumentFactory.PortDocumentParts.Documentation));
+                                ToolTipDocumentFactory.PortDocumentParts.Hint));
             return base.GetTipDocument();
         }
     }

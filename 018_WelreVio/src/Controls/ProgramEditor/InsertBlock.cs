@@ -437,14 +437,14 @@ namespace WelreVio.Controls.ProgramEditor
           // it instead.
           int maxWidth = int.MaxValue;
 
-          if (this.View.Canvas.Settings.EditorViewType != EditorViewType.MinimalNodeEditor)
+          if (this.View.Canvas.Settings.EditorViewType != EditorViewType.Minimal)
           {
             maxWidth = this.Bounds.Width;
           }
 
           var size = SciTextRenderer.MeasureText(box.Text, EditorFonts.Expression, new Size(maxWidth, int.MaxValue), Padding.Empty);
 
-          if (View.Canvas.Settings.EditorViewType == EditorViewType.MinimalNodeEditor)
+          if (View.Canvas.Settings.EditorViewType == EditorViewType.Minimal)
           {
             // (MinimalNodeEditor) limit the width because in general we don't need such wide text box and also it hides inner macrofilter content
             size.Width = Math.Min(MinimalLayoutManager.MaximumBlockWidth, Math.Max(size.Width, Block.MinimumWidth));
@@ -505,11 +505,11 @@ namespace WelreVio.Controls.ProgramEditor
 
                   if (this.autoComplete.IsOpened)
                   {
-                    e.Type = AutoCompleteActivatorType.Accept;
+                    e.Type = AutoCompleteActivatorType.ContextChanger;
                   }
                   else
                   {
-                    e.Type = AutoCompleteActivatorType.Input;
+                    e.Type = AutoCompleteActivatorType.Activator;
                   }
 
                   e.StartIndex = e.Position + 1;
@@ -519,11 +519,11 @@ namespace WelreVio.Controls.ProgramEditor
                   if (generic.Root == null) { return; }
                   if (this.autoComplete.IsOpened)
                   {
-                    e.Type = AutoCompleteActivatorType.Accept;
+                    e.Type = AutoCompleteActivatorType.ContextChanger;
                   }
                   else
                   {
-                    e.Type = AutoCompleteActivatorType.Input;
+                    e.Type = AutoCompleteActivatorType.Activator;
                   }
                   e.StartIndex = text.LastIndexOfAny(new char[] { '?', '*' }) + 1;
                 }
@@ -532,27 +532,27 @@ namespace WelreVio.Controls.ProgramEditor
                   if (generic.Root == null) { return; }
                   if (this.autoComplete.IsOpened)
                   {
-                    e.Type = AutoCompleteActivatorType.Space;
+                    e.Type = AutoCompleteActivatorType.ContextChanger;
                   }
                   else
                   {
-                    e.Type = AutoCompleteActivatorType.Input;
+                    e.Type = AutoCompleteActivatorType.Activator;
                   }
                   e.StartIndex = e.Position;
                 }
                 else if (e.Text[e.Position] == '>')
                 {
-                  e.Type = AutoCompleteActivatorType.Enter;
+                  e.Type = AutoCompleteActivatorType.Deactivator;
                 }
                 else
                 {
                   if (this.autoComplete.IsOpened)
                   {
-                    e.Type = AutoCompleteActivatorType.Space;
+                    e.Type = AutoCompleteActivatorType.ContextChanger;
                   }
                   else
                   {
-                    e.Type = AutoCompleteActivatorType.Input;
+                    e.Type = AutoCompleteActivatorType.Activator;
                   }
                   e.StartIndex = e.Text.IndexOf('<') + 1;
                 }
@@ -568,11 +568,11 @@ namespace WelreVio.Controls.ProgramEditor
                 if (!groupExpression.GroupDeclaration.IsValid) { return; }
                 if (this.autoComplete.IsOpened)
                 {
-                  e.Type = AutoCompleteActivatorType.Accept;
+                  e.Type = AutoCompleteActivatorType.ContextChanger;
                 }
                 else
                 {
-                  e.Type = AutoCompleteActivatorType.Input;
+                  e.Type = AutoCompleteActivatorType.Activator;
                 }
                 e.StartIndex = e.StartIndex = e.Text.IndexOf(':') + 1;
                 return;
@@ -582,16 +582,16 @@ namespace WelreVio.Controls.ProgramEditor
             // the list, and other characters switch it to Space mode.
             if (string.IsNullOrEmpty(e.Text) || e.Text.Substring(0, e.Position + 1).All(c => char.IsLetterOrDigit(c) || c == '_'))
             {
-              e.Type = AutoCompleteActivatorType.Input;
+              e.Type = AutoCompleteActivatorType.Activator;
               e.StartIndex = 0;
             }
             else if (char.IsWhiteSpace(e.Text[e.Position]))
             {
-              e.Type = AutoCompleteActivatorType.Enter;
+              e.Type = AutoCompleteActivatorType.Deactivator;
             }
             else
             {
-              e.Type = AutoCompleteActivatorType.Space;
+              e.Type = AutoCompleteActivatorType.ContextChanger;
             }
           }
         };
@@ -612,7 +612,7 @@ namespace WelreVio.Controls.ProgramEditor
           if ((box.Text.Length > box.CurrentPosition && (box.Text[box.CurrentPosition] == ':' || box.Text[box.CurrentPosition] == '<')) ||
             (box.CurrentPosition >= box.Text.Length && (box.Text.EndsWith(":") || box.Text.EndsWith("<"))))
           {
-            e.AcceptBehavior = AutoCompleteAcceptHandler.Select;
+            e.AcceptBehavior = AutoCompleteAcceptHandler.Rebuild;
           }
         };
 
@@ -655,7 +655,7 @@ namespace WelreVio.Controls.ProgramEditor
               {
                 if (e.Text.Substring(0, e.Position + 1).Contains(":"))
                 {
-                  var useMinimalName = this.Canvas.Settings.EditorViewType == EditorViewType.MinimalNodeEditor;
+                  var useMinimalName = this.Canvas.Settings.EditorViewType == EditorViewType.Minimal;
 
                   // Options are listed for the typed group, matched by full or short name and
                   // filtered by user level. Template options get "<" appended so that the
@@ -681,7 +681,7 @@ namespace WelreVio.Controls.ProgramEditor
               // text before the caret is a plain identifier.
               if (string.IsNullOrEmpty(e.Text) || e.Text.Substring(0, e.Position).All(c => char.IsLetterOrDigit(c) || c == '_'))
               {
-                e.Items = FilterQuickInsertion.GetAutoCompleteItems(this.Repository, level, Canvas.Settings.EditorViewType == EditorViewType.MinimalNodeEditor)
+                e.Items = FilterQuickInsertion.GetAutoCompleteItems(this.Repository, level, Canvas.Settings.EditorViewType == EditorViewType.Minimal)
                     .Concat(FormulaQuickInsertion.GetAutoCompleteItems())
                     .Concat(MacrofilterQuickInsertion.GetAutoCompleteItems()).ToArray();
               }
@@ -710,7 +710,7 @@ namespace WelreVio.Controls.ProgramEditor
                 switch (((MacroStructure)item.Object))
                 {
                   case MacroStructure.Step:
-                  case MacroStructure.Variant:
+                  case MacroStructure.VariantStep:
                   case MacroStructure.Task:
                     return Resources.ProgramEditor.intellisense_snippet;
                   default:
@@ -724,17 +724,17 @@ namespace WelreVio.Controls.ProgramEditor
                 var namespaceType = ((PinDataType)item.Object).GetCoreType().ToGarmetraType().GetRootType();
                 switch (namespaceType.Kind)
                 {
-                  case Garmetra.TypeKind.Integer:
-                  case Garmetra.TypeKind.Character:
-                  case Garmetra.TypeKind.Float:
-                  case Garmetra.TypeKind.Complex:
-                  case Garmetra.TypeKind.Boolean:
-                  case Garmetra.TypeKind.String:
+                  case Garmetra.TypeKind.INT:
+                  case Garmetra.TypeKind.LONG:
+                  case Garmetra.TypeKind.FLOAT:
+                  case Garmetra.TypeKind.DOUBLE:
+                  case Garmetra.TypeKind.BOOL:
+                  case Garmetra.TypeKind.STRING:
                     return Resources.ProgramEditor.intellisense_member;
-                  case Garmetra.TypeKind.Record:
-                  case Garmetra.TypeKind.Array:
+                  case Garmetra.TypeKind.STRUCT:
+                  case Garmetra.TypeKind.LIST:
                     return Resources.ProgramEditor.intellisense_constructor;
-                  case Garmetra.TypeKind.Enum:
+                  case Garmetra.TypeKind.ENUM:
                     return Resources.ProgramEditor.intellisense_enum;
                 }
               }
@@ -823,7 +823,7 @@ namespace WelreVio.Controls.ProgramEditor
                   case MacroStructure.Task:
                     document.AddText("New Task Macrofilter".Tr(), FontStyle.Bold);
                     break;
-                  case MacroStructure.Variant:
+                  case MacroStructure.VariantStep:
                     document.AddText("New Variant Step Macrofilter".Tr(), FontStyle.Bold);
                     break;
                   default:

@@ -2911,7 +2911,7 @@ namespace WelreVio.Controls.ProgramEditor
 
         #region Designer-generated code
 
-        private ToolStripMenuItem testToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem testToolStripMenuItem;
         private WelreVio.Controls.ContextMenuStrip contextMenuStrip;
 
         private WelreVio.Controls.ContextMenuStrip viewMenuStrip;

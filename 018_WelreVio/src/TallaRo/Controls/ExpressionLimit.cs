@@ -236,9 +236,9 @@ namespace TallaRo.Controls
 									if (e.Text[e.Position] == '.')
 									{
 										if ((s as AutoComplete).IsOpened)
-											e.Type = AutoCompleteActivatorType.Manual;
+											e.Type = AutoCompleteActivatorType.ContextChanger;
 										else
-											e.Type = AutoCompleteActivatorType.Auto;
+											e.Type = AutoCompleteActivatorType.Activator;
 										e.StartIndex = e.Position + 1;
 									}
 									else

@@ -1,9 +1,16 @@
+using System;
+using System.Drawing;
 using System.Windows.Forms;
 
 namespace WelreVio.Controls
 {
 	public class ToolStripMenuItem : System.Windows.Forms.ToolStripMenuItem
 	{
+		public ToolStripMenuItem() { }
+		public ToolStripMenuItem(string text) : base(text) { }
+		public ToolStripMenuItem(string text, Image image) : base(text, image) { }
+		public ToolStripMenuItem(string text, Image image, EventHandler onClick) : base(text, image, onClick) { }
+
 		/// <summary>
 		/// Sub-menus use the separator-ignoring drop-down from this namespace, owned by this item.
 		/// </summary>
