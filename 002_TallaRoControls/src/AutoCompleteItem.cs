@@ -51,7 +51,7 @@ namespace TallaRo.Controls
         {
         }
 
-        public AutoCompleteItem(string name, string text, object obj, Func<string, bool> isSuggested)
+        public AutoCompleteItem(string name, string text, object obj, Func<string, bool> isSuggested = null)
         {
             // Null is rejected here and empty strings below, so every item that is constructed has
             // a non-empty name and text.

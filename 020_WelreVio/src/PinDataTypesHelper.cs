@@ -73,7 +73,7 @@ namespace WelreVio
                 .Distinct().OrderBy(name => name);
         }
 
-        public static List<string> GetPossiblePortTypeNames(bool macrofilterForkTarget)
+        public static List<string> GetPossiblePortTypeNames(bool macrofilterForkTarget = false)
         {
             var possibleTypes = GetFilterAPITypeNames().Concat(GetNonInternalGarmetraTypeNames(true))
                 .Select(name => new PinDataType(name)).Select(type => (!type.IsArrayWithNils && (!type.IsNillable || macrofilterForkTarget)) ? type : type.GetCoreType()).Distinct();

@@ -81,7 +81,7 @@ namespace ZENLEVIO.Controls {
             return result;
         }
 
-        public static PropertyType.RValue Produce(PropertiesControl parent, String name, Garmetra.Type type, Garmetra.Struct value, Garmetra.Data defaultData, string tip = null) {
+        public static PropertyType.RValue Produce(PropertiesControl parent, String name, Garmetra.Type type, Garmetra.Struct value, Garmetra.Data defaultData = null, string tip = null) {
             if(defaultData == null) {
                 defaultData = PropertyType.RValue.CreateDefaultData(type);
             }

@@ -72,7 +72,7 @@ namespace WelreVio.ProgramAnalysis
 		///  - array enumeration of result of WriteArray filter.
 		/// </remarks>
 		public static IList<InputsArraySynchronization> GetArraySyncProblems(
-			ProgramModel programModel, bool checkArraySyncOfPortWithConstEmptyTables, bool alsoProblemsMarkedAsResolved, bool throwExceptions = false)
+			ProgramModel programModel, bool checkArraySyncOfPortWithConstEmptyTables, bool alsoProblemsMarkedAsResolved = false, bool throwExceptions = false)
 		{
 			var problems = new List<InputsArraySynchronization>();
 

@@ -106,7 +106,7 @@ namespace WelreVio.Controls.ProgramEditor
 			// The caller's location is always replaced with a point centred just below the button,
 			// so the menu hangs from it.
 			dropDownLocation = new Point(HiddenPortsButton.Bounds.Left + HiddenPortsButton.Bounds.Width / 2, HiddenPortsButton.Bounds.Bottom + 2);
-			var contextMenu = controller.ShowToolStrip(menu, dropDownLocation.Value, displayFilter: true);
+			var contextMenu = controller.ShowToolStrip(menu, dropDownLocation.Value, center: true);
 			if (contextMenu != null)
 			{
 				// Both handlers are removed again in ToolStrip_Closed, so reopening the menu does

@@ -38,7 +38,7 @@ namespace WelreVio.Controls.ProgramEditor
 			}
 
 			public ConnectionDisposition(Func<ModelElementHost, ModelElementHost, MacrofilterVariant, bool> applies, HighlightType highlight) :
-				this(applies, (e1, e2, v) => highlight, null)
+				this(applies, (e1, e2, v) => highlight, (string)null)
 			{
 			}
 

@@ -75,7 +75,7 @@ namespace WelreVio.Controls.ProgramEditor
                 var formula = programModifier.AddFormula(slot);
                 if (formula != null)
                 {
-                    await programModifier.AddExpressionOutput(formula, "outName");
+                    await programModifier.AddExpressionOutput(formula, "outName", true);
                 }
             },
             new EditorToolStripItemDescription()

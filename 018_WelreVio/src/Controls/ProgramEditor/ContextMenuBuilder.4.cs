@@ -187,7 +187,7 @@ namespace WelreVio.Controls.ProgramEditor
                 });
         }
 
-        private ToolStripItem AddMacrofilterOutput(MacrofilterVariant variant, bool diagnostic)
+        private ToolStripItem AddMacrofilterOutput(MacrofilterVariant variant, bool diagnostic = false)
         {
             // variant.ParentMacro is read before the null check in the argument list runs, so a
             // null variant fails with a NullReferenceException rather than the
@@ -195,7 +195,7 @@ namespace WelreVio.Controls.ProgramEditor
             return AddMacrofilterOutput(variant.ParentMacro, variant ?? throw new ArgumentNullException("variant"), diagnostic);
         }
 
-        private ToolStripItem AddMacrofilterOutput(Macrofilter macrofilter, bool diagnostic)
+        private ToolStripItem AddMacrofilterOutput(Macrofilter macrofilter, bool diagnostic = false)
         {
             if (macrofilter == null) throw new ArgumentNullException("macrofilter");
             return AddMacrofilterOutput(macrofilter, null, diagnostic);

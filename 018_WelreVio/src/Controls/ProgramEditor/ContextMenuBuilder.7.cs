@@ -79,7 +79,7 @@ namespace WelreVio.Controls.ProgramEditor
         {
             // Inputs and outputs follow the same pattern. A port with invalid ports is offered
             // removal instead of formula configuration.
-            if (element is FilterInstanceInput instanceInput)
+            if (element.Object is FilterInstanceInput instanceInput)
             {
                 yield return new ToolStripSeparator();
                 if (!programModifier.HasInvalidPorts(instanceInput))
@@ -122,7 +122,7 @@ namespace WelreVio.Controls.ProgramEditor
                     });
                 }
             }
-            else if (element is FilterInstanceOutput output)
+            else if (element.Object is FilterInstanceOutput output)
             {
                 yield return new ToolStripSeparator();
 
@@ -200,21 +200,21 @@ namespace WelreVio.Controls.ProgramEditor
             {
                 yield return new ToolStripSeparator();
 
-                if (element is MacrofilterVariantInput variantInput)
+                if (element.Object is MacrofilterVariantInput variantInput)
                 {
                     yield return new ToolStripMenuItem(Tr("Use as modifier in formula"), Resources.ProgramEditor.formulaFX, delegate
                     {
                         programModifier.CreateFormulaConnectedToMacroPort(variantInput, macrofilterVariant);
                     });
                 }
-                else if (element is RegisterVariantStartPort startPort)
+                else if (element.Object is RegisterVariantStartPort startPort)
                 {
                     yield return new ToolStripMenuItem(Tr("Use as modifier in formula"), Resources.ProgramEditor.formulaFX, delegate
                     {
                         programModifier.CreateFormulaConnectedToMacroPort(startPort, macrofilterVariant);
                     });
                 }
-                else if (element is FilterInstanceOutput instanceOutput)
+                else if (element.Object is FilterInstanceOutput instanceOutput)
                 {
                     yield return new ToolStripMenuItem(Tr("Use in formula"), Resources.ProgramEditor.formulaFX, delegate
                     {

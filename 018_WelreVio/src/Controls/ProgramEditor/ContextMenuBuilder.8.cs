@@ -184,7 +184,7 @@ namespace WelreVio.Controls.ProgramEditor
                     this.OnPortNavigationRequested(output, null);
                     Program.ModelElementHost host = default;
                     if (Program.ModelElementHost.TryCreatePortHost(output, macrofilterInstance, macrofilterVariant,
-                        ref host))
+                        out host))
                     {
                         // Clear and Select run in one transaction, so listeners see a single
                         // selection change.

@@ -254,7 +254,7 @@ namespace WelreVio.Controls.ProgramEditor
             // Checked after populating, because the submenu contents decide availability. An
             // invalid data type also disables the item.
             item.Enabled = item.DropDownItems.Count > 0 && startPort.DataType.IsValid;
-            item.DropDown.Closing += this.DropDown_Closing;
+            item.DropDown.Closing += DropDown_Closing;
             return item;
         }
 
@@ -265,7 +265,7 @@ namespace WelreVio.Controls.ProgramEditor
             // Generic or invalid output types, and invalid outputs, get no property submenu even
             // if entries were produced.
             item.Enabled = output.IsValid && item.DropDownItems.Count > 0 && output.DataType.IsValid && !output.DataType.IsGeneric;
-            item.DropDown.Closing += this.DropDown_Closing;
+            item.DropDown.Closing += DropDown_Closing;
             return item;
         }
 

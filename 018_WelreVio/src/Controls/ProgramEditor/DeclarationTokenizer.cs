@@ -29,7 +29,7 @@ namespace WelreVio.Controls.ProgramEditor
 			get { return Current; }
 		}
 
-		public void MovePrev(int tokenCount)
+		public void MovePrev(int tokenCount = 1)
 		{
 			if (tokenCount < 0)
 			{

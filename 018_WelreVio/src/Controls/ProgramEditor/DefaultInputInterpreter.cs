@@ -579,7 +579,7 @@ namespace WelreVio.Controls.ProgramEditor
                                 marker = BreakpointMarker.Empty;
                                 break;
                             }
-                            marker = BreakpointMarker.FromElement(element);
+                            marker = BreakpointMarker.FromElement(element, ExecutionBreakPointLocation.BeforeStepExecution);
                         }
                         else
                         {

@@ -108,7 +108,7 @@ namespace WelreVio.Controls.ProgramEditor
 				// The tooltip is placed just right of the margin, at the marker's content position
 				// converted to control coordinates by removing the scroll offset.
 				var tooltipPos = new Point(Width + 2, this.HoveredMarker.Position.Value - Canvas.Frame.Top);
-				tooltip?.Publish(document, tooltipPos, this, TimeSpan.FromMilliseconds(AVSSettings.Instance.Options.ProgramEditorSettings.ToolTipDelay));
+				tooltip?.Publish(document, tooltipPos, this, TimeSpan.FromMilliseconds((double)AVSSettings.Instance.Options.ProgramEditorSettings.ToolTipDelay));
 			}
 			else
 			{

@@ -62,7 +62,7 @@ namespace WelreVio.Controls.ProgramEditor
 
         private void AddExpressionInputCommand(Point? location, IViewController controller)
         {
-            controller.ProgramModifier.AddExpressionInput(this.FilterInstance, ProgramModifier.GetDefaultPortName(this.FilterInstance.FilterType, "in", "Name"), (Type)null, (string)null);
+            controller.ProgramModifier.AddExpressionInput(this.FilterInstance, ProgramModifier.GetDefaultPortName(this.FilterInstance.FilterType, "in", "Name"), null, null);
         }
 
         /// <summary>

@@ -68,7 +68,7 @@ namespace WelreVio.Controls.ProgramEditor
         {
             get
             {
-                return sourceOutput.GetPortType();
+                return WelreVio.Program.Linq.ProgramModelExtensions.GetPortType(sourceOutput);
             }
         }
 

@@ -73,7 +73,7 @@ namespace WelreVio.Controls.ProgramEditor
 
 			// The list is rebuilt only when the new selection belongs to a different root worker
 			// instance than the one shown.
-			if (this.SelectionService.Current.MacrofilterInstance.GetRootWorkerInstance(CurrentModel) != rootInstance)
+			if (MacrofilterHelper.GetRootWorkerInstance(this.SelectionService.Current.MacrofilterInstance, CurrentModel) != rootInstance)
 			{
 				PopulateItems(CurrentModel);
 			}
@@ -797,7 +797,7 @@ namespace WelreVio.Controls.ProgramEditor
 
 			// Names are sorted naturally, ignoring case. The start instance is inserted after
 			// sorting so that it always stays first.
-			IComparer<string> comparer = new NaturalSortComparer(caseInsensitive: true);
+			IComparer<string> comparer = new NaturalSortComparer(ignoreCase: true);
 			items.Sort((a, b) => comparer.Compare(a.FilterContainer.Name, b.FilterContainer.Name));
 			items.Insert(0, new NavigationItem(new FilterContainer(startingInstance)));
 
@@ -1017,7 +1017,7 @@ namespace WelreVio.Controls.ProgramEditor
 			SuspendLayout();
 			SuspendExpansionEvents();
 
-			rootInstance = selectionService.Current.MacrofilterInstance.GetRootWorkerInstance(model);
+			rootInstance = MacrofilterHelper.GetRootWorkerInstance(selectionService.Current.MacrofilterInstance, model);
 
 			try
 			{

@@ -136,7 +136,7 @@ namespace WelreVio.Controls.ProgramEditor
             }
             else
             {
-                canPlace = this.Section.CanMoveInstancesBlock(instances, view.MacrofilterVariant, this.GetInsertionIndex(view, instances, copy), ref message);
+                canPlace = this.Section.CanMoveInstancesBlock(instances, view.MacrofilterVariant, this.GetInsertionIndex(view, instances, copy), out message);
             }
 
             if (canPlace)
@@ -216,7 +216,7 @@ namespace WelreVio.Controls.ProgramEditor
                 yield break;
             }
 
-            var currentSlotTop = regions.FirstOrDefault().Position - HighDPIHelper.Rescale(5, dimension: 0);
+            var currentSlotTop = regions.FirstOrDefault().Position - HighDPIHelper.Rescale(5, origin: 0);
 
             for (int regionIndex = 0; regionIndex < regions.Count; ++regionIndex)
             {

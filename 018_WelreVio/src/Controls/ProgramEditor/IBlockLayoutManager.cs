@@ -21,7 +21,7 @@ namespace WelreVio.Controls.ProgramEditor
 		/// <param name="block">Specifies the block to check.</param>
 		/// <param name="compression">Specifies the compression to use.</param>
 		/// <returns>Returns the width of specified block, assuming the compression of its components.</returns>
-		int GetBlockWidth(IBlock block, BlockCompression compression);
+		int GetBlockWidth(IBlock block, BlockCompression compression = BlockCompression.None);
 		/// <summary>
 		/// Retrieves the program canvas supporting this layout.
 		/// </summary>

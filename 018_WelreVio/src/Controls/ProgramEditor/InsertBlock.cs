@@ -151,7 +151,7 @@ namespace WelreVio.Controls.ProgramEditor
 
     public override InstanceExecutionResult GetExecutionResults()
     {
-      return new InstanceExecutionResult(ZENLEVIO.Common.Executor.ItemStatus.INACTIVE);
+      return new InstanceExecutionResult(ZENLEVIO.Common.Executor.ItemStatus.INACTIVE, -1, null);
     }
 
     protected override bool IsBlockDisactivatedByNonDiagnosticExecution => false;
@@ -1348,7 +1348,7 @@ namespace WelreVio.Controls.ProgramEditor
         return (from ritem in repository.Items
                 where ritem.UserLevel <= level && RepoItemHelpers.IsItemAccessibleToEndUser(ritem)
                 where !(ritem is ExpressionRepoItem)
-                where !(ritem is Program.Macrofilter mf) || mf.UseType == Program.MacroUseType.Macrofilter
+                where !(ritem is WelreVio.Program.Macrofilter mf) || mf.UseType == WelreVio.Program.MacroUseType.Normal
                 where !AVSSettings.Instance.Options.FilterCatalogSettings.FilterGroupingEnabled || !ritem.Group.Assigned || ritem.Group.IsDefault
                 select new
                 {
@@ -1433,17 +1433,17 @@ namespace WelreVio.Controls.ProgramEditor
 
         switch (structure)
         {
-          case Program.MacroStructure.Step:
+          case WelreVio.Program.MacroStructure.Step:
             {
               this.PreviewRepoItem = this.previewModel.AddEmptyStepMacrofilter(name ?? "StepMacroPreview", this.previewModel.MainModule, MacroAccess.Private, "");
             }
             break;
-          case Program.MacroStructure.Task:
+          case WelreVio.Program.MacroStructure.Task:
             {
               this.PreviewRepoItem = this.previewModel.AddEmptyTaskMacrofilter(name ?? "TaskMacroPreview", this.previewModel.MainModule, MacroAccess.Private, false, "");
             }
             break;
-          case Program.MacroStructure.Variant:
+          case WelreVio.Program.MacroStructure.VariantStep:
             {
               this.PreviewRepoItem = this.previewModel.AddEmptyVariantMacrofilter(name ?? "VariantMacroPreview", this.previewModel.MainModule, "regName", PinDataType.IntegerType, MacroAccess.Private, null, "");
             }
@@ -1485,9 +1485,9 @@ namespace WelreVio.Controls.ProgramEditor
 
       public static IEnumerable<AutoCompleteItem> GetAutoCompleteItems()
       {
-        yield return new AutoCompleteItem("Step Macrofilter", "Step", Program.MacroStructure.Step);
-        yield return new AutoCompleteItem("Task Macrofilter", "Task", Program.MacroStructure.Task);
-        yield return new AutoCompleteItem("Variant Macrofilter", "Variant", Program.MacroStructure.Variant);
+        yield return new AutoCompleteItem("Step Macrofilter", "Step", WelreVio.Program.MacroStructure.Step);
+        yield return new AutoCompleteItem("Task Macrofilter", "Task", WelreVio.Program.MacroStructure.Task);
+        yield return new AutoCompleteItem("Variant Macrofilter", "Variant", WelreVio.Program.MacroStructure.VariantStep);
       }
     }
 

@@ -137,7 +137,7 @@ namespace WelreVio.Controls.ProgramEditor
     /// <summary>
     /// Initialzies a new instance of <see cref="InstanceBlock"/> class.
     /// </summary>
-    protected InstanceBlock(IProgramView view, IBlockLayoutManager layoutManager, ArraySyncVisualizationManager arraySyncVisualizationManager, FilterInstance filterInstance, InlineCommentEditor commentEditor)
+    public InstanceBlock(IProgramView view, IBlockLayoutManager layoutManager, ArraySyncVisualizationManager arraySyncVisualizationManager, FilterInstance filterInstance, InlineCommentEditor commentEditor = null)
       : base(view, layoutManager, arraySyncVisualizationManager)
     {
       // A shared editor may be passed in; a new one is created only when none is given, and its
@@ -192,7 +192,7 @@ namespace WelreVio.Controls.ProgramEditor
     /// <returns>The newlly created block label.</returns>
     protected override IBlockLabel CreateBlockLabel()
     {
-      var label = BlockLabel.Factory.CreateInstanceNameLabel(FilterInstance, View, generateThumbnail: false);
+      var label = BlockLabel.Factory.CreateInstanceNameLabel(FilterInstance, View, allowIndicators: false);
 
       // The label relays out and repaints only when some input has a valid array connection, since
       // only then can its content change after creation.

@@ -12,7 +12,7 @@ namespace WelreVio.Controls.ProgramEditor
     /// Connector drawn as a labelled tag in place of a direct connection line; it stands in for the
     /// source output's port but binds to the destination input.
     /// </summary>
-    internal class LabeledConnectionPortal : FicheConnector, ISelectableProgramElement
+    internal class LabeledConnectionPortal : FicheConnector, ISelectableProgramElement, IOutputConnector
     {
         private readonly string ficheTitle;
 

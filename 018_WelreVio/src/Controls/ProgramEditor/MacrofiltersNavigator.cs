@@ -274,7 +274,7 @@ namespace WelreVio.Controls.ProgramEditor
 
         public ProgramViewSource SelectedViewSource
         {
-            get { return this.SelectedContainer; }
+            get { return (ProgramViewSource)this.SelectedContainer; }
         }
 
         [Browsable(false)]

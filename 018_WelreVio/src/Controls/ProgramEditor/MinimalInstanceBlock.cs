@@ -35,7 +35,7 @@ namespace WelreVio.Controls.ProgramEditor
 		protected override IEnumerable<IBlockComponent> BoundableComponents =>
 			new IBlockComponent[] { Body}.Concat(CommentEditor != null
 				? new[] {CommentEditor}
-				: Enumerable.Empty<BlockCommentEditor>())
+				: Enumerable.Empty<InlineCommentEditor>())
 				.Concat(from output in Components.OfType<BlockOutputConnector>()
 				        where output.Port.IsDiagnostic
 				        select output);

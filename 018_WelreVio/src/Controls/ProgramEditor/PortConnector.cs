@@ -215,7 +215,7 @@ namespace WelreVio.Controls.ProgramEditor
             // point; the resources must match those passed to Draw, or the measured size will not
             // fit the drawn tip.
             using (var context = Graphics.FromHwnd(IntPtr.Zero))
-                return ToolTipRenderer.Measure(context, GetTipDocument(), EditorFonts.ToolTip, HighDPIHelper.Rescale(MaxToolTipWidth), resources: ToolTipRenderer.GetArrowResources(Connections.ToArray()).Concat(ToolTipRenderer.GetTagResources(Port, View.DataSourceColorProvider, View.RequestIsPortPreviewed(Port))).ToArray());
+                return ToolTipRenderer.Measure(context, GetTipDocument(), EditorFonts.ToolTip, HighDPIHelper.Rescale(MaxToolTipWidth), images: ToolTipRenderer.GetArrowResources(Connections.ToArray()).Concat(ToolTipRenderer.GetTagResources(Port, View.DataSourceColorProvider, View.RequestIsPortPreviewed(Port))).ToArray());
         }
 
         void IImageToolTipProvider.Draw(Point location, DrawToolTipEventArgs args)

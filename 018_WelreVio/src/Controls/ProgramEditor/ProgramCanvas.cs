@@ -762,7 +762,7 @@ namespace WelreVio.Controls.ProgramEditor
             toolTip.RemoveAll();
             if (Settings.ShowArraySynchronizationInProgramEditor)
             {
-                ArraySyncVisualizationManager.SetVariant(ViewSource.MacrofilterVariant, showGlobalFilters: true);
+                ArraySyncVisualizationManager.SetVariant(ViewSource.MacrofilterVariant, forceRefresh: true);
             }
             UpdateExecutionMarker();
             ViewSourceChanged?.Invoke();
@@ -820,7 +820,7 @@ namespace WelreVio.Controls.ProgramEditor
 
             foreach (var service in Services)
             {
-                service.Deactivate(abandone: true);
+                service.Deactivate(force: true);
             }
             Invalidate();
         }
@@ -1266,7 +1266,7 @@ namespace WelreVio.Controls.ProgramEditor
                 Connection connection = ((ConnectionProblem)problem).Connection;
                 HighlightConnection(connection, HighlightType.Invalid);
                 ModelElementHost connectionHost = default(ModelElementHost);
-                if (ModelElementHost.TryCreate(connection, this.ViewSource.MacrofilterInstance, ref connectionHost))
+                if (ModelElementHost.TryCreate(connection, this.ViewSource.MacrofilterInstance, out connectionHost))
                 {
                     ScrollToRectangle(View.GetBoundingBox(connectionHost));
                 }
@@ -1287,7 +1287,7 @@ namespace WelreVio.Controls.ProgramEditor
                 PortProblem portProblem = (PortProblem)problem;
                 HighlightElements(new ArrayList { portProblem.Port });
                 ModelElementHost host = default(ModelElementHost);
-                if (ModelElementHost.TryCreateFromPort(portProblem.Port, this.ViewSource.MacrofilterInstance, ref host))
+                if (ModelElementHost.TryCreateFromPort(portProblem.Port, this.ViewSource.MacrofilterInstance, out host))
                 {
                     ScrollToRectangle(View.GetBoundingBox(host));
                 }
@@ -1339,7 +1339,7 @@ namespace WelreVio.Controls.ProgramEditor
                 foreach (var item in items)
                 {
                     ModelElementHost element = default(ModelElementHost);
-                    if (ModelElementHost.TryCreate(item, this.ViewSource.MacrofilterInstance, ref element))
+                    if (ModelElementHost.TryCreate(item, this.ViewSource.MacrofilterInstance, out element))
                     {
                         // The match on the type of each item runs from most specific to least; IO
                         // ports of macrofilters are shown by selecting their block and
@@ -1356,7 +1356,7 @@ namespace WelreVio.Controls.ProgramEditor
                         else if (element.IsBlockPort)
                         {
                             ModelElementHost activePort = default(ModelElementHost);
-                            if (ModelElementHost.TryCreatePortHost(element.Port, this.View.MacrofilterInstance, this.View.MacrofilterVariant, ref activePort))
+                            if (ModelElementHost.TryCreatePortHost(element.Port, this.View.MacrofilterInstance, this.View.MacrofilterVariant, out activePort))
                                 selectionService.Select(activePort);
                         }
                         else if (element.IsConnection)
@@ -2631,7 +2631,7 @@ namespace WelreVio.Controls.ProgramEditor
                     case Keys.Back | Keys.Shift:
                         // Shift+Backspace is consumed only when an editable hot element is active,
                         // so it is kept from the host's shortcuts.
-                        ke.Handled |= View.GetHotElements(includeInactive: false)
+                        ke.Handled |= View.GetHotElements(visible: false)
                                                      .OfType<IEditableHotElement>()
                                                      .Where(hch => hch.Active)
                                                      .Any();

@@ -154,7 +154,7 @@ namespace WelreVio.Controls.ProgramEditor
 				ProgramEditorPanel.Canvas.MacrofilterVariant.ParentProgram.ChangeService.MacrofilterChanged -= ChangeService_MacrofilterChanged;
 			if (!item.IsEmpty)
 			{
-				ProgramEditorPanel.Canvas.ViewSource = item;
+				ProgramEditorPanel.Canvas.ViewSource = (ProgramViewSource)item;
 				ProgramEditorPanel.Canvas.MacrofilterVariant.ParentProgram.ChangeService.MacrofilterChanged += ChangeService_MacrofilterChanged;
 			}
 			UpdateWindowTitle();

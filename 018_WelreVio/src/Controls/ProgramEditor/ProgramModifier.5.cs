@@ -25,7 +25,7 @@ namespace WelreVio.Controls.ProgramEditor
 		{
 			List<ToolStripItem> items = new List<ToolStripItem>();
 			int num = 0;
-			MacrofilterVariant clone = null;
+			ProgramModel clone = null;
 			// Compatibility checks run against a deep copy of the program, so the trial ports
 			// added below to the sibling access item never touch the real model. The real port is
 			// only added when the user picks an entry.
@@ -444,7 +444,7 @@ namespace WelreVio.Controls.ProgramEditor
 					// The default name is based on the start element's name, and marked as an
 					// array when the start type is an array.
 					string defaultName = GetDefaultPortName(globalParameterAccessRepoItem, "Global", ProgramModel.CreatePortName(startElementName, defaultAsArray, true));
-					Data data = pinDataType?.ToGarmetraType().NewData();
+					Garmetra.Data data = pinDataType?.ToGarmetraType().NewData();
 					parameter = CreateGlobalParameter(connectionMaker.EndElement.FilterInstance.ParentModule, defaultName, pinDataType, data);
 					// A parameter created private in a different module than the macrofilter's
 					// cannot be used here, so it is discarded after the warning.

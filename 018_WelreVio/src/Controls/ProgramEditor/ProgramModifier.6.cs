@@ -167,7 +167,7 @@ namespace WelreVio.Controls.ProgramEditor
         }
 
         public MacrofilterOutput AddMacrofilterOutput(Macrofilter macrofilter, string name,
-            PinDataType type, bool diagnosticOutputOrRegularOutputInDiagnosticMode, bool isAddingAStepInBiggerUserAction = false)
+            PinDataType type, bool diagnosticOutputOrRegularOutputInDiagnosticMode = false, bool isAddingAStepInBiggerUserAction = false)
         {
             if (!IsEditable(macrofilter.ParentModule))
                 return null;
@@ -581,7 +581,7 @@ namespace WelreVio.Controls.ProgramEditor
             if (!IsEditable(filterInstance.ParentModule))
                 return;
 
-            using (var dialog = new TypeSelectionDialog(filterInstance.FilterType, filterInstance.ParentProgram))
+            using (var dialog = new TypeSelectionDialog(filterInstance.FilterType, filterInstance.ParentProgram, false))
             {
                 PinDataType chosenType;
                 string errorMessage = null;
@@ -599,7 +599,7 @@ namespace WelreVio.Controls.ProgramEditor
                     chosenType = dialog.DataType;
 
                     var validInstantiationType =
-                        filterInstance.FilterType.IsValidTypeParam(chosenType, ref errorMessage);
+                        filterInstance.FilterType.IsValidTypeParam(chosenType, out errorMessage);
 
                     if (validInstantiationType)
                     {

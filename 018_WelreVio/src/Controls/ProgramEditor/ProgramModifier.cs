@@ -112,7 +112,7 @@ namespace WelreVio.Controls.ProgramEditor
 
 		#region public static methods
 
-		public static string GetDefaultPortName(IRepoItem repoItem, string prefix, string root)
+		public static string GetDefaultPortName(IRepoItem repoItem, string prefix, string root = null)
 		{
 			int i = 1;
 

@@ -1086,7 +1086,7 @@ namespace WelreVio.Controls.ProgramEditor
 					ComboBoxRenderer.DrawDropDownButton(
 					 e.Graphics,
 					 rect,
-					 state);
+					 (System.Windows.Forms.VisualStyles.ComboBoxState)state);
 				}
 				else
 					ControlPaint.DrawComboButton(

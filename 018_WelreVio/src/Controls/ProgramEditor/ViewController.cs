@@ -322,7 +322,7 @@ namespace WelreVio.Controls.ProgramEditor
                         if (element.IsBlockPort)
                         {
                             ModelElementHost blockHost = new ModelElementHost();
-                            ModelElementHost.TryCreatePortHost(element.Port, View.MacrofilterInstance, View.MacrofilterVariant, ref blockHost);
+                            ModelElementHost.TryCreatePortHost(element.Port, View.MacrofilterInstance, View.MacrofilterVariant, out blockHost);
                             View.GetViewElement(element);
 
                             // With a modifier held, a press on a port of an unselected block
@@ -705,7 +705,7 @@ namespace WelreVio.Controls.ProgramEditor
                 ModelElementHost container = new ModelElementHost();
                 // Ports are wrapped without an instance. If no host can be created, the
                 // interpreter stays as it is, but the drag is still reported as accepted.
-                if (ModelElementHost.TryCreateFromPort(port, null, ref container))
+                if (ModelElementHost.TryCreateFromPort(port, null, out container))
                 {
                     InputInterpreter = GetConnectionCreator(container, args, ConnectionCreator.CreatorMode.DragDropHandler)
                                        ?? GetDefaultInterpreter();

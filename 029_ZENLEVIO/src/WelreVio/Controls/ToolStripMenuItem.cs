@@ -8,6 +8,7 @@ namespace WelreVio.Controls
 	{
 		public ToolStripMenuItem() { }
 		public ToolStripMenuItem(string text) : base(text) { }
+		public ToolStripMenuItem(Image image) : base(image) { }
 		public ToolStripMenuItem(string text, Image image) : base(text, image) { }
 		public ToolStripMenuItem(string text, Image image, EventHandler onClick) : base(text, image, onClick) { }
 

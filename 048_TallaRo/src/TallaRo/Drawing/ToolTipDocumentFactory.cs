@@ -86,7 +86,7 @@ namespace TallaRo.Drawing
             Port port,
             PortDocumentParts parts,
             Func<Port, bool> isPortPreviewedCallBack,
-            Func<Port, InstancedPort> getInstancedPortCallBack)
+            Func<Port, InstancedPort> getInstancedPortCallBack = null)
         {
             ILabelablePort source;
             var document = new ToolTipDocument();

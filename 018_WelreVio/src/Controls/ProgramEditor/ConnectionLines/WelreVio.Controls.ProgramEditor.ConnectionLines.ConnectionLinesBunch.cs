@@ -438,7 +438,7 @@ namespace WelreVio.Controls.ProgramEditor.ConnectionLines
 			using (Graphics graphics = Graphics.FromHwnd(IntPtr.Zero))
 			{
 				// The measured width is capped at 800 logical pixels, rescaled for DPI.
-				return ToolTipRenderer.Measure(graphics, GetTipDocument(location), EditorFonts.ToolTip, HighDPIHelper.Rescale(800), labelsVisible: true, ToolTipRenderer.GetArrowResources(ConnectionLines.Select((ConnectionLine line) => line.Connection).ToArray()).Concat(GetLabelResources()).ToArray());
+				return ToolTipRenderer.Measure(graphics, GetTipDocument(location), EditorFonts.ToolTip, HighDPIHelper.Rescale(800), true, ToolTipRenderer.GetArrowResources(ConnectionLines.Select((ConnectionLine line) => line.Connection).ToArray()).Concat(GetLabelResources()).ToArray());
 			}
 		}
 

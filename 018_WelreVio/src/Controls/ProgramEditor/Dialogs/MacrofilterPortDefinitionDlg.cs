@@ -522,7 +522,7 @@ namespace WelreVio.Controls.ProgramEditor.Dialogs
         /// <summary>
         /// Sets up inputs that can be chosen for default value.
         /// </summary>
-        public void InitSelectedType(PinDataType type, PinDataType fullDataType)
+        public void InitSelectedType(PinDataType type, PinDataType fullDataType = null)
         {
             // A known type enables Defaults and loads its range; a null type leaves the type field
             // empty.

@@ -19,7 +19,7 @@ namespace WelreVio.Controls.ProgramEditor.Layout
         /// <summary>
         /// Scaled padding above and below the icon and its hot links.
         /// </summary>
-        public static readonly int BlockPadding = HighDPIHelper.Rescale(4, withoutScalingThreshold: 0);
+        public static readonly int BlockPadding = HighDPIHelper.Rescale(4, origin: 0);
 
         public IProgramCanvas Canvas { get; }
 
