@@ -473,7 +473,7 @@ namespace WelreVio.Controls
 			this.Controls.Add(linksPanel);
 
 			selectAllLink = new LinkLabel();
-			selectAllLink.Text = "All".TrContext("select all items");
+			selectAllLink.Text = Translator.TrContext("All", "select all items");
 			selectAllLink.TextAlign = ContentAlignment.MiddleLeft;
 			selectAllLink.Click += SelectAllLinkOnClick;
 			selectAllLink.MinimumSize = new Size(1, 20);
@@ -481,7 +481,7 @@ namespace WelreVio.Controls
 			linksPanel.Controls.Add(selectAllLink);
 
 			selectNoneLink = new LinkLabel();
-			selectNoneLink.Text = "None".TrContext("unselect all items");
+			selectNoneLink.Text = Translator.TrContext("None", "unselect all items");
 			selectNoneLink.TextAlign = ContentAlignment.MiddleLeft;
 			selectNoneLink.Click += SelectNoneLinkOnClick;
 			selectNoneLink.MinimumSize = new Size(1, 20);
@@ -489,7 +489,7 @@ namespace WelreVio.Controls
 			linksPanel.Controls.Add(selectNoneLink);
 
 			selectInvertLink = new LinkLabel();
-			selectInvertLink.Text = "Invert".TrContext("invert selection");
+			selectInvertLink.Text = Translator.TrContext("Invert", "invert selection");
 			selectInvertLink.TextAlign = ContentAlignment.MiddleLeft;
 			selectInvertLink.Click += SelectInvertLinkOnClick;
 			selectInvertLink.MinimumSize = new Size(1, 20);

@@ -251,7 +251,7 @@ namespace WelreVio.Controls
 				switch( type.GetCoreType().ToGarmetraType().GetRootType().Kind )
 				{
 					case Garmetra.TypeKind.ENUM:
-						return ProgramEditor.intellisense_enum;
+						return WelreVio.Resources.ProgramEditor.intellisense_enum;
 
 					case Garmetra.TypeKind.BOOL:
 					case Garmetra.TypeKind.INT:
@@ -259,11 +259,11 @@ namespace WelreVio.Controls
 					case Garmetra.TypeKind.STRING:
 					case Garmetra.TypeKind.BLOB:
 					case Garmetra.TypeKind.UNION:
-						return ProgramEditor.intellisense_member;
+						return WelreVio.Resources.ProgramEditor.intellisense_member;
 
 					case Garmetra.TypeKind.STRUCT:
 					case Garmetra.TypeKind.LIST:
-						return ProgramEditor.intellisense_constructor;
+						return WelreVio.Resources.ProgramEditor.intellisense_constructor;
 				}
 			}
 

@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using WelreVio.Program;
 using TallaRo.Controls;
 using TallaRo.Controls.Drawing;
+using WelreVio.Controls.ProgramEditor.Layout;
 
 namespace WelreVio.Controls.ProgramEditor
 {

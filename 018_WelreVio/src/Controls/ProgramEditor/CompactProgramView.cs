@@ -8,6 +8,7 @@ using System.Linq;
 using System.Windows.Forms;
 using TallaRo.Controls;
 using WelreVio.Controls.ProgramEditor.ConnectionLines;
+using WelreVio.Controls.ProgramEditor.Layout;
 using WelreVio.Program;
 using WelreVio.Repository;
 

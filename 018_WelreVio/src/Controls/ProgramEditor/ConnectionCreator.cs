@@ -281,9 +281,9 @@ namespace WelreVio.Controls.ProgramEditor
 					(e1, e2, v) => FindInputs(e1, v).Any() && FindInputs(e2, v).Any() || FindOutput(e1, null) != null && FindOutput(e2, null) != null,
 					HighlightType.Invalid, connectionPortsWarning);
 				yield return new ConnectionDisposition(
-					(e1, e2, v) => e1.IsPort && e1.Port.Invalid, HighlightType.Invalid, Tr("Cannot use an invalid port to create another port"));
+					(e1, e2, v) => e1.IsPort && !e1.Port.IsValid, HighlightType.Invalid, Tr("Cannot use an invalid port to create another port"));
 				yield return new ConnectionDisposition(
-					(e1, e2, v) => (e1.Type == ProgramElementType.ConnectionLine || e1.Type == ProgramElementType.ConnectionsRoot) && e1.Connection.Invalid, HighlightType.Invalid, Tr("Cannot use a connection from an invalid port to create another port"));
+					(e1, e2, v) => (e1.Type == ProgramElementType.ConnectionLine || e1.Type == ProgramElementType.ConnectionsRoot) && !e1.Connection.IsValid, HighlightType.Invalid, Tr("Cannot use a connection from an invalid port to create another port"));
 				// The instance index is the filter's position in the program, and data may only
 				// flow to a later filter. Example: an output of the filter at index 5 dropped on
 				// the filter at index 2 is rejected, since 2 < 5.

@@ -272,7 +272,7 @@ namespace WelreVio.Controls.ProgramEditor
                     using (var data = instancedPort.LockDataStream(150))
                     {
                         // Boolean values are never offered for copying, even when present.
-                        hasData = data != null && !data.IsEmpty && data.Type.Kind != PortType.Bool;
+                        hasData = data != null && !data.IsEmpty && data.Type.Kind != Garmetra.TypeKind.BOOL;
                     }
                 }
             }

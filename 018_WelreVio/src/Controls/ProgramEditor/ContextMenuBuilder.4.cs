@@ -337,7 +337,7 @@ namespace WelreVio.Controls.ProgramEditor
             yield return AddNewStep(insertionSlot, macrofilterInstance);
             yield return AddNewVariantStep(insertionSlot, macrofilterInstance);
             // Adding a task is offered only above the Light edition.
-            if (AVSSettings.Instance.UserLevel > Edition.Light)
+            if (AVSSettings.Instance.UserLevel > UserLevel.Basic)
             {
                 yield return AddNewTask(insertionSlot, macrofilterInstance);
             }
@@ -407,7 +407,7 @@ namespace WelreVio.Controls.ProgramEditor
                 yield return ExtractStep(macrofilterVariant, macrofilterInstance, selectionService.GetSelectedFilterInstances().ToArray());
                 yield return ExtractVariantStepIf(macrofilterVariant, macrofilterInstance, selectionService.GetSelectedFilterInstances().ToArray());
                 yield return ExtractVariantStepSwitch(macrofilterVariant, macrofilterInstance, selectionService.GetSelectedFilterInstances().ToArray());
-                if (AVSSettings.Instance.UserLevel > Edition.Light)
+                if (AVSSettings.Instance.UserLevel > UserLevel.Basic)
                 {
                     yield return ExtractTask(macrofilterVariant, macrofilterInstance, selectionService.GetSelectedFilterInstances().ToArray());
                 }
@@ -548,7 +548,7 @@ namespace WelreVio.Controls.ProgramEditor
             int maxToolstripInstancesToShowWholeMenu = 100;
             // With more than 100 selected elements the default items are skipped, unless the last
             // stack entry is ArrowHost.
-            if (selectionService.SelectedElements.Length <= maxToolstripInstancesToShowWholeMenu || StackPopper.GetStack().LastOrDefault() == typeof(ArrowHost))
+            if (selectionService.SelectedElements.Count() <= maxToolstripInstancesToShowWholeMenu || StackPopper.GetStack().LastOrDefault() == typeof(ArrowHost))
             {
                 foreach (var item in GetDefaultMenuItems(macrofilterVariant, macrofilterInstance, slot))
                 {

@@ -10,6 +10,7 @@ using WelreVio.Properties;
 using WelreVio.Repository;
 using ZENLEVIO.Common;
 using ZENLEVIO.Forms;
+using ZENLEVIO.Controls;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

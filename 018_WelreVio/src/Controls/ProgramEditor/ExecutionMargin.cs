@@ -7,6 +7,7 @@ using System.Linq;
 using System.Windows.Forms;
 
 using TallaRo.Controls;
+using TallaRo.Controls.Drawing;
 using TallaRo.Drawing;
 using TallaRo.Studio;
 using TallaRo.Colors;

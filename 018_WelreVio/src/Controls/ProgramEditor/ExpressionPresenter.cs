@@ -281,7 +281,7 @@ namespace WelreVio.Controls.ProgramEditor
                                                 // A start index is reported only for filtered
                                                 // activation, where the list is narrowed by the word
                                                 // already typed.
-                                                if ((args.Type & AutoCompleteActivator.Filtered) == AutoCompleteActivator.Filtered)
+                                                if ((args.Type & AutoCompleteActivatorType.Activator) == AutoCompleteActivatorType.Activator)
                                                 {
                                                     args.StartIndex = start;
                                                 }

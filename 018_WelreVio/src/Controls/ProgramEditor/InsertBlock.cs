@@ -13,6 +13,7 @@ namespace WelreVio.Controls.ProgramEditor
   using System;
   using System.Drawing;
   using System.Windows.Forms;
+  using ZENLEVIO.Common;
 
   internal class InsertBlock : Block, IEditableHotElement
   {
@@ -830,10 +831,10 @@ namespace WelreVio.Controls.ProgramEditor
                     return null;
                 }
 
-                return document.FeedLine().AddText("Creates a new {0} Macrofilter and adds its instance to the program".Tr(item.Object.ToString()), FontStyle.Regular)
+                return document.FeedLine().AddText(Translator.Tr("Creates a new {0} Macrofilter and adds its instance to the program", item.Object.ToString()), FontStyle.Regular)
                   .FeedLine()
                   .AddImage("info_16px", null, null).AddText(" ", FontStyle.Regular)
-                  .AddText("Type a name after '{0}' to define the new macrofilter name.".Tr(item.Text), FontStyle.Regular);
+                  .AddText(Translator.Tr("Type a name after '{0}' to define the new macrofilter name.", item.Text), FontStyle.Regular);
               }
             }
             else

@@ -35,7 +35,7 @@ namespace WelreVio.Controls.ProgramEditor
 			{
 				items.Add(new ToolStripMenuItem(connectionMaker.IsRootAnOutput ? (Translator.Tr("New Macrofilter Input") + "...") : (Translator.Tr("New Macrofilter Output") + "..."), connectionMaker.IsRootAnOutput ? Properties.Resources.add_macrofilterInput : Properties.Resources.add_macrofilterOutput)
 				{
-					Tag = (Func<ToolStripItem, Task<Port>>)((ToolStripItem _) => AddMacroPort(connectionMaker, (MacrofilterRepoItem)connectionMaker.EndElement.FilterInstance.FilterType, variant))
+					Tag = (Func<ToolStripItem, Task<Port>>)((ToolStripItem _) => AddMacroPort(connectionMaker, (Macrofilter)connectionMaker.EndElement.FilterInstance.FilterType, variant))
 				});
 				num++;
 			}
@@ -71,7 +71,7 @@ namespace WelreVio.Controls.ProgramEditor
 								items.Add(new ToolStripMenuItem(variant.ParentProgram.GetParameterAccessMenuItemText(parameter2), ProgramView.ViewController.ContextMenuBuilder.GetParameterMenuItemImage(parameter2))
 								{
 									Tag = (Func<ToolStripItem, Task<Port>>)((ToolStripItem _) => Task.FromResult<Port>(GetParameterAccessPort(connectionMaker, parameter2))),
-									Enabled = connectionMaker.Outputs.Any() && connectionMaker.Outputs.All((OutputPort _output) => ((FilterInstanceOutput)_output).FilterInstance.FilterType.AcceptsGlobalParameter(siblingParameter, siblingInput.Type))
+									Enabled = connectionMaker.Outputs.Any() && connectionMaker.Outputs.All((OutputPort _output) => ((FilterInstanceOutput)_output).ParentFilter.FilterType.AcceptsGlobalParameter(siblingParameter, siblingInput.Type))
 								});
 							}
 						}

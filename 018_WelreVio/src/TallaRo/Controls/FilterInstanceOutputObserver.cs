@@ -218,7 +218,7 @@ namespace TallaRo.Controls
             {
                 // NoWait means data that cannot be acquired at once yields null, and that null is
                 // cached.
-                using (PortObserver.PortDataTransaction portDataTransaction = new PortObserver.PortDataTransaction(statusInstance, HeaderAcquisitionMode.NoWait))
+                using (PortObserver.PortDataTransaction portDataTransaction = new PortObserver.PortDataTransaction(statusInstance, 0))
                 {
                     if (portDataTransaction.IsAcquired && !portDataTransaction.DataRef.IsEmpty)
                     {
@@ -564,7 +564,7 @@ namespace TallaRo.Controls
                     InstancedPort statusInstance = OutputInstance.ParentInstance.GetInstancePort(StatusPort);
                     if (statusInstance != null)
                     {
-                        using (PortObserver.PortDataTransaction transaction = new PortObserver.PortDataTransaction(statusInstance, HeaderAcquisitionMode.NoWait))
+                        using (PortObserver.PortDataTransaction transaction = new PortObserver.PortDataTransaction(statusInstance, 0))
                         {
                             // When the port cannot be acquired without waiting, the previous
                             // Status is kept.
@@ -585,7 +585,7 @@ namespace TallaRo.Controls
                     InstancedPort statusStatsInstance = (StatusStatsPort != null) ? OutputInstance.ParentInstance.GetInstancePort(StatusStatsPort) : null;
                     if (statusStatsInstance != null)
                     {
-                        using (PortObserver.PortDataTransaction transaction = new PortObserver.PortDataTransaction(statusStatsInstance, HeaderAcquisitionMode.NoWait))
+                        using (PortObserver.PortDataTransaction transaction = new PortObserver.PortDataTransaction(statusStatsInstance, 0))
                         {
                             if (transaction.IsAcquired)
                             {
@@ -608,7 +608,7 @@ namespace TallaRo.Controls
                 InstancedPort statisticsInstance = OutputInstance.ParentInstance.GetInstancePort(StatisticsPort);
                 if (statisticsInstance != null)
                 {
-                    using (PortObserver.PortDataTransaction transaction = new PortObserver.PortDataTransaction(statisticsInstance, HeaderAcquisitionMode.NoWait))
+                    using (PortObserver.PortDataTransaction transaction = new PortObserver.PortDataTransaction(statisticsInstance, 0))
                     {
                         if (transaction.IsAcquired)
                         {

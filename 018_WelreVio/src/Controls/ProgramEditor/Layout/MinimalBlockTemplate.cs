@@ -76,7 +76,7 @@ namespace WelreVio.Controls.ProgramEditor.Layout {
 			// Non-data-flow inputs are always shown here; data-flow inputs only when the port
 			// belongs to a macro filter instance.
 			IEnumerable<BlockPortConnector> inputs = components.OfType<BlockPortConnector>()
-				.Where(c => c.IsInput && (c.BlockPortType != BlockComponentType.DataFlowPort ||
+				.Where(c => c.IsInput && (c.BlockPortType != BlockPortType.InstanceInput ||
 											c.Port is Program.IFilterInstancePort inst && inst.ParentFilter.FilterType.FilterKind == Repository.FilterKind.MacroFilter));
 			// The new line keeps outputs on their own line below the name and inputs, and is
 			// skipped when there are no inputs so no empty line is left.
