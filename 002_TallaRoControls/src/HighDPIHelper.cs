@@ -70,6 +70,11 @@ namespace TallaRo.Controls
             return new Rectangle(Rescale(rectangle.Location), Rescale(rectangle.Size));
         }
 
+        public static Rectangle Rescale(Rectangle rectangle, float factor)
+        {
+            return new Rectangle(Rescale(rectangle.X, factor), Rescale(rectangle.Y, factor), Rescale(rectangle.Width, factor), Rescale(rectangle.Height, factor));
+        }
+
         public static Padding Rescale(Padding padding)
         {
             return new Padding(Rescale(padding.Left), Rescale(padding.Top), Rescale(padding.Right), Rescale(padding.Bottom));

@@ -1,6 +1,12 @@
+using System;
+using System.Collections.Generic;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
+using HMI.Design;
 using WelreVio.Data;
+using WelreVio.Program;
+using ZENLEVIO.Common;
 
 namespace WelreVio
 {
@@ -12,6 +18,12 @@ namespace WelreVio
 	{
 		protected readonly DataPreviewsPanel parentPanel;
 		protected IDataView dataView;
+		/// <summary>
+		/// Tooltip of the document tab; null lets the tab name the previewed ports.
+		/// </summary>
+		protected string toolTipText;
+		private string comment = string.Empty;
+		private bool updateSuspended;
 		private readonly Label emptyTip = new Label { Dock = DockStyle.Fill, TextAlign = ContentAlignment.MiddleCenter };
 		private bool executionMode;
 
@@ -37,6 +49,113 @@ namespace WelreVio
 			}
 		}
 
+		public IDataView View
+		{
+			get { return dataView; }
+		}
+
+		public IEnumerable<InstancedPort> PreviewedPorts
+		{
+			get { return dataView != null ? dataView.Ports : Enumerable.Empty<InstancedPort>(); }
+		}
+
+		/// <summary>
+		/// Stops the view from redrawing on data changes until ResumeUpdate; a view embedded in the
+		/// meantime starts suspended too.
+		/// </summary>
+		public void SuspendUpdate()
+		{
+			if (updateSuspended)
+				return;
+			updateSuspended = true;
+			if (dataView != null)
+				dataView.SuspendUpdate();
+		}
+
+		public void ResumeUpdate()
+		{
+			if (!updateSuspended)
+				return;
+			updateSuspended = false;
+			if (dataView != null)
+				dataView.ResumeUpdate();
+		}
+
+		public void UpdateView()
+		{
+			if (dataView != null)
+				dataView.UpdateData();
+		}
+
+		/// <summary>
+		/// Updates the data of the view's ports that match; true when any was updated.
+		/// </summary>
+		public bool UpdateViewOfPin(Func<InstancedPort, bool> predicate)
+		{
+			return dataView != null && dataView.UpdateData(predicate);
+		}
+
+		public void Reset()
+		{
+			if (dataView != null)
+				dataView.Reset();
+		}
+
+		/// <summary>
+		/// Removes from the view every previewed port that shows the given program port.
+		/// </summary>
+		public void RemoveViewsOfPort(Port port)
+		{
+			foreach (InstancedPort previewed in PreviewedPorts.Where(p => p.OriginalPort == port).ToList())
+				RemoveViewsOfPort(previewed);
+		}
+
+		public void RemoveViewsOfPort(InstancedPort port)
+		{
+			if (dataView != null)
+				dataView.RemovePort(port);
+		}
+
+		public string GetComment()
+		{
+			return comment;
+		}
+
+		public void SetComment(string text)
+		{
+			comment = text ?? string.Empty;
+			if (dataView != null)
+				dataView.Comment = comment;
+		}
+
+		public void EditComment()
+		{
+			using (NameEditDialog dialog = new NameEditDialog())
+			{
+				dialog.Text = Translator.Tr("Comment");
+				dialog.Prompt = Translator.Tr("Comment:");
+				dialog.AllowEmptyName = true;
+				dialog.Value = comment;
+				if (dialog.ShowDialog(this) == DialogResult.OK)
+					SetComment(dialog.Value);
+			}
+		}
+
+		/// <summary>
+		/// Shows newView in the document with the document's comment.
+		/// </summary>
+		protected void EmbedViewInDocument(IDataView newView)
+		{
+			ReplaceViewInDocument(newView);
+			if (newView != null)
+				newView.Comment = comment;
+		}
+
+		protected void RemoveViewFromDocument()
+		{
+			ReplaceViewInDocument(null);
+		}
+
 		public void UpdateViewQuality()
 		{
 			if (dataView != null)
@@ -51,9 +170,13 @@ namespace WelreVio
 			SuspendLayout();
 			if (dataView is Control oldControl)
 				Controls.Remove(oldControl);
+			if (dataView != null && updateSuspended)
+				dataView.ResumeUpdate();
 			dataView = newView;
 			if (dataView != null)
 			{
+				if (updateSuspended)
+					dataView.SuspendUpdate();
 				dataView.ExecutionMode = executionMode;
 				dataView.Quality = DRAMEVANSettings.Instance.Options.PreviewsSettings.PreviewQuality;
 			}

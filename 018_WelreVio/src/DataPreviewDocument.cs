@@ -214,7 +214,7 @@ namespace WelreVio
 					if (nodeDescriptor != null)
 					{
 						if (viewsDescriptor != null)
-							ZENLEVIO.Common.Log.Instance.WriteMessage(TallaRo.LogLevel.Detailed, "Warning: Multiple view layout elements in preview description.");
+							ZENLEVIO.Common.Log.Instance.WriteMessage(TallaRo.LogLevel.Debug, "Warning: Multiple view layout elements in preview description.");
 						else
 						{
 							if (nodeDescriptor is DataPreviewsViewsNodeDescripotor)
@@ -238,7 +238,7 @@ namespace WelreVio
 						if (nodeDescriptor != null)
 							items.Add(nodeDescriptor);
 						else
-							ZENLEVIO.Common.Log.Instance.WriteMessage(TallaRo.LogLevel.Detailed, string.Format("Warning: Unknown node element in view descriptrion: \"{0}\".", node.Name));
+							ZENLEVIO.Common.Log.Instance.WriteMessage(TallaRo.LogLevel.Debug, string.Format("Warning: Unknown node element in view descriptrion: \"{0}\".", node.Name));
 					}
 				}
 			}
@@ -274,7 +274,7 @@ namespace WelreVio
 					if (item != null)
 						items.Add(item);
 					else
-						ZENLEVIO.Common.Log.Instance.WriteMessage(TallaRo.LogLevel.Detailed, string.Format("Warning: Unknown node element in view descriptrion: \"{0}\".", childNode.Name));
+						ZENLEVIO.Common.Log.Instance.WriteMessage(TallaRo.LogLevel.Debug, string.Format("Warning: Unknown node element in view descriptrion: \"{0}\".", childNode.Name));
 				}
 		}
 	}
@@ -515,7 +515,7 @@ namespace WelreVio
 				descriptor = new UndockedProgramEditorDocumentDescriptor();
 			else
 			{
-				ZENLEVIO.Common.Log.Instance.WriteMessage(TallaRo.LogLevel.Detailed, string.Format("Warning: Unknown preview element in view descriptrion: \"{0}\".", name));
+				ZENLEVIO.Common.Log.Instance.WriteMessage(TallaRo.LogLevel.Debug, string.Format("Warning: Unknown preview element in view descriptrion: \"{0}\".", name));
 				return null;
 			}
             descriptor.LoadFromXml(node, program);

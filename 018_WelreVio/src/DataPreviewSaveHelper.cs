@@ -261,7 +261,7 @@ namespace WelreVio
 
                 if (!sectionType.HasValue)
                 {
-                    sectionType = Program.MacrofilterVariantSectionType.SinglePass;
+                    sectionType = Program.MacrofilterVariantSectionType.Process;
 
                     // Without a section, an index equal to the Processing instance count is read
                     // as the variant's end port. That is one position past the last filter.

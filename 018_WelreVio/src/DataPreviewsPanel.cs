@@ -1453,7 +1453,7 @@ namespace WelreVio
             }
             else
             {
-                Log.Instance.WriteMessage(LogLevel.Operation, "Invalid format of view description. Previews not loaded.");
+                Log.Instance.WriteMessage(LogLevel.Info, "Invalid format of view description. Previews not loaded.");
             }
         }
 

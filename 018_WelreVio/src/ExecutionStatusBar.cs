@@ -120,7 +120,7 @@ namespace WelreVio {
       };
 
       warningTooltip = new ToolTip();
-      warningLabel = new ToolStripStatusLabel(Resources.diagnostic_warning);
+      warningLabel = new ToolStripStatusLabel(Properties.Resources.diagnostic_warning);
       warningLabel.Alignment = ToolStripItemAlignment.Right;
       warningLabel.Visible = false;
       warningLabel.MouseHover += (sender, args) => {
@@ -291,8 +291,8 @@ namespace WelreVio {
         if (locationSegment.MacrofilterVariant != null) {
           // A variant label is shown only for fragment macrofilters or special variants; otherwise
           // the part is just Name(index).
-          if (macrofilterModel.Structure == Program.MacroStructure.Fragment ||
-              locationSegment.MacrofilterVariant.Structure == Program.VariantStructure.Special) {
+          if (macrofilterModel.Structure == Program.MacroStructure.VariantStep ||
+              locationSegment.MacrofilterVariant.Structure == Program.VariantStructure.ErrorHandler) {
             variantLabel = $"[{locationSegment.MacrofilterVariant.Label}]";
           }
         }
@@ -309,17 +309,17 @@ namespace WelreVio {
         else {
           var hostModel = locationSegment.GetElementHost();
           switch (hostModel.Type) {
-            case Program.ProgramElementType.FragmentInput:
+            case Program.ProgramElementType.MacrofilterInputs:
               instanceIndex = "Inputs";
               variantLabel = string.Empty;
               break;
-            case Program.ProgramElementType.FragmentOutput:
+            case Program.ProgramElementType.MacrofilterOutputs:
               instanceIndex = "Outputs";
               break;
-            case Program.ProgramElementType.RegisterOutput:
+            case Program.ProgramElementType.ProcessingRegister:
               instanceIndex = "Register Outputs";
               break;
-            case Program.ProgramElementType.RegisterInput:
+            case Program.ProgramElementType.AcquisitionRegister:
               instanceIndex = "Register Inputs";
               variantLabel = string.Empty;
               break;
@@ -407,7 +407,7 @@ namespace WelreVio {
       int warningLabelWithMarginsWidth = 0;
       if (DiagnosticModeState) {
         // Reserves room for the warning icon at the right edge only while diagnostic mode is on.
-        warningLabelWithMarginsWidth = Resources.diagnostic_warning.Width + 2 * this.Padding.Left + 5;
+        warningLabelWithMarginsWidth = Properties.Resources.diagnostic_warning.Width + 2 * this.Padding.Left + 5;
       }
       executionStateRect = new Rectangle(GripRectangle.Right + this.Padding.Left, this.Padding.Top,
         TextRenderer.MeasureText(executionState, this.Font, Size.Empty, TextFormatFlags.NoPrefix).Width,

@@ -164,8 +164,8 @@ namespace WelreVio
                 if (!RepoItemHelpers.IsItemAccessibleToEndUser(item))
                     continue;
 
-                //MacroAccess.Dead means that the item is supposed to not be accessible from the repostiory
-                if (item.Access == MacroAccess.Dead)
+                //MacroAccess.Private means that the item is supposed to not be accessible from the repostiory
+                if (item.Access == MacroAccess.Private)
                     continue;
 
                 string libCatKey = categorize ? item.LibraryCategoryName : string.Empty;
@@ -320,7 +320,7 @@ namespace WelreVio
             if (filtersTree.SelectedItem == null && filtersTree.Items.Count > 0)
             {
                 filtersTree.SelectedItem = filtersTree.Items.FirstNonSeparator();
-                filtersTree.SelectedItem.EnsureVisible();
+                filtersTree.SelectedItem.EnsureVisible(false);
             }
         }
 
@@ -1088,7 +1088,7 @@ namespace WelreVio
                 FiltersTreeItem item = filtersTree.SelectedItem;
                 if (item != null)
                 {
-                    item.EnsureVisible();
+                    item.EnsureVisible(false);
 
                     var rect = item.GetBoundingRectangle();
 

@@ -399,7 +399,7 @@ namespace WelreVio
             
             try
             {
-                anyChanges = FiltersLibraryLoader.LoadLocalUserFilterLibraries(avprojDirectory, true, dll2Load, ref result2);
+                anyChanges = FiltersLibraryLoader.LoadLocalUserFilterLibraries(avprojDirectory, true, dll2Load, out result2);
             }
             catch (Exception e)
             {

@@ -177,7 +177,7 @@ namespace WelreVio
 
                     foreach (var connection in output.Connections)
                     {
-                        if (connection.DestinationPort is FilterInstanceInput && connection.DestinationPort.ParentSectionType == MacrofilterVariantSectionType.Processing)
+                        if (connection.DestinationPort is FilterInstanceInput && connection.DestinationPort.ParentSectionType == MacrofilterVariantSectionType.Process)
                             return output;
                     }
                 }
@@ -243,7 +243,7 @@ namespace WelreVio
             if (!port.IsValid || !port.DataType.IsValid || port.DataType.IsGeneric || port.DataType.ArrayRank > 2)
                 return false;
             Data.PortSupportType portSubtype = Data.ImageView.GetPortSupportLevel(port);
-            return portSubtype == Data.PortSupportType.Allowed || portSubtype == Data.PortSupportType.Preferred;
+            return portSubtype == Data.PortSupportType.Secondary || portSubtype == Data.PortSupportType.Main;
         }
 
         /// <summary>
@@ -263,7 +263,7 @@ namespace WelreVio
 
             // Source search order: the acquisition image handed to processing, then a macro input
             // used by this variant, each tried for images first and regions second.
-            if (selectedVariant.ParentMacro.Structure == MacroStructure.AcquisitionProcessing && selectedVariant.SectionAcquisition.Instances.Count > 0)
+            if (selectedVariant.ParentMacro.Structure == MacroStructure.Task && selectedVariant.SectionAcquisition.Instances.Count > 0)
             {
                 firstImagePort = FindSourceImage(selectedVariant.SectionAcquisition, false);
                 if (firstImagePort == null)
@@ -279,7 +279,7 @@ namespace WelreVio
             // image output fills any main image still missing.
             if (firstImagePort == null)
             {
-                if (selectedVariant.ParentMacro.Structure == MacroStructure.AcquisitionProcessing && selectedVariant.SectionAcquisition.Instances.Count > 0)
+                if (selectedVariant.ParentMacro.Structure == MacroStructure.Task && selectedVariant.SectionAcquisition.Instances.Count > 0)
                     firstImagePort = FindLastImage(selectedVariant.SectionAcquisition, false) ?? FindLastImage(selectedVariant.SectionAcquisition, true);
                 foreach (var instance in selectedVariant.SectionProcessing.Instances)
                 {

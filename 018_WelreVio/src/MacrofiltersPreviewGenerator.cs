@@ -245,13 +245,13 @@ namespace WelreVio
                                 // The label is the variant's own name. For an IfThenElse branch it
                                 // is "fork name: label", and otherwise it is the parent macro's
                                 // name.
-                                if (variant.Structure == VariantStructure.Variant)
+                                if (variant.Structure == VariantStructure.ErrorHandler)
                                 {
                                     str = variant.Name;
                                 }
                                 else
                                 {
-                                    if (variant.ParentMacro.Structure == MacroStructure.IfThenElse)
+                                    if (variant.ParentMacro.Structure == MacroStructure.VariantStep)
                                     {
                                         str = variant.ParentMacro.Fork.Name + ": " + variant.Label.ToString();
                                     }
@@ -713,7 +713,7 @@ namespace WelreVio
                         case MacroStructure.Step:
                             bmpMacroIcon = Properties.Resources.macro_step_16px;
                             break;
-                        case MacroStructure.IfThenElse:
+                        case MacroStructure.VariantStep:
                             bmpMacroIcon = Properties.Resources.macro_variant_16px;
                             break;
                     }

@@ -185,10 +185,10 @@ namespace WelreVio
                 var savedQuickCommandAccess = AVSSettings.Instance.Options.ProgramEditorSettings.QuickCommandAccess;
                 try
                 {
-                    AVSSettings.Instance.Options.ProgramEditorSettings.QuickCommandAccess = QuickCommandAccess.None;
+                    AVSSettings.Instance.Options.ProgramEditorSettings.QuickCommandAccess = QuickCommandAccess.Hide;
                     
                     Cursor.Current = Cursors.WaitCursor;
-                    previewBitmap = generator.GeneratePreviewsBitmap(macrofiltersToRender, programModel.StartMacrofilter, useTransparentBackground, checkBoxSortByUsage.Checked, maximumImageWidthOrNot, checkBoxAllBlocksActive.Checked, out errorMessage);
+                    previewBitmap = generator.GeneratePreviewsBitmap(macrofiltersToRender, programModel.StartMacrofilter, useTransparentBackground, checkBoxSortByUsage.Checked, maximumImageWidthOrNot, checkBoxAllBlocksActive.Checked, ref errorMessage);
                 }
                 catch (Exception ex)
                 {
@@ -234,7 +234,7 @@ namespace WelreVio
                 else
                 {
                     string message = Translator.Tr("Failed to create the macrofilters preview.");
-                    // errorMessage comes from the generator's out parameter; when it threw
+                    // errorMessage comes from the generator's ref parameter; when it threw
                     // instead, the message stays null and only the generic text is shown.
                     if (!string.IsNullOrEmpty(errorMessage))
                     {

@@ -62,7 +62,7 @@ namespace WelreVio
         public void Retranslate()
         {
             emptyText = Translator.Tr("Empty View");
-            if (AVSSettings.Instance.Options.ProgramVisualization == ProgramVisualizationMode.TestIterations)
+            if (AVSSettings.Instance.Options.ProgramVisualization == ProgramVisualizationMode.DisableVisualization)
             {
                 SetEmptyTipText(Translator.Tr("No signal"), string.Empty);
             }
@@ -214,7 +214,7 @@ namespace WelreVio
                     foreach (var dataDescription in DataHandlerManager.Instance.GetPossiblePortViews(port.OriginalPort))
                     {
                         PortSupportType supportType = dataDescription.GetPortSupportLevel(port.OriginalPort);
-                        if (supportType == PortSupportType.Unsupported)
+                        if (supportType == PortSupportType.None)
                             continue;
                         // The support level enum value is the sort key, so lower values come first
                         // in the menu.
@@ -222,7 +222,7 @@ namespace WelreVio
                         // Giving the current view type order -1 puts it first unless it only
                         // partly supports the port.
                         if (dataDescription.HandlerType == viewType &&
-                            supportType != PortSupportType.PartiallySupported)
+                            supportType != PortSupportType.ExplicitOnly)
                         {
                             // Show current view handler type at the beginning
                             order = -1;
@@ -767,7 +767,7 @@ namespace WelreVio
 
         private void InternalShowPortInView(InstancedPort port, Type viewType)
         {
-            PortSupportType supportType = PortSupportType.Unsupported;
+            PortSupportType supportType = PortSupportType.None;
             if (dataView != null)
             {
                 if (viewType == null || viewType == dataView.GetType())
@@ -775,14 +775,14 @@ namespace WelreVio
                     supportType = dataView.GetViewPortSupportLevel(port);
                     // Without an explicit type, a partial fit in the current view counts as none,
                     // so a better fitting view replaces it.
-                    if (supportType == PortSupportType.PartiallySupported && viewType == null)
+                    if (supportType == PortSupportType.ExplicitOnly && viewType == null)
                     {
                         // Add new view only if a port is partially supported by other view types
-                        supportType = PortSupportType.Unsupported;
+                        supportType = PortSupportType.None;
                     }
                 }
             }
-            if (supportType != PortSupportType.Unsupported)
+            if (supportType != PortSupportType.None)
             {
                 dataView.AddPort(port);
             }
@@ -842,7 +842,7 @@ namespace WelreVio
             dataView.PortRemoved += dataView_PortRemoved;
         }
 
-        private void dataView_PortRemoved(object sender, PortEventArgs e)
+        private void dataView_PortRemoved(object sender, PortRemovedEventArgs e)
         {
             // The panel is told of every removal, even during teardown; the rest reacts only to
             // single removals.

@@ -84,16 +84,16 @@ namespace WelreVio
 			{
 				switch (elementInfo.Type)
 				{
-					case Program.ProgramElementType.MacroInput:
+					case Program.ProgramElementType.MacrofilterInputs:
 						selectionBlocks |= SelectionBlocks.MacroInputs;
 						break;
-					case Program.ProgramElementType.MacroOutput:
+					case Program.ProgramElementType.MacrofilterOutputs:
 						selectionBlocks |= SelectionBlocks.MacroOutputs;
 						break;
-					case Program.ProgramElementType.StartRegister:
+					case Program.ProgramElementType.AcquisitionRegister:
 						selectionBlocks |= SelectionBlocks.StartRegisters;
 						break;
-					case Program.ProgramElementType.EndRegister:
+					case Program.ProgramElementType.ProcessingRegister:
 						selectionBlocks |= SelectionBlocks.EndRegisters;
 						break;
 					case Program.ProgramElementType.FilterInstance:
@@ -240,8 +240,8 @@ namespace WelreVio
 			foreach (StructViewDescriptor descriptor in structViewDescriptors)
 			{
 				PortSupportType support = descriptor.ViewDescriptor.GetPortSupportLevel(port);
-				if (support == PortSupportType.Full || support == PortSupportType.Associative ||
-					support == PortSupportType.Partial)
+				if (support == PortSupportType.Main || support == PortSupportType.Secondary ||
+					support == PortSupportType.Tertiary)
 					return descriptor.ViewType;
 			}
 			return PreviewType.Unspecified;
@@ -251,19 +251,17 @@ namespace WelreVio
 			type = type.GetRootType();
 			switch (type.Kind)
 			{
-				case Garmetra.TypeKind.Bool:
-				case Garmetra.TypeKind.Int32:
-				case Garmetra.TypeKind.UInt32:
-				case Garmetra.TypeKind.Int64:
-				case Garmetra.TypeKind.UInt64:
-				case Garmetra.TypeKind.Float32:
-				case Garmetra.TypeKind.Float64:
+				case Garmetra.TypeKind.BOOL:
+				case Garmetra.TypeKind.INT:
+				case Garmetra.TypeKind.LONG:
+				case Garmetra.TypeKind.FLOAT:
+				case Garmetra.TypeKind.DOUBLE:
 					return true;
-				case Garmetra.TypeKind.Optional:
+				case Garmetra.TypeKind.OPTIONAL:
 					return IsTextViewCompatibleType(type.asOptionalType().ItemType, nestedLevel);
-				case Garmetra.TypeKind.Conditional:
+				case Garmetra.TypeKind.CONDITIONAL:
 					return IsTextViewCompatibleType(type.asConditionalType().ItemType, nestedLevel);
-				case Garmetra.TypeKind.Struct:
+				case Garmetra.TypeKind.STRUCT:
 					// Structs count as text only up to two nesting levels and with at most four
 					// fields, each of which must itself be text-compatible. Optional and
 					// Conditional wrappers are unwrapped without adding a level.
@@ -285,7 +283,7 @@ namespace WelreVio
 			if (!port.IsValid || !port.DataType.IsValid || port.DataType.IsGeneric || port.DataType.ArrayRank > 2)
 				return PreviewType.Unspecified;
 			var portType = port.DataType.GetCoreType().ToGarmetraType().GetRootType();
-			if (portType.Kind == Garmetra.TypeKind.Struct || portType.Kind == Garmetra.TypeKind.StructArray)
+			if (portType.Kind == Garmetra.TypeKind.STRUCT || portType.Kind == Garmetra.TypeKind.LIST)
 			{
 				var structPreviewType = GetStructPreviewType(port);
 				if (structPreviewType != PreviewType.Unspecified)
@@ -521,7 +519,7 @@ namespace WelreVio
 			while (ixPort < layout.Ports.Count)
 			{
 				Program.Port port = layout.Ports[ixPort];
-				if (ImageView.GetPortSupportLevel(port) == PortSupportType.Full)
+				if (ImageView.GetPortSupportLevel(port) == PortSupportType.Main)
 				{
 					priority = ixPriority++;
 					// A later candidate replaces the current primary when the primary is

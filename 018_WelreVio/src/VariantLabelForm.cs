@@ -121,7 +121,7 @@ namespace WelreVio
 				{
 					// All enum types share the "Enum" editor; other types are looked up by type
 					// name, and the lookup may return null.
-					plugin = DataHandlerManager.Instance.GetInlineEditor(macroInnerType.GetRootType().Kind == TypeKind.Enum ? "Enum" : macroInnerType.Name);
+					plugin = DataHandlerManager.Instance.GetInlineEditor(macroInnerType.GetRootType().Kind == TypeKind.ENUM ? "Enum" : macroInnerType.Name);
 					pluginControl = plugin as Control;
 					// Asks the editor to report every change so validation runs while the user
 					// types.
@@ -151,7 +151,7 @@ namespace WelreVio
 			// rather than the field.
 			this.parentMacro = parentMacro;
 			if (parentMacro == null) throw new ArgumentException("Parent macrofilter cannot be null");
-			if (parentMacro.Structure!=MacroStructure.VariantSwitch) throw new ArgumentException("Cannot add variants to non variant macrofilter");
+			if (parentMacro.Structure!=MacroStructure.VariantStep) throw new ArgumentException("Cannot add variants to non variant macrofilter");
 			// Nil is offered only for optional or conditional fork types, and only when no other
 			// branch already owns the Nil label.
 			nilVariantRB.Enabled =

@@ -30,9 +30,9 @@ namespace WelreVio.Dialogs
 			radioButtonAdvanced.Enabled = true;
 			radioButtonAdvanced.Checked = true;
 
-			radioButtonBasic.Image = HighDPIHelper.ScaleImage(Resources.user_green);
-			radioButtonAdvanced.Image = HighDPIHelper.ScaleImage(Resources.user_blue);
-			radioButtonExpert.Image = HighDPIHelper.ScaleImage(Resources.user);
+			radioButtonBasic.Image = HighDPIHelper.ScaleImage(Properties.Resources.user_green);
+			radioButtonAdvanced.Image = HighDPIHelper.ScaleImage(Properties.Resources.user_blue);
+			radioButtonExpert.Image = HighDPIHelper.ScaleImage(Properties.Resources.user);
 
 			// Page indices follow the order the designer adds the tabs: 0 language, 1
 			// desktop/touchscreen, 2 complexity.
@@ -258,6 +258,14 @@ namespace WelreVio.Dialogs
 			radioButtonExpert.Image?.Dispose();
 
 			base.Dispose(disposing);
+		}
+
+		private void langCombo_SelectedIndexChanged(object sender, EventArgs e)
+		{
+			if (langCombo.SelectedItem == null)
+				return;
+			language = Translator.GetSymbolByName(((Lang)langCombo.SelectedItem).LanguageName);
+			OnSelectedLanguageChanged();
 		}
 
 		private void LanguageRadioButtonOnCheckedChanged(object sender, EventArgs eventArgs)

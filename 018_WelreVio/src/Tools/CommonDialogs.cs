@@ -15,7 +15,7 @@ namespace WelreVio.Tools
         {
             // Labels are editable only for forked variant macrofilters; anything else returns the
             // current name unchanged, or null for a null variant.
-            if (variant == null || variant.ParentMacro.Structure != MacroStructure.Variants || variant.ParentMacro.Fork == null)
+            if (variant == null || variant.ParentMacro.Structure != MacroStructure.VariantStep || variant.ParentMacro.Fork == null)
                 return variant?.Name;
 
             using (VariantLabelForm labelForm = new VariantLabelForm(variant, variant.ParentMacro))
@@ -66,7 +66,7 @@ namespace WelreVio.Tools
         {
             if (macro == null)
                 throw new ArgumentNullException("macro");
-            if (macro.Structure != MacroStructure.Variants)
+            if (macro.Structure != MacroStructure.VariantStep)
                 throw new ArgumentException("Cannot add variants to non-variant macrofilter.");
             // Returns false without asking once any variant exists; the prompt only offers a first
             // variant.
@@ -95,7 +95,7 @@ namespace WelreVio.Tools
                 try
                 {
                     if (labelForm.ShowDialog(owner) == DialogResult.OK)
-                        return macro.AddEmptyVariant(labelForm.Label, VariantStructure.Tuple);
+                        return macro.AddEmptyVariant(labelForm.Label, VariantStructure.Basic);
                 }
                 catch (Exception e)
                 {

@@ -240,7 +240,7 @@ namespace WelreVio.Source.MainWindow.Deploy
         {
             // Backspace builds a parent entry by hand, so going up works even when no ".." row is
             // selected.
-            PerformSelectionLocal(new MyFileInfo() { FileName = parentDirectorySymbol, FileType = FileType.ParentDirectory });
+            PerformSelectionLocal(new MyFileInfo() { FileName = parentDirectorySymbol, FileType = FileType.Parent });
             return;
         }
 
@@ -317,7 +317,7 @@ namespace WelreVio.Source.MainWindow.Deploy
     /// </summary>
     private void PerformSelectionLocal(MyFileInfo fileInfo)
     {
-        if (String.IsNullOrEmpty(_currentDirectoryLocal) && fileInfo.FileType == FileType.ParentDirectory)
+        if (String.IsNullOrEmpty(_currentDirectoryLocal) && fileInfo.FileType == FileType.Parent)
         {
             return;
         }
@@ -326,7 +326,7 @@ namespace WelreVio.Source.MainWindow.Deploy
         // At a drive root, going up leads to the empty directory, the top level. For example "C:\"
         // is its own path root, so ".." from there gives String.Empty.
         if (!String.IsNullOrEmpty(_currentDirectoryLocal) &&
-            fileInfo.FileType == FileType.ParentDirectory &&
+            fileInfo.FileType == FileType.Parent &&
             Path.GetPathRoot(_currentDirectoryLocal) == _currentDirectoryLocal)
         {
             directory = String.Empty;
@@ -356,8 +356,8 @@ namespace WelreVio.Source.MainWindow.Deploy
         return fileListViewLocal.SelectedItems.OfType<ListViewItem>()
             .Select(item => item.Tag)
             .OfType<MyFileInfo>()
-            .Where(fileInfo => fileInfo.FileType != FileType.ParentDirectory &&
-                                             fileInfo.FileType != FileType.Drive).ToList();
+            .Where(fileInfo => fileInfo.FileType != FileType.Parent &&
+                                             fileInfo.FileType != FileType.Disk).ToList();
     }
 
     /// <summary>
@@ -528,7 +528,7 @@ namespace WelreVio.Source.MainWindow.Deploy
 
         if (e.KeyCode == Keys.Back)
         {
-            PerformSelectionRemote(new MyFileInfo() { FileName = parentDirectorySymbol, FileType = FileType.ParentDirectory });
+            PerformSelectionRemote(new MyFileInfo() { FileName = parentDirectorySymbol, FileType = FileType.Parent });
             return;
         }
 
@@ -606,14 +606,14 @@ namespace WelreVio.Source.MainWindow.Deploy
 
     private void PerformSelectionRemote(MyFileInfo fileInfo)
     {
-        if (String.IsNullOrEmpty(_currentDirectoryRemote) && fileInfo.FileType == FileType.ParentDirectory)
+        if (String.IsNullOrEmpty(_currentDirectoryRemote) && fileInfo.FileType == FileType.Parent)
         {
             return;
         }
 
         string directory;
         if (!String.IsNullOrEmpty(_currentDirectoryRemote) &&
-        fileInfo.FileType == FileType.ParentDirectory &&
+        fileInfo.FileType == FileType.Parent &&
         Path.GetPathRoot(_currentDirectoryRemote) == _currentDirectoryRemote)
         {
             directory = String.Empty;
@@ -659,8 +659,8 @@ namespace WelreVio.Source.MainWindow.Deploy
     {
         return fileListViewRemote.SelectedItems.OfType<ListViewItem>()
             .Select(item => item.Tag)
-            .OfType<MyFileInfo>().Where(fileInfo => fileInfo.FileType != FileType.ParentDirectory &&
-                                                    fileInfo.FileType != FileType.Drive)
+            .OfType<MyFileInfo>().Where(fileInfo => fileInfo.FileType != FileType.Parent &&
+                                                    fileInfo.FileType != FileType.Disk)
             .ToList();
     }
 
@@ -740,11 +740,11 @@ namespace WelreVio.Source.MainWindow.Deploy
         {
             keyName = "~dir";
         }
-        else if (fileInfo.FileType == FileType.Drive)
+        else if (fileInfo.FileType == FileType.Disk)
         {
             keyName = "~disk";
         }
-        else if (fileInfo.FileType == FileType.ParentDirectory)
+        else if (fileInfo.FileType == FileType.Parent)
         {
             keyName = "~parent";
         }
@@ -774,7 +774,7 @@ namespace WelreVio.Source.MainWindow.Deploy
             {
                 bitmap = IconManager.FindIconForFilename(fileInfo.FileName, false);
             }
-            else if (fileInfo.FileType == FileType.Drive)
+            else if (fileInfo.FileType == FileType.Disk)
             {
                 bitmap = IconManager.FindIconForDrive(false);
             }
@@ -961,7 +961,7 @@ namespace WelreVio.Source.MainWindow.Deploy
             this.btnSendLocalToRemote.Alignment = ToolStripItemAlignment.Right;
             this.btnSendLocalToRemote.DisplayStyle = ToolStripItemDisplayStyle.Image;
             this.btnSendLocalToRemote.Enabled = false;
-            this.btnSendLocalToRemote.Image = Resources.next;
+            this.btnSendLocalToRemote.Image = Properties.Resources.next;
             this.btnSendLocalToRemote.ImageTransparentColor = Color.Magenta;
             this.btnSendLocalToRemote.Name = "btnSendLocalToRemote";
             this.btnSendLocalToRemote.Size = new Size(23, 22);
@@ -1125,7 +1125,7 @@ namespace WelreVio.Source.MainWindow.Deploy
             this.btnRemoveRemote.Alignment = ToolStripItemAlignment.Right;
             this.btnRemoveRemote.DisplayStyle = ToolStripItemDisplayStyle.Image;
             this.btnRemoveRemote.Enabled = false;
-            this.btnRemoveRemote.Image = Resources.delete;
+            this.btnRemoveRemote.Image = Properties.Resources.delete;
             this.btnRemoveRemote.ImageTransparentColor = Color.Magenta;
             this.btnRemoveRemote.Name = "btnRemoveRemote";
             this.btnRemoveRemote.Size = new Size(23, 22);
@@ -1227,7 +1227,7 @@ namespace WelreVio.Source.MainWindow.Deploy
             // 
             // ToolStripMenuItemRemove
             // 
-            this.ToolStripMenuItemRemove.Image = Resources.delete;
+            this.ToolStripMenuItemRemove.Image = Properties.Resources.delete;
             this.ToolStripMenuItemRemove.Name = "ToolStripMenuItemRemove";
             this.ToolStripMenuItemRemove.Size = new Size(117, 22);
             this.ToolStripMenuItemRemove.Text = "Remove";
@@ -1253,7 +1253,7 @@ namespace WelreVio.Source.MainWindow.Deploy
             // 
             // toolStripMenuItemSend
             // 
-            this.toolStripMenuItemSend.Image = Resources.next;
+            this.toolStripMenuItemSend.Image = Properties.Resources.next;
             this.toolStripMenuItemSend.Name = "toolStripMenuItemSend";
             this.toolStripMenuItemSend.Size = new Size(100, 22);
             this.toolStripMenuItemSend.Text = "Send";

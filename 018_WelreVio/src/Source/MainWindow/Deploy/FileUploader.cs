@@ -58,7 +58,7 @@ namespace WelreVio.Source.MainWindow.Deploy
         {
             List<MyFileInfo> result = new List<MyFileInfo>();
 
-            if (file.FileType != FileType.Folder) return result;
+            if (file.FileType != FileType.Directory) return result;
             if (e.Cancel) return result;
 
             try
@@ -76,7 +76,7 @@ namespace WelreVio.Source.MainWindow.Deploy
                 foreach (string f in Directory.GetDirectories(Path.Combine(_baseDirectoryLocal, file.FileName)))
                 {
                     string relativePath = Uri.UnescapeDataString(uri.MakeRelativeUri(new Uri(f)).ToString());
-                    var myFile = new MyFileInfo {FileName = relativePath, FileType = FileType.Folder};
+                    var myFile = new MyFileInfo {FileName = relativePath, FileType = FileType.Directory};
                     result.Add(myFile);
                     if (e.Cancel) return result;
                     result.AddRange(GetAllFiles(myFile, e));
@@ -96,7 +96,7 @@ namespace WelreVio.Source.MainWindow.Deploy
         private void InitializeUploading(DoWorkEventArgs e)
         {
             var filesOnly = _filesToUpload.Where(v => v.FileType == FileType.File).ToList();
-            foreach (MyFileInfo fileInfo in _filesToUpload.Where(v => v.FileType == FileType.Folder))
+            foreach (MyFileInfo fileInfo in _filesToUpload.Where(v => v.FileType == FileType.Directory))
             {
                 filesOnly.Add(fileInfo);
                 filesOnly.AddRange(GetAllFiles(fileInfo, e));

@@ -156,11 +156,11 @@ namespace WelreVio.Source.MainWindow.Deploy
             {
                 key = "~dir";
             }
-            else if (fileInfo.FileType == FileType.Volume)
+            else if (fileInfo.FileType == FileType.Disk)
             {
                 key = "~disk";
             }
-            else if (fileInfo.FileType == FileType.ParentDirectory)
+            else if (fileInfo.FileType == FileType.Parent)
             {
                 key = "~parent";
             }
@@ -190,7 +190,7 @@ namespace WelreVio.Source.MainWindow.Deploy
                 {
                     icon = IconManager.FindIconForFilename(fileInfo.FileName, false);
                 }
-                else if (fileInfo.FileType == FileType.Volume)
+                else if (fileInfo.FileType == FileType.Disk)
                 {
                     icon = IconManager.FindIconForDrive(false);
                 }
@@ -220,7 +220,7 @@ namespace WelreVio.Source.MainWindow.Deploy
         private void PerformSelection(MyFileInfo fileInfo)
         {
             // An empty directory is the top level, which has no parent.
-            if (string.IsNullOrEmpty(CurrentDirectory) && fileInfo.FileType == FileType.ParentDirectory)
+            if (string.IsNullOrEmpty(CurrentDirectory) && fileInfo.FileType == FileType.Parent)
             {
                 // Invalid, can not go there
                 return;
@@ -228,7 +228,7 @@ namespace WelreVio.Source.MainWindow.Deploy
             string destination;
             // At a root such as "C:\", GetPathRoot returns the path itself, so ".." leads to the
             // empty top level instead of back to the same root.
-            if (!string.IsNullOrEmpty(CurrentDirectory) && fileInfo.FileType == FileType.ParentDirectory && Path.GetPathRoot(CurrentDirectory) == CurrentDirectory)
+            if (!string.IsNullOrEmpty(CurrentDirectory) && fileInfo.FileType == FileType.Parent && Path.GetPathRoot(CurrentDirectory) == CurrentDirectory)
             {
                 destination = string.Empty;
             }
@@ -287,7 +287,7 @@ namespace WelreVio.Source.MainWindow.Deploy
             {
                 // Backspace goes up one level as if a ".." entry were activated, whatever is
                 // selected.
-                this.PerformSelection(new MyFileInfo() { FileName = "..", FileType = FileType.ParentDirectory });
+                this.PerformSelection(new MyFileInfo() { FileName = "..", FileType = FileType.Parent });
             }
         }
 
