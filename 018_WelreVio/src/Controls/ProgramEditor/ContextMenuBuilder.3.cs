@@ -33,7 +33,7 @@ namespace WelreVio.Controls.ProgramEditor
             // always-disabled item so the menu layout stays stable.
             switch (input.ParentFilter.FilterType.FilterKind)
             {
-                case FilterKind.Filter:
+                case FilterKind.NativeFilter:
                     return CreateItem
                     (
                         Tr("Remove Input"),
@@ -56,7 +56,7 @@ namespace WelreVio.Controls.ProgramEditor
                     // Macrofilter inputs reuse the dedicated item. A non-MacrofilterInput type
                     // reaches it as null.
                     return RemoveMacrofilterInput((((GarmetraTypedInput)input)).InputType as MacrofilterInput);
-                case FilterKind.GlobalParameter:
+                case FilterKind.ParameterAccessBlock:
                     return CreateItem
                     (
                         Tr("Remove Input"),
@@ -79,7 +79,7 @@ namespace WelreVio.Controls.ProgramEditor
         {
             switch (output.ParentFilter.FilterType.FilterKind)
             {
-                case FilterKind.Filter:
+                case FilterKind.NativeFilter:
                     return CreateItem
                     (
                         Tr("Remove Output"),
@@ -106,7 +106,7 @@ namespace WelreVio.Controls.ProgramEditor
                     );
                 case FilterKind.MacroFilter:
                     return RemoveMacrofilterOutput(output.OutputType as MacrofilterOutput);
-                case FilterKind.GlobalParameter:
+                case FilterKind.ParameterAccessBlock:
                     return CreateItem
                     (
                         Tr("Remove Output"),
@@ -442,7 +442,7 @@ namespace WelreVio.Controls.ProgramEditor
             // implemented are never listed.
             if (supportedViews.Count > 1)
             {
-                foreach (var description in supportedViews.Where(desc => (desc.GetPortSupportLevel(port.OriginalPort) == PortSupportType.Full)))
+                foreach (var description in supportedViews.Where(desc => (desc.GetPortSupportLevel(port.OriginalPort) == PortSupportType.Main)))
                 {
                     // Copied into a local so each click handler keeps its own description.
                     var foreachDescription = description;
@@ -450,14 +450,14 @@ namespace WelreVio.Controls.ProgramEditor
                 }
                 // The separator appears only when at least one full-support entry was added above
                 // it.
-                if (supportedViews.Any(desc => (desc.GetPortSupportLevel(port.OriginalPort) == PortSupportType.Full)))
+                if (supportedViews.Any(desc => (desc.GetPortSupportLevel(port.OriginalPort) == PortSupportType.Main)))
                 {
                     item.DropDownItems.Add(new ToolStripSeparator());
                 }
                 foreach (var description in supportedViews.Where(desc =>
                 {
                     var level = desc.GetPortSupportLevel(port.OriginalPort);
-                    return level != PortSupportType.Full && level != PortSupportType.NotImplemented;
+                    return level != PortSupportType.Main && level != PortSupportType.None;
                 }))
                 {
                     var foreachDescription = description;

@@ -687,8 +687,8 @@ namespace WelreVio.Controls.ProgramEditor
             {
                 // Without one source per variant, with a single section, or when the macro is
                 // pulled, there is only the default section to choose.
-                if (MacrofilterVariant.ParentMacro.Structure != MacroStructure.OneSourcePerVariant ||
-                    MacrofilterVariant.Structure == VariantStructure.SingleSection || MacrofilterVariant.ParentMacro.UseType == MacroUseType.Pull)
+                if (MacrofilterVariant.ParentMacro.Structure != MacroStructure.VariantStep ||
+                    MacrofilterVariant.Structure == VariantStructure.Basic || MacrofilterVariant.ParentMacro.UseType == MacroUseType.WorkerTask)
                     return MacrofilterVariant.DefaultSection;
 
                 // The section follows the last selected element; when nothing matches, the
@@ -706,7 +706,7 @@ namespace WelreVio.Controls.ProgramEditor
                     case ProgramElementType.MacrofilterOutputs:
                         return MacrofilterVariant.Sections.Last();
 
-                    case ProgramElementType.ProgramInput:
+                    case ProgramElementType.GlobalParameter:
                         var port = element.GlobalParameter.Connections
                             .Select(c => c.DestinationPort)
                             .Where(input => input.ParentMacroVariant == MacrofilterVariant)
@@ -902,11 +902,11 @@ namespace WelreVio.Controls.ProgramEditor
                     }
                     break;
 
-                case ProgramElementType.SectionStructure:
+                case ProgramElementType.MacrofilterVariantSection:
                     return Elements.OfType<SectionRegion>().FirstOrDefault(
                         sr => sr.Section == programElement.MacrofilterVariantSection);
 
-                case ProgramElementType.ExpressionInline:
+                case ProgramElementType.ExpressionRepoItem:
                     return Blocks.OfType<IFilterInstanceBlock>()
                         .Where(instanceBlock =>
                             instanceBlock.FilterInstance.FilterType == programElement.ExpressionRepoItem)
@@ -1054,10 +1054,10 @@ namespace WelreVio.Controls.ProgramEditor
                     {
                         HighlightType type;
 
-                        if (showGrabSuggestions && sectionRegion.Section.SectionType == MacrofilterVariantSectionType.Acquisition)
+                        if (showGrabSuggestions && sectionRegion.Section.SectionType == MacrofilterVariantSectionType.Acquire)
                             type = HighlightType.GrabSectionSuggestion;
                         else
-                            type = HighlightType.GenericSectionSuggestion;
+                            type = HighlightType.Suggestion;
 
                         HighlightService.Highlight(ModelElementHostProvider.ToElementHost(sectionRegion.Section, MacrofilterInstance), type);
                     }
@@ -1096,9 +1096,9 @@ namespace WelreVio.Controls.ProgramEditor
         {
             var macrofilter = ViewSource.Macrofilter;
             var variant = ViewSource.MacrofilterVariant;
-            bool hasTimingSection = variant.Structure == VariantStructure.OneModePerCycle;
-            bool isPull = macrofilter.UseType == MacroUseType.Pull;
-            bool isSingleSourcePerVariant = macrofilter.Structure == MacroStructure.OneSourcePerVariant;
+            bool hasTimingSection = variant.Structure == VariantStructure.ErrorHandler;
+            bool isPull = macrofilter.UseType == MacroUseType.WorkerTask;
+            bool isSingleSourcePerVariant = macrofilter.Structure == MacroStructure.VariantStep;
 
             if (!macrofilter.IsEntryPoint)
             {
@@ -1117,7 +1117,7 @@ namespace WelreVio.Controls.ProgramEditor
 
                 elements.Add(new Region(string.Empty, blocks, this, GetFicheConnectors(blocks))
                 {
-                    Visible = Canvas.Settings.EditorViewType == EditorViewType.Wide
+                    Visible = Canvas.Settings.EditorViewType == EditorViewType.Full
                 });
             }
 
@@ -1165,7 +1165,7 @@ namespace WelreVio.Controls.ProgramEditor
             if (elements.OfType<SectionRegion>().Count() == 1)
             {
                 foreach (var region in elements.OfType<Region>().Skip(1))
-                    region.Visible = Canvas.Settings.EditorViewType == EditorViewType.Wide;
+                    region.Visible = Canvas.Settings.EditorViewType == EditorViewType.Full;
             }
         }
 
@@ -1413,7 +1413,7 @@ namespace WelreVio.Controls.ProgramEditor
 
                     // Fiche connectors extend leftward from their Location, so their horizontal
                     // test runs from X - Width to X instead of X to X + Width.
-                    if (fe != null && fe.ConnectorType == WelreVio.Program.Linq.PortConnectorType.Fiche)
+                    if (fe != null && fe.ConnectorType == WelreVio.Program.Linq.PortConnectorType.Secondary)
                     {
                         return e.Location.X >= rect.Left && e.Location.X - e.Size.Width <= rect.Right;
                     }
@@ -1447,7 +1447,7 @@ namespace WelreVio.Controls.ProgramEditor
 
                     var fe = e as FicheConnector;
 
-                    if (fe != null && fe.ConnectorType == WelreVio.Program.Linq.PortConnectorType.Fiche)
+                    if (fe != null && fe.ConnectorType == WelreVio.Program.Linq.PortConnectorType.Secondary)
                     {
                         return e.Location.X >= rect.Left && e.Location.X - e.Size.Width <= rect.Right;
                     }

@@ -15,8 +15,8 @@ namespace WelreVio.Controls.ProgramEditor
         {
             switch (view.Canvas.Settings.EditorViewType)
             {
-                case EditorViewType.Typical:
-                case EditorViewType.Detailed:
+                case EditorViewType.Compact:
+                case EditorViewType.Full:
                     // Expression filters get their own block classes in every view type.
                     return instance.FilterType.FilterKind == FilterKind.ExpressionsFilter
                         ? new ExpressionBlock(view, new ExpressionBlockLayoutManager(view.Canvas), null, instance)
@@ -103,17 +103,17 @@ namespace WelreVio.Controls.ProgramEditor
 
             // Typical view shows only required ports; Minimal and Detailed both show the detailed
             // set.
-            var portVisibilityLevel = PortVisibilityLevel.Required;
+            var portVisibilityLevel = PortVisibilityLevel.Minimal;
 
-            if (view.Canvas.Settings.EditorViewType != EditorViewType.Typical)
+            if (view.Canvas.Settings.EditorViewType != EditorViewType.Compact)
             {
-                portVisibilityLevel = PortVisibilityLevel.Detailed;
+                portVisibilityLevel = PortVisibilityLevel.Full;
             }
 
             return GetBlock(
                     previewModel.Main.Variants[0].DefaultSection.AddInstance(
                             repo,
-                            !String.IsNullOrWhiteSpace(typeParam) ? new PinDataType(typeParam) : (PinDataType)null,
+                            !string.IsNullOrWhiteSpace(typeParam) ? new PinDataType(typeParam) : (PinDataType)null,
                             true, portVisibilityLevel), view);
         }
     }

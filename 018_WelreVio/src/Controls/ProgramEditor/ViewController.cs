@@ -312,7 +312,7 @@ namespace WelreVio.Controls.ProgramEditor
                             }
                         }
 
-                        if (element.Type == ProgramElementType.CustomFilterExpression)
+                        if (element.Type == ProgramElementType.ExpressionRepoItem)
                         {
                             // A custom filter expression is resolved to the host of its filter
                             // instance, so the branches below treat it as a block.
@@ -350,18 +350,18 @@ namespace WelreVio.Controls.ProgramEditor
 
                             // A port connector or a connected port stays selected and shows its
                             // connections, whichever branch above ran.
-                            if (element.Type == ProgramElementType.BlockPortConnector || element.Port.IsConnected)
+                            if (element.Type == ProgramElementType.DataConnectionSource || element.Port.IsConnected)
                             {
                                 selectionService.Select(element);
                                 if (element.IsOutputPort)
                                 {
                                     highlightService.Highlight(((OutputPort)element.Port).Connections, View.MacrofilterInstance,
-                                                               HighlightType.PortConnection);
+                                                               HighlightType.Connected);
                                 }
                                 else if (element.IsInputPort)
                                 {
                                     highlightService.Highlight(((InputPort)element.Port).Connection, View.MacrofilterInstance,
-                                                               HighlightType.PortConnection);
+                                                               HighlightType.Connected);
                                 }
                             }
                         }
@@ -378,17 +378,17 @@ namespace WelreVio.Controls.ProgramEditor
                             selectionService.Clear(host => host.IsPort);
                             HighlightSelectedBlockConnections();
                         }
-                        else if (element.Type == ProgramElementType.Instance)
+                        else if (element.Type == ProgramElementType.ConnectionLabel)
                         {
                             selectionService.Select(element);
-                            highlightService.Highlight(element.Connection, View.MacrofilterInstance, HighlightType.PortConnection);
+                            highlightService.Highlight(element.Connection, View.MacrofilterInstance, HighlightType.Connected);
                         }
-                        else if (element.Type == ProgramElementType.Outputs)
+                        else if (element.Type == ProgramElementType.ExternalInputs)
                         {
                             selectionService.Select(element);
-                            highlightService.Highlight(element.ExternalInputs.Select(ei => ei.Connection), View.MacrofilterInstance, HighlightType.PortConnection);
+                            highlightService.Highlight(element.ExternalInputs.Select(ei => ei.Connection), View.MacrofilterInstance, HighlightType.Connected);
                         }
-                        else if (element.Type == ProgramElementType.GlobalParameterInitialization || element.Type == ProgramElementType.QueueInitialization)
+                        else if (element.Type == ProgramElementType.GlobalParameter || element.Type == ProgramElementType.Queue)
                         {
                             selectionService.Clear();
                             selectionService.Select(element);
@@ -405,7 +405,7 @@ namespace WelreVio.Controls.ProgramEditor
                             var connectionElement = element;
                             // A connection source is mapped to its connection line, so the same
                             // connection is selected whichever part was pressed.
-                            if (connectionElement.Type == ProgramElementType.ConnectionSource)
+                            if (connectionElement.Type == ProgramElementType.ConnectionArrow)
                             {
                                 connectionElement = ModelElementHost.CreateConnectionLine(element.Connection);
                             }
@@ -433,7 +433,7 @@ namespace WelreVio.Controls.ProgramEditor
                                 }
                             }
                         }
-                        else if (element.Type == ProgramElementType.ConnectionLine)
+                        else if (element.Type == ProgramElementType.ConnectionsRoot)
                         {
                             selectionService.Clear();
                             // Of the overlapping lines, the one with the highest ZIndex (the one
@@ -476,20 +476,20 @@ namespace WelreVio.Controls.ProgramEditor
                             connections.AddRange(el.FilterInstance.Inputs.Where(input => input.IsConnected).Select(input => input.Connection));
                             connections.AddRange(el.FilterInstance.Outputs.Where(output => output.IsConnected).SelectMany(output => output.Connections));
                             break;
-                        case ProgramElementType.Body:
+                        case ProgramElementType.MacrofilterInputs:
                             // For Body the variant inputs are used and for Result the variant
                             // outputs, so these blocks show the connections at the macrofilter
                             // boundary.
                             connections.AddRange(el.ParentMacrofilterVariant.Inputs.Where(input => input.IsConnected).SelectMany(input => input.Connections));
                             break;
-                        case ProgramElementType.Result:
+                        case ProgramElementType.MacrofilterOutputs:
                             connections.AddRange(el.ParentMacrofilterVariant.Outputs.Where(output => output.IsConnected).Select(output => output.Connection));
                             break;
                     }
                 }
                 foreach (var cn in connections.Distinct())
                 {
-                    highlightService.Highlight(cn, View.MacrofilterInstance, HighlightType.PortConnection);
+                    highlightService.Highlight(cn, View.MacrofilterInstance, HighlightType.Connected);
                 }
             }
         }
@@ -502,17 +502,17 @@ namespace WelreVio.Controls.ProgramEditor
         {
             foreach (var port in selectionService.GetSelectedConnections().SelectMany(c => new Port[] { c.SourcePort, c.DestinationPort }))
             {
-                highlightService.Highlight(port, View.MacrofilterInstance, HighlightType.PortConnection);
+                highlightService.Highlight(port, View.MacrofilterInstance, HighlightType.Connected);
                 if (port is IFilterInstancePort)
                 {
-                    highlightService.Highlight(ModelElementHostProvider.ToElementHost(  ((IFilterInstancePort)port).ParentFilter , View.MacrofilterInstance), HighlightType.PortConnection);
+                    highlightService.Highlight(ModelElementHostProvider.ToElementHost(  ((IFilterInstancePort)port).ParentFilter , View.MacrofilterInstance), HighlightType.Connected);
                 }else if (port is VariantStartPort)
                 {
-                    highlightService.Highlight(ModelElementHost.CreateMacrofilterInputs(View.ViewSource.MacrofilterVariant, View.MacrofilterInstance), HighlightType.PortConnection);
+                    highlightService.Highlight(ModelElementHost.CreateMacrofilterInputs(View.ViewSource.MacrofilterVariant, View.MacrofilterInstance), HighlightType.Connected);
                 }
                 else if(port is VariantEndPort)
                 {
-                    highlightService.Highlight(ModelElementHost.CreateMacrofilterOutputs(View.ViewSource.MacrofilterVariant, View.MacrofilterInstance), HighlightType.PortConnection);
+                    highlightService.Highlight(ModelElementHost.CreateMacrofilterOutputs(View.ViewSource.MacrofilterVariant, View.MacrofilterInstance), HighlightType.Connected);
                 }
             }
         }
@@ -611,7 +611,7 @@ namespace WelreVio.Controls.ProgramEditor
                 // A plain click on one item of a multi-selection made only of elements reduces the
                 // selection to that item. This is done on release, not on press, so pressing on a
                 // selected block can still drag the whole group.
-                if (selectionService.Size > 1 && selectionService.IsSelected(element) && (selectionService.GetSelectionType() & ~SelectionType.Element) == 0)
+                if (selectionService.Size > 1 && selectionService.IsSelected(element) && (selectionService.GetSelectionType() & ~SelectionType.Blocks) == 0)
                 {
                     using (selectionService.BeginTransaction(ProgramCanvas.GetControl()))
                     {
@@ -768,7 +768,7 @@ namespace WelreVio.Controls.ProgramEditor
                 pt.Y += ProgramCanvas.Frame.Y;
                 ModelElementHost element = View.GetElementAtLocation(pt);
                 if (element.Type == ProgramElementType.FilterInstance
-                    && (element.FilterInstance.FilterType.FilterKind == FilterKind.InputMacrofilter || element.FilterInstance.FilterType.FilterKind == FilterKind.OutputMacrofilter))
+                    && (element.FilterInstance.FilterType.FilterKind == FilterKind.MacroFilter || element.FilterInstance.FilterType.FilterKind == FilterKind.MacroFilter))
                 {
                     InputInterpreter = GetDefaultInterpreter();
                 }
@@ -881,7 +881,7 @@ namespace WelreVio.Controls.ProgramEditor
                 }
                 else
                 {
-                    quickInsertionSlot = insertionSlots.Where(s => s.Section.SectionType == MacrofilterVariantSectionType.Body).Last();
+                    quickInsertionSlot = insertionSlots.Where(s => s.Section.SectionType == MacrofilterVariantSectionType.Process).Last();
                 }
             }
             View.BeginQuickFilterInsertion(quickInsertionSlot);
@@ -967,7 +967,7 @@ namespace WelreVio.Controls.ProgramEditor
                         res = GetInstanceMoverInterpreter();
                         break;
                     }
-                case ProgramElementType.FilterInstanceSetter:
+                case ProgramElementType.CommentBlock:
                     {
                         if (!(res is ConnectionCreator))
                         {
@@ -986,11 +986,11 @@ namespace WelreVio.Controls.ProgramEditor
             ModelElementHost startElement = ModelElementHost.Empty;
             switch (element.Type)
             {
-                case ProgramElementType.ConnectionSource:
+                case ProgramElementType.ConnectionArrow:
                 case ProgramElementType.ConnectionLine:
-                case ProgramElementType.RegisterChangeBlock:
-                case ProgramElementType.Instance:
-                case ProgramElementType.BlockPortConnector:
+                case ProgramElementType.ConnectionsRoot:
+                case ProgramElementType.ConnectionLabel:
+                case ProgramElementType.DataConnectionSource:
                     {
                         startElement = element;
                         break;
