@@ -18,6 +18,8 @@ using TallaRo.Data.Dialogs;
 using TallaRo.Data.InlineEditors;
 using Garmetra;
 using ZENLEVIO.Controls.PropertyType;
+using Translator = ZENLEVIO.Common.Translator;
+using String = System.String;
 
 namespace WelreVio
 {
@@ -93,14 +95,14 @@ namespace WelreVio
                     if (type.IsOptional)
                     {
                         //unwrap optional
-                        if (defaultData.TypeKind == TypeKind.Optional)
+                        if (defaultData.TypeKind == TypeKind.OPTIONAL)
                             DefaultData = defaultData.asOptional().Value.Clone();
                         else
                             DefaultData = defaultData.Clone();
                     } else if (type.IsConditional)
                     {
                         //unwrap conditional
-                        if (defaultData.TypeKind == TypeKind.Conditional)
+                        if (defaultData.TypeKind == TypeKind.CONDITIONAL)
                             DefaultData = defaultData.asConditional().Value.Clone();
                         else
                             DefaultData = defaultData.Clone();
@@ -160,7 +162,7 @@ namespace WelreVio
             InitializeComponent();
             editMode = mode;
 
-            propertiesControl.HideColumn(ColumnName.Description);
+            propertiesControl.HideColumn(ColumnName.Tip);
             // This assignment can raise ValueChanged, which calls the queue trimming handler
             // before the rest of the setup has run.
             nudMaxQueueSize.Value = maxQueueSize;
@@ -535,10 +537,10 @@ namespace WelreVio
             switch (this.editMode)
             {
                 case EditMode.GlobalParameter:
-                    TallaRoHelp.Show(HelpTools.GetUrlForFilterKind(FilterKind.GlobalParameters));
+                    TallaRoHelp.Show(HelpTools.GetUrlForFilterKind(FilterKind.ParameterAccessBlock));
                     break;
                 case EditMode.Queue:
-                    TallaRoHelp.Show(HelpTools.GetUrlForFilterKind(FilterKind.QueueUse));
+                    TallaRoHelp.Show(HelpTools.GetUrlForFilterKind(FilterKind.QueueAccessBlock));
                     break;
             }
         }
@@ -576,7 +578,7 @@ namespace WelreVio
         {
             if(DefaultData != null)
             {
-                if(DefaultData.TypeKind == TypeKind.List)
+                if(DefaultData.TypeKind == TypeKind.LIST)
                 {
                     // trim queue if current data is greater than max queue size
                     var lst = DefaultData.asList();

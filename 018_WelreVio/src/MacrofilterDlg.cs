@@ -75,7 +75,7 @@ namespace WelreVio
             // Only Variant macros show the fork panel, and only Task macros show the
             // memory-release option. The other panels stay hidden, and the dialog resizes itself
             // because it is auto-sized.
-            SwitchVariantsMode(macro.Structure == MacroStructure.Variant);
+            SwitchVariantsMode(macro.Structure == MacroStructure.VariantStep);
             SwitchReleaseDataMode(macro.Structure == MacroStructure.Task);
 
             selectingModuleComboBox.Items.Add(macro.ParentProgram.MainModule);
@@ -97,15 +97,15 @@ namespace WelreVio
             // unless the user picks another icon.
             iconPath = macro.IconPath;
             UpdateIconsCombo(macro);
-            if (macro.Structure == MacroStructure.Variant)
+            if (macro.Structure == MacroStructure.VariantStep)
             {
                 forkComboBox1.PopulatePortsList(macro);
             }
 
             // A built-in macro cannot move to another module. Only a standard macro can change its
             // access.
-            selectingModuleComboBox.Enabled = !(macro.UseType == MacroUseType.Builtin);
-            comboBoxAccess.Enabled = macro.UseType == MacroUseType.Standard;
+            selectingModuleComboBox.Enabled = !(macro.UseType == MacroUseType.EventHandler);
+            comboBoxAccess.Enabled = macro.UseType == MacroUseType.Normal;
 
             releaseDataCheckBox.Checked = macro.ReleaseMemory;
             selectingModuleComboBox.SelectedItem = macro.ParentModule;
@@ -158,36 +158,36 @@ namespace WelreVio
             {
                 predefinedIcons = new[]
                 {
-                    new IconItem(Resources.green_macro_background_task_48px, green, IconType.Green),
-                    new IconItem(Resources.red_macro_background_task_48px, red, IconType.Red),
-                    new IconItem(Resources.blue_macro_background_task_48px, blue, IconType.Blue)
+                    new IconItem(Properties.Resources.green_macro_background_task_48px, green, IconType.Green),
+                    new IconItem(Properties.Resources.red_macro_background_task_48px, red, IconType.Red),
+                    new IconItem(Properties.Resources.blue_macro_background_task_48px, blue, IconType.Blue)
                 };
             }
             else if (macro.Structure == MacroStructure.Step)
             {
                 predefinedIcons = new[]
                 {
-                    new IconItem(Resources.green_macro_step_48px, green, IconType.Green),
-                    new IconItem(Resources.red_macro_step_48px, red, IconType.Red),
-                    new IconItem(Resources.blue_macro_step_48px, blue, IconType.Blue)
+                    new IconItem(Properties.Resources.green_macro_step_48px, green, IconType.Green),
+                    new IconItem(Properties.Resources.red_macro_step_48px, red, IconType.Red),
+                    new IconItem(Properties.Resources.blue_macro_step_48px, blue, IconType.Blue)
                 };
             }
             else if (macro.Structure == MacroStructure.Task)
             {
                 predefinedIcons = new[]
                 {
-                    new IconItem(Resources.green_macro_task_48px, green, IconType.Green),
-                    new IconItem(Resources.red_macro_task_48px, red, IconType.Red),
-                    new IconItem(Resources.blue_macro_task_48px, blue, IconType.Blue)
+                    new IconItem(Properties.Resources.green_macro_task_48px, green, IconType.Green),
+                    new IconItem(Properties.Resources.red_macro_task_48px, red, IconType.Red),
+                    new IconItem(Properties.Resources.blue_macro_task_48px, blue, IconType.Blue)
                 };
             }
-            else if (macro.Structure == MacroStructure.Variant)
+            else if (macro.Structure == MacroStructure.VariantStep)
             {
                 predefinedIcons = new[]
                 {
-                    new IconItem(Resources.green_macro_variant_48px, green, IconType.Green),
-                    new IconItem(Resources.red_macro_variant_48px, red, IconType.Red),
-                    new IconItem(Resources.blue_macro_variant_48px, blue, IconType.Blue)
+                    new IconItem(Properties.Resources.green_macro_variant_48px, green, IconType.Green),
+                    new IconItem(Properties.Resources.red_macro_variant_48px, red, IconType.Red),
+                    new IconItem(Properties.Resources.blue_macro_variant_48px, blue, IconType.Blue)
                 };
             }
             if (predefinedIcons != null)
@@ -237,15 +237,15 @@ namespace WelreVio
             {
                 if (macroToEdit.UseType == MacroUseType.WorkerTask)
                 {
-                    return Resources.macro_background_task_48px;
+                    return Properties.Resources.macro_background_task_48px;
                 }
-                return Resources.macro_task_48px;
+                return Properties.Resources.macro_task_48px;
             }
-            if (macroToEdit.Structure == MacroStructure.Variant)
+            if (macroToEdit.Structure == MacroStructure.VariantStep)
             {
-                return Resources.macro_variant_48px;
+                return Properties.Resources.macro_variant_48px;
             }
-            return Resources.macro_step_48px;
+            return Properties.Resources.macro_step_48px;
         }
 
         private void SwitchVariantsMode(bool showVariants)
@@ -287,7 +287,7 @@ namespace WelreVio
                 case MacroStructure.Task:
                     Text = Tr("Edit Task Macrofilter");
                     break;
-                case MacroStructure.Variant:
+                case MacroStructure.VariantStep:
                     Text = Tr("Edit Variant Macrofilter");
                     break;
             }
@@ -318,7 +318,7 @@ namespace WelreVio
                 return;
             }
 
-            if (macroToEdit.Structure == MacroStructure.Variant)
+            if (macroToEdit.Structure == MacroStructure.VariantStep)
             {
                 // This branch assumes a port is selected, because the fork list is filled only for
                 // Variant macros.
@@ -328,7 +328,7 @@ namespace WelreVio
                 // accepts only if the user agrees to the connections this would invalidate.
                 if (!UserActionValidator.ValidateAction(problemVisualizer, this, newFork.ParentMacro,
                     sibling => sibling.SetFork(newFork.FindSibling(sibling.ParentProgram)),
-                    Tr("Making port a fork will cause the invalidation of the connections listed below.")))
+                    Tr("Making port a fork will cause the invalidation of the connections listed below."), false, null))
                 {
                     return;
                 }

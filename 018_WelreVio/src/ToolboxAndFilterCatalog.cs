@@ -226,17 +226,17 @@ namespace WelreVio
         }
 
         /// <summary>
-        /// Fires DragEnd once the drag stops: Cancel gives CANCELED, a drop with last feedback
-        /// effect None gives MISSED, anything else DROPPED. Relies on GiveFeedback having stored
+        /// Fires DragEnd once the drag stops: Cancel gives Canceled, a drop with last feedback
+        /// effect None gives Refused, anything else Accepted. Relies on GiveFeedback having stored
         /// the last effect.
         /// </summary>
         private void DragContinue(object sender, QueryContinueDragEventArgs e)
         {
             if (e.Action != DragAction.Continue)
             {
-                DragEndType dropAction = e.Action == DragAction.Cancel ? DragEndType.CANCELED : 
-                    currentDragDropEffect == DragDropEffects.None ? DragEndType.MISSED :
-                    DragEndType.DROPPED;
+                DragEndType dropAction = e.Action == DragAction.Cancel ? DragEndType.Canceled : 
+                    currentDragDropEffect == DragDropEffects.None ? DragEndType.Refused :
+                    DragEndType.Accepted;
                 DragEnd?.Invoke(this, new DragEndEventArgs(dropAction));
             }
         }

@@ -24,7 +24,7 @@ namespace WelreVio
             WelreVio.Program.ProgramModel parentProgram = siblingFinder.ParentProgram;
             try
             {
-                parentProgram.FindProblemsAfterAction(actionOnSibling, siblingFinder);
+                parentProgram.FindProblemsAfterAction(actionOnSibling, siblingFinder, false);
             }
             catch (Exception exception)
             {

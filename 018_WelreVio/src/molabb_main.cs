@@ -148,7 +148,7 @@ namespace WelreVio
                             Translator.Tr("To use this feature, you need to buy the Professional edition of WelreVio."),
                             MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 
-            Log.Instance.WriteMessage(LogLevel.Message,
+            Log.Instance.WriteMessage(LogLevel.Info,
                                       Translator.Tr("User types are disabled in {0} edition", editionLabel) + ". " +
                                       Translator.Tr("To use this feature, you need to buy the Professional edition of WelreVio."));
         }
@@ -312,7 +312,7 @@ namespace WelreVio
             {
                 // Any failure, such as an invalid path from GetFullPath or a failed Process.Start,
                 // is only logged and never shown in a dialog.
-                Log.Instance.WriteMessage(LogLevel.Exception, Translator.Tr("Invalid module file path: {0}", module.Path));
+                Log.Instance.WriteMessage(LogLevel.Error, Translator.Tr("Invalid module file path: {0}", module.Path));
             }
         }
 
@@ -847,7 +847,7 @@ namespace WelreVio
         {
             var selectedPath = "";
             string attachmentName = null;
-            AttachmentType type = AttachmentType.AttachmentFile;
+            AttachmentType type = AttachmentType.File;
             var showOnStartup = false;
             var editFileName = false;
 
@@ -881,7 +881,7 @@ namespace WelreVio
                     showOnStartup = form.ShowOnStartup;
 
                     var fullPath = "";
-                    if (type == AttachmentType.AttachmentFile)
+                    if (type == AttachmentType.File)
                     {
                         fullPath = Path.GetFullPath(selectedPath);
                         // A path ending in a directory separator resolves to an empty file name
@@ -893,7 +893,7 @@ namespace WelreVio
                             continue;
                         }
                     }
-                    if (form.Type == AttachmentType.AttachmentUrl)
+                    if (form.Type == AttachmentType.Url)
                     {
                         // The URL may contain only unreserved and reserved URI characters. Percent
                         // signs and spaces are outside the list, so percent-encoded or
@@ -917,7 +917,7 @@ namespace WelreVio
                     {
                         // Applies only to file attachments whose path is neither an existing file
                         // nor an existing directory.
-                        if (type == AttachmentType.AttachmentFile && !Directory.Exists(fullPath) && !File.Exists(fullPath))
+                        if (type == AttachmentType.File && !Directory.Exists(fullPath) && !File.Exists(fullPath))
                         {
                             if (
                                 MessageBox.Show(Translator.Tr("Do you want to create empty file?"),

@@ -13,6 +13,11 @@ namespace ZENLEVIO.Common
     {
         public static readonly UserFiltersLibraryDescription Empty = new UserFiltersLibraryDescription();
 
+        public bool IsEmpty
+        {
+            get { return Equals(Empty); }
+        }
+
         public string Path32 { get; set; }
         public string Path64 { get; set; }
         public string Solution { get; set; }

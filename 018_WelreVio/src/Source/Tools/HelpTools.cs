@@ -10,7 +10,7 @@ namespace WelreVio.Source.Tools
             if (item == null) return string.Empty;
 
             // managed queue
-            if (item.FilterKind == FilterKind.Queue)
+            if (item.FilterKind == FilterKind.QueueAccessBlock)
             {
                 return "filters/Queues/" + item.Name + ".html";
             }
@@ -46,12 +46,12 @@ namespace WelreVio.Source.Tools
         {
             switch (kind)
             {
-                case FilterKind.Macro: return "user_interface/CreatingMacrofilters.html";
-                case FilterKind.Formula: return "programming_model/Formulas.html";
-                case FilterKind.Parameter: return "user_interface/ProjectExplorer.html#GlobalParameters";
-                case FilterKind.Comment: return "user_interface/ConnectingAndConfiguringFilters.html#CommentBlock";
-                case FilterKind.MacroProgram: return null;
-                case FilterKind.Queue: return "user_interface/ProjectExplorer.html#Queues";
+                case FilterKind.MacroFilter: return "user_interface/CreatingMacrofilters.html";
+                case FilterKind.ExpressionsFilter: return "programming_model/Formulas.html";
+                case FilterKind.ParameterAccessBlock: return "user_interface/ProjectExplorer.html#GlobalParameters";
+                case FilterKind.CommentBlock: return "user_interface/ConnectingAndConfiguringFilters.html#CommentBlock";
+                case FilterKind.UnknownFilter: return null;
+                case FilterKind.QueueAccessBlock: return "user_interface/ProjectExplorer.html#Queues";
                 default: return null;
             }
         }

@@ -167,7 +167,7 @@ namespace ZENLEVIO.Controls
         {
             // When visualization is set to always hide, the console never opens itself, whatever
             // the message level.
-            if (WelreVio.AVSSettings.Instance.Options.ProgramVisualization == WelreVio.ProgramVisualizationMode.AlwaysHide)
+            if (WelreVio.DRAMEVANSettings.Instance.Options.ProgramVisualization == WelreVio.ProgramVisualizationMode.DisableVisualization)
                 return;
             // Only messages at level 6 or higher open the panel. The pending flag stops a burst of
             // such messages from queuing more than one show request before the first one runs.
@@ -259,7 +259,7 @@ namespace ZENLEVIO.Controls
         {
             // The console's debug mode is written back to the shared settings so that it persists
             // between sessions.
-            WelreVio.AVSSettings.Instance.Options.ConsoleSettings.DebugMode = this.Console.DebugMode;
+            WelreVio.DRAMEVANSettings.Instance.Options.ConsoleSettings.DebugMode = this.Console.DebugMode;
         }
 
         public void UpdateLogLevel()

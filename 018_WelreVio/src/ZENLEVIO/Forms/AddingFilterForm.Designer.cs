@@ -83,7 +83,7 @@ namespace ZENLEVIO.Forms
             this.lfSolutionDirectory.BrowseDialogDescription = "Select the folder for solution";
             this.lfSolutionDirectory.FileName = "";
             this.lfSolutionDirectory.Filter = "";
-            this.lfSolutionDirectory.LoaderMode = ZENLEVIO.Controls.LoadFile.Mode.Directory;
+            this.lfSolutionDirectory.LoaderMode = ZENLEVIO.Controls.LoadFile.Mode.DirectoryMode;
             this.lfSolutionDirectory.Location = new System.Drawing.Point(151, 147);
             this.lfSolutionDirectory.Name = "lfSolutionDirectory";
             this.lfSolutionDirectory.PathButtonsEnabled = false;

@@ -85,7 +85,7 @@ namespace ZENLEVIO.Forms
                     var instanceStack = variantStack + ";[" + InstanceIdStr(filterInstance.FindInstanceIndex(), variant.InstancesCount) + "]" + filterInstance.Name;
                     // The stack is built before the text-note check so the index stays in step
                     // with FindInstanceIndex; text notes produce no line.
-                    if (filterInstance.FilterType.FilterKind == FilterKind.TextNote)
+                    if (filterInstance.FilterType.FilterKind == FilterKind.CommentBlock)
                         continue;
 
                     if (filterInstance.FilterType is Macrofilter macrofilter)

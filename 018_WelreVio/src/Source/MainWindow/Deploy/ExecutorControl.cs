@@ -470,24 +470,24 @@ namespace WelreVio.Source.MainWindow.Deploy
 
             switch (ApplicationStatus)
             {
-                // Empty sets only the open button; run, stop and step stay off because there is no
+                // NoProgram sets only the open button; run, stop and step stay off because there is no
                 // program to act on.
-                case ApplicationStatus.Empty:
+                case ApplicationStatus.NoProgram:
                     labelStatus.Text = Translator.Tr("No program loaded");
                     _openEnabled = true;                    
                     break;
-                case ApplicationStatus.Idle:
+                case ApplicationStatus.NotStarted:
                     labelStatus.Text = Translator.Tr("Idle");
                     _openEnabled = true;
                     iterateEnabled = true;
                     stopEnabled = false;
                     runEnabled = true;
                     break;
-                case ApplicationStatus.LoadingFilters:
+                case ApplicationStatus.Loading:
                     labelStatus.Text = Translator.Tr("Loading filters");
                     _openEnabled = false;                    
                     break;                                   
-                case ApplicationStatus.OpeningProgram:
+                case ApplicationStatus.Opening:
                     labelStatus.Text = Translator.Tr("Opening program");
                     _openEnabled = false;
                     break;
@@ -498,15 +498,15 @@ namespace WelreVio.Source.MainWindow.Deploy
                     stopEnabled = true;
                     runEnabled = false;
                     break;
-                // The three run-once states share one label and allow only stop.
-                case ApplicationStatus.RunningOnce:
-                case ApplicationStatus.RunningOnceOnCameraFrame:
-                case ApplicationStatus.RunningOnceLoop:
+                // The three run-once states (iterating and stepping) share one label and allow only stop.
+                case ApplicationStatus.Iterating:
+                case ApplicationStatus.SteppingInto:
+                case ApplicationStatus.SteppingOver:
                     labelStatus.Text = Translator.Tr("Running once program");
                     _openEnabled = false;
                     stopEnabled = true;
                     break;
-                case ApplicationStatus.StoppingProgram:
+                case ApplicationStatus.Stopping:
                     labelStatus.Text = Translator.Tr("Stopping program");
                     _openEnabled = false;
                     break;
@@ -517,7 +517,7 @@ namespace WelreVio.Source.MainWindow.Deploy
                     stopEnabled = true;
                     runEnabled = true;
                     break;
-                case ApplicationStatus.PausingProgram:
+                case ApplicationStatus.Pausing:
                     labelStatus.Text = Translator.Tr("Program pausing");
                     _openEnabled = false;
                     stopEnabled = true;
