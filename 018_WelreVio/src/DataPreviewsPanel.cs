@@ -1168,7 +1168,7 @@ namespace WelreVio
             // A hidden undocked document only records its bounds and is not shown in a window.
             if (!desc.Visible)
             {
-                document.NotifyUndockedState(desc.Bounds, hmiUndockedWindowHidden: true);
+                document.NotifyUndockedState(desc.Bounds, true);
                 return;
             }
 

@@ -56,6 +56,14 @@ namespace TD.SandDock
             }
         }
 
+        /// <summary>
+        /// Raised when the user ends dragging a control to a new dock position. This stand-in has
+        /// no drag docking, so it is never raised.
+        /// </summary>
+#pragma warning disable 67
+        public event EventHandler DockingFinished;
+#pragma warning restore 67
+
         public LayoutSystemBase GetLayoutSystemAt(Point position)
         {
             return layoutSystem.AllControlLayouts().FirstOrDefault(l => l.Bounds.Contains(position));

@@ -77,6 +77,28 @@ namespace TD.SandDock
         }
 
         internal const int SplitterSize = 4;
+
+        /// <summary>
+        /// Drops empty split systems below this one and puts the only child of a split system in
+        /// its place, so the tree holds no needless levels.
+        /// </summary>
+        public void Optimize()
+        {
+            for (int i = LayoutSystems.Count - 1; i >= 0; i--)
+            {
+                if (!(LayoutSystems[i] is SplitLayoutSystem split))
+                    continue;
+                split.Optimize();
+                if (split.LayoutSystems.Count == 0)
+                    LayoutSystems.RemoveAt(i);
+                else if (split.LayoutSystems.Count == 1)
+                {
+                    LayoutSystemBase only = split.LayoutSystems[0];
+                    only.WorkingSize = split.WorkingSize;
+                    LayoutSystems[i] = only;
+                }
+            }
+        }
     }
 
     public class LayoutSystemCollection : Collection<LayoutSystemBase>
@@ -183,6 +205,22 @@ namespace TD.SandDock
 
         internal override IEnumerable<ControlLayoutSystem> AllControlLayouts() { yield return this; }
 
+        /// <summary>The control whose tab is at the position (container coordinates), or null.</summary>
+        public DockControl GetControlAt(Point position)
+        {
+            DockContainer container = DockContainer;
+            if (container == null || TabsHeight == 0)
+                return null;
+            using (Graphics g = container.CreateGraphics())
+            {
+                IList<Rectangle> tabs = TabBounds(g, container.Font);
+                for (int i = 0; i < tabs.Count; i++)
+                    if (tabs[i].Contains(position))
+                        return Controls[i];
+            }
+            return null;
+        }
+
         internal override void Layout(Rectangle bounds)
         {
             Bounds = bounds;
@@ -209,6 +247,9 @@ namespace TD.SandDock
         internal override int HeaderHeight { get { return 22; } }
         internal override int TabsHeight { get { return HeaderHeight; } }
         internal override Rectangle TabsBounds { get { return new Rectangle(Bounds.X, Bounds.Y, Math.Max(0, Bounds.Width - RightPadding), HeaderHeight); } }
+
+        /// <summary>The first of the strip's buttons, just right of the tabs.</summary>
+        public Rectangle LeftScrollButtonBounds { get { return new Rectangle(TabsBounds.Right, Bounds.Y + 2, 14, 16); } }
     }
 
     public class DockControlCollection : Collection<DockControl>
