@@ -1511,4 +1511,18 @@ namespace WelreVio
         public static PinDataType BoolType { get; } = new PinDataType("Bool", DataTypeFlags.Normal, DataTypePattern.Empty, null);
         public static PinDataType Uninstantiated { get; } = new PinDataType(genericTypeCoreName, DataTypeFlags.Generic, DataTypePattern.Empty, null);
     }
+
+    /// <summary>
+    /// Tests that can be asked of a data type that may be null.
+    /// </summary>
+    public static class PinDataTypeNullableExtensions
+    {
+        /// <summary>
+        /// False for null and for the unknown type.
+        /// </summary>
+        public static bool IsDefined(this PinDataType type)
+        {
+            return type != null && type != PinDataType.UnknownType;
+        }
+    }
 }

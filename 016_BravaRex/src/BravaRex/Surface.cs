@@ -25,6 +25,62 @@ namespace BravaRex
         }
 
         /// <summary>
+        /// X offset of the surface's point coordinates, read from the native surface.
+        /// </summary>
+        public double XOffset
+        {
+            get
+            {
+                AssertDisposed();
+                double res = Module1.GetSurfaceXOffset(GetNativePtr());
+                GC.KeepAlive(this);
+                return res;
+            }
+        }
+
+        /// <summary>
+        /// X scale of the surface's point coordinates, read from the native surface.
+        /// </summary>
+        public double XScale
+        {
+            get
+            {
+                AssertDisposed();
+                double res = Module1.GetSurfaceXScale(GetNativePtr());
+                GC.KeepAlive(this);
+                return res;
+            }
+        }
+
+        /// <summary>
+        /// Y offset of the surface's point coordinates, read from the native surface.
+        /// </summary>
+        public double YOffset
+        {
+            get
+            {
+                AssertDisposed();
+                double res = Module1.GetSurfaceYOffset(GetNativePtr());
+                GC.KeepAlive(this);
+                return res;
+            }
+        }
+
+        /// <summary>
+        /// Y scale of the surface's point coordinates, read from the native surface.
+        /// </summary>
+        public double YScale
+        {
+            get
+            {
+                AssertDisposed();
+                double res = Module1.GetSurfaceYScale(GetNativePtr());
+                GC.KeepAlive(this);
+                return res;
+            }
+        }
+
+        /// <summary>
         /// Reallocates surface data to match given geometry.
         /// The data is emptied after the call and existing row pointers
         /// are no longer valid.

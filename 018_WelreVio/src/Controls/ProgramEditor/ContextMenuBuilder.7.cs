@@ -167,29 +167,22 @@ namespace WelreVio.Controls.ProgramEditor
 
         private IEnumerable<ToolStripItem> GetOperatorIntegrationMenuItems(ModelElementHost element, MacrofilterVariant macrofilterVariant, MacrofilterInstance macrofilterInstance, FilterInsertionSlot? slot)
         {
-            // Collects macro variant inputs that feed connected inputs inside this variant, or
-            // inside filters with no parent variant. The inputs must belong to the same variant
-            // index.
+            // Collects macro variant inputs that feed connected inputs of this variant's filters,
+            // where the connection ends in this variant or in a port with no parent variant.
             IEnumerable<Port> connectedOutputsAndChildren =
-                from FilterInstanceInput input in programModifier.ProgramView.ProgramModel.FilterInstances.Cast<FilterInstance>().SelectMany(filter => filter.Inputs).Where(IsInputConnected)
-                from Connection connection in input.Connections
+                from FilterInstanceInput input in macrofilterVariant.Instances.SelectMany(filter => filter.Inputs).Where(IsInputConnected)
+                let connection = input.Connection
                 where ((Port)connection.DestinationPort).ParentMacroVariant == null || ((Port)connection.DestinationPort).ParentMacroVariant == macrofilterVariant
                 from MacrofilterVariantInput connectedOutput in GetConnectedOutputWithChildren(connection.SourcePort).OfType<MacrofilterVariantInput>()
-                where connectedOutput.VariantIndex == macrofilterVariant.VariantIndex
+                where connectedOutput.ParentMacroVariant == macrofilterVariant
                 select connectedOutput;
-            // If any macrofilter-typed input is found, only those are kept. Otherwise only file or
-            // primary-typed inputs remain. The two groups are never mixed.
-            connectedOutputsAndChildren = connectedOutputsAndChildren.Any(p => MacrofilterVariantInputConverter.IsMacroFilter(p.Type)) ?
-                connectedOutputsAndChildren.Where(p => MacrofilterVariantInputConverter.IsMacroFilter(p.Type)) :
-                connectedOutputsAndChildren.Where(p => p.Type.DisplayType == PinDataTypeDisplayType.File || p.Type.IsPrimary);
+            // Only inputs of a type shown as primary are offered, ordered by name.
+            connectedOutputsAndChildren = connectedOutputsAndChildren.Where(p => p.DataType.IsTypeDisplayedAsPrimary()).Distinct().OrderBy(p => p.Name);
 
-            // Items are ordered by the macrofilter flag, then by display type.
-            connectedOutputsAndChildren = connectedOutputsAndChildren.OrderBy(p => MacrofilterVariantInputConverter.IsMacroFilter(p.Type)).ThenBy(p => p.Type.DisplayType);
-
-            // Only preconnected register outputs without issues are offered.
+            // Only the default source inputs of connected registers, without issues, are offered.
             IEnumerable<Port> preConnectedOutputs = from RegisterVariantStartPort registerStartPort in macrofilterVariant.RegisterStartPorts.Where(IsRegisterStartPortConnected)
-                                                    where registerStartPort.PreconnectedOutput != null && !registerStartPort.PreconnectedOutput.HasIssues()
-                                                    select registerStartPort.PreconnectedOutput;
+                                                    where registerStartPort.DefaultSourceInputVariant != null && !registerStartPort.DefaultSourceInputVariant.HasIssues()
+                                                    select registerStartPort.DefaultSourceInputVariant;
 
             // The query is materialized once to test for emptiness. The loop below enumerates
             // preConnectedOutputs again.
@@ -221,11 +214,9 @@ namespace WelreVio.Controls.ProgramEditor
                     });
                 }
                 yield return new ToolStripSeparator();
-                foreach (Port preConnectedOutput in preConnectedOutputs)
+                foreach (OutputPort preConnectedOutput in preConnectedOutputs)
                 {
-                    // A constant variant input is shown by its backing store rather than its port
-                    // name.
-                    string name = preConnectedOutput is MacrofilterVariantConstInput constInput ? constInput.BackingStore : preConnectedOutput.Name;
+                    string name = preConnectedOutput.Name;
                     yield return new ToolStripMenuItem(Tr("Insert formula as ") + name, Resources.ProgramEditor.formulaFX, delegate
                     {
                         programModifier.CreateFormulaConnectedToMacroPort(preConnectedOutput, macrofilterVariant);

@@ -1,10 +1,13 @@
 namespace WelreVio.Controls.ProgramEditor
 {
     using WelreVio.Program;
+    using WelreVio.ProgramAnalysis;
     using WelreVio.Repository;
     using ZENLEVIO.Common;
+    using System;
     using System.Collections.Generic;
     using System.Linq;
+    using System.Threading.Tasks;
     using System.Windows.Forms;
 
     /// <summary>
@@ -79,6 +82,24 @@ namespace WelreVio.Controls.ProgramEditor
             if (source.HasLabel)
                 return source.DataSourceLabel;
             return askUser ? AskForLabelName(source, false) : null;
+        }
+
+        /// <summary>
+        /// Adds one item per visible property of the output's type below the given property.
+        /// Choosing one connects through that property's output, added to the filter when it
+        /// does not exist yet; properties of an invalid type are shown disabled.
+        /// </summary>
+        private void AddConnectionElements(FilterInstanceOutput output, PortPropertyName property, ToolStripMenuItem menu)
+        {
+            foreach (var outputProperty in StructOutputAnalyzer.EnumerateProperties(output.DataType, property.ToString(), true))
+            {
+                var propertyName = property + PortPropertyName.Parse(outputProperty.Name);
+                menu.DropDownItems.Add(new ToolStripMenuItem(outputProperty.Name, Resources.ProgramEditor.member_output)
+                {
+                    Tag = (Func<ToolStripItem, Task<Port>>)(item => Task.FromResult<Port>(output.ParentFilter.AddVirtualOutput(output, propertyName))),
+                    Enabled = outputProperty.Type.IsValid
+                });
+            }
         }
 
         /// <summary>

@@ -25,7 +25,7 @@ namespace WelreVio.Controls.ProgramEditor
 		{
 			List<ToolStripItem> items = new List<ToolStripItem>();
 			int num = 0;
-			MacrofilterVariant clone = null;
+			ProgramModel clone = null;
 			// Compatibility checks run against a deep copy of the program, so the trial ports
 			// added below to the sibling access item never touch the real model. The real port is
 			// only added when the user picks an entry.
@@ -35,7 +35,7 @@ namespace WelreVio.Controls.ProgramEditor
 			{
 				items.Add(new ToolStripMenuItem(connectionMaker.IsRootAnOutput ? (Translator.Tr("New Macrofilter Input") + "...") : (Translator.Tr("New Macrofilter Output") + "..."), connectionMaker.IsRootAnOutput ? Properties.Resources.add_macrofilterInput : Properties.Resources.add_macrofilterOutput)
 				{
-					Tag = (Func<ToolStripItem, Task<Port>>)((ToolStripItem _) => AddMacroPort(connectionMaker, (MacrofilterRepoItem)connectionMaker.EndElement.FilterInstance.FilterType, variant))
+					Tag = (Func<ToolStripItem, Task<Port>>)((ToolStripItem _) => Task.FromResult(AddMacrofilterPort(connectionMaker, variant)))
 				});
 				num++;
 			}
@@ -68,10 +68,10 @@ namespace WelreVio.Controls.ProgramEditor
 								// that AcceptsGlobalParameter is checked against. The parameter
 								// itself is the sibling found in the clone, not the original.
 								var siblingInput = siblingAccessItem.AddInput(siblingParameter);
-								items.Add(new ToolStripMenuItem(variant.ParentProgram.GetParameterAccessMenuItemText(parameter2), ProgramView.ViewController.ContextMenuBuilder.GetParameterMenuItemImage(parameter2))
+								items.Add(new ToolStripMenuItem(parameter2.Name, ProgramView.ViewController.ContextMenuBuilder.GetParameterMenuItemImage(parameter2))
 								{
 									Tag = (Func<ToolStripItem, Task<Port>>)((ToolStripItem _) => Task.FromResult<Port>(GetParameterAccessPort(connectionMaker, parameter2))),
-									Enabled = connectionMaker.Outputs.Any() && connectionMaker.Outputs.All((OutputPort _output) => ((FilterInstanceOutput)_output).FilterInstance.FilterType.AcceptsGlobalParameter(siblingParameter, siblingInput.Type))
+									Enabled = connectionMaker.Outputs.Any() && connectionMaker.Outputs.All((OutputPort _output) => clone.CanConnectPorts(_output.FindSibling(clone), siblingInstance.FindInput(siblingInput)))
 								});
 							}
 						}
@@ -87,10 +87,10 @@ namespace WelreVio.Controls.ProgramEditor
 								// same reason. Only the real block is checked for an existing
 								// port, via FindOutput on the line above.
 								var siblingOutput = siblingAccessItem.AddOutput(siblingParameter);
-								items.Add(new ToolStripMenuItem(variant.ParentProgram.GetParameterAccessMenuItemText(parameter3), ProgramView.ViewController.ContextMenuBuilder.GetParameterMenuItemImage(parameter3))
+								items.Add(new ToolStripMenuItem(parameter3.Name, ProgramView.ViewController.ContextMenuBuilder.GetParameterMenuItemImage(parameter3))
 								{
 									Tag = (Func<ToolStripItem, Task<Port>>)((ToolStripItem _) => Task.FromResult<Port>(GetParameterAccessPort(connectionMaker, parameter3))),
-									Enabled = connectionMaker.Inputs.Any() && connectionMaker.Inputs.All((InputPort _input) => siblingInstance.FilterType.AcceptsGlobalParameter(siblingParameter, (((FilterInstanceInput)_input).Type is GarmetraTypedInput) ? ((FilterInstanceInput)_input).Type : ((FilterInstanceInput)_input).EffectiveType))
+									Enabled = connectionMaker.Inputs.Any() && connectionMaker.Inputs.All((InputPort _input) => clone.CanConnectPorts(siblingInstance.FindOutput(siblingOutput), _input.FindSibling(clone)))
 								});
 							}
 						}
@@ -232,7 +232,7 @@ namespace WelreVio.Controls.ProgramEditor
 			// flag is true only when the drag started from a global parameter access whose
 			// effective type is defined. The null PinDataType relies on IsDefined being callable
 			// on null, which is an extension call.
-			bool flag = ((connectionMaker.StartElement.Type != ProgramElementType.GlobalParameterAccess) ? ((PinDataType)null) : connectionMaker.StartElement.Port.EffectiveType).IsDefined();
+			bool flag = ((connectionMaker.StartElement.Type != ProgramElementType.GlobalParameterAccess) ? ((PinDataType)null) : connectionMaker.StartElement.Port.DataType).IsDefined();
 			// flag2 decides whether the chosen pinDataType is written onto the new port after
 			// creation.
 			bool flag2 = true;
@@ -252,7 +252,7 @@ namespace WelreVio.Controls.ProgramEditor
 				// overwritten afterwards.
 				if (pinDataType != null && !pinDataType.IsArray)
 				{
-					pinDataType = ((!flag) ? PinDataType.UnknownType : connectionMaker.StartElement.Port.EffectiveType);
+					pinDataType = ((!flag) ? PinDataType.UnknownType : connectionMaker.StartElement.Port.DataType);
 					flag2 = false;
 				}
 				PinDataType dataType = pinDataType;
@@ -262,7 +262,7 @@ namespace WelreVio.Controls.ProgramEditor
 					FilterInstanceOutput filterInstanceOutput = connectionMaker.EndElement.FilterInstance.FindOutput(expressionOutput);
 					if (flag2)
 					{
-						filterInstanceOutput.DataType = pinDataType;
+						expressionOutput.Type = pinDataType;
 					}
 					return filterInstanceOutput;
 				}
@@ -276,16 +276,16 @@ namespace WelreVio.Controls.ProgramEditor
 				}
 				if (pinDataType == null && flag)
 				{
-					pinDataType = connectionMaker.StartElement.Port.EffectiveType;
+					pinDataType = connectionMaker.StartElement.Port.DataType;
 					flag2 = false;
 				}
 				// A root input of unknown type keeps the new input untyped, so the start type is
 				// not applied.
-				if (((FilterInstanceInput)connectionMaker.Root).DataType == PinDataType.UnknownType)
+				if (((FilterInstanceInput)connectionMaker.StartElement.Port).DataType == PinDataType.UnknownType)
 				{
 					flag2 = false;
 				}
-				ExpressionInput expressionInput = AddExpressionInput(connectionMaker.EndElement.FilterInstance, GetDefaultPortName((ExpressionRepoItem)connectionMaker.EndElement.FilterInstance.FilterType, "in", GetStartElementName(connectionMaker)), pinDataType, flag ? connectionMaker.StartElement.Port.EffectiveType : null);
+				ExpressionInput expressionInput = AddExpressionInput(connectionMaker.EndElement.FilterInstance, GetDefaultPortName((ExpressionRepoItem)connectionMaker.EndElement.FilterInstance.FilterType, "in", GetStartElementName(connectionMaker)), pinDataType, flag ? connectionMaker.StartElement.Port.DataType : null);
 				if (expressionInput != null)
 				{
 					FilterInstanceInput filterInstanceInput = connectionMaker.EndElement.FilterInstance.FindInput(expressionInput);
@@ -294,11 +294,11 @@ namespace WelreVio.Controls.ProgramEditor
 					// dialog's selection.
 					if (!flag2 && flag)
 					{
-						filterInstanceInput.DataType = PinDataType.UnknownType;
+						expressionInput.Type = PinDataType.UnknownType;
 					}
 					if (flag2)
 					{
-						filterInstanceInput.DataType = pinDataType;
+						expressionInput.Type = pinDataType;
 					}
 					return filterInstanceInput;
 				}
