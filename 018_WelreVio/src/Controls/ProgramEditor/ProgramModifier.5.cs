@@ -25,7 +25,7 @@ namespace WelreVio.Controls.ProgramEditor
 		{
 			List<ToolStripItem> items = new List<ToolStripItem>();
 			int num = 0;
-			MacrofilterVariant clone = null;
+			ProgramModel clone = null;
 			// Compatibility checks run against a deep copy of the program, so the trial ports
 			// added below to the sibling access item never touch the real model. The real port is
 			// only added when the user picks an entry.
@@ -35,7 +35,7 @@ namespace WelreVio.Controls.ProgramEditor
 			{
 				items.Add(new ToolStripMenuItem(connectionMaker.IsRootAnOutput ? (Translator.Tr("New Macrofilter Input") + "...") : (Translator.Tr("New Macrofilter Output") + "..."), connectionMaker.IsRootAnOutput ? Properties.Resources.add_macrofilterInput : Properties.Resources.add_macrofilterOutput)
 				{
-					Tag = (Func<ToolStripItem, Task<Port>>)((ToolStripItem _) => AddMacroPort(connectionMaker, (MacrofilterRepoItem)connectionMaker.EndElement.FilterInstance.FilterType, variant))
+					Tag = (Func<ToolStripItem, Task<Port>>)((ToolStripItem _) => AddMacroPort(connectionMaker, (Macrofilter)connectionMaker.EndElement.FilterInstance.FilterType, variant))
 				});
 				num++;
 			}
@@ -71,7 +71,7 @@ namespace WelreVio.Controls.ProgramEditor
 								items.Add(new ToolStripMenuItem(variant.ParentProgram.GetParameterAccessMenuItemText(parameter2), ProgramView.ViewController.ContextMenuBuilder.GetParameterMenuItemImage(parameter2))
 								{
 									Tag = (Func<ToolStripItem, Task<Port>>)((ToolStripItem _) => Task.FromResult<Port>(GetParameterAccessPort(connectionMaker, parameter2))),
-									Enabled = connectionMaker.Outputs.Any() && connectionMaker.Outputs.All((OutputPort _output) => ((FilterInstanceOutput)_output).FilterInstance.FilterType.AcceptsGlobalParameter(siblingParameter, siblingInput.Type))
+									Enabled = connectionMaker.Outputs.Any() && connectionMaker.Outputs.All((OutputPort _output) => ((FilterInstanceOutput)_output).ParentFilter.FilterType.AcceptsGlobalParameter(siblingParameter, siblingInput.Type))
 								});
 							}
 						}
@@ -444,7 +444,7 @@ namespace WelreVio.Controls.ProgramEditor
 					// The default name is based on the start element's name, and marked as an
 					// array when the start type is an array.
 					string defaultName = GetDefaultPortName(globalParameterAccessRepoItem, "Global", ProgramModel.CreatePortName(startElementName, defaultAsArray, true));
-					Data data = pinDataType?.ToGarmetraType().NewData();
+					Garmetra.Data data = pinDataType?.ToGarmetraType().NewData();
 					parameter = CreateGlobalParameter(connectionMaker.EndElement.FilterInstance.ParentModule, defaultName, pinDataType, data);
 					// A parameter created private in a different module than the macrofilter's
 					// cannot be used here, so it is discarded after the warning.
