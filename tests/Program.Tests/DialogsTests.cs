@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using TallaRo.Data.Dialogs;
 using TallaRo.Data.InlineEditors;
 using WelreVio.Data;
@@ -72,6 +73,187 @@ namespace Program.Tests
             Assert.Equal(dialog, manager.GetDialogEditor(typeName)?.GetType());
             Assert.Equal(inline, manager.GetInlineEditor(typeName)?.GetType());
         }
+        // The region editor is found from a Region port the way the studio loads its handlers;
+        // building it needs the vision library, so only the lookup is checked.
+        [Fact]
+        public void RegionEditorIsReachableByDataType()
+        {
+            var manager = DataHandlerManager.Instance;
+            manager.TryLoadFromAssembly(typeof(DataHandlerManager).Assembly);
+            Assert.True(manager.GetTypeEditUsage("Region").HasFlag(DataHandlerUsage.Dialog));
+        }
+
+        // Region editor canvas: image points under the cursor, zoom about a point, fitting.
+        [Theory]
+        [InlineData(50, 50, false, false, 10f, 20f)]
+        [InlineData(51, 51, false, false, 10f, 20f)]
+        [InlineData(51, 51, true, false, 10.5f, 20.5f)]
+        [InlineData(-500, 50, false, false, 0f, 20f)]
+        [InlineData(-500, 50, false, true, -265f, 20f)]
+        public void CanvasMapsControlPointsToImagePixels(int x, int y, bool subpixel, bool outside, float expectedX, float expectedY)
+        {
+            using (var canvas = new TallaRo.Controls.ViewPanel { Size = new System.Drawing.Size(100, 100) })
+            {
+                canvas.RegionFrameSize = new System.Drawing.Size(40, 40);
+                canvas.Scale = 2;
+                canvas.Center = new System.Drawing.PointF(10, 20);
+                Assert.Equal(new System.Drawing.PointF(expectedX, expectedY), canvas.GetNativePoint(new System.Drawing.Point(x, y), subpixel, outside));
+                Assert.Equal(new System.Drawing.PointF(50, 50), canvas.ShapeToControl(10, 20));
+            }
+        }
+
+        [Fact]
+        public void CanvasZoomKeepsThePointUnderTheCursorAndFitsRectangles()
+        {
+            using (var canvas = new TallaRo.Controls.ViewPanel { Size = new System.Drawing.Size(200, 100) })
+            {
+                var cursor = new System.Drawing.Point(30, 70);
+                var before = canvas.GetNativePoint(cursor, true, true);
+                canvas.ZoomToPoint(cursor, TallaRo.Data.Dialogs.ZoomDirection.In, 1f);
+                Assert.Equal(1.25f, canvas.Scale, 3);
+                var after = canvas.GetNativePoint(cursor, true, true);
+                Assert.Equal(before.X, after.X, 3);
+                Assert.Equal(before.Y, after.Y, 3);
+
+                canvas.AdjustToRect(new System.Drawing.RectangleF(0, 0, 400, 100), 0f);
+                Assert.Equal(0.5f, canvas.Scale, 3);
+                Assert.Equal(new System.Drawing.PointF(200, 50), canvas.Center);
+            }
+        }
+
+        // Canvas undo history: steps are states after a change; undo and redo restore the
+        // neighbouring state, a new push drops the redo branch, suspended pushes are not kept.
+        class RecordedStep : IExternalUndoStep
+        {
+            public readonly List<string> Log;
+            public readonly string Name;
+            public RecordedStep(List<string> log, string name) { Log = log; Name = name; }
+            public void Execute(object parent) => Log.Add(Name);
+        }
+
+        [Fact]
+        public void CanvasUndoRestoresNeighbouringStates()
+        {
+            var log = new List<string>();
+            using (var canvas = new TallaRo.Controls.ViewPanel())
+            {
+                int undoChanges = 0;
+                canvas.CanUndoChanged += (s, e) => undoChanges++;
+                canvas.ResetUndo();
+                canvas.PushUndoableChange(new RecordedStep(log, "a"));
+                canvas.PushUndoableChange(new RecordedStep(log, "b"));
+                canvas.SuspendUndoChanges();
+                canvas.PushUndoableChange(new RecordedStep(log, "ignored"));
+                canvas.ResumeUndoChanges(false);
+                Assert.True(canvas.CanUndo);
+                Assert.Equal(1, undoChanges);
+
+                canvas.Undo();
+                canvas.Redo();
+                canvas.Undo();
+                Assert.Equal(new[] { "a", "b", "a" }, log);
+                Assert.True(canvas.CanRedo);
+
+                canvas.PushUndoableChange(new RecordedStep(log, "c"));
+                Assert.False(canvas.CanRedo);
+                canvas.Undo();
+                Assert.Equal("a", log[log.Count - 1]);
+            }
+        }
+
+        // Calibration point tables: rows are points in order; world points may be missing; deleted
+        // rows are reported from the last to the first, or as all rows gone.
+        class Grid : TallaRo.Data.Dialogs.CalibrationV2.Controls.MultiTabGridView.GridHandler { }
+
+        static TallaRo.Data.Dialogs.CalibrationV2.Controls.MultiTabGridView.GridPoint CalibrationPoint(float x, float y, float? wx = null, float? wy = null)
+        {
+            return new TallaRo.Data.Dialogs.CalibrationV2.Controls.MultiTabGridView.GridPoint
+            {
+                ImagePoint = new BravaRex.Point2D(x, y),
+                WorldPoint = wx.HasValue ? new BravaRex.Point2D(wx.Value, wy.Value) : (BravaRex.Point2D?)null
+            };
+        }
+
+        [Fact]
+        public void CalibrationGridKeepsPointsAndErrorsByRow()
+        {
+            using (var view = new TallaRo.Data.Dialogs.CalibrationV2.Controls.MultiTabGridView())
+            {
+                var grid = new Grid();
+                view.CreateGrid(grid);
+                Assert.Equal(0, grid.AddNewPoint(CalibrationPoint(1, 2, 0, 0)));
+                Assert.Equal(1, grid.AddNewPoint(CalibrationPoint(3, 4)));
+                Assert.Equal(2, grid.AddNewPoint(CalibrationPoint(5, 6, 10, 0)));
+
+                Assert.Equal(3, grid.GetGridPoints(false).Count);
+                Assert.Equal(new[] { 1f, 5f }, grid.GetGridPoints(true).Select(p => p.ImagePoint.X));
+                Assert.True(grid.ContainsPoint(new System.Drawing.PointF(3.2f, 4f)));
+                Assert.False(grid.ContainsPoint(new System.Drawing.PointF(3.6f, 4f)));
+
+                grid.UpdateImagePoint(1, new BravaRex.Point2D(7, 8));
+                Assert.Equal(7f, grid.GetGridPoints(false)[1].ImagePoint.X);
+                Assert.False(view.ContainsInvalidEntries());
+            }
+        }
+
+        [Fact]
+        public void CalibrationGridReportsDeletedRows()
+        {
+            using (var view = new TallaRo.Data.Dialogs.CalibrationV2.Controls.MultiTabGridView())
+            {
+                var grid = new Grid();
+                view.CreateGrid(grid);
+                for (int i = 0; i < 4; i++)
+                    grid.AddNewPoint(CalibrationPoint(i, i));
+                List<int> deleted = null;
+                int allDeleted = 0;
+                view.RowsDeleted += (g, indexes) => deleted = indexes.ToList();
+                view.AllRowsDeleted += g => allDeleted++;
+
+                grid.SelectGridRows(new List<bool> { false, true, false, true });
+                grid.DeleteSelectedRows();
+                Assert.Equal(new[] { 3, 1 }, deleted);
+                Assert.Equal(new[] { 0f, 2f }, grid.GetGridPoints(false).Select(p => p.ImagePoint.X));
+
+                grid.SelectGridRows(new List<bool> { true, true });
+                grid.DeleteSelectedRows();
+                Assert.Equal(1, allDeleted);
+                Assert.Equal(0, grid.PointsCount);
+            }
+        }
+
+        // Text form of stored vision values: short data is plain Base64, long data is deflated
+        // and marked with '@'; both read back to the same bytes.
+        public class Bytes : System.IDisposable
+        {
+            public byte[] Data = new byte[0];
+            public void Dispose() { }
+        }
+
+        public class BytesTextSerializer : AvlTextSerializer<Bytes>
+        {
+            protected override Bytes FromBytes(byte[] bytes) => new Bytes { Data = bytes };
+            protected override byte[] ToBytes() => Value.Data;
+        }
+
+        [Theory]
+        [InlineData(10, false)]
+        [InlineData(2000, true)]
+        public void TextSerializerRoundTrip(int length, bool compressed)
+        {
+            var data = Enumerable.Range(0, length).Select(i => (byte)(i % 7)).ToArray();
+            var serializer = new System.Xml.Serialization.XmlSerializer(typeof(BytesTextSerializer));
+            var text = new System.IO.StringWriter();
+            serializer.Serialize(text, new BytesTextSerializer { Value = new Bytes { Data = data } });
+            var body = System.Xml.Linq.XElement.Parse(text.ToString()).Value;
+            Assert.Equal(compressed, body.StartsWith("@"));
+            if (compressed)
+                Assert.True(body.Length < length);
+
+            var read = (BytesTextSerializer)serializer.Deserialize(new System.IO.StringReader(text.ToString()));
+            Assert.Equal(data, read.Value.Data);
+        }
+
             // Model settings file: a saved range loads back; a legacy PyramidHeight sets the max level.
         [Fact]
         public void ModelParametersSaveAndLoad()
