@@ -67,8 +67,8 @@ namespace TallaRo.Data.Dialogs.TMEditor
             this._diagPrevRegion = new RegionShape(512, 512) { Size = new Size(512, 512) };
             this._diagPrevRegion.SetLayerTransparency(0.8f);
 
-            this.properties.Manager[ColumnName.NumberValue].Width = HighDPIHelper.Rescale(160);
-            this.properties.HideColumn(ColumnName.UnitSymbol);
+            this.properties.Manager[ColumnName.Value].Width = HighDPIHelper.Rescale(160);
+            this.properties.HideColumn(ColumnName.Type);
 
             this.properties.DisabledHeaderMenu = true;
             this.properties.HidingDisabled = true;
