@@ -25,7 +25,6 @@ using Image = BravaRex.Image;
 using Region = BravaRex.Region;
 using Size = System.Drawing.Size;
 using Path = System.IO.Path;
-using Settings = BravaRexKit.Settings;
 using AVL = BravaRexKit.AVL;
 using ErrorMessageBox = ZENLEVIO.Forms.MessageBox;
 
@@ -97,7 +96,7 @@ namespace TallaRo.Data.Dialogs
 			InitializeTools();
 			InitializeEvents();
 
-			parameters.HideColumn(ColumnName.BindingValue);
+			parameters.HideColumn(ColumnName.Connected);
 			parameters.PropertyChanged += PropertyChanged;
 		}
 
@@ -627,13 +626,13 @@ namespace TallaRo.Data.Dialogs
 			{
 				this.ModelType = ModelType.GrayModel;
 				automaticUpdate.Text = Translator.Tr("Show pixels excluded from comparison.");
-				parameters.ShowHelp(Translator.Tr("Color based comparing"), Translator.Tr("Technique useful for comparing images with color patterns."));
+				parameters.ShowHelp(Translator.Tr("Color based comparing"), Translator.Tr("Technique useful for comparing images with color patterns."), null, null);
 			}
 			else
 			{
 				this.ModelType = ModelType.EdgeModel;
 				automaticUpdate.Text = Translator.Tr("Show edges used for comparison.");
-				parameters.ShowHelp(Translator.Tr("Edges based comparing"), Translator.Tr("Technique useful for comparing edges on an image."));
+				parameters.ShowHelp(Translator.Tr("Edges based comparing"), Translator.Tr("Technique useful for comparing edges on an image."), null, null);
 			}
 
 			// A configuration is created only when none exists. One loaded earlier through
@@ -1116,8 +1115,8 @@ namespace TallaRo.Data.Dialogs
 						// The diagnostic outputs of CreateGoldenTemplate_Edges are requested with
 						// diagnostic mode switched on. The global setting is saved here and put
 						// back after the call, so the rest of the application sees its own value.
-						var isDiagnosticModeEnabled = Settings.IsDiagnosticModeEnabled;
-						Settings.IsDiagnosticModeEnabled = true;
+						var isDiagnosticModeEnabled = BravaRexKit.Settings.IsDiagnosticModeEnabled;
+						BravaRexKit.Settings.IsDiagnosticModeEnabled = true;
 						// A null StdDevY means "same as StdDevX". For example, StdDevX = 2 with
 						// StdDevY = null smooths by 2 in both directions.
 						AVL.CreateGoldenTemplate_Edges(image, position, null, this.CoordinateSystem,
@@ -1127,7 +1126,7 @@ namespace TallaRo.Data.Dialogs
 															configEdges.EdgeHysteresis,
 															model, goodEdges, badEdges, diagnosticEdges);
 
-						Settings.IsDiagnosticModeEnabled = isDiagnosticModeEnabled;
+						BravaRexKit.Settings.IsDiagnosticModeEnabled = isDiagnosticModeEnabled;
 						// An empty diagnostic region has a zero-sized frame, and no bitmap can be
 						// built from it.
 						if (diagnosticEdges.FrameWidth > 0 && diagnosticEdges.FrameHeight > 0)
@@ -1143,7 +1142,7 @@ namespace TallaRo.Data.Dialogs
 				Rectangle2D position = Convert.ToRectangle2D(selectedRectangle.Export(), true);
 				// The global diagnostic setting is captured before the image is created and
 				// restored after the using blocks.
-				var isDiagnosticModeEnabled = Settings.IsDiagnosticModeEnabled;
+				var isDiagnosticModeEnabled = BravaRexKit.Settings.IsDiagnosticModeEnabled;
 				using (Image image = new Image(backgroundSelector.SelectedBravaRexImage))
 				{
 					using (var model = new GrayGoldenTemplate())
@@ -1151,7 +1150,7 @@ namespace TallaRo.Data.Dialogs
 					using (var badPixels = new Region())
 					using (var diagnosticPixels = new Region())
 					{
-						Settings.IsDiagnosticModeEnabled = true;
+						BravaRexKit.Settings.IsDiagnosticModeEnabled = true;
 						AVL.CreateGoldenTemplate_Intensity(image, position, null, this.CoordinateSystem,
 							configIntensity.EdgeThreshold,
 							configIntensity.EdgeDilation,
@@ -1164,7 +1163,7 @@ namespace TallaRo.Data.Dialogs
 						canvas.Invalidate();
 					}
 				}
-				Settings.IsDiagnosticModeEnabled = isDiagnosticModeEnabled;
+				BravaRexKit.Settings.IsDiagnosticModeEnabled = isDiagnosticModeEnabled;
 			}
 		}
 

@@ -107,21 +107,21 @@ namespace TallaRo.Data.Dialogs
                 return allowed.Contains(underlying);
             }
 
-            if (Env.HasType(type.Name) &&  Env.GetType(type.Name).GetRootType() is Garmetra.EnumType)
+            if (Garmetra.Type.Env.HasType(type.Name) &&  Garmetra.Type.Env.GetType(type.Name).GetRootType() is Garmetra.EnumType)
             {
                 return true;
             }
 
             // Registration is keyed by the short type name, so two CLR enums with the same name in
             // different namespaces share the first definition.
-            if (type.BaseType!= null && type.BaseType.Name == "Enum" && !Env.HasType(type.Name))
+            if (type.BaseType!= null && type.BaseType.Name == "Enum" && !Garmetra.Type.Env.HasType(type.Name))
             {
                 Garmetra.EnumType definition = new Garmetra.EnumType();
                 foreach (object element in System.Enum.GetValues(type))
                 {
                     definition.AddItem(element.ToString());
                 }
-                Env.AddTypeDef(type.Name, definition);
+                Garmetra.Type.Env.AddTypeDef(type.Name, definition);
                 return true;
             }
 
@@ -168,7 +168,7 @@ namespace TallaRo.Data.Dialogs
 
         private static bool IsGarmetraEnumType(Type type)
         {
-            return Env.HasType(type.Name) && Env.GetType(type.Name).GetRootType() is Garmetra.EnumType;
+            return Garmetra.Type.Env.HasType(type.Name) && Garmetra.Type.Env.GetType(type.Name).GetRootType() is Garmetra.EnumType;
         }
 
         /// <summary>
@@ -196,7 +196,7 @@ namespace TallaRo.Data.Dialogs
                 }
                 return GetValue(underlying, value);
             }
-            if (Env.HasType(type.Name) && Env.GetType(type.Name).GetRootType() is Garmetra.EnumType)
+            if (Garmetra.Type.Env.HasType(type.Name) && Garmetra.Type.Env.GetType(type.Name).GetRootType() is Garmetra.EnumType)
             {
                 // Enum values go back by member name, so Garmetra item names must match CLR member
                 // names as registered in IsTypeAllowed.
@@ -208,7 +208,7 @@ namespace TallaRo.Data.Dialogs
         private RValue CreateProperty(string name, string type, object value, object _default = null)
         {
 
-            Garmetra.Type.Type propertyType = Env.GetType(type);
+            Garmetra.Type propertyType = Garmetra.Type.Env.GetType(type);
             Garmetra.Data defaultValue = null;
             // Fills defaultValue as a side output; it is the value the row reverts to on reset.
             Garmetra.Struct val = PropertyValue(type, value, _default, ref defaultValue);
@@ -244,12 +244,12 @@ namespace TallaRo.Data.Dialogs
             // The switch below uses the name after stripping, so generic forms of the basic names
             // reach the same cases.
             string t = type;
-            if (Env.HasType(type))
+            if (Garmetra.Type.Env.HasType(type))
             {
-                Garmetra.Type.Type propertyType = Env.GetType(type);
+                Garmetra.Type propertyType = Garmetra.Type.Env.GetType(type);
                 if (propertyType.GetRootType() is Garmetra.EnumType)
                 {
-                    Garmetra.Struct val = Garmetra.Type.Helper.WriteDataToRValue(new Enum(propertyType, value.ToString()));
+                    Garmetra.Struct val = Garmetra.Type.WriteDataToRValue(new Enum(propertyType, value.ToString()));
                     if (_default == null)
                     {
                         defaultValue = propertyType.NewData();
@@ -339,13 +339,13 @@ namespace TallaRo.Data.Dialogs
             {
                 data1 = new Garmetra.Null();
             }
-            Garmetra.Struct val = Garmetra.Type.Helper.WriteDataToRValue(data1);
+            Garmetra.Struct val = Garmetra.Type.WriteDataToRValue(data1);
             return val;
         }
 
         private static Garmetra.Struct PrepareIntType(object value, object _default, out Garmetra.Data defaultValue)
         {
-            Garmetra.Struct val = Garmetra.Type.Helper.WriteDataToRValue(new Garmetra.Int((int)value));
+            Garmetra.Struct val = Garmetra.Type.WriteDataToRValue(new Garmetra.Int((int)value));
             if (_default != null)
             {
                 defaultValue = new Garmetra.Int((int)_default);
@@ -359,7 +359,7 @@ namespace TallaRo.Data.Dialogs
 
         private static Garmetra.Struct PrepareFloatType(object value, object _default, out Garmetra.Data defaultValue)
         {
-            Garmetra.Struct val = Garmetra.Type.Helper.WriteDataToRValue(new Garmetra.Float((float)value));
+            Garmetra.Struct val = Garmetra.Type.WriteDataToRValue(new Garmetra.Float((float)value));
             if (_default != null)
             {
                 defaultValue = new Garmetra.Float((float)_default);
@@ -374,7 +374,7 @@ namespace TallaRo.Data.Dialogs
 
         private static Garmetra.Struct PrepareBoolType(object value, object _default, out Garmetra.Data defaultValue)
         {
-            Garmetra.Struct val = Garmetra.Type.Helper.WriteDataToRValue(new Garmetra.Bool((bool)value));
+            Garmetra.Struct val = Garmetra.Type.WriteDataToRValue(new Garmetra.Bool((bool)value));
             if (_default != null)
             {
                 defaultValue = new Garmetra.Bool((bool)_default);
@@ -391,7 +391,7 @@ namespace TallaRo.Data.Dialogs
             // A null string is shown as an empty string, so saving the row writes "" back rather
             // than null.
             if (value == null) value = "";
-            Garmetra.Struct val = Garmetra.Type.Helper.WriteDataToRValue(new Garmetra.String((string)value));
+            Garmetra.Struct val = Garmetra.Type.WriteDataToRValue(new Garmetra.String((string)value));
             if (_default != null)
             {
                 defaultValue = new Garmetra.String((string)_default);
@@ -405,7 +405,7 @@ namespace TallaRo.Data.Dialogs
 
         private static Garmetra.Struct PreparePixelType(Pixel value, Pixel _default, out Garmetra.Data defaultValue)
         {
-            var val = Garmetra.Type.Helper.WriteDataToRValue(BravaRex.Garmetra.Convert.ToGarmetra(value, false));
+            var val = Garmetra.Type.WriteDataToRValue(BravaRex.Garmetra.Convert.ToGarmetra(value, false));
             defaultValue = BravaRex.Garmetra.Convert.ToGarmetra(_default, false);
             return val;
         }
@@ -641,7 +641,7 @@ namespace TallaRo.Data.Dialogs
                     }
 
                     // Rows start unfrozen here even when the disabled hook set IsFrozen above.
-                    property.SetState(ZENLEVIO.Controls.BaseProperty.ItemState.Frozen, false);
+                    property.IsFrozen = false;
                     string alternative;
 
                     string categoryName = GetTitleFromAttributes(member, out alternative);

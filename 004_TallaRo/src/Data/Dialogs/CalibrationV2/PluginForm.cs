@@ -42,7 +42,7 @@ namespace TallaRo.Data.Dialogs.CalibrationV2
       model.SetController(controller);
       view.SetController(controller);
       controller.SetModel(model);
-      controller.SetView(view);
+      controller.SetView((View)view);
 
       // Without resources the model gets no background images and keeps its default working
       // directory.

@@ -216,7 +216,7 @@ namespace TallaRo.Data.Dialogs.GoldenTemplateV2
                 Translator.Tr("Golden Template Editor"),
                 Translator.Tr("Training model"),
                 Translator.Tr("Canceling..."),
-                showCancelButton: true))
+                true))
             {
                 var worker = new BackgroundWorker();
                 var cancelEvent = new ManualResetEventSlim(false);
@@ -323,7 +323,7 @@ namespace TallaRo.Data.Dialogs.GoldenTemplateV2
             // empty here.
             int itemIndex = filteredElements.IndexOf(this.selectionManager.SelectedElements.First());
             this.model.RemoveElements(obj);
-            this.selectionManager.UpdateFilteredElements(@force: true);
+            this.selectionManager.UpdateFilteredElements(true);
             filteredElements = this.selectionManager.FilteredElements.ToList();
             if(filteredElements.Count > 0)
             {

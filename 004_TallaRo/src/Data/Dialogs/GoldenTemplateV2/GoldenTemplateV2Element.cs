@@ -5,6 +5,7 @@ using System.Text;
 using System.Xml.Serialization;
 using BravaRex;
 using BravaRexKit;
+using Path = System.IO.Path;
 
 namespace TallaRo.Data.Dialogs.GoldenTemplateV2
 {

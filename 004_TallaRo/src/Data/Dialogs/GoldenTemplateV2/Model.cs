@@ -9,6 +9,7 @@ using TallaRo.Data.Dialogs.TrainingEditorBase;
 using Garmetra;
 using BravaRex;
 using BravaRexKit;
+using Path = System.IO.Path;
 using ZENLEVIO.Common;
 using ThumbnailManager;
 
@@ -143,7 +144,7 @@ namespace TallaRo.Data.Dialogs.GoldenTemplateV2
         /// </summary>
         public bool ImportElements(string[] paths, out string errorMessage)
         {
-            errorMessage = String.Empty;
+            errorMessage = string.Empty;
             var elements = new List<GoldenTemplateV2Element>();
             ImageFormat? imageFormatToMatch = null;
             if(this.Elements.Any())
@@ -169,7 +170,7 @@ namespace TallaRo.Data.Dialogs.GoldenTemplateV2
                         // Paths are kept relative to the project folder when one is known, so the
                         // project can be moved together with its images.
                         if(this.WorkingDirectory != null)
-                            relativePath = path.ToRelative(this.WorkingDirectory);
+                            relativePath = PathUtility.ToRelative(path, this.WorkingDirectory);
 
                         el = new GoldenTemplateV2Element(relativePath, this.WorkingDirectory, this);
 

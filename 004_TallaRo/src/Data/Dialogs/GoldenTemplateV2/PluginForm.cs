@@ -43,7 +43,7 @@ namespace TallaRo.Data.Dialogs.GoldenTemplateV2
             this.model.SetController(this.controller);
             this.view.SetController(this.controller);
             this.controller.SetModel(this.model);
-            this.controller.SetView(this.view);
+            this.controller.SetView((View)this.view);
 
             var prop = this.Resources?.OfType<ProjectLocationResource>().FirstOrDefault();
 

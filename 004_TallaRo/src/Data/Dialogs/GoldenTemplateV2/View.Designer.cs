@@ -62,7 +62,7 @@ namespace TallaRo.Data.Dialogs.GoldenTemplateV2
             this.helpIcon = new System.Windows.Forms.PictureBox();
             this.rightPanel = new System.Windows.Forms.TableLayoutPanel();
             this.propertiesPanel = new System.Windows.Forms.Panel();
-            this.propertiesControl = new WelreVio.Dialogs.SerializingPropertiesControl();
+            this.propertiesControl = new TallaRo.Data.Dialogs.SerializingPropertiesControl();
             this.elementsPresenter = new TallaRo.Data.Dialogs.GoldenTemplateV2.Controls.ElementsPresenter_GoldenTemplateV2();
             this.mainPanel = new System.Windows.Forms.Panel();
             this.regionEditorControl = new RegionEditorControl();
@@ -206,7 +206,7 @@ namespace TallaRo.Data.Dialogs.GoldenTemplateV2
             this.propertiesControl.Size = new System.Drawing.Size(300, 150);
 
             this.propertiesControl.HideColumn(ZENLEVIO.Controls.ColumnName.Type);
-            this.propertiesControl.SetColumnWidth(ZENLEVIO.Controls.ColumnName.Property, 200);
+            this.propertiesControl.SetColumnWidth(ZENLEVIO.Controls.ColumnName.Name, 200);
             // 
             // regionVisibleCheckBox
             // 
