@@ -1,7 +1,12 @@
+using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
+using WelreVio;
+using WelreVio.Controls.ProgramEditor;
 using WelreVio.Controls.ProgramEditor.Layout;
+using WelreVio.Program;
+using WelreVio.Repository;
 using Xunit;
 
 namespace Program.Tests
@@ -60,6 +65,41 @@ namespace Program.Tests
             Assert.Equal(new Size(50, 40), size);
             Assert.Equal(new Point(105, 105), tall.Location);
             Assert.Equal(new Point(125, 115), small.Location);
+        }
+        class NoRepository : IRepository
+        {
+            public IRepoItem FindItem(string name) => null;
+            public IEnumerable<IRepoItem> Items => Enumerable.Empty<IRepoItem>();
+        }
+
+        // Selection: each selected element kind adds its flag to the selection type, and the
+        // selected connections are those of connection lines and of a whole connection bunch.
+        [Fact]
+        public void SelectionTypeAndConnectionsFollowTheSelectedKinds()
+        {
+            var program = new ProgramModel(new NoRepository());
+            var macro = program.AddEmptyStepMacrofilter("Step1", program.MainModule, MacroAccess.Public);
+            var input = macro.AddInput("inValue", new PinDataType("Integer"));
+            var output = macro.AddOutput("outValue", new PinDataType("Integer"));
+            var connection = Connection.MakeConnection(input.Port, output.GetVariantPort(macro.Variants[0]), program);
+            var selection = new SelectionService();
+
+            selection.Select(ModelElementHost.CreateConnectionLine(connection));
+            Assert.Equal(SelectionType.Connections, selection.GetSelectionType());
+            Assert.Equal(new[] { connection }, selection.GetSelectedConnections());
+
+            // A bunch of lines stands for every connection of its output.
+            selection.Clear();
+            selection.Select(ModelElementHost.CreateConnectionsRoot(input.Port));
+            Assert.Equal(new[] { connection }, selection.GetSelectedConnections());
+            Assert.Equal(SelectionType.Connections, selection.GetSelectionType());
+
+            selection.Clear();
+            selection.Select(ModelElementHost.CreateMacrofilterInputs(macro.Variants[0], null));
+            Assert.True(ModelElementHost.TryCreateFromPort(input.Port, null, out var port));
+            selection.Select(port);
+            Assert.Equal(SelectionType.MacrofilterIOBlocks | SelectionType.BlockConnector, selection.GetSelectionType());
+            Assert.Empty(selection.GetSelectedConnections());
         }
     }
 }
