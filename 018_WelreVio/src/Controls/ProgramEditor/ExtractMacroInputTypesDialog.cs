@@ -95,8 +95,8 @@ namespace WelreVio.Controls.ProgramEditor
 
         private Image CreateHelperImage(ArrowType arrowType)
         {
-            var blank = Resources.extract_macro_blank;
-            var arrows = Resources.extract_macro_arrows;
+            var blank = Properties.Resources.extract_macro_blank;
+            var arrows = Properties.Resources.extract_macro_arrows;
             // Each placement is the unscaled top-left of one 10x12 arrow on the blank picture; the
             // same arrow glyph is stamped at all five spots.
             var arrowPlacements = new Point[] { new Point(21, 9), new Point(21, 33), new Point(21, 60), new Point(94, 0), new Point(94, 66) };
@@ -478,7 +478,7 @@ namespace WelreVio.Controls.ProgramEditor
             radioItemMode.CheckedChanged += radioOption_CheckedChanged;
             radioItemMode.Click += radioItemMode_Click;
 
-            pictureBox1.Image = Resources.info_48px;
+            pictureBox1.Image = Properties.Resources.info_48px;
             pictureBox1.Location = new Point(9, 11);
             pictureBox1.Margin = new Padding(3, 2, 3, 2);
             pictureBox1.Name = "pictureBox1";
