@@ -127,11 +127,11 @@ namespace ZENLEVIO.Common
         /// <summary>
         /// The OpenMP runtime is loaded before the engine is initialized so that the engine's
         /// dependency resolves. If it is missing, this throws instead of letting native
-        /// initialization fail.
+        /// initialization fail. Windows only: elsewhere the engine resolves its own dependencies.
         /// </summary>
         public static Int32 Initialize()
         {
-            if (LoadLibrary("libiomp5md.dll") == IntPtr.Zero)
+            if (System.Environment.OSVersion.Platform == PlatformID.Win32NT && LoadLibrary("libiomp5md.dll") == IntPtr.Zero)
             {
                 throw new System.Exception(Translator.Tr("libiomp5md.dll could not be found. Please install Intel(R) C++ Redistributables."));
             }

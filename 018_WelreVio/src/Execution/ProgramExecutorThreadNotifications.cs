@@ -22,6 +22,11 @@ namespace WelreVio.Execution
 		[DllImport("user32.dll", CharSet = CharSet.Auto)]
 		private static extern bool PostMessage(IntPtr hwnd, int msg, IntPtr wparam, IntPtr lparam);
 
+		private static uint CurrentThreadId()
+		{
+			return Environment.OSVersion.Platform == PlatformID.Win32NT ? GetCurrentThreadId() : (uint)Thread.CurrentThread.ManagedThreadId;
+		}
+
 		/// <summary>
 		/// Id of the window message for notifying parent thread about executor's result/state change.
 		/// </summary>
@@ -31,7 +36,9 @@ namespace WelreVio.Execution
 		{
 			// Registering by name returns the same id for every caller in the session, so the
 			// handling window can match it in its message handler.
-			MessageId = RegisterWindowMessage("AVS_ExecutionWorker_Callback");
+			// Off Windows there is no message registry; an id in the application range (WM_APP)
+			// serves the one window that handles it.
+			MessageId = Environment.OSVersion.Platform == PlatformID.Win32NT ? RegisterWindowMessage("AVS_ExecutionWorker_Callback") : 0x8000 + 1;
 		}
 
 		/// <summary>
@@ -71,7 +78,7 @@ namespace WelreVio.Execution
 				throw new InvalidOperationException("Window callback state initialization from non-UI thread.");
 			}
 
-			this.parentThreadId = GetCurrentThreadId();
+			this.parentThreadId = CurrentThreadId();
 			this.handlingControl = handlingControl;
 			this.handlingControlHandle = handlingControl.Handle;
 
@@ -128,7 +135,7 @@ namespace WelreVio.Execution
 		{
 			// Queued actions touch UI state, so they must run on the thread that created the
 			// handling control, whose id was captured in the constructor.
-			if (GetCurrentThreadId() != this.parentThreadId)
+			if (CurrentThreadId() != this.parentThreadId)
 			{
 				throw new InvalidOperationException("Invalid cross thread call for worker notifications processing.");
 			}
