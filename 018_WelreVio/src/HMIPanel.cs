@@ -20,6 +20,9 @@ using HMI.Data;
 using HMI.Design;
 using HMI.Design.Data;
 using PortsEventArgs = HMI.Design.PortsEventArgs;
+using Panel = System.Windows.Forms.Panel;
+using Array = System.Array;
+using SelectionType = WelreVio.Controls.ProgramEditor.SelectionType;
 
 namespace WelreVio
 {
@@ -178,9 +181,9 @@ namespace WelreVio
                 using (new ServiceTransaction(selectionService))
                 {
                     // Clear variables and macro selection from fitche
-                    selectionService.Clear(element => element.Type == ProgramElementType.Variable || element.IsHmiOutput ? !e.Ports.Contains(element.Port) :
-                                                      element.Type == ProgramElementType.Macro ? !e.Ports.Any(p => element.ExternalInputs.Contains(p)) :
-                                                      element.Type != ProgramElementType.HmiDesigner);
+                    selectionService.Clear(element => element.Type == ProgramElementType.HmiInput || element.IsHmiOutput ? !e.Ports.Contains(element.Port) :
+                                                      element.Type == ProgramElementType.ExternalInputs ? !e.Ports.Any(p => element.ExternalInputs.Contains(p)) :
+                                                      element.Type != ProgramElementType.HMIDesigner);
 
                     // Select new ones
                     foreach (var port in e.Ports)
@@ -270,7 +273,7 @@ namespace WelreVio
                     {
                         Designer.HighlightElements(new[] { element.Port });
                     }
-                    else if (element.Type == ProgramElementType.Macro)
+                    else if (element.Type == ProgramElementType.ExternalInputs)
                     {
                         Designer.HighlightElements(element.ExternalInputs);
                     }
@@ -494,10 +497,10 @@ namespace WelreVio
                     var analyzer = ProgramAnalyzer.FromAvsProgram(programData);
                     var testSerializer = new HMITestDeserialization(
                         designerPanel.ControlsService, runtimePanel, container, analyzer);
-                    // testModeOptions is filled by reference here. Client size and window mode are
+                    // testModeOptions is filled as an out parameter here. Client size and window mode are
                     // read from it only after this call.
                     Loader.LoadHMI(designerPanel.SaveToXml(), runtimePanel,
-                                testSerializer, ref testModeOptions);
+                                testSerializer, out testModeOptions);
                     runtimePanel.Location = new Point(0, 0);
                     runtimePanel.Size = testModeOptions.ClientSize;
                     testSerializer.ResumeControlsLayout();
@@ -704,7 +707,7 @@ namespace WelreVio
         /// the program selection. All grid callbacks check this, so edits aimed at other elements
         /// are not applied to HMI controls.
         /// </summary>
-        public bool IsOwningPropertyGrid => selectionService.SelectedElements.Any(element => element.Type == ProgramElementType.HmiDesigner);
+        public bool IsOwningPropertyGrid => selectionService.SelectedElements.Any(element => element.Type == ProgramElementType.HMIDesigner);
 
         private void PropertiesEditor_SelectionChanged(object sender, EventArgs e)
         {
@@ -758,15 +761,15 @@ namespace WelreVio
                     var property = PropertiesFactory.Produce(propertiesControl, desc.DisplayName, desc.Data.Type, struc, null, desc.GetDescription());
 
                     property.Tag = desc;
-                    property.SetState(BaseProperty.ItemState.Macro, false);
-                    property.SetState(BaseProperty.ItemState.Applied, true);
-                    property.SetState(BaseProperty.ItemState.Unavailable, true);
+                    property.SetState(BaseProperty.ItemState.Connected, false);
+                    property.SetState(BaseProperty.ItemState.Selectable, true);
+                    property.SetState(BaseProperty.ItemState.TypeHidden, true);
                     property.SetState(BaseProperty.ItemState.VariousValues, desc.HasVariousValues);
                     property.IsManualDefaultMode = !desc.IsContentProperty;
                     property.IsManuallyDefault = !designerPanel.PropertyEditor.CanResetComponentProperty(desc);
 
                     // Location records get no editor, so they are shown but not edited in place.
-                    if (desc.Data.TypeKind == Garmetra.TypeKind.Record && desc.Data.TypeName == nameof(Garmetra.Location))
+                    if (desc.Data.TypeKind == Garmetra.TypeKind.STRUCT && desc.Data.TypeName == "Location")
                     {
                         property.SetEditorAvailability(false, false);
                     }
@@ -795,8 +798,8 @@ namespace WelreVio
                     var property = PropertiesFactory.Produce(propertiesControl, desc.Name, desc.Value.Type, struc, null, desc.Tip);
 
                     property.Tag = desc;
-                    property.SetState(BaseProperty.ItemState.Macro, false);
-                    property.SetState(BaseProperty.ItemState.Applied, true);
+                    property.SetState(BaseProperty.ItemState.Connected, false);
+                    property.SetState(BaseProperty.ItemState.Selectable, true);
                     property.IsManualDefaultMode = true;
                     property.IsManuallyDefault = desc.IsDefault;
 
@@ -933,7 +936,7 @@ namespace WelreVio
 
                 // A nil assignment over a mixed multi-selection has already been attempted by this
                 // point, and the user is told to edit controls one by one.
-                if (e.Reason == ChangeReason.NilAssign && property.HasVariousValues)
+                if (e.Reason == ChangeReason.NilValueSet && property.HasVariousValues)
                 {
                     ZENLEVIO.Forms.MessageBox.Show(TopLevelControl, Translator.Tr("Property Edit"), Translator.Tr("Unable to edit multiple properties"), Translator.Tr("Properties of selected controls cannot be set to the same value. Please edit control properties individually."), MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 }
@@ -1132,7 +1135,7 @@ namespace WelreVio
             using (selectionService.BeginTransaction(designerPanel))
             {
                 // Clear fitche selection, keeping macros and HMI outputs
-                selectionService.Clear(element => element.Type != ProgramElementType.Macro && !element.IsHmiOutput);
+                selectionService.Clear(element => element.Type != ProgramElementType.ExternalInputs && !element.IsHmiOutput);
                 selectionService.Select(ModelElementHost.CreateHmiDesigner(designerPanel));
             }
         }

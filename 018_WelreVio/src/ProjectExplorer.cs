@@ -13,6 +13,7 @@ using static ZENLEVIO.Controls.FiltersTree;
 using ZENLEVIO.Controls;
 using ZENLEVIO.Forms;
 using Settings;
+using ToolStripMenuItem = WelreVio.Controls.ToolStripMenuItem;
 
 namespace WelreVio
 {
@@ -116,11 +117,11 @@ namespace WelreVio
 			foreach (ModelElementHost host in selectionService.SelectedElements)
 			{
 				ProgramElementType type = host.Type;
-				if (type == ProgramElementType.MacroFilter)
+				if (type == ProgramElementType.Macrofilter)
 				{
 					toSelect.Add(host.Macrofilter);
 				}
-				else if (type == ProgramElementType.MacrofilterTask)
+				else if (type == ProgramElementType.MacrofilterVariant)
 				{
 					toSelect.Add(host.MacrofilterVariant);
 				}
@@ -150,7 +151,7 @@ namespace WelreVio
 
 		void ToolStripButtonAddTaskMacroClick(object sender, EventArgs e)
 		{
-			projectExplorerTree.CreateNewMacro(MacroStructure.TaskMacroClassicStyle);
+			projectExplorerTree.CreateNewMacro(MacroStructure.Task);
 		}
 
 		void ToolStripButtonAddNewModuleClick(object sender, EventArgs e)
@@ -254,9 +255,9 @@ namespace WelreVio
 		private void RefreshButtonsVisiblity()
 		{
 			UserLevel level = AVSSettings.Instance.UserLevel;
-			toolStripSeparator2.Visible = level > UserLevel.Standard;
-			toolStripButtonCreateNewUserFiltersLibrary.Visible = level > UserLevel.Standard;
-			toolStripButtonImportExistingUserFiltersLibrary.Visible = level > UserLevel.Standard;
+			toolStripSeparator2.Visible = level > UserLevel.Basic;
+			toolStripButtonCreateNewUserFiltersLibrary.Visible = level > UserLevel.Basic;
+			toolStripButtonImportExistingUserFiltersLibrary.Visible = level > UserLevel.Basic;
 		}
 
 		/// <summary>
@@ -484,7 +485,7 @@ namespace WelreVio
 						return -1;
 					}
 				}
-				return new NaturalSortComparer(true).Compare(x.Text, y.Text);
+				return new Controls.NaturalSortComparer(true).Compare(x.Text, y.Text);
 			}
 		}
 

@@ -11,6 +11,7 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using MessageBox = ZENLEVIO.Forms.MessageBox;
+using ToolStripMenuItem = WelreVio.Controls.ToolStripMenuItem;
 
 namespace WelreVio
 {
@@ -30,7 +31,7 @@ namespace WelreVio
             _programModel = programModel;
             Image = docFile.IsServerPage ? Properties.Resources.help_16px : Properties.Resources.just_attachment;
             if (docFile.ShowOnStartup)
-                TextStyle = FiltersTreeItem.FontStyle.FontStyleBold;
+                TextStyle = FiltersTreeItem.FontStyle.Bold;
         }
 
         /// <summary>
@@ -204,7 +205,7 @@ namespace WelreVio
             // Bold is only turned on here and never cleared, so turning startup display off leaves
             // the bold style until the entry is rebuilt.
             if(_item.ShowOnStartup)
-                TextStyle = FiltersTreeItem.FontStyle.FontStyleBold;
+                TextStyle = FiltersTreeItem.FontStyle.Bold;
         }
 
         public void OpenAttachment()

@@ -11,6 +11,7 @@ using Garmetra;
 using ZENLEVIO.Forms;
 using static ZENLEVIO.Common.Translator;
 using Type = Garmetra.Type;
+using ToolStripMenuItem = WelreVio.Controls.ToolStripMenuItem;
 
 namespace WelreVio {
     /// <summary>
@@ -92,18 +93,18 @@ namespace WelreVio {
         public Type GetInternalType(Type basicType) {
             Type result = basicType;
 
-            while (result.Kind == TypeKind.List || result.Kind == TypeKind.Conditional || result.Kind == TypeKind.Optional || result.Kind == TypeKind.TypeRef) {
+            while (result.Kind == TypeKind.LIST || result.Kind == TypeKind.CONDITIONAL || result.Kind == TypeKind.OPTIONAL || result.Kind == TypeKind.TYPEREF) {
                 switch (result.Kind) {
-                    case TypeKind.List:
+                    case TypeKind.LIST:
                         result = result.asListType().ItemsType;
                         break;
-                    case TypeKind.Optional:
+                    case TypeKind.OPTIONAL:
                         result = result.asOptionalType().ItemType;
                         break;
-                    case TypeKind.Conditional:
+                    case TypeKind.CONDITIONAL:
                         result = result.asConditionalType().ItemType;
                         break;
-                    case TypeKind.TypeRef:
+                    case TypeKind.TYPEREF:
                         result = result.asTypeRef().GetRootType();
                         break;
                 }
@@ -133,7 +134,7 @@ namespace WelreVio {
                 Garmetra.Type internalType = this.GetInternalType(fieldType);
                 // Lists whose item type has the ShowList setting show only their size, not their
                 // elements.
-                if (initialData.TypeKind == TypeKind.List && internalType.GetSetting(Garmetra.TypeSettings.ShowList)) {
+                if (initialData.TypeKind == TypeKind.LIST && internalType.GetSetting(Garmetra.TypeSettings.ShowList)) {
                     if (initialData.asList().Count > 0) {
                         _tipDataText = Tr("Array of size {0}", initialData.asList().Count);
                     }

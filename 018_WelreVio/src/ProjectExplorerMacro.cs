@@ -24,7 +24,7 @@ namespace WelreVio {
         private bool isWorkerTracked;
 
         public ProjectExplorerMacro(Macrofilter macro, ProgramModel programModel, ProjectExplorerTree parent)
-            : base(macro.Name, macro.Structure == MacroStructure.Variant || macro.Registers.Any(), parent) {
+            : base(macro.Name, macro.Structure == MacroStructure.VariantStep || macro.Registers.Any(), parent) {
             this.item = macro;
             this.programModel = programModel;
             Image = ((IRepoItem)macro).Icon16;
@@ -119,7 +119,7 @@ namespace WelreVio {
         /// state exists; start and root macros get no usage counts.
         /// </summary>
         private string GenerateUsageTipAddon() {
-            if (item.UseType == MacroUseType.Task) {
+            if (item.UseType == MacroUseType.WorkerTask) {
                 if (!InfoProvider.Readonly)
                     return string.Empty;
 
@@ -165,7 +165,7 @@ namespace WelreVio {
             if (!item.IsRoot)
                 items.Add(new ToolStripMenuItem(Translator.Tr("Add to Program"), Properties.Resources.add_to_program, MenuItemAddToProgramClick));
 
-            if (item.Structure != MacroStructure.Variant)
+            if (item.Structure != MacroStructure.VariantStep)
                 items.Add(new Controls.DefaultToolStripMenuItem(
                     Translator.Tr("Open"),
                     null,
@@ -188,7 +188,7 @@ namespace WelreVio {
                 items.Add(moveToItems);
             }
 
-            if (item.UseType == MacroUseType.Task) {
+            if (item.UseType == MacroUseType.WorkerTask) {
                 items.Add(new ToolStripSeparator());
 
                 items.Add(new ToolStripMenuItem(Translator.Tr("Enable Work in Background"), Properties.Resources.macro_background_task_16px, MenuItemEnableWorker) { 
@@ -205,13 +205,13 @@ namespace WelreVio {
                 }
             }
 
-            if (item.Structure == MacroStructure.Variant) {
+            if (item.Structure == MacroStructure.VariantStep) {
                 items.Add(new ToolStripSeparator());
 
                 items.Add(new ToolStripMenuItem(Translator.Tr("Add New Variant..."), Properties.Resources.variant_add, MenuItemAddVariant) { Enabled = !InfoProvider.Readonly && item.CanAddVariant() && !isLocked });
                 items.Add(new ToolStripMenuItem(Translator.Tr("Add Default Variant"), Properties.Resources.default_variant_add, (s, e)=>item.AddEmptyDefaultVariant()) { Enabled = !InfoProvider.Readonly && item.CanAddVariant() && !item.HasDefaultVariant && !isLocked });
             }
-            else if (item.Structure == MacroStructure.Standard) {
+            else if (item.Structure == MacroStructure.Step) {
                 items.Add(new ToolStripSeparator());
                 items.Add(new ToolStripMenuItem(Translator.Tr("Add New Error Handler..."), Properties.Resources.error_handler_add, MenuItemAddErrorHandler) { Enabled = !InfoProvider.Readonly && !isLocked });
             }
@@ -223,20 +223,20 @@ namespace WelreVio {
             items.Add(new ToolStripSeparator());
             // The item count taken before the convert entries lets a separator be added only when
             // at least one convert entry appeared.
-            if (item.Structure != MacroStructure.Variant && !item.IsMain) {
+            if (item.Structure != MacroStructure.VariantStep && !item.IsMain) {
                 int count = items.Count;
-                if (item.UseType == MacroUseType.Standard && !item.IsRoot) {
+                if (item.UseType == MacroUseType.Normal && !item.IsRoot) {
                         // Conversion to task macros and to worker tasks is offered only above the
                         // lowest user level.
-                        if ((int)global::Settings.AVSSettings.Instance.UserLevel > 0 && item.Structure != MacroStructure.Task)
+                        if ((int)global::WelreVio.DRAMEVANSettings.Instance.UserLevel > 0 && item.Structure != MacroStructure.Task)
                             items.Add(new ToolStripMenuItem(Translator.Tr("Convert to Task Macrofilter"), Properties.Resources.macro_task_16px, (s, e) => ConvertMacro(MacroStructure.Task)) { Enabled = canEdit });
                         if (item.Structure != MacroStructure.Step)
                             items.Add(new ToolStripMenuItem(Translator.Tr("Convert to Step Macrofilter"), Properties.Resources.macro_step_16px, (s, e) => ConvertMacro(MacroStructure.Step)) { Enabled = canEdit && !item.IsStart });
-                        items.Add(new ToolStripMenuItem(Translator.Tr("Convert to Variant Macrofilter..."), Properties.Resources.macro_variant_16px, (s, e) => ConvertMacro(MacroStructure.Variant)) { Enabled = canEdit && !item.IsStart });
-                        if ((int)global::Settings.AVSSettings.Instance.UserLevel > 0 && item.Structure == MacroStructure.Task)
-                            items.Add(new ToolStripMenuItem(Translator.Tr("Convert to Worker Task"), Properties.Resources.macro_background_task_16px, (s, e) => ConvertMacroUseType(MacroUseType.Task)) { Enabled = canEdit });
-                } else if (item.Structure == MacroStructure.Task && item.UseType == MacroUseType.Task) {
-                    items.Add(new ToolStripMenuItem(Translator.Tr("Convert to Regular Task Macrofilter"), Properties.Resources.macro_task_16px, (s, e) => ConvertMacroUseType(MacroUseType.Standard)) { Enabled = canEdit && !item.IsStart });
+                        items.Add(new ToolStripMenuItem(Translator.Tr("Convert to Variant Macrofilter..."), Properties.Resources.macro_variant_16px, (s, e) => ConvertMacro(MacroStructure.VariantStep)) { Enabled = canEdit && !item.IsStart });
+                        if ((int)global::WelreVio.DRAMEVANSettings.Instance.UserLevel > 0 && item.Structure == MacroStructure.Task)
+                            items.Add(new ToolStripMenuItem(Translator.Tr("Convert to Worker Task"), Properties.Resources.macro_background_task_16px, (s, e) => ConvertMacroUseType(MacroUseType.WorkerTask)) { Enabled = canEdit });
+                } else if (item.Structure == MacroStructure.Task && item.UseType == MacroUseType.WorkerTask) {
+                    items.Add(new ToolStripMenuItem(Translator.Tr("Convert to Regular Task Macrofilter"), Properties.Resources.macro_task_16px, (s, e) => ConvertMacroUseType(MacroUseType.Normal)) { Enabled = canEdit && !item.IsStart });
                 }
                 if (items.Count > count)
                     items.Add(new ToolStripSeparator());
@@ -254,9 +254,9 @@ namespace WelreVio {
         private void ConvertMacro(MacroStructure macroStructure) {
             if (!CanEdit())
                 return;
-            if (item.UseType != MacroUseType.Standard)
+            if (item.UseType != MacroUseType.Normal)
                 return;
-            if (item.Structure == MacroStructure.Variant)
+            if (item.Structure == MacroStructure.VariantStep)
                 return;
 
             // More than one variant means error handlers exist besides the main body; converting
@@ -284,7 +284,7 @@ namespace WelreVio {
                 } catch (InvalidOperationException ex) {
                     MessageBox.Show(Translator.Tr("Could not convert macrofilter"), ex.Message, MessageBoxButtons.OK, MessageBoxIcon.Error);
                 }
-            } else if (macroStructure == MacroStructure.Variant) {
+            } else if (macroStructure == MacroStructure.VariantStep) {
                 try {
                     // Used as a check only: the call signals an unconvertible macro by throwing
                     // InvalidOperationException, which ends the conversion before any dialog
@@ -364,7 +364,7 @@ namespace WelreVio {
             }
 
             // Main, start, event and non-standard-structure macros never change use type here.
-            if (item.IsMain || item.IsStart || item.Structure != MacroStructure.Standard || item.UseType == MacroUseType.Event) {
+            if (item.IsMain || item.IsStart || item.Structure != MacroStructure.Step || item.UseType == MacroUseType.EventHandler) {
                 return;
             }
 
@@ -372,7 +372,7 @@ namespace WelreVio {
                 return;
             }
 
-            if (newType == MacroUseType.Task) {
+            if (newType == MacroUseType.WorkerTask) {
                 // A worker task is started on its own and cannot take ports, so every input and
                 // output must be removed first.
                 if (item.Inputs.Count > 0 || item.Outputs.Count > 0) {
@@ -564,7 +564,7 @@ namespace WelreVio {
                     item.Help = dlg.MacroTip;
                     // Event handlers keep their module and access; the other branches only apply
                     // to regular and task macros.
-                    if (item.UseType != MacroUseType.Event) {
+                    if (item.UseType != MacroUseType.EventHandler) {
                         // The order of module and access changes depends on the target access:
                         // going public, the module moves first, otherwise access is narrowed
                         // first. Swapping the order can make the intermediate state invalid and
@@ -577,9 +577,9 @@ namespace WelreVio {
                             item.SetModule(dlg.ProgramModule);
                         }
                     }
-                    if (item.Structure == MacroStructure.Variant)
+                    if (item.Structure == MacroStructure.VariantStep)
                         item.SetFork(dlg.ForkPort);
-                    if (item.Structure == MacroStructure.Standard)
+                    if (item.Structure == MacroStructure.Step)
                         item.SetReleaseMemory(dlg.ReleaseMemory);
                 } catch (Exception ex) {
                     MessageBox.Show(Translator.Tr("Invalid macrofilter definition"), ex.Message, MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -599,7 +599,7 @@ namespace WelreVio {
             // The start macro and worker or event macros are opened through their starting
             // instance; regular macros use an instance found in the program, with the ghost
             // instance as a fallback when none exists.
-            if (item.IsStart || item.UseType != MacroUseType.Standard) {
+            if (item.IsStart || item.UseType != MacroUseType.Normal) {
                 mi = item.StartingInstance;
             } else {
                 mi = MacrofilterHelper.GetMacrofilterInstance(item);
@@ -609,7 +609,7 @@ namespace WelreVio {
 
             // A variant macro with no variants has nothing to show; the user is asked to add one,
             // and opening is abandoned if none is created.
-            if (item.Structure == MacroStructure.Variant && !item.Variants.Any()) {
+            if (item.Structure == MacroStructure.VariantStep && !item.Variants.Any()) {
                 MacrofilterVariant newVariant = null;
                 if (Tools.CommonDialogs.AskForVariantDialog(GetTopLevelParent(), item))
                     newVariant = Tools.CommonDialogs.AddMacrofilterVariant(GetTopLevelParent(), item);
@@ -637,8 +637,8 @@ namespace WelreVio {
         public int SortValue {
             get {
                 if (item.IsMain) return 1000;
-                else if (item.UseType == MacroUseType.Task) return 1001;
-                else if (item.UseType == MacroUseType.Event) return 1003;
+                else if (item.UseType == MacroUseType.WorkerTask) return 1001;
+                else if (item.UseType == MacroUseType.EventHandler) return 1003;
                 else return 1002;
             }
         }

@@ -7,6 +7,7 @@ using WelreVio.Program;
 using WelreVio.Properties;
 using ZENLEVIO.Common;
 using static ZENLEVIO.Common.Translator;
+using ToolStripMenuItem = WelreVio.Controls.ToolStripMenuItem;
 
 namespace WelreVio {
     /// <summary>

@@ -17,6 +17,7 @@ using WelreVio.Repository;
 using WelreVio.Program;
 using WelreVio.Execution;
 using MacrofilterEventArgs = WelreVio.Program.MacrofilterEventArgs;
+using MacrofilterEventHandler = WelreVio.Program.MacrofilterEventHandler;
 using WelreVio.Controls.ProgramEditor;
 
 using System.Drawing;
@@ -166,7 +167,7 @@ namespace WelreVio
                     _programModel.ChangeService.BeforeProgramModuleRemoved  -= new ProgramModuleEventHandler(BeforeProgramModuleRemoved);
                     _programModel.ChangeService.ProgramModuleChanged        -= new ProgramModuleEventHandler(ProgramModuleChanged);
                     _programModel.ChangeService.GlobalParameterAdded        -= new GlobalParameterEventHandler(GlobalParameterAdded);
-                    _programModel.ChangeService.BeforePortRemoved           -= new PortEventHandler(BeforeGlobalPortRemoved);
+                    _programModel.ChangeService.BeforePortRemoved           -= new Program.PortEventHandler(BeforeGlobalPortRemoved);
                     _programModel.ChangeService.GlobalParameterChanged     -= new GlobalParameterEventHandler(GlobalParameterChanged);
                     _programModel.ChangeService.GlobalParameterDefaultDataChanged -= new GlobalParameterEventHandler(GlobalParameterChanged);
                     _programModel.ChangeService.QueueAdded                  -= new QueueEventHandler(QueueAdded);
@@ -204,7 +205,7 @@ namespace WelreVio
                     _programModel.ChangeService.BeforeProgramModuleRemoved  += new ProgramModuleEventHandler(BeforeProgramModuleRemoved);
                     _programModel.ChangeService.ProgramModuleChanged        += new ProgramModuleEventHandler(ProgramModuleChanged);
                     _programModel.ChangeService.GlobalParameterAdded        += new GlobalParameterEventHandler(GlobalParameterAdded);
-                    _programModel.ChangeService.BeforePortRemoved           += new PortEventHandler(BeforeGlobalPortRemoved);
+                    _programModel.ChangeService.BeforePortRemoved           += new Program.PortEventHandler(BeforeGlobalPortRemoved);
                     _programModel.ChangeService.GlobalParameterChanged     += new GlobalParameterEventHandler(GlobalParameterChanged);
                     _programModel.ChangeService.GlobalParameterDefaultDataChanged += new GlobalParameterEventHandler(GlobalParameterChanged);
                     _programModel.ChangeService.QueueAdded                  += new QueueEventHandler(QueueAdded);
@@ -968,7 +969,7 @@ namespace WelreVio
             }
         }
 
-        private void BeforeGlobalPortRemoved(object sender, PortEventArgs e)
+        private void BeforeGlobalPortRemoved(object sender, Program.PortEventArgs e)
         {
             this.RemoveGlobalPort(e.Port);
             this.hasPendingUserTypeUsageChecking = true;
@@ -1276,7 +1277,7 @@ namespace WelreVio
 
             foreach (var macro in module.Macrofilters)
             {
-                if (macro.Access != MacroAccess.ReadWrite && isOpened)
+                if (macro.Access != MacroAccess.Public && isOpened)
                 {
                     continue;
                 }
@@ -1285,7 +1286,7 @@ namespace WelreVio
             }
             foreach (var external in module.Externals.OfType<GlobalParameterPort>())
             {
-                if (external.Access == GlobalParameterAccess.HiddenForUser && isOpened)
+                if (external.Access == GlobalParameterAccess.Private && isOpened)
                 {
                     continue;
                 }
@@ -1294,7 +1295,7 @@ namespace WelreVio
             }
             foreach (var queue in module.Queues)
             {
-                if (queue.Access == GlobalParameterAccess.HiddenForUser && isOpened)
+                if (queue.Access == GlobalParameterAccess.Private && isOpened)
                 {
                     continue;
                 }
@@ -1325,7 +1326,7 @@ namespace WelreVio
 
             // A variantable macro with no variants gets a placeholder. A generic macro becomes
             // browsable and lists only its user-structured variants.
-            if (macro.Structure == MacroStructure.Variantable)
+            if (macro.Structure == MacroStructure.VariantStep)
             {
                 if (macro.Variants.Count == 0)
                 {
@@ -1339,11 +1340,11 @@ namespace WelreVio
                     }
                 }
             }
-            else if (macro.Structure == MacroStructure.Generic)
+            else if (macro.Structure == MacroStructure.Task)
             {
                 foreach (var variant in macro.Variants)
                 {
-                    if (variant.Structure == VariantStructure.User)
+                    if (variant.Structure == VariantStructure.Basic)
                     {
                         peM.IsBrowsable = true;
                         peM.Items.Add(new ProjectExplorerVariantItem(variant, this));
@@ -1544,7 +1545,7 @@ namespace WelreVio
                 {
                     // Tracking applies to every macro that is not a normal instance. Passing a
                     // name that matches nothing clears the tracking mark everywhere.
-                    if (macroItem.Item.UseType != MacroUseType.NormalInstance)
+                    if (macroItem.Item.UseType != MacroUseType.Normal)
                     {
                         macroItem.IsWorkerTracked = (macroItem.Item.Name == workerName);
                     }
@@ -1700,7 +1701,7 @@ namespace WelreVio
                 // The main root macrofilter, and hidden macrofilters inside a locked module,
                 // cannot be dragged.
                 if ((macrofilter.IsRoot && macrofilter.IsMain) ||
-                    (macrofilter.ParentModule.IsLocked && macrofilter.Access == MacroAccess.HiddenForUser))
+                    (macrofilter.ParentModule.IsLocked && macrofilter.Access == MacroAccess.Private))
                 {
                     return;
                 }
@@ -2049,7 +2050,7 @@ namespace WelreVio
             {
                 MacrofilterVariant variant = (item as ProjectExplorerVariantItem).Variant;
 
-                Color color = variant.ParentMacro.Access == MacroAccess.HiddenForUser ? Color.DimGray : SystemColors.ControlText;
+                Color color = variant.ParentMacro.Access == MacroAccess.Private ? Color.DimGray : SystemColors.ControlText;
                 if (hovered)
                 {
                     color = SystemColors.HighlightText;
@@ -2205,7 +2206,7 @@ namespace WelreVio
                                 color = Brushes.Gray;
                             }
                         }
-                        else if (macro.Access == MacroAccess.HiddenForUser)
+                        else if (macro.Access == MacroAccess.Private)
                         {
                             color = Brushes.DimGray;
                         }
@@ -2218,7 +2219,7 @@ namespace WelreVio
                     {
                         color = Brushes.LightSlateGray;
                     }
-                    else if (gp.Access == GlobalParameterAccess.HiddenForUser)
+                    else if (gp.Access == GlobalParameterAccess.Private)
                     {
                         color = Brushes.DimGray;
                     }
@@ -2230,7 +2231,7 @@ namespace WelreVio
                     {
                         color = Brushes.LightSlateGray;
                     }
-                    else if (queue.Access == GlobalParameterAccess.HiddenForUser)
+                    else if (queue.Access == GlobalParameterAccess.Private)
                     {
                         color = Brushes.DimGray;
                     }
@@ -2371,7 +2372,7 @@ namespace WelreVio
             }
             else
             {
-				return ((IComparer<string>)new NaturalSortComparer(true)).Compare(a.Text, b.Text);
+				return ((IComparer<string>)new Controls.NaturalSortComparer(true)).Compare(a.Text, b.Text);
             }
         }
      
@@ -3057,7 +3058,7 @@ namespace WelreVio
                         return;
                     }
 
-                    if (variant.Structure == VariantStructure.User)
+                    if (variant.Structure == VariantStructure.Basic)
                     {
                         peMacro.IsBrowsable = true;
                     }
@@ -3103,12 +3104,12 @@ namespace WelreVio
 
                         // A variantable macro gets its placeholder back once its last variant is
                         // gone. A generic macro with no children stops being browsable.
-                        if (macroItem.Item.Structure == MacroStructure.Variantable)
+                        if (macroItem.Item.Structure == MacroStructure.VariantStep)
                         {
                             AddDummyVariantItem(macroItem);
                         }
 
-                        if (macroItem.Item.Structure == MacroStructure.Generic && macroItem.Items.Count == 0)
+                        if (macroItem.Item.Structure == MacroStructure.Task && macroItem.Items.Count == 0)
                         {
                             macroItem.IsBrowsable = false;
                         }

@@ -32,13 +32,13 @@ namespace WelreVio
                 if (currentVsVersion == null)
                 {
                     return VisualStudioDetails.InstalledVisualStudios
-                        .Where(vs => vs.Product != Product.ProfessionalExpress)
+                        .Where(vs => vs.Product != Product.WDExpress)
                         .LastOrDefault();
                 }
                 else
                 {
                     var availableVisualStudios = VisualStudioDetails.InstalledVisualStudios
-                        .Where(vs => vs.Product != Product.ProfessionalExpress && vs.Version >= LibInfo.InfoFromAvproj.VisualStudioVersion);
+                        .Where(vs => vs.Product != Product.WDExpress && vs.Version >= LibInfo.InfoFromAvproj.VisualStudioVersion);
 
                     // Prefers the last install with the recorded major version, from those at or
                     // above the recorded version; if none matches, it takes the last of those.
@@ -179,14 +179,14 @@ namespace WelreVio
                     if (libInfo.InfoFromAvproj.VisualStudioVersion != null)
                     {
                         visualStudioToUse = VisualStudioDetails.InstalledVisualStudios
-                                .Where(vs => vs.Product != Product.ProfessionalExpress)
+                                .Where(vs => vs.Product != Product.WDExpress)
                                 .FirstOrDefault(vs => vs.Version.Major == libInfo.InfoFromAvproj.VisualStudioVersion.Major);
                     }
 
                     if (visualStudioToUse.IsEmpty)
                     {
                         visualStudioToUse = VisualStudioDetails.InstalledVisualStudios
-                                .Where(vs => vs.Product != Product.ProfessionalExpress)
+                                .Where(vs => vs.Product != Product.WDExpress)
                                 .LastOrDefault();
                     }
 

@@ -13,6 +13,7 @@ using System.Windows.Forms;
 using TallaRo;
 using WelreVio.Controls;
 using MessageBox = ZENLEVIO.Forms.MessageBox;
+using ToolStripMenuItem = WelreVio.Controls.ToolStripMenuItem;
 
 namespace WelreVio
 {
@@ -259,7 +260,7 @@ namespace WelreVio
 
             try
             {
-                if (UserType.Kind == TypeKind.StructType)
+                if (UserType.Kind == TypeKind.STRUCT)
                 {
                     // Fields come from the root type; the type stored on the user type may not
                     // expose them directly.
@@ -272,7 +273,7 @@ namespace WelreVio
                     else
                         tip.AppendLine(Translator.TrContext("Empty", "User structure with no fields"));
                 }
-                else if (UserType.Kind == TypeKind.EnumType)
+                else if (UserType.Kind == TypeKind.ENUM)
                 {
                     EnumType t = UserType.Type.GetRootType().asEnumType();
                     if (t.ItemCount > 0)
@@ -335,10 +336,10 @@ namespace WelreVio
             string kind;
             switch (type.Kind)
             {
-                case TypeKind.StructType:
+                case TypeKind.STRUCT:
                     kind = Translator.Tr("Structure");
                     break;
-                case TypeKind.EnumType:
+                case TypeKind.ENUM:
                     kind = Translator.Tr("Enumeration");
                     break;
                 default:

@@ -99,7 +99,7 @@ namespace WelreVio
 			items.Add(new Controls.DefaultToolStripMenuItem(Tr("Open"), null, (s, e) => EditContent()) { Enabled = !variant.ParentModule.IsLocked });
 			items.Add(new ToolStripSeparator());
 
-			if (variant.Structure == Program.VariantStructure.Default)
+			if (variant.Structure == Program.VariantStructure.Basic)
 			{
 				if (variant.Label.IsDefault)
 				{
