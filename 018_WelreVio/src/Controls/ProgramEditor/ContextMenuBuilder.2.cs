@@ -75,7 +75,7 @@ namespace WelreVio.Controls.ProgramEditor
                 var formula = programModifier.AddFormula(slot);
                 if (formula != null)
                 {
-                    await programModifier.AddExpressionOutput(formula, "outName");
+                    await programModifier.AddExpressionOutput(formula, "outName", true);
                 }
             },
             new EditorToolStripItemDescription()
@@ -527,7 +527,7 @@ namespace WelreVio.Controls.ProgramEditor
                     Group = ToolStripItemGroup.EditClass,
                     Default = isDefault,
                     DialogCaller = true,
-                    Disabled = input.ParentMacro.UseType != MacroUseType.None || input.ParentModule.IsLocked
+                    Disabled = input.ParentMacro.UseType != MacroUseType.Normal || input.ParentModule.IsLocked
                 });
         }
     }

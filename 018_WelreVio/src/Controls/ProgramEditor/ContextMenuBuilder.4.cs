@@ -1,3 +1,4 @@
+using AVSSettings = WelreVio.DRAMEVANSettings;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -188,7 +189,7 @@ namespace WelreVio.Controls.ProgramEditor
                 });
         }
 
-        private ToolStripItem AddMacrofilterOutput(MacrofilterVariant variant, bool diagnostic)
+        private ToolStripItem AddMacrofilterOutput(MacrofilterVariant variant, bool diagnostic = false)
         {
             // variant.ParentMacro is read before the null check in the argument list runs, so a
             // null variant fails with a NullReferenceException rather than the
@@ -196,7 +197,7 @@ namespace WelreVio.Controls.ProgramEditor
             return AddMacrofilterOutput(variant.ParentMacro, variant ?? throw new ArgumentNullException("variant"), diagnostic);
         }
 
-        private ToolStripItem AddMacrofilterOutput(Macrofilter macrofilter, bool diagnostic)
+        private ToolStripItem AddMacrofilterOutput(Macrofilter macrofilter, bool diagnostic = false)
         {
             if (macrofilter == null) throw new ArgumentNullException("macrofilter");
             return AddMacrofilterOutput(macrofilter, null, diagnostic);
@@ -362,7 +363,7 @@ namespace WelreVio.Controls.ProgramEditor
             }
 
             var executableInstances = selectionService.GetSelectedFilterInstances()
-                .Where(instance => instance.FilterType.FilterKind != FilterKind.ArrayDisplayFilter);
+                .Where(instance => instance.FilterType.FilterKind != FilterKind.CommentBlock);
 
             // Selected array display filters are excluded from the instances these commands act
             // on, but the Any checks below still look at the full selection, so a command can
@@ -435,7 +436,7 @@ namespace WelreVio.Controls.ProgramEditor
             {
                 // In the Advanced view input ports are left out, so only outputs can be shown or
                 // hidden there.
-                if (port is InputPort && EditorSettings.EditorViewType == EditorViewType.Advanced)
+                if (port is InputPort && EditorSettings.EditorViewType == EditorViewType.Minimal)
                 {
                     continue;
                 }

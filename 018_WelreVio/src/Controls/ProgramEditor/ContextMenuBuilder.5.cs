@@ -10,6 +10,7 @@ using WelreVio.Properties;
 using WelreVio.Repository;
 using ZENLEVIO.Common;
 using ZENLEVIO.Forms;
+using ZENLEVIO.Controls;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -320,7 +321,7 @@ namespace WelreVio.Controls.ProgramEditor
 					arraySync = null;
 				}
 
-				if (arraySync == null || (arraySync.Problem != null && arraySync.Problem.SynchronizationState != ArraysSynchronization.AlreadySynchronized))
+				if (arraySync == null || (arraySync.Problem != null && arraySync.Problem.SynchronizationState != ArraysSynchronization.Synchronized))
 				{
 					return MarkAsSynchronized(arraySync, input.ParentMacro, problemDesc);
 				}
@@ -333,7 +334,7 @@ namespace WelreVio.Controls.ProgramEditor
 		{
 			// When arraySync is null, doMark is true. The item is disabled in that case, so the
 			// handler never reads arraySync.Problem.
-			bool doMark = arraySync?.Problem.SynchronizationState != ArraysSynchronization.MarkedManually;
+			bool doMark = arraySync?.Problem.SynchronizationState != ArraysSynchronization.ManuallyMarkedAsSynchronized;
 			return CreateItem(doMark ? Translator.Tr("Mark Arrays as Synchronized") : Translator.Tr("Unmark Arrays as Synchronized"),
 				WelreVio.Properties.Resources.array_sync,
 				(s, e) =>

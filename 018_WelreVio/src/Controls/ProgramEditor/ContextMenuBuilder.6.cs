@@ -1,3 +1,4 @@
+using AVSSettings = WelreVio.DRAMEVANSettings;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -270,7 +271,7 @@ namespace WelreVio.Controls.ProgramEditor
 		/// </summary>
 		public IEnumerable<ToolStripItem> GetFilterInstanceContextMenuItems(FilterInstance filterInstance, MacrofilterInstance macrofilterInstance)
 		{
-			if (filterInstance.FilterType.FilterKind == FilterKind.GlobalParameterDefinition)
+			if (filterInstance.FilterType.FilterKind == FilterKind.ParameterAccessBlock)
 			{
 				yield return RemoveInstance(filterInstance);
 				yield return this.Edit(filterInstance, macrofilterInstance);
@@ -356,7 +357,7 @@ namespace WelreVio.Controls.ProgramEditor
 				v.Dispose();
 			}
 
-			yield return this.ToggleBreakPoint(new BreakpointMarker(ModelElementHostProvider.ToElementHost(filterInstance, macrofilterInstance), ExecutionBreakPointLocation.After));
+			yield return this.ToggleBreakPoint(new BreakpointMarker(ModelElementHostProvider.ToElementHost(filterInstance, macrofilterInstance), ExecutionBreakPointLocation.AfterStepExecution));
 		}
 
 		public IEnumerable<ToolStripItem> GetMacrofilterBlockContextMenuItems(MacrofilterVariant macrofilterVariant, MacrofilterBlockType macrofilterBlockType, MacrofilterInstance macrofilterInstance)
@@ -398,7 +399,7 @@ namespace WelreVio.Controls.ProgramEditor
 
             // Exact equality here, unlike the flag tests above, so the register availability
             // submenu appears only for a block that is purely Outputs.
-            if (macrofilterVariant.ParentMacro.Structure == MacroStructure.Universal && macrofilterBlockType == MacrofilterBlockType.Outputs)
+            if (macrofilterVariant.ParentMacro.Structure == MacroStructure.VariantStep && macrofilterBlockType == MacrofilterBlockType.Outputs)
             {
                 ToolStripMenuItem m = new ToolStripMenuItem(Tr("Register Availability in This Variant")) { Tag = ToolStripItemGroup.Port };
                 if (macrofilterVariant.ParentMacro.Registers.Count > 0)
@@ -425,7 +426,7 @@ namespace WelreVio.Controls.ProgramEditor
             {
                 var outputsElement = ModelElementHost.CreateMacrofilterOutputs(macrofilterVariant, macrofilterInstance);
                 yield return this.ToggleBreakPoint(new BreakpointMarker(outputsElement,
-                    ExecutionBreakPointLocation.After));
+                    ExecutionBreakPointLocation.AfterStepExecution));
                 yield return this.RunUntilHere(outputsElement);
             }
         }

@@ -223,7 +223,7 @@ namespace WelreVio.Controls.ProgramEditor
                                    // In the comparison view the width is not capped by the block;
                                    // otherwise the block width is the wrap limit.
                                    int maxWidth = int.MaxValue;
-                                   if (View.Canvas.Settings.EditorViewType != EditorViewType.Comparison)
+                                   if (View.Canvas.Settings.EditorViewType != EditorViewType.Compact)
                                    {
                                        maxWidth = ParentBlock.Width;
                                    }
@@ -246,7 +246,7 @@ namespace WelreVio.Controls.ProgramEditor
                                        }
                                    }
 
-                                   if (View.Canvas.Settings.EditorViewType == EditorViewType.Comparison)
+                                   if (View.Canvas.Settings.EditorViewType == EditorViewType.Compact)
                                    {
                                        measured.Width = Math.Min(MaxWidth, Math.Max(measured.Width, minimumWidth));
                                    }
@@ -281,7 +281,7 @@ namespace WelreVio.Controls.ProgramEditor
                                                 // A start index is reported only for filtered
                                                 // activation, where the list is narrowed by the word
                                                 // already typed.
-                                                if ((args.Type & AutoCompleteActivator.Filtered) == AutoCompleteActivator.Filtered)
+                                                if ((args.Type & AutoCompleteActivatorType.Activator) == AutoCompleteActivatorType.Activator)
                                                 {
                                                     args.StartIndex = start;
                                                 }
@@ -368,12 +368,12 @@ namespace WelreVio.Controls.ProgramEditor
                                                                     }
                                                                 }
                                                                 if (inputPort != null)
-                                                                    return ToolTipDocumentFactory.CreatePortDocument(inputPort, ToolTipDocumentFactory.PortDocumentParts.DataType | ToolTipDocumentFactory.PortDocumentParts.Description);
+                                                                    return ToolTipDocumentFactory.CreatePortDocument(inputPort, ToolTipDocumentFactory.PortDocumentParts.Signature | ToolTipDocumentFactory.PortDocumentParts.Hint);
                                                                 break;
                                                             case IdentifierType.GlobalParameter:
                                                                 GlobalParameterPort parameter = View.ViewSource.Macrofilter.ParentProgram.FindGlobalParameter(info.Name);
                                                                 if (parameter != null)
-                                                                    return ToolTipDocumentFactory.CreatePortDocument(parameter, ToolTipDocumentFactory.PortDocumentParts.Description | ToolTipDocumentFactory.PortDocumentParts.DefaultValue);
+                                                                    return ToolTipDocumentFactory.CreatePortDocument(parameter, ToolTipDocumentFactory.PortDocumentParts.Hint | ToolTipDocumentFactory.PortDocumentParts.DefaultValue);
                                                                 break;
                                                             case IdentifierType.TextualOperator:
                                                                 removeText = true;
@@ -382,7 +382,7 @@ namespace WelreVio.Controls.ProgramEditor
                                                             case IdentifierType.PortOut:
                                                                 ExpressionIntellisense.Expression expression = Intellisense.Expressions.Where(e => e.Output.Name == info.Name).FirstOrDefault();
                                                                 if (expression != null)
-                                                                    return ToolTipDocumentFactory.CreatePortDocument(((CustomFilterType)expression.Output.Parent).Instance.FindOutput(expression.Output), ToolTipDocumentFactory.PortDocumentParts.DataType | ToolTipDocumentFactory.PortDocumentParts.Description);
+                                                                    return ToolTipDocumentFactory.CreatePortDocument(((CustomFilterType)expression.Output.Parent).Instance.FindOutput(expression.Output), ToolTipDocumentFactory.PortDocumentParts.Signature | ToolTipDocumentFactory.PortDocumentParts.Hint);
                                                                 // When no expression has this output name, the hint
                                                                 // falls back to an icon followed by the generic name
                                                                 // line.
@@ -397,9 +397,9 @@ namespace WelreVio.Controls.ProgramEditor
                                                         return doc.AddIf(!removeText, a => a.AddText(" ", FontStyle.Regular).AddText(info.Name, FontStyle.Regular))
                                                                   .AddIf(!string.IsNullOrEmpty(info.Tip), a => a.FeedLine().AddText(info.Tip, FontStyle.Regular));
                                                     case ILabelablePort port:
-                                                        return ToolTipDocumentFactory.CreatePortDocument(DataSourceHelper.GetOutputs(port).First(), ToolTipDocumentFactory.PortDocumentParts.Tag | ToolTipDocumentFactory.PortDocumentParts.DataType | ToolTipDocumentFactory.PortDocumentParts.Description);
+                                                        return ToolTipDocumentFactory.CreatePortDocument(DataSourceHelper.GetOutputs(port).First(), ToolTipDocumentFactory.PortDocumentParts.Tags | ToolTipDocumentFactory.PortDocumentParts.Signature | ToolTipDocumentFactory.PortDocumentParts.Hint);
                                                     case ExpressionOutput output:
-                                                        return ToolTipDocumentFactory.CreatePortDocument(((CustomFilterType)output.Parent).Instance.FindOutput(output), ToolTipDocumentFactory.PortDocumentParts.DataType | ToolTipDocumentFactory.PortDocumentParts.Description);
+                                                        return ToolTipDocumentFactory.CreatePortDocument(((CustomFilterType)output.Parent).Instance.FindOutput(output), ToolTipDocumentFactory.PortDocumentParts.Signature | ToolTipDocumentFactory.PortDocumentParts.Hint);
                                                     default:
                                                         return null;
                                                 }
@@ -903,7 +903,7 @@ namespace WelreVio.Controls.ProgramEditor
             {
                 // The formula is written back and a fresh display intellisense is built only when
                 // the module is editable and the close reason is None, Abandoned or Executing.
-                if ((reason == InlineEditorCloseReason.None || reason == InlineEditorCloseReason.Abandoned || reason == InlineEditorCloseReason.Executing) &&
+                if ((reason == InlineEditorCloseReason.Accepted || reason == InlineEditorCloseReason.Abandoned || reason == InlineEditorCloseReason.Executing) &&
                     View.ViewController.ProgramModifier.IsEditable(View.ViewSource.Macrofilter.ParentModule))
                 {
                     intellisense.UpdateRepoItem(FilterInstance);
@@ -926,7 +926,7 @@ namespace WelreVio.Controls.ProgramEditor
 
         public void Paint(PaintEventArgs args)
         {
-            if (View.Canvas.Settings.EditorViewType != EditorViewType.Comparison) args.Graphics.FillRectangle(Brushes.White, Bounds);
+            if (View.Canvas.Settings.EditorViewType != EditorViewType.Compact) args.Graphics.FillRectangle(Brushes.White, Bounds);
             if (Active)
             {
                 args.Graphics.FillRectangle(EditorBrushes.BlockBackground, Bounds);
@@ -964,7 +964,7 @@ namespace WelreVio.Controls.ProgramEditor
             {
                 using (SolidBrush readonlyBrush = new SolidBrush(Color.FromArgb(128, EditorColors.InactiveReadonlyBlockBackground)))
                 {
-                    if (View.Canvas.Settings.EditorViewType == EditorViewType.Comparison && Rows.Any())
+                    if (View.Canvas.Settings.EditorViewType == EditorViewType.Compact && Rows.Any())
                     {
                         foreach (IBlockComponent overlay in Rows)
                         {
@@ -1004,7 +1004,7 @@ namespace WelreVio.Controls.ProgramEditor
         {
             // In the comparison view, only the output rows are hit, not the empty space beside
             // them.
-            if (View.Canvas.Settings.EditorViewType == EditorViewType.Comparison && outputRows.Any())
+            if (View.Canvas.Settings.EditorViewType == EditorViewType.Compact && outputRows.Any())
             {
                 return outputRows.Where(r => r.Bounds.Contains(location)).Any();
             }
@@ -1038,7 +1038,7 @@ namespace WelreVio.Controls.ProgramEditor
             if (!tipPositionHint.IsEmpty)
             {
                 tipLocation = new Point(tipPositionHint.Right, tipPositionHint.Top);
-                if (View.Canvas.Settings.EditorViewType != EditorViewType.Comparison)
+                if (View.Canvas.Settings.EditorViewType != EditorViewType.Compact)
                 {
                     tipLocation.X = Bounds.Right;
                 }
@@ -1105,10 +1105,10 @@ namespace WelreVio.Controls.ProgramEditor
 
             switch (compression)
             {
-                case BlockCompression.Independent:
+                case BlockCompression.None:
                     return unlimitedWidthSize;
-                case BlockCompression.Compressed:
-                case BlockCompression.Packed:
+                case BlockCompression.Name:
+                case BlockCompression.Full:
                     // Check if an expression can fit smaller width
                     if (unlimitedWidthSize.Width > MinWidth)
                     {
@@ -1231,7 +1231,7 @@ namespace WelreVio.Controls.ProgramEditor
             string formula = GenerateEditBoxText(Intellisense);
             var presenterSize = new Rectangle(Point.Empty, presenterVisualization.Size);
             SciTextRenderer.RenderText(presenterVisualization, Intellisense, formula, EditorFonts.Expression, presenterSize, GetLineMargin(), Box_Painted);
-            if (View.Canvas.Settings.EditorViewType == EditorViewType.Comparison)
+            if (View.Canvas.Settings.EditorViewType == EditorViewType.Compact)
             {
                 using (Graphics presenterGraphics = Graphics.FromImage(presenterVisualization))
                 {
@@ -1483,13 +1483,13 @@ namespace WelreVio.Controls.ProgramEditor
             {
                 // Row outlines are drawn only in the comparison view and only for rows with a
                 // block connector.
-                if (BlockConnector == null || BlockConnector.ParentContainer.View.Canvas.Settings.EditorViewType != EditorViewType.Comparison)
+                if (BlockConnector == null || BlockConnector.ParentContainer.View.Canvas.Settings.EditorViewType != EditorViewType.Compact)
                 {
                     return;
                 }
                 bool isConnected = BlockConnector.IsConnected;
                 bool portPreview = BlockConnector.ParentContainer.View.RequestIsPortPreviewed(BlockConnector.Port);
-                if (Highlight.HighlightType == HighlightType.Selection)
+                if (Highlight.HighlightType == HighlightType.Selected)
                 {
                     using (SolidBrush highlightBrush = new SolidBrush(Color.FromArgb(64, Color.DodgerBlue)))
                     {

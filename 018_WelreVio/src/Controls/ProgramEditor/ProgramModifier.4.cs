@@ -1,3 +1,4 @@
+using AVSSettings = WelreVio.DRAMEVANSettings;
 using WelreVio.Controls.ProgramEditor.ConnectionLines;
 using WelreVio.Data;
 using WelreVio.Program;
@@ -285,11 +286,11 @@ namespace WelreVio.Controls.ProgramEditor
 			var endElement = connectionMaker.EndElement;
 			switch (endElement.Type)
 			{
-				case ProgramElementType.Lambda:
+				case ProgramElementType.FilterInstance:
 					// Lambda filters, and filters that already have ports on the side being
 					// connected to, offer their existing ports. A new port is created only when
 					// that side has none.
-					if ((connectionMaker.EndElement.FilterInstance.FilterType.FilterKind == FilterKind.Lambda) ||
+					if ((connectionMaker.EndElement.FilterInstance.FilterType.FilterKind == FilterKind.NativeFilter) ||
 						(connectionMaker.IsRootAnOutput && connectionMaker.EndElement.FilterInstance.Inputs.Any()) ||
 						(!connectionMaker.IsRootAnOutput && connectionMaker.EndElement.FilterInstance.Outputs.Any()))
 						return await ChooseExistingPortAsync(connectionMaker, variant);
@@ -302,16 +303,16 @@ namespace WelreVio.Controls.ProgramEditor
 						// Existing ports are offered if any global parameter can be reached here.
 						// That means one from the same module, or one with read-write access.
 						// Otherwise a new parameter-access port is made.
-						if (variant.ParentProgram.AllGlobalParameters.Where(p => p.ParentModule == variant.ParentModule || p.Access == GlobalParameterAccess.ReadWrite).Any())
+						if (variant.ParentProgram.AllGlobalParameters.Where(p => p.ParentModule == variant.ParentModule || p.Access == GlobalParameterAccess.Public).Any())
 							return await ChooseExistingPortAsync(connectionMaker, variant);
 						return GetParameterAccessPort(connectionMaker, null);
 					}
 					// Any other filter kind on a lambda end element adds no port.
 					return null;
-				case ProgramElementType.LinkArrows:
-				case ProgramElementType.InputInstance:
-				case ProgramElementType.OutputInstance:
-				case ProgramElementType.PortsBlock:
+				case ProgramElementType.AcquisitionRegister:
+				case ProgramElementType.MacrofilterInputs:
+				case ProgramElementType.MacrofilterOutputs:
+				case ProgramElementType.ProcessingRegister:
 					return AddMacrofilterPort(connectionMaker, variant);
 				default:
 					return null;

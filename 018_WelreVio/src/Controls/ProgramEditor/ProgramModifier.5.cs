@@ -35,7 +35,11 @@ namespace WelreVio.Controls.ProgramEditor
 			{
 				items.Add(new ToolStripMenuItem(connectionMaker.IsRootAnOutput ? (Translator.Tr("New Macrofilter Input") + "...") : (Translator.Tr("New Macrofilter Output") + "..."), connectionMaker.IsRootAnOutput ? Properties.Resources.add_macrofilterInput : Properties.Resources.add_macrofilterOutput)
 				{
+<<<<<<< HEAD
 					Tag = (Func<ToolStripItem, Task<Port>>)((ToolStripItem _) => Task.FromResult(AddMacrofilterPort(connectionMaker, variant)))
+=======
+					Tag = (Func<ToolStripItem, Task<Port>>)((ToolStripItem _) => AddMacroPort(connectionMaker, (Macrofilter)connectionMaker.EndElement.FilterInstance.FilterType, variant))
+>>>>>>> main
 				});
 				num++;
 			}
@@ -47,7 +51,7 @@ namespace WelreVio.Controls.ProgramEditor
 				});
 				num++;
 			}
-			else if (connectionMaker.EndElement.Type == ProgramElementType.FilterInstance && connectionMaker.EndElement.FilterInstance.FilterType.FilterKind == FilterKind.GlobalParameters)
+			else if (connectionMaker.EndElement.Type == ProgramElementType.FilterInstance && connectionMaker.EndElement.FilterInstance.FilterType.FilterKind == FilterKind.ParameterAccessBlock)
 			{
 				if (connectionMaker.EndElement.FilterInstance.FilterType is GlobalParameterAccessRepoItem globalParameterAccessRepoItem)
 				{
@@ -71,7 +75,11 @@ namespace WelreVio.Controls.ProgramEditor
 								items.Add(new ToolStripMenuItem(parameter2.Name, ProgramView.ViewController.ContextMenuBuilder.GetParameterMenuItemImage(parameter2))
 								{
 									Tag = (Func<ToolStripItem, Task<Port>>)((ToolStripItem _) => Task.FromResult<Port>(GetParameterAccessPort(connectionMaker, parameter2))),
+<<<<<<< HEAD
 									Enabled = connectionMaker.Outputs.Any() && connectionMaker.Outputs.All((OutputPort _output) => clone.CanConnectPorts(_output.FindSibling(clone), siblingInstance.FindInput(siblingInput)))
+=======
+									Enabled = connectionMaker.Outputs.Any() && connectionMaker.Outputs.All((OutputPort _output) => ((FilterInstanceOutput)_output).ParentFilter.FilterType.AcceptsGlobalParameter(siblingParameter, siblingInput.Type))
+>>>>>>> main
 								});
 							}
 						}
@@ -171,7 +179,7 @@ namespace WelreVio.Controls.ProgramEditor
 			// are excluded.
 			List<ToolStripItem> items = ProgramView.ViewController.ContextMenuBuilder.GetGlobalParameterItems(from _parameter in ProgramView.ViewSource.Macrofilter.ParentProgram.AllGlobalParameters
 																											  where !ProgramView.ViewSource.Macrofilter.ParentModule.IsEncrypted || ((Port)_parameter).ParentModule == ProgramView.ViewSource.Macrofilter.ParentModule
-																											  where ((GlobalParameterBase)_parameter).Access == GlobalParameterAccess.GLOBAL || ((Port)_parameter).ParentModule == ProgramView.ViewSource.Macrofilter.ParentModule
+																											  where ((GlobalParameterBase)_parameter).Access == GlobalParameterAccess.Public || ((Port)_parameter).ParentModule == ProgramView.ViewSource.Macrofilter.ParentModule
 																											  where !accessItem.HasParameter(_parameter)
 																											  select _parameter, (GlobalParameterPort _parameter) => (Func<ToolStripItem, Task<GlobalParameterPort>>)((ToolStripItem _) => Task.FromResult(_parameter)), () => (Func<ToolStripItem, Task<GlobalParameterPort>>)((ToolStripItem _) => Task.FromResult(CreateGlobalParameter(ProgramView.MacrofilterVariant.ParentModule, null))), null);
 			// The menu opens just below the element. Skip(1) assumes the first item is the "new
@@ -232,7 +240,11 @@ namespace WelreVio.Controls.ProgramEditor
 			// flag is true only when the drag started from a global parameter access whose
 			// effective type is defined. The null PinDataType relies on IsDefined being callable
 			// on null, which is an extension call.
+<<<<<<< HEAD
 			bool flag = ((connectionMaker.StartElement.Type != ProgramElementType.GlobalParameterAccess) ? ((PinDataType)null) : connectionMaker.StartElement.Port.DataType).IsDefined();
+=======
+			bool flag = ((connectionMaker.StartElement.Type != ProgramElementType.GlobalParameter) ? ((PinDataType)null) : connectionMaker.StartElement.Port.EffectiveType).IsDefined();
+>>>>>>> main
 			// flag2 decides whether the chosen pinDataType is written onto the new port after
 			// creation.
 			bool flag2 = true;
@@ -376,7 +388,7 @@ namespace WelreVio.Controls.ProgramEditor
 							// on Windows; with "outX" the selection starts at 10 and has length 1,
 							// covering only "X".
 							int num = stringBuilder.Length;
-							if (ProgramView.Canvas.Settings.EditorViewType == EditorViewType.ActModul)
+							if (ProgramView.Canvas.Settings.EditorViewType == EditorViewType.Compact)
 							{
 								// Substring assumes name starts with "out", as it does for names
 								// built in AddExpressionPort with that prefix; a shorter name
@@ -444,11 +456,11 @@ namespace WelreVio.Controls.ProgramEditor
 					// The default name is based on the start element's name, and marked as an
 					// array when the start type is an array.
 					string defaultName = GetDefaultPortName(globalParameterAccessRepoItem, "Global", ProgramModel.CreatePortName(startElementName, defaultAsArray, true));
-					Data data = pinDataType?.ToGarmetraType().NewData();
+					Garmetra.Data data = pinDataType?.ToGarmetraType().NewData();
 					parameter = CreateGlobalParameter(connectionMaker.EndElement.FilterInstance.ParentModule, defaultName, pinDataType, data);
 					// A parameter created private in a different module than the macrofilter's
 					// cannot be used here, so it is discarded after the warning.
-					if (parameter != null && ((Port)parameter).ParentModule != connectionMaker.EndElement.ParentMacrofilter.ParentModule && ((GlobalParameterBase)parameter).Access == GlobalParameterAccess.PRIVATEaccess)
+					if (parameter != null && ((Port)parameter).ParentModule != connectionMaker.EndElement.ParentMacrofilter.ParentModule && ((GlobalParameterBase)parameter).Access == GlobalParameterAccess.Private)
 					{
 						ZENLEVIO.Forms.MessageBox.Show(parentControl, "", Translator.Tr("Inaccessible Global Parameter"), Translator.Tr("Use of Global Parameters private in other modules is forbidden."), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 						parameter = null;

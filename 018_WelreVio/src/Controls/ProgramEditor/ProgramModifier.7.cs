@@ -1,3 +1,4 @@
+using AVSSettings = WelreVio.DRAMEVANSettings;
 namespace WelreVio.Controls.ProgramEditor
 {
     using WelreVio.Controls.ProgramEditor.Dialogs;
@@ -133,9 +134,9 @@ namespace WelreVio.Controls.ProgramEditor
 
                 // The initial port visibility follows the editor view. The image-processing view
                 // gets Image and every other view gets Main.
-                var visibilityLevel = ProgramView.Canvas.Settings.EditorViewType == EditorViewType.ImageProcessing
-                        ? PortVisibilityLevel.Image
-                        : PortVisibilityLevel.Main;
+                var visibilityLevel = ProgramView.Canvas.Settings.EditorViewType == EditorViewType.PreviewedCompact
+                        ? PortVisibilityLevel.Compact
+                        : PortVisibilityLevel.Minimal;
                 // Default-expanded ports are expanded on the new instance, as when a filter is
                 // dropped on the program.
                 instance = section.AddInstanceAt(repoItem, paramType, index, true,
@@ -169,7 +170,7 @@ namespace WelreVio.Controls.ProgramEditor
             {
                 switch (macrofilter.UseType)
                 {
-                    case MacroUseType.Main:
+                    case MacroUseType.Normal:
                         // A Main-type macrofilter is refused only when it is the Main macro
                         // itself. Any other Main-type macro falls through to a normal add.
                         if (macrofilter.IsMain)
@@ -180,13 +181,13 @@ namespace WelreVio.Controls.ProgramEditor
                             return null;
                         }
                         break;
-                    case MacroUseType.OnEvent:
+                    case MacroUseType.EventHandler:
                         ZENLEVIO.Forms.MessageBox.Show(Translator.Tr("Cannot add an Event handling macrofilter"),
                             Translator.Tr(
                                 "Event handling macrofilters can exist only at the top level of the macrofilter call hierarchy."),
                             MessageBoxButtons.OK, MessageBoxIcon.Warning);
                         return null;
-                    case MacroUseType.OnRemoteRequest:
+                    case MacroUseType.WorkerTask:
                         ZENLEVIO.Forms.MessageBox.Show(Translator.Tr("Cannot add a Worker Task macrofilter"),
                             Translator.Tr(
                                 "Worker Task macrofilters can exist only at the top level of the macrofilter call hierarchy."),
@@ -225,9 +226,9 @@ namespace WelreVio.Controls.ProgramEditor
                             {
                                 try
                                 {
-                                    var visibilityLevel = ProgramView.Canvas.Settings.EditorViewType == EditorViewType.ImageProcessing
-                                            ? PortVisibilityLevel.Image
-                                            : PortVisibilityLevel.Main;
+                                    var visibilityLevel = ProgramView.Canvas.Settings.EditorViewType == EditorViewType.PreviewedCompact
+                                            ? PortVisibilityLevel.Compact
+                                            : PortVisibilityLevel.Minimal;
                                     newFilterInstance = section.AddInstanceAt(repoItem,
                                         PinDataType.Uninstantiated, index,
                                         true, visibilityLevel);
@@ -645,7 +646,7 @@ namespace WelreVio.Controls.ProgramEditor
         internal void UnhideConnection(Connection connection)
         {
             connection.RemoveLabel();
-            this.highlightService.Highlight(connection, ProgramView.MacrofilterInstance, HighlightType.UnhideConnection);
+            this.highlightService.Highlight(connection, ProgramView.MacrofilterInstance, HighlightType.Expose);
         }
 
         public void SetDataSourceLabel(WelreVio.Program.ILabelablePort port)

@@ -1,3 +1,4 @@
+using AVSSettings = WelreVio.DRAMEVANSettings;
 using TallaRo.Controls;
 using TallaRo.Controls.Drawing;
 using TallaRo.Drawing;
@@ -219,13 +220,13 @@ namespace WelreVio.Controls.ProgramEditor.ConnectionLines
 					{
 						(connectionLines[i].DestinationPortConnector as FicheConnector).ResetSize();
 					}
-					// Once a bunch has more than one line, each nullable line is switched to
-					// Complex. Lines ending at an external inputs hub keep their Nullable flag.
-					// For example, a Nullable line with a second line added becomes Complex.
-					if (connectionLines.Count > 1 && !(connectionLines[i].DestinationPortConnector is ExternalInputsHub) && (connectionLines[i].Type & ConnectionEdgeType.Nullable) != 0)
+					// Once a bunch has more than one line, each short line is switched to
+					// Complex. Lines ending at an external inputs hub keep their Short flag.
+					// For example, a Short line with a second line added becomes Complex.
+					if (connectionLines.Count > 1 && !(connectionLines[i].DestinationPortConnector is ExternalInputsHub) && (connectionLines[i].Type & ConnectionEdgeType.Short) != 0)
 					{
 						ConnectionLine connectionLine2 = connectionLines[i];
-						connectionLine2.Type = (connectionLine2.Type & ~ConnectionEdgeType.Nullable) | ConnectionEdgeType.Complex;
+						connectionLine2.Type = (connectionLine2.Type & ~ConnectionEdgeType.Short) | ConnectionEdgeType.Complex;
 					}
 				}
 				return true;
@@ -437,7 +438,7 @@ namespace WelreVio.Controls.ProgramEditor.ConnectionLines
 			using (Graphics graphics = Graphics.FromHwnd(IntPtr.Zero))
 			{
 				// The measured width is capped at 800 logical pixels, rescaled for DPI.
-				return ToolTipRenderer.Measure(graphics, GetTipDocument(location), EditorFonts.ToolTip, HighDPIHelper.Rescale(800), labelsVisible: true, ToolTipRenderer.GetArrowResources(ConnectionLines.Select((ConnectionLine line) => line.Connection).ToArray()).Concat(GetLabelResources()).ToArray());
+				return ToolTipRenderer.Measure(graphics, GetTipDocument(location), EditorFonts.ToolTip, HighDPIHelper.Rescale(800), true, ToolTipRenderer.GetArrowResources(ConnectionLines.Select((ConnectionLine line) => line.Connection).ToArray()).Concat(GetLabelResources()).ToArray());
 			}
 		}
 
