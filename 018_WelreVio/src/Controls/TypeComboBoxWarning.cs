@@ -162,7 +162,7 @@ namespace WelreVio.Controls
         protected override void OnPaint(PaintEventArgs e)
         {
             // The image is stretched to the client area, 23 by 23 pixels by default.
-            e.Graphics.DrawImage(Resources.warningTransparent, this.ClientRectangle);
+            e.Graphics.DrawImage(Properties.Resources.warningTransparent, this.ClientRectangle);
             base.OnPaint(e);
         }
     }
