@@ -169,7 +169,7 @@ namespace WelreVio.Controls.ProgramEditor
             // 
             // warningIcon
             // 
-            this.warningIcon.Image = Resources.warningTransparent;
+            this.warningIcon.Image = Properties.Resources.warningTransparent;
             this.warningIcon.Location = new Point(9, 9);
             this.warningIcon.Name = "warningIcon";
             this.warningIcon.Size = new Size(16, 16);
@@ -214,7 +214,7 @@ namespace WelreVio.Controls.ProgramEditor
             // pictureBox1
             // 
             this.pictureBox1.Dock = DockStyle.Top;
-            this.pictureBox1.Image = Resources.dialog_fiche;
+            this.pictureBox1.Image = Properties.Resources.dialog_fiche;
             this.pictureBox1.Location = new Point(22, 10);
             this.pictureBox1.Margin = new Padding(12, 0, 12, 0);
             this.pictureBox1.Name = "pictureBox1";

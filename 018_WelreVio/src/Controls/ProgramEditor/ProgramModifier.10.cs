@@ -1,5 +1,6 @@
 namespace WelreVio.Controls.ProgramEditor
 {
+    using WelreVio.Expressions;
     using WelreVio.Program;
     using WelreVio.ProgramAnalysis;
     using WelreVio.Repository;
@@ -68,6 +69,59 @@ namespace WelreVio.Controls.ProgramEditor
                 RemoveDataSource(port);
             else
                 SetDataSourceLabel(port, label);
+        }
+
+        /// <summary>
+        /// Labels a property of the port: the property's output is shown (added when missing)
+        /// and the label dialog then names it.
+        /// </summary>
+        public void RenameConnectionLabels(ILabelablePort port, string propertyName)
+        {
+            ILabelablePort propertyPort = port is FilterInstanceOutput output
+                ? output.ParentFilter.AddVirtualOutput(output, PortPropertyName.Parse(propertyName))
+                : port is VariantStartPort startPort ? startPort.ParentMacro.FindStartPort(startPort.Name + "." + propertyName) as ILabelablePort : null;
+            if (propertyPort != null)
+                RenameConnectionLabels(propertyPort);
+        }
+
+        /// <summary>
+        /// Adds a formula just before the input's filter, with one output of the input's type
+        /// connected to the input. Returns null when nothing was added.
+        /// </summary>
+        public async Task<FilterInstance> CreateFormulaConnectedToPort(FilterInstanceInput port)
+        {
+            if (port.IsConnected || !IsEditable(port.ParentModule))
+                return null;
+
+            var portDataType = port.DataType.GetNonRangedType();
+            if (portDataType.IsGeneric)
+                portDataType = null;
+
+            // Undo and change transactions are nested as in the output form, so the formula
+            // and its connection undo as one step.
+            port.ParentProgram.ChangeService.UndoEngine.BeginTransaction();
+            port.ParentProgram.ChangeService.BeginTransaction();
+            try
+            {
+                var fi = AddFilterInstance(new ExpressionRepoItem(), port.ParentFilter.ParentSection, port.ParentFilter.FindSectionScopeIndex());
+                var name = "out" + ProgramModel.CreatePortName(port.Name, port.DataType.IsArray, true).Replace('.', '_');
+                var output = await AddExpressionOutput(fi, name, false, portDataType);
+                if (output == null)
+                {
+                    RemoveFilterInstance(fi);
+                    return null;
+                }
+
+                var instanceOutput = fi.FindOutput(output);
+                if (port.ParentProgram.CanConnectPorts(instanceOutput, port))
+                    port.ParentProgram.ConnectPorts(instanceOutput, port);
+                return fi;
+            }
+            finally
+            {
+                port.ParentProgram.ChangeService.EndTransaction();
+                port.ParentProgram.ChangeService.UndoEngine.EndTransaction();
+            }
         }
 
         /// <summary>

@@ -35,11 +35,7 @@ namespace WelreVio.Controls.ProgramEditor
 			{
 				items.Add(new ToolStripMenuItem(connectionMaker.IsRootAnOutput ? (Translator.Tr("New Macrofilter Input") + "...") : (Translator.Tr("New Macrofilter Output") + "..."), connectionMaker.IsRootAnOutput ? Properties.Resources.add_macrofilterInput : Properties.Resources.add_macrofilterOutput)
 				{
-<<<<<<< HEAD
 					Tag = (Func<ToolStripItem, Task<Port>>)((ToolStripItem _) => Task.FromResult(AddMacrofilterPort(connectionMaker, variant)))
-=======
-					Tag = (Func<ToolStripItem, Task<Port>>)((ToolStripItem _) => AddMacroPort(connectionMaker, (Macrofilter)connectionMaker.EndElement.FilterInstance.FilterType, variant))
->>>>>>> main
 				});
 				num++;
 			}
@@ -75,11 +71,7 @@ namespace WelreVio.Controls.ProgramEditor
 								items.Add(new ToolStripMenuItem(parameter2.Name, ProgramView.ViewController.ContextMenuBuilder.GetParameterMenuItemImage(parameter2))
 								{
 									Tag = (Func<ToolStripItem, Task<Port>>)((ToolStripItem _) => Task.FromResult<Port>(GetParameterAccessPort(connectionMaker, parameter2))),
-<<<<<<< HEAD
 									Enabled = connectionMaker.Outputs.Any() && connectionMaker.Outputs.All((OutputPort _output) => clone.CanConnectPorts(_output.FindSibling(clone), siblingInstance.FindInput(siblingInput)))
-=======
-									Enabled = connectionMaker.Outputs.Any() && connectionMaker.Outputs.All((OutputPort _output) => ((FilterInstanceOutput)_output).ParentFilter.FilterType.AcceptsGlobalParameter(siblingParameter, siblingInput.Type))
->>>>>>> main
 								});
 							}
 						}
@@ -240,11 +232,7 @@ namespace WelreVio.Controls.ProgramEditor
 			// flag is true only when the drag started from a global parameter access whose
 			// effective type is defined. The null PinDataType relies on IsDefined being callable
 			// on null, which is an extension call.
-<<<<<<< HEAD
-			bool flag = ((connectionMaker.StartElement.Type != ProgramElementType.GlobalParameterAccess) ? ((PinDataType)null) : connectionMaker.StartElement.Port.DataType).IsDefined();
-=======
-			bool flag = ((connectionMaker.StartElement.Type != ProgramElementType.GlobalParameter) ? ((PinDataType)null) : connectionMaker.StartElement.Port.EffectiveType).IsDefined();
->>>>>>> main
+			bool flag = ((connectionMaker.StartElement.Type != ProgramElementType.GlobalParameter) ? ((PinDataType)null) : connectionMaker.StartElement.Port.DataType).IsDefined();
 			// flag2 decides whether the chosen pinDataType is written onto the new port after
 			// creation.
 			bool flag2 = true;
