@@ -5,9 +5,10 @@ using System.Security;
 
 namespace BravaRex
 {
-    // Constructors the shape and region editors build their values with: a region of a given
+    // What the shape and region editors build their values with: a region of a given
     // frame (filled from runs, cleared, reframed, or made a copy of another one), a path through
-    // points, and the geometry values from their plain coordinates.
+    // points, the shape a shape region holds, and the geometry values from their plain
+    // coordinates.
 
     public partial class Region
     {
@@ -76,6 +77,59 @@ namespace BravaRex
             }
             Module1.SetPathClosed(GetNativeRef(), closed);
             GC.KeepAlive(this);
+        }
+    }
+
+    /// <summary>
+    /// The shape a shape region holds; setting one also makes it the region's kind.
+    /// </summary>
+    public partial class ShapeRegion
+    {
+        public unsafe Rectangle2D Rectangle
+        {
+            get { AssertDisposed(); var value = Module1.GetShapeRegionRectangle(GetNativePtr()); GC.KeepAlive(this); return value; }
+            set { AssertDisposed(); Module1.SetShapeRegionRectangle(GetNativePtr(), value); GC.KeepAlive(this); }
+        }
+
+        public unsafe Circle2D Circle
+        {
+            get { AssertDisposed(); var value = Module1.GetShapeRegionCircle(GetNativePtr()); GC.KeepAlive(this); return value; }
+            set { AssertDisposed(); Module1.SetShapeRegionCircle(GetNativePtr(), value); GC.KeepAlive(this); }
+        }
+
+        public unsafe Ellipse2D Ellipse
+        {
+            get { AssertDisposed(); var value = Module1.GetShapeRegionEllipse(GetNativePtr()); GC.KeepAlive(this); return value; }
+            set { AssertDisposed(); Module1.SetShapeRegionEllipse(GetNativePtr(), value); GC.KeepAlive(this); }
+        }
+
+        public unsafe Ring2D Ring
+        {
+            get { AssertDisposed(); var value = Module1.GetShapeRegionRing(GetNativePtr()); GC.KeepAlive(this); return value; }
+            set { AssertDisposed(); Module1.SetShapeRegionRing(GetNativePtr(), value); GC.KeepAlive(this); }
+        }
+
+        /// <summary>
+        /// A copy of the polygon; the caller disposes it.
+        /// </summary>
+        public unsafe Path Polygon
+        {
+            get
+            {
+                AssertDisposed();
+                var path = new Path();
+                Module1.GetShapeRegionPolygon(GetNativePtr(), path.GetNativeRef());
+                GC.KeepAlive(this);
+                return path;
+            }
+        }
+
+        public unsafe void SetPolygon(Path polygon)
+        {
+            AssertDisposed();
+            Module1.SetShapeRegionPolygon(GetNativePtr(), polygon.GetNativeRef());
+            GC.KeepAlive(this);
+            GC.KeepAlive(polygon);
         }
     }
 
@@ -160,4 +214,44 @@ internal partial class Module1
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void SetPathClosed(selriren.Path* p0, [MarshalAs(UnmanagedType.U1)] bool p1);
+
+    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+    [SuppressUnmanagedCodeSecurity]
+    internal static extern unsafe BravaRex.Rectangle2D GetShapeRegionRectangle(selriren.ShapeRegion* p0);
+
+    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+    [SuppressUnmanagedCodeSecurity]
+    internal static extern unsafe void SetShapeRegionRectangle(selriren.ShapeRegion* p0, BravaRex.Rectangle2D p1);
+
+    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+    [SuppressUnmanagedCodeSecurity]
+    internal static extern unsafe BravaRex.Circle2D GetShapeRegionCircle(selriren.ShapeRegion* p0);
+
+    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+    [SuppressUnmanagedCodeSecurity]
+    internal static extern unsafe void SetShapeRegionCircle(selriren.ShapeRegion* p0, BravaRex.Circle2D p1);
+
+    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+    [SuppressUnmanagedCodeSecurity]
+    internal static extern unsafe BravaRex.Ellipse2D GetShapeRegionEllipse(selriren.ShapeRegion* p0);
+
+    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+    [SuppressUnmanagedCodeSecurity]
+    internal static extern unsafe void SetShapeRegionEllipse(selriren.ShapeRegion* p0, BravaRex.Ellipse2D p1);
+
+    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+    [SuppressUnmanagedCodeSecurity]
+    internal static extern unsafe BravaRex.Ring2D GetShapeRegionRing(selriren.ShapeRegion* p0);
+
+    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+    [SuppressUnmanagedCodeSecurity]
+    internal static extern unsafe void SetShapeRegionRing(selriren.ShapeRegion* p0, BravaRex.Ring2D p1);
+
+    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+    [SuppressUnmanagedCodeSecurity]
+    internal static extern unsafe void GetShapeRegionPolygon(selriren.ShapeRegion* p0, selriren.Path* p1);
+
+    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+    [SuppressUnmanagedCodeSecurity]
+    internal static extern unsafe void SetShapeRegionPolygon(selriren.ShapeRegion* p0, selriren.Path* p1);
 }
