@@ -1,4 +1,6 @@
 using System;
+using System.Collections;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
@@ -49,6 +51,52 @@ namespace Program.Tests
                 typeof(SendStringRequest).Assembly.GetType("TallaRo.Data.Dialogs.DeepLearning.ObtainResultRequest"),
                 BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new object[] { @"C:\a<b&c" }, null);
             Assert.Equal(@"<ObtainInformation><Path>C:\a&lt;b&amp;c</Path></ObtainInformation>" + "\r\n\r\n", SendOverSocket(obtain));
+        }
+
+        [Theory]
+        [InlineData(true, "<Monitoring><Enabled>true</Enabled></Monitoring>\r\n\r\n")]
+        [InlineData(false, "<Monitoring><Enabled>false</Enabled></Monitoring>\r\n\r\n")]
+        public void KeepAliveRequestSwitchesMonitoring(bool active, string expected)
+        {
+            Assert.Equal(expected, SendOverSocket(new SetKeepAliveRequest(active)));
+        }
+
+        // Annotations of an imported data set are read from well-known text.
+        static IList ImportShapes(string text, string shapeType = null)
+        {
+            var assembly = typeof(SendStringRequest).Assembly;
+            var factory = assembly.GetType("TallaRo.Data.Dialogs.DeepLearning.Importers.Shapes.ShapesFactory");
+            var type = shapeType == null ? null : Enum.Parse(assembly.GetType("TallaRo.Data.Dialogs.DeepLearning.Importers.ShapeType"), shapeType);
+            try
+            {
+                return (IList)factory.GetMethod("FromString", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new[] { text, type });
+            }
+            catch (TargetInvocationException e)
+            {
+                throw e.InnerException;
+            }
+        }
+
+        static BravaRex.Point2D PointOf(object shape) => (BravaRex.Point2D)shape.GetType().GetMethod("GetPoint").Invoke(shape, null);
+
+        [Fact]
+        public void ImportedShapesAreParsed()
+        {
+            var points = ImportShapes("MULTIPOINT(1 2, 3.5 -4)");
+            Assert.Equal(new[] { 1f, 2f, 3.5f, -4f }, points.Cast<object>().SelectMany(p => new[] { PointOf(p).X, PointOf(p).Y }));
+
+            var written = (string)typeof(SendStringRequest).Assembly.GetType("TallaRo.Data.Dialogs.DeepLearning.Importers.Shapes.ShapesFactory")
+                .GetMethod("SerializeToString", new[] { typeof(BravaRex.Location) }).Invoke(null, new object[] { new BravaRex.Location(3, 4) });
+            Assert.Equal("POINT(3.000 4.000)", written);
+            Assert.Equal(4f, PointOf(ImportShapes(written)[0]).Y);
+
+            Assert.Equal("Box", ImportShapes("POLYGON((0 0, 4 0, 4 3, 0 3, 0 0))", "Box")[0].GetType().Name);
+            var rings = ImportShapes("MULTIPOLYGON(((0 0, 1 0, 1 1)), ((5 5, 6 5, 6 6), (5.5 5.2, 5.8 5.2, 5.8 5.6)))", "Box");
+            Assert.Equal(new[] { "Box", "MultiPolygon" }, rings.Cast<object>().Select(r => r.GetType().Name));
+            Assert.Empty(ImportShapes("LINESTRING(1 1, 2 2, 3 3)"));
+
+            Assert.StartsWith("Error during parsing WTK data.", Assert.Throws<Exception>(() => ImportShapes("POINT(1 2")).Message);
+            Assert.Throws<Exception>(() => ImportShapes("POINT(a b)"));
         }
 
         [Fact]

@@ -39,7 +39,7 @@ namespace TallaRo.Data
     /// Region of interest of a training image: none (the whole image), a rectangle, an ellipse or a
     /// free region. Setting a shape also sets the type; the shapes of the other types are kept.
     /// </summary>
-    public class RoiShape : ICloneable
+    public class RoiShape : ICloneable, IDisposable
     {
         public enum Type
         {
@@ -138,6 +138,15 @@ namespace TallaRo.Data
                     }
                     break;
             }
+        }
+
+        /// <summary>
+        /// Frees the region; the other shapes hold no native data.
+        /// </summary>
+        public void Dispose()
+        {
+            regionData.Value?.Dispose();
+            regionData.Value = null;
         }
 
         /// <summary>

@@ -48,8 +48,68 @@ namespace BravaRex {
 			return Equals((BravaRex.ConfusionTable)obj);
 		}
 
+		// The native table starts with its four counts, in the order the debugger display gives
+		// them: true positive, false positive, false negative, true negative.
+		private unsafe long ReadCount(int index)
+		{
+			AssertDisposed();
+
+			long value = ((long*)GetNativePtr())[index];
+			System.GC.KeepAlive(this);
+			return value;
+		}
+
+		public long FalsePositive => ReadCount(1);
+
+		public long FalseNegative => ReadCount(2);
+
+		public long TrueNegative => ReadCount(3);
+
+		public long ConditionPositive => TruePositive + FalseNegative;
+
+		public long ConditionNegative => FalsePositive + TrueNegative;
+
+		/// <summary> TP / (TP + FP); none while nothing was predicted positive. </summary>
+		public double? Precision => Ratio(TruePositive, TruePositive + FalsePositive);
+
+		/// <summary> TP / (TP + FN); none while there is no positive condition. </summary>
+		public double? Recall => Ratio(TruePositive, ConditionPositive);
+
+		/// <summary> FP / (FP + TN); none while there is no negative condition. </summary>
+		public double? FalsePositiveRate => Ratio(FalsePositive, ConditionNegative);
+
+		/// <summary> (TP + TN) / all; none for an empty table. </summary>
+		public double? Accuracy => Ratio(TruePositive + TrueNegative, ConditionPositive + ConditionNegative);
+
+		/// <summary> 2TP / (2TP + FP + FN). </summary>
+		public double? F1Score => Ratio(2 * TruePositive, 2 * TruePositive + FalsePositive + FalseNegative);
+
+		/// <summary> Matthews correlation coefficient, from -1 to 1; none if a row or column sum is zero. </summary>
+		public double? MCC
+		{
+			get
+			{
+				double tp = TruePositive, fp = FalsePositive, fn = FalseNegative, tn = TrueNegative;
+				double denominator = System.Math.Sqrt((tp + fp) * (tp + fn) * (tn + fp) * (tn + fn));
+				if (denominator == 0)
+					return null;
+				return (tp * tn - fp * fn) / denominator;
+			}
+		}
+
+		private static double? Ratio(long numerator, long denominator)
+		{
+			if (denominator == 0)
+				return null;
+			return (double)numerator / denominator;
+		}
+
 		public unsafe long TruePositive
 		{
+			get
+			{
+				return ReadCount(0);
+			}
 			set
 			{
 				AssertDisposed();

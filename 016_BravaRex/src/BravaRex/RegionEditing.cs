@@ -77,6 +77,24 @@ namespace BravaRex
             Module1.SetPathClosed(GetNativeRef(), closed);
             GC.KeepAlive(this);
         }
+
+        /// <summary>
+        /// Appends a point at the end of the path.
+        /// </summary>
+        public unsafe void Add(Point2D point)
+        {
+            Module1.AddPathElement(GetNativeRef(), point);
+            GC.KeepAlive(this);
+        }
+
+        /// <summary>
+        /// Removes every point; the path stays closed or open as it was.
+        /// </summary>
+        public unsafe void Clear()
+        {
+            Module1.ResetPath(GetNativeRef(), null, 0, Closed);
+            GC.KeepAlive(this);
+        }
     }
 
     public partial struct Arc2D

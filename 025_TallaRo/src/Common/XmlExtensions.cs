@@ -140,7 +140,7 @@ namespace Common
             }
         }
 
-        public static string DictToXml(Dictionary<string, string> dict, string rootElementName)
+        public static string DictToXml(this Dictionary<string, string> dict, string rootElementName)
         {//creates a simple xml, nodes are keys, inner texts are values, all are raw text not escaped
             string xml = "";
 

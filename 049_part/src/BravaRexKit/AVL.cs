@@ -676,7 +676,7 @@ namespace BravaRexKit
 		[SuppressUnmanagedCodeSecurity]
 		public static extern void SurfaceValidPointsRegion(Surface p0, Region p1, Region p2);
 
-		public static unsafe void TableOfConfusion_Basic(int truePositive, int trueNegative, int falsePositive, int falseNegative, ConfusionTable result)
+		public static unsafe void TableOfConfusion_Basic(long truePositive, long trueNegative, long falsePositive, long falseNegative, ConfusionTable result)
 		{
 			Module1.ace(truePositive, trueNegative, falsePositive, falseNegative, ((NativeTableHandle)result).GetNativeRef());
 			GC.KeepAlive(result);

@@ -116,7 +116,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning
             panelLabel.TextAlign = ContentAlignment.MiddleLeft;
 
             var loadFile = new LoadFile();
-            loadFile.LoaderMode = LoadFile.Mode.SelectFolder;
+            loadFile.LoaderMode = LoadFile.Mode.DirectoryMode;
             loadFile.FileName = initialDirectory;
             loadFile.BackColor = Color.Transparent;
             loadFile.FileNameChanged += SelectedPathChanged;

@@ -912,7 +912,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning
 				var contours = new SafeList<Path>();
 				// The exterior contours of each result mask, traced with four-direction
 				// connectivity, are drawn as the outline of its result shape.
-				AVL.RegionContours(mask.Mask.Region, RegionContourMode.ExteriorComplete,
+				AVL.RegionContours(mask.Mask.Region, RegionContourMode.PixelEdges,
 				                   RegionConnectivity.FourDirections, contours);
 				ResultInstanceShape shape = new ResultInstanceShape(canvas, r.Score, r.Class.AsColor, contours);
 				

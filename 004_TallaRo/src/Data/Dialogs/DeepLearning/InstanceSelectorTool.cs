@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
+using TallaRo.Controls;
 
 namespace TallaRo.Data.Dialogs.DeepLearning {
 	/// <summary>

@@ -80,7 +80,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning
             this.directorySelector.BrowseDialogDescription = "";
             this.directorySelector.FileName = "";
             this.directorySelector.Filter = "";
-            this.directorySelector.LoaderMode = ZENLEVIO.Controls.LoadFile.Mode.Directory;
+            this.directorySelector.LoaderMode = ZENLEVIO.Controls.LoadFile.Mode.DirectoryMode;
             this.directorySelector.Location = new System.Drawing.Point(17, 68);
             this.directorySelector.Name = "directorySelector";
             this.directorySelector.PathButtonsEnabled = false;

@@ -70,8 +70,8 @@ namespace TallaRo.Data.Dialogs.DeepLearning
             var paths = DLSettings.Instance.RecentModelPaths
                 .AsEnumerable();
 
-            // TrainingMode.Unused means no filter: recent paths of every mode are offered.
-            if (trainingMode != TrainingMode.Unused)
+            // TrainingMode.NotSet means no filter: recent paths of every mode are offered.
+            if (trainingMode != TrainingMode.NotSet)
                 paths = paths.Where(i => i.Mode == trainingMode);
 
             directorySelector.RecentFiles = paths.Select(i => i.Path).ToList();

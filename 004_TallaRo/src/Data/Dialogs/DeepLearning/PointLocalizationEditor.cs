@@ -14,6 +14,7 @@ using TallaRo.Shapes;
 using TallaRo.Data.Dialogs.Properties;
 using WelreVio.Controls;
 using BravaRex;
+using Point = System.Drawing.Point;
 
 namespace TallaRo.Data.Dialogs.DeepLearning
 {

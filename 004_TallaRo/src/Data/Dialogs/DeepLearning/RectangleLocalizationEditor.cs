@@ -19,6 +19,8 @@ using BravaRex;
 using WelreVio.Data;
 using BravaRexKit;
 using Rectangle = TallaRo.Shapes.Rectangle;
+using Path = BravaRex.Path;
+using Point = System.Drawing.Point;
 
 namespace TallaRo.Data.Dialogs.DeepLearning
 {

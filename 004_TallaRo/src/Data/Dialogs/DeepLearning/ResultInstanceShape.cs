@@ -8,6 +8,7 @@ using TallaRo.Shapes;
 using TallaRo.Data;
 using WelreVio.Data;
 using TallaRo.Controls;
+using Path = BravaRex.Path;
 
 namespace TallaRo.Data.Dialogs.DeepLearning
 {

@@ -206,7 +206,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Communication
         internal static void SendImage(System.Net.Sockets.Socket socket, BravaRex.Image preprocessedImage)
         {
             List<byte> imageBytes = new List<byte>();
-            BravaRexKit.AVL.SaveImageToArray(preprocessedImage, BravaRex.ImageFileFormat.avlBmp, imageBytes);
+            BravaRexKit.AVL.SaveImageToArray(preprocessedImage, BravaRex.ImageFileFormat.BMP, imageBytes);
             byte[] sizeChunk = BitConverter.GetBytes(imageBytes.Count);
             socket.Send(sizeChunk);
             socket.Send(imageBytes.ToArray());

@@ -124,7 +124,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config
                 long tn = long.Parse(split[2]);
                 long fn = long.Parse(split[3]);
                 this.ConfusionTable = new ConfusionTable();
-                GarmetraInterfaces.BravaRexKit.AVL.TableOfConfusion_Basic(tp, fp, tn, fn, ConfusionTable);
+                BravaRexKit.AVL.TableOfConfusion_Basic(tp, fp, tn, fn, ConfusionTable);
             }
             catch
             {

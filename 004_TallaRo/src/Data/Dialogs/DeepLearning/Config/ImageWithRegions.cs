@@ -26,7 +26,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config
             base.Dispose();
             foreach (Region region in Regions)
             {
-                region.DeepDisposeAndSetNull();
+                region.Dispose();
             }
         }
     }

@@ -30,7 +30,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config
         {
             get {
 
-                byte[] data = BravaRex.Garmetra.Convert.ToBytes(Region, byteOrderLittleEndian: true);
+                byte[] data = BravaRex.Garmetra.Convert.ToBytes(Region, true);
                 using (var output = new MemoryStream())
                 {
                     using (var zip = new DeflateStream(
@@ -60,12 +60,12 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config
 
                         // GetBuffer can return trailing unused capacity past the decompressed
                         // length, so the region reader sees those extra bytes as well.
-                        Region = BravaRex.Garmetra.Convert.ToRegion(output.GetBuffer(), byteOrderLittleEndian: true);
+                        Region = BravaRex.Garmetra.Convert.ToRegion(output.GetBuffer(), true);
                     }
                 }
                 else
                 {
-                    Region = BravaRex.Garmetra.Convert.ToRegion(System.Convert.FromBase64String(value), byteOrderLittleEndian: true);
+                    Region = BravaRex.Garmetra.Convert.ToRegion(System.Convert.FromBase64String(value), true);
                 }
             }
         }

@@ -36,7 +36,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Controls
                 vy = RocPoint.ValueY.Recall;
             }
 
-            else if (mode == ROCGraph.ROCMode.Recall_Precision)
+            else if (mode == ROCGraph.ROCMode.TPR_Precision)
             {
                 vx = RocPoint.ValueX.Precision;
                 vy = RocPoint.ValueY.Recall;
@@ -91,7 +91,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Controls
                 g.DrawLine(Pens.LightGray, ox, oy, nx, ny);
             }
 
-            else if (mode == ROCGraph.ROCMode.Recall_Precision)
+            else if (mode == ROCGraph.ROCMode.TPR_Precision)
             {
                 int ox, oy;
                 Convert(0.0, 0.5, out ox, out oy, ref a);

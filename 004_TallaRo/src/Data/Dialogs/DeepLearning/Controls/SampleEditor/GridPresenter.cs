@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.Windows.Forms;
+using TallaRo.Controls;
 
 namespace TallaRo.Data.Dialogs.DeepLearning.Controls.SampleEditor {
     /// <summary>

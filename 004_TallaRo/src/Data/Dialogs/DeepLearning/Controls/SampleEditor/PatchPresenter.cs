@@ -1,6 +1,7 @@
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
+using TallaRo.Controls;
 
 namespace TallaRo.Data.Dialogs.DeepLearning.Controls.SampleEditor {
     internal class PatchPresenter : TilePresenter

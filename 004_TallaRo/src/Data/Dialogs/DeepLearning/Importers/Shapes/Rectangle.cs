@@ -41,8 +41,8 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Importers.Shapes
             var secondSide = Geometry.PointToPointDistance(points[firstIdx].ToPointF(), points[cornerIdx].ToPointF());
 
             float orientation;
-            BravaRexKit.AVL.SegmentOrientation(new Segment2D(points[firstIdx], points[secondIdx]), AngleRange.MinusPiPlusPi, out orientation); ;
-            return new Rectangle2D(points[firstIdx], orientation, firstSide, secondSide);
+            BravaRexKit.AVL.SegmentOrientation(new Segment2D(points[firstIdx], points[secondIdx]), AngleRange._0_360, out orientation); ;
+            return new Rectangle2D(points[firstIdx].X, points[firstIdx].Y, orientation, firstSide, secondSide);
 
         }
     }

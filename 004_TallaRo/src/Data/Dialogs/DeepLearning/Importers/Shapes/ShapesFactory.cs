@@ -342,8 +342,8 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Importers.Shapes
             using(Region filledInputRegion = new Region())
             using(SafeList<Region> objectsRegionList = new SafeList<Region>())
             {
-                BravaRexKit.AVL.FillRegionHoles(inputRegion, RegionConnectivity.FourConnectivity, 0, filledInputRegion);
-                BravaRexKit.AVL.SplitRegionIntoBlobs(filledInputRegion, RegionConnectivity.FourConnectivity, 0, false, objectsRegionList);
+                BravaRexKit.AVL.FillRegionHoles(inputRegion, RegionConnectivity.FourDirections, 0, filledInputRegion);
+                BravaRexKit.AVL.SplitRegionIntoBlobs(filledInputRegion, RegionConnectivity.FourDirections, 0, false, objectsRegionList);
                 List<string> polygonList = new List<string>();
                 StringBuilder result = new StringBuilder();
                 result.Append("MULTIPOLYGON((");
@@ -353,13 +353,13 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Importers.Shapes
                     // Intersecting the filled blob with the input brings back only this blob's
                     // holes.
                     BravaRexKit.AVL.RegionIntersection(objectRegion, inputRegion, regionWithoutHoles);
-                    BravaRexKit.AVL.RegionHoles(regionWithoutHoles, RegionConnectivity.FourConnectivity, 0, holes);
-                    BravaRexKit.AVL.RegionContours(objectRegion, RegionContourMode.ExternalContour, RegionConnectivity.FourConnectivity, outerContourPath);
+                    BravaRexKit.AVL.RegionHoles(regionWithoutHoles, RegionConnectivity.FourDirections, 0, holes);
+                    BravaRexKit.AVL.RegionContours(objectRegion, RegionContourMode.PixelEdges, RegionConnectivity.FourDirections, outerContourPath);
                     string outerPathWTK = PathToWKT(outerContourPath[0]);
                     polygonList.Add(outerPathWTK);
                     foreach(var holeRegion in holes)
                     {
-                        BravaRexKit.AVL.RegionContours(holeRegion, RegionContourMode.ExternalContour, RegionConnectivity.FourConnectivity, innerContourPath);
+                        BravaRexKit.AVL.RegionContours(holeRegion, RegionContourMode.PixelEdges, RegionConnectivity.FourDirections, innerContourPath);
                         string innerPathWTK = PathToWKT(innerContourPath[0]);
                         polygonList.Add(innerPathWTK);
                     }

@@ -1,5 +1,6 @@
 using System.Drawing;
 using System.Windows.Forms;
+using TallaRo.Controls;
 
 namespace TallaRo.Data.Dialogs.DeepLearning.Controls.SampleEditor.Indicators {
     /// <summary>

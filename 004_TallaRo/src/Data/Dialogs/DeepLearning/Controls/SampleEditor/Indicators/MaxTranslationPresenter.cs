@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
+using TallaRo.Controls;
 
 namespace TallaRo.Data.Dialogs.DeepLearning.Controls.SampleEditor.Indicators {
     /// <summary>
