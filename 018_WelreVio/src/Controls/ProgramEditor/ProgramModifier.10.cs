@@ -1,10 +1,14 @@
 namespace WelreVio.Controls.ProgramEditor
 {
+    using WelreVio.Expressions;
     using WelreVio.Program;
+    using WelreVio.ProgramAnalysis;
     using WelreVio.Repository;
     using ZENLEVIO.Common;
+    using System;
     using System.Collections.Generic;
     using System.Linq;
+    using System.Threading.Tasks;
     using System.Windows.Forms;
 
     /// <summary>
@@ -68,6 +72,59 @@ namespace WelreVio.Controls.ProgramEditor
         }
 
         /// <summary>
+        /// Labels a property of the port: the property's output is shown (added when missing)
+        /// and the label dialog then names it.
+        /// </summary>
+        public void RenameConnectionLabels(ILabelablePort port, string propertyName)
+        {
+            ILabelablePort propertyPort = port is FilterInstanceOutput output
+                ? output.ParentFilter.AddVirtualOutput(output, PortPropertyName.Parse(propertyName))
+                : port is VariantStartPort startPort ? startPort.ParentMacro.FindStartPort(startPort.Name + "." + propertyName) as ILabelablePort : null;
+            if (propertyPort != null)
+                RenameConnectionLabels(propertyPort);
+        }
+
+        /// <summary>
+        /// Adds a formula just before the input's filter, with one output of the input's type
+        /// connected to the input. Returns null when nothing was added.
+        /// </summary>
+        public async Task<FilterInstance> CreateFormulaConnectedToPort(FilterInstanceInput port)
+        {
+            if (port.IsConnected || !IsEditable(port.ParentModule))
+                return null;
+
+            var portDataType = port.DataType.GetNonRangedType();
+            if (portDataType.IsGeneric)
+                portDataType = null;
+
+            // Undo and change transactions are nested as in the output form, so the formula
+            // and its connection undo as one step.
+            port.ParentProgram.ChangeService.UndoEngine.BeginTransaction();
+            port.ParentProgram.ChangeService.BeginTransaction();
+            try
+            {
+                var fi = AddFilterInstance(new ExpressionRepoItem(), port.ParentFilter.ParentSection, port.ParentFilter.FindSectionScopeIndex());
+                var name = "out" + ProgramModel.CreatePortName(port.Name, port.DataType.IsArray, true).Replace('.', '_');
+                var output = await AddExpressionOutput(fi, name, false, portDataType);
+                if (output == null)
+                {
+                    RemoveFilterInstance(fi);
+                    return null;
+                }
+
+                var instanceOutput = fi.FindOutput(output);
+                if (port.ParentProgram.CanConnectPorts(instanceOutput, port))
+                    port.ParentProgram.ConnectPorts(instanceOutput, port);
+                return fi;
+            }
+            finally
+            {
+                port.ParentProgram.ChangeService.EndTransaction();
+                port.ParentProgram.ChangeService.UndoEngine.EndTransaction();
+            }
+        }
+
+        /// <summary>
         /// The label a connection is hidden under: the existing label of its source, or, when
         /// askUser is set, a name chosen in the label dialog. Null when there is none.
         /// </summary>
@@ -79,6 +136,24 @@ namespace WelreVio.Controls.ProgramEditor
             if (source.HasLabel)
                 return source.DataSourceLabel;
             return askUser ? AskForLabelName(source, false) : null;
+        }
+
+        /// <summary>
+        /// Adds one item per visible property of the output's type below the given property.
+        /// Choosing one connects through that property's output, added to the filter when it
+        /// does not exist yet; properties of an invalid type are shown disabled.
+        /// </summary>
+        private void AddConnectionElements(FilterInstanceOutput output, PortPropertyName property, ToolStripMenuItem menu)
+        {
+            foreach (var outputProperty in StructOutputAnalyzer.EnumerateProperties(output.DataType, property.ToString(), true))
+            {
+                var propertyName = property + PortPropertyName.Parse(outputProperty.Name);
+                menu.DropDownItems.Add(new ToolStripMenuItem(outputProperty.Name, Resources.ProgramEditor.member_output)
+                {
+                    Tag = (Func<ToolStripItem, Task<Port>>)(item => Task.FromResult<Port>(output.ParentFilter.AddVirtualOutput(output, propertyName))),
+                    Enabled = outputProperty.Type.IsValid
+                });
+            }
         }
 
         /// <summary>
