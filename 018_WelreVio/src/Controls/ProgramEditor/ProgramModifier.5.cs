@@ -68,7 +68,7 @@ namespace WelreVio.Controls.ProgramEditor
 								// that AcceptsGlobalParameter is checked against. The parameter
 								// itself is the sibling found in the clone, not the original.
 								var siblingInput = siblingAccessItem.AddInput(siblingParameter);
-								items.Add(new ToolStripMenuItem(variant.ParentProgram.GetParameterAccessMenuItemText(parameter2), ProgramView.ViewController.ContextMenuBuilder.GetParameterMenuItemImage(parameter2))
+								items.Add(new ToolStripMenuItem(parameter2.Name, ProgramView.ViewController.ContextMenuBuilder.GetParameterMenuItemImage(parameter2))
 								{
 									Tag = (Func<ToolStripItem, Task<Port>>)((ToolStripItem _) => Task.FromResult<Port>(GetParameterAccessPort(connectionMaker, parameter2))),
 									Enabled = connectionMaker.Outputs.Any() && connectionMaker.Outputs.All((OutputPort _output) => clone.CanConnectPorts(_output.FindSibling(clone), siblingInstance.FindInput(siblingInput)))
@@ -87,10 +87,10 @@ namespace WelreVio.Controls.ProgramEditor
 								// same reason. Only the real block is checked for an existing
 								// port, via FindOutput on the line above.
 								var siblingOutput = siblingAccessItem.AddOutput(siblingParameter);
-								items.Add(new ToolStripMenuItem(variant.ParentProgram.GetParameterAccessMenuItemText(parameter3), ProgramView.ViewController.ContextMenuBuilder.GetParameterMenuItemImage(parameter3))
+								items.Add(new ToolStripMenuItem(parameter3.Name, ProgramView.ViewController.ContextMenuBuilder.GetParameterMenuItemImage(parameter3))
 								{
 									Tag = (Func<ToolStripItem, Task<Port>>)((ToolStripItem _) => Task.FromResult<Port>(GetParameterAccessPort(connectionMaker, parameter3))),
-									Enabled = connectionMaker.Inputs.Any() && connectionMaker.Inputs.All((InputPort _input) => siblingInstance.FilterType.AcceptsGlobalParameter(siblingParameter, (((FilterInstanceInput)_input).Type is GarmetraTypedInput) ? ((FilterInstanceInput)_input).Type : ((FilterInstanceInput)_input).EffectiveType))
+									Enabled = connectionMaker.Inputs.Any() && connectionMaker.Inputs.All((InputPort _input) => clone.CanConnectPorts(siblingInstance.FindOutput(siblingOutput), _input.FindSibling(clone)))
 								});
 							}
 						}
@@ -252,7 +252,7 @@ namespace WelreVio.Controls.ProgramEditor
 				// overwritten afterwards.
 				if (pinDataType != null && !pinDataType.IsArray)
 				{
-					pinDataType = ((!flag) ? PinDataType.UnknownType : connectionMaker.StartElement.Port.EffectiveType);
+					pinDataType = ((!flag) ? PinDataType.UnknownType : connectionMaker.StartElement.Port.DataType);
 					flag2 = false;
 				}
 				PinDataType dataType = pinDataType;
@@ -262,7 +262,7 @@ namespace WelreVio.Controls.ProgramEditor
 					FilterInstanceOutput filterInstanceOutput = connectionMaker.EndElement.FilterInstance.FindOutput(expressionOutput);
 					if (flag2)
 					{
-						filterInstanceOutput.DataType = pinDataType;
+						expressionOutput.Type = pinDataType;
 					}
 					return filterInstanceOutput;
 				}
@@ -276,16 +276,16 @@ namespace WelreVio.Controls.ProgramEditor
 				}
 				if (pinDataType == null && flag)
 				{
-					pinDataType = connectionMaker.StartElement.Port.EffectiveType;
+					pinDataType = connectionMaker.StartElement.Port.DataType;
 					flag2 = false;
 				}
 				// A root input of unknown type keeps the new input untyped, so the start type is
 				// not applied.
-				if (((FilterInstanceInput)connectionMaker.Root).DataType == PinDataType.UnknownType)
+				if (((FilterInstanceInput)connectionMaker.StartElement.Port).DataType == PinDataType.UnknownType)
 				{
 					flag2 = false;
 				}
-				ExpressionInput expressionInput = AddExpressionInput(connectionMaker.EndElement.FilterInstance, GetDefaultPortName((ExpressionRepoItem)connectionMaker.EndElement.FilterInstance.FilterType, "in", GetStartElementName(connectionMaker)), pinDataType, flag ? connectionMaker.StartElement.Port.EffectiveType : null);
+				ExpressionInput expressionInput = AddExpressionInput(connectionMaker.EndElement.FilterInstance, GetDefaultPortName((ExpressionRepoItem)connectionMaker.EndElement.FilterInstance.FilterType, "in", GetStartElementName(connectionMaker)), pinDataType, flag ? connectionMaker.StartElement.Port.DataType : null);
 				if (expressionInput != null)
 				{
 					FilterInstanceInput filterInstanceInput = connectionMaker.EndElement.FilterInstance.FindInput(expressionInput);
@@ -294,11 +294,11 @@ namespace WelreVio.Controls.ProgramEditor
 					// dialog's selection.
 					if (!flag2 && flag)
 					{
-						filterInstanceInput.DataType = PinDataType.UnknownType;
+						expressionInput.Type = PinDataType.UnknownType;
 					}
 					if (flag2)
 					{
-						filterInstanceInput.DataType = pinDataType;
+						expressionInput.Type = pinDataType;
 					}
 					return filterInstanceInput;
 				}
