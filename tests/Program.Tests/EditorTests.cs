@@ -66,6 +66,20 @@ namespace Program.Tests
             Assert.Equal(new Point(105, 105), tall.Location);
             Assert.Equal(new Point(125, 115), small.Location);
         }
+        // Dropping a connection on a macrofilter offers a new macrofilter port only where ports
+        // may be added: never on the startup macrofilter, which tells why.
+        [Fact]
+        public void MacrofilterPortsAreAddedOnlyOutsideTheStartup()
+        {
+            var program = new ProgramModel(new NoRepository());
+            var step = program.AddEmptyStepMacrofilter("Step1", program.MainModule, MacroAccess.Public);
+
+            Assert.True(step.CanAddPorts(out var none));
+            Assert.Null(none);
+            Assert.False(program.StartMacrofilter.CanAddPorts(out var reason));
+            Assert.Contains("startup", reason);
+        }
+
         class NoRepository : IRepository
         {
             public IRepoItem FindItem(string name) => null;
