@@ -317,9 +317,9 @@ namespace WelreVio
 			}
 
 			string dataSourcePefix = "";
-			if (backgroundImage.Source == DataResourceSourceType.GlobalInput)
+			if (backgroundImage.Source == DataResourceSourceType.Input)
 				dataSourcePefix = PortAttributesContainer.InputPreffix;
-			else if (backgroundImage.Source == DataResourceSourceType.MacrofilterInput || backgroundImage.Source == DataResourceSourceType.MacroRegister)
+			else if (backgroundImage.Source == DataResourceSourceType.MacrofilterInput || backgroundImage.Source == DataResourceSourceType.MacrofilterRegister)
 				dataSourcePefix = PortAttributesContainer.MacroInputPreffix;
 			else if (backgroundImage.Source == DataResourceSourceType.GlobalParameter)
 				dataSourcePefix = PortAttributesContainer.GlobalParameterPreffix;
@@ -364,9 +364,9 @@ namespace WelreVio
 			}
 
 			string dataSourcePefix = "";
-			if (usedSystemResource.Source == DataResourceSourceType.GlobalInput)
+			if (usedSystemResource.Source == DataResourceSourceType.Input)
 				dataSourcePefix = PortAttributesContainer.InputPreffix;
-			else if (usedSystemResource.Source == DataResourceSourceType.MacrofilterInput || usedSystemResource.Source == DataResourceSourceType.MacroRegister)
+			else if (usedSystemResource.Source == DataResourceSourceType.MacrofilterInput || usedSystemResource.Source == DataResourceSourceType.MacrofilterRegister)
 				dataSourcePefix = PortAttributesContainer.MacroInputPreffix;
 			else if (usedSystemResource.Source == DataResourceSourceType.GlobalParameter)
 				dataSourcePefix = PortAttributesContainer.GlobalParameterPreffix;
@@ -496,7 +496,7 @@ namespace WelreVio
 			// An output or global parameter is dropped when a global input is plainly connected to
 			// it, without conversion, because the same data would otherwise be listed twice.
 			resources.RemoveAll(or => (or.Source == DataResourceSourceType.Output || or.Source == DataResourceSourceType.GlobalParameter) && or.Port.IsConnected && resources.Any(
-				ir => ir.Source == DataResourceSourceType.GlobalInput && (ir.Port as InputPort) != null && (ir.Port as InputPort).IsConnected && (ir.Port as InputPort).Connection.Mode.IsValid && !(ir.Port as InputPort).Connection.Mode.IsConversion && (ir.Port as InputPort).Connection.SourcePort == or.Port));
+				ir => ir.Source == DataResourceSourceType.Input && (ir.Port as InputPort) != null && (ir.Port as InputPort).IsConnected && (ir.Port as InputPort).Connection.Mode.IsValid && !(ir.Port as InputPort).Connection.Mode.IsConversion && (ir.Port as InputPort).Connection.SourcePort == or.Port));
 
 			return resources;
 		}
@@ -566,7 +566,7 @@ namespace WelreVio
 				return;
 			// The check uses the core type, so arrays, optionals and conditionals of these types
 			// still pass.
-			if (!port.DataType.Equals(transformType, PinDataType.TypeEquality.CoreType) && !port.DataType.Equals(imageType, PinDataType.TypeEquality.CoreType) && !port.DataType.Equals(rectangle2DType, PinDataType.TypeEquality.CoreType) && !port.DataType.Equals(regionArrayType, PinDataType.TypeEquality.CoreType) && !port.DataType.Equals(surfaceType, PinDataType.TypeEquality.CoreType))
+			if (!port.DataType.Equals(transformType, PinDataType.TypeEquality.CoreTypeEquality) && !port.DataType.Equals(imageType, PinDataType.TypeEquality.CoreTypeEquality) && !port.DataType.Equals(rectangle2DType, PinDataType.TypeEquality.CoreTypeEquality) && !port.DataType.Equals(regionArrayType, PinDataType.TypeEquality.CoreTypeEquality) && !port.DataType.Equals(surfaceType, PinDataType.TypeEquality.CoreTypeEquality))
 				return;
 
 			//analizujemy macrofiltry tylko, gdy trzymamy je w nawigatorze
@@ -606,17 +606,17 @@ namespace WelreVio
 			if (port is GlobalParameterBase)
 				sourceType = DataResourceSourceType.GlobalParameter;
 			else if (port is InputPort)
-				sourceType = DataResourceSourceType.GlobalInput;
+				sourceType = DataResourceSourceType.Input;
 			else if (port is MacrofilterVariantInput)
 				sourceType = DataResourceSourceType.MacrofilterInput;
 			else if (port is RegisterVariantStartPort)
-				sourceType = DataResourceSourceType.MacroRegister;
+				sourceType = DataResourceSourceType.MacrofilterRegister;
 			else if (port is OutputPort)
 				sourceType = DataResourceSourceType.Output;
 
 			// Conditional, optional and union wrappers are unwrapped until a child or a list is
 			// found, so the type read below comes from the real value.
-			data = ExtractData(data, typeKind => typeKind == Garmetra.TypeKind.Child || typeKind == Garmetra.TypeKind.List);
+			data = ExtractData(data, typeKind => typeKind == Garmetra.TypeKind.STRUCT || typeKind == Garmetra.TypeKind.LIST);
 
 			// Getting port data type from data isn't obvious
 			// Data provides if the data type is Optional or Conditional
@@ -625,7 +625,7 @@ namespace WelreVio
 			var dataType = (data != null) ? PinDataType.FromGarmetra(data.Type) : port.DataType;
 
 			string identifier = GetPortIdentifier(port);
-			string caption = sourceType == DataResourceSourceType.GlobalInput ? port.Name : port.ShortLocationDescription;
+			string caption = sourceType == DataResourceSourceType.Input ? port.Name : port.ShortLocationDescription;
 
 			string filterDescription = null;
 			string automaticResourceMessage = null;
@@ -662,17 +662,17 @@ namespace WelreVio
 				}
 			}
 
-			if (dataType.Equals(transformType, PinDataType.TypeEquality.Equivalent))
+			if (dataType.Equals(transformType, PinDataType.TypeEquality.BasicTypeEquality))
 			{
 				// The default flag needs an exact identifier match; collections compare per
 				// element inside AddTransforms.
 				AddTransform(resources, caption, identifier, automaticResourceMessage, data != null ? data.asStruct() : null, identifiers.Contains(identifier), sourceType, port);
 			}
-			else if (dataType.Equals(transformArrayType, PinDataType.TypeEquality.Strict))
+			else if (dataType.Equals(transformArrayType, PinDataType.TypeEquality.FullTypeEquality))
 			{
 				// CAD optimization
 				// if we don't find any data, we should add an empty optional coord. resource
-				var transforms = ExtractData(data, Garmetra.TypeKind.List) as Garmetra.List;
+				var transforms = ExtractData(data, Garmetra.TypeKind.LIST) as Garmetra.List;
 				if (transforms != null && transforms.Count > 0)
 				{
 					AddTransforms(resources, caption, identifier, automaticResourceMessage, transforms, identifiers, sourceType, port);
@@ -686,17 +686,17 @@ namespace WelreVio
 						AddTransform(resources, caption, foundedIdentifier, automaticResourceMessage, null, true, sourceType, port);
 				}
 			}
-			else if (dataType.Equals(imageType, PinDataType.TypeEquality.Equivalent))
+			else if (dataType.Equals(imageType, PinDataType.TypeEquality.BasicTypeEquality))
 			{
 				if (CanAddImage(data))
 				{
 					AddImage(resources, caption, identifier, automaticResourceMessage, data != null ? data.CloneDepth().asStruct() : null, identifiers.Contains(identifier), sourceType, port);
 				}
 			}
-			else if (dataType.Equals(imageArrayType, PinDataType.TypeEquality.Strict))
+			else if (dataType.Equals(imageArrayType, PinDataType.TypeEquality.FullTypeEquality))
 			{
-				var child = ExtractData(data, Garmetra.TypeKind.Child);
-				var list = ExtractData(data, Garmetra.TypeKind.List) as Garmetra.List;
+				var child = ExtractData(data, Garmetra.TypeKind.STRUCT);
+				var list = ExtractData(data, Garmetra.TypeKind.LIST) as Garmetra.List;
 				// Only the first image is shown; the caption notes how many there are, e.g.
 				// "Images(first of 5)".
 				if (list != null)
@@ -706,7 +706,7 @@ namespace WelreVio
 					AddImage(resources, caption, identifier, automaticResourceMessage, child != null ? child.CloneDepth().asStruct() : null, identifiers.Contains(identifier), sourceType, port);
 				}
 			}
-			else if (dataType.Equals(surfaceType, PinDataType.TypeEquality.Equivalent))
+			else if (dataType.Equals(surfaceType, PinDataType.TypeEquality.BasicTypeEquality))
 			{
 				if (CanAddImage(data))
 				{
@@ -714,24 +714,24 @@ namespace WelreVio
 				}
 			}
 
-			if (dataType.Equals(rectangle2DArrayType, PinDataType.TypeEquality.Equivalent))
+			if (dataType.Equals(rectangle2DArrayType, PinDataType.TypeEquality.BasicTypeEquality))
 			{
 				AddRectangleResource(resources, caption, identifier, data, identifiers.Contains(identifier), port);
 			}
-			if (dataType.Equals(rectangle2DType, PinDataType.TypeEquality.Equivalent))
+			if (dataType.Equals(rectangle2DType, PinDataType.TypeEquality.BasicTypeEquality))
 			{
 				AddRectangleResource(resources, caption, identifier, data, identifiers.Contains(identifier), port);
 			}
-			if (dataType.Equals(rectangle2DArrayType, PinDataType.TypeEquality.Equivalent))
+			if (dataType.Equals(rectangle2DArrayType, PinDataType.TypeEquality.BasicTypeEquality))
 			{
 				AddRectangleResource(resources, caption, identifier, data, identifiers.Contains(identifier), port);
 			}
 
-			if (dataType.Equals(regionArrayType, PinDataType.TypeEquality.Equivalent))
+			if (dataType.Equals(regionArrayType, PinDataType.TypeEquality.BasicTypeEquality))
 			{
 				AddRegionArray(resources, caption, identifier, data != null ? data.CloneDepth().asList() : null, identifiers.Contains(identifier), port);
 			}
-			if (dataType.Equals(regionArrayArrayType, PinDataType.TypeEquality.Equivalent))
+			if (dataType.Equals(regionArrayArrayType, PinDataType.TypeEquality.BasicTypeEquality))
 			{
 				// Returning here also skips the conditional array check below; the two types never
 				// match together.
@@ -740,7 +740,7 @@ namespace WelreVio
 				for (int i = 0; i < data.asList().Count; i++)
 					AddRegionArray(resources, caption + "[" + i + "]", identifier, data != null ? data.asList()[i].CloneDepth().asList() : null, identifiers.Contains(identifier), port);
 			}
-			if (dataType.Equals(regionArrayConditionalArrayType, PinDataType.TypeEquality.Equivalent))
+			if (dataType.Equals(regionArrayConditionalArrayType, PinDataType.TypeEquality.BasicTypeEquality))
 			{
 				if (data == null || !(data is Garmetra.List))
 					return;
@@ -785,7 +785,7 @@ namespace WelreVio
 			};
 			for (int i = 0; i < transforms.Count; ++i)
 			{
-				var data = ExtractData(transforms[i], Garmetra.TypeKind.Child) as Garmetra.Struct;
+				var data = ExtractData(transforms[i], Garmetra.TypeKind.STRUCT) as Garmetra.Struct;
 				if (data != null)
 				{
 					var childResource = new CoordinateSystemResource
@@ -841,16 +841,16 @@ namespace WelreVio
 				// unchanged.
 				if (surfaceRegion.Size > 0)
 				{
-					if (normalizedSfaceImage.Type == BravaRex.PlainType.Char)
+					if (normalizedSfaceImage.Type == BravaRex.PlainType.Int8)
 					{
 						using (Image imageZ32_1 = new Image())
 						using (Image imageZ32_2 = new Image())
 						{
 							float vmin, vmax;
-							// Char surfaces are first normalized to -128..127, converted to SInt16
+							// Int8 surfaces are first normalized to -128..127, converted to Int16
 							// and shifted by 128, which gives 0..255 before the UInt8 conversion.
 							AVL.NormalizeImage(normalizedSfaceImage, surfaceRegion, -128, 127, 0, 0, null, null, imageZ32_1, out vmin, out vmax);
-							AVL.ConvertPixelType(imageZ32_1, PlainType.SInt16, 0, imageZ32_2);
+							AVL.ConvertPixelType(imageZ32_1, PlainType.Int16, 0, imageZ32_2);
 							AVL.AddToImage(imageZ32_2, 128, shiftedSurfaceImage);
 						}
 					}
@@ -899,12 +899,12 @@ namespace WelreVio
 			{
 				// A single rectangle is wrapped in a one-element list, so every rectangle resource
 				// holds a list.
-				if (rectangle.TypeKind == Garmetra.TypeKind.Child)
+				if (rectangle.TypeKind == Garmetra.TypeKind.STRUCT)
 				{
 					list = new Garmetra.List("Rectangle2D");
 					list.Add(rectangle);
 				}
-				else if (rectangle.TypeKind == Garmetra.TypeKind.List)
+				else if (rectangle.TypeKind == Garmetra.TypeKind.LIST)
 					list = rectangle.asList();
 			}
 			resources.Add(new Rectangle2DCollectionResource() { Caption = caption, Identifier = identifier, IsDefault = isDefault, Enabled = true, Rectangles = list, Port = port });
@@ -927,19 +927,19 @@ namespace WelreVio
 
 			switch (data.TypeKind)
 			{
-				case Garmetra.TypeKind.Child:
+				case Garmetra.TypeKind.STRUCT:
 					return data;
-				case Garmetra.TypeKind.Conditional:
+				case Garmetra.TypeKind.CONDITIONAL:
 					return ExtractData(data.asConditional().Value, typePredicate);
-				case Garmetra.TypeKind.Optional:
+				case Garmetra.TypeKind.OPTIONAL:
 					return ExtractData(data.asOptional().Value, typePredicate);
-				case Garmetra.TypeKind.List:
+				case Garmetra.TypeKind.LIST:
 					// An empty list yields null, and a non-empty one is searched through its first
 					// element only.
 					if (data.asList().Count <= 0)
 						return null;
 					return ExtractData(data.asList()[0], typePredicate);
-				case Garmetra.TypeKind.Union:
+				case Garmetra.TypeKind.UNION:
 					return ExtractData(data.asUnion().Value, typePredicate);
 				default:
 					return null;

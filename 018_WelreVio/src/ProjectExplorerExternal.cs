@@ -132,9 +132,9 @@ namespace WelreVio {
 
                 Garmetra.Type fieldType = initialData.GetRootType();
                 Garmetra.Type internalType = this.GetInternalType(fieldType);
-                // Lists whose item type has the ShowList setting show only their size, not their
+                // Lists whose item type has hidden fields show only their size, not their
                 // elements.
-                if (initialData.TypeKind == TypeKind.LIST && internalType.GetSetting(Garmetra.TypeSettings.ShowList)) {
+                if (initialData.TypeKind == TypeKind.LIST && internalType.GetSetting(Garmetra.TypeSettings.HIDDEN_FIELDS)) {
                     if (initialData.asList().Count > 0) {
                         _tipDataText = Tr("Array of size {0}", initialData.asList().Count);
                     }
@@ -142,7 +142,7 @@ namespace WelreVio {
                         _tipDataText = Tr("Empty array");
                     }
                 }
-                else if (!internalType.GetSetting(Garmetra.TypeSettings.ShowList) || initialData.IsNil) {
+                else if (!internalType.GetSetting(Garmetra.TypeSettings.HIDDEN_FIELDS) || initialData.IsNil) {
                     _tipDataText = initialData.ToString();
                 }
 

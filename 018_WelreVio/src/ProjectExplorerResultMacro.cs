@@ -28,10 +28,7 @@ namespace WelreVio
         }
 
         public int Score => score;
-        /// <summary>
-        /// Assumes the item is a ProgramElement; any other type throws InvalidCastException.
-        /// </summary>
-        public string ResultSourceName => ((ProgramElement)Item).ParentModule.Name;
+        public string ResultSourceName => Item.ParentModule.Name;
         public FiltersTreeItem BaseItem { get; private set; }
     }
 }

@@ -83,7 +83,7 @@ namespace WelreVio
 				((GetTopLevelParent() as Control) != null ? ((Control)GetTopLevelParent()).FindForm() : null),
 				variant,
 				sibling => sibling.Remove(),
-				Tr("Removing Nil variant will cause that non-Nil variants will not have Nil-safe fork and will cause the invalidation of the connections listed below."), false))
+				Tr("Removing Nil variant will cause that non-Nil variants will not have Nil-safe fork and will cause the invalidation of the connections listed below."), false, null))
 			{
 				variant.Remove();
 			}
@@ -211,7 +211,7 @@ namespace WelreVio
 				if (msgBoxResult != DialogResult.OK)
 					return;
 
-				if (Program.MacrofilterHelper.IsMacrofilterNameValid(variant.ParentProgram, macroName, ref error))
+				if (Program.MacrofilterHelper.IsMacrofilterNameValid(variant.ParentProgram, macroName, out error))
 					break;
 
 				MessageBox.Show(Tr("Invalid macrofilter name"), error, MessageBoxButtons.OK, MessageBoxIcon.Warning);
@@ -224,7 +224,7 @@ namespace WelreVio
 				((GetTopLevelParent() as Control) != null ? ((Control)GetTopLevelParent()).FindForm() : null),
 				variant,
 				sibling => sibling.Exclude(macroName, macroStructure),
-				Tr("Excluding variant will cause the invalidation of the connections listed below."), false))
+				Tr("Excluding variant will cause the invalidation of the connections listed below."), false, null))
 			{
 				try
 				{
@@ -266,7 +266,7 @@ namespace WelreVio
 				((GetTopLevelParent() as Control) != null ? ((Control)GetTopLevelParent()).FindForm() : null),
 				variant,
 				sibling => sibling.SetDefault(),
-				Tr("Due to possible Nil value in fork port, changing variant label will cause the invalidation of the connections listed below."), false))
+				Tr("Due to possible Nil value in fork port, changing variant label will cause the invalidation of the connections listed below."), false, null))
 			{
 				return;
 			}

@@ -11,6 +11,7 @@ namespace WelreVio.Controls
 		public ToolStripMenuItem(Image image) : base(image) { }
 		public ToolStripMenuItem(string text, Image image) : base(text, image) { }
 		public ToolStripMenuItem(string text, Image image, EventHandler onClick) : base(text, image, onClick) { }
+		public ToolStripMenuItem(string text, Image image, EventHandler onClick, Keys shortcutKeys) : base(text, image, onClick, shortcutKeys) { }
 
 		/// <summary>
 		/// Sub-menus use the separator-ignoring drop-down from this namespace, owned by this item.
