@@ -259,8 +259,15 @@ namespace WelreVio.Controls.ProgramEditor
         {
             return CreateItem(Tr("Remove"), Resources.delete, (s, e) =>
                 {
-                    programModifier.RemoveConnections(elements.Where(el => el.IsConnection).Select(el => el.Connection).Distinct().ToList());
-                    programModifier.RemoveFilterInstances(elements.Where(el => el.IsAnyOf(ProgramElementType.FilterInstance, ProgramElementType.CommentBlock)).Select(el => el.FilterInstance).ToList());
+                    // Both removals refuse an empty list, so each runs only when it has elements.
+                    var connections = elements.Where(el => el.IsConnection).Select(el => el.Connection)
+                        .Concat(elements.Where(el => el.Type == ProgramElementType.ConnectionsRoot).SelectMany(el => el.Connections ?? new List<Connection>()))
+                        .Distinct().ToList();
+                    var instances = elements.Where(el => el.IsAnyOf(ProgramElementType.FilterInstance, ProgramElementType.CommentBlock)).Select(el => el.FilterInstance).ToList();
+                    if (connections.Count > 0)
+                        programModifier.RemoveConnections(connections);
+                    if (instances.Count > 0)
+                        programModifier.RemoveFilterInstances(instances);
                 },
                 new EditorToolStripItemDescription { Group = ToolStripItemGroup.CopyPaste, ShortcutKeys = Keys.Delete });
         }
