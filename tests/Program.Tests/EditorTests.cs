@@ -80,6 +80,33 @@ namespace Program.Tests
             Assert.Contains("startup", reason);
         }
 
+        // The editor's user-type dialog turns its rows (field name, type name) into a structure
+        // type of the module; a new type always counts as a change.
+        [Fact]
+        public void UserTypeDialogBuildsAStructureFromItsRows()
+        {
+            var program = new ProgramModel(new NoRepository());
+            using (var form = new WelreVio.Dialogs.UserTypeForm(program, program.MainModule))
+            {
+                form.Show();
+                Find<TextBox>(form).Text = "MyPoint";
+                var grid = Find<DataGridView>(form);
+                grid.Rows.Add("x", "Integer");
+                grid.Rows.Add("y", "Real");
+                form.DialogResult = DialogResult.OK;
+                form.Close();
+
+                var type = form.GetUserType();
+                Assert.True(form.IsTypeChanged);
+                Assert.Equal("MyPoint", type.Name);
+                var structure = type.Type.GetRootType().asStructType();
+                Assert.Equal(new[] { "x", "y" }, Enumerable.Range(0, structure.FieldCount).Select(structure.GetFieldName));
+            }
+        }
+
+        static T Find<T>(Control control) where T : Control =>
+            control as T ?? control.Controls.Cast<Control>().Select(Find<T>).FirstOrDefault(found => found != null);
+
         class NoRepository : IRepository
         {
             public IRepoItem FindItem(string name) => null;
