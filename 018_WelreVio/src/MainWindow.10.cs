@@ -24,6 +24,7 @@ using PortsEventArgs = WelreVio.Execution.PortsEventArgs;
 using WelreVio.Repository;
 using WelreVio.Properties;
 using System.Management;
+using SelectionType = WelreVio.Controls.ProgramEditor.SelectionType;
 
 namespace WelreVio
 {

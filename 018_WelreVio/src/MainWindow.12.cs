@@ -19,6 +19,7 @@ using HMI.Data;
 using PropertyType = ZENLEVIO.Controls.PropertyType;
 using System.Security;
 using WelreVio.Execution;
+using SelectionType = WelreVio.Controls.ProgramEditor.SelectionType;
 
 namespace WelreVio
 {

@@ -30,6 +30,8 @@ using ZENLEVIO.Forms;
 using WelreVio.Program.Problems;
 
 using AVGarmetra = Garmetra;
+using MessageBox = ZENLEVIO.Forms.MessageBox;
+using SelectionType = WelreVio.Controls.ProgramEditor.SelectionType;
 
 namespace WelreVio
 {

@@ -31,6 +31,9 @@ using TallaRo;
 using Garmetra;
 using HMI;
 using System.Reflection.Emit;
+using Type = Garmetra.Type;
+using String = System.String;
+using Environment = System.Environment;
 
 namespace WelreVio
 {

@@ -3,6 +3,7 @@ namespace WelreVio
     using WelreVio.Source.MainWindow;
     using SkinSoft.VisualStyler;
     using System;
+    using String = System.String;
     using System.Collections;
     using System.Collections.Generic;
     using System.IO;

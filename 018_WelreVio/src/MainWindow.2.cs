@@ -22,6 +22,7 @@ using static ZENLEVIO.Controls.FiltersTree;
 using ZENLEVIO.Forms;
 using SkinSoft.VisualStyler;
 using TD.SandDock;
+using ToolStripMenuItem = WelreVio.Controls.ToolStripMenuItem;
 
 namespace WelreVio
 {

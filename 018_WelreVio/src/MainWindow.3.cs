@@ -36,6 +36,7 @@ using SkinSoft.VisualStyler;
 using Logger = ZENLEVIO.Common.Log;
 using MessageBoxIcon = System.Windows.Forms.MessageBoxIcon;
 using VisualStylesExtender = SkinSoft.VisualStyler.VisualStylesExtender;
+using LicenseException = ZENLEVIO.Common.LicenseException;
 
 namespace WelreVio
 {
@@ -200,7 +201,7 @@ namespace WelreVio
         UserControlsLoader.AddPredefinedLibrary(typeof(HMI.ShapeDesigners.HmiControlsProvider).Assembly.Location);
 
         SetSplashText(Translator.Tr("Loading hint image resources..."));
-        ToolTipRenderer.RegisterResources<ProgramEditor>();
+        ToolTipRenderer.RegisterResources<Resources.ProgramEditor>();
 
         SetSplashText(Translator.Tr("Loading hints..."));
         LoadHints();

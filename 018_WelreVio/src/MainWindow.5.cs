@@ -22,6 +22,7 @@ using System.ComponentModel;
 
 using WelreVio.SandDockDPIAware;
 using UserFiltersLibraryLoadingEventArgs = WelreVio.LocalUserFiltersManager.UserFiltersLibraryLoadingEventArgs;
+using SelectionType = WelreVio.Controls.ProgramEditor.SelectionType;
 
 namespace WelreVio
 {

@@ -24,6 +24,8 @@ using TallaRo;
 using TallaRo.Controls;
 using System.Drawing.Printing;
 using System.Diagnostics.CodeAnalysis;
+using PortsEventHandler = WelreVio.Execution.PortsEventHandler;
+using MacrofilterEventHandler = WelreVio.Execution.MacrofilterEventHandler;
 
 #endregion
 

@@ -25,6 +25,7 @@ using ZENLEVIO.Controls.PropertyType;
 using TallaRo.ProgramEditor.Drawing;
 using HMI;
 using HMI.Design;
+using Translator = ZENLEVIO.Common.Translator;
 
 namespace WelreVio
 {

@@ -22,6 +22,7 @@ namespace WelreVio
     using System.Windows.Forms;
     using TD.SandDock;
     using MessageBox = ZENLEVIO.Forms.MessageBox;
+    using AVSSettings = WelreVio.DRAMEVANSettings;
     using ConnectionEventArgs = HMI.Design.ConnectionEventArgs;
 
     public partial class MainWindow
