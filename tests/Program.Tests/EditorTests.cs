@@ -101,5 +101,25 @@ namespace Program.Tests
             Assert.Equal(SelectionType.MacrofilterIOBlocks | SelectionType.BlockConnector, selection.GetSelectionType());
             Assert.Empty(selection.GetSelectedConnections());
         }
+
+        // Validating a user action: an action that leaves the program as valid as before passes
+        // without asking; an InvalidActionException from the action is not swallowed, so the
+        // caller can refuse the action.
+        [Fact]
+        public void UserActionValidatorPassesHarmlessActionsAndRethrowsInvalidOnes()
+        {
+            var program = new ProgramModel(new NoRepository());
+            var macro = program.AddEmptyStepMacrofilter("Step1", program.MainModule, MacroAccess.Public);
+            var input = macro.AddInput("inValue", new PinDataType("Integer"));
+            var output = macro.AddOutput("outValue", new PinDataType("Integer"));
+            Connection.MakeConnection(input.Port, output.GetVariantPort(macro.Variants[0]), program);
+
+            Assert.True(UserActionValidator.ValidateAction<Macrofilter>(null, null, macro, m => m.Help = "tip", "", false, ""));
+            Assert.NotEqual("tip", macro.Help);
+            var error = new System.InvalidOperationException("refused");
+            var thrown = Assert.Throws<InvalidActionException>(() => UserActionValidator.ValidateAction<Macrofilter>(
+                null, null, macro, m => throw new InvalidActionException(error), "", false, ""));
+            Assert.Equal("refused", thrown.Message);
+        }
     }
 }
