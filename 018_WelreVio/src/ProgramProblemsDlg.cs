@@ -9,8 +9,8 @@ namespace WelreVio
 {
 	/// <summary>
 	/// Lists program problems in a ProgramProblemsControl under a header, an explanation and an
-	/// icon. "Continue Anyway" closes the dialog with DialogResult.Yes, so callers go on only on
-	/// Yes; OK, Close and Cancel end it with OK, Cancel and Cancel.
+	/// icon. "Continue Anyway" and "Run Anyway" close the dialog with DialogResult.Yes, so callers
+	/// go on only on Yes; OK, Close and Cancel end it with OK, Cancel and Cancel.
 	/// </summary>
 	public class ProgramProblemsDlg : Form
 	{
@@ -20,7 +20,8 @@ namespace WelreVio
 			OK = 0x1,
 			Cancel = 0x2,
 			Close = 0x4,
-			ContinueAnyway = 0x8
+			ContinueAnyway = 0x8,
+			RunAnyway = 0x10
 		}
 
 		/// <summary>
@@ -43,6 +44,7 @@ namespace WelreVio
 		private readonly Button cancelButton = new Button { DialogResult = DialogResult.Cancel };
 		private readonly Button closeButton = new Button { DialogResult = DialogResult.Cancel };
 		private readonly Button continueButton = new Button { DialogResult = DialogResult.Yes, AutoSize = true };
+		private readonly Button runButton = new Button { DialogResult = DialogResult.Yes, AutoSize = true };
 		private Buttons buttonsVisible;
 		private MessageType imageType;
 
@@ -60,6 +62,7 @@ namespace WelreVio
 			cancelButton.Text = Translator.Tr("Cancel");
 			closeButton.Text = Translator.Tr("Close");
 			continueButton.Text = Translator.Tr("Continue Anyway");
+			runButton.Text = Translator.Tr("Run Anyway");
 			problemsControl.Retranslate();
 			problemsControl.ProgramProblemSelected += (sender, args) => ProgramProblemSelected?.Invoke(this, args);
 
@@ -67,7 +70,7 @@ namespace WelreVio
 			textPanel.Controls.Add(informationLabel);
 			textPanel.Controls.Add(headerLabel);
 			textPanel.Controls.Add(pictureBox);
-			buttonsPanel.Controls.AddRange(new Control[] { cancelButton, closeButton, okButton, continueButton });
+			buttonsPanel.Controls.AddRange(new Control[] { cancelButton, closeButton, okButton, continueButton, runButton });
 			Controls.Add(problemsControl);
 			Controls.Add(textPanel);
 			Controls.Add(buttonsPanel);
@@ -101,6 +104,7 @@ namespace WelreVio
 				cancelButton.Visible = (value & Buttons.Cancel) != 0;
 				closeButton.Visible = (value & Buttons.Close) != 0;
 				continueButton.Visible = (value & Buttons.ContinueAnyway) != 0;
+				runButton.Visible = (value & Buttons.RunAnyway) != 0;
 				AcceptButton = okButton.Visible ? okButton : null;
 				CancelButton = cancelButton.Visible ? cancelButton : closeButton.Visible ? closeButton : okButton.Visible ? okButton : null;
 			}

@@ -35,7 +35,7 @@ namespace WelreVio
         }
 
         public static bool ValidateAction<T>(IProgramProblemVisualizer problemVisualizer, IWin32Window ownerForDialog, ISiblingFinder<T> siblingFinder,
-            Action<T> actionOnSibling, string brokenConnectionsIntro, bool checkArraySync, string arraySyncProblemIntro, bool forceRestorePreviouslyShownVariant = false) where T :
+            Action<T> actionOnSibling, string brokenConnectionsIntro, bool checkArraySync = false, string arraySyncProblemIntro = null, bool forceRestorePreviouslyShownVariant = false) where T :
             class
         {
             WelreVio.Program.ProgramModel parentProgram = siblingFinder.ParentProgram;

@@ -492,7 +492,7 @@ namespace WelreVio.Controls.ProgramEditor
 		{
 			try
 			{
-				return UserActionValidator.ValidateAction(ProblemVisualiser, parentControl, output, (sibling) =>
+				return UserActionValidator.ValidateAction<OutputPort>(ProblemVisualiser, parentControl, output, (sibling) =>
 				{
 					foreach (var input in inputs)
 					{

@@ -76,7 +76,7 @@ namespace WelreVio.Controls.ProgramEditor
 					if (form.ShowDialog() != DialogResult.OK)
 						return;
 				}
-				while (!UserActionValidator.ValidateAction(ProblemVisualiser, parentControl, input, i => LinkToAFile(i), Translator.Tr("Linking from file with data of this type will cause the invalidation of the connections listed below.")));
+				while (!UserActionValidator.ValidateAction<InputPort>(ProblemVisualiser, parentControl, input, i => LinkToAFile(i), Translator.Tr("Linking from file with data of this type will cause the invalidation of the connections listed below.")));
 
 				// Creating the link and connecting it are grouped into one transaction, so
 				// together they form a single change. EndTransaction runs even when either step

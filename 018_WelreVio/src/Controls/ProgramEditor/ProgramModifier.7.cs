@@ -303,7 +303,7 @@ namespace WelreVio.Controls.ProgramEditor
                             // A type change first runs the validator, which lists connections that
                             // would become invalid. If the user declines, continue reopens the
                             // dialog without applying anything.
-                            if (!UserActionValidator.ValidateAction(ProblemVisualiser, parentControl, queue,
+                            if (!UserActionValidator.ValidateAction<OutputPort>(ProblemVisualiser, parentControl, queue,
                                 sibling =>
                                 {
                                     var q = (QueuePort) sibling;
@@ -341,7 +341,7 @@ namespace WelreVio.Controls.ProgramEditor
             string invalidIdentifierMessage;
             // A new queue defaults to a maximum size of 10 unless the user changes it in the
             // dialog.
-            using (var dlg = new GlobalParameterDefinitionDlg(programModule.ParentProgram, programModule, null, null, this.ImageProvider, defaultMaxSize: 10, mode: EditMode.Queue, initType: type))
+            using (var dlg = new GlobalParameterDefinitionDlg(programModule.ParentProgram, programModule, null, null, this.ImageProvider, maxQueueSize: 10, mode: EditMode.Queue, type: type))
             {
                 while (true)
                 {
