@@ -2,6 +2,7 @@ using AVSSettings = WelreVio.DRAMEVANSettings;
 using WelreVio.FiltersCatalogItems;
 using WelreVio.Repository;
 using ZENLEVIO.Common;
+using static ZENLEVIO.Controls.FiltersTree;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -163,8 +164,8 @@ namespace WelreVio
                 if (!RepoItemHelpers.IsItemAccessibleToEndUser(item))
                     continue;
 
-                //MacroAccess.Dead means that the item is supposed to not be accessible from the repostiory
-                if (item.Access == MacroAccess.Dead)
+                //MacroAccess.Private means that the item is supposed to not be accessible from the repostiory
+                if (item.Access == MacroAccess.Private)
                     continue;
 
                 string libCatKey = categorize ? item.LibraryCategoryName : string.Empty;
@@ -319,7 +320,7 @@ namespace WelreVio
             if (filtersTree.SelectedItem == null && filtersTree.Items.Count > 0)
             {
                 filtersTree.SelectedItem = filtersTree.Items.FirstNonSeparator();
-                filtersTree.SelectedItem.EnsureVisible();
+                filtersTree.SelectedItem.EnsureVisible(false);
             }
         }
 
@@ -1087,7 +1088,7 @@ namespace WelreVio
                 FiltersTreeItem item = filtersTree.SelectedItem;
                 if (item != null)
                 {
-                    item.EnsureVisible();
+                    item.EnsureVisible(false);
 
                     var rect = item.GetBoundingRectangle();
 

@@ -19,7 +19,6 @@ using TallaRo.MRI.Generator;
 using WelreVio.CodeGeneration;
 using WelreVio.Controls;
 using WelreVio.Controls.ProgramEditor;
-using CodeGeneratorTypes = WelreVio.CodeGeneration.Types;
 using WelreVio.Expressions;
 using WelreVio.Program;
 using WelreVio.ProgramAnalysis;
@@ -31,7 +30,8 @@ using ZENLEVIO.Forms;
 using WelreVio.Program.Problems;
 
 using AVGarmetra = Garmetra;
-using AVType = TallaRo.Avl.Type;
+using MessageBox = ZENLEVIO.Forms.MessageBox;
+using SelectionType = WelreVio.Controls.ProgramEditor.SelectionType;
 
 namespace WelreVio
 {

@@ -3,6 +3,7 @@ namespace WelreVio
     using WelreVio.Source.MainWindow;
     using SkinSoft.VisualStyler;
     using System;
+    using String = System.String;
     using System.Collections;
     using System.Collections.Generic;
     using System.IO;
@@ -22,7 +23,6 @@ namespace WelreVio
     using ZENLEVIO.Common;
     using ZENLEVIO.Controls;
     using ZENLEVIO.Forms;
-    using System.Windows.Forms.Integration;
     using Garmetra = global::Garmetra;
     using Microsoft.Win32;
     using System.Globalization;

@@ -28,16 +28,15 @@ using WelreVio.SandDockDPIAware;
 using WelreVio.Source.MainWindow;
 using WelreVio.Source.MainWindow.Deploy;
 using ZENLEVIO.Common;
-using ZENLEVIO.Common.Library.Remote;
 using ZENLEVIO.Controls;
 using HMI;
 using Microsoft.Win32;
 using Settings;
 using SkinSoft.VisualStyler;
 using Logger = ZENLEVIO.Common.Log;
-using MessageBox = ZENLEVIO.Forms.MessageBox.MessageBox;
 using MessageBoxIcon = System.Windows.Forms.MessageBoxIcon;
 using VisualStylesExtender = SkinSoft.VisualStyler.VisualStylesExtender;
+using LicenseException = ZENLEVIO.Common.LicenseException;
 
 namespace WelreVio
 {
@@ -202,7 +201,7 @@ namespace WelreVio
         UserControlsLoader.AddPredefinedLibrary(typeof(HMI.ShapeDesigners.HmiControlsProvider).Assembly.Location);
 
         SetSplashText(Translator.Tr("Loading hint image resources..."));
-        ToolTipRenderer.RegisterResources<ProgramEditor>();
+        ToolTipRenderer.RegisterResources<Resources.ProgramEditor>();
 
         SetSplashText(Translator.Tr("Loading hints..."));
         LoadHints();

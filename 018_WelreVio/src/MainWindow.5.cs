@@ -21,6 +21,8 @@ using TD.SandDock;
 using System.ComponentModel;
 
 using WelreVio.SandDockDPIAware;
+using UserFiltersLibraryLoadingEventArgs = WelreVio.LocalUserFiltersManager.UserFiltersLibraryLoadingEventArgs;
+using SelectionType = WelreVio.Controls.ProgramEditor.SelectionType;
 
 namespace WelreVio
 {

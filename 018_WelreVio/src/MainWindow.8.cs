@@ -24,6 +24,8 @@ using TallaRo;
 using TallaRo.Controls;
 using System.Drawing.Printing;
 using System.Diagnostics.CodeAnalysis;
+using PortsEventHandler = WelreVio.Execution.PortsEventHandler;
+using MacrofilterEventHandler = WelreVio.Execution.MacrofilterEventHandler;
 
 #endregion
 
@@ -32,7 +34,7 @@ namespace WelreVio
     /// <summary>
     /// The main program form
     /// </summary>
-    public partial class MainWindow : Form, WelreVio.HMI.Core.IHMIServiceProvider, ITranslatableControl, IProgramProblemVisualizer, IProgramRunner, IProgramChangeMonitor, ICurrentProgramFilePathProvider
+    public partial class MainWindow : Form, IHMIServiceProvider, ITranslatableControl, IProgramProblemVisualizer, IProgramRunner, IProgramChangeMonitor, ICurrentProgramFilePathProvider
 	{
 		public LastExecutionParams LastExecutionParameters { get; private set; }
 

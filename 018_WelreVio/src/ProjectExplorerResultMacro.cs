@@ -1,6 +1,5 @@
 using TallaRo;
 using WelreVio.Program;
-using Expression = ZENLEVIO.Controls.Expression;
 using ZENLEVIO.Controls;
 
 namespace WelreVio
@@ -29,10 +28,7 @@ namespace WelreVio
         }
 
         public int Score => score;
-        /// <summary>
-        /// Assumes the item is a ProgramElement; any other type throws InvalidCastException.
-        /// </summary>
-        public string ResultSourceName => ((ProgramElement)Item).ParentModule.Name;
+        public string ResultSourceName => Item.ParentModule.Name;
         public FiltersTreeItem BaseItem { get; private set; }
     }
 }

@@ -24,7 +24,7 @@ namespace WelreVio
             WelreVio.Program.ProgramModel parentProgram = siblingFinder.ParentProgram;
             try
             {
-                parentProgram.FindProblemsAfterAction(actionOnSibling, siblingFinder);
+                parentProgram.FindProblemsAfterAction(actionOnSibling, siblingFinder, false);
             }
             catch (Exception exception)
             {
@@ -35,7 +35,7 @@ namespace WelreVio
         }
 
         public static bool ValidateAction<T>(IProgramProblemVisualizer problemVisualizer, IWin32Window ownerForDialog, ISiblingFinder<T> siblingFinder,
-            Action<T> actionOnSibling, string brokenConnectionsIntro, bool checkArraySync, string arraySyncProblemIntro, bool forceRestorePreviouslyShownVariant = false) where T :
+            Action<T> actionOnSibling, string brokenConnectionsIntro, bool checkArraySync = false, string arraySyncProblemIntro = null, bool forceRestorePreviouslyShownVariant = false) where T :
             class
         {
             WelreVio.Program.ProgramModel parentProgram = siblingFinder.ParentProgram;

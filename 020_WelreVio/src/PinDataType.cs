@@ -302,6 +302,14 @@ namespace WelreVio
         }
 
         /// <summary>
+        /// A data source can be labelled only with a valid, concrete (non-generic) type.
+        /// </summary>
+        public bool IsLabelable()
+        {
+            return IsValid && !IsGeneric;
+        }
+
+        /// <summary>
         /// True if data type contains range.
         /// </summary>
         public bool IsRanged
@@ -1502,5 +1510,19 @@ namespace WelreVio
         public static PinDataType IntegerType { get; } = new PinDataType("Integer", DataTypeFlags.Normal, DataTypePattern.Empty, null);
         public static PinDataType BoolType { get; } = new PinDataType("Bool", DataTypeFlags.Normal, DataTypePattern.Empty, null);
         public static PinDataType Uninstantiated { get; } = new PinDataType(genericTypeCoreName, DataTypeFlags.Generic, DataTypePattern.Empty, null);
+    }
+
+    /// <summary>
+    /// Tests that can be asked of a data type that may be null.
+    /// </summary>
+    public static class PinDataTypeNullableExtensions
+    {
+        /// <summary>
+        /// False for null and for the unknown type.
+        /// </summary>
+        public static bool IsDefined(this PinDataType type)
+        {
+            return type != null && type != PinDataType.UnknownType;
+        }
     }
 }

@@ -1,7 +1,12 @@
+using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
+using WelreVio;
+using WelreVio.Controls.ProgramEditor;
 using WelreVio.Controls.ProgramEditor.Layout;
+using WelreVio.Program;
+using WelreVio.Repository;
 using Xunit;
 
 namespace Program.Tests
@@ -60,6 +65,102 @@ namespace Program.Tests
             Assert.Equal(new Size(50, 40), size);
             Assert.Equal(new Point(105, 105), tall.Location);
             Assert.Equal(new Point(125, 115), small.Location);
+        }
+        // Dropping a connection on a macrofilter offers a new macrofilter port only where ports
+        // may be added: never on the startup macrofilter, which tells why.
+        [Fact]
+        public void MacrofilterPortsAreAddedOnlyOutsideTheStartup()
+        {
+            var program = new ProgramModel(new NoRepository());
+            var step = program.AddEmptyStepMacrofilter("Step1", program.MainModule, MacroAccess.Public);
+
+            Assert.True(step.CanAddPorts(out var none));
+            Assert.Null(none);
+            Assert.False(program.StartMacrofilter.CanAddPorts(out var reason));
+            Assert.Contains("startup", reason);
+        }
+
+        // The editor's user-type dialog turns its rows (field name, type name) into a structure
+        // type of the module; a new type always counts as a change.
+        [Fact]
+        public void UserTypeDialogBuildsAStructureFromItsRows()
+        {
+            var program = new ProgramModel(new NoRepository());
+            using (var form = new WelreVio.Dialogs.UserTypeForm(program, program.MainModule))
+            {
+                form.Show();
+                Find<TextBox>(form).Text = "MyPoint";
+                var grid = Find<DataGridView>(form);
+                grid.Rows.Add("x", "Integer");
+                grid.Rows.Add("y", "Real");
+                form.DialogResult = DialogResult.OK;
+                form.Close();
+
+                var type = form.GetUserType();
+                Assert.True(form.IsTypeChanged);
+                Assert.Equal("MyPoint", type.Name);
+                var structure = type.Type.GetRootType().asStructType();
+                Assert.Equal(new[] { "x", "y" }, Enumerable.Range(0, structure.FieldCount).Select(structure.GetFieldName));
+            }
+        }
+
+        static T Find<T>(Control control) where T : Control =>
+            control as T ?? control.Controls.Cast<Control>().Select(Find<T>).FirstOrDefault(found => found != null);
+
+        class NoRepository : IRepository
+        {
+            public IRepoItem FindItem(string name) => null;
+            public IEnumerable<IRepoItem> Items => Enumerable.Empty<IRepoItem>();
+        }
+
+        // Selection: each selected element kind adds its flag to the selection type, and the
+        // selected connections are those of connection lines and of a whole connection bunch.
+        [Fact]
+        public void SelectionTypeAndConnectionsFollowTheSelectedKinds()
+        {
+            var program = new ProgramModel(new NoRepository());
+            var macro = program.AddEmptyStepMacrofilter("Step1", program.MainModule, MacroAccess.Public);
+            var input = macro.AddInput("inValue", new PinDataType("Integer"));
+            var output = macro.AddOutput("outValue", new PinDataType("Integer"));
+            var connection = Connection.MakeConnection(input.Port, output.GetVariantPort(macro.Variants[0]), program);
+            var selection = new SelectionService();
+
+            selection.Select(ModelElementHost.CreateConnectionLine(connection));
+            Assert.Equal(SelectionType.Connections, selection.GetSelectionType());
+            Assert.Equal(new[] { connection }, selection.GetSelectedConnections());
+
+            // A bunch of lines stands for every connection of its output.
+            selection.Clear();
+            selection.Select(ModelElementHost.CreateConnectionsRoot(input.Port));
+            Assert.Equal(new[] { connection }, selection.GetSelectedConnections());
+            Assert.Equal(SelectionType.Connections, selection.GetSelectionType());
+
+            selection.Clear();
+            selection.Select(ModelElementHost.CreateMacrofilterInputs(macro.Variants[0], null));
+            Assert.True(ModelElementHost.TryCreateFromPort(input.Port, null, out var port));
+            selection.Select(port);
+            Assert.Equal(SelectionType.MacrofilterIOBlocks | SelectionType.BlockConnector, selection.GetSelectionType());
+            Assert.Empty(selection.GetSelectedConnections());
+        }
+
+        // Validating a user action: an action that leaves the program as valid as before passes
+        // without asking; an InvalidActionException from the action is not swallowed, so the
+        // caller can refuse the action.
+        [Fact]
+        public void UserActionValidatorPassesHarmlessActionsAndRethrowsInvalidOnes()
+        {
+            var program = new ProgramModel(new NoRepository());
+            var macro = program.AddEmptyStepMacrofilter("Step1", program.MainModule, MacroAccess.Public);
+            var input = macro.AddInput("inValue", new PinDataType("Integer"));
+            var output = macro.AddOutput("outValue", new PinDataType("Integer"));
+            Connection.MakeConnection(input.Port, output.GetVariantPort(macro.Variants[0]), program);
+
+            Assert.True(UserActionValidator.ValidateAction<Macrofilter>(null, null, macro, m => m.Help = "tip", "", false, ""));
+            Assert.NotEqual("tip", macro.Help);
+            var error = new System.InvalidOperationException("refused");
+            var thrown = Assert.Throws<InvalidActionException>(() => UserActionValidator.ValidateAction<Macrofilter>(
+                null, null, macro, m => throw new InvalidActionException(error), "", false, ""));
+            Assert.Equal("refused", thrown.Message);
         }
     }
 }

@@ -1,9 +1,11 @@
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
+using TallaRo.Data.Dialogs;
 using BravaRex;
 using BravaRex.Garmetra;
 using Region = BravaRex.Region;
+using Size = System.Drawing.Size;
 
 namespace TallaRo.Controls
 {

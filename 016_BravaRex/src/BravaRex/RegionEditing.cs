@@ -5,8 +5,10 @@ using System.Security;
 
 namespace BravaRex
 {
-    // Region building and Rectangle2D construction used by the region editors: a region of a
-    // given frame, filled from runs, cleared, reframed, or made a copy of another one.
+    // What the shape and region editors build their values with: a region of a given
+    // frame (filled from runs, cleared, reframed, or made a copy of another one), a path through
+    // points, the shape a shape region holds, and the geometry values from their plain
+    // coordinates.
 
     public partial class Region
     {
@@ -61,6 +63,142 @@ namespace BravaRex
         }
     }
 
+    public partial class Path
+    {
+        /// <summary>
+        /// A path through the given points, closed or open.
+        /// </summary>
+        public unsafe Path(Point2D[] points, bool closed)
+            : this()
+        {
+            foreach (var point in points)
+            {
+                Module1.AddPathElement(GetNativeRef(), point);
+            }
+            Module1.SetPathClosed(GetNativeRef(), closed);
+            GC.KeepAlive(this);
+        }
+
+        /// <summary>
+        /// Appends a point at the end of the path.
+        /// </summary>
+        public unsafe void Add(Point2D point)
+        {
+            Module1.AddPathElement(GetNativeRef(), point);
+            GC.KeepAlive(this);
+        }
+
+        /// <summary>
+        /// Removes every point; the path stays closed or open as it was.
+        /// </summary>
+        public unsafe void Clear()
+        {
+            Module1.ResetPath(GetNativeRef(), null, 0, Closed);
+            GC.KeepAlive(this);
+        }
+    }
+
+    /// <summary>
+    /// The shape a shape region holds; setting one also makes it the region's kind.
+    /// </summary>
+    public partial class ShapeRegion
+    {
+        public unsafe Rectangle2D Rectangle
+        {
+            get { AssertDisposed(); var value = Module1.GetShapeRegionRectangle(GetNativePtr()); GC.KeepAlive(this); return value; }
+            set { AssertDisposed(); Module1.SetShapeRegionRectangle(GetNativePtr(), value); GC.KeepAlive(this); }
+        }
+
+        public unsafe Circle2D Circle
+        {
+            get { AssertDisposed(); var value = Module1.GetShapeRegionCircle(GetNativePtr()); GC.KeepAlive(this); return value; }
+            set { AssertDisposed(); Module1.SetShapeRegionCircle(GetNativePtr(), value); GC.KeepAlive(this); }
+        }
+
+        public unsafe Ellipse2D Ellipse
+        {
+            get { AssertDisposed(); var value = Module1.GetShapeRegionEllipse(GetNativePtr()); GC.KeepAlive(this); return value; }
+            set { AssertDisposed(); Module1.SetShapeRegionEllipse(GetNativePtr(), value); GC.KeepAlive(this); }
+        }
+
+        public unsafe Ring2D Ring
+        {
+            get { AssertDisposed(); var value = Module1.GetShapeRegionRing(GetNativePtr()); GC.KeepAlive(this); return value; }
+            set { AssertDisposed(); Module1.SetShapeRegionRing(GetNativePtr(), value); GC.KeepAlive(this); }
+        }
+
+        /// <summary>
+        /// A copy of the polygon; the caller disposes it.
+        /// </summary>
+        public unsafe Path Polygon
+        {
+            get
+            {
+                AssertDisposed();
+                var path = new Path();
+                Module1.GetShapeRegionPolygon(GetNativePtr(), path.GetNativeRef());
+                GC.KeepAlive(this);
+                return path;
+            }
+        }
+
+        public unsafe void SetPolygon(Path polygon)
+        {
+            AssertDisposed();
+            Module1.SetShapeRegionPolygon(GetNativePtr(), polygon.GetNativeRef());
+            GC.KeepAlive(this);
+            GC.KeepAlive(polygon);
+        }
+    }
+
+    public partial struct Arc2D
+    {
+        public Arc2D(float centerX, float centerY, float radius, float startAngle, float sweepAngle)
+            : this(new Point2D(centerX, centerY), radius, startAngle, sweepAngle)
+        {
+        }
+    }
+
+    public partial struct Circle2D
+    {
+        public Circle2D(float centerX, float centerY, float radius)
+        {
+            m_center = new Point2D(centerX, centerY);
+            m_radius = radius;
+        }
+    }
+
+    public partial struct Ellipse2D
+    {
+        public Ellipse2D(float centerX, float centerY, float angle, float width, float height)
+            : this(new Point2D(centerX, centerY), angle, width, height)
+        {
+        }
+    }
+
+    public partial struct Line2D
+    {
+        /// <summary>
+        /// The line a*x + b*y + c = 0.
+        /// </summary>
+        public Line2D(float a, float b, float c)
+        {
+            m_a = a;
+            m_b = b;
+            m_c = c;
+        }
+    }
+
+    public partial struct Ring2D
+    {
+        public Ring2D(Point2D center, float innerRadius, float outerRadius)
+        {
+            m_center = center;
+            m_radius1 = innerRadius;
+            m_radius2 = outerRadius;
+        }
+    }
+
     public partial struct Rectangle2D
     {
         public Rectangle2D(float x, float y, float angle, float width, float height)
@@ -86,4 +224,52 @@ internal partial class Module1
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void SetRegionFrame(selriren.Region* p0, int p1, int p2);
+
+    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+    [SuppressUnmanagedCodeSecurity]
+    internal static extern unsafe void AddPathElement(selriren.Path* p0, BravaRex.Point2D p1);
+
+    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+    [SuppressUnmanagedCodeSecurity]
+    internal static extern unsafe void SetPathClosed(selriren.Path* p0, [MarshalAs(UnmanagedType.U1)] bool p1);
+
+    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+    [SuppressUnmanagedCodeSecurity]
+    internal static extern unsafe BravaRex.Rectangle2D GetShapeRegionRectangle(selriren.ShapeRegion* p0);
+
+    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+    [SuppressUnmanagedCodeSecurity]
+    internal static extern unsafe void SetShapeRegionRectangle(selriren.ShapeRegion* p0, BravaRex.Rectangle2D p1);
+
+    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+    [SuppressUnmanagedCodeSecurity]
+    internal static extern unsafe BravaRex.Circle2D GetShapeRegionCircle(selriren.ShapeRegion* p0);
+
+    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+    [SuppressUnmanagedCodeSecurity]
+    internal static extern unsafe void SetShapeRegionCircle(selriren.ShapeRegion* p0, BravaRex.Circle2D p1);
+
+    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+    [SuppressUnmanagedCodeSecurity]
+    internal static extern unsafe BravaRex.Ellipse2D GetShapeRegionEllipse(selriren.ShapeRegion* p0);
+
+    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+    [SuppressUnmanagedCodeSecurity]
+    internal static extern unsafe void SetShapeRegionEllipse(selriren.ShapeRegion* p0, BravaRex.Ellipse2D p1);
+
+    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+    [SuppressUnmanagedCodeSecurity]
+    internal static extern unsafe BravaRex.Ring2D GetShapeRegionRing(selriren.ShapeRegion* p0);
+
+    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+    [SuppressUnmanagedCodeSecurity]
+    internal static extern unsafe void SetShapeRegionRing(selriren.ShapeRegion* p0, BravaRex.Ring2D p1);
+
+    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+    [SuppressUnmanagedCodeSecurity]
+    internal static extern unsafe void GetShapeRegionPolygon(selriren.ShapeRegion* p0, selriren.Path* p1);
+
+    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+    [SuppressUnmanagedCodeSecurity]
+    internal static extern unsafe void SetShapeRegionPolygon(selriren.ShapeRegion* p0, selriren.Path* p1);
 }

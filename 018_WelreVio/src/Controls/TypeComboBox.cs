@@ -250,20 +250,20 @@ namespace WelreVio.Controls
 			{
 				switch( type.GetCoreType().ToGarmetraType().GetRootType().Kind )
 				{
-					case Garmetra.TypeKind.Enum:
-						return ProgramEditor.intellisense_enum;
+					case Garmetra.TypeKind.ENUM:
+						return WelreVio.Resources.ProgramEditor.intellisense_enum;
 
-					case Garmetra.TypeKind.Bool:
-					case Garmetra.TypeKind.Int:
-					case Garmetra.TypeKind.Real:
-					case Garmetra.TypeKind.String:
-					case Garmetra.TypeKind.Image:
-					case Garmetra.TypeKind.Region:
-						return ProgramEditor.intellisense_member;
+					case Garmetra.TypeKind.BOOL:
+					case Garmetra.TypeKind.INT:
+					case Garmetra.TypeKind.FLOAT:
+					case Garmetra.TypeKind.STRING:
+					case Garmetra.TypeKind.BLOB:
+					case Garmetra.TypeKind.UNION:
+						return WelreVio.Resources.ProgramEditor.intellisense_member;
 
-					case Garmetra.TypeKind.Struct:
-					case Garmetra.TypeKind.Array:
-						return ProgramEditor.intellisense_constructor;
+					case Garmetra.TypeKind.STRUCT:
+					case Garmetra.TypeKind.LIST:
+						return WelreVio.Resources.ProgramEditor.intellisense_constructor;
 				}
 			}
 
@@ -275,7 +275,7 @@ namespace WelreVio.Controls
 		{
 			// Completion replaces text up to the current completion position. The acceptor is
 			// stored because the Closed handler needs it to tell navigation from a click.
-			e.AcceptBehavior = AutoCompleteAcceptHandler.CurrentCompletePosition;
+			e.AcceptBehavior = AutoCompleteAcceptHandler.Close;
 			lastListAcceptor = e.Acceptor;
 		}
 
@@ -289,7 +289,7 @@ namespace WelreVio.Controls
 			if( autoComplete.IsSelectionComplete )
 			{
 				if( ( e.CloseReason == ToolStripDropDownCloseReason.ItemClicked ) ||
-					( e.CloseReason == ToolStripDropDownCloseReason.Keyboard && lastListAcceptor == AutoCompleteAcceptor.ListNavigation ) )
+					( e.CloseReason == ToolStripDropDownCloseReason.Keyboard && lastListAcceptor == AutoCompleteAcceptor.Enter ) )
 				{
 					// The caret is moved to the end after a clicked or keyboard-navigated
 					// completion, so the completed text is not left selected.
@@ -299,7 +299,7 @@ namespace WelreVio.Controls
 
 			// Keyboard acceptance from list navigation raises TypeAccepted. A mouse click does not
 			// raise it here.
-			if( e.CloseReason == ToolStripDropDownCloseReason.Keyboard && lastListAcceptor == AutoCompleteAcceptor.ListNavigation )
+			if( e.CloseReason == ToolStripDropDownCloseReason.Keyboard && lastListAcceptor == AutoCompleteAcceptor.Enter )
 			{
 				OnTypeAccepted();
 			}
@@ -318,12 +318,12 @@ namespace WelreVio.Controls
 				// After a '?' or '*' the completion starts right behind the last such character,
 				// so only the part typed after the modifier is completed.
 				e.StartIndex = cropText.LastIndexOfAny( new[] {'?', '*'} ) + 1;
-				e.Type = AutoCompleteActivatorType.AlwaysComplete;
+				e.Type = AutoCompleteActivatorType.Activator;
 			}
 			else
 			{
 				e.StartIndex = 0;
-				e.Type = AutoCompleteActivatorType.MatchStyleCaseless;
+				e.Type = AutoCompleteActivatorType.Activator;
 			}
 		}
 

@@ -146,7 +146,18 @@ namespace WelreVio.Program
 			/// Drawing flag.
 			/// Said that the mode is drawn for the input side of a connection.
 			/// </summary>
-			ModePurpose = 1 << 11
+			ModePurpose = 1 << 11,
+
+			/// <summary>
+			/// Data-passing marks the program editor draws on a connection's arrow.
+			/// </summary>
+			Skip = 1 << 12,
+			InitializeOnly = 1 << 13,
+			Const = 1 << 14,
+			Readonly = 1 << 15,
+			Init = 1 << 16,
+			Reinit = 1 << 17,
+			Mutable = 1 << 18
 		}
 
 		/// <summary>

@@ -1,3 +1,4 @@
+using AVSSettings = WelreVio.DRAMEVANSettings;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -125,6 +126,8 @@ namespace WelreVio.Controls.ProgramEditor
             // Clicking Upwards or Downwards must not close the submenu, so repeated moves can be
             // made without reopening the menu.
             parentItem.DropDown.Closing += DropDown_Closing;
+            bool CanMoveUp() => repoPorts != null && repoPorts.TakeWhile(p => p != port).Any();
+            bool CanMoveDown() => repoPorts != null && repoPorts.SkipWhile(p => p != port).Skip(1).Any();
             var moveUpItem = new ToolStripMenuItem(Translator.Tr("Upwards"))
             {
                 Enabled = CanMoveUp()
@@ -186,7 +189,7 @@ namespace WelreVio.Controls.ProgramEditor
                 });
         }
 
-        private ToolStripItem AddMacrofilterOutput(MacrofilterVariant variant, bool diagnostic)
+        private ToolStripItem AddMacrofilterOutput(MacrofilterVariant variant, bool diagnostic = false)
         {
             // variant.ParentMacro is read before the null check in the argument list runs, so a
             // null variant fails with a NullReferenceException rather than the
@@ -194,7 +197,7 @@ namespace WelreVio.Controls.ProgramEditor
             return AddMacrofilterOutput(variant.ParentMacro, variant ?? throw new ArgumentNullException("variant"), diagnostic);
         }
 
-        private ToolStripItem AddMacrofilterOutput(Macrofilter macrofilter, bool diagnostic)
+        private ToolStripItem AddMacrofilterOutput(Macrofilter macrofilter, bool diagnostic = false)
         {
             if (macrofilter == null) throw new ArgumentNullException("macrofilter");
             return AddMacrofilterOutput(macrofilter, null, diagnostic);
@@ -336,7 +339,7 @@ namespace WelreVio.Controls.ProgramEditor
             yield return AddNewStep(insertionSlot, macrofilterInstance);
             yield return AddNewVariantStep(insertionSlot, macrofilterInstance);
             // Adding a task is offered only above the Light edition.
-            if (AVSSettings.Instance.UserLevel > Edition.Light)
+            if (AVSSettings.Instance.UserLevel > UserLevel.Basic)
             {
                 yield return AddNewTask(insertionSlot, macrofilterInstance);
             }
@@ -360,7 +363,7 @@ namespace WelreVio.Controls.ProgramEditor
             }
 
             var executableInstances = selectionService.GetSelectedFilterInstances()
-                .Where(instance => instance.FilterType.FilterKind != FilterKind.ArrayDisplayFilter);
+                .Where(instance => instance.FilterType.FilterKind != FilterKind.CommentBlock);
 
             // Selected array display filters are excluded from the instances these commands act
             // on, but the Any checks below still look at the full selection, so a command can
@@ -406,7 +409,7 @@ namespace WelreVio.Controls.ProgramEditor
                 yield return ExtractStep(macrofilterVariant, macrofilterInstance, selectionService.GetSelectedFilterInstances().ToArray());
                 yield return ExtractVariantStepIf(macrofilterVariant, macrofilterInstance, selectionService.GetSelectedFilterInstances().ToArray());
                 yield return ExtractVariantStepSwitch(macrofilterVariant, macrofilterInstance, selectionService.GetSelectedFilterInstances().ToArray());
-                if (AVSSettings.Instance.UserLevel > Edition.Light)
+                if (AVSSettings.Instance.UserLevel > UserLevel.Basic)
                 {
                     yield return ExtractTask(macrofilterVariant, macrofilterInstance, selectionService.GetSelectedFilterInstances().ToArray());
                 }
@@ -433,7 +436,7 @@ namespace WelreVio.Controls.ProgramEditor
             {
                 // In the Advanced view input ports are left out, so only outputs can be shown or
                 // hidden there.
-                if (port is InputPort && EditorSettings.EditorViewType == EditorViewType.Advanced)
+                if (port is InputPort && EditorSettings.EditorViewType == EditorViewType.Minimal)
                 {
                     continue;
                 }
@@ -516,38 +519,25 @@ namespace WelreVio.Controls.ProgramEditor
             MacrofilterInstance macrofilterInstance, MacrofilterVariant macrofilterVariant, 
             FilterInsertionSlot? slot = null)
         {
-            if (element is BreakpointMarkerHost breakpointMarkerHost)
-            {
-                foreach (var item in GetBreakpointMenuItems(breakpointMarkerHost))
-                {
-                    yield return item;
-                }
-            }
-            else if (element is ProgramElementHost programElementHost)
-            {
-                if (programElementHost is SequenceArrowHost)
-                {
-                    // Sequence arrows record their type on a shared stack, which the size check
-                    // below reads.
-                    StackPopper.GetStack().Push(typeof(SequenceArrowHost));
-                }
-                foreach (var item in GetProgramEditorMenuItems(programElementHost))
-                {
-                    yield return item;
-                }
-            }
-            else if (element is MacrofilterEditorInputHost || element is MacrofilterEditorOutputDescriptorHost)
+            if (element.IsAnyOf(ProgramElementType.MacrofilterInput, ProgramElementType.MacrofilterOutput, ProgramElementType.MacrofilterRegister))
             {
                 foreach (var item in GetMacrosPortMenuItems(element))
                 {
                     yield return item;
                 }
             }
+            else
+            {
+                foreach (var item in GetProgramEditorMenuItems(element, macrofilterVariant, macrofilterInstance))
+                {
+                    yield return item;
+                }
+            }
 
             int maxToolstripInstancesToShowWholeMenu = 100;
-            // With more than 100 selected elements the default items are skipped, unless the last
-            // stack entry is ArrowHost.
-            if (selectionService.SelectedElements.Length <= maxToolstripInstancesToShowWholeMenu || StackPopper.GetStack().LastOrDefault() == typeof(ArrowHost))
+            // The default items belong to an insertion slot; with more than 100 selected elements
+            // they are skipped.
+            if (slot.HasValue && selectionService.SelectedElements.Count() <= maxToolstripInstancesToShowWholeMenu)
             {
                 foreach (var item in GetDefaultMenuItems(macrofilterVariant, macrofilterInstance, slot))
                 {

@@ -1,3 +1,4 @@
+using AVSSettings = WelreVio.DRAMEVANSettings;
 namespace WelreVio.Controls.ProgramEditor
 {
     using TallaRo.Controls.Drawing;
@@ -15,6 +16,7 @@ namespace WelreVio.Controls.ProgramEditor
     using System.Linq;
     using System.Windows.Forms;
     using EditorResources = WelreVio.Resources.ProgramEditor;
+    using ToolStripMenuItem = WelreVio.Controls.ToolStripMenuItem;
 
     public partial class ContextMenuBuilder : IEqualityComparer<ToolStripItem>, IComparer<ToolStripItem>
     {
@@ -252,7 +254,7 @@ namespace WelreVio.Controls.ProgramEditor
             // Checked after populating, because the submenu contents decide availability. An
             // invalid data type also disables the item.
             item.Enabled = item.DropDownItems.Count > 0 && startPort.DataType.IsValid;
-            item.DropDown.Closing += this.DropDown_Closing;
+            item.DropDown.Closing += DropDown_Closing;
             return item;
         }
 
@@ -263,7 +265,7 @@ namespace WelreVio.Controls.ProgramEditor
             // Generic or invalid output types, and invalid outputs, get no property submenu even
             // if entries were produced.
             item.Enabled = output.IsValid && item.DropDownItems.Count > 0 && output.DataType.IsValid && !output.DataType.IsGeneric;
-            item.DropDown.Closing += this.DropDown_Closing;
+            item.DropDown.Closing += DropDown_Closing;
             return item;
         }
 
@@ -374,7 +376,7 @@ namespace WelreVio.Controls.ProgramEditor
         {
             // This query is lazy. Count(), Any() and the click handler each re-run it over the
             // elements array, so the click copies whatever the filter yields at click time.
-            var instances = elements.Where(el => el.IsAnyOf(ProgramElementType.FilterInstance, ProgramElementType.MacrofilterInstance)).
+            var instances = elements.Where(el => el.IsAnyOf(ProgramElementType.FilterInstance, ProgramElementType.CommentBlock)).
                 Select(el => el.FilterInstance);
 
             return CreateItem(
@@ -394,7 +396,7 @@ namespace WelreVio.Controls.ProgramEditor
 
         private ToolStripItem Cut(params ModelElementHost[] elements)
         {
-            var instances = elements.Where(el => el.IsAnyOf(ProgramElementType.FilterInstance, ProgramElementType.MacrofilterInstance)).
+            var instances = elements.Where(el => el.IsAnyOf(ProgramElementType.FilterInstance, ProgramElementType.CommentBlock)).
                                      Select(el => el.FilterInstance);
 
             return CreateItem(

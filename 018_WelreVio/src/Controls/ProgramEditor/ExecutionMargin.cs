@@ -1,3 +1,4 @@
+using AVSSettings = WelreVio.DRAMEVANSettings;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -6,6 +7,7 @@ using System.Linq;
 using System.Windows.Forms;
 
 using TallaRo.Controls;
+using TallaRo.Controls.Drawing;
 using TallaRo.Drawing;
 using TallaRo.Studio;
 using TallaRo.Colors;
@@ -107,7 +109,7 @@ namespace WelreVio.Controls.ProgramEditor
 				// The tooltip is placed just right of the margin, at the marker's content position
 				// converted to control coordinates by removing the scroll offset.
 				var tooltipPos = new Point(Width + 2, this.HoveredMarker.Position.Value - Canvas.Frame.Top);
-				tooltip?.Publish(document, tooltipPos, this, TimeSpan.FromMilliseconds(AVSSettings.Instance.Options.ProgramEditorSettings.ToolTipDelay));
+				tooltip?.Publish(document, tooltipPos, this, TimeSpan.FromMilliseconds((double)AVSSettings.Instance.Options.ProgramEditorSettings.ToolTipDelay));
 			}
 			else
 			{
@@ -133,7 +135,7 @@ namespace WelreVio.Controls.ProgramEditor
 					case ProgramElementType.FilterInstance:
 						description = marker.Element.FilterInstance.ShortLocationDescription;
 						break;
-					case ProgramElementType.Outputs:
+					case ProgramElementType.MacrofilterOutputs:
 						description = Translator.Tr("{0} outputs", marker.Element.ParentMacrofilterVariant.ShortLocationDescription);
 						break;
 					default:
@@ -141,7 +143,7 @@ namespace WelreVio.Controls.ProgramEditor
 						return null;
 				}
 
-				if (marker.Location == ExecutionBreakPointLocation.BeforeExecution)
+				if (marker.Location == ExecutionBreakPointLocation.BeforeStepExecution)
 				{
 					document.AddText(Translator.Tr("Pauses the program before the execution of the {0}.", description));
 				}
@@ -186,7 +188,7 @@ namespace WelreVio.Controls.ProgramEditor
 			{
 				var cleanOutputs = ModelElementHost.CreateMacrofilterOutputs(this.Canvas.View.ViewSource.MacrofilterVariant, null);
 
-				var lastSlotBeforeExecutionMarker = BreakpointMarker.FromElement(cleanOutputs, ExecutionBreakPointLocation.BeforeExecution, lastBlock.BoundingRect.Top);
+				var lastSlotBeforeExecutionMarker = BreakpointMarker.FromElement(cleanOutputs, ExecutionBreakPointLocation.BeforeStepExecution, lastBlock.BoundingRect.Top);
 				if (!lastSlotBeforeExecutionMarker.IsEmpty)
 				{
 					// This assumes at least one marker already exists; an empty list would throw
@@ -194,7 +196,7 @@ namespace WelreVio.Controls.ProgramEditor
 					this.markers[this.markers.Count - 1] = lastSlotBeforeExecutionMarker;
 				}
 
-				var lastSlotAfterExecutionMarker = BreakpointMarker.FromElement(cleanOutputs, ExecutionBreakPointLocation.AfterExecution, lastBlock.BoundingRect.Bottom);
+				var lastSlotAfterExecutionMarker = BreakpointMarker.FromElement(cleanOutputs, ExecutionBreakPointLocation.AfterStepExecution, lastBlock.BoundingRect.Bottom);
 
 				if (!lastSlotAfterExecutionMarker.IsEmpty)
 				{
@@ -462,13 +464,13 @@ namespace WelreVio.Controls.ProgramEditor
 		public static BreakpointMarker FromElement(ModelElementHost element, ExecutionBreakPointLocation location, int position)
 		{
 			// if clean output set ignore
-			if (element.Type == ProgramElementType.Outputs)
+			if (element.Type == ProgramElementType.MacrofilterOutputs)
 			{
-				if (element.ParentMacrofilter.UseType == MacroUseType.CleanOutput)
+				if (element.ParentMacrofilter.UseType == MacroUseType.EventHandler)
 				{
 					return BreakpointMarker.Empty;
 				}
-				else if (location == ExecutionBreakPointLocation.BeforeExecution && element.ParentMacrofilter.Registers.Count > 0 && element.ParentMacrofilterVariant.SectionFinalization.Instances.Count == 0)
+				else if (location == ExecutionBreakPointLocation.BeforeStepExecution && element.ParentMacrofilter.Registers.Count > 0 && element.ParentMacrofilterVariant.SectionFinalization.Instances.Count == 0)
 				{
 					return BreakpointMarker.Empty;
 				}
@@ -476,7 +478,7 @@ namespace WelreVio.Controls.ProgramEditor
 			else if (element.Type == ProgramElementType.FilterInstance)
 			{
 				// hide break marker if is computed by the last visible step 
-				if (location == ExecutionBreakPointLocation.AfterExecution && element.ParentMacrofilter.UseType != MacroUseType.CleanOutput && element.ParentMacrofilterSection.HasParentVariant)
+				if (location == ExecutionBreakPointLocation.AfterStepExecution && element.ParentMacrofilter.UseType != MacroUseType.EventHandler && element.ParentMacrofilterSection.HasParentVariant)
 				{
 					var lastSection = element.ParentMacrofilterSection.ParentVariant.AvailableSections.Where(s => s.Visible).Last();
 					var currentSection = element.ParentMacrofilterSection;
@@ -499,14 +501,14 @@ namespace WelreVio.Controls.ProgramEditor
 				// First choice: pause before the step that sits at the slot index.
 				if (insertionSlot.Section.Instances.ElementAtOrDefault(insertionSlot.Index) is var filterInstance && filterInstance != null)
 				{
-					marker = BreakpointMarker.FromElement(ModelElementHostProvider.ToElementHost(filterInstance, null), ExecutionBreakPointLocation.BeforeExecution, insertionSlot.GapPosition);
+					marker = BreakpointMarker.FromElement(ModelElementHostProvider.ToElementHost(filterInstance, null), ExecutionBreakPointLocation.BeforeStepExecution, insertionSlot.GapPosition);
 				}
 
 				// Past the end of the last visible section, the slot becomes the before-outputs
 				// marker.
 				if (marker.IsEmpty && insertionSlot.Section.HasParentVariant && insertionSlot.Section == insertionSlot.Section.ParentVariant.AvailableSections.Where(s => s.Visible).LastOrDefault())
 				{
-					marker = BreakpointMarker.FromElement(ModelElementHost.CreateMacrofilterOutputs(insertionSlot.Section.ParentVariant, null), ExecutionBreakPointLocation.BeforeExecution, insertionSlot.GapPosition);
+					marker = BreakpointMarker.FromElement(ModelElementHost.CreateMacrofilterOutputs(insertionSlot.Section.ParentVariant, null), ExecutionBreakPointLocation.BeforeStepExecution, insertionSlot.GapPosition);
 				}
 
 				// At the end of any other non-empty section, the slot becomes an after-execution
@@ -515,7 +517,7 @@ namespace WelreVio.Controls.ProgramEditor
 				{
 					if (insertionSlot.Section.Instances.ElementAtOrDefault(insertionSlot.Index - 1) is var previousInstance && previousInstance != null)
 					{
-						marker = BreakpointMarker.FromElement(ModelElementHostProvider.ToElementHost(previousInstance, null), ExecutionBreakPointLocation.AfterExecution, insertionSlot.GapPosition);
+						marker = BreakpointMarker.FromElement(ModelElementHostProvider.ToElementHost(previousInstance, null), ExecutionBreakPointLocation.AfterStepExecution, insertionSlot.GapPosition);
 					}
 				}
 			}
@@ -537,7 +539,7 @@ namespace WelreVio.Controls.ProgramEditor
 					// Active when the element's stored breakpoint flags include this marker's
 					// location.
 					case ProgramElementType.FilterInstance when Element.FilterInstance.ExecutionBreakPointLocation.HasFlag(Location):
-					case ProgramElementType.Outputs when Element.ParentMacrofilterVariant.OutputsExecutionBreakpointLocation.HasFlag(Location):
+					case ProgramElementType.MacrofilterOutputs when Element.ParentMacrofilterVariant.OutputsExecutionBreakpointLocation.HasFlag(Location):
 						return BreakpointMarkerAppearance.Active;
 					default:
 						return BreakpointMarkerAppearance.None;

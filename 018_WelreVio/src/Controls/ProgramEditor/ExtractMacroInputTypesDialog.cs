@@ -67,9 +67,9 @@ namespace WelreVio.Controls.ProgramEditor
         {
             desc = macroDescriptor;
             var transforms = macroDescriptor.AvailableTransforms;
-            hasConditional = (transforms & Program.MacroExtractDescriptor.TransformType.Conditional) != 0;
-            hasArray = (transforms & Program.MacroExtractDescriptor.TransformType.Array) != 0;
-            hasItem = (transforms & Program.MacroExtractDescriptor.TransformType.Item) != 0;
+            hasConditional = (transforms & Program.MacroExtractDescriptor.TransformType.DropConditional) != 0;
+            hasArray = (transforms & Program.MacroExtractDescriptor.TransformType.DropArray) != 0;
+            hasItem = (transforms & Program.MacroExtractDescriptor.TransformType.DropItem) != 0;
             if (hasConditional)
                 radioConditionalMode.Image = CreateHelperImage(ArrowType.Conditional);
             if (hasArray)
@@ -95,8 +95,8 @@ namespace WelreVio.Controls.ProgramEditor
 
         private Image CreateHelperImage(ArrowType arrowType)
         {
-            var blank = Resources.extract_macro_blank;
-            var arrows = Resources.extract_macro_arrows;
+            var blank = Properties.Resources.extract_macro_blank;
+            var arrows = Properties.Resources.extract_macro_arrows;
             // Each placement is the unscaled top-left of one 10x12 arrow on the blank picture; the
             // same arrow glyph is stamped at all five spots.
             var arrowPlacements = new Point[] { new Point(21, 9), new Point(21, 33), new Point(21, 60), new Point(94, 0), new Point(94, 66) };
@@ -132,15 +132,15 @@ namespace WelreVio.Controls.ProgramEditor
         public Program.MacroExtractDescriptor.TransformType GetSelectedOption()
         {
             if (hasItem && radioItemMode.Checked)
-                return Program.MacroExtractDescriptor.TransformType.Item;
+                return Program.MacroExtractDescriptor.TransformType.DropItem;
 
             if (hasArray && radioArrayMode.Checked)
-                return Program.MacroExtractDescriptor.TransformType.Array;
+                return Program.MacroExtractDescriptor.TransformType.DropArray;
 
             if (hasConditional && radioConditionalMode.Checked)
-                return Program.MacroExtractDescriptor.TransformType.Conditional;
+                return Program.MacroExtractDescriptor.TransformType.DropConditional;
 
-            return Program.MacroExtractDescriptor.TransformType.None;
+            return Program.MacroExtractDescriptor.TransformType.NoChange;
         }
 
         /// <summary>
@@ -478,7 +478,7 @@ namespace WelreVio.Controls.ProgramEditor
             radioItemMode.CheckedChanged += radioOption_CheckedChanged;
             radioItemMode.Click += radioItemMode_Click;
 
-            pictureBox1.Image = Resources.info_48px;
+            pictureBox1.Image = Properties.Resources.info_48px;
             pictureBox1.Location = new Point(9, 11);
             pictureBox1.Margin = new Padding(3, 2, 3, 2);
             pictureBox1.Name = "pictureBox1";

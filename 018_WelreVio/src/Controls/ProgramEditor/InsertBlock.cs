@@ -1,3 +1,4 @@
+using AVSSettings = WelreVio.DRAMEVANSettings;
 namespace WelreVio.Controls.ProgramEditor
 {
   using System.Diagnostics.CodeAnalysis;
@@ -12,6 +13,7 @@ namespace WelreVio.Controls.ProgramEditor
   using System;
   using System.Drawing;
   using System.Windows.Forms;
+  using ZENLEVIO.Common;
 
   internal class InsertBlock : Block, IEditableHotElement
   {
@@ -150,7 +152,7 @@ namespace WelreVio.Controls.ProgramEditor
 
     public override InstanceExecutionResult GetExecutionResults()
     {
-      return new InstanceExecutionResult(ZENLEVIO.Common.Executor.ItemStatus.BREAK);
+      return new InstanceExecutionResult(ZENLEVIO.Common.Executor.ItemStatus.INACTIVE, -1, null);
     }
 
     protected override bool IsBlockDisactivatedByNonDiagnosticExecution => false;
@@ -294,7 +296,7 @@ namespace WelreVio.Controls.ProgramEditor
         if (selected != null)
         {
           if (selected.Value.Type == ProgramElementType.FilterInstance
-            && selected.Value.FilterInstance.FilterType.FilterKind == FilterKind.Symbolic)
+            && selected.Value.FilterInstance.FilterType.FilterKind == FilterKind.ExpressionsFilter)
           {
             await this.View.ViewController.ProgramModifier.AddExpressionOutput(selected.Value.FilterInstance, "outName", true, null);
           }
@@ -333,7 +335,7 @@ namespace WelreVio.Controls.ProgramEditor
       box.Styles[ScintillaNET.Style.Default].ForeColor = Color.Black;
       box.Styles[ScintillaNET.Style.Default].BackColor = EditorColors.BlockBackground;
 
-      if (View.Canvas.Settings.EditorViewType == EditorViewType.MinimalNodeEditor)
+      if (View.Canvas.Settings.EditorViewType == EditorViewType.Minimal)
       {
         // Height is fixed inside Macrofilter port and should correspond BlockHeight in MinimalLayoutManager
         box.MaximumSize = new Size(MinimalLayoutManager.MaximumBlockWidth, EditorFonts.Expression.Height);
@@ -436,14 +438,14 @@ namespace WelreVio.Controls.ProgramEditor
           // it instead.
           int maxWidth = int.MaxValue;
 
-          if (this.View.Canvas.Settings.EditorViewType != EditorViewType.MinimalNodeEditor)
+          if (this.View.Canvas.Settings.EditorViewType != EditorViewType.Minimal)
           {
             maxWidth = this.Bounds.Width;
           }
 
           var size = SciTextRenderer.MeasureText(box.Text, EditorFonts.Expression, new Size(maxWidth, int.MaxValue), Padding.Empty);
 
-          if (View.Canvas.Settings.EditorViewType == EditorViewType.MinimalNodeEditor)
+          if (View.Canvas.Settings.EditorViewType == EditorViewType.Minimal)
           {
             // (MinimalNodeEditor) limit the width because in general we don't need such wide text box and also it hides inner macrofilter content
             size.Width = Math.Min(MinimalLayoutManager.MaximumBlockWidth, Math.Max(size.Width, Block.MinimumWidth));
@@ -504,11 +506,11 @@ namespace WelreVio.Controls.ProgramEditor
 
                   if (this.autoComplete.IsOpened)
                   {
-                    e.Type = AutoCompleteActivatorType.Accept;
+                    e.Type = AutoCompleteActivatorType.ContextChanger;
                   }
                   else
                   {
-                    e.Type = AutoCompleteActivatorType.Input;
+                    e.Type = AutoCompleteActivatorType.Activator;
                   }
 
                   e.StartIndex = e.Position + 1;
@@ -518,11 +520,11 @@ namespace WelreVio.Controls.ProgramEditor
                   if (generic.Root == null) { return; }
                   if (this.autoComplete.IsOpened)
                   {
-                    e.Type = AutoCompleteActivatorType.Accept;
+                    e.Type = AutoCompleteActivatorType.ContextChanger;
                   }
                   else
                   {
-                    e.Type = AutoCompleteActivatorType.Input;
+                    e.Type = AutoCompleteActivatorType.Activator;
                   }
                   e.StartIndex = text.LastIndexOfAny(new char[] { '?', '*' }) + 1;
                 }
@@ -531,27 +533,27 @@ namespace WelreVio.Controls.ProgramEditor
                   if (generic.Root == null) { return; }
                   if (this.autoComplete.IsOpened)
                   {
-                    e.Type = AutoCompleteActivatorType.Space;
+                    e.Type = AutoCompleteActivatorType.ContextChanger;
                   }
                   else
                   {
-                    e.Type = AutoCompleteActivatorType.Input;
+                    e.Type = AutoCompleteActivatorType.Activator;
                   }
                   e.StartIndex = e.Position;
                 }
                 else if (e.Text[e.Position] == '>')
                 {
-                  e.Type = AutoCompleteActivatorType.Enter;
+                  e.Type = AutoCompleteActivatorType.Deactivator;
                 }
                 else
                 {
                   if (this.autoComplete.IsOpened)
                   {
-                    e.Type = AutoCompleteActivatorType.Space;
+                    e.Type = AutoCompleteActivatorType.ContextChanger;
                   }
                   else
                   {
-                    e.Type = AutoCompleteActivatorType.Input;
+                    e.Type = AutoCompleteActivatorType.Activator;
                   }
                   e.StartIndex = e.Text.IndexOf('<') + 1;
                 }
@@ -567,11 +569,11 @@ namespace WelreVio.Controls.ProgramEditor
                 if (!groupExpression.GroupDeclaration.IsValid) { return; }
                 if (this.autoComplete.IsOpened)
                 {
-                  e.Type = AutoCompleteActivatorType.Accept;
+                  e.Type = AutoCompleteActivatorType.ContextChanger;
                 }
                 else
                 {
-                  e.Type = AutoCompleteActivatorType.Input;
+                  e.Type = AutoCompleteActivatorType.Activator;
                 }
                 e.StartIndex = e.StartIndex = e.Text.IndexOf(':') + 1;
                 return;
@@ -581,16 +583,16 @@ namespace WelreVio.Controls.ProgramEditor
             // the list, and other characters switch it to Space mode.
             if (string.IsNullOrEmpty(e.Text) || e.Text.Substring(0, e.Position + 1).All(c => char.IsLetterOrDigit(c) || c == '_'))
             {
-              e.Type = AutoCompleteActivatorType.Input;
+              e.Type = AutoCompleteActivatorType.Activator;
               e.StartIndex = 0;
             }
             else if (char.IsWhiteSpace(e.Text[e.Position]))
             {
-              e.Type = AutoCompleteActivatorType.Enter;
+              e.Type = AutoCompleteActivatorType.Deactivator;
             }
             else
             {
-              e.Type = AutoCompleteActivatorType.Space;
+              e.Type = AutoCompleteActivatorType.ContextChanger;
             }
           }
         };
@@ -611,7 +613,7 @@ namespace WelreVio.Controls.ProgramEditor
           if ((box.Text.Length > box.CurrentPosition && (box.Text[box.CurrentPosition] == ':' || box.Text[box.CurrentPosition] == '<')) ||
             (box.CurrentPosition >= box.Text.Length && (box.Text.EndsWith(":") || box.Text.EndsWith("<"))))
           {
-            e.AcceptBehavior = AutoCompleteAcceptHandler.Select;
+            e.AcceptBehavior = AutoCompleteAcceptHandler.Rebuild;
           }
         };
 
@@ -654,7 +656,7 @@ namespace WelreVio.Controls.ProgramEditor
               {
                 if (e.Text.Substring(0, e.Position + 1).Contains(":"))
                 {
-                  var useMinimalName = this.Canvas.Settings.EditorViewType == EditorViewType.MinimalNodeEditor;
+                  var useMinimalName = this.Canvas.Settings.EditorViewType == EditorViewType.Minimal;
 
                   // Options are listed for the typed group, matched by full or short name and
                   // filtered by user level. Template options get "<" appended so that the
@@ -680,7 +682,7 @@ namespace WelreVio.Controls.ProgramEditor
               // text before the caret is a plain identifier.
               if (string.IsNullOrEmpty(e.Text) || e.Text.Substring(0, e.Position).All(c => char.IsLetterOrDigit(c) || c == '_'))
               {
-                e.Items = FilterQuickInsertion.GetAutoCompleteItems(this.Repository, level, Canvas.Settings.EditorViewType == EditorViewType.MinimalNodeEditor)
+                e.Items = FilterQuickInsertion.GetAutoCompleteItems(this.Repository, level, Canvas.Settings.EditorViewType == EditorViewType.Minimal)
                     .Concat(FormulaQuickInsertion.GetAutoCompleteItems())
                     .Concat(MacrofilterQuickInsertion.GetAutoCompleteItems()).ToArray();
               }
@@ -709,7 +711,7 @@ namespace WelreVio.Controls.ProgramEditor
                 switch (((MacroStructure)item.Object))
                 {
                   case MacroStructure.Step:
-                  case MacroStructure.Variant:
+                  case MacroStructure.VariantStep:
                   case MacroStructure.Task:
                     return Resources.ProgramEditor.intellisense_snippet;
                   default:
@@ -723,17 +725,17 @@ namespace WelreVio.Controls.ProgramEditor
                 var namespaceType = ((PinDataType)item.Object).GetCoreType().ToGarmetraType().GetRootType();
                 switch (namespaceType.Kind)
                 {
-                  case Garmetra.TypeKind.Integer:
-                  case Garmetra.TypeKind.Character:
-                  case Garmetra.TypeKind.Float:
-                  case Garmetra.TypeKind.Complex:
-                  case Garmetra.TypeKind.Boolean:
-                  case Garmetra.TypeKind.String:
+                  case Garmetra.TypeKind.INT:
+                  case Garmetra.TypeKind.LONG:
+                  case Garmetra.TypeKind.FLOAT:
+                  case Garmetra.TypeKind.DOUBLE:
+                  case Garmetra.TypeKind.BOOL:
+                  case Garmetra.TypeKind.STRING:
                     return Resources.ProgramEditor.intellisense_member;
-                  case Garmetra.TypeKind.Record:
-                  case Garmetra.TypeKind.Array:
+                  case Garmetra.TypeKind.STRUCT:
+                  case Garmetra.TypeKind.LIST:
                     return Resources.ProgramEditor.intellisense_constructor;
-                  case Garmetra.TypeKind.Enum:
+                  case Garmetra.TypeKind.ENUM:
                     return Resources.ProgramEditor.intellisense_enum;
                 }
               }
@@ -822,17 +824,17 @@ namespace WelreVio.Controls.ProgramEditor
                   case MacroStructure.Task:
                     document.AddText("New Task Macrofilter".Tr(), FontStyle.Bold);
                     break;
-                  case MacroStructure.Variant:
+                  case MacroStructure.VariantStep:
                     document.AddText("New Variant Step Macrofilter".Tr(), FontStyle.Bold);
                     break;
                   default:
                     return null;
                 }
 
-                return document.FeedLine().AddText("Creates a new {0} Macrofilter and adds its instance to the program".Tr(item.Object.ToString()), FontStyle.Regular)
+                return document.FeedLine().AddText(Translator.Tr("Creates a new {0} Macrofilter and adds its instance to the program", item.Object.ToString()), FontStyle.Regular)
                   .FeedLine()
                   .AddImage("info_16px", null, null).AddText(" ", FontStyle.Regular)
-                  .AddText("Type a name after '{0}' to define the new macrofilter name.".Tr(item.Text), FontStyle.Regular);
+                  .AddText(Translator.Tr("Type a name after '{0}' to define the new macrofilter name.", item.Text), FontStyle.Regular);
               }
             }
             else
@@ -1347,7 +1349,7 @@ namespace WelreVio.Controls.ProgramEditor
         return (from ritem in repository.Items
                 where ritem.UserLevel <= level && RepoItemHelpers.IsItemAccessibleToEndUser(ritem)
                 where !(ritem is ExpressionRepoItem)
-                where !(ritem is Program.Macrofilter mf) || mf.UseType == Program.MacroUseType.Macrofilter
+                where !(ritem is WelreVio.Program.Macrofilter mf) || mf.UseType == WelreVio.Program.MacroUseType.Normal
                 where !AVSSettings.Instance.Options.FilterCatalogSettings.FilterGroupingEnabled || !ritem.Group.Assigned || ritem.Group.IsDefault
                 select new
                 {
@@ -1432,19 +1434,19 @@ namespace WelreVio.Controls.ProgramEditor
 
         switch (structure)
         {
-          case Program.MacroStructure.Step:
+          case WelreVio.Program.MacroStructure.Step:
             {
-              this.PreviewRepoItem = this.previewModel.AddEmptyStepMacrofilter(name ?? "StepMacroPreview", this.previewModel.MainModule, MacroAccess.Local, "");
+              this.PreviewRepoItem = this.previewModel.AddEmptyStepMacrofilter(name ?? "StepMacroPreview", this.previewModel.MainModule, MacroAccess.Private, "");
             }
             break;
-          case Program.MacroStructure.Task:
+          case WelreVio.Program.MacroStructure.Task:
             {
-              this.PreviewRepoItem = this.previewModel.AddEmptyTaskMacrofilter(name ?? "TaskMacroPreview", this.previewModel.MainModule, MacroAccess.Local, false, "");
+              this.PreviewRepoItem = this.previewModel.AddEmptyTaskMacrofilter(name ?? "TaskMacroPreview", this.previewModel.MainModule, MacroAccess.Private, false, "");
             }
             break;
-          case Program.MacroStructure.Variant:
+          case WelreVio.Program.MacroStructure.VariantStep:
             {
-              this.PreviewRepoItem = this.previewModel.AddEmptyVariantMacrofilter(name ?? "VariantMacroPreview", this.previewModel.MainModule, "regName", PinDataType.IntegerType, MacroAccess.Local, null, "");
+              this.PreviewRepoItem = this.previewModel.AddEmptyVariantMacrofilter(name ?? "VariantMacroPreview", this.previewModel.MainModule, "regName", PinDataType.IntegerType, MacroAccess.Private, null, "");
             }
             break;
           default:
@@ -1484,9 +1486,9 @@ namespace WelreVio.Controls.ProgramEditor
 
       public static IEnumerable<AutoCompleteItem> GetAutoCompleteItems()
       {
-        yield return new AutoCompleteItem("Step Macrofilter", "Step", Program.MacroStructure.Step);
-        yield return new AutoCompleteItem("Task Macrofilter", "Task", Program.MacroStructure.Task);
-        yield return new AutoCompleteItem("Variant Macrofilter", "Variant", Program.MacroStructure.Variant);
+        yield return new AutoCompleteItem("Step Macrofilter", "Step", WelreVio.Program.MacroStructure.Step);
+        yield return new AutoCompleteItem("Task Macrofilter", "Task", WelreVio.Program.MacroStructure.Task);
+        yield return new AutoCompleteItem("Variant Macrofilter", "Variant", WelreVio.Program.MacroStructure.VariantStep);
       }
     }
 

@@ -1,3 +1,4 @@
+using AVSSettings = WelreVio.DRAMEVANSettings;
 namespace WelreVio.Controls.ProgramEditor
 {
     using TallaRo.Controls.Drawing;
@@ -9,6 +10,7 @@ namespace WelreVio.Controls.ProgramEditor
     using System.Collections.Generic;
     using System.Linq;
     using System.Drawing;
+    using ArrowDirection = WelreVio.Controls.ProgramEditor.ConnectionLines.ArrowDirection;
     using System.Windows.Forms;
     using System.Drawing.Drawing2D;
 
@@ -66,7 +68,7 @@ namespace WelreVio.Controls.ProgramEditor
 
             private float GetInnerConnectionShift()
             {
-                return ArrowRenderer.MeasureArrowLength(ArrowElement.SmallArrow, AVSSettings.Instance.Options.ProgramEditorSettings.ProgramEditorScale);
+                return ArrowRenderer.MeasureArrowLength(ArrowElement.Normal, AVSSettings.Instance.Options.ProgramEditorSettings.ProgramEditorScale);
             }
 
             /// <summary>
@@ -150,7 +152,7 @@ namespace WelreVio.Controls.ProgramEditor
                 {
                     ArrowRenderer.DrawArrow(
                         e,
-                        ArrowElement.SmallArrowOnProgramEditorInnerConnection,
+                        ArrowElement.Normal,
                         this.destinationConnector.ConnectorType == PortConnectorType.Primary ? ArrowDirection.Right : ArrowDirection.Left,
                         this.points[this.points.Length - 1],
                         pen.Color,
@@ -209,7 +211,7 @@ namespace WelreVio.Controls.ProgramEditor
                 }
 
                 // Add-port links appear only when quick commands are enabled.
-                if (Canvas.Settings.QuickCommandAccess != QuickCommandAccess.None)
+                if (Canvas.Settings.QuickCommandAccess != QuickCommandAccess.Hide)
                 {
                     foreach (HotLink link in addPortLinks)
                     {
@@ -339,7 +341,7 @@ namespace WelreVio.Controls.ProgramEditor
 
             // Input and output links are offered only for macros used as filters. Register links
             // are offered for every use type.
-            if (macrofilterVariant.ParentMacro.UseType == Program.MacroUseType.Filter)
+            if (macrofilterVariant.ParentMacro.UseType == Program.MacroUseType.Normal)
             {
                 if ((BlockType & MacrofilterBlockType.Inputs) == MacrofilterBlockType.Inputs)
                     addPortLinks.Add(CreateLink(Translator.Tr("Add Input"), MacrofilterBlockType.Inputs));
@@ -350,7 +352,7 @@ namespace WelreVio.Controls.ProgramEditor
             if ((BlockType & MacrofilterBlockType.NextRegisters) == MacrofilterBlockType.NextRegisters)
                 addPortLinks.Add(CreateLink(Translator.Tr("Add Register"), MacrofilterBlockType.NextRegisters));
 
-            if (macrofilterVariant.ParentMacro.UseType == Program.MacroUseType.Filter)
+            if (macrofilterVariant.ParentMacro.UseType == Program.MacroUseType.Normal)
             {
                 if ((BlockType & MacrofilterBlockType.Outputs) == MacrofilterBlockType.Outputs)
                     addPortLinks.Add(CreateLink(Translator.Tr("Add Output"), MacrofilterBlockType.Outputs));
@@ -362,7 +364,7 @@ namespace WelreVio.Controls.ProgramEditor
             {
                 CommentEditor = new InlineCommentEditor(view)
                 {
-                    MinimalMode = view.Canvas.Settings.EditorViewType == EditorViewType.FlowChart,
+                    MinimalMode = view.Canvas.Settings.EditorViewType == EditorViewType.Minimal,
                     Padding = CommentPadding,
                     ParentBlock = this
                 };
@@ -391,7 +393,7 @@ namespace WelreVio.Controls.ProgramEditor
             link.CanHide = true;
             link.Visible = DefaultQuickCommandElementVisibility;
             // In the flow-chart view the link has no background of its own.
-            link.BackgroundColor = View.Canvas.Settings.EditorViewType == EditorViewType.FlowChart ? Color.Transparent : BackgroundColor;
+            link.BackgroundColor = View.Canvas.Settings.EditorViewType == EditorViewType.Minimal ? Color.Transparent : BackgroundColor;
 
             return link;
         }
@@ -405,11 +407,11 @@ namespace WelreVio.Controls.ProgramEditor
             // one decorator is yielded before the block and one after it.
             if (BlockType == MacrofilterBlockType.Outputs)
             {
-                if (this.MacrofilterVariant.OutputsExecutionBreakpointLocation.HasFlag(Program.ExecutionBreakPointLocation.BeforeProcessing))
+                if (this.MacrofilterVariant.OutputsExecutionBreakpointLocation.HasFlag(Program.ExecutionBreakPointLocation.BeforeStepExecution))
                 {
                     yield return new ProgramBreakPointDecorator(this, BreakPointDecoratorPosition.BeforeBlock);
                 }
-                if (this.MacrofilterVariant.OutputsExecutionBreakpointLocation.HasFlag(Program.ExecutionBreakPointLocation.AfterProcessing))
+                if (this.MacrofilterVariant.OutputsExecutionBreakpointLocation.HasFlag(Program.ExecutionBreakPointLocation.AfterStepExecution))
                 {
                     yield return new ProgramBreakPointDecorator(this, BreakPointDecoratorPosition.AfterBlock);
                 }
@@ -508,7 +510,7 @@ namespace WelreVio.Controls.ProgramEditor
 
         public override Program.InstanceExecutionResult GetExecutionResults()
         {
-            return this.ResultsProvider.GetMacrofilterExecutionResults(this.View.MacrofilterVariant, this.View.MacrofilterInstance, BlockType);
+            return ResultsProvider.GetMacrofilterExecutionResults(this.View.MacrofilterVariant, this.View.MacrofilterInstance, BlockType);
         }
 
         #endregion Execution

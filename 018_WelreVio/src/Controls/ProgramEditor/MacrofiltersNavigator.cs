@@ -1,3 +1,4 @@
+using AVSSettings = WelreVio.DRAMEVANSettings;
 namespace WelreVio.Controls.ProgramEditor
 {
     using System;
@@ -273,7 +274,7 @@ namespace WelreVio.Controls.ProgramEditor
 
         public ProgramViewSource SelectedViewSource
         {
-            get { return this.SelectedContainer; }
+            get { return (ProgramViewSource)this.SelectedContainer; }
         }
 
         [Browsable(false)]

@@ -1,3 +1,4 @@
+using AVSSettings = WelreVio.DRAMEVANSettings;
 using System;
 using System.Runtime.InteropServices;
 using System.Drawing;
@@ -136,7 +137,7 @@ namespace WelreVio.Controls.ProgramEditor
                     {
                         blocks.Add(MacrofilterIoInputsBlock);
                     }
-                    blocks.AddRange(SelectSectionBlocks(MacrofilterVariantSectionType.MainSection));
+                    blocks.AddRange(SelectSectionBlocks(MacrofilterVariantSectionType.Process));
                     if (MacrofilterIoOutputsBlock != null)
                     {
                         blocks.Add(MacrofilterIoOutputsBlock);
@@ -716,10 +717,10 @@ namespace WelreVio.Controls.ProgramEditor
                         {
                             switch (element.Type)
                             {
-                                case ProgramElementType.MacrofilterInputsBlock:
+                                case ProgramElementType.MacrofilterInputs:
                                     newSelection.Add(ModelElementHost.CreateMacrofilterInputs(ViewSource.MacrofilterVariant, ViewSource.MacrofilterInstance));
                                     break;
-                                case ProgramElementType.MacrofilterOutputsBlock:
+                                case ProgramElementType.MacrofilterOutputs:
                                     newSelection.Add(ModelElementHost.CreateMacrofilterOutputs(ViewSource.MacrofilterVariant, ViewSource.MacrofilterInstance));
                                     break;
                                 case ProgramElementType.MacrofilterVariantInput:
@@ -761,7 +762,7 @@ namespace WelreVio.Controls.ProgramEditor
             toolTip.RemoveAll();
             if (Settings.ShowArraySynchronizationInProgramEditor)
             {
-                ArraySyncVisualizationManager.SetVariant(ViewSource.MacrofilterVariant, showGlobalFilters: true);
+                ArraySyncVisualizationManager.SetVariant(ViewSource.MacrofilterVariant, forceRefresh: true);
             }
             UpdateExecutionMarker();
             ViewSourceChanged?.Invoke();
@@ -819,7 +820,7 @@ namespace WelreVio.Controls.ProgramEditor
 
             foreach (var service in Services)
             {
-                service.Deactivate(abandone: true);
+                service.Deactivate(force: true);
             }
             Invalidate();
         }
@@ -1263,9 +1264,9 @@ namespace WelreVio.Controls.ProgramEditor
             if (problem is ConnectionProblem)
             {
                 Connection connection = ((ConnectionProblem)problem).Connection;
-                HighlightConnection(connection, HighlightType.ProblemElement);
+                HighlightConnection(connection, HighlightType.Invalid);
                 ModelElementHost connectionHost = default(ModelElementHost);
-                if (ModelElementHost.TryCreate(connection, this.ViewSource.MacrofilterInstance, ref connectionHost))
+                if (ModelElementHost.TryCreate(connection, this.ViewSource.MacrofilterInstance, out connectionHost))
                 {
                     ScrollToRectangle(View.GetBoundingBox(connectionHost));
                 }
@@ -1273,7 +1274,7 @@ namespace WelreVio.Controls.ProgramEditor
             else if (problem is ExpressionInputNotUsed)
             {
                 SelectFilterInstance(((ExpressionInputNotUsed)problem).ParentFilter, true);
-                HighlightPort(((ExpressionInputNotUsed)problem).Port, HighlightType.ProblemElement);
+                HighlightPort(((ExpressionInputNotUsed)problem).Port, HighlightType.Invalid);
                 ScrollToSelection(showFull: true);
             }
             else if (problem is FilterProblem)
@@ -1286,7 +1287,7 @@ namespace WelreVio.Controls.ProgramEditor
                 PortProblem portProblem = (PortProblem)problem;
                 HighlightElements(new ArrayList { portProblem.Port });
                 ModelElementHost host = default(ModelElementHost);
-                if (ModelElementHost.TryCreateFromPort(portProblem.Port, this.ViewSource.MacrofilterInstance, ref host))
+                if (ModelElementHost.TryCreateFromPort(portProblem.Port, this.ViewSource.MacrofilterInstance, out host))
                 {
                     ScrollToRectangle(View.GetBoundingBox(host));
                 }
@@ -1298,7 +1299,7 @@ namespace WelreVio.Controls.ProgramEditor
                 Port pathForkPort = problemVariant.Ports.FirstOrDefault(p => p.Name.Equals(problem.ParentMacrofilterVariant.ParentMacro.Fork.Name));
                 if (pathForkPort != null)
                 {
-                    highlightService.Highlight(pathForkPort, View.MacrofilterInstance, HighlightType.ProblemElement);
+                    highlightService.Highlight(pathForkPort, View.MacrofilterInstance, HighlightType.Invalid);
                 }
 
             }
@@ -1338,7 +1339,7 @@ namespace WelreVio.Controls.ProgramEditor
                 foreach (var item in items)
                 {
                     ModelElementHost element = default(ModelElementHost);
-                    if (ModelElementHost.TryCreate(item, this.ViewSource.MacrofilterInstance, ref element))
+                    if (ModelElementHost.TryCreate(item, this.ViewSource.MacrofilterInstance, out element))
                     {
                         // The match on the type of each item runs from most specific to least; IO
                         // ports of macrofilters are shown by selecting their block and
@@ -1355,7 +1356,7 @@ namespace WelreVio.Controls.ProgramEditor
                         else if (element.IsBlockPort)
                         {
                             ModelElementHost activePort = default(ModelElementHost);
-                            if (ModelElementHost.TryCreatePortHost(element.Port, this.View.MacrofilterInstance, this.View.MacrofilterVariant, ref activePort))
+                            if (ModelElementHost.TryCreatePortHost(element.Port, this.View.MacrofilterInstance, this.View.MacrofilterVariant, out activePort))
                                 selectionService.Select(activePort);
                         }
                         else if (element.IsConnection)
@@ -2422,7 +2423,7 @@ namespace WelreVio.Controls.ProgramEditor
                     }
                     else
                     {
-                        if (elementHost.Type == ProgramElementType.FilterBox_Filter)
+                        if (elementHost.Type == ProgramElementType.GlobalParameter)
                         {
                             GlobalParameterPort port = elementHost.GlobalParameter as GlobalParameterPort;
                             if (port != null)
@@ -2630,19 +2631,19 @@ namespace WelreVio.Controls.ProgramEditor
                     case Keys.Back | Keys.Shift:
                         // Shift+Backspace is consumed only when an editable hot element is active,
                         // so it is kept from the host's shortcuts.
-                        ke.Handled |= View.GetHotElements(includeInactive: false)
+                        ke.Handled |= View.GetHotElements(visible: false)
                                                      .OfType<IEditableHotElement>()
                                                      .Where(hch => hch.Active)
                                                      .Any();
                         break;
                     case Keys.M | Keys.Shift | Keys.Control: // show as simple Macrofilter
                         ke.Handled = true;
-                        AVSSettings.Instance.Options.ProgramEditorSettings.EditorViewType = EditorViewType.MacrofilterFlat;
+                        AVSSettings.Instance.Options.ProgramEditorSettings.EditorViewType = EditorViewType.Minimal;
                         break;
 
                     case Keys.O | Keys.Shift | Keys.Control: // show step on program level
                         ke.Handled = true;
-                        AVSSettings.Instance.Options.ProgramEditorSettings.EditorViewType = EditorViewType.StepOnProgramLevel;
+                        AVSSettings.Instance.Options.ProgramEditorSettings.EditorViewType = EditorViewType.Compact;
                         break;
 
                     case Keys.F | Keys.Shift | Keys.Control: // show as Full Editor
@@ -2669,8 +2670,8 @@ namespace WelreVio.Controls.ProgramEditor
                     case ProgramElementType.FilterInstance:
                         repoItem = selectedElement.FilterInstance.FilterType;
                         break;
-                    case ProgramElementType.MacrofilterInputsBlock:
-                    case ProgramElementType.MacrofilterOutputsBlock:
+                    case ProgramElementType.MacrofilterInputs:
+                    case ProgramElementType.MacrofilterOutputs:
                         repoItem = selectedElement.ParentMacrofilter;
                         break;
                     case ProgramElementType.MacrofilterVariantInput:
@@ -2910,7 +2911,7 @@ namespace WelreVio.Controls.ProgramEditor
 
         #region Designer-generated code
 
-        private ToolStripMenuItem testToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem testToolStripMenuItem;
         private WelreVio.Controls.ContextMenuStrip contextMenuStrip;
 
         private WelreVio.Controls.ContextMenuStrip viewMenuStrip;

@@ -25,7 +25,7 @@ namespace WelreVio.Controls.ProgramEditor
 		{
 			List<ToolStripItem> items = new List<ToolStripItem>();
 			int num = 0;
-			MacrofilterVariant clone = null;
+			ProgramModel clone = null;
 			// Compatibility checks run against a deep copy of the program, so the trial ports
 			// added below to the sibling access item never touch the real model. The real port is
 			// only added when the user picks an entry.
@@ -35,7 +35,7 @@ namespace WelreVio.Controls.ProgramEditor
 			{
 				items.Add(new ToolStripMenuItem(connectionMaker.IsRootAnOutput ? (Translator.Tr("New Macrofilter Input") + "...") : (Translator.Tr("New Macrofilter Output") + "..."), connectionMaker.IsRootAnOutput ? Properties.Resources.add_macrofilterInput : Properties.Resources.add_macrofilterOutput)
 				{
-					Tag = (Func<ToolStripItem, Task<Port>>)((ToolStripItem _) => AddMacroPort(connectionMaker, (MacrofilterRepoItem)connectionMaker.EndElement.FilterInstance.FilterType, variant))
+					Tag = (Func<ToolStripItem, Task<Port>>)((ToolStripItem _) => Task.FromResult(AddMacrofilterPort(connectionMaker, variant)))
 				});
 				num++;
 			}
@@ -47,7 +47,7 @@ namespace WelreVio.Controls.ProgramEditor
 				});
 				num++;
 			}
-			else if (connectionMaker.EndElement.Type == ProgramElementType.FilterInstance && connectionMaker.EndElement.FilterInstance.FilterType.FilterKind == FilterKind.GlobalParameters)
+			else if (connectionMaker.EndElement.Type == ProgramElementType.FilterInstance && connectionMaker.EndElement.FilterInstance.FilterType.FilterKind == FilterKind.ParameterAccessBlock)
 			{
 				if (connectionMaker.EndElement.FilterInstance.FilterType is GlobalParameterAccessRepoItem globalParameterAccessRepoItem)
 				{
@@ -68,10 +68,10 @@ namespace WelreVio.Controls.ProgramEditor
 								// that AcceptsGlobalParameter is checked against. The parameter
 								// itself is the sibling found in the clone, not the original.
 								var siblingInput = siblingAccessItem.AddInput(siblingParameter);
-								items.Add(new ToolStripMenuItem(variant.ParentProgram.GetParameterAccessMenuItemText(parameter2), ProgramView.ViewController.ContextMenuBuilder.GetParameterMenuItemImage(parameter2))
+								items.Add(new ToolStripMenuItem(parameter2.Name, ProgramView.ViewController.ContextMenuBuilder.GetParameterMenuItemImage(parameter2))
 								{
 									Tag = (Func<ToolStripItem, Task<Port>>)((ToolStripItem _) => Task.FromResult<Port>(GetParameterAccessPort(connectionMaker, parameter2))),
-									Enabled = connectionMaker.Outputs.Any() && connectionMaker.Outputs.All((OutputPort _output) => ((FilterInstanceOutput)_output).FilterInstance.FilterType.AcceptsGlobalParameter(siblingParameter, siblingInput.Type))
+									Enabled = connectionMaker.Outputs.Any() && connectionMaker.Outputs.All((OutputPort _output) => clone.CanConnectPorts(_output.FindSibling(clone), siblingInstance.FindInput(siblingInput)))
 								});
 							}
 						}
@@ -87,10 +87,10 @@ namespace WelreVio.Controls.ProgramEditor
 								// same reason. Only the real block is checked for an existing
 								// port, via FindOutput on the line above.
 								var siblingOutput = siblingAccessItem.AddOutput(siblingParameter);
-								items.Add(new ToolStripMenuItem(variant.ParentProgram.GetParameterAccessMenuItemText(parameter3), ProgramView.ViewController.ContextMenuBuilder.GetParameterMenuItemImage(parameter3))
+								items.Add(new ToolStripMenuItem(parameter3.Name, ProgramView.ViewController.ContextMenuBuilder.GetParameterMenuItemImage(parameter3))
 								{
 									Tag = (Func<ToolStripItem, Task<Port>>)((ToolStripItem _) => Task.FromResult<Port>(GetParameterAccessPort(connectionMaker, parameter3))),
-									Enabled = connectionMaker.Inputs.Any() && connectionMaker.Inputs.All((InputPort _input) => siblingInstance.FilterType.AcceptsGlobalParameter(siblingParameter, (((FilterInstanceInput)_input).Type is GarmetraTypedInput) ? ((FilterInstanceInput)_input).Type : ((FilterInstanceInput)_input).EffectiveType))
+									Enabled = connectionMaker.Inputs.Any() && connectionMaker.Inputs.All((InputPort _input) => clone.CanConnectPorts(siblingInstance.FindOutput(siblingOutput), _input.FindSibling(clone)))
 								});
 							}
 						}
@@ -171,7 +171,7 @@ namespace WelreVio.Controls.ProgramEditor
 			// are excluded.
 			List<ToolStripItem> items = ProgramView.ViewController.ContextMenuBuilder.GetGlobalParameterItems(from _parameter in ProgramView.ViewSource.Macrofilter.ParentProgram.AllGlobalParameters
 																											  where !ProgramView.ViewSource.Macrofilter.ParentModule.IsEncrypted || ((Port)_parameter).ParentModule == ProgramView.ViewSource.Macrofilter.ParentModule
-																											  where ((GlobalParameterBase)_parameter).Access == GlobalParameterAccess.GLOBAL || ((Port)_parameter).ParentModule == ProgramView.ViewSource.Macrofilter.ParentModule
+																											  where ((GlobalParameterBase)_parameter).Access == GlobalParameterAccess.Public || ((Port)_parameter).ParentModule == ProgramView.ViewSource.Macrofilter.ParentModule
 																											  where !accessItem.HasParameter(_parameter)
 																											  select _parameter, (GlobalParameterPort _parameter) => (Func<ToolStripItem, Task<GlobalParameterPort>>)((ToolStripItem _) => Task.FromResult(_parameter)), () => (Func<ToolStripItem, Task<GlobalParameterPort>>)((ToolStripItem _) => Task.FromResult(CreateGlobalParameter(ProgramView.MacrofilterVariant.ParentModule, null))), null);
 			// The menu opens just below the element. Skip(1) assumes the first item is the "new
@@ -232,7 +232,7 @@ namespace WelreVio.Controls.ProgramEditor
 			// flag is true only when the drag started from a global parameter access whose
 			// effective type is defined. The null PinDataType relies on IsDefined being callable
 			// on null, which is an extension call.
-			bool flag = ((connectionMaker.StartElement.Type != ProgramElementType.GlobalParameterAccess) ? ((PinDataType)null) : connectionMaker.StartElement.Port.EffectiveType).IsDefined();
+			bool flag = ((connectionMaker.StartElement.Type != ProgramElementType.GlobalParameter) ? ((PinDataType)null) : connectionMaker.StartElement.Port.DataType).IsDefined();
 			// flag2 decides whether the chosen pinDataType is written onto the new port after
 			// creation.
 			bool flag2 = true;
@@ -252,7 +252,7 @@ namespace WelreVio.Controls.ProgramEditor
 				// overwritten afterwards.
 				if (pinDataType != null && !pinDataType.IsArray)
 				{
-					pinDataType = ((!flag) ? PinDataType.UnknownType : connectionMaker.StartElement.Port.EffectiveType);
+					pinDataType = ((!flag) ? PinDataType.UnknownType : connectionMaker.StartElement.Port.DataType);
 					flag2 = false;
 				}
 				PinDataType dataType = pinDataType;
@@ -262,7 +262,7 @@ namespace WelreVio.Controls.ProgramEditor
 					FilterInstanceOutput filterInstanceOutput = connectionMaker.EndElement.FilterInstance.FindOutput(expressionOutput);
 					if (flag2)
 					{
-						filterInstanceOutput.DataType = pinDataType;
+						expressionOutput.Type = pinDataType;
 					}
 					return filterInstanceOutput;
 				}
@@ -276,16 +276,16 @@ namespace WelreVio.Controls.ProgramEditor
 				}
 				if (pinDataType == null && flag)
 				{
-					pinDataType = connectionMaker.StartElement.Port.EffectiveType;
+					pinDataType = connectionMaker.StartElement.Port.DataType;
 					flag2 = false;
 				}
 				// A root input of unknown type keeps the new input untyped, so the start type is
 				// not applied.
-				if (((FilterInstanceInput)connectionMaker.Root).DataType == PinDataType.UnknownType)
+				if (((FilterInstanceInput)connectionMaker.StartElement.Port).DataType == PinDataType.UnknownType)
 				{
 					flag2 = false;
 				}
-				ExpressionInput expressionInput = AddExpressionInput(connectionMaker.EndElement.FilterInstance, GetDefaultPortName((ExpressionRepoItem)connectionMaker.EndElement.FilterInstance.FilterType, "in", GetStartElementName(connectionMaker)), pinDataType, flag ? connectionMaker.StartElement.Port.EffectiveType : null);
+				ExpressionInput expressionInput = AddExpressionInput(connectionMaker.EndElement.FilterInstance, GetDefaultPortName((ExpressionRepoItem)connectionMaker.EndElement.FilterInstance.FilterType, "in", GetStartElementName(connectionMaker)), pinDataType, flag ? connectionMaker.StartElement.Port.DataType : null);
 				if (expressionInput != null)
 				{
 					FilterInstanceInput filterInstanceInput = connectionMaker.EndElement.FilterInstance.FindInput(expressionInput);
@@ -294,11 +294,11 @@ namespace WelreVio.Controls.ProgramEditor
 					// dialog's selection.
 					if (!flag2 && flag)
 					{
-						filterInstanceInput.DataType = PinDataType.UnknownType;
+						expressionInput.Type = PinDataType.UnknownType;
 					}
 					if (flag2)
 					{
-						filterInstanceInput.DataType = pinDataType;
+						expressionInput.Type = pinDataType;
 					}
 					return filterInstanceInput;
 				}
@@ -376,7 +376,7 @@ namespace WelreVio.Controls.ProgramEditor
 							// on Windows; with "outX" the selection starts at 10 and has length 1,
 							// covering only "X".
 							int num = stringBuilder.Length;
-							if (ProgramView.Canvas.Settings.EditorViewType == EditorViewType.ActModul)
+							if (ProgramView.Canvas.Settings.EditorViewType == EditorViewType.Compact)
 							{
 								// Substring assumes name starts with "out", as it does for names
 								// built in AddExpressionPort with that prefix; a shorter name
@@ -444,11 +444,11 @@ namespace WelreVio.Controls.ProgramEditor
 					// The default name is based on the start element's name, and marked as an
 					// array when the start type is an array.
 					string defaultName = GetDefaultPortName(globalParameterAccessRepoItem, "Global", ProgramModel.CreatePortName(startElementName, defaultAsArray, true));
-					Data data = pinDataType?.ToGarmetraType().NewData();
+					Garmetra.Data data = pinDataType?.ToGarmetraType().NewData();
 					parameter = CreateGlobalParameter(connectionMaker.EndElement.FilterInstance.ParentModule, defaultName, pinDataType, data);
 					// A parameter created private in a different module than the macrofilter's
 					// cannot be used here, so it is discarded after the warning.
-					if (parameter != null && ((Port)parameter).ParentModule != connectionMaker.EndElement.ParentMacrofilter.ParentModule && ((GlobalParameterBase)parameter).Access == GlobalParameterAccess.PRIVATEaccess)
+					if (parameter != null && ((Port)parameter).ParentModule != connectionMaker.EndElement.ParentMacrofilter.ParentModule && ((GlobalParameterBase)parameter).Access == GlobalParameterAccess.Private)
 					{
 						ZENLEVIO.Forms.MessageBox.Show(parentControl, "", Translator.Tr("Inaccessible Global Parameter"), Translator.Tr("Use of Global Parameters private in other modules is forbidden."), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 						parameter = null;

@@ -1,3 +1,4 @@
+using AVSSettings = WelreVio.DRAMEVANSettings;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -1085,7 +1086,7 @@ namespace WelreVio.Controls.ProgramEditor
 					ComboBoxRenderer.DrawDropDownButton(
 					 e.Graphics,
 					 rect,
-					 state);
+					 (System.Windows.Forms.VisualStyles.ComboBoxState)state);
 				}
 				else
 					ControlPaint.DrawComboButton(

@@ -1,3 +1,4 @@
+using AVSSettings = WelreVio.DRAMEVANSettings;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -307,7 +308,7 @@ namespace WelreVio.Controls.ProgramEditor.ConnectionLines
 
             // Broken connections keep Mode at Zero, so they never get the disabled or diagnostic
             // fading.
-            Mode = ConnectionMode.ModeFlags.Zero;
+            Mode = ConnectionMode.ModeFlags.Normal;
 
             if (!connection.IsBroken)
             {
@@ -598,7 +599,7 @@ namespace WelreVio.Controls.ProgramEditor.ConnectionLines
         /// </summary>
         private ConnectionEdgeType GetConnectionType(IOutputConnector sourcePortConnector, IInputConnector destinationPortConnector)
         {
-            ConnectionEdgeType connectionEdgeType = ConnectionEdgeType.None;
+            ConnectionEdgeType connectionEdgeType = default(ConnectionEdgeType);
 
             if (sourcePortConnector.ConnectorType == PortConnectorType.Primary)
             {

@@ -1,3 +1,4 @@
+using AVSSettings = WelreVio.DRAMEVANSettings;
 using System;
 using System.Windows.Forms;
 using System.Collections.Generic;
@@ -9,6 +10,7 @@ using ZENLEVIO.Forms;
 using ZENLEVIO.Common;
 using ScintillaNET;
 using WelreVio.Expressions;
+using MessageBox = ZENLEVIO.Forms.MessageBox;
 
 namespace WelreVio.Controls.ProgramEditor.Dialogs
 {
@@ -146,7 +148,7 @@ namespace WelreVio.Controls.ProgramEditor.Dialogs
             typeComboBoxWarning1.Visible = false;
             typeLabel.Visible = false;
             // Whether the user level is Beginner is passed to the type selector.
-            bool beginnerUser = AVSSettings.Instance.UserLevel == UserLevel.Beginner;
+            bool beginnerUser = AVSSettings.Instance.UserLevel == UserLevel.Basic;
             typeSelector.InitType(fullDataType, dataType, beginnerUser);
             typeSelector.Visible = true;
             selectorTypeLabel.Visible = true;

@@ -1,3 +1,4 @@
+using AVSSettings = WelreVio.DRAMEVANSettings;
 namespace WelreVio.Controls.ProgramEditor.Dialogs
 {
     using System;
@@ -182,7 +183,7 @@ namespace WelreVio.Controls.ProgramEditor.Dialogs
             this.problemVisualizer = problemVisualizer;
             this.InitializeComponent();
 
-            this.defaultValuePropertiesControl.HideColumn(ColumnName.Category);
+            this.defaultValuePropertiesControl.HideColumn(ColumnName.PropertyType);
             this.Text = caption;
 
             // Creates copy of all types (Sorting will modify order)
@@ -261,7 +262,7 @@ namespace WelreVio.Controls.ProgramEditor.Dialogs
             this.ResetRangeEditor();
 
             // hide tooltip for demo
-            if (AVSSettings.Instance.UserLevel == UserLevel.Demo)
+            if (AVSSettings.Instance.UserLevel == UserLevel.None)
             {
                 this.tooltipPanel.Visible = false;
             }
@@ -424,7 +425,7 @@ namespace WelreVio.Controls.ProgramEditor.Dialogs
         /// <summary>
         /// Indicates wheter this port is allowed to have a default value.
         /// </summary>
-        private bool IsDefaultValueAllowed => this.macrofilter.Structure == Program.MacroStructure.Multi ||
+        private bool IsDefaultValueAllowed => this.macrofilter.Structure == Program.MacroStructure.VariantStep ||
                                               (this.portType != PortType.Output && this.portType != PortType.DiagnosticOutput);
 
         /// <summary>
@@ -521,7 +522,7 @@ namespace WelreVio.Controls.ProgramEditor.Dialogs
         /// <summary>
         /// Sets up inputs that can be chosen for default value.
         /// </summary>
-        public void InitSelectedType(PinDataType type, PinDataType fullDataType)
+        public void InitSelectedType(PinDataType type, PinDataType fullDataType = null)
         {
             // A known type enables Defaults and loads its range; a null type leaves the type field
             // empty.
@@ -545,7 +546,7 @@ namespace WelreVio.Controls.ProgramEditor.Dialogs
             {
                 this.typeComboBox.Visible = false;
                 this.typeComboBoxWarning1.Visible = false;
-                bool avlUserLevel = AVSSettings.Instance.UserLevel == UserLevel.Demo;
+                bool avlUserLevel = AVSSettings.Instance.UserLevel == UserLevel.None;
                 this.typeSelector.InitType(fullDataType, type, avlUserLevel, null);
                 this.typeSelector.Visible = true;
                 this.basicsPanel.Height = this.typeSelector.Bottom + TallaRo.Controls.HighDPIHelper.Rescale(8);
@@ -1019,7 +1020,7 @@ namespace WelreVio.Controls.ProgramEditor.Dialogs
                 {
                     // Only inputs whose type is exactly the same as the port type are offered as
                     // the source of the default.
-                    if (this.currentType.Equals(inpt.DataType, PinDataType.TypeEquality.ExactlyTheSame))
+                    if (this.currentType.Equals(inpt.DataType, PinDataType.TypeEquality.FullExpresionEquality))
                     {
                         this.inputsComboBox.Items.Add(inpt);
                     }
