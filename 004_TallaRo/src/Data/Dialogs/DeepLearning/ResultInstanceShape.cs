@@ -9,6 +9,7 @@ using TallaRo.Data;
 using WelreVio.Data;
 using TallaRo.Controls;
 using Path = BravaRex.Path;
+using Point = System.Drawing.Point;
 
 namespace TallaRo.Data.Dialogs.DeepLearning
 {
