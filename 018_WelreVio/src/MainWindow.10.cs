@@ -39,7 +39,7 @@ namespace WelreVio
 			ModelElementHost element = e.Element;
 			switch (element.Type)
 			{
-				case ProgramElementType.Filter:
+				case ProgramElementType.FilterInstance:
 					// Local functions declared in the Filter case are also in scope for the
 					// MacrofilterOutputs case, since a switch body shares one scope.
 					bool HasBefore(ExecutionBreakPointLocation value)
@@ -439,10 +439,10 @@ namespace WelreVio
 			ProgramElementType elementType = hostModel.Type;
 			switch(elementType)
 			{
-				case ProgramElementType.Filter:
+				case ProgramElementType.FilterInstance:
 				case ProgramElementType.MacrofilterInputs:
 					FilterInstance filterInstance = null;
-					if(elementType == ProgramElementType.Filter)
+					if(elementType == ProgramElementType.FilterInstance)
 						filterInstance = parentFilterLocation.GetFilterInstance();
 					// Without Complete visualization, previews are refreshed only when the rerun
 					// finishes. Filters seen before that wait in delayedRerunChanges and are all

@@ -459,11 +459,11 @@ namespace WelreVio
             {
                 switch (selectionRepresentative.Type)
                 {
-                    case Program.ProgramElementType.FILTER:
+                    case Program.ProgramElementType.FilterInstance:
                         return PropertiesWindowOwner.Filter;
                     case Program.ProgramElementType.HMI_MODULE:
                         return PropertiesWindowOwner.Hmi;
-                    case Program.ProgramElementType.GLOBAL_PARAMETER:
+                    case Program.ProgramElementType.GlobalParameter:
                         // Only port-based global parameters own the properties window; other
                         // global parameters fall through to None.
                         if (selectionRepresentative.GlobalParameter is Program.GlobalParameterPort)
@@ -483,7 +483,7 @@ namespace WelreVio
             var type = element.Type;
             switch (type)
             {
-                case Program.ProgramElementType.NONE:
+                case Program.ProgramElementType.None:
                     // Show default hints.
                     text = "<h1>" + ZENLEVIO.Common.Translator.Tr("Hints") + "</h1>";
                     text += "<p>" + ZENLEVIO.Common.Translator.Tr("Select an item in the Program Editor to display hints.") + "</p>";
@@ -519,11 +519,11 @@ namespace WelreVio
                     text = "<h1>" + ZENLEVIO.Common.Translator.Tr("Macrofilter Register Outputs") + "</h1>";
                     text += "<p>" + ZENLEVIO.Common.Translator.Tr("Macrofilter Register Outputs contain ports with data with values of registers passed to the next iteration.") + "</p>";
                     break;
-                case Program.ProgramElementType.GLOBAL_PARAMETER:
+                case Program.ProgramElementType.GlobalParameter:
                     text = "<h1>" + ZENLEVIO.Common.Translator.Tr("Global Parameter") + "</h1>";
                     text += "<p>" + ZENLEVIO.Common.Translator.Tr("Program element used to store a static data and configuration parameters.") + "</p>";
                     break;
-                case Program.ProgramElementType.FILTER:
+                case Program.ProgramElementType.FilterInstance:
                     var repoItem = element.FilterInstance.FilterType;
                     // Filter repo items of a type not checked here also leave the hints empty.
                     if (repoItem is Repository.NativeFilterRepoItem)

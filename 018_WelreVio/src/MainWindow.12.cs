@@ -183,7 +183,7 @@ namespace WelreVio
                     // Unlike the branches around it, this one does not check representativeInput,
                     // so a global parameter later in the selection still repopulates the panel
                     // over a block page already built.
-                    if (item.Type == ProgramElementType.GlobalParameterPort && item.GlobalParameter is GlobalParameterPort)
+                    if (item.Type == ProgramElementType.GlobalParameter && item.GlobalParameter is GlobalParameterPort)
                     {
                         PopulatePropertiesControl(item.GlobalParameter as GlobalParameterPort);
                         selectionRepresentative = item;
@@ -274,7 +274,7 @@ namespace WelreVio
                     // The optional selector column is dropped in the compact editor view.
                     updateColumn(ColumnName.OptionalSelector, AVSSettings.Instance.Options.ProgramEditorSettings.EditorViewType != EditorViewType.Compact);
                     break;
-                case ProgramElementType.GlobalParameterPort:
+                case ProgramElementType.GlobalParameter:
                     updateColumn(ColumnName.ConnectionSelector, true);
                     updateColumn(ColumnName.OptionalSelector, false);
                     break;
@@ -307,7 +307,7 @@ namespace WelreVio
                 case ProgramElementType.FilterInstance:
                     textTitle = string.Format("{0} - {1}", Translator.Tr("Properties"), this.selectionRepresentative.FilterInstance.ShortLocationDescription);
                     break;
-                case ProgramElementType.GlobalParameterPort:
+                case ProgramElementType.GlobalParameter:
                     if (this.selectionRepresentative.GlobalParameter is GlobalParameterPort)
                         textTitle = string.Format("{0} - {1}", Translator.Tr("Properties"), ((GlobalParameterPort)this.selectionRepresentative.GlobalParameter).Name);
                     break;

@@ -310,7 +310,7 @@ namespace WelreVio
         /// </summary>
         private void RequestPortInstatiation(object sender, PortActionArgs args)
         {
-            if (selectionRepresentative.Type != ProgramElementType.Filter)
+            if (selectionRepresentative.Type != ProgramElementType.FilterInstance)
                 return;
 
             FilterInstanceInput input = selectionRepresentative.FilterInstance.FindInput(args.PortName);
@@ -338,7 +338,7 @@ namespace WelreVio
 
         private void AddDisplayDataResource(List<IDataResource> resources, PluginConfiguration config)
         {
-            if (selectionRepresentative.Type != ProgramElementType.Filter)
+            if (selectionRepresentative.Type != ProgramElementType.FilterInstance)
             {
                 return;
             }
@@ -406,7 +406,7 @@ namespace WelreVio
 
             switch (selectionRepresentative.Type)
             {
-                case ProgramElementType.Filter:
+                case ProgramElementType.FilterInstance:
                     FilterInstance filter = selectionRepresentative.FilterInstance;
                     if (!(filter.FilterType is NativeFilterRepoItem nativeFilterRepoItem))
                     {
@@ -514,7 +514,7 @@ namespace WelreVio
         /// </summary>
         private void PropertiesControl_RequestPortExpansionState(object sender, string inputName, ref ExpansionState state)
         {
-            if (selectionRepresentative.Type != ProgramElementType.Filter)
+            if (selectionRepresentative.Type != ProgramElementType.FilterInstance)
             {
                 state = ExpansionState.ModelInvalid;
                 return;
@@ -539,7 +539,7 @@ namespace WelreVio
 
         private void PropertiesControl_RequestPortExpansionStateChange(object sender, string inputName, ExpansionState newState)
         {
-            if (selectionRepresentative.Type != ProgramElementType.Filter)
+            if (selectionRepresentative.Type != ProgramElementType.FilterInstance)
             {
                 return;
             }
@@ -584,7 +584,7 @@ namespace WelreVio
                 return;
             }
 
-            if (!selectionRepresentative.IsAnyOf(ProgramElementType.Filter))
+            if (!selectionRepresentative.IsAnyOf(ProgramElementType.FilterInstance))
             {
                 return;
             }

@@ -624,7 +624,7 @@ namespace WelreVio
                                                           .Select(p => p.First())
                                                           .ToList();
 
-            var errors = logItems.Where(item => item.Level == LogLevel.Error || item.Level == LogLevel.CriticalError).ToList();
+            var errors = logItems.Where(item => item.Level == LogLevel.Error || item.Level == LogLevel.Fatal).ToList();
             var warnings = logItems.Where(item => item.Level == LogLevel.Warning).ToList();
             var infos = logItems.Where(item => item.Level == LogLevel.Info).ToList();
 
@@ -668,7 +668,7 @@ namespace WelreVio
         {
             List<LogItem> errors = Log.Instance
                                      .LogItems
-                                     .Where(item => item.DateTime > loadStartTime && (item.Level == LogLevel.Error || item.Level == LogLevel.CriticalError))
+                                     .Where(item => item.DateTime > loadStartTime && (item.Level == LogLevel.Error || item.Level == LogLevel.Fatal))
                                      .ToList();
 
             if (errors.Count > 0)

@@ -202,7 +202,7 @@ namespace WelreVio
 
         private void userLevelBasicMenuItem_Click(object sender, EventArgs e)
         {
-            AVSSettings.Instance.UserLevel = UserLevel.Beginner;
+            AVSSettings.Instance.UserLevel = UserLevel.Basic;
         }
 
         private void userLevelAdvancedMenuItem_Click(object sender, EventArgs e)

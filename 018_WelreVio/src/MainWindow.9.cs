@@ -185,7 +185,7 @@ namespace WelreVio {
 			} catch(HMI.Data.BadGarmetraConversionException ex) {
 				programExecutor.Cancel(StopReason.ExecutionError);
 				ShowDetailedMessage(Translator.Tr("Cannot execute program"), Translator.Tr("Failed to initialize program execution due to incompatible connection with HMI"), ex.Message, MessageBoxIcon.Error, false, null);
-				Log.Instance.WriteMessage(LogLevel.LogError, @"[Runtime] " + ex.Message, null);
+				Log.Instance.WriteMessage(LogLevel.Error, @"[Runtime] " + ex.Message, null);
 				return false;
 			} catch(Exception ex) {
 				// Log errors written since programStartTime are appended to the exception message.
@@ -252,7 +252,7 @@ namespace WelreVio {
 				headerText = Translator.Tr( "Cannot execute program" );
 				buttons = ProgramProblemsDlg.Buttons.Close;
 				imageType = ProgramProblemsDlg.MessageType.Error;
-				Log.Instance.WriteMessage( LogLevel.LogError, MessageHelper.GetInvalidItemsMessage( problems, infoText ) );
+				Log.Instance.WriteMessage( LogLevel.Error, MessageHelper.GetInvalidItemsMessage( problems, infoText ) );
 			}
 			using(ProgramProblemsDlg dlg = new ProgramProblemsDlg()) {
 				dlg.HeaderText = headerText;
@@ -291,7 +291,7 @@ namespace WelreVio {
 				return;
 			// Only filters, macrofilters and macrofilter ends can be targets, matching the element
 			// types InitializeBreakPoints turns into a run-until-here breakpoint.
-			if (element.Type != ProgramElementType.Filter && element.Type != ProgramElementType.Macrofilter && element.Type != ProgramElementType.MacrofilterEnd)
+			if (element.Type != ProgramElementType.FilterInstance && element.Type != ProgramElementType.Macrofilter && element.Type != ProgramElementType.MacrofilterEnd)
 				return;
 			MacrofilterInstance macrofilterInstance = element.MacrofilterInstance;
 			if(macrofilterInstance == null || macrofilterInstance.IsGhostInstance)
@@ -369,7 +369,7 @@ namespace WelreVio {
 		void InitializeBreakPoints(ModelElementHost runUntilHerePoint) {
 			var breakPoints = new List<ProgramBreakPoint>();
 			if(!runUntilHerePoint.IsEmpty) {
-				if(runUntilHerePoint.Type == ProgramElementType.Filter || runUntilHerePoint.Type == ProgramElementType.Macrofilter)
+				if(runUntilHerePoint.Type == ProgramElementType.FilterInstance || runUntilHerePoint.Type == ProgramElementType.Macrofilter)
 					breakPoints.Add(new RunUntilHereBreakPoint(runUntilHerePoint.FilterInstance, runUntilHerePoint.MacrofilterInstance));
 				else if(runUntilHerePoint.Type == ProgramElementType.MacrofilterEnd)
 					breakPoints.Add(new RunUntilHereBreakPoint(runUntilHerePoint.ParentMacrofilterVariant, runUntilHerePoint.MacrofilterInstance));
