@@ -57,7 +57,7 @@ namespace WelreVio
 
 			IEnumerable<ModelElementHost> selected = null;
 
-			if (AVSSettings.Instance.Options.ResultsSettings.Mode == ResultsContentMode.SelectedElements)
+			if (AVSSettings.Instance.Options.ResultsSettings.Mode == ResultsContentMode.Selection)
 			{
 				selected = selectionService.SelectedElements
 					.Where(e => e.FilterInstance != null)
@@ -271,7 +271,7 @@ namespace WelreVio
 				|| inputsContainer.FilterType.FilterType == FilterType.Note)
 			{
 				// No input container selected - disable rerun
-				this.propertiesControl.Rerun = PropertiesControl.RerunState.Disabled;
+				this.propertiesControl.Rerun = PropertiesControl.RerunState.Inactive;
 				this.propertiesControl.RerunReason = string.Empty;
 				return;
 			}
@@ -339,7 +339,7 @@ namespace WelreVio
 			if (ApplicationStatus == ApplicationStatus.EditModePaused || ApplicationStatus == ApplicationStatus.DiagnosticalModePaused
 				|| ApplicationStatus == ApplicationStatus.Edit)
 			{
-				this.propertiesControl.Rerun = PropertiesControl.RerunState.Enabled;
+				this.propertiesControl.Rerun = PropertiesControl.RerunState.Active;
 				this.propertiesControl.RerunReason = string.Empty;
 			}
 			else
@@ -363,7 +363,7 @@ namespace WelreVio
 				return;
 			}
 
-			this.propertiesControl.Rerun = PropertiesControl.RerunState.Disabled;
+			this.propertiesControl.Rerun = PropertiesControl.RerunState.Inactive;
 			this.propertiesControl.RerunReason = string.Empty;
 		}
 
@@ -374,7 +374,7 @@ namespace WelreVio
 			{
 				case PropertiesWindowOwner.None:
 					// No input container selected - disable rerun
-					this.propertiesControl.Rerun = PropertiesControl.RerunState.Disabled;
+					this.propertiesControl.Rerun = PropertiesControl.RerunState.Inactive;
 					this.propertiesControl.RerunReason = string.Empty;
 					break;
 				case PropertiesWindowOwner.GlobalParameter:

@@ -516,24 +516,24 @@ namespace WelreVio
         {
             if (selectionRepresentative.Type != ProgramElementType.FilterInstance)
             {
-                state = ExpansionState.ModelInvalid;
+                state = ExpansionState.NotApplicable;
                 return;
             }
 
             FilterInstanceInput input = selectionRepresentative.FilterInstance.FindInput(inputName);
             if (input == null)
             {
-                state = ExpansionState.ModelInvalid;
+                state = ExpansionState.NotApplicable;
                 return;
             }
 
             if (input.IsVirtual || input.IsExpanded)
             {
-                state = ExpansionState.Expanded;
+                state = ExpansionState.PropertiesVisible;
             }
             else if (StructInputAnalyzer.IsPortCreatable(input))
             {
-                state = ExpansionState.Collapsed;
+                state = ExpansionState.PropertiesHidden;
             }
         }
 
@@ -566,11 +566,11 @@ namespace WelreVio
             }
 
             ProgramModifier modifier = new ProgramModifier(null, null, selectionService, null);
-            if (newState == ExpansionState.Collapsed)
+            if (newState == ExpansionState.PropertiesHidden)
             {
                 modifier.UnexpandFieldInput(inputField);
             }
-            else if (newState == ExpansionState.Expanded)
+            else if (newState == ExpansionState.PropertiesVisible)
             {
                 modifier.ExpandInputFields(inputField);
             }

@@ -119,8 +119,8 @@ namespace WelreVio
 			previewsUpdateModeToolStripMenuItem.Text = Translator.Tr("Previews Update Mode");
 			// Preview update mode captions come from the enum's own translated string. This keeps
 			// the menu wording identical to wherever else these modes are displayed.
-			updateAfterEachFilterToolStripMenuItem.Text = ProgramVisualizationMode.UpdateAfterInstruction.ToTranslatedString();
-			updateOnceAnIterationToolStripMenuItem.Text = ProgramVisualizationMode.UpdateOncePerIteration.ToTranslatedString();
+			updateAfterEachFilterToolStripMenuItem.Text = ProgramVisualizationMode.UpdateAfterEachFilter.ToTranslatedString();
+			updateOnceAnIterationToolStripMenuItem.Text = ProgramVisualizationMode.UpdateOnceAnIteration.ToTranslatedString();
 			disableVisualizationToolStripMenuItem.Text = ProgramVisualizationMode.UpdateNoPreviews.ToTranslatedString();
 			previewsQualityToolStripMenuItem.Text = Translator.Tr("Preview Quality");
 			previewFastQualityToolStripMenuItem.Text = Translator.Tr("Fast");

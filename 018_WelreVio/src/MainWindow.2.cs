@@ -523,7 +523,7 @@ namespace WelreVio
 
         private void ContextMenuResults_Opening(object sender, CancelEventArgs e)
         {
-            tsMenuResultsCurrentMacrofilterMode.Checked = AVSSettings.Instance.Options.ResultsSettings.Mode == ResultsContentMode.Program;
+            tsMenuResultsCurrentMacrofilterMode.Checked = AVSSettings.Instance.Options.ResultsSettings.Mode == ResultsContentMode.CurrentMacrofilter;
             tsMenuResultsSelectionMode.Checked = AVSSettings.Instance.Options.ResultsSettings.Mode == ResultsContentMode.Selection;
 
             tsMenuResultsShowOnlyVisible.Checked = AVSSettings.Instance.Options.ResultsSettings.ShowOnlyVisible;
@@ -546,7 +546,7 @@ namespace WelreVio
                 tsMenuResultsCurrentMacrofilterMode.Checked = !tsMenuResultsSelectionMode.Checked;
 
             AVSSettings.Instance.Options.ResultsSettings.Mode = tsMenuResultsCurrentMacrofilterMode.Checked ? 
-                ResultsContentMode.Program : ResultsContentMode.Selection;
+                ResultsContentMode.CurrentMacrofilter : ResultsContentMode.Selection;
         }
 
         /// <summary>

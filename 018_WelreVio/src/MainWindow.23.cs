@@ -407,7 +407,7 @@ namespace WelreVio
             }
 
             // Select system theme
-            if (AVSSettings.Instance.Theme == ColorTheme.System)
+            if (AVSSettings.Instance.Theme == ColorTheme.None)
             {
                 SkinSoft.VisualStyler.VisualStyler.RemoveApplicationSkin();
                 sandDockManager.Renderer = new WhidbeyRenderer_DPIAware();
@@ -418,7 +418,7 @@ namespace WelreVio
                 // If the application started with the system theme, a skin cannot be switched on
                 // at runtime; the user is told to restart and nothing else is applied, including
                 // the icon size below.
-                if (initialTheme == ColorTheme.System)
+                if (initialTheme == ColorTheme.None)
                 {
                     MessageBox.Show(Translator.Tr("Themes will be enabled after Studio restart"),
                                     Translator.Tr("Restart WelreVio manually to see changes in selected theme."),
@@ -426,7 +426,7 @@ namespace WelreVio
                     return;
                 }
                 // Common dialogs are skinned for every non-system theme except LightBlue.
-                VisualStyler.SkinCommonDialogs = AVSSettings.Instance.Theme != ColorTheme.LightBlue;
+                VisualStyler.SkinCommonDialogs = AVSSettings.Instance.Theme != ColorTheme.Silver;
 
                 SkinSoft.VisualStyler.VisualStyler.RestoreApplicationSkin();
 
@@ -449,7 +449,7 @@ namespace WelreVio
 
                         break;
 
-                    case ColorTheme.LightBlue:
+                    case ColorTheme.Silver:
                         sandDockManager.Renderer
                             = new Office2007Renderer_DPIAware(
                                 TD.SandDock.Rendering.Office2007ColorScheme.Silver);

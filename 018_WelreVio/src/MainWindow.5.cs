@@ -296,7 +296,7 @@ namespace WelreVio
 
         private void consoleWindow_LastConsoleDirChanged(object sender, EventArgs e)
         {
-            SetLastDir(consoleWindow.LastConsoleDir, RecentDirType.ConsoleDir);
+            SetLastDir(consoleWindow.LastConsoleDir, RecentDirType.Console);
         }
 
         #endregion

@@ -77,7 +77,7 @@ namespace WelreVio
         {
             var mode = AVSSettings.Instance.Options.ProgramVisualization;
             updateAfterEachFilterToolStripMenuItem.Checked = mode == ProgramVisualizationMode.UpdateAfterEachFilter;
-            updateOnceAnIterationToolStripMenuItem.Checked = mode == ProgramVisualizationMode.UpdateOncePerIteration;
+            updateOnceAnIterationToolStripMenuItem.Checked = mode == ProgramVisualizationMode.UpdateOnceAnIteration;
             disableVisualizationToolStripMenuItem.Checked = mode == ProgramVisualizationMode.DisableVisualization;
         }
 
@@ -96,7 +96,7 @@ namespace WelreVio
 
         private void UpdateOnceAnIterationToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            AVSSettings.Instance.Options.ProgramVisualization = ProgramVisualizationMode.UpdateOncePerIteration;
+            AVSSettings.Instance.Options.ProgramVisualization = ProgramVisualizationMode.UpdateOnceAnIteration;
         }
 
         private void UpdateAfterEachFilterToolStripMenuItem_Click(object sender, EventArgs e)

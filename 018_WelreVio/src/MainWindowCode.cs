@@ -214,7 +214,7 @@ namespace WelreVio
         {
             FileInfo fileInfo = new FileInfo(args[0]);
             this.LoadProgramsFromFile(fileInfo.FullName);
-            this.SetLastDir(fileInfo.FullName, RecentDirType.ProgramFile);
+            this.SetLastDir(fileInfo.FullName, RecentDirType.Program);
             Log.Instance.WriteMessage(TallaRo.LogLevel.Info, "Opened ZenvaTec with file: " + args[0] + " [" + fileInfo.FullName + "]", null);
         }
         else if (AVSSettings.Instance.Options.AutoLoad && AVSSettings.Instance.HasRecentFiles)
@@ -552,7 +552,7 @@ namespace WelreVio
                     // lastUpdatedProjectDir.
                     if (updateForm.UpdatedProjectFileName != fileName)
                     {
-                        this.SetLastDir(fileName, RecentDirType.ProgramFile);
+                        this.SetLastDir(fileName, RecentDirType.Program);
                         this.currentProgramFileName = fileName;
                         Directory.SetCurrentDirectory(Path.GetDirectoryName(fileName));
                         this.MarkProgramAsChanged();
