@@ -817,15 +817,13 @@ namespace WelreVio.Program
 			return output;
 		}
 
-		public MacrofilterRegister AddRegister(string registerName, PinDataType type, string tip, Garmetra.Data defaultData, VariantableStartPort defaultSourceInput, bool hideEndPorts = false)
+		public MacrofilterRegister AddRegister(string registerName, PinDataType type, string tip, Garmetra.Data defaultData, VariantableStartPort defaultSourceInput, IList<MacrofilterVariant> usedVariants = null)
 		{
 			var register = new MacrofilterRegister(this, registerName, type, tip ?? string.Empty, defaultData ?? new GarmetraNull(), defaultSourceInput);
 			InsertRegister(register, -1);
-			if (hideEndPorts)
-			{
-				foreach (var endPort in register.EndPort.Variants)
-					endPort.IsHidden = true;
-			}
+			// Only the given variants write the register; the others get their end port hidden.
+			if (usedVariants != null)
+				register.VariantsModifingRegister = usedVariants;
 			return register;
 		}
 
