@@ -21,7 +21,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config {
 	public class UnsupervisedTrainingConfig : TrainingConfig {
 		public UnsupervisedNetwork NetworkType { get; set; }
 
-		public override string EditorName { get { return Translator.Tr(s: "Anomaly Detection 1"); } }
+		public override string EditorName { get { return Translator.Tr("Anomaly Detection 1"); } }
 
 		public override bool CropImageToRoiOnSolution { get { return false; } }
 
@@ -29,9 +29,9 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config {
 
 		public override ScoreType ScoreType { get { return ScoreType.Error; } }
 
-		public override string AutomaticTrainingScore { get { return Translator.Tr(s: "Accuracy") + " [%]"; } }
+		public override string AutomaticTrainingScore { get { return Translator.Tr("Accuracy") + " [%]"; } }
 
-		public override string AutomaticTrainingScoreDescription { get { return Translator.Tr(s: "Ratio of correct classification to all cases."); } }
+		public override string AutomaticTrainingScoreDescription { get { return Translator.Tr("Ratio of correct classification to all cases."); } }
 
 		public override bool UsesCommonRoi { get { return true; } }
 
@@ -146,19 +146,19 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config {
 			xmlRoot.AppendChild(newChild: postprocessingRoot);
 			xmlRoot.AppendChild(newChild: augmentationsRoot);
 			SerializeAlgorithmSettings(root: xmlRoot);
-			xmlRoot.AddNode(name: "ImageWidth", value: ImageWidth);
-			xmlRoot.AddNode(name: "ImageHeight", value: ImageHeight);
-			Preprocessing.Serialize(root: preprocessingRoot);
-			Augmentations.Serialize(root: augmentationsRoot);
-			PostProcessing.Serialize(root: postprocessingRoot);
-			var samplesNode = xmlRoot.AddNode(name: "Samples");
-			samplesNode.AddNode(name: "RoiCommon", value: GenerateUnsupervisedRoiFileName());
+			xmlRoot.AddNode("ImageWidth", value: ImageWidth);
+			xmlRoot.AddNode("ImageHeight", value: ImageHeight);
+			Preprocessing.Serialize(preprocessingRoot);
+			Augmentations.Serialize(augmentationsRoot);
+			PostProcessing.Serialize(postprocessingRoot);
+			var samplesNode = xmlRoot.AddNode("Samples");
+			samplesNode.AddNode("RoiCommon", value: GenerateUnsupervisedRoiFileName());
 			// Only training-set elements are sent. A label of true marks a good image.
 			foreach(var element in Elements.Where(i => i.TypeOfSet == TypeOfSet.Training)) {
-				var xmlSample = samplesNode.AddNode(name: "Sample");
-				xmlSample.AddNode(name: "TypeOfSet", value: element.TypeOfSet.ToString());
-				xmlSample.AddNode(name: "Image", value: element.PreprocessedPath);
-				xmlSample.AddNode(name: "Label", value: element.ActualClass == TrainingClass.TrueClass);
+				var xmlSample = samplesNode.AddNode("Sample");
+				xmlSample.AddNode("TypeOfSet", value: element.TypeOfSet.ToString());
+				xmlSample.AddNode("Image", value: element.PreprocessedPath);
+				xmlSample.AddNode("Label", value: element.ActualClass == TrainingClass.TrueClass);
 			}
 			SerializeDefaultData(document: document, root: xmlRoot);
 			return document;
@@ -169,11 +169,11 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config {
 			root.AppendChild(newChild: xmlNode);
 			// The fixed defaults are sent, not the current T1 and T2. The first two match the
 			// property initializers.
-			xmlNode.AddNode(name: "T1", value: (int)98);
-			xmlNode.AddNode(name: "T2", value: (int)158);
-			xmlNode.AddNode(name: "HeatMapMinimum", value: (int)0);
-			xmlNode.AddNode(name: "HeatMapMiddle", value: (int)127);
-			xmlNode.AddNode(name: "HeatMapMaximum", value: (int)255);
+			xmlNode.AddNode("T1", value: (int)98);
+			xmlNode.AddNode("T2", value: (int)158);
+			xmlNode.AddNode("HeatMapMinimum", value: (int)0);
+			xmlNode.AddNode("HeatMapMiddle", value: (int)127);
+			xmlNode.AddNode("HeatMapMaximum", value: (int)255);
 		}
 
 		protected virtual void SerializeAlgorithmSettings(XmlElement root) {
@@ -181,30 +181,30 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config {
 			if(NetworkType == UnsupervisedNetwork.Local) {
 				if(NetworkApproach == LocalNetworkApproach.Featurewise) {
 					architecture = LocalSemiunsupervisedArchitecture.DetectAnomalies3.ToString();
-					root.AddNode(name: "Density", value: Density);
-					root.AddNode(name: "PatchSize", value: PatchSize);
+					root.AddNode("Density", value: Density);
+					root.AddNode("PatchSize", value: PatchSize);
 				}
 				else if(NetworkApproach == LocalNetworkApproach.Denoising) {
-					root.AddNode(name: "PatchSize", value: PatchSize);
-					root.AddNode(name: "Density", value: Density);
+					root.AddNode("PatchSize", value: PatchSize);
+					root.AddNode("Density", value: Density);
 					architecture = LocalSemiunsupervisedArchitecture.DetectAnomalies4.ToString();
 				}
 				else {
-					root.AddNode(name: "PatchSize", value: PatchSize);
+					root.AddNode("PatchSize", value: PatchSize);
 					architecture = LocalSemiunsupervisedArchitecture.DetectAnomalies1LocalHigh.ToString();
 				}
 				// The Denoising approach is written under the value "Denoising2".
 				if(NetworkApproach == LocalNetworkApproach.Denoising)
-					root.AddNode(name: "NetworkApproach", value: "Denoising2"); // Deprecated parameter value
+					root.AddNode("NetworkApproach", value: "Denoising2"); // Deprecated parameter value
 				else
-					root.AddNode(name: "NetworkApproach", value: NetworkApproach);
+					root.AddNode("NetworkApproach", value: NetworkApproach);
 			}
-			root.AddNode(name: "NetworkType", value: architecture);
-			root.AddNode(name: "NetworkDepth", value: NetworkDepth);
+			root.AddNode("NetworkType", value: architecture);
+			root.AddNode("NetworkDepth", value: NetworkDepth);
 			// Without a configured maximum iteration count, a large constant is sent instead.
-			root.AddNode(name: "Epochs", value: StoppingConditions.MaximumIterationCount ?? StoppingConditions.LARGE_NUMBER_OF_ITERATIONS);
+			root.AddNode("Epochs", value: StoppingConditions.MaximumIterationCount ?? StoppingConditions.LARGE_NUMBER_OF_ITERATIONS);
 			// The invariant culture keeps '.' as the decimal separator whatever the UI locale is.
-			root.AddNode(name: "ImagePatchScale", value: ImagePatchScale.ToString(CultureInfo.InvariantCulture));
+			root.AddNode("ImagePatchScale", value: ImagePatchScale.ToString(CultureInfo.InvariantCulture));
 		}
 
 		protected override void PrepareDeploy() {
@@ -387,14 +387,14 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config {
 			// after this count passes.
 			var numberOfGoodImages = Elements.Where(i => i.TypeOfSet == TypeOfSet.Training).Count(el => el.ActualClass == TrainingClass.TrueClass);
 			if(numberOfGoodImages < 2) {
-				Controller.ReportPreconditionProblem(title: Translator.Tr(s: "Not enough 'Good' images"),
-						message: Translator.Tr(s: "At least two 'Good' training images are needed."));
+				Controller.ReportPreconditionProblem(title: Translator.Tr("Not enough 'Good' images"),
+						message: Translator.Tr("At least two 'Good' training images are needed."));
 				return false;
 			}
 			problematicElement = Elements.Where(i => i.TypeOfSet == TypeOfSet.Training).FirstOrDefault(c => c.ActualClass == TrainingClass.None);
 			if(problematicElement != null) {
-				Controller.ReportPreconditionProblem(title: Translator.Tr(s: "Not all images are labeled"),
-						message: Translator.Tr(s: "Some training images are not labeled 'Good' or 'Bad'."));
+				Controller.ReportPreconditionProblem(title: Translator.Tr("Not all images are labeled"),
+						message: Translator.Tr("Some training images are not labeled 'Good' or 'Bad'."));
 				return false;
 			}
 			return true;
@@ -422,7 +422,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config {
 			// When there are no elements, only the directory is created and no ROI file is
 			// written. An element whose size is 0 throws.
 			if(size.Width == 0 || size.Height == 0)
-				throw new Exception(message: Translator.Tr(s: "Roi is too small."));
+				throw new Exception(message: Translator.Tr("Roi is too small."));
 			// ROI won't be downsampled when ClearImageOutsideRoi = true, so SaveSelectedRoi always has to
 			// account for downsampling.
 			ImageHelpers.SaveSelectedRoi(roi: roi, imageSize: size, downsample: Preprocessing.Downsample,
@@ -563,13 +563,13 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config {
 			var sb = new StringBuilder();
 			sb.AppendLine();
 			if(te.Score.HasValue)
-				sb.AppendLine(Translator.Tr(s: "Score: {0:F3}", args: te.Score.Value));
+				sb.AppendLine(Translator.Tr("Score: {0:F3}", args: te.Score.Value));
 			else
-				sb.AppendLine(Translator.Tr(s: "Score: Not classified yet."));
+				sb.AppendLine(Translator.Tr("Score: Not classified yet."));
 			if(te.Predicted != null)
-				sb.AppendLine(Translator.Tr(s: "Result: ") + ((te.Predicted == TrainingClass.TrueClass) ? Translator.Tr(s: "Good") : Translator.Tr(s: "Bad")));
+				sb.AppendLine(Translator.Tr("Result: ") + ((te.Predicted == TrainingClass.TrueClass) ? Translator.Tr("Good") : Translator.Tr("Bad")));
 			else
-				sb.AppendLine(Translator.Tr(s: "Result: Not classified yet."));
+				sb.AppendLine(Translator.Tr("Result: Not classified yet."));
 			return sb.ToString();
 		}
 
@@ -616,7 +616,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config {
 				// This architecture has new output format: single heatmap and per-image score. Local architectures used to be 3-classes
 				// classifiers and returned multiple heatmaps, but since 1.13 is not the case.
 				if(solutionResult.HeatMaps.Count != 2)
-					throw new Exception(message: Translator.Tr(s: "Invalid results received. Please re-train your model."));
+					throw new Exception(message: Translator.Tr("Invalid results received. Please re-train your model."));
 				using(var heatmap = new Image(other: solutionResult.HeatMaps[1])) {
 					// Because of downsample value: upscale image if needed.
 					heatmap.ResizeImageIfNeeded(newWidth: roiBoundingBox.Width, newHeight: roiBoundingBox.Height, method: ResizeMethod.Bilinear);
@@ -717,21 +717,21 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config {
 
 		public override void InitFilters() {
 			base.InitFilters();
-			elementFilters.Add(new ElementFilter(displayName: Translator.Tr(s: "Labeled 'Good'"),
+			elementFilters.Add(new ElementFilter(displayName: Translator.Tr("Labeled 'Good'"),
 					code: "lg", condition: element => element.ActualClass == TrainingClass.TrueClass));
-			elementFilters.Add(new ElementFilter(displayName: Translator.Tr(s: "Labeled 'Bad'"),
+			elementFilters.Add(new ElementFilter(displayName: Translator.Tr("Labeled 'Bad'"),
 					code: "lb", condition: element => element.ActualClass == TrainingClass.FalseClass));
-			elementFilters.Add(new ElementFilter(displayName: Translator.Tr(s: "Classified as 'Good'"),
+			elementFilters.Add(new ElementFilter(displayName: Translator.Tr("Classified as 'Good'"),
 					code: "cg", condition: element => element.Predicted == TrainingClass.TrueClass));
-			elementFilters.Add(new ElementFilter(displayName: Translator.Tr(s: "Classified as 'Bad'"),
+			elementFilters.Add(new ElementFilter(displayName: Translator.Tr("Classified as 'Bad'"),
 					code: "cb", condition: element => element.Predicted == TrainingClass.FalseClass));
-			elementFilters.Add(new ElementFilter(displayName: Translator.Tr(s: "Not classified"), code: "nc",
+			elementFilters.Add(new ElementFilter(displayName: Translator.Tr("Not classified"), code: "nc",
 					condition: element => element.Predicted == null));
-			elementFilters.Add(new ElementFilter(displayName: Translator.Tr(s: "Correct classification"), code: "cc",
+			elementFilters.Add(new ElementFilter(displayName: Translator.Tr("Correct classification"), code: "cc",
 					condition: element => element.Predicted != null && element.ActualClass == element.Predicted));
-			elementFilters.Add(new ElementFilter(displayName: Translator.Tr(s: "Incorrect classification"), code: "ic",
+			elementFilters.Add(new ElementFilter(displayName: Translator.Tr("Incorrect classification"), code: "ic",
 					condition: element => element.Predicted != null && element.ActualClass != element.Predicted));
-			elementFilters.Add(new ElementFilter(displayName: Translator.Tr(s: "Not confident"), code: "notconf",
+			elementFilters.Add(new ElementFilter(displayName: Translator.Tr("Not confident"), code: "notconf",
 					condition: element => element.IsConfident == false));
 		}
 
