@@ -93,12 +93,12 @@ namespace WelreVio
 				return false;
 			}
 			CloseEditingPlugin();
-			if(ApplicationStatus != ApplicationStatus.Paused && (!(ApplicationStatus == ApplicationStatus.DesignMode || ApplicationStatus == ApplicationStatus.Editing) || !CanRun()))
+			if(ApplicationStatus != ApplicationStatus.Paused && (!(ApplicationStatus == ApplicationStatus.NotStarted) || !CanRun()))
 			{
 				return false;
 			}
 			// Only saves from the design or editing status; resuming from pause never saves.
-			if(DRAMEVANSettings.Instance.Options.SaveBeforeRun && IsProgramChanged && (ApplicationStatus == ApplicationStatus.DesignMode || ApplicationStatus == ApplicationStatus.Editing))
+			if(DRAMEVANSettings.Instance.Options.SaveBeforeRun && IsProgramChanged && (ApplicationStatus == ApplicationStatus.NotStarted))
 			{
 				if(SaveProgram() == ProgramSaveResult.Failed)
 				{
@@ -111,7 +111,7 @@ namespace WelreVio
 			ClearExecutionErrorMarker();
 			executionStatusBar.PrepareForExecution();
 
-			return ApplicationStatus == ApplicationStatus.DesignMode || ApplicationStatus == ApplicationStatus.Editing || ApplicationStatus == ApplicationStatus.Paused;
+			return ApplicationStatus == ApplicationStatus.NotStarted || ApplicationStatus == ApplicationStatus.Paused;
 		}
 
 		private void Run(object sender, EventArgs args)
@@ -123,7 +123,7 @@ namespace WelreVio
 		{
 			if(macrofilter == null || programModel == null || !Equals(macrofilter.ParentProgram, programModel) || !macrofilter.IsStartable)
 				return;
-			if(!(ApplicationStatus == ApplicationStatus.DesignMode || ApplicationStatus == ApplicationStatus.Editing))
+			if(!(ApplicationStatus == ApplicationStatus.NotStarted))
 				return;
 			RunProgram(macrofilter);
 		}
@@ -134,7 +134,7 @@ namespace WelreVio
 			// needs no new preparation.
 			if(ApplicationStatus == ApplicationStatus.IteratingCommonMode)
 			{
-				ApplicationStatus = ApplicationStatus.IteratingStepByStepMode;
+				ApplicationStatus = ApplicationStatus.Iterating;
 			}
 			else
 			{
@@ -143,18 +143,18 @@ namespace WelreVio
 				// The enumeration direction has to be set before PrepareToExecution; it is reset
 				// to forward on every path except iterate back.
 				Executor.SetReversedEnumerationDirection(false);
-				ApplicationStatus = ApplicationStatus.IteratingStepByStepMode;
+				ApplicationStatus = ApplicationStatus.Iterating;
 				// If preparation or the start fails, the status goes back to DesignMode so the
 				// interface does not stay in an iterating state.
 				if(!PrepareToExecution())
 				{
-					ApplicationStatus = ApplicationStatus.DesignMode;
+					ApplicationStatus = ApplicationStatus.NotStarted;
 					return;
 				}
 			}
 			if(!programExecutor.IterateProgram())
 			{
-				ApplicationStatus = ApplicationStatus.DesignMode;
+				ApplicationStatus = ApplicationStatus.NotStarted;
 			}
 		}
 
@@ -163,11 +163,11 @@ namespace WelreVio
 			if(!PrepareProgramRun())
 				return;
 			Executor.SetReversedEnumerationDirection(true);
-			ApplicationStatus = ApplicationStatus.IteratingStepByStepMode;
+			ApplicationStatus = ApplicationStatus.Iterating;
 
 			if(!PrepareToExecution() || !programExecutor.RunAsync(RunningMode.IterateBack))
 			{
-				ApplicationStatus = ApplicationStatus.DesignMode;
+				ApplicationStatus = ApplicationStatus.NotStarted;
 			}
 		}
 
@@ -182,11 +182,11 @@ namespace WelreVio
 			if(!PrepareProgramRun())
 				return;
 			Executor.SetReversedEnumerationDirection(false);
-			ApplicationStatus = ApplicationStatus.IteratingStepByStepMode;
+			ApplicationStatus = ApplicationStatus.Iterating;
 
 			if(!PrepareToExecution() || !programExecutor.IterateMacroAsync(selectedInstance))
 			{
-				ApplicationStatus = ApplicationStatus.DesignMode;
+				ApplicationStatus = ApplicationStatus.NotStarted;
 			}
 		}
 
@@ -211,7 +211,7 @@ namespace WelreVio
 
 			if(!PrepareToExecution(ModelElementHost.Empty, null, selectedInstance) || !programExecutor.RunAsync(mode))
 			{
-				ApplicationStatus = ApplicationStatus.DesignMode;
+				ApplicationStatus = ApplicationStatus.NotStarted;
 			}
 		}
 
@@ -237,7 +237,7 @@ namespace WelreVio
 			// The editing plugin is closed even when pause is not enabled.
 			if(!PauseEnabled)
 				return;
-			ApplicationStatus = ApplicationStatus.PausingExecution;
+			ApplicationStatus = ApplicationStatus.Pausing;
 			programExecutor.PauseAsync();
 		}
 
@@ -292,7 +292,7 @@ namespace WelreVio
 			// sent in every case.
 			if(programExecutor.Busy)
 			{
-				ApplicationStatus = ApplicationStatus.StoppingExecution;
+				ApplicationStatus = ApplicationStatus.Stopping;
 			}
 			programExecutor.StopAsync(StopReason.UserStop);
 		}
@@ -338,7 +338,7 @@ namespace WelreVio
 			}
 			// A pause requested during execution only takes effect in the interface once the
 			// executor stops being busy and reports Paused.
-			if(ApplicationStatus == ApplicationStatus.WaitingForPause && programExecutor.ExecutionState == ExecutionState.Paused)
+			if(ApplicationStatus == ApplicationStatus.Pausing && programExecutor.ExecutionState == ExecutionState.Paused)
 			{
 				ApplicationStatus = ApplicationStatus.Paused;
 			}
@@ -447,7 +447,7 @@ namespace WelreVio
 					// Without Complete visualization, previews are refreshed only when the rerun
 					// finishes. Filters seen before that wait in delayedRerunChanges and are all
 					// flushed together, then the list is cleared.
-					if(e.RerunFinished || DRAMEVANSettings.Instance.Options.ProgramVisualization == ProgramVisualizationMode.Complete)
+					if(e.RerunFinished || DRAMEVANSettings.Instance.Options.ProgramVisualization == ProgramVisualizationMode.UpdateAfterEachFilter)
 					{
 						dataPreviewsPanel.UpdateViewsOfPin(port =>
 						{
@@ -524,7 +524,7 @@ namespace WelreVio
 				return;
 			// Results are synced on every step out until the first iteration completes. After
 			// that, only sequence macros are synced, and only under Complete visualization.
-			if(!isFirstIterationCompleted || instance.MacrofilterClass.Structure == MacroStructure.Sequence && DRAMEVANSettings.Instance.Options.ProgramVisualization == ProgramVisualizationMode.Complete)
+			if(!isFirstIterationCompleted || instance.MacrofilterClass.Structure == MacroStructure.Sequence && DRAMEVANSettings.Instance.Options.ProgramVisualization == ProgramVisualizationMode.UpdateAfterEachFilter)
 			{
 				if(instance.SyncExecutionResults())
 				{
@@ -553,7 +553,7 @@ namespace WelreVio
 					{
 						macrofiltersNavigator.InvalidateExecutionResults(modelLocation.Macrofilter.Name);
 					}
-					if(DRAMEVANSettings.Instance.Options.ProgramVisualization == ProgramVisualizationMode.Complete ||
+					if(DRAMEVANSettings.Instance.Options.ProgramVisualization == ProgramVisualizationMode.UpdateAfterEachFilter ||
 						(modelLocation.Macrofilter == macrofiltersNavigator.CurrentMacrofilter && filterInstance != null && filterInstance.FilterType.FilterKind != FilterKind.Iterator))
 					{
 						UpdateSingleInstancePreview(modelLocation);
@@ -583,7 +583,7 @@ namespace WelreVio
 					}
 				}
 			}
-			else if(DRAMEVANSettings.Instance.Options.ProgramVisualization == ProgramVisualizationMode.Complete)
+			else if(DRAMEVANSettings.Instance.Options.ProgramVisualization == ProgramVisualizationMode.UpdateAfterEachFilter)
 			{
 				// Before the first main-thread iteration completes, the whole macro is resynced
 				// and not just this instance.
@@ -623,7 +623,7 @@ namespace WelreVio
 						observer => observer is PortObserver,
 						keepShownDetails: programExecutor.RunningMode != RunningMode.StepInto);
 				}
-				else if(DRAMEVANSettings.Instance.Options.ProgramVisualization == ProgramVisualizationMode.Simple)
+				else if(DRAMEVANSettings.Instance.Options.ProgramVisualization == ProgramVisualizationMode.UpdateOnceAnIteration)
 				{
 					UpdateAllMacroPortsPreviews(modelLocation.MacrofilterInstance);
 					resultsGrid.InvalidateRowData(

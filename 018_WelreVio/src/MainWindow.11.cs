@@ -51,7 +51,7 @@ namespace WelreVio
                 resultsGrid.ResetRows();
             }
 
-            ApplicationStatus = ZENLEVIO.Common.ApplicationStatus.PAUSED;
+            ApplicationStatus = ZENLEVIO.Common.ApplicationStatus.Paused;
 
             // The selected container and scroll position change only for stepping modes, warnings
             // or breakpoints, so a plain iterate pause leaves the user's view where it is.
@@ -437,7 +437,7 @@ namespace WelreVio
 
             resultsGrid.ResetRows();
 
-            ApplicationStatus = ZENLEVIO.Common.ApplicationStatus.EDIT;
+            ApplicationStatus = ZENLEVIO.Common.ApplicationStatus.NotStarted;
 
             UpdateStartupMacrofilterCombo();
 

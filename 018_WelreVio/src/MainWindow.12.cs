@@ -199,7 +199,7 @@ namespace WelreVio
                         // These columns are hidden here, before the operator panel fills the
                         // control, and hidden again by UpdatePropertiesControlColumns.
                         propertiesControl.HideColumn(ColumnName.OptionalSelector);
-                        propertiesControl.HideColumn(ColumnName.ConnectionSelector);
+                        propertiesControl.HideColumn(ColumnName.Connected);
                         propertiesControl.Owner = this;
                         propertiesControl.DetailedTypeInfoInHelp = false;
                         hmiPanel.PopulatePropertiesControl();
@@ -256,7 +256,7 @@ namespace WelreVio
             {
                 // A column is shown or hidden only when the control has automatic hiding turned on
                 // for it; otherwise the user's own choice is kept.
-                if (column == ColumnName.ConnectionSelector && propertiesControl.AutomaticHideConnectionSelector || column == ColumnName.OptionalSelector && propertiesControl.AutomaticHideOptionalSelector)
+                if (column == ColumnName.Connected && propertiesControl.AutomaticHideConnectionSelector || column == ColumnName.OptionalSelector && propertiesControl.AutomaticHideOptionalSelector)
                 {
                     if (show)
                         propertiesControl.ShowColumn(column);
@@ -270,21 +270,21 @@ namespace WelreVio
                 case ProgramElementType.FilterInstance:
                 case ProgramElementType.MacrofilterSymbol:
                 case ProgramElementType.MacrofilterVariantPortSymbol:
-                    updateColumn(ColumnName.ConnectionSelector, true);
+                    updateColumn(ColumnName.Connected, true);
                     // The optional selector column is dropped in the compact editor view.
                     updateColumn(ColumnName.OptionalSelector, AVSSettings.Instance.Options.ProgramEditorSettings.EditorViewType != EditorViewType.Compact);
                     break;
                 case ProgramElementType.GlobalParameter:
-                    updateColumn(ColumnName.ConnectionSelector, true);
+                    updateColumn(ColumnName.Connected, true);
                     updateColumn(ColumnName.OptionalSelector, false);
                     break;
                 case ProgramElementType.HMI:
-                    updateColumn(ColumnName.ConnectionSelector, false);
+                    updateColumn(ColumnName.Connected, false);
                     updateColumn(ColumnName.OptionalSelector, false);
                     break;
                 // Unrecognised or empty selections get the same columns as a block.
                 default:
-                    updateColumn(ColumnName.ConnectionSelector, true);
+                    updateColumn(ColumnName.Connected, true);
                     updateColumn(ColumnName.OptionalSelector, AVSSettings.Instance.Options.ProgramEditorSettings.EditorViewType != EditorViewType.Compact);
                     break;
             }

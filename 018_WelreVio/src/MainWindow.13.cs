@@ -336,8 +336,8 @@ namespace WelreVio
 
 			// Rerun is offered only while editing or paused. Every other status shows the control
 			// with a reason.
-			if (ApplicationStatus == ApplicationStatus.EditModePaused || ApplicationStatus == ApplicationStatus.DiagnosticalModePaused
-				|| ApplicationStatus == ApplicationStatus.Edit)
+			if (ApplicationStatus == ApplicationStatus.Paused
+				|| ApplicationStatus == ApplicationStatus.NotStarted)
 			{
 				this.propertiesControl.Rerun = PropertiesControl.RerunState.Active;
 				this.propertiesControl.RerunReason = string.Empty;
@@ -355,7 +355,7 @@ namespace WelreVio
 		/// </summary>
 		private void UpdateRerunStateForGlobalParameter()
 		{
-			if (ApplicationStatus == ApplicationStatus.EditModePaused || ApplicationStatus == ApplicationStatus.DiagnosticalModePaused)
+			if (ApplicationStatus == ApplicationStatus.Paused)
 			{
 				this.propertiesControl.Rerun = PropertiesControl.RerunState.Visible;
 				this.propertiesControl.RerunReason =

@@ -72,7 +72,7 @@ namespace WelreVio
 
                     if (output is LinkParameterPort linkParameter)
                     {
-                        dsType = DataSource.Type.Link;
+                        dsType = DataSource.Type.External;
                         dsLabel = Path.GetFileName(linkParameter.Path);
                     }
                     else if (dsLabel.StartsWith("HMI."))
@@ -82,18 +82,18 @@ namespace WelreVio
                     }
                     else
                     {
-                        dsType = DataSource.Type.Global;
+                        dsType = DataSource.Type.GlobalParameter;
                     }
                 }
 
                 if (output is FilterInstanceOutput dsFilterInstanceOutput)
                 {
-                    dsType = DataSource.Type.Filter;
+                    dsType = DataSource.Type.InstanceOutput;
                     FilterInstance dsFilter = dsFilterInstanceOutput.ParentFilter;
 
                     if (dsFilter.FilterType is ExpressionRepoItem)
                     {
-                        dsType = DataSource.Type.Expression;
+                        dsType = DataSource.Type.FormulaOutput;
                     }
 
                     if (!dsFilterInstanceOutput.HasLabel)
@@ -121,14 +121,14 @@ namespace WelreVio
                 {
                     if (!vi.Parent.HasLabel)
                     {
-                        dsType = DataSource.Type.Variant;
+                        dsType = DataSource.Type.MacrofilterInput;
                     }
                     else
                     {
                         // When the variant's parent has a label, the port is listed twice. The
                         // disabled Variant entry is added first, and the Label entry built after
                         // the type checks follows it.
-                        DataSource ds = new DataSource(DataSource.Type.Variant, output.Name, dsLabel, output.FullLocationDescription, displayName, IsConnectedTo(input, vi));
+                        DataSource ds = new DataSource(DataSource.Type.MacrofilterInput, output.Name, dsLabel, output.FullLocationDescription, displayName, IsConnectedTo(input, vi));
                         ds.Enabled = false;
                         dsLabel = vi.Parent.DataSourceLabel;
                         dsType = DataSource.Type.Label;
@@ -140,12 +140,12 @@ namespace WelreVio
                 {
                     if (!vs.Parent.HasLabel)
                     {
-                        dsType = DataSource.Type.Variant;
+                        dsType = DataSource.Type.MacrofilterInput;
                         displayName = vs.BasePort.Name;
                     }
                     else
                     {
-                        DataSource ds = new DataSource(DataSource.Type.Variant, vs.Name, dsLabel, vs.FullLocationDescription, displayName, IsConnectedTo(input, vs));
+                        DataSource ds = new DataSource(DataSource.Type.MacrofilterInput, vs.Name, dsLabel, vs.FullLocationDescription, displayName, IsConnectedTo(input, vs));
                         ds.Enabled = false;
                         dsLabel = vs.Parent.DataSourceLabel;
                         dsType = DataSource.Type.Label;
@@ -157,11 +157,11 @@ namespace WelreVio
                 {
                     if (!rs.Register.HasLabel)
                     {
-                        dsType = DataSource.Type.Variant;
+                        dsType = DataSource.Type.MacrofilterInput;
                     }
                     else
                     {
-                        DataSource ds = new DataSource(DataSource.Type.Variant, rs.Name, dsLabel, rs.FullLocationDescription, displayName, IsConnectedTo(input, rs));
+                        DataSource ds = new DataSource(DataSource.Type.MacrofilterInput, rs.Name, dsLabel, rs.FullLocationDescription, displayName, IsConnectedTo(input, rs));
                         ds.Enabled = false;
                         dsLabel = rs.Register.DataSourceLabel;
                         dsType = DataSource.Type.Label;
@@ -194,7 +194,7 @@ namespace WelreVio
             // Variant entries are dropped only after the grouping pass, so they still take part in
             // choosing which group comes first. The disabled Variant entries added for labelled
             // variant ports are removed here too, so they never reach the caller.
-            dataSources = dataSources.Where(ds => ds.Type != DataSource.Type.Variant).ToList();
+            dataSources = dataSources.Where(ds => ds.SourceType != DataSource.Type.MacrofilterInput).ToList();
             return dataSources.ToArray();
         }
 

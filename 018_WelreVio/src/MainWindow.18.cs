@@ -121,7 +121,7 @@ namespace WelreVio
 			// the menu wording identical to wherever else these modes are displayed.
 			updateAfterEachFilterToolStripMenuItem.Text = ProgramVisualizationMode.UpdateAfterEachFilter.ToTranslatedString();
 			updateOnceAnIterationToolStripMenuItem.Text = ProgramVisualizationMode.UpdateOnceAnIteration.ToTranslatedString();
-			disableVisualizationToolStripMenuItem.Text = ProgramVisualizationMode.UpdateNoPreviews.ToTranslatedString();
+			disableVisualizationToolStripMenuItem.Text = ProgramVisualizationMode.DisableVisualization.ToTranslatedString();
 			previewsQualityToolStripMenuItem.Text = Translator.Tr("Preview Quality");
 			previewFastQualityToolStripMenuItem.Text = Translator.Tr("Fast");
 			previewBalancedQualityToolStripMenuItem.Text = Translator.Tr("Balanced");

@@ -362,7 +362,7 @@ namespace WelreVio
         {
             this.tsMinimalDisplayModeToolStripMenuItem.Checked = AVSSettings.Instance.Options.ProgramEditorSettings.EditorViewType == EditorViewType.Minimal;
             this.tsCompactDisplayModeToolStripMenuItem.Checked = AVSSettings.Instance.Options.ProgramEditorSettings.EditorViewType == EditorViewType.Compact;
-            this.tsFullDisplayModeToolStripMenuItem.Checked = AVSSettings.Instance.Options.ProgramEditorSettings.EditorViewType == EditorViewType.Complete;
+            this.tsFullDisplayModeToolStripMenuItem.Checked = AVSSettings.Instance.Options.ProgramEditorSettings.EditorViewType == EditorViewType.Full;
         }
 
         /// <summary>
@@ -383,7 +383,7 @@ namespace WelreVio
             this.filmstripToolStripMenuItem.Checked = this.filmstripWindow.IsOpen;
             this.minimalDisplayModeToolStripMenuItem.Checked = AVSSettings.Instance.Options.ProgramEditorSettings.EditorViewType == EditorViewType.Minimal;
             this.compactDisplayModeToolStripMenuItem.Checked = AVSSettings.Instance.Options.ProgramEditorSettings.EditorViewType == EditorViewType.Compact;
-            this.fullDisplayModeToolStripMenuItem.Checked = AVSSettings.Instance.Options.ProgramEditorSettings.EditorViewType == EditorViewType.Complete;
+            this.fullDisplayModeToolStripMenuItem.Checked = AVSSettings.Instance.Options.ProgramEditorSettings.EditorViewType == EditorViewType.Full;
             // "Dock windows" is only enabled when at least one open tool window is floating, or a
             // preview document is undocked. The results, hints, search and filmstrip windows are
             // not part of this test.
@@ -534,7 +534,7 @@ namespace WelreVio
         /// </summary>
         private void fullDisplayModeToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            AVSSettings.Instance.Options.ProgramEditorSettings.EditorViewType = EditorViewType.Complete;
+            AVSSettings.Instance.Options.ProgramEditorSettings.EditorViewType = EditorViewType.Full;
             this.minimalDisplayModeToolStripMenuItem.Checked = false;
             this.compactDisplayModeToolStripMenuItem.Checked = false;
             this.fullDisplayModeToolStripMenuItem.Checked = true;

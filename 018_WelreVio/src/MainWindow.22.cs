@@ -308,7 +308,7 @@ namespace WelreVio
                         instance.InitializedInExecutor
                     && programExecutor.EnqueueInputChange(e.InputPort, instance)
                     && programExecutor.ExecutionState == Execution.ExecutionState.Rerunning) {
-                    ApplicationStatus = ZENLEVIO.Common.ApplicationStatus.ProcessingData;
+                    ApplicationStatus = ZENLEVIO.Common.ApplicationStatus.RerunningFilter;
                 }
             } else {
                 macrofiltersNavigator.InvalidateAllProgramEditors(e.InputPort);
@@ -369,7 +369,7 @@ namespace WelreVio
              && e.OutputPort.ParentMacro == selectedMacrofilterInstance.MacrofilterClass) {
                  if (programExecutor.EnqueueProperyOutput(e.OutputPort, selectedMacrofilterInstance) && programExecutor.ExecutionState == Execution.ExecutionState.Rerunning)
                  {
-                    ApplicationStatus = ZENLEVIO.Common.ApplicationStatus.ProcessingData;
+                    ApplicationStatus = ZENLEVIO.Common.ApplicationStatus.RerunningFilter;
                 }
                 else
                 {

@@ -374,9 +374,9 @@ namespace WelreVio
             // The data type column is hidden only in the simplified editor view and shown in all
             // others.
             if (AVSSettings.Instance.Options.ProgramEditorSettings.EditorViewType == EditorViewType.Simplified)
-                this.propertiesControl.HideColumn(ColumnName.DataType);
+                this.propertiesControl.HideColumn(ColumnName.Type);
             else
-                this.propertiesControl.ShowColumn(ColumnName.DataType);
+                this.propertiesControl.ShowColumn(ColumnName.Type);
         }
 
         protected void PrepareLayoutSettings()

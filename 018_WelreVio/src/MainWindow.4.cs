@@ -458,7 +458,7 @@ namespace WelreVio
 
             // The status is set before the GUI update so controls are enabled for the stopped
             // state.
-            ApplicationStatus = ApplicationStatus.Stopped;
+            ApplicationStatus = ApplicationStatus.NotStarted;
 
             UpdateGUIState();
 

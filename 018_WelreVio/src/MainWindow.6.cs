@@ -380,7 +380,7 @@ namespace WelreVio
                 }
                 // Block-kind elements are selected but not highlighted as a match.
                 if (!element.IsBlockKind)
-                    highlightService.Highlight(element, HighlightType.Match);
+                    highlightService.Highlight(element, HighlightType.Found);
 
                 selectionService.Select(element);
                 // ignoreVisible forces scrolling even when the selection may already be considered

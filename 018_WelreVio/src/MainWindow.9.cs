@@ -167,7 +167,7 @@ namespace WelreVio {
 				executionStatusBar.ClearCallStack();
 				// Visualizing only the last iteration during Play freezes previews, console and
 				// execution markers now; they are meant to stay suspended until the run completes.
-				if(AVSSettings.Instance.Options.ProgramVisualization == ProgramVisualizationMode.DuringLastIteration && ApplicationStatus == ApplicationStatus.Play) {
+				if(AVSSettings.Instance.Options.ProgramVisualization == ProgramVisualizationMode.DuringLastIteration && ApplicationStatus == ApplicationStatus.Running) {
 					foreach(DataPreviewDocument doc in dataPreviewsPanel.DataPreviewWindows)
 						doc.SuspendUpdate();
 					dataPreviewsPanel.PreviewsVisualizationLocked = true;
@@ -280,7 +280,7 @@ namespace WelreVio {
 			if(!PrepareProgramRun())
 				return;
 			Executor.SetReversedEnumerationDirection(false);
-			ApplicationStatus = ApplicationStatus.Play;
+			ApplicationStatus = ApplicationStatus.Running;
 			if(PrepareToExecution(ModelElementHost.Empty, macroToRun, null) && programExecutor.RunAsync(RunningMode.Run))
 				return;
 			ApplicationStatus = ApplicationStatus.Edit;
@@ -308,7 +308,7 @@ namespace WelreVio {
 			if(!PrepareProgramRun())
 				return;
 			Executor.SetReversedEnumerationDirection(false);
-			ApplicationStatus = ApplicationStatus.Play;
+			ApplicationStatus = ApplicationStatus.Running;
 			if(PrepareToExecution(element, null, null) && programExecutor.RunAsync(RunningMode.Run))
 				return;
 			ApplicationStatus = ApplicationStatus.Edit;

@@ -416,12 +416,12 @@ namespace WelreVio
         }
         catch (UpgradeException ex)
         {
-            projectCondition = ProjectCondition.Broken;
+            projectCondition = ProjectCondition.Unknown;
             analyzeErrorDetails = ex.Message;
         }
         catch
         {
-            projectCondition = ProjectCondition.Broken;
+            projectCondition = ProjectCondition.Unknown;
         }
 
         bool updateProject;
@@ -429,11 +429,11 @@ namespace WelreVio
 
         switch (projectCondition)
         {
-            case ProjectCondition.Compatibile:
+            case ProjectCondition.UpToDate:
                 updateProject = false;
                 break;
 
-            case ProjectCondition.Incompatible:
+            case ProjectCondition.OutdatedDataFiles:
                 if (MessageBox.ShowCustom(new MessageBoxParameters
                 {
                     Header = Translator.Tr("Do you want to open incompatible project?"),
@@ -451,7 +451,7 @@ namespace WelreVio
                 updateProject = false;
                 break;
 
-            case ProjectCondition.MayBeIncompatible:
+            case ProjectCondition.Incompatible:
                 if (MessageBox.ShowCustom(new MessageBoxParameters
                 {
                     Header = Translator.Tr("Do you want to open incompatible project?"),
@@ -467,7 +467,7 @@ namespace WelreVio
                 updateProject = false;
                 break;
 
-            case ProjectCondition.Old:
+            case ProjectCondition.Updatable:
                 DialogResult dialogResult = MessageBox.ShowCustom(new MessageBoxParameters
                 {
                     Owner = this,
@@ -495,7 +495,7 @@ namespace WelreVio
                 }
                 break;
 
-            case ProjectCondition.TooNew:
+            case ProjectCondition.FromFuture:
                 if (MessageBox.ShowCustom(new MessageBoxParameters
                 {
                     Header = Translator.Tr("Do you want to open incompatible project?"),
@@ -511,7 +511,7 @@ namespace WelreVio
                 updateProject = false;
                 break;
 
-            case ProjectCondition.Broken:
+            case ProjectCondition.Unknown:
             default:
                 {
                     // A broken project keeps tryToLoadAnyway set unless the user cancels. Choosing
