@@ -477,7 +477,7 @@ namespace WelreVio
 					UpdateExecutionResults(filterInstance, parentFilterLocation.MacrofilterInstance);
 					if(e.RerunStatus == ZENLEVIO.Common.Executor.ProcessStatus.Error)
 					{
-						Log.Instance.WriteMessage(LogLevel.Error, ZENLEVIO.Common.Translator.Tr("Error in execution of instance #{0} in {1}", filterInstance.FindInstanceIndex(), filterInstance.ParentSection.ShortLocationDescription), new ConsoleSelectionObject(filterInstance, SelectionType.ExecError));
+						Log.Instance.WriteMessage(LogLevel.Error, ZENLEVIO.Common.Translator.Tr("Error in execution of instance #{0} in {1}", filterInstance.FindInstanceIndex(), filterInstance.ParentSection.ShortLocationDescription), new ConsoleSelectionObject(filterInstance, ZENLEVIO.Common.SelectionType.Error));
 						// Ghost instances get a log entry but no error marker in the navigator.
 						if(!parentFilterLocation.MacrofilterInstance.IsGhostInstance)
 						{

@@ -461,7 +461,7 @@ namespace WelreVio
                 {
                     case Program.ProgramElementType.FilterInstance:
                         return PropertiesWindowOwner.Filter;
-                    case Program.ProgramElementType.HMI_MODULE:
+                    case Program.ProgramElementType.HMIDesigner:
                         return PropertiesWindowOwner.Hmi;
                     case Program.ProgramElementType.GlobalParameter:
                         // Only port-based global parameters own the properties window; other
@@ -503,11 +503,11 @@ namespace WelreVio
                     text += "</ul>";
 
                     break;
-                case Program.ProgramElementType.MACRO_INPUT_PROXY:
+                case Program.ProgramElementType.MacrofilterInputs:
                     text = "<h1>" + ZENLEVIO.Common.Translator.Tr("Macrofilter Inputs") + "</h1>";
                     text += "<p>" + ZENLEVIO.Common.Translator.Tr("Macrofilter Inputs contain ports with data coming from inputs of this macrofilter's instances.") + "</p>";
                     break;
-                case Program.ProgramElementType.MACRO_OUTPUT_PROXY:
+                case Program.ProgramElementType.MacrofilterOutputs:
                     text = "<h1>" + ZENLEVIO.Common.Translator.Tr("Macrofilter Outputs") + "</h1>";
                     text += "<p>" + ZENLEVIO.Common.Translator.Tr("Macrofilter Outputs contain ports with this macrofilter's results.") + "</p>";
                     break;

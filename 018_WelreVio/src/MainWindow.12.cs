@@ -149,7 +149,7 @@ namespace WelreVio
                 // only if that port belongs to the same block.
                 foreach (var item in elements)
                 {
-                    if (representativeInput == null && item.Type == ProgramElementType.MacrofilterSymbol)
+                    if (representativeInput == null && item.Type == ProgramElementType.Macrofilter)
                     {
                         // A macrofilter symbol shows the whole macrofilter and ends the scan, so
                         // nothing after it in the selection is looked at.
@@ -163,7 +163,7 @@ namespace WelreVio
                         PopulatePropertiesControl(representativeInput, null);
                         selectionRepresentative = item;
                     }
-                    else if (representativeInput == null && item.Type == ProgramElementType.MacrofilterVariantPortSymbol)
+                    else if (representativeInput == null && item.Type == ProgramElementType.MacrofilterOutputs)
                     {
                         representativeInput = item.ParentMacrofilterVariant;
                         // Only outputs of the variant, or end-port properties wrapping an output,
@@ -189,7 +189,7 @@ namespace WelreVio
                         selectionRepresentative = item;
                         break;
                     }
-                    if (representativeInput == null && item.Type == ProgramElementType.HMI && hmiPanel != null)
+                    if (representativeInput == null && item.Type == ProgramElementType.HMIDesigner && hmiPanel != null)
                     {
                         // The two tool strip buttons are kept as an exclusive pair that mirrors
                         // the panel's events mode.
@@ -239,7 +239,7 @@ namespace WelreVio
 
             // Read after the try block, so an exception still leaves the toolbar and header in a
             // consistent state for whatever representative was set.
-            var isHmiMode = this.selectionRepresentative.Type == ProgramElementType.HMI;
+            var isHmiMode = this.selectionRepresentative.Type == ProgramElementType.HMIDesigner;
             this.propertiesToolStrip.Visible = isHmiMode;
             this.propertiesControl.HeaderVisible = !isHmiMode;
 
@@ -268,8 +268,8 @@ namespace WelreVio
             switch (this.selectionRepresentative.Type)
             {
                 case ProgramElementType.FilterInstance:
-                case ProgramElementType.MacrofilterSymbol:
-                case ProgramElementType.MacrofilterVariantPortSymbol:
+                case ProgramElementType.Macrofilter:
+                case ProgramElementType.MacrofilterOutputs:
                     updateColumn(ColumnName.Connected, true);
                     // The optional selector column is dropped in the compact editor view.
                     updateColumn(ColumnName.OptionalSelector, AVSSettings.Instance.Options.ProgramEditorSettings.EditorViewType != EditorViewType.Compact);
@@ -278,7 +278,7 @@ namespace WelreVio
                     updateColumn(ColumnName.Connected, true);
                     updateColumn(ColumnName.OptionalSelector, false);
                     break;
-                case ProgramElementType.HMI:
+                case ProgramElementType.HMIDesigner:
                     updateColumn(ColumnName.Connected, false);
                     updateColumn(ColumnName.OptionalSelector, false);
                     break;
@@ -300,8 +300,8 @@ namespace WelreVio
             string textTitle = null;
             switch (this.selectionRepresentative.Type)
             {
-                case ProgramElementType.MacrofilterSymbol:
-                case ProgramElementType.MacrofilterVariantPortSymbol:
+                case ProgramElementType.Macrofilter:
+                case ProgramElementType.MacrofilterOutputs:
                     textTitle = string.Format("{0} - {1}", Translator.Tr("Properties"), this.selectionRepresentative.ParentMacrofilter.Name);
                     break;
                 case ProgramElementType.FilterInstance:
@@ -311,7 +311,7 @@ namespace WelreVio
                     if (this.selectionRepresentative.GlobalParameter is GlobalParameterPort)
                         textTitle = string.Format("{0} - {1}", Translator.Tr("Properties"), ((GlobalParameterPort)this.selectionRepresentative.GlobalParameter).Name);
                     break;
-                case ProgramElementType.HMI:
+                case ProgramElementType.HMIDesigner:
                     if (this.hmiPanel != null)
                     {
                         textTitle = this.hmiPanel.EventsEditMode ? Translator.Tr("Events") : Translator.Tr("Properties");
@@ -346,7 +346,7 @@ namespace WelreVio
             if ((types & SelectionType.Blocks) != SelectionType.None && macrofiltersNavigator.CurrentEditor != null)
                 dataPreviewsPanel.SetSelectedBlocks(macrofiltersNavigator.CurrentEditor.MacrofilterVariant, macrofiltersNavigator.CurrentEditor.MacrofilterInstance, currentPortSelection);
 
-            UpdateSelectedPortObservers(ResultsContentMode.Set);
+            UpdateSelectedPortObservers(ResultsContentMode.Selection);
             // The grid is cleared and then only observers whose port is currently selected are
             // marked again.
             resultsGrid.ClearSelection();

@@ -28,7 +28,7 @@ namespace WelreVio
 		/// null updateReason means the update applies to every results mode. A mode that differs
 		/// from the active one means nothing is done.
 		/// </summary>
-		private void UpdateSelectedPortObservers(ResultsContentMode? updateReason)
+		private void UpdateSelectedPortObservers(ResultsContentMode? updateReason = null)
 		{
 			// Don't update selected port observers if the update concerns another results content mode
 			if (updateReason != null && updateReason != AVSSettings.Instance.Options.ResultsSettings.Mode)
@@ -111,7 +111,7 @@ namespace WelreVio
 				// Ports are grouped by base name and then flattened again, so ports that share a
 				// base name end up next to each other in the results view, in the order their
 				// groups first appear.
-				List<InstancedPort> selectedPorts = selected.Where(e => e.Type == ProgramElementType.VariantStartInputsBlock).SelectMany(e =>
+				List<InstancedPort> selectedPorts = selected.Where(e => e.Type == ProgramElementType.MacrofilterInputs).SelectMany(e =>
 					e.ParentMacrofilterVariant.VariantStartPorts.Where(p => GetMacrofilterBlockType(p) == MacrofilterBlockType.Inputs)
 						.Select(p => e.MacrofilterInstance.GetInstancePort(p))).GroupBy(p => p.OriginalPort.GetBaseName()).SelectMany(group => group).ToList();
 				selectedPorts.AddRange(selected.Where(e => e.Type == ProgramElementType.VariantStartRegistersBlock).SelectMany(e =>
@@ -125,7 +125,7 @@ namespace WelreVio
 				HashSet<PortObserver> updated = new HashSet<PortObserver>();
 				// Start ports are built against a single variant, the first one that owns an
 				// inputs or registers block in the selection.
-				MacrofilterVariant variant = selected.FirstOrDefault(e => e.IsAnyOf(ProgramElementType.VariantStartInputsBlock, ProgramElementType.VariantStartRegistersBlock))?.ParentMacrofilterVariant;
+				MacrofilterVariant variant = selected.FirstOrDefault(e => e.IsAnyOf(ProgramElementType.MacrofilterInputs, ProgramElementType.VariantStartRegistersBlock))?.ParentMacrofilterVariant;
 				if (variant != null)
 				{
 					foreach (var blockType in selectedPorts.Where(o => o.OriginalPort is VariantStartPort).ToLookup(port => GetMacrofilterBlockType(port.OriginalPort as VariantStartPort)))
@@ -280,7 +280,7 @@ namespace WelreVio
 			FilterInstance filterInstance = inputsContainer as FilterInstance;
 			if (filterInstance != null && filterInstance.ParentSection.IsInitialize)
 			{
-				this.propertiesControl.Rerun = PropertiesControl.RerunState.Visible;
+				this.propertiesControl.Rerun = PropertiesControl.RerunState.Inactive;
 				this.propertiesControl.RerunReason = Translator.Tr("Filters in initialize section does not perform rerun.");
 				return;
 			}
@@ -289,7 +289,7 @@ namespace WelreVio
 			// The VisualStudio and Note cases repeat types that were already caught above.
 			if (inputsContainer.FilterType.FilterType != FilterType.None)
 			{
-				this.propertiesControl.Rerun = PropertiesControl.RerunState.Visible;
+				this.propertiesControl.Rerun = PropertiesControl.RerunState.Inactive;
 				string rerunReason;
 
 				switch (inputsContainer.FilterType.FilterType)
@@ -329,7 +329,7 @@ namespace WelreVio
 			if (SelectedInputsContainer is MacrofilterVariant)
 			{
 				// Variant selected
-				this.propertiesControl.Rerun = PropertiesControl.RerunState.Visible;
+				this.propertiesControl.Rerun = PropertiesControl.RerunState.Inactive;
 				this.propertiesControl.RerunReason = Translator.Tr("Changing values on macrofilter variant block does not perform rerun.");
 				return;
 			}
@@ -344,7 +344,7 @@ namespace WelreVio
 			}
 			else
 			{
-				this.propertiesControl.Rerun = PropertiesControl.RerunState.Visible;
+				this.propertiesControl.Rerun = PropertiesControl.RerunState.Inactive;
 				this.propertiesControl.RerunReason = Translator.Tr("Application is not started.");
 			}
 		}
@@ -357,7 +357,7 @@ namespace WelreVio
 		{
 			if (ApplicationStatus == ApplicationStatus.Paused)
 			{
-				this.propertiesControl.Rerun = PropertiesControl.RerunState.Visible;
+				this.propertiesControl.Rerun = PropertiesControl.RerunState.Inactive;
 				this.propertiesControl.RerunReason =
 					 Translator.Tr("Global parameters cannot be modified when application is running.");
 				return;

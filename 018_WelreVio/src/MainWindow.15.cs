@@ -361,7 +361,7 @@ namespace WelreVio
                     {
                         Log.Instance.WriteMessage(LogLevel.Warning,
                             inputsArraySynchronization.ProblemDescription,
-                            new ConsoleSelectionObject(inputsArraySynchronization.Filter ?? (object)inputsArraySynchronization.ParentMacrofilterVariant, SelectionType.NormalSelect, true));
+                            new ConsoleSelectionObject(inputsArraySynchronization.Filter ?? (object)inputsArraySynchronization.ParentMacrofilterVariant, ZENLEVIO.Common.SelectionType.Normal, true));
                     }
                 }
 
@@ -606,7 +606,7 @@ namespace WelreVio
                         errorMessages += "\n " + output.Name + ": " + error.Message;
                 }
 
-                Log.Instance.WriteMessage(LogLevel.Warning, Translator.Tr("Invalid formula #{0} in {1}. Details: {2}", instance.FindInstanceIndex(), instance.ParentSection.ShortLocationDescription, errorMessages), new ConsoleSelectionObject(instance, SelectionType.NormalSelect, true));
+                Log.Instance.WriteMessage(LogLevel.Warning, Translator.Tr("Invalid formula #{0} in {1}. Details: {2}", instance.FindInstanceIndex(), instance.ParentSection.ShortLocationDescription, errorMessages), new ConsoleSelectionObject(instance, ZENLEVIO.Common.SelectionType.Normal, true));
             }
         }
 

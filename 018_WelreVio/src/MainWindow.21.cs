@@ -66,7 +66,7 @@ namespace WelreVio
         {
             get
             {
-                return selectionRepresentative.Type == ProgramElementType.MacrofilterParameter ?
+                return selectionRepresentative.Type == ProgramElementType.GlobalParameter ?
                     selectionRepresentative.GlobalParameter as GlobalParameterPort : null;
             }
         }
@@ -572,9 +572,9 @@ namespace WelreVio
                                     }
                                     break;
                                 case ProgramElementType.MacrofilterVariantInput:
-                                case ProgramElementType.MacrofilterInstanceInput:
+                                case ProgramElementType.FilterInstanceInput:
                                 case ProgramElementType.MacrofilterVariantOutput:
-                                case ProgramElementType.MacrofilterInstanceOutput:
+                                case ProgramElementType.FilterInstanceOutput:
                                     // For a port on a macrofilter instance or variant, the filter
                                     // instance that owns it is highlighted.
                                     highlightService.Highlight(

@@ -235,7 +235,7 @@ namespace WelreVio
             MarkProgramAsChanged();
             // Observers are refreshed only when all data is shown or blocks are selected;
             // otherwise the visible observers do not depend on the edit.
-            if (AVSSettings.Instance.Options.ResultsSettings.Mode == ResultsContentMode.AllAvailableData ||
+            if (AVSSettings.Instance.Options.ResultsSettings.Mode == ResultsContentMode.CurrentMacrofilter ||
                 (selectionService.GetSelectionType() & WelreVio.Controls.ProgramEditor.SelectionType.Blocks) != WelreVio.Controls.ProgramEditor.SelectionType.None) {
                 UpdateSelectedPortObservers();
             }
@@ -727,7 +727,7 @@ namespace WelreVio
         {
             var container = macrofiltersNavigator.SelectedContainer;
             dataPreviewsPanel.SetSelectedMacro(container.MacrofilterVariant, container.MacrofilterInstance);
-            UpdateSelectedPortObservers((ResultsContentMode.AllAvailableData));
+            UpdateSelectedPortObservers((ResultsContentMode.CurrentMacrofilter));
             UpdateIterationButtonsState();
         }
         #endregion

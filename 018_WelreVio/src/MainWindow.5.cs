@@ -872,7 +872,7 @@ namespace WelreVio
             // selection instead of an out-of-range lookup.
             if (macrofilterVariant != null && instanceNumber < macrofilterVariant.InstancesCount)
             {
-                return new ConsoleSelectionObject(macrofilterVariant.GetInstance(instanceNumber), SelectionType.Error, true);
+                return new ConsoleSelectionObject(macrofilterVariant.GetInstance(instanceNumber), ZENLEVIO.Common.SelectionType.Error, true);
             }
             else
             {

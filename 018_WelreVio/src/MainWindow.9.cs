@@ -50,7 +50,7 @@ namespace WelreVio {
 					dataPreviewsPanel.UpdateViewsOfPin(PortFinder.GetMacroRegisterPortFinder(location.MacrofilterInstance));
 				else if(macroElementHost.Type == ProgramElementType.MacrofilterInput)
 					dataPreviewsPanel.UpdateViewsOfPin(PortFinder.GetMacroInputPortFinder(location.MacrofilterInstance));
-				else if(macroElementHost.Type == ProgramElementType.MacrofilterEnd)
+				else if(macroElementHost.Type == ProgramElementType.MacrofilterOutputs)
 					dataPreviewsPanel.UpdateViewsOfPin(PortFinder.GetMacroEndPortFinder(location.MacrofilterInstance));
 				resultsGrid.InvalidateRowData(observer => observer is VariantStartPortObserver && ((VariantStartPortObserver)observer).ParentMacroInstance == location.MacrofilterInstance, programExecutor.RunningMode != RunningMode.Run);
 			}
@@ -291,7 +291,7 @@ namespace WelreVio {
 				return;
 			// Only filters, macrofilters and macrofilter ends can be targets, matching the element
 			// types InitializeBreakPoints turns into a run-until-here breakpoint.
-			if (element.Type != ProgramElementType.FilterInstance && element.Type != ProgramElementType.Macrofilter && element.Type != ProgramElementType.MacrofilterEnd)
+			if (element.Type != ProgramElementType.FilterInstance && element.Type != ProgramElementType.Macrofilter && element.Type != ProgramElementType.MacrofilterOutputs)
 				return;
 			MacrofilterInstance macrofilterInstance = element.MacrofilterInstance;
 			if(macrofilterInstance == null || macrofilterInstance.IsGhostInstance)
@@ -371,7 +371,7 @@ namespace WelreVio {
 			if(!runUntilHerePoint.IsEmpty) {
 				if(runUntilHerePoint.Type == ProgramElementType.FilterInstance || runUntilHerePoint.Type == ProgramElementType.Macrofilter)
 					breakPoints.Add(new RunUntilHereBreakPoint(runUntilHerePoint.FilterInstance, runUntilHerePoint.MacrofilterInstance));
-				else if(runUntilHerePoint.Type == ProgramElementType.MacrofilterEnd)
+				else if(runUntilHerePoint.Type == ProgramElementType.MacrofilterOutputs)
 					breakPoints.Add(new RunUntilHereBreakPoint(runUntilHerePoint.ParentMacrofilterVariant, runUntilHerePoint.MacrofilterInstance));
 			}
 			ProblemFiltrationOptions problemFiltrationOptions = new ProblemFiltrationOptions() {
