@@ -44,12 +44,12 @@ namespace WelreVio
 					// MacrofilterOutputs case, since a switch body shares one scope.
 					bool HasBefore(ExecutionBreakPointLocation value)
 					{
-						return (value & ExecutionBreakPointLocation.BeforeExecuting) != 0;
+						return (value & ExecutionBreakPointLocation.BeforeStepExecution) != 0;
 					}
 
 					bool HasAfter(ExecutionBreakPointLocation value)
 					{
-						return (value & ExecutionBreakPointLocation.AfterExecuting) != 0;
+						return (value & ExecutionBreakPointLocation.AfterStepExecution) != 0;
 					}
 
 					// Before and after are separate flag bits, each compared old against new, so
@@ -475,7 +475,7 @@ namespace WelreVio
 						hmiPanel.UpdateMacroInputBinding(parentFilterLocation.Macrofilter.Name, filterInstance.ParentVariant.FindVariantIndex(), parentFilterLocation.MacrofilterInstance.ExecutorId);
 					}
 					UpdateExecutionResults(filterInstance, parentFilterLocation.MacrofilterInstance);
-					if(e.RerunStatus == ZENLEVIO.Common.Executor.ProcessStatus.Error)
+					if(e.RerunStatus == ZENLEVIO.Common.Executor.ProcessStatus.PROCESS_ERROR)
 					{
 						Log.Instance.WriteMessage(LogLevel.Error, ZENLEVIO.Common.Translator.Tr("Error in execution of instance #{0} in {1}", filterInstance.FindInstanceIndex(), filterInstance.ParentSection.ShortLocationDescription), new ConsoleSelectionObject(filterInstance, ZENLEVIO.Common.SelectionType.Error));
 						// Ghost instances get a log entry but no error marker in the navigator.

@@ -43,7 +43,7 @@ namespace WelreVio
 
             // Only these whole-program or iteration modes reset the results grid; single-step
             // modes keep rows so values stay comparable between steps.
-            if (programExecutor.RunningMode == Execution.RunningMode.RunProgram ||
+            if (programExecutor.RunningMode == Execution.RunningMode.Run ||
                 programExecutor.RunningMode == Execution.RunningMode.IterateMacro ||
                 programExecutor.RunningMode == Execution.RunningMode.IterateProgram ||
                 programExecutor.RunningMode == Execution.RunningMode.IterateBack)

@@ -420,13 +420,13 @@ namespace WelreVio
                     {
                         switch (v.Type)
                         {
-                            case PluginConfiguration.ConfigurationType.Window:
+                            case PluginConfiguration.ConfigurationType.DisplayData:
                                 AddDisplayDataResource(resources, v);
                                 break;
-                            case PluginConfiguration.ConfigurationType.Polygon:
+                            case PluginConfiguration.ConfigurationType.ClosedPath:
                                 AddClosedPathResource(resources);
                                 break;
-                            case PluginConfiguration.ConfigurationType.FileFilter:
+                            case PluginConfiguration.ConfigurationType.FileFilters:
                                 AddFileFiltersResource(resources, v);
                                 break;
                             default:

@@ -471,7 +471,7 @@ namespace WelreVio
                 
                 // Unknown filters may be user macrofilters that are not licensed. Saving drops
                 // them, so the user has to confirm first.
-                if (programModel.AllMacrofilters.Any(m => m.Variants.Any(v => v.Instances.Any(instance => instance.FilterType.FilterKind == FilterKind.Unknown))))
+                if (programModel.AllMacrofilters.Any(m => m.Variants.Any(v => v.Instances.Any(instance => instance.FilterType.FilterKind == FilterKind.UnknownFilter))))
                 {
                     if (ZENLEVIO.Forms.MessageBox.ShowCustom(new MessageBoxParameters()
                         {

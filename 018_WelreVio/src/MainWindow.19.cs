@@ -178,7 +178,7 @@ namespace WelreVio
                 // While the executor state is Unset, only Hidden is applied; any other appearance
                 // is ignored until execution has a state, so markers cannot show before a run
                 // starts.
-                if (programExecutor.ExecutionState != Execution.ExecutionState.Unset || value == global::WelreVio.Controls.ProgramEditor.ExecutionMarkerAppearance.Hidden)
+                if (programExecutor.ExecutionState != Execution.ExecutionState.Unset || value == global::WelreVio.Controls.ProgramEditor.ExecutionMarkerAppearance.None)
                     macrofiltersNavigator.ExecutionMarkerAppearance = value;
             }
         }
@@ -210,7 +210,7 @@ namespace WelreVio
                 // while running.
                 if (AVSSettings.Instance.Options.ProgramVisualization == ProgramVisualizationMode.OnDemand)
                 {
-                    if ((ApplicationStatus == ZENLEVIO.Common.ApplicationStatus.Paused || ApplicationStatus == ZENLEVIO.Common.ApplicationStatus.Stopped || ApplicationStatus == ZENLEVIO.Common.ApplicationStatus.Unset) && value)
+                    if ((ApplicationStatus == ZENLEVIO.Common.ApplicationStatus.Paused || ApplicationStatus == ZENLEVIO.Common.ApplicationStatus.NotStarted || ApplicationStatus == ZENLEVIO.Common.ApplicationStatus.Unset) && value)
                     {
                         dataPreviewsPanel.PreviewsVisualizationLocked = false;
                         foreach (var docWindow in dataPreviewsPanel.DataPreviewWindows)
@@ -280,7 +280,7 @@ namespace WelreVio
                 // either not PluginInputNotConnected_Error or belongs to a MacrofilterInvocation
                 // that FilterUtil reports as a located plugin. Any other mix is reported as an
                 // error.
-                if (probs.All(p => p.Level == Program.ProgramProblemLevel.Information &&
+                if (probs.All(p => p.Level == Program.ProgramProblemLevel.Info &&
                     (p.ErrorCode != Program.ProblemErrorCodes.PluginInputNotConnected_Error
                     || ((Program.PortProblem)p).Port.Macrofilter is Program.MacrofilterInvocation
                     && FilterUtil.IsLocatedPlugin((Program.MacrofilterInvocation)((Program.PortProblem)p).Port.Macrofilter)

@@ -178,7 +178,7 @@ namespace WelreVio
             {
                 this.SwitchWindow(this.macrofiltersNavigatorWindow);
             }
-            this.macrofiltersNavigator.CurrentEditor.CreateMacrofilterAndAddInstance(MacroStructure.VariantTask);
+            this.macrofiltersNavigator.CurrentEditor.CreateMacrofilterAndAddInstance(MacroStructure.VariantStep);
         }
 
         private void addTaskMenuItem_Click(object sender, EventArgs e)

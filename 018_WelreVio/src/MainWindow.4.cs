@@ -388,7 +388,7 @@ namespace WelreVio
                     // The tablet option enlarges the editor to 150% zoom with always-visible quick
                     // commands and a larger snap size for touch.
                     AVSSettings.Instance.Options.ProgramEditorSettings.ProgramEditorZoom = 150;
-                    AVSSettings.Instance.Options.ProgramEditorSettings.QuickCommandAccess = QuickCommandAccess.AlwaysVisible;
+                    AVSSettings.Instance.Options.ProgramEditorSettings.QuickCommandAccess = QuickCommandAccess.ShowAlways;
                     AVSSettings.Instance.Options.ProgramEditorSettings.LargerEditorPointSnapSize = true;
                 }
             }

@@ -817,7 +817,7 @@ namespace WelreVio
             foreach (var filterInstance in instancesWithInit)
             {
                 // Comment items are skipped and never appear in the statistics.
-                if (filterInstance.FilterType.FilterKind == WelreVio.Repository.FilterKind.Comment)
+                if (filterInstance.FilterType.FilterKind == WelreVio.Repository.FilterKind.CommentBlock)
                     continue;
 
                 FilterInstanceExecutionStatistics filterStats = filterInstance.GetExecutorStatistics(macrofiltersNavigator.SelectedInstance);

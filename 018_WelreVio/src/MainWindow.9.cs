@@ -72,7 +72,7 @@ namespace WelreVio {
 		/// </summary>
 		void UpdateSectionExecutionResults(MacrofilterInstance macrofilterInstance, MacrofilterVariantSection section) {
 			foreach(FilterInstance instance in section.Instances) {
-				if(instance.FilterType.FilterKind == FilterKind.Macrofilter) {
+				if(instance.FilterType.FilterKind == FilterKind.MacroFilter) {
 					MacrofilterInstance subMacrofilterInstance = macrofilterInstance.GetFilterStaticItem(instance, false) as MacrofilterInstance;
 					if(subMacrofilterInstance != null && subMacrofilterInstance.MacrofilterClass.Structure != MacroStructure.Plain)
 						UpdateAllMacroExecutionResults(subMacrofilterInstance);
@@ -246,7 +246,7 @@ namespace WelreVio {
 				infoText = problems.Count > 1 ? Translator.Tr( "Program contains following issues:" ) : Translator.Tr( "Program contains a following issue:" );
 				headerText = Translator.Tr( "Do you really want to execute this program?" );
 				buttons = ProgramProblemsDlg.Buttons.Close | ProgramProblemsDlg.Buttons.RunAnyway;
-				Log.Instance.WriteMessage( LogLevel.LogInfo, MessageHelper.GetInvalidItemsMessage( problems, infoText ) );
+				Log.Instance.WriteMessage( LogLevel.Info, MessageHelper.GetInvalidItemsMessage( problems, infoText ) );
 			} else {
 				infoText = problems.Count > 1 ? Translator.Tr( "Program contains invalid elements and cannot be executed:" ) : Translator.Tr( "Program contains an invalid element and cannot be executed:" );
 				headerText = Translator.Tr( "Cannot execute program" );
@@ -283,7 +283,7 @@ namespace WelreVio {
 			ApplicationStatus = ApplicationStatus.Running;
 			if(PrepareToExecution(ModelElementHost.Empty, macroToRun, null) && programExecutor.RunAsync(RunningMode.Run))
 				return;
-			ApplicationStatus = ApplicationStatus.Edit;
+			ApplicationStatus = ApplicationStatus.NotStarted;
 		}
 
 		public void RunUntilHere(ModelElementHost element) {
@@ -311,7 +311,7 @@ namespace WelreVio {
 			ApplicationStatus = ApplicationStatus.Running;
 			if(PrepareToExecution(element, null, null) && programExecutor.RunAsync(RunningMode.Run))
 				return;
-			ApplicationStatus = ApplicationStatus.Edit;
+			ApplicationStatus = ApplicationStatus.NotStarted;
 		}
 
 		/// <summary>
@@ -321,7 +321,7 @@ namespace WelreVio {
 			if(selectionProvider != null && selectionProvider.Size == 1)
 				RunUntilHere(selectionProvider.SelectedElements.First());
 		}
-		bool IProgramRunner.CanRun { get { return ApplicationStatus == ApplicationStatus.Edit || ApplicationStatus == ApplicationStatus.Stop || ApplicationStatus == ApplicationStatus.SaveAndRestrict; } }
+		bool IProgramRunner.CanRun { get { return ApplicationStatus == ApplicationStatus.NotStarted || ApplicationStatus == ApplicationStatus.SaveAndRestrict; } }
 
 		void SetExecutionParameters() {
 			var param =  new LastExecutionParams() {

@@ -202,7 +202,7 @@ namespace WelreVio
         {
             // Active means the program is neither idle nor running, i.e. in some intermediate
             // state.
-            active = (ApplicationStatus != ApplicationStatus.Idle && ApplicationStatus != ApplicationStatus.Running);
+            active = (ApplicationStatus != ApplicationStatus.NotStarted && ApplicationStatus != ApplicationStatus.Running);
         }
 
         private bool FilterVariantChanged(object o, string newName)
@@ -661,12 +661,12 @@ namespace WelreVio
         {
             switch (type)
             {
-                case IoOperation.CopyValue:
+                case IoOperation.CopyValueToClipboard:
                     {
                         var d = data as Tuple<Garmetra.Data, Garmetra.Type>;
                         return d != null ? CopyHelper.CopyValue(d.Item1, d.Item2) : null;
                     }
-                case IoOperation.ImportValue:
+                case IoOperation.LoadDataFromAvdata:
                     {
                         // The start time limits the error dialog to errors logged during this
                         // import.
@@ -686,19 +686,19 @@ namespace WelreVio
                                               MessageBoxButtons.OK, MessageBoxIcon.Error);
                         return null;
                     }
-                case IoOperation.PasteValue:
+                case IoOperation.PasteData:
                     {
                         var d = data as Tuple<IDataObject, Garmetra.Type>;
                         return d != null ? CopyHelper.PasteValue(d.Item1, d.Item2) : null;
                     }
-                case IoOperation.CanPasteValue:
+                case IoOperation.TryPasteData:
                     {
                         var d = data as Tuple<IDataObject, Garmetra.Type>;
                         // The bool is boxed so that a wrong data shape can return null instead of
                         // false.
                         return d != null ? (object)CopyHelper.CanPasteValue(d.Item1, d.Item2) : null;
                     }
-                case IoOperation.ExportValue:
+                case IoOperation.SaveDataToFile:
                     {
                         var d = data as Tuple<string, Garmetra.Data, Garmetra.Type>;
                         if (d == null)

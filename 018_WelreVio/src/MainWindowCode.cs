@@ -86,17 +86,17 @@ namespace WelreVio
         bool enableHmiButtons;
         switch (this.ApplicationStatus)
         {
-            case ApplicationStatus.Editing:
+            case ApplicationStatus.NotStarted:
             case ApplicationStatus.AlgorithmEditedNoChanges:
                 enableHmiButtons = true;
                 break;
 
             case ApplicationStatus.DebuggingOnePatternNoChanges:
             case ApplicationStatus.DebuggingNoChanges:
-            case ApplicationStatus.AlgorithmRunning:
+            case ApplicationStatus.Running:
             case ApplicationStatus.AlgorithmRunningError:
             case ApplicationStatus.AlgorithmRunningPaused:
-            case ApplicationStatus.AlgorithmPaused:
+            case ApplicationStatus.Paused:
             case ApplicationStatus.AlgorithmPausedError:
             case ApplicationStatus.AlgorithmPausedBreakpoint:
                 // While debugging or running, the HMI buttons are enabled only if the HMI panel
@@ -337,7 +337,7 @@ namespace WelreVio
             this.SetDefaultCursor(false);
 
             // The status is reset to Editing even when the load fails or is cancelled.
-            this.ApplicationStatus = ApplicationStatus.Editing;
+            this.ApplicationStatus = ApplicationStatus.NotStarted;
         }
 
         AVSSettings.Save();
@@ -347,7 +347,7 @@ namespace WelreVio
         if (this.programModel.HasAttachmentsModule && AVSSettings.Instance.Options.DisabledDialogsSettings.NotifyAboutExampleDescription)
         {
             IEnumerable<Attachment> attachments = this.programModel.Attachments.Files.Where(
-                    attachment => attachment.ShowOnStartup && attachment.Type == AttachmentType.URL);
+                    attachment => attachment.ShowOnStartup && attachment.Type == AttachmentType.Url);
             foreach (Attachment attachment in attachments)
             {
                 string message;
