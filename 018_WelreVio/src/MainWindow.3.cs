@@ -120,7 +120,7 @@ namespace WelreVio
 
         resultsGrid.DataSource = selectionPortObservers;
 
-        resultsGrid.ResumeRowLayout();
+        resultsGrid.ResumeRowLayout(false);
         resultsGrid.ResumeLayout();
 
         Log.Instance.SetLevel(consoleWindow.LogLevel);
@@ -229,7 +229,7 @@ namespace WelreVio
             PlatformInfo.IsWow64_32bitProcess() || !PlatformInfo.Is64BitOperatingSystem ? "x86" : "x64"));
 
         // Any error logged during startup opens the console so the user sees it.
-        if (!string.IsNullOrEmpty(Logger.Instance.GetFirstError()))
+        if (!string.IsNullOrEmpty(Logger.Instance.GetFirstError(DateTime.MinValue)))
         {
           if (!consoleWindow.IsOpen)
             consoleWindow.Open();

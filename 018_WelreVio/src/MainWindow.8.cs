@@ -461,7 +461,7 @@ namespace WelreVio
                         Macrofilter instanceHandlerMacro = programModel.FindMacrofilter(currentHandler);
                         if (instanceHandlerMacro != null)
                         {
-                            tasksToShow = tasksToShow.Append(instanceHandlerMacro);
+                            tasksToShow = Enumerable.Append(tasksToShow, instanceHandlerMacro);
                         }
                     }
 
@@ -509,10 +509,10 @@ namespace WelreVio
 					if (hmiPanel != null)
 					{
 						hmiPanel.SetProgramExecutionState(
-                            programActive: false,
-                            canRun: true,
-                            canStep: true,
-                            canCancel: false);
+                            isExecuting: false,
+                            canStart: true,
+                            canIterate: true,
+                            canStop: false);
 					}
 
                     executionTime.Reset();
@@ -532,10 +532,10 @@ namespace WelreVio
 					if (hmiPanel != null)
 					{
 						hmiPanel.SetProgramExecutionState(
-                            programActive: false,
-                            canRun: false,
-                            canStep: false,
-                            canCancel: false);
+                            isExecuting: false,
+                            canStart: false,
+                            canIterate: false,
+                            canStop: false);
 					}
 					break;
 
@@ -560,10 +560,10 @@ namespace WelreVio
 					if (hmiPanel != null)
 					{
 						hmiPanel.SetProgramExecutionState(
-                            programActive: true,
-                            canRun: true,
-                            canStep: true,
-                            canCancel: true);
+                            isExecuting: true,
+                            canStart: true,
+                            canIterate: true,
+                            canStop: true);
 					}
 					break;
 
@@ -585,10 +585,10 @@ namespace WelreVio
 					if (hmiPanel != null)
 					{
 						hmiPanel.SetProgramExecutionState(
-                            programActive: true,
-                            canRun: false,
-                            canStep: false,
-                            canCancel: false);
+                            isExecuting: true,
+                            canStart: false,
+                            canIterate: false,
+                            canStop: false);
 					}
 					break;
 				
@@ -622,10 +622,10 @@ namespace WelreVio
 					if (hmiPanel != null)
 					{
 						hmiPanel.SetProgramExecutionState(
-                            programActive: true,
-                            canRun: false,
-                            canStep: ApplicationStatus == ApplicationStatus.Running,
-                            canCancel: true);
+                            isExecuting: true,
+                            canStart: false,
+                            canIterate: ApplicationStatus == ApplicationStatus.Running,
+                            canStop: true);
 					}
 					break;
 				
@@ -655,10 +655,10 @@ namespace WelreVio
 					if (hmiPanel != null)
 					{ 
 						hmiPanel.SetProgramExecutionState(
-                            programActive: true,
-                            canRun: false,
-                            canStep: false,
-                            canCancel: true);
+                            isExecuting: true,
+                            canStart: false,
+                            canIterate: false,
+                            canStop: true);
 					}
 					break;
 
@@ -678,10 +678,10 @@ namespace WelreVio
 					if (hmiPanel != null)
 					{
 						hmiPanel.SetProgramExecutionState(
-                            programActive: true,
-                            canRun: false,
-                            canStep: false,
-                            canCancel: false);
+                            isExecuting: true,
+                            canStart: false,
+                            canIterate: false,
+                            canStop: false);
 					}
 					break;
 			}

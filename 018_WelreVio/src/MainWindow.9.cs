@@ -246,13 +246,13 @@ namespace WelreVio {
 				infoText = problems.Count > 1 ? Translator.Tr( "Program contains following issues:" ) : Translator.Tr( "Program contains a following issue:" );
 				headerText = Translator.Tr( "Do you really want to execute this program?" );
 				buttons = ProgramProblemsDlg.Buttons.Close | ProgramProblemsDlg.Buttons.RunAnyway;
-				Log.Instance.WriteMessage( LogLevel.Info, MessageHelper.GetInvalidItemsMessage( problems, infoText ) );
+				Log.Instance.WriteMessage( LogLevel.Info, MessageHelper.GetInvalidItemsMessage( problems, infoText, false ) );
 			} else {
 				infoText = problems.Count > 1 ? Translator.Tr( "Program contains invalid elements and cannot be executed:" ) : Translator.Tr( "Program contains an invalid element and cannot be executed:" );
 				headerText = Translator.Tr( "Cannot execute program" );
 				buttons = ProgramProblemsDlg.Buttons.Close;
 				imageType = ProgramProblemsDlg.MessageType.Error;
-				Log.Instance.WriteMessage( LogLevel.Error, MessageHelper.GetInvalidItemsMessage( problems, infoText ) );
+				Log.Instance.WriteMessage( LogLevel.Error, MessageHelper.GetInvalidItemsMessage( problems, infoText, false ) );
 			}
 			using(ProgramProblemsDlg dlg = new ProgramProblemsDlg()) {
 				dlg.HeaderText = headerText;
