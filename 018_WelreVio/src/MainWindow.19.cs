@@ -196,6 +196,8 @@ namespace WelreVio
             }
         }
 
+        private bool KeepPreviewsUpdated_backing;
+
         private bool KeepPreviewsUpdated
         {
             get

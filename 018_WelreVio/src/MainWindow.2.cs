@@ -60,7 +60,7 @@ namespace WelreVio
             else
             {
                 var optionSelection = new FilterOptionSelectionDialog((IGrouppedItemSet)fil.ItemSet);
-                optionSelection.FilterAddRequested += (o, args) => macrofiltersNavigator.AddFilterInstanceToCurrentMacro(args.Item);
+                optionSelection.FilterAddRequested += (o, args) => macrofiltersNavigator.AddFilterInstanceToCurrentMacro(args.RepoItem);
                 optionSelection.Show();
             }
         }
@@ -74,7 +74,7 @@ namespace WelreVio
             // may have passed over any of them. The flag tells each editor whether the drop was
             // cancelled.
             foreach (ProgramCanvas editor in macrofiltersNavigator.EditorPanels)
-                editor.ViewController.SetIdle(e.EndType == DragStatus.CancelDrop);
+                editor.ViewController.SetIdle(e.EndType == DragEndType.Canceled);
         }
 
         private void ToolboxAndCatalog_GiveDragFeedback(object sender, GiveFeedbackEventArgs e)

@@ -63,17 +63,17 @@ namespace WelreVio
                 // macro preview. Auto mode with a worker item opens the worker view. Every other
                 // combination, including a worker item in Macro mode, falls back to the plain auto
                 // view.
-                if (DataPreviewMode.Macro == this.dataPreviewsPanel.DataPreviewMode && !this.forWorker)
+                if (DataPreviewMode.Macro == this.dataPreviewsPanel.CurrentPreviewSet && !this.forWorker)
                 {
-                    this.dataPreviewsPanel.OpenMacroPreviewAutoView(autoPageNumberIndex);
+                    this.dataPreviewsPanel.ShowAutoDataPreviewWindow(autoPageNumberIndex, true);
                 }
-                else if (DataPreviewMode.Auto  == this.dataPreviewsPanel.DataPreviewMode && this.forWorker)
+                else if (DataPreviewMode.Auto  == this.dataPreviewsPanel.CurrentPreviewSet && this.forWorker)
                 {
                     this.dataPreviewsPanel.OpenWorkerAutoView(autoPageNumberIndex);
                 }
                 else
                 {
-                    this.dataPreviewsPanel.OpenAutoView(autoPageNumberIndex);
+                    this.dataPreviewsPanel.ShowAutoDataPreviewWindow(autoPageNumberIndex, false);
                 }
                 // The base call comes after the view opens, so Click subscribers run once the view
                 // is already shown.

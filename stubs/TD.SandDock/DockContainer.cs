@@ -56,6 +56,19 @@ namespace TD.SandDock
             }
         }
 
+        /// <summary>The container's size across its dock edge: height when docked top or bottom, width otherwise.</summary>
+        public int ContentSize
+        {
+            get { return Dock == DockStyle.Top || Dock == DockStyle.Bottom ? Height : Width; }
+            set
+            {
+                if (Dock == DockStyle.Top || Dock == DockStyle.Bottom)
+                    Height = value;
+                else
+                    Width = value;
+            }
+        }
+
         /// <summary>
         /// Raised when the user ends dragging a control to a new dock position. This stand-in has
         /// no drag docking, so it is never raised.
