@@ -355,7 +355,7 @@ namespace WelreVio
             {
                 ModelElementHost portHost = default;
                 // Observers whose port cannot be turned into a host are skipped.
-                if (ModelElementHost.TryCreateFromPort(item.Port, item.ParentMacroInstance, ref portHost)
+                if (ModelElementHost.TryCreateFromPort(item.Port, item.ParentMacroInstance, out portHost)
                     && selectionService.IsSelected(portHost))
                 {
                     resultsGrid.SelectObject(item);

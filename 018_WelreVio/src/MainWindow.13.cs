@@ -112,10 +112,10 @@ namespace WelreVio
 				// base name end up next to each other in the results view, in the order their
 				// groups first appear.
 				List<InstancedPort> selectedPorts = selected.Where(e => e.Type == ProgramElementType.MacrofilterInputs).SelectMany(e =>
-					e.ParentMacrofilterVariant.VariantStartPorts.Where(p => GetMacrofilterBlockType(p) == MacrofilterBlockType.Inputs)
+					e.ParentMacrofilterVariant.VariantStartPorts.Where(p => GetMacroBlockTypeHandlingVariants(p) == MacrofilterBlockType.Inputs)
 						.Select(p => e.MacrofilterInstance.GetInstancePort(p))).GroupBy(p => p.OriginalPort.GetBaseName()).SelectMany(group => group).ToList();
 				selectedPorts.AddRange(selected.Where(e => e.Type == ProgramElementType.VariantStartRegistersBlock).SelectMany(e =>
-					e.ParentMacrofilterVariant.VariantStartPorts.Where(p => GetMacrofilterBlockType(p) == MacrofilterBlockType.PrevRegisters)
+					e.ParentMacrofilterVariant.VariantStartPorts.Where(p => GetMacroBlockTypeHandlingVariants(p) == MacrofilterBlockType.PrevRegisters)
 						.Select(p => e.MacrofilterInstance.GetInstancePort(p))).GroupBy(p => p.OriginalPort.GetBaseName()).SelectMany(group => group));
 				selectedPorts.AddRange(selected.Where(e => e.Type == ProgramElementType.FilterInstance).SelectMany(element =>
 					element.FilterInstance.Outputs.Where(o => !o.IsStatusPort && !o.IsStatisticsPort &&
@@ -128,7 +128,7 @@ namespace WelreVio
 				MacrofilterVariant variant = selected.FirstOrDefault(e => e.IsAnyOf(ProgramElementType.MacrofilterInputs, ProgramElementType.VariantStartRegistersBlock))?.ParentMacrofilterVariant;
 				if (variant != null)
 				{
-					foreach (var blockType in selectedPorts.Where(o => o.OriginalPort is VariantStartPort).ToLookup(port => GetMacrofilterBlockType(port.OriginalPort as VariantStartPort)))
+					foreach (var blockType in selectedPorts.Where(o => o.OriginalPort is VariantStartPort).ToLookup(port => GetMacroBlockTypeHandlingVariants(port.OriginalPort as VariantStartPort)))
 					{
 						if (blockType.Key == MacrofilterBlockType.Inputs || blockType.Key == MacrofilterBlockType.PrevRegisters)
 						{

@@ -781,7 +781,7 @@ namespace WelreVio
                         macrofiltersNavigator.Select(Program.MacrofilterHelper.GetMacrofilterInstance(macrofilter));
                     }
 
-                    if (obj != null && Program.ModelElementHost.TryCreate(obj, macroInstance, ref item))
+                    if (obj != null && Program.ModelElementHost.TryCreate(obj, macroInstance, out item))
                     {
                         using (selectionService.BeginTransaction())
                         {

@@ -613,7 +613,7 @@ namespace WelreVio
         /// <summary>
         /// Handles the PortTypeChanged event of the FilterInstance control.
         /// </summary>
-        private void ChangeService_PortTypeChanged(object sender, PortEventArgs e)
+        private void ChangeService_PortTypeChanged(object sender, Program.PortEventArgs e)
         {
             // Observers of invalid ports are removed as well as those of the changed port.
             selectionPortObservers.RemoveAll<PortObserver>(observer => (!observer.Port.IsValid || e.Port == observer.Port));

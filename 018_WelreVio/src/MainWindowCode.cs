@@ -23,7 +23,7 @@ namespace WelreVio
     using TD.SandDock;
     using MessageBox = ZENLEVIO.Forms.MessageBox;
     using AVSSettings = WelreVio.DRAMEVANSettings;
-    using ConnectionEventArgs = HMI.Design.ConnectionEventArgs;
+    using ConnectionEventArgs = WelreVio.Program.ConnectionEventArgs;
 
     public partial class MainWindow
 {
