@@ -109,7 +109,7 @@ namespace WelreVio
                 variants.Add(item.Group.Option);
             }
 
-            var variant = new VariantSelector(propertiesControl, variants, defaultValiant, instance.FilterType.Group.Option);
+            var variant = new ZENLEVIO.Controls.PropertyType.VariantSelector(propertiesControl, variants, defaultValiant, instance.FilterType.Group.Option);
             variant.FilterVariantChanged += FilterVariantChanged;
             propertiesControl.AddProperty(variant);
         }

@@ -653,7 +653,7 @@ namespace WelreVio
           // right after.
           using (Graphics graphics = Graphics.FromHwnd(IntPtr.Zero))
           {
-            e.ToolTipSize = ToolTipRenderer.Measure(graphics, document, EditorFonts.ToolTip, int.MaxValue, true, GetResultsCellTipResources(e.Cell).ToArray());
+            e.ToolTipSize = ToolTipRenderer.Measure(graphics, document, TallaRo.Controls.Drawing.EditorFonts.ToolTip, int.MaxValue, true, GetResultsCellTipResources(e.Cell).ToArray());
           }
         }
       }

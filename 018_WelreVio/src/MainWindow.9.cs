@@ -379,10 +379,10 @@ namespace WelreVio {
 				IgnoreWarningsInDisabledMacrofilters = AVSSettings.Instance.Options.ProgramEditorSettings.IgnoreWarningsInDisabledMacrofilters,
 				ProblemLevels = ProgramProblemLevel.Error.AndHigher(),
 			};
-			var mandatoryInputNotSetProblems = programModel.GetIssues(problemFiltrationOptions).OfType<Problems.MandatoryInputNotSet>().ToList();
+			var mandatoryInputNotSetProblems = programModel.GetIssues(problemFiltrationOptions).OfType<Program.Problems.MandatoryInputNotSet>().ToList();
 			if(mandatoryInputNotSetProblems.Any()) {
 				var filterMandatoryInputs = new Dictionary<FilterInstance, List<FilterInstanceInput>>();
-				foreach(Problems.MandatoryInputNotSet problem in mandatoryInputNotSetProblems) {
+				foreach(Program.Problems.MandatoryInputNotSet problem in mandatoryInputNotSetProblems) {
 					var input = problem.Port as FilterInstanceInput;
 					// The problem list comes from static analysis, so each input is checked again
 					// and kept only if it still reports a mandatory input as unset.

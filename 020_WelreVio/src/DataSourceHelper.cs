@@ -287,7 +287,7 @@ namespace WelreVio
         /// Order of results: globals, an external connection, macro inputs, properties, registers,
         /// then earlier instances.
         /// </summary>
-        public static IEnumerable<OutputPort> GetDataSourcesForInstancePort(FilterInstanceInput input)
+        public static IEnumerable<OutputPort> GetDataSourcesForInstancePort(this FilterInstanceInput input)
         {
             FilterInstance instance = input.ParentFilter;
             ProgramModel program = input.ParentProgram;
@@ -377,7 +377,7 @@ namespace WelreVio
         /// <summary>
         /// An end port may take data from any instance in its variant, with no ordering limit.
         /// </summary>
-        public static IEnumerable<OutputPort> GetDataSourcesForEndPort(VariantEndPort endport)
+        public static IEnumerable<OutputPort> GetDataSourcesForEndPort(this VariantEndPort endport)
         {
             MacrofilterVariant variant = endport.ParentMacroVariant;
 
