@@ -403,7 +403,7 @@ namespace WelreVio
 
             // Resume updates of current views.
             consoleWindow.Console.ResumeUpdate();
-            projectExplorer.projectExplorerTree.UpdateWorkersState();
+            projectExplorer.projectExplorerTree.UpdateWorkersState(programExecutor);
             // No worker stays tracked once the program has ended.
             projectExplorer.projectExplorerTree.SetTrackedWorker(null);
             dataPreviewsPanel.PreviewsVisualizationLocked = false;
