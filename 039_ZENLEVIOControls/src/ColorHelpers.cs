@@ -29,6 +29,14 @@ namespace ZENLEVIO.Controls
                 Math.Min(255, Math.Max(0, (int)(scale * first.B + (1.0 - scale) * second.B))));
         }
 
+        /// <summary>
+        /// The same color made the given percent transparent: 0 is opaque, 100 is invisible.
+        /// </summary>
+        public static Color SetTransparency(this Color color, int percent)
+        {
+            return Color.FromArgb(255 * (100 - Math.Max(0, Math.Min(100, percent))) / 100, color);
+        }
+
         public static Color Scale(this Color knownColor, float scale)
         {
             // Scaling by 1.5 turns R=200 into 255 and R=100 into 150; alpha is dropped.

@@ -165,5 +165,31 @@ namespace Program.Tests
         {
             Assert.Equal(older, new ModelVersion(major1, minor1) < new ModelVersion(major2, minor2));
         }
+
+        [Fact]
+        public void ClientIsOfflineWhenNoServiceAnswers()
+        {
+            // A free loopback port with nothing listening stands for the missing training service.
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            var port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            var oldPort = DLSettings.Instance.ServicePort;
+            DLSettings.Instance.ServicePort = port;
+            var client = new ServerCommunication();
+            try
+            {
+                client.Start(new System.Threading.SynchronizationContext());
+                var watch = System.Diagnostics.Stopwatch.StartNew();
+                while (client.Status != ServerStatus.Offline && watch.ElapsedMilliseconds < 5000)
+                    System.Threading.Thread.Sleep(20);
+                Assert.Equal(ServerStatus.Offline, client.Status);
+            }
+            finally
+            {
+                client.Stop();
+                DLSettings.Instance.ServicePort = oldPort;
+            }
+        }
     }
 }

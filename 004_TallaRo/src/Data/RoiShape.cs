@@ -90,6 +90,21 @@ namespace TallaRo.Data
         [XmlIgnore]
         public Region Region => regionData.Value;
 
+        /// <summary>
+        /// The ROI's serialized XML content, as older configurations hold it under a Shape node.
+        /// </summary>
+        [XmlIgnore]
+        public string Shape
+        {
+            get
+            {
+                var doc = new System.Xml.XmlDocument();
+                using (var writer = doc.CreateNavigator().AppendChild())
+                    new XmlSerializer(typeof(RoiShape)).Serialize(writer, this);
+                return doc.DocumentElement.InnerXml;
+            }
+        }
+
         public void Set(Rectangle2D rectangle)
         {
             Rectangle = rectangle;

@@ -49,6 +49,15 @@ namespace BravaRex
         }
 
         /// <summary>
+        /// An owned black image of the given size, pixel type and channel count.
+        /// </summary>
+        public Image(int width, int height, PlainType type, int depth)
+            : this(width, height, width * depth * (type == PlainType.Real || type == PlainType.Int32 ? 4 : type <= PlainType.UInt8 ? 1 : 2), type, depth,
+                   new byte[height * width * depth * (type == PlainType.Real || type == PlainType.Int32 ? 4 : type <= PlainType.UInt8 ? 1 : 2)], IntPtr.Zero)
+        {
+        }
+
+        /// <summary>
         /// A copy of the bitmap's pixels as 8-bit channels: four when it has alpha, else three.
         /// </summary>
         public Image(System.Drawing.Bitmap bitmap)

@@ -35,6 +35,15 @@ namespace BravaRex
         }
 
         /// <summary>
+        /// A copy of the other region: its runs and its frame.
+        /// </summary>
+        public Region(Region other)
+            : this()
+        {
+            Reset(other);
+        }
+
+        /// <summary>
         /// Removes every run; the frame stays.
         /// </summary>
         public unsafe void Clear()
@@ -60,6 +69,20 @@ namespace BravaRex
             Module1.zk(GetNativeRef(), other.GetNativeRef());
             GC.KeepAlive(this);
             GC.KeepAlive(other);
+        }
+    }
+
+    public partial class Heatmap
+    {
+        /// <summary>
+        /// A heatmap of the image's values with the given minimum, middle and maximum levels.
+        /// </summary>
+        public unsafe Heatmap(Image image, int minimum, int middle, int maximum)
+            : this()
+        {
+            Module1.ResetHeatmap(GetNativeRef(), image.GetNativeRef(), minimum, middle, maximum);
+            GC.KeepAlive(this);
+            GC.KeepAlive(image);
         }
     }
 
@@ -224,6 +247,10 @@ internal partial class Module1
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void SetRegionFrame(selriren.Region* p0, int p1, int p2);
+
+    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+    [SuppressUnmanagedCodeSecurity]
+    internal static extern unsafe void ResetHeatmap(selriren.Heatmap* p0, selriren.Image* p1, int p2, int p3, int p4);
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]

@@ -23,5 +23,7 @@ namespace TallaRo.Studio
         public static Cursor ZoomOut => System.Windows.Forms.Cursors.Cross;
 
         public static Cursor Rotate => System.Windows.Forms.Cursors.Hand;
+
+        public static Cursor Delete => System.Windows.Forms.Cursors.No;
     }
 }

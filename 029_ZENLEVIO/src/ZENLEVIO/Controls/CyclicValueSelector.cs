@@ -79,6 +79,23 @@ namespace ZENLEVIO.Controls
             ShowCurrent();
         }
 
+        /// <summary>
+        /// Selects the item that holds the given value; nothing changes when no item holds it.
+        /// </summary>
+        public void SetIndex(T val)
+        {
+            for (int i = 0; i < DropDownItems.Count; i++)
+            {
+                if (Equals(DropDownItems[i].Tag, val))
+                {
+                    current = i;
+                    Value = val;
+                    ShowCurrent();
+                    return;
+                }
+            }
+        }
+
         private void ShowCurrent()
         {
             Image = DropDownItems[current].Image;

@@ -460,7 +460,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning
             this.resultTable = new System.Windows.Forms.TableLayoutPanel();
             this.selectThresholdLabel = new System.Windows.Forms.Label();
             this.thresholdPanel = new System.Windows.Forms.Panel();
-            this.thresholdSelector = new WelreVio.Controls.ThresholdSelectorControl();
+            this.thresholdSelector = new ThresholdSelectorControl();
             this.restoreThresholdLabel = new WelreVio.Controls.LinkLabel();
             this.resultInfoPanel = new ResultsWindow();
             this.toolsContainer.ContentPanel.SuspendLayout();

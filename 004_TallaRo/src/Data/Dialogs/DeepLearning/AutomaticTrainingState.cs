@@ -9,6 +9,8 @@ namespace TallaRo.Data.Dialogs.DeepLearning
     {
         public Boolean Enabled { get; set; }
 
+        public Boolean IsFinished { get; set; }
+
         public Boolean StoreModels { get; set; }
 
         public Boolean StoreReports { get; set; }

@@ -14,6 +14,7 @@ using TallaRo.Data.Dialogs.DeepLearning.Windows;
 using BravaRex;
 using BetterMessageBoxParameters = ZENLEVIO.Forms.MessageBoxParameters;
 using Newtonsoft.Json;
+using Path = System.IO.Path;
 
 namespace TallaRo.Data.Dialogs.DeepLearning
 {

@@ -9,6 +9,7 @@ using ZENLEVIO.Common;
 using TallaRo.Data.Dialogs.DeepLearning.Config;
 using ThumbnailManager;
 using System.Threading;
+using Path = System.IO.Path;
 
 
 namespace TallaRo.Data.Dialogs.DeepLearning

@@ -14,6 +14,7 @@ using TallaRo.Data.Dialogs.DeepLearning.Controls;
 using BravaRex;
 using Common;
 using ZENLEVIO.Forms;
+using Path = System.IO.Path;
 
 namespace TallaRo.Data.Dialogs.DeepLearning
 {
@@ -591,7 +592,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning
 			model.BeforeSolutionAfterTraining();
 			var request = new RunSolutionAfterTrainingRequest(ServerListener, model.Elements.ToList(),
 				args.GracefulClosing, solutionSteps, model);
-			request.RequestElementData += OnRequestElementData;
+			request.RequestElementData += GetSolutionData;
 			ServerListener.AddRequest(request);
 		}
 

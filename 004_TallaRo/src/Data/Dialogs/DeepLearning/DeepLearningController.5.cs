@@ -132,7 +132,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning
             // For an unavailable service, the user may start it, but the method still returns
             // false. The operation does not continue, even when the service is started, and the
             // user must repeat it.
-            if (ServerListener.Status == ServerStatus.Unavailable)
+            if (ServerListener.Status == ServerStatus.Offline)
             {
                 if (CheckServiceInstalled())
                 {
@@ -176,8 +176,8 @@ namespace TallaRo.Data.Dialogs.DeepLearning
                 Header = Translator.Tr("Deep Learning Service not found"),
                 Message = Translator.Tr("You need to download and install a separate Deep Learning Service application to be able to train models."),
                 Icon = System.Windows.Forms.MessageBoxIcon.Error,
-                Links = new List<Link>{
-                    new Link{ Text = Translator.Tr("More information"), Handler = (s, e) => System.Diagnostics.Process.Start("https://docs.tallaro.com/" + productVersion + "/studio/appendices/DeepLearningInstallation.html") }
+                Links = new List<ZENLEVIO.Forms.MessageBox.Link>{
+                    new ZENLEVIO.Forms.MessageBox.Link{ Text = Translator.Tr("More information"), Handler = (s, e) => System.Diagnostics.Process.Start("https://docs.tallaro.com/" + productVersion + "/studio/appendices/DeepLearningInstallation.html") }
                 }
             };
             ShowMessageBox(errorMessage);
@@ -258,7 +258,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning
                 // holds no references back to this controller.
                 window.ModelChangeRequested += ViewModelSwitchRequested;
                 window.ModelRemoveRequested += ViewModelsRemoveRequested;
-                window.SetModels(model.GetModelsList(includeServerSide: false));
+                window.SetModels(model.GetModelsList(false));
                 
                 window.ShowDialog(view.Form);
 
@@ -311,7 +311,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning
             {
                 fileDialog.Filter = Translator.Tr("CSV File") + "|*.csv";
 
-                var classNamePart = "_" + (selection == ExportSelectionType.SelectedClassOnly ? model.CurrentClass.Name : "all");
+                var classNamePart = "_" + (selection == ExportSelectionType.SelectedOnly ? model.CurrentClass.Name : "all");
                 fileDialog.FileName = Path.GetFileNameWithoutExtension(CurrentElement.FileName) + classNamePart + ".csv";
                 if (fileDialog.ShowDialog() != System.Windows.Forms.DialogResult.OK)
                 {
@@ -589,7 +589,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning
                     }
                 }
             }
-            List<ModelDescription> updatedModels = model.GetModelsList(includeServerSide: false);
+            List<ModelDescription> updatedModels = model.GetModelsList(false);
             // If the active model was removed, the first remaining version is chosen. With none
             // left, the base model file is also moved aside when it exists.
             if (models.Contains(model.ModelDirectoryName))

@@ -15,6 +15,7 @@ using BravaRex;
 using Newtonsoft.Json;
 using RectangleF = System.Drawing.RectangleF;
 using Size = System.Drawing.Size;
+using Path = System.IO.Path;
 
 namespace TallaRo.Data.Dialogs.DeepLearning
 {
@@ -25,8 +26,8 @@ namespace TallaRo.Data.Dialogs.DeepLearning
 			if (model.IsAnyModelVersionUnsaved)
 			{
 				var parameters = new MessageBoxParameters();
-				parameters.Header = Data.Translator.Tr("Save project before switch?");
-				parameters.Message = Data.Translator.Tr("Cannot switch to other model version if training results were not saved.");
+				parameters.Header = Translator.Tr("Save project before switch?");
+				parameters.Message = Translator.Tr("Cannot switch to other model version if training results were not saved.");
 				parameters.Buttons = System.Windows.Forms.MessageBoxButtons.YesNo;
 				parameters.Icon = System.Windows.Forms.MessageBoxIcon.Exclamation;
 				if (view.ShowMessageBox(parameters) != DialogResult.Yes) return;
@@ -36,7 +37,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning
 
 			// Only versions that the list reports as existing, with both a model and a config, can
 			// be switched to. An unknown name does nothing, even after the save prompt above.
-			var selectedModel = model.GetModelsList(getLatest: true)
+			var selectedModel = model.GetModelsList(true)
 									 .FirstOrDefault(m => m.Name == modelName);
 
 			if (selectedModel == null) return;
@@ -47,8 +48,8 @@ namespace TallaRo.Data.Dialogs.DeepLearning
 			{
 				var parameters = new MessageBoxParameters()
 								 {
-									 Header = Data.Translator.Tr("Configuration will be lost"),
-									 Message = Data.Translator.Tr("All configuration since last training will be lost. Do you want to continue?"),
+									 Header = Translator.Tr("Configuration will be lost"),
+									 Message = Translator.Tr("All configuration since last training will be lost. Do you want to continue?"),
 									 Buttons = System.Windows.Forms.MessageBoxButtons.YesNo
 								 };
 				if (view.ShowMessageBox(parameters) != DialogResult.Yes)
@@ -107,7 +108,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning
 				// Builds "Images|" followed by the allowed types joined with ";*". Each entry of
 				// AllowedImageFileTypes must therefore carry its own leading "*" or "." form as
 				// the filter expects.
-				importDialog.Filter = string.Format("{0}|" + String.Join(";*", AllowedImageFileTypes), Data.Translator.Tr("Images"));
+				importDialog.Filter = string.Format("{0}|" + String.Join(";*", AllowedImageFileTypes), Translator.Tr("Images"));
 				if (importDialog.ShowDialog() != DialogResult.OK)
 					return;
 
@@ -132,7 +133,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning
 				}
 				catch (Exception ex)
 				{
-					ShowMessageBox(Data.Translator.Tr("Could not import mask"), ex.Message, MessageBoxButtons.OK, MessageBoxIcon.Error);
+					ShowMessageBox(Translator.Tr("Could not import mask"), ex.Message, MessageBoxButtons.OK, MessageBoxIcon.Error);
 				}
 				// Runs even when the import failed, so the project is marked changed in both
 				// cases.
@@ -160,18 +161,18 @@ namespace TallaRo.Data.Dialogs.DeepLearning
 		private void ViewOnRemoveElementsRequested(List<IElement> elements)
 		{
 			var parameters = new MessageBoxParameters();
-			parameters.Header = Data.Translator.Tr("Are you sure to remove elements?");
-			parameters.Message = Data.Translator.Tr("{0} element(s) will be removed.", elements.Count);
+			parameters.Header = Translator.Tr("Are you sure to remove elements?");
+			parameters.Message = Translator.Tr("{0} element(s) will be removed.", elements.Count);
 			parameters.Buttons = System.Windows.Forms.MessageBoxButtons.OKCancel;
 			parameters.Icon = System.Windows.Forms.MessageBoxIcon.Exclamation;
-			parameters.CustomOKText = Data.Translator.Tr("&Remove");
+			parameters.CustomOKText = Translator.Tr("&Remove");
 			
 			if (ShowMessageBox(parameters) != DialogResult.OK)
 				return;
 
 			// Thumbnail loading is paused around the removal and resumed after the list is
 			// rebuilt.
-			thumbnailsLoader?.Pause(force: true);
+			thumbnailsLoader?.Pause(true);
 
 			// The position is taken before removal so that selection can stay near the same place.
 			// For example, removing item 5 of 10 leaves index 5, which is the next item. Removing
@@ -204,10 +205,10 @@ namespace TallaRo.Data.Dialogs.DeepLearning
 			
 			var result = ShowMessageBox(new MessageBoxParameters()
 			{
-					Header = Data.Translator.Tr("Do you want to save changes?"),
-					Message = Data.Translator.Tr("Some settings of the Deep Learning model were changed."),
-					CustomYesText = Data.Translator.Tr("&Save"),
-					CustomNoText = Data.Translator.Tr("Do&n't save"),
+					Header = Translator.Tr("Do you want to save changes?"),
+					Message = Translator.Tr("Some settings of the Deep Learning model were changed."),
+					CustomYesText = Translator.Tr("&Save"),
+					CustomNoText = Translator.Tr("Do&n't save"),
 					Buttons = System.Windows.Forms.MessageBoxButtons.YesNoCancel,
 					Icon = System.Windows.Forms.MessageBoxIcon.Exclamation
 			});
@@ -277,7 +278,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning
 									  Width = element.ImageSize.Width,
 									  Height = element.ImageSize.Height,
 									  Depth = element.ImageDepth,
-									  Type = PlainType.Type8u,
+									  Type = PlainType.UInt8,
 									  PitchAlignment = 16,
 								  };
 
@@ -297,8 +298,8 @@ namespace TallaRo.Data.Dialogs.DeepLearning
 
 					var parameters = new MessageBoxParameters
 					{
-						Header = Data.Translator.Tr("Use different file?"),
-						Message = Data.Translator.Tr("The image is different from the original image loaded. Do you want to continue?"),
+						Header = Translator.Tr("Use different file?"),
+						Message = Translator.Tr("The image is different from the original image loaded. Do you want to continue?"),
 						Buttons = MessageBoxButtons.YesNo,
 						Icon = MessageBoxIcon.Warning
 					};
@@ -376,8 +377,8 @@ namespace TallaRo.Data.Dialogs.DeepLearning
 				catch (Exception exception)
 				{
 					var parameters = new MessageBoxParameters();
-					parameters.Title = Data.Translator.Tr("Deep Learning Editor");
-					parameters.Header = Data.Translator.Tr("Unable to import data");
+					parameters.Title = Translator.Tr("Deep Learning Editor");
+					parameters.Header = Translator.Tr("Unable to import data");
 					parameters.Message = exception.Message;
 					parameters.Icon = System.Windows.Forms.MessageBoxIcon.Error;
 
@@ -391,7 +392,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning
 			using (var saveFileDialog = view.CreateSaveFileDialog())
 			{
 				var imageName = Path.GetFileNameWithoutExtension(CurrentElement.FileName);
-				saveFileDialog.Filter = Data.Translator.Tr("Image files") + "|*.bmp;*.jpg;*.png";
+				saveFileDialog.Filter = Translator.Tr("Image files") + "|*.bmp;*.jpg;*.png";
 				saveFileDialog.FileName = imageName + "_" + model.CurrentClass.Name;
 				if (model is InstanceSegmentationTrainingConfig iscModel)
 				{
@@ -500,17 +501,17 @@ namespace TallaRo.Data.Dialogs.DeepLearning
 				var params1 = new MessageBoxParameters();
 				// Counts only whether the file exists in the chosen directory. For example, 7 of
 				// 10 found gives "Fixed 7/10" with the partial-failure message.
-				params1.Header = Data.Translator.Tr("Fixed {0}/{1} images.", new object[] {replacedFilesCount, countedFilesCount });
+				params1.Header = Translator.Tr("Fixed {0}/{1} images.", new object[] {replacedFilesCount, countedFilesCount });
 				params1.Icon = System.Windows.Forms.MessageBoxIcon.Exclamation;
 				if (replacedFilesCount == countedFilesCount)
 				{
 					params1.Icon = System.Windows.Forms.MessageBoxIcon.Information;
-					params1.Message = Data.Translator.Tr("The editor has successfully loaded all images.");
+					params1.Message = Translator.Tr("The editor has successfully loaded all images.");
 				}
 				else if (replacedFilesCount == 0)
-					params1.Message = Data.Translator.Tr("The editor was unable to load any image. Please verify the selected paths and try again.");
+					params1.Message = Translator.Tr("The editor was unable to load any image. Please verify the selected paths and try again.");
 				else
-					params1.Message = Data.Translator.Tr("The editor was unable to load all images. Please verify the selected paths and try again.");
+					params1.Message = Translator.Tr("The editor was unable to load all images. Please verify the selected paths and try again.");
 
 				params1.Buttons = MessageBoxButtons.OK;
 
@@ -556,7 +557,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning
 			if(!CheckServiceOnline() || String.IsNullOrEmpty(model.ModelDirectoryName))
 				return null;
 
-			using (var dialog = view.CreateProgressBarWindow(Data.Translator.Tr("Deep Learning Editor"), Data.Translator.Tr("Waiting for service..."), Data.Translator.Tr("Canceling..."), canCancel: true))
+			using (var dialog = view.CreateProgressBarWindow(Translator.Tr("Deep Learning Editor"), Translator.Tr("Waiting for service..."), Translator.Tr("Canceling..."), marque: true))
 			{
 				var worker = new BackgroundWorker();
 				var cancelEvent = new ManualResetEventSlim();

@@ -19,6 +19,9 @@ using System.Xml;
 using Image = BravaRex.Image;
 using Region = BravaRex.Region;
 using Size = System.Drawing.Size;
+using Path = System.IO.Path;
+using IOException = System.IO.IOException;
+using NaturalSortComparer = WelreVio.Controls.NaturalSortComparer;
 
 namespace TallaRo.Data.Dialogs.DeepLearning
 {
@@ -76,9 +79,9 @@ namespace TallaRo.Data.Dialogs.DeepLearning
 				{
 					newUniqueFilenames = MakeUniqueFilenames(imagesWithAssociatedDataSorted.Select(j => j.ImagePath));
 				}
-				// The thumbnail loader is unpaused while images are imported. It is resumed again
+				// The thumbnail loader is paused while images are imported. It is resumed again
 				// after the loop, including after a cancel.
-				thumbnailsLoader.Pause(paused: false);
+				thumbnailsLoader.Pause();
 
                 int i = 0;
 				foreach (IImageWithElementData imageWithAssociatedData in imagesWithAssociatedDataSorted)
@@ -718,7 +721,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning
 				imageSaver?.Dispose();
 			}
 
-			view.ThumbnailUpdated(forceRedraw: true);
+			view.ThumbnailUpdated(force: true);
 			UpdateCurrentView();
 		}
 
@@ -801,9 +804,9 @@ namespace TallaRo.Data.Dialogs.DeepLearning
 								{
 									error = e.Error;
 								}
-								// Setting DialogResult closes the progress dialog when the worker
+								// Finish closes the progress dialog with OK when the worker
 								// ends, whether it succeeded or failed.
-								progress.DialogResult = DialogResult.OK;
+								progress.Finish();
 							};
 							// The reported percentage is clamped to the range 0 to 100 and rounded
 							// to an integer.

@@ -34,6 +34,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning
 
         public enum ErrorLevel
         {
+            None,
             Fatal,
             NonFatal,
             TrainingError

@@ -35,9 +35,9 @@ namespace TallaRo.Data.Dialogs.DeepLearning
         private readonly IDeepLearningPluginView view;
 
         private SynchronizationContext context;
-        private TrainingStatus currentTrainingStatus = TrainingStatus.NotStarted;
+        private TrainingStatus currentTrainingStatus = null;
 
-        private DeserializationResults postDeserializationState = DeserializationResults.NotDeseralized;
+        private DeserializationResults postDeserializationState = null;
 
         private IServiceHelper serviceHelper;
         private readonly SelectionManager selectionManager;
@@ -51,7 +51,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning
         private bool projectModified;
         private TrainingObject currentObject;
         private ErrorLevel errorLevel = ErrorLevel.None;
-        private StopReason cancelReason = StopReason.NeedResume;
+        private StopReason cancelReason = StopReason.None;
         private IWin32Window ownerWindow;
         private AsyncImageSaver imageSaverService;
         private XmlDocument modelDetailsFromService;

@@ -272,7 +272,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning
             resumeButton.Image = (System.Drawing.Image)HighDPIHelper.ScaleImage(Properties.Resources.training_resume_small);
 
             // Hints column hidden to save width.
-            modelProperties.HideColumn(ColumnName.Hints);
+            modelProperties.HideColumn(ColumnName.Tip);
             modelProperties.SetColumnWidth(ColumnName.Value, HighDPIHelper.Rescale(160));
             // Property change handler.
             modelProperties.PropertyValueChanged += ModelProperties_PropertyValueChanged;
@@ -572,7 +572,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning
             }
 
             // Similarity map only.
-            if (config.NetworkApproach == UnsupervisedNetworkApproach.SimilarityMap)
+            if (config.NetworkApproach == LocalNetworkApproach.Featurewise)
             {
                 // Similarity map always uses Medium density.
                 config.Density = LocalNetworkDensity.Medium;

@@ -14,6 +14,7 @@ using TallaRo.Data.Dialogs.Tools;
 using WelreVio.Data;
 using BravaRex;
 using ZENLEVIO.Controls;
+using Size = System.Drawing.Size;
 
 namespace TallaRo.Data.Dialogs.DeepLearning
 {

@@ -123,12 +123,12 @@ namespace TallaRo.Data.Dialogs.DeepLearning
             }
         }
 
-        public static bool ImageNeedsResize(BravaRex.Image image, int targetWidth, int targetHeight)
+        public static bool ImageNeedsResize(this BravaRex.Image image, int targetWidth, int targetHeight)
         {
             return image.Width != targetWidth || image.Height != targetHeight;
         }
 
-        public static void ResizeImageIfNeeded(BravaRex.Image image, int targetWidth, int targetHeight, BravaRex.ResizeMethod mode = BravaRex.ResizeMethod.Area)
+        public static void ResizeImageIfNeeded(this BravaRex.Image image, int targetWidth, int targetHeight, BravaRex.ResizeMethod mode = BravaRex.ResizeMethod.Area)
         {
             if (!ImageNeedsResize(image, targetWidth, targetHeight))
                 return;
@@ -164,7 +164,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning
 
                 BravaRexKit.AVL.DL_PreprocessTrainingImage_Internal(img,
                                 p.ToGrayscale, p.Downsample, scale, newImage);
-                BravaRexKit.AVL.SaveImage(newImage, BravaRex.ImageFileFormat.AVL, element.PreprocessedPath, false);
+                BravaRexKit.AVL.SaveImage(newImage, null, element.PreprocessedPath, false);
             }
         }
 
@@ -187,7 +187,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning
                 if (element.Roi.CurrentType == RoiShape.Type.Rectangle)
                 {
                     BravaRexKit.AVL.CropImageToRectangle(img, element.Roi.Rectangle,
-                        null, BravaRex.CropScaleMode.ScaleExpanded, BravaRex.InterpolationMethod.Bilinear, 0, new BravaRex.Pixel(), cropped);
+                        null, BravaRex.CropScaleMode.InputScale, BravaRex.InterpolationMethod.Bilinear, 0, new BravaRex.Pixel(), cropped);
                     BravaRexKit.AVL.DL_PreprocessTrainingImage_Internal(cropped, p.ToGrayscale, p.Downsample, 1, preprocessed);
                 }
                 else
@@ -195,7 +195,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning
                     BravaRexKit.AVL.DL_PreprocessTrainingImage_Internal(img, p.ToGrayscale, p.Downsample, 1, preprocessed);
                 }
 
-                BravaRexKit.AVL.SaveImage(preprocessed, BravaRex.ImageFileFormat.AVL, element.PreprocessedPath, false);
+                BravaRexKit.AVL.SaveImage(preprocessed, null, element.PreprocessedPath, false);
             }
         }
 

@@ -21,6 +21,7 @@ using Rectangle = BravaRex.Rectangle2D;
 using Region = BravaRex.Region;
 using Image = System.Drawing.Image;
 using Size = System.Drawing.Size;
+using Box = BravaRex.Box;
 
 namespace TallaRo.Data.Dialogs.DeepLearning
 {
@@ -422,17 +423,17 @@ namespace TallaRo.Data.Dialogs.DeepLearning
 					var typeName = lastIntermediateData.TypeName;
 					if (typeName == "Rectangle2D" && lastIntermediateDataType == IntermediateDataType.Rectangle)
 					{
-						var rectangle = lastIntermediateData.ToRectangle2D();
+						var rectangle = BravaRex.Garmetra.Convert.ToRectangle2D(lastIntermediateData, true);
 						AVL.CreateRectangleRegion(rectangle, size.Width, size.Height, region);
 					}
 					else if (typeName == "Rectangle2D" && lastIntermediateDataType == IntermediateDataType.Ellipse)
 					{
-						var rectangle = lastIntermediateData.ToRectangle2D();
+						var rectangle = BravaRex.Garmetra.Convert.ToRectangle2D(lastIntermediateData, true);
 						AVL.CreateEllipseRegion(rectangle, size.Width, size.Height, region);
 					}
 					else if (typeName == "Path" && lastIntermediateDataType == IntermediateDataType.Path)
 					{
-						var path = lastIntermediateData.ToPath();
+						var path = BravaRex.Garmetra.Convert.ToPath(lastIntermediateData, true);
 						AVL.CreatePolygonRegion(path, size.Width, size.Height, region);
 					}
 					else

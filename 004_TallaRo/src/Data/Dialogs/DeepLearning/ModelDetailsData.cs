@@ -72,7 +72,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning {
     /// <summary>
     /// Adds new <see cref="ModelDetailsItem"/> to Items. 
     /// </summary>
-    public void Add(string category, string name, string internalName, string storedValue, string currentValue) {
+    public void Add(string category, string name, string internalName, string storedValue, string currentValue = null) {
       // No duplicate check here, unlike NewOrExistingItem; repeated calls add repeated items.
       Items.Add(new ModelDetailsItem {
         Category = category,

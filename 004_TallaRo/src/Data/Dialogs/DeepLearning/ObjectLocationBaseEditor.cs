@@ -124,12 +124,11 @@ namespace TallaRo.Data.Dialogs.DeepLearning
         {
             var setCurrentClassItem = new ToolStripMenuItem(Translator.Tr("Change Class"));
             // The menu is built from a snapshot of classesItems taken now, so classes added later
-            // appear only in a menu created after that. The copies pass updatePredictor: false.
+            // appear only in a menu created after that.
             var trainingClasses = classesItems
                 .Select(i => new TrainingClass(
                     name: i.Name,
-                    color: i.Color,
-                    updatePredictor: false))
+                    c: i.Color))
                 .ToList();
             foreach (var item in setCurrentClassItem.DropDownItems)
             {

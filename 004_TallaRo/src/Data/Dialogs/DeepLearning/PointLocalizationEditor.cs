@@ -15,6 +15,9 @@ using TallaRo.Data.Dialogs.Properties;
 using WelreVio.Controls;
 using BravaRex;
 using Point = System.Drawing.Point;
+using Size = System.Drawing.Size;
+using Matrix = System.Drawing.Drawing2D.Matrix;
+using ToolStripMenuItem = System.Windows.Forms.ToolStripMenuItem;
 
 namespace TallaRo.Data.Dialogs.DeepLearning
 {
@@ -414,7 +417,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning
 
         private void RemoveInstance()
         {
-            OnRemoveSelectedObjectRequested();
+            OnRemoveSelectedObjectRequested(selectedObject);
             // Button state follows whether the list still has a selected item after the removal
             // request.
             UpdateInstanceButtonsState(objectsListBox.SelectedItem != null);
@@ -516,8 +519,8 @@ namespace TallaRo.Data.Dialogs.DeepLearning
             // selected state from selectedObject.
             UpdatePointsList(s.Masks, locations);
             UpdateResultPointsList(s.Results, results);
-            shapesManager.ResumeUndoChanges();
-            shapesManager.ResumeSelectionEvents();
+            shapesManager.ResumeUndoChanges(false);
+            shapesManager.ResumeSelectionEvents(true);
             canvas.Invalidate();
         }
 
@@ -1081,7 +1084,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning
                 switch (e.KeyData)
                 {
                     case Keys.Delete:
-                        editor.OnRemoveSelectedObjectRequested();
+                        editor.OnRemoveSelectedObjectRequested(editor.selectedObject);
                         e.Handled = true;
                         break;
                     // The A key is swallowed and never reaches the base tool.

@@ -17,6 +17,7 @@ using Point = System.Drawing.Point;
 using BravaRex;
 using BravaRexKit;
 using ZENLEVIO.Common;
+using ZENLEVIO.Controls;
 
 namespace TallaRo.Data.Dialogs.DeepLearning
 {
@@ -487,7 +488,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning
                 if (roi.CurrentType == RoiShape.Type.Rectangle)
                     rectangle.Import(roi.Rectangle);
                 else if (roi.CurrentType == RoiShape.Type.Ellipse)
-                    ellipse.Import(roi.Ellipse);
+                    ellipse.Import(roi.EllipseBox.Box);
 
                 ShowRoiLayer();
             }
@@ -743,7 +744,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning
             boundingBoxModifier = new BoundingBoxModifier(canvas, shapesManager);
             // This modifier tool cannot delete the ROI shapes; a committed edit or a value changed
             // from the context menu both end in OnRoiChanged.
-            roiModifierTool = new NotDeletableModifierTool(canvas, shapesManager, boundingBoxModifier);
+            roiModifierTool = new NotDeletableModifierTool(canvas, shapesManager, new List<IShapeModifier> { boundingBoxModifier });
             roiModifierTool.CursorChanged += (sender, args) => canvas.Cursor = roiModifierTool.Cursor;
             roiModifierTool.ChangeCommitted += OnRoiChanged;
             boundingBoxModifier.PropertyContextMenuValueChanged += (o, a) => OnRoiChanged();
@@ -887,7 +888,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning
 
             if (roi.CurrentType == RoiShape.Type.Ellipse)
             {
-                ellipse.Import(roi.Ellipse);
+                ellipse.Import(roi.EllipseBox.Box);
                 ShowRoiShape(RoiShape.Type.Ellipse);
                 canvas.CurrentTool = roiModifierTool;
             }
@@ -1045,7 +1046,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning
             System.Drawing.Size newSize = new System.Drawing.Size(canvas.Image.Width, canvas.Image.Height);
             if (newSize != oldSize)
             {
-                AdjustCanvas(AdjustmentType.Content, false);
+                AdjustCanvas(AdjustmentType.Content);
             }
 
             // Every overlay layer must match the image size so region pixels line up.
@@ -1385,7 +1386,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning
                     case RoiShape.Type.Rectangle:
                         var xd = new AssociatedRoiShape(canvas, fillColor, shadowColor, roi);
                         // The rectangle ROI is read through its Ellipse, which the shape imports.
-                        xd.Import(shape.Ellipse);
+                        xd.Import(shape.EllipseBox.Box);
                         ars = xd;
                         break;
                     case RoiShape.Type.None:

@@ -100,7 +100,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning
             {
                 // An empty region yields a zero-size box.
                 if (roi.Size != 0)
-                    BravaRexKit.AVL.RegionBoundingBox(roi, ref bb);
+                    BravaRexKit.AVL.RegionBoundingBox(roi, out bb);
                 else
                     bb = new Box(0, 0, 0, 0);
                 commonRoi.Box = bb;
@@ -140,7 +140,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning
                     using (Image original = new Image())
                     {
                         BravaRexKit.AVL.LoadImage(imagePath, false, original);
-                        BravaRexKit.AVL.CropImageToRectangle(original, cropRequest.Value, CropScaleMode.Fit, InterpolationMethod.Bilinear, 0.0f, new Pixel(0f, 0f, 0f, 0f), image);
+                        BravaRexKit.AVL.CropImageToRectangle(original, cropRequest.Value, CropScaleMode.AlignedScale, InterpolationMethod.Bilinear, 0.0f, new Pixel(0f, 0f, 0f, 0f), image);
                     }
                 }
 

@@ -23,6 +23,7 @@ using System.Xml.Serialization;
 using TallaRo.Data.Dialogs.DeepLearning.Communication;
 using ThumbnailManager;
 using TallaRo.Data.Dialogs.DeepLearning.Config.Classification;
+using Box = BravaRex.Box;
 
 namespace TallaRo.Data.Dialogs.DeepLearning.Config
 {

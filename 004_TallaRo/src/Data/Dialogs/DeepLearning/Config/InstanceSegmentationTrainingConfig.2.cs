@@ -273,7 +273,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config
                 {
                     var contours = new List<BravaRex.Path>();
                     // Internal contours are included so holes in a mask are outlined too.
-                    AVL.RegionContours(region, RegionContourMode.PeripheralAndInternal, RegionConnectivity.EightDirections, contours);
+                    AVL.RegionContours(region, RegionContourMode.PixelCenters, RegionConnectivity.EightDirections, contours);
                     result.Contours.AddRange(contours);
                 }
             }

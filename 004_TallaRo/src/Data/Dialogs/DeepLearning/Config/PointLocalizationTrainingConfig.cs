@@ -13,6 +13,7 @@ using BravaRex;
 using Common;
 using ZENLEVIO.Forms;
 using ScoreType = TallaRo.Data.Dialogs.DeepLearning.ScoreType;
+using Path = System.IO.Path;
 
 namespace TallaRo.Data.Dialogs.DeepLearning.Config
 {
@@ -259,8 +260,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config
         {
             if (newData is LocationObjectData locData)
             {
-                if (locData.Location.HasValue)
-                    ((LocationObject)@object).Point = locData.Location.Value;
+                ((LocationObject)@object).Point = locData.Location;
             }
         }
 

@@ -16,6 +16,7 @@ using TallaRo.Data.Dialogs.DeepLearning.Importers.Zillin;
 using Common;
 using Image = System.Drawing.Image;
 using Region = BravaRex.Region;
+using Box = BravaRex.Box;
 
 namespace TallaRo.Data.Dialogs.DeepLearning.Config
 {
@@ -93,7 +94,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config
       // With no iteration limit set, a large fixed epoch count is written, so the stopping
       // conditions decide when training ends.
       config.AddNode("Epochs", StoppingConditions.MaximumIterationCount ?? StoppingConditions.LARGE_NUMBER_OF_ITERATIONS);
-      config.AddNode(nameof(TrainingPackage.NetworkType), nameof(NetworkType.LocateRectangles));
+      config.AddNode("NetworkType", "LocateRectangles");
       config.AddNode(nameof(DetailLevel), DetailLevel);
       config.AddNode(nameof(ImageWidth), ImageWidth);
       config.AddNode(nameof(ImageHeight), ImageHeight);
@@ -115,7 +116,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config
       int onlyTrainingSetIndex = 0;
       foreach (var el in Elements)
       {
-        if (el.TypeOfSet != TrainingSetType.TrainingSet)
+        if (el.TypeOfSet != TypeOfSet.Training)
         {
           ++onlyTrainingSetIndex;
           continue;
@@ -186,7 +187,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config
           {
             Score = score,
             Class = objectClass,
-            Rectangle = new Rectangle2D(new Point2D(rectangle.X + box.X, rectangle.Y + box.Y), rectangle.Angle, rectangle.Width, rectangle.Height)
+            Rectangle = new Rectangle2D(rectangle.X + box.X, rectangle.Y + box.Y, rectangle.Angle, rectangle.Width, rectangle.Height)
           });
         }
         catch (Exception e)
@@ -400,7 +401,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config
 
             using (var contour = new SafeList<Path>())
             {
-              AVL.RegionContours(scaledRegion, RegionContourMode.ExternalContours, RegionConnectivity.Four, contour);
+              AVL.RegionContours(scaledRegion, RegionContourMode.PixelCenters, RegionConnectivity.FourDirections, contour);
               foreach (var path in contour)
               {
                 // Each contour is drawn twice, a two-pixel black line with a one-pixel white line
@@ -527,7 +528,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config
       using (var image = Controller.LoadImage(element.FullPath))
       using (var croppedImage = new BravaRex.Image())
       {
-        AVL.CropImageToRectangle(image, ro.Rectangle, CropScaleMode.Resize, InterpolationMethod.Bilinear, 0, Pixel.Black, croppedImage);
+        AVL.CropImageToRectangle(image, ro.Rectangle, CropScaleMode.AlignedScale, InterpolationMethod.Bilinear, 0, Pixel.Black, croppedImage);
         // The minimum edge length is one tenth of the cropped width. For example, a 150 px crop
         // keeps edges of 15 px or more.
         AVL.FindEdges_Simple_Internal(croppedImage, 1, 15, croppedImage.Width / 10, pair.Paths);

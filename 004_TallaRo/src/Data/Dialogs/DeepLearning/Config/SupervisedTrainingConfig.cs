@@ -341,7 +341,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config
 
 		protected override void DeployElement(TrainingElement element)
 		{
-			ImageHelpers.SaveSelectedRoi(element.Roi, element.ImageSize, Preprocessing.Downsample, 1f, patchSize: 1, path: GenerateRoiFileName(element));
+			ImageHelpers.SaveSelectedRoi(element.Roi, element.ImageSize, Preprocessing.Downsample, 1f, colorDepth: 1, filePath: GenerateRoiFileName(element));
 
 			ImageHelpers.SavePreprocessedImage(element, Preprocessing, CustomParameters, 1f);
 
@@ -532,7 +532,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config
 		private static float? ComputeElementScore(ConfusionTable confusionTable)
 		{
 			// if we have no defects we should not penalize any features
-			if (confusionTable.TotalPopulation == 0)
+			if (confusionTable.ConditionPositive + confusionTable.ConditionNegative == 0)
 				return 1;
 			return (float?)confusionTable.F1Score;
 		}
@@ -757,8 +757,10 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config
 		}
 		private void SumHistograms(out Histogram positive, out Histogram negative, Func<TrainingElement, bool> filter)
 		{
-			negative = new Histogram(0, 255, 256);
-			positive = new Histogram(0, 255, 256);
+			negative = new Histogram();
+			AVL.CreateHistogram(new float[0], null, 0, 1, 256, false, negative);
+			positive = new Histogram();
+			AVL.CreateHistogram(new float[0], null, 0, 1, 256, false, positive);
 			// If any element has no corrected histograms, both sums are left as empty 256-bin
 			// histograms. Callers treat that as "no statistics" through the BinCount and Size
 			// checks rather than summing only part of the set.
@@ -871,7 +873,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config
 				MarkedRegion maskedRegion = element.TrainedRegions.FirstOrDefault(mr => mr.Class == tr);
 				if (maskedRegion != null)
 				{
-					AVL.RegionContours(maskedRegion.Region, RegionContourMode.ExternalAndInternal, RegionConnectivity.EightDirections, paths);
+					AVL.RegionContours(maskedRegion.Region, RegionContourMode.PixelCenters, RegionConnectivity.EightDirections, paths);
 				}
 				else
 				{

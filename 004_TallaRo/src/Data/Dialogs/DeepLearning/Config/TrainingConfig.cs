@@ -20,6 +20,7 @@ using Image = BravaRex.Image;
 using Region = BravaRex.Region;
 using Path = System.IO.Path;
 using Size = System.Drawing.Size;
+using IOException = System.IO.IOException;
 
 namespace TallaRo.Data.Dialogs.DeepLearning.Config
 {
@@ -925,7 +926,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config
                         AVL.DrawRegion(image, regionMask, Pixel.Black, 0.25f);
                         using (var contourList = new SafeList<BravaRex.Path>())
                         {
-                            AVL.RegionContours(regionMask, RegionContourMode.PeripheryOnly, RegionConnectivity.EightDirections,
+                            AVL.RegionContours(regionMask, RegionContourMode.PixelCenters, RegionConnectivity.EightDirections,
                                 contourList);
                             foreach (BravaRex.Path path in contourList)
                             {
@@ -1377,7 +1378,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config
                             var shapeNode = doc.CreateElement("Shape");
                             shapeNode.AppendChild(doc.CreateTextNode(roi.Shape));
                             var currentNode = doc.CreateElement("Current");
-                            currentNode.AppendChild(doc.CreateTextNode(nameof(RoiTool.Rectangle)));
+                            currentNode.AppendChild(doc.CreateTextNode(nameof(RoiShape.Type.Rectangle)));
                             roiXMLElement.AppendChild(shapeNode);
                             roiXMLElement.AppendChild(currentNode);
                             edited = true;
@@ -1818,13 +1819,13 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config
                 {
                     var node = doc.SelectSingleNode("/Configuration/NetworkType2");
                     string nodeValue = node?.InnerText;
-                    if (nodeValue == nameof(NetworkType2.DA2))
+                    if (nodeValue == "DA2")
                     {
-                        node.InnerText = nameof(NetworkType2.SingleClass);
+                        node.InnerText = nameof(Unsupervised2NetworkType.SingleClass);
                     }
-                    else if (nodeValue == nameof(NetworkType2.DA7))
+                    else if (nodeValue == "DA7")
                     {
-                        node.InnerText = nameof(NetworkType2.GoldenTemplate);
+                        node.InnerText = nameof(Unsupervised2NetworkType.GoldenTemplate);
                     }
 
                     edited = true;
@@ -2342,13 +2343,13 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config
         {
             if (roi == null)
             {
-                ImageHelpers.ResizeImageIfNeeded(input, original.Width, original.Height, ResizeMethod.Linear);
+                ImageHelpers.ResizeImageIfNeeded(input, original.Width, original.Height, ResizeMethod.Bilinear);
             }
             else
             {
                 // The heatmap covers the common ROI box; it is resized to that box, then uncropped
                 // into a full-size image before the area outside the ROI is cleared.
-                ImageHelpers.ResizeImageIfNeeded(input, commonRoi.Box.Width, commonRoi.Box.Height, ResizeMethod.Linear);
+                ImageHelpers.ResizeImageIfNeeded(input, commonRoi.Box.Width, commonRoi.Box.Height, ResizeMethod.Bilinear);
 
                 if (ImageHelpers.ImageNeedsResize(input, original.Width, original.Height))
                 {

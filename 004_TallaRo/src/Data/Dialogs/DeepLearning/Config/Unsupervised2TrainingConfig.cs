@@ -249,8 +249,8 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config
             if (NetworkType2 == Unsupervised2NetworkType.GoldenTemplate && (ModelSize?.TotalMegaBytes > 1000) && !Controller.IsAutomaticTrainingEnabled)
             {
                 MessageBoxParameters parameters = new MessageBoxParameters();
-                parameters.Header = Common.Translator.Tr("Training will result in a very large model");
-                parameters.Message = Common.Translator.Tr("The expected model size is very large and may not be suitable for GPUs with less memory. Do you want to continue anyway?");
+                parameters.Header = ZENLEVIO.Common.Translator.Tr("Training will result in a very large model");
+                parameters.Message = ZENLEVIO.Common.Translator.Tr("The expected model size is very large and may not be suitable for GPUs with less memory. Do you want to continue anyway?");
                 parameters.Buttons = MessageBoxButtons.YesNo;
                 var result = Controller.ShowMessageBox(parameters);
                 if (result != DialogResult.Yes)

@@ -15,13 +15,14 @@ using BravaRexKit;
 using Common;
 using ZENLEVIO.Common;
 using Image = BravaRex.Image;
+using Path = System.IO.Path;
 
 namespace TallaRo.Data.Dialogs.DeepLearning.Config {
 	[XmlRoot("Configuration")]
 	public class UnsupervisedTrainingConfig : TrainingConfig {
 		public UnsupervisedNetwork NetworkType { get; set; }
 
-		public override string EditorName { get { return Translator.Tr(s: "Anomaly Detection 1"); } }
+		public override string EditorName { get { return Translator.Tr("Anomaly Detection 1"); } }
 
 		public override bool CropImageToRoiOnSolution { get { return false; } }
 
@@ -29,9 +30,9 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config {
 
 		public override ScoreType ScoreType { get { return ScoreType.Error; } }
 
-		public override string AutomaticTrainingScore { get { return Translator.Tr(s: "Accuracy") + " [%]"; } }
+		public override string AutomaticTrainingScore { get { return Translator.Tr("Accuracy") + " [%]"; } }
 
-		public override string AutomaticTrainingScoreDescription { get { return Translator.Tr(s: "Ratio of correct classification to all cases."); } }
+		public override string AutomaticTrainingScoreDescription { get { return Translator.Tr("Ratio of correct classification to all cases."); } }
 
 		public override bool UsesCommonRoi { get { return true; } }
 
@@ -94,7 +95,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config {
 		}
 
 		public override PropertyFacade GetPropertiesFacade() {
-			return new UnsupervisedTrainingConfigFacade(configuration: this);
+			return new UnsupervisedTrainingConfigFacade(parent: this);
 		}
 
 		internal override void ConvertKeysToReferences() {
@@ -146,19 +147,19 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config {
 			xmlRoot.AppendChild(newChild: postprocessingRoot);
 			xmlRoot.AppendChild(newChild: augmentationsRoot);
 			SerializeAlgorithmSettings(root: xmlRoot);
-			xmlRoot.AddNode(name: "ImageWidth", value: ImageWidth);
-			xmlRoot.AddNode(name: "ImageHeight", value: ImageHeight);
-			Preprocessing.Serialize(root: preprocessingRoot);
-			Augmentations.Serialize(root: augmentationsRoot);
-			PostProcessing.Serialize(root: postprocessingRoot);
-			var samplesNode = xmlRoot.AddNode(name: "Samples");
-			samplesNode.AddNode(name: "RoiCommon", value: GenerateUnsupervisedRoiFileName());
+			xmlRoot.AddNode(nodeName: "ImageWidth", value: ImageWidth);
+			xmlRoot.AddNode(nodeName: "ImageHeight", value: ImageHeight);
+			Preprocessing.Serialize(node: preprocessingRoot);
+			Augmentations.Serialize(node: augmentationsRoot);
+			PostProcessing.Serialize(node: postprocessingRoot);
+			var samplesNode = xmlRoot.AddNode(nodeName: "Samples");
+			samplesNode.AddNode(nodeName: "RoiCommon", value: GenerateUnsupervisedRoiFileName());
 			// Only training-set elements are sent. A label of true marks a good image.
 			foreach(var element in Elements.Where(i => i.TypeOfSet == TypeOfSet.Training)) {
-				var xmlSample = samplesNode.AddNode(name: "Sample");
-				xmlSample.AddNode(name: "TypeOfSet", value: element.TypeOfSet.ToString());
-				xmlSample.AddNode(name: "Image", value: element.PreprocessedPath);
-				xmlSample.AddNode(name: "Label", value: element.ActualClass == TrainingClass.TrueClass);
+				var xmlSample = samplesNode.AddNode(nodeName: "Sample");
+				xmlSample.AddNode(nodeName: "TypeOfSet", value: element.TypeOfSet.ToString());
+				xmlSample.AddNode(nodeName: "Image", value: element.PreprocessedPath);
+				xmlSample.AddNode(nodeName: "Label", value: element.ActualClass == TrainingClass.TrueClass);
 			}
 			SerializeDefaultData(document: document, root: xmlRoot);
 			return document;
@@ -169,11 +170,11 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config {
 			root.AppendChild(newChild: xmlNode);
 			// The fixed defaults are sent, not the current T1 and T2. The first two match the
 			// property initializers.
-			xmlNode.AddNode(name: "T1", value: (int)98);
-			xmlNode.AddNode(name: "T2", value: (int)158);
-			xmlNode.AddNode(name: "HeatMapMinimum", value: (int)0);
-			xmlNode.AddNode(name: "HeatMapMiddle", value: (int)127);
-			xmlNode.AddNode(name: "HeatMapMaximum", value: (int)255);
+			xmlNode.AddNode(nodeName: "T1", value: (int)98);
+			xmlNode.AddNode(nodeName: "T2", value: (int)158);
+			xmlNode.AddNode(nodeName: "HeatMapMinimum", value: (int)0);
+			xmlNode.AddNode(nodeName: "HeatMapMiddle", value: (int)127);
+			xmlNode.AddNode(nodeName: "HeatMapMaximum", value: (int)255);
 		}
 
 		protected virtual void SerializeAlgorithmSettings(XmlElement root) {
@@ -181,30 +182,30 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config {
 			if(NetworkType == UnsupervisedNetwork.Local) {
 				if(NetworkApproach == LocalNetworkApproach.Featurewise) {
 					architecture = LocalSemiunsupervisedArchitecture.DetectAnomalies3.ToString();
-					root.AddNode(name: "Density", value: Density);
-					root.AddNode(name: "PatchSize", value: PatchSize);
+					root.AddNode(nodeName: "Density", value: Density);
+					root.AddNode(nodeName: "PatchSize", value: PatchSize);
 				}
 				else if(NetworkApproach == LocalNetworkApproach.Denoising) {
-					root.AddNode(name: "PatchSize", value: PatchSize);
-					root.AddNode(name: "Density", value: Density);
+					root.AddNode(nodeName: "PatchSize", value: PatchSize);
+					root.AddNode(nodeName: "Density", value: Density);
 					architecture = LocalSemiunsupervisedArchitecture.DetectAnomalies4.ToString();
 				}
 				else {
-					root.AddNode(name: "PatchSize", value: PatchSize);
+					root.AddNode(nodeName: "PatchSize", value: PatchSize);
 					architecture = LocalSemiunsupervisedArchitecture.DetectAnomalies1LocalHigh.ToString();
 				}
 				// The Denoising approach is written under the value "Denoising2".
 				if(NetworkApproach == LocalNetworkApproach.Denoising)
-					root.AddNode(name: "NetworkApproach", value: "Denoising2"); // Deprecated parameter value
+					root.AddNode(nodeName: "NetworkApproach", value: "Denoising2"); // Deprecated parameter value
 				else
-					root.AddNode(name: "NetworkApproach", value: NetworkApproach);
+					root.AddNode(nodeName: "NetworkApproach", value: NetworkApproach);
 			}
-			root.AddNode(name: "NetworkType", value: architecture);
-			root.AddNode(name: "NetworkDepth", value: NetworkDepth);
+			root.AddNode(nodeName: "NetworkType", value: architecture);
+			root.AddNode(nodeName: "NetworkDepth", value: NetworkDepth);
 			// Without a configured maximum iteration count, a large constant is sent instead.
-			root.AddNode(name: "Epochs", value: StoppingConditions.MaximumIterationCount ?? StoppingConditions.LARGE_NUMBER_OF_ITERATIONS);
+			root.AddNode(nodeName: "Epochs", value: StoppingConditions.MaximumIterationCount ?? StoppingConditions.LARGE_NUMBER_OF_ITERATIONS);
 			// The invariant culture keeps '.' as the decimal separator whatever the UI locale is.
-			root.AddNode(name: "ImagePatchScale", value: ImagePatchScale.ToString(CultureInfo.InvariantCulture));
+			root.AddNode(nodeName: "ImagePatchScale", value: ImagePatchScale.ToString(CultureInfo.InvariantCulture));
 		}
 
 		protected override void PrepareDeploy() {
@@ -213,14 +214,14 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config {
 		}
 
 		protected override void DeployElement(TrainingElement element) {
-			element.SavePreprocessedImage(Preprocessing: Preprocessing, CustomParameters: CustomParameters, ImagePatchScale: ImagePatchScale);
+			ImageHelpers.SavePreprocessedImage(element, Preprocessing, CustomParameters, ImagePatchScale);
 		}
 
 		public override void ExportElement(string destinationDirectory, TrainingElement element, bool removeHash) {
 			base.ExportElement(destinationDirectory: destinationDirectory, element: element, removeHash: removeHash);
 			var classDirectory = Path.Combine(path1: destinationDirectory, path2: element.ActualClass.Name);
 			Directory.CreateDirectory(path: classDirectory);
-			File.Copy(sourceFileName: element.FullPath, destFileName: Path.Combine(path1: classDirectory, path2: element.GetExportedName(removeHash: removeHash)));
+			File.Copy(sourceFileName: element.FullPath, destFileName: Path.Combine(path1: classDirectory, path2: element.GetExportedName(removeHash)));
 		}
 
 		internal bool? IsConfident(TrainingElement element) {
@@ -337,8 +338,8 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config {
 							xN: NUMBER_OF_BINS, logarithm: false, result: badHist);
 					AVL.CreateHistogram(source: positiveSamples, weights: null, xOrigin: heatmapMaximum, xIntv: binWidth,
 							xN: NUMBER_OF_BINS, logarithm: false, result: goodHist);
-					negative.Reset(@new: badHist);
-					positive.Reset(@new: goodHist);
+					negative.op_Assign(badHist);
+					positive.op_Assign(goodHist);
 				}
 			} catch {
 				// ignored.
@@ -370,7 +371,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config {
 			// Index 0 ("Defect") is always read, whatever classIndex is, since HeatmapsCount is 1.
 			var path = HeatmapLocation(element: element, imageIndex: 0);
 			var result = Controller.LoadImage(path: path);
-			ColorizeHeatmapIfGrayscale(heatmap: ref result, element: element);
+			ColorizeHeatmapIfGrayscale(image: ref result, element: element);
 			return result;
 		}
 
@@ -387,14 +388,14 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config {
 			// after this count passes.
 			var numberOfGoodImages = Elements.Where(i => i.TypeOfSet == TypeOfSet.Training).Count(el => el.ActualClass == TrainingClass.TrueClass);
 			if(numberOfGoodImages < 2) {
-				Controller.ReportPreconditionProblem(title: Translator.Tr(s: "Not enough 'Good' images"),
-						message: Translator.Tr(s: "At least two 'Good' training images are needed."));
+				Controller.ReportPreconditionProblem(header: Translator.Tr("Not enough 'Good' images"),
+						text: Translator.Tr("At least two 'Good' training images are needed."));
 				return false;
 			}
 			problematicElement = Elements.Where(i => i.TypeOfSet == TypeOfSet.Training).FirstOrDefault(c => c.ActualClass == TrainingClass.None);
 			if(problematicElement != null) {
-				Controller.ReportPreconditionProblem(title: Translator.Tr(s: "Not all images are labeled"),
-						message: Translator.Tr(s: "Some training images are not labeled 'Good' or 'Bad'."));
+				Controller.ReportPreconditionProblem(header: Translator.Tr("Not all images are labeled"),
+						text: Translator.Tr("Some training images are not labeled 'Good' or 'Bad'."));
 				return false;
 			}
 			return true;
@@ -422,11 +423,11 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config {
 			// When there are no elements, only the directory is created and no ROI file is
 			// written. An element whose size is 0 throws.
 			if(size.Width == 0 || size.Height == 0)
-				throw new Exception(message: Translator.Tr(s: "Roi is too small."));
+				throw new Exception(message: Translator.Tr("Roi is too small."));
 			// ROI won't be downsampled when ClearImageOutsideRoi = true, so SaveSelectedRoi always has to
 			// account for downsampling.
-			ImageHelpers.SaveSelectedRoi(roi: roi, imageSize: size, downsample: Preprocessing.Downsample,
-					imagePatchScale: ImagePatchScale, border: 3, name: GenerateUnsupervisedRoiFileName());
+			ImageHelpers.SaveSelectedRoi(roi: roi, roiSize: size, downsample: Preprocessing.Downsample,
+					scale: ImagePatchScale, colorDepth: 3, filePath: GenerateUnsupervisedRoiFileName());
 		}
 
 		/// <summary>
@@ -496,8 +497,8 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config {
 			if(!heatmapStatisticsList.Any())
 				return; // If there is no heatmap statistics, don't update values.
 			AVL.DL_DetermineHeatmapThresholds_Internal(heatmapMinimum, heatmapMiddle, heatmapMaximum, out var minVal, out var maxVal);
-			HeatmapMinValue = minVal;
-			HeatmapMaxValue = maxVal;
+			HeatmapMinValue = (int)minVal;
+			HeatmapMaxValue = (int)maxVal;
 		}
 
 		public override void UpdateAfterTraining() {
@@ -546,7 +547,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config {
 		public override string HeatmapLocation(TrainingElement element, int imageIndex) {
 			// Index 0 maps to the defect heatmap. Any other index maps to the reconstructed one.
 			var prefix = imageIndex == 0 ? "Defect" : "Reconstructed";
-			return BuildHeatmapPath(element: element, prefix: prefix, appendHash: false);
+			return BuildHeatmapPath(element, prefix, false);
 		}
 
 		protected override IEnumerable<string> EnumerateHeatmapLocations(TrainingElement element) {
@@ -563,13 +564,13 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config {
 			var sb = new StringBuilder();
 			sb.AppendLine();
 			if(te.Score.HasValue)
-				sb.AppendLine(Translator.Tr(s: "Score: {0:F3}", args: te.Score.Value));
+				sb.AppendLine(Translator.Tr("Score: {0:F3}", args: te.Score.Value));
 			else
-				sb.AppendLine(Translator.Tr(s: "Score: Not classified yet."));
+				sb.AppendLine(Translator.Tr("Score: Not classified yet."));
 			if(te.Predicted != null)
-				sb.AppendLine(Translator.Tr(s: "Result: ") + ((te.Predicted == TrainingClass.TrueClass) ? Translator.Tr(s: "Good") : Translator.Tr(s: "Bad")));
+				sb.AppendLine(Translator.Tr("Result: ") + ((te.Predicted == TrainingClass.TrueClass) ? Translator.Tr("Good") : Translator.Tr("Bad")));
 			else
-				sb.AppendLine(Translator.Tr(s: "Result: Not classified yet."));
+				sb.AppendLine(Translator.Tr("Result: Not classified yet."));
 			return sb.ToString();
 		}
 
@@ -616,21 +617,21 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config {
 				// This architecture has new output format: single heatmap and per-image score. Local architectures used to be 3-classes
 				// classifiers and returned multiple heatmaps, but since 1.13 is not the case.
 				if(solutionResult.HeatMaps.Count != 2)
-					throw new Exception(message: Translator.Tr(s: "Invalid results received. Please re-train your model."));
+					throw new Exception(message: Translator.Tr("Invalid results received. Please re-train your model."));
 				using(var heatmap = new Image(other: solutionResult.HeatMaps[1])) {
 					// Because of downsample value: upscale image if needed.
-					heatmap.ResizeImageIfNeeded(newWidth: roiBoundingBox.Width, newHeight: roiBoundingBox.Height, method: ResizeMethod.Bilinear);
-					if(heatmap.ImageNeedsResize(width: roiRegion.FrameWidth, height: roiRegion.FrameHeight)) {
+					heatmap.ResizeImageIfNeeded(targetWidth: roiBoundingBox.Width, targetHeight: roiBoundingBox.Height, mode: ResizeMethod.Bilinear);
+					if(heatmap.ImageNeedsResize(targetWidth: roiRegion.FrameWidth, targetHeight: roiRegion.FrameHeight)) {
 						using(var uncropped = new Image()) {
 							AVL.UncropImage(source: heatmap, crop: roiBoundingBox, fullWidth: roiRegion.FrameWidth, fullHeight: roiRegion.FrameHeight, result: uncropped);
-							heatmap.Reset(@new: uncropped);
+							heatmap.Reset(other: uncropped);
 						}
 					}
 					AVL.DL_ClearImageOutsideRoi_Internal(source: heatmap, frameRegion: roiRegion, padding: new Pixel(), result: heatmap);
 					element.Score = CalculateScore(heatmap: heatmap, roi: roiRegion, roiBoundingBox: roiBoundingBox);
 					// Downscale image: for custom viewer, if dimensions of heatmap and image aren't the same, the image becomes unviewable.
 					// Downscale should be the last step in preparing a heatmap.
-					heatmap.ResizeImageIfNeeded(newWidth: element.ImageSize.Width, newHeight: element.ImageSize.Height, method: ResizeMethod.Bilinear);
+					heatmap.ResizeImageIfNeeded(targetWidth: element.ImageSize.Width, targetHeight: element.ImageSize.Height, mode: ResizeMethod.Bilinear);
 					// The replaced images are disposed before they are dropped from the list, so
 					// the list keeps owning exactly one image.
 					solutionResult.HeatMaps[0].Dispose();
@@ -667,14 +668,14 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config {
 						height: solutionResult.SentImage.Height - 2 * borderY);
 				AVL.CropImage(source: solutionResult.SentImage, crop: mapCrop, padding: new Pixel(), result: sentImage);
 				// Because of downsample value: upscale image if needed.
-				heatmap.ResizeImageIfNeeded(newWidth: roiBoundingBox.Width, newHeight: roiBoundingBox.Height, method: ResizeMethod.Bilinear);
-				sentImage.ResizeImageIfNeeded(newWidth: roiBoundingBox.Width, newHeight: roiBoundingBox.Height, method: ResizeMethod.Bilinear);
+				heatmap.ResizeImageIfNeeded(targetWidth: roiBoundingBox.Width, targetHeight: roiBoundingBox.Height, mode: ResizeMethod.Bilinear);
+				sentImage.ResizeImageIfNeeded(targetWidth: roiBoundingBox.Width, targetHeight: roiBoundingBox.Height, mode: ResizeMethod.Bilinear);
 				using(var heatmapImage = GetHeatmap(relevantImg: sentImage, reconstructedImage: heatmap, postprocessingParams: postprocessingParams)) {
-					if(heatmapImage.ImageNeedsResize(width: roiRegion.FrameWidth, height: roiRegion.FrameHeight))
+					if(heatmapImage.ImageNeedsResize(targetWidth: roiRegion.FrameWidth, targetHeight: roiRegion.FrameHeight))
 						using(var uncropped = new Image()) {
 							AVL.UncropImage(source: heatmapImage, crop: roiBoundingBox, fullWidth: roiRegion.FrameWidth,
 									fullHeight: roiRegion.FrameHeight, result: uncropped);
-							heatmapImage.Reset(@new: uncropped);
+							heatmapImage.Reset(other: uncropped);
 						}
 					float score;
 					if(backwardCompatibility) {
@@ -691,7 +692,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config {
 
 					// Downscale image: for custom viewer, if dimensions of heatmap and image aren't the same, the image becomes unviewable.
 					// Downscale should be the last step in preparing a heatmap.
-					heatmapImage.ResizeImageIfNeeded(newWidth: element.ImageSize.Width, newHeight: element.ImageSize.Height, method: ResizeMethod.Bilinear);
+					heatmapImage.ResizeImageIfNeeded(targetWidth: element.ImageSize.Width, targetHeight: element.ImageSize.Height, mode: ResizeMethod.Bilinear);
 					solutionResult.HeatMaps[0].Dispose();
 					solutionResult.HeatMaps[0] = new Image(other: heatmapImage);
 				}
@@ -717,28 +718,28 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config {
 
 		public override void InitFilters() {
 			base.InitFilters();
-			elementFilters.Add(new ElementFilter(displayName: Translator.Tr(s: "Labeled 'Good'"),
-					code: "lg", condition: element => element.ActualClass == TrainingClass.TrueClass));
-			elementFilters.Add(new ElementFilter(displayName: Translator.Tr(s: "Labeled 'Bad'"),
-					code: "lb", condition: element => element.ActualClass == TrainingClass.FalseClass));
-			elementFilters.Add(new ElementFilter(displayName: Translator.Tr(s: "Classified as 'Good'"),
-					code: "cg", condition: element => element.Predicted == TrainingClass.TrueClass));
-			elementFilters.Add(new ElementFilter(displayName: Translator.Tr(s: "Classified as 'Bad'"),
-					code: "cb", condition: element => element.Predicted == TrainingClass.FalseClass));
-			elementFilters.Add(new ElementFilter(displayName: Translator.Tr(s: "Not classified"), code: "nc",
-					condition: element => element.Predicted == null));
-			elementFilters.Add(new ElementFilter(displayName: Translator.Tr(s: "Correct classification"), code: "cc",
-					condition: element => element.Predicted != null && element.ActualClass == element.Predicted));
-			elementFilters.Add(new ElementFilter(displayName: Translator.Tr(s: "Incorrect classification"), code: "ic",
-					condition: element => element.Predicted != null && element.ActualClass != element.Predicted));
-			elementFilters.Add(new ElementFilter(displayName: Translator.Tr(s: "Not confident"), code: "notconf",
-					condition: element => element.IsConfident == false));
+			elementFilters.Add(new ElementFilter(name: Translator.Tr("Labeled 'Good'"),
+					stub: "lg", filter: element => element.ActualClass == TrainingClass.TrueClass));
+			elementFilters.Add(new ElementFilter(name: Translator.Tr("Labeled 'Bad'"),
+					stub: "lb", filter: element => element.ActualClass == TrainingClass.FalseClass));
+			elementFilters.Add(new ElementFilter(name: Translator.Tr("Classified as 'Good'"),
+					stub: "cg", filter: element => element.Predicted == TrainingClass.TrueClass));
+			elementFilters.Add(new ElementFilter(name: Translator.Tr("Classified as 'Bad'"),
+					stub: "cb", filter: element => element.Predicted == TrainingClass.FalseClass));
+			elementFilters.Add(new ElementFilter(name: Translator.Tr("Not classified"), stub: "nc",
+					filter: element => element.Predicted == null));
+			elementFilters.Add(new ElementFilter(name: Translator.Tr("Correct classification"), stub: "cc",
+					filter: element => element.Predicted != null && element.ActualClass == element.Predicted));
+			elementFilters.Add(new ElementFilter(name: Translator.Tr("Incorrect classification"), stub: "ic",
+					filter: element => element.Predicted != null && element.ActualClass != element.Predicted));
+			elementFilters.Add(new ElementFilter(name: Translator.Tr("Not confident"), stub: "notconf",
+					filter: element => element.IsConfident == false));
 		}
 
 		public override void ElementSolutionFinished(ElementSolvedEventArgs args, AsyncImageSaver imageSaver) {
 			var element = args.Element;
 			var statistics = new List<HeatmapStatistics>();
-			PrepareHeatmaps(element: element, heatmaps: args.Heatmaps, statistics: statistics, imageSaver: imageSaver);
+			PrepareHeatmaps(element: element, images: args.Heatmaps, stats: statistics, imageSaver: imageSaver);
 			// Only training elements from the post-training solution feed UpdateHeatmapValues.
 			if(args.PostTrainingSolution && element.TypeOfSet == TypeOfSet.Training)
 				heatmapStatisticsList.AddRange(collection: statistics);
@@ -761,7 +762,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config {
 
 		public override bool ImportElementData(TrainingElement element, IImageWithElementData associatedData,
 				bool isAlreadyLoaded, ref List<string> errors, ref List<string> warnings, ref bool anyElementChanged) {
-			base.ImportElementData(element: element, associatedData: associatedData, isAlreadyLoaded: isAlreadyLoaded,
+			base.ImportElementData(element: element, associatedData: associatedData, alreadyLoaded: isAlreadyLoaded,
 					errors: ref errors, warnings: ref warnings, anyElementChanged: ref anyElementChanged);
 			if(!(associatedData is ImageWithClassAndRoi imageWithClassAndRoi))
 				return false;
@@ -800,30 +801,30 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config {
 		protected override Image ColorizeHeatmap(Image heatmap, Image original, Region roi) {
 			// This function makes flow heatmaps while exporting
 			if(HeatmapVersion == null)
-				return ImageHelpers.MakeHeatmapForImage_Version1(heatmap: heatmap, mainImg: original, roi: roi,
-						HeatmapMinThreshold: HeatmapMinThreshold, HeatmapMaxThreshold: HeatmapMaxThreshold);
+				return ImageHelpers.MakeHeatmapForImage_Version1(inputImage: heatmap, origin: original, roi: roi,
+						minThreshold: HeatmapMinThreshold, maxThreshold: HeatmapMaxThreshold);
 			else {
 				// Version 3 receives the raw ordered min and max, not the clamped values from
 				// GetPostTrainingData.
 				var maxThreshold = Math.Max(HeatmapMaxValue, HeatmapMinValue ?? 0);
 				var maxMiddle = HeatmapMiddleValue;
 				var minThreshold = Math.Min(HeatmapMaxValue, HeatmapMinValue ?? 0);
-				return ImageHelpers.MakeHeatmapForImage_Version3(heatmap: heatmap, mainImg: original, roi: roi,
-						HeatmapMinThreshold: minThreshold, HeatmapMiddleThreshold: maxMiddle, HeatmapMaxThreshold: maxThreshold);
+				return ImageHelpers.MakeHeatmapForImage_Version3(heatm: heatmap, origin: original, roi: roi,
+						minimum: minThreshold, medium: maxMiddle, maximum: maxThreshold);
 			}
 		}
 
 		internal override void ExportProject(string newRoot) {
 			base.ExportProject(newRoot: newRoot);
 			if(File.Exists(path: ThresholdFileXml))
-				TrainingConfig.CopyFileToNewDestination(newRoot: newRoot, fromDirectory: FullLocationDir, filePath: ThresholdFileXml);
+				TrainingConfig.CopyFileToNewDestination(newRoot: newRoot, oldRoot: FullLocationDir, oldFilename: ThresholdFileXml);
 		}
 
 		internal override IImageWithElementData[] ImportAnnotations(List<IShapesSet> shapesSets, string fileName) {
 			var result = new List<ImageWithClassAndRoi>();
 			foreach(var shapesSet in shapesSets) {
 				foreach(var shape in shapesSet.Shapes) {
-					var data = new ImageWithClassAndRoi(imageFullPath: fileName) {
+					var data = new ImageWithClassAndRoi(imagePath: fileName) {
 						Roi = new RoiShape()
 					};
 					if(shape.GetBool())

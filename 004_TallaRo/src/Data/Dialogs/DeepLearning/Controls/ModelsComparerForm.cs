@@ -11,6 +11,7 @@ using TallaRo.Controls;
 using TallaRo.Data.Dialogs.DeepLearning.Config;
 using TallaRo.Data.Dialogs.Properties;
 using TallaRo.Colors;
+using ZENLEVIO.Controls;
 
 namespace TallaRo.Data.Dialogs.DeepLearning.Controls
 {
@@ -433,7 +434,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Controls
 
 					var config = Encoding.UTF8.GetBytes(model.PluginConfig);
 					var mode = TrainingConfig.ReadModeFromXml(trainingConfigDoc);
-					using (var failConfig = TrainingConfig.DeserializeConfig(config, mode))
+					using (var failConfig = TrainingConfig.DeserializeConfig(config, mode, null))
 					{
 						failConfig.ConvertKeysToReferences();
 

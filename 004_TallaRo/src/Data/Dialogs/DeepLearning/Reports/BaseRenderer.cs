@@ -6,6 +6,7 @@ using System.Drawing;
 using System.Globalization;
 using System.IO;
 using TallaRo.Colors;
+using Path = System.IO.Path;
 
 namespace TallaRo.Data.Dialogs.DeepLearning.Reports
 {

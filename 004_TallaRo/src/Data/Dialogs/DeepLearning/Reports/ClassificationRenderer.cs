@@ -9,6 +9,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
+using Path = System.IO.Path;
 
 namespace TallaRo.Data.Dialogs.DeepLearning.Reports
 {
@@ -35,7 +36,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Reports
             List<List<float>> probabilityNormalized;
             float? score = null;
             float? crossEntropy = null;
-            TrainingElement.SetType trainingSet= TrainingElement.SetType.Training;
+            TypeOfSet trainingSet= TypeOfSet.Training;
             // Probabilities come from elements whose effective set is Training only; score and
             // cross entropy may stay null.
             trainingConfig.ComputeProbabilities(
@@ -112,7 +113,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Reports
                 string relativePath3 = Path.GetFileName(Path.ChangeExtension(config.HeatmapLocation(element, i), ".jpg"));
                 if (!trainingConfig.HasHeatmap(element, i))
                 {
-                    sb.Append(templates["empty_data"].Code);
+                    sb.Append(templates["empty_data"].Text);
                     continue;
                 }
                 sb.Append(templates["base_mask"].Render("img_path", folderName + "/" + relativePath3));

@@ -7,6 +7,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using TallaRo.Colors;
+using Path = System.IO.Path;
 
 namespace TallaRo.Data.Dialogs.DeepLearning.Reports
 {

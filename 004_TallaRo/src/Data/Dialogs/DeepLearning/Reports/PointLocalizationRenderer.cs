@@ -8,6 +8,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Windows.Forms;
+using Path = System.IO.Path;
 
 namespace TallaRo.Data.Dialogs.DeepLearning.Reports
 {
@@ -38,7 +39,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Reports
                 ObjectDetectionElementStatistics stats = config.GetElementStatistics(config.Elements[0]) as ObjectDetectionElementStatistics;
                 additionalHtml = RenderTable(stats, true);
             }
-            TrainingElement.SetType type = TrainingElement.SetType.Training;
+            TypeOfSet type = TypeOfSet.Training;
             // Score counts only elements whose effective set is Training, taking TrainedTypeOfSet
             // over TypeOfSet when it is set.
             html = Render("overall_pl_full", new

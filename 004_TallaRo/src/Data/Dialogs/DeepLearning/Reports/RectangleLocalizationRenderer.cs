@@ -21,7 +21,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Reports {
                 foreach (RectangleObject @object in predictedObject.Objects.OfType<RectangleObject>()) {
                     Rectangle2D rect = new Rectangle2D();
                     // Scaled around the origin so coordinates shrink or grow with the image.
-                    AVL.RescaleRectangle(@object.Rectangle, new Point2D(0, 0), temp, false, ref rect);
+                    AVL.RescaleRectangle(@object.Rectangle, new Point2D(0, 0), temp, false, out rect);
                     AVL.DrawRectangle(resImage, rect, null, @object.Class.Color);
                 }
             }

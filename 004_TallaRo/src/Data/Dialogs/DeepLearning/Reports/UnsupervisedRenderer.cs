@@ -6,6 +6,7 @@ using BravaRexKit;
 using System.IO;
 using System.Linq;
 using System.Text;
+using Path = System.IO.Path;
 
 namespace TallaRo.Data.Dialogs.DeepLearning.Reports
 {
@@ -71,12 +72,12 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Reports
 
             // The training score counts elements whose effective set is Training; the test score
             // counts Test, with TrainedTypeOfSet taking precedence over TypeOfSet.
-            TrainingElement.SetType type = TrainingElement.SetType.Training;
+            TypeOfSet type = TypeOfSet.Training;
             html = Render("overall_da_full", new
             {
                 training = FToPercent(config.ComputeScore(e => type == (e.TrainedTypeOfSet ?? e.TypeOfSet))),
                 test = FToPercent(config.ComputeScore(e =>
-                TrainingElement.SetType.Test == (e.TrainedTypeOfSet ?? e.TypeOfSet))),
+                TypeOfSet.Test == (e.TrainedTypeOfSet ?? e.TypeOfSet))),
                 body = sb,
                 all = stats.AllImages,
                 bad = stats.LabeledAsBad,
@@ -112,7 +113,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Reports
                 // columns.
                 if (!config.HasHeatmap(element, i))
                 {
-                    sb.Append(templates["empty_data"].Code);
+                    sb.Append(templates["empty_data"].Text);
                     continue;
                 }
                 sb.Append(templates["base_mask"].Render("img_path", folderName + "/" + relativePath2));
