@@ -14,6 +14,12 @@ namespace WelreVio.Controls.ProgramEditor
         {
             readonly Action<IHotActionElement, Point?, IViewController, HotElementActivationMethod> command;
 
+            public HotLabelPart(string text, LabelProperties properties, Action<IHotActionElement, Point?, IViewController, HotElementActivationMethod> command)
+                : base(text, properties)
+            {
+                this.command = command;
+            }
+
             /// <summary>
             /// Link-mode parts open on a single click; others need a double click.
             /// </summary>

@@ -31,5 +31,15 @@ namespace WelreVio.Controls.ProgramEditor
 		public DataSourceBlockPort(Port port, Block parentContainer) : this(port, parentContainer, null)
 		{
 		}
+
+		public DataSourceBlockPort(Port port, Block parentContainer, ArraySyncGroupVisualization arraySyncVisualization)
+			: base(port, parentContainer, arraySyncVisualization)
+		{
+			if (DataSourceHelper.GetLabelSource(port) is ILabelablePort labelable && labelable.HasLabel)
+			{
+				Label = labelable.DataSourceLabel;
+				Color = parentContainer.View.DataSourceColorProvider.GetLabelColor(labelable);
+			}
+		}
 	}
 }

@@ -36,6 +36,20 @@ namespace WelreVio.Controls.ProgramEditor
 
         private HotLink AdditinalActionsButton { get; }
 
+        public MinimalMacrofilterIOBlock(IProgramView view, IBlockLayoutManager layoutManager, MacrofilterVariant macrofilterVariant, MacrofilterBlockType blockType)
+            : base(view, layoutManager, null, macrofilterVariant, blockType)
+        {
+            this.portVisualizer = new LabelledPortVisualizer(view.Canvas);
+            this.portDefinitions = this.Ports.Select(port => this.CreateDefinition(port, macrofilterVariant)).ToList();
+            this.AdditinalActionsButton = new ToolStripActivatorLink("...", this.GetAdditionalCommands)
+            {
+                Appearance = LinkAppearance.Button,
+                CanHide = false,
+                Ellipsable = false
+            };
+            this.AdditinalActionsButton.FontRequested += () => EditorFonts.BlockPort;
+        }
+
         public override Color BackgroundColor
         {
             // Instance blocks use a slightly lighter base colour (value scaled by 1.08); other

@@ -52,7 +52,7 @@ namespace WelreVio.Controls.ProgramEditor
 				if (connectionMaker.EndElement.FilterInstance.FilterType is GlobalParameterAccessRepoItem globalParameterAccessRepoItem)
 				{
 					IOrderedEnumerable<GlobalParameterPort> source = from _parameter in variant.ParentProgram.AllGlobalParameters
-																	 where (!connectionMaker.IsRootAnOutput) ? (globalParameterAccessRepoItem.IsWriteBlock ? ((_parameter.Access & (GlobalParameterAccess.PRIVATEread | GlobalParameterAccess.PRIVATEwrite)) != 0) : (((GlobalParameterPort)_parameter).Access & GlobalParameterAccess.PRIVATEread) != 0) : (globalParameterAccessRepoItem.IsWriteBlock ? (((GlobalParameterPort)_parameter).Access & GlobalParameterAccess.PRIVATEread) != 0 : ((_parameter.Access & (GlobalParameterAccess.PRIVATEread | GlobalParameterAccess.PRIVATEwrite)) != 0))
+																	 where globalParameterAccessRepoItem.CanAddGlobalParameter(_parameter, out _)
 																	 orderby ((GlobalParameterBase)_parameter).Name
 																	 select _parameter;
 					GlobalParameterAccessRepoItem siblingAccessItem = globalParameterAccessRepoItem.FindSibling(clone);

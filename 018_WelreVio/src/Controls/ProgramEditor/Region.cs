@@ -572,6 +572,13 @@ namespace WelreVio.Controls.ProgramEditor
 
     public MacrofilterVariant Variant { get; private set; }
 
+    public SectionRegion(MacrofilterVariantSection section, MacrofilterVariant variant, IList<IBlock> blocks, IProgramView view, IEnumerable<FicheConnector> connectors)
+      : base(section.Name, blocks, view, connectors, section.GetUsageHint)
+    {
+      this.Section = section;
+      this.Variant = variant;
+    }
+
     /// <summary>
     /// A collapsed section is just its title height plus one pixel for the separator.
     /// </summary>

@@ -11,6 +11,7 @@ using WelreVio.Controls.ProgramEditor;
 using WelreVio.Program;
 using WelreVio.Repository;
 using ZENLEVIO.Common;
+using SelectionType = WelreVio.Controls.ProgramEditor.SelectionType;
 
 namespace TallaRo.Controls
 {

@@ -139,6 +139,16 @@ namespace WelreVio.Controls.ProgramEditor.Accessibility
     {
         public Program.Port Port { get; }
 
+        private readonly IBlock parentBlock;
+
+        public HiddenPortAccessibleObject(Program.Port port, IBlock parentBlock) : base(null, null)
+        {
+            Port = port;
+            this.parentBlock = parentBlock;
+        }
+
+        public override AccessibleObject Parent => parentBlock.AccessibleObject;
+
         /// <summary>
         /// The name comes from the program port rather than the connector.
         /// </summary>
