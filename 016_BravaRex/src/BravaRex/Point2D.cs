@@ -39,6 +39,11 @@ namespace BravaRex
             m_y = y;
         }
 
+        static public Vector2D operator -(Point2D lhs, Point2D rhs)
+        {
+            return new Vector2D(lhs.m_x - rhs.m_x, lhs.m_y - rhs.m_y);
+        }
+
         
         #region  Equality
         static public bool Equals(Point2D lhs, Point2D rhs)

@@ -113,6 +113,16 @@ namespace BravaRex {
 			}
 		}
 
+		public float Length
+		{
+			get
+			{
+				float dx = m_point2.X - m_point1.X;
+				float dy = m_point2.Y - m_point1.Y;
+				return (float)System.Math.Sqrt(dx * dx + dy * dy);
+			}
+		}
+
 		[return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
 		public static bool operator ==(BravaRex.Segment2D lhs, BravaRex.Segment2D rhs)
 		{

@@ -24,6 +24,29 @@ namespace BravaRex
       // Exact type match keeps the comparison symmetric between this class and any subclass.
       return this.GetType() == type && Equals((TelecentricCameraModel)obj);
     }
+    // The native block holds the basic parameters (magnification, principal point X and Y as
+    // doubles) followed by the lens distortion.
+    public unsafe TelecentricCameraBasicParams BasicParams
+    {
+      get
+      {
+        AssertDisposed();
+        double* native = (double*)this.GetNativePtr();
+        var result = new TelecentricCameraBasicParams(native[0], native[1], native[2]);
+        System.GC.KeepAlive(this);
+        return result;
+      }
+    }
+    public unsafe LensDistortion Distortion
+    {
+      get
+      {
+        AssertDisposed();
+        var result = new LensDistortion();
+        result.SetPtr((selriren.LensDistortion*)((byte*)this.GetNativePtr() + 24), false);
+        return result;
+      }
+    }
     public void OnTelecentricReserved() { }
     [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
     protected override void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing)
@@ -62,6 +85,30 @@ namespace BravaRex
         return false;
       System.Type type = obj.GetType();
       return this.GetType() == type && Equals((PinholeCameraModel)obj);
+    }
+    // The native block holds the basic parameters (optional focal length as a flag and a double,
+    // principal point X and Y as doubles) followed by the lens distortion.
+    public unsafe PinholeCameraBasicParams BasicParams
+    {
+      get
+      {
+        AssertDisposed();
+        byte* native = (byte*)this.GetNativePtr();
+        double? focalLength = *native != 0 ? *(double*)(native + 8) : (double?)null;
+        var result = new PinholeCameraBasicParams(focalLength, *(double*)(native + 16), *(double*)(native + 24));
+        System.GC.KeepAlive(this);
+        return result;
+      }
+    }
+    public unsafe LensDistortion Distortion
+    {
+      get
+      {
+        AssertDisposed();
+        var result = new LensDistortion();
+        result.SetPtr((selriren.LensDistortion*)((byte*)this.GetNativePtr() + 32), false);
+        return result;
+      }
     }
     public void OnPinholeReserved() { }
     [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
@@ -144,8 +191,36 @@ namespace BravaRex
       System.Type type = obj.GetType();
       return this.GetType() == type && Equals((AnyCameraModel)obj);
     }
+    // The model of the current kind follows the tag in the native block.
+    public unsafe PinholeCameraModel PinholeCameraModel
+    {
+      get
+      {
+        AssertDisposed();
+        var result = new PinholeCameraModel();
+        result.SetPtr((selriren.PinholeCameraModel*)((byte*)this.GetNativePtr() + 8), false);
+        return result;
+      }
+    }
+    public unsafe TelecentricCameraModel TelecentricCameraModel
+    {
+      get
+      {
+        AssertDisposed();
+        var result = new TelecentricCameraModel();
+        result.SetPtr((selriren.TelecentricCameraModel*)((byte*)this.GetNativePtr() + 8), false);
+        return result;
+      }
+    }
     public unsafe AnyCameraModelType Tag
     {
+      get
+      {
+        AssertDisposed();
+        var result = (AnyCameraModelType)(*((int*)this.GetNativePtr()));
+        System.GC.KeepAlive(this);
+        return result;
+      }
       set
       {
         AssertDisposed();

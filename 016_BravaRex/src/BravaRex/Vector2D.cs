@@ -70,6 +70,14 @@ namespace BravaRex
         }
         #endregion // Object Overrides
         #region Properties
+        public float Length
+        {
+            get
+            {
+                return (float)System.Math.Sqrt(m_deltaX * m_deltaX + m_deltaY * m_deltaY);
+            }
+        }
+
         public float DeltaX
         {
             get

@@ -34,7 +34,7 @@ namespace TallaRo
             return true;
         }
 
-        public static float ClampPointValues(float x)
+        public static float ClampPointValues(this float x)
         {
             // Clamps to [-66000, 66000], e.g. 70000 becomes 66000 and -1e9 becomes -66000.
             const int maxPointF = 66000;

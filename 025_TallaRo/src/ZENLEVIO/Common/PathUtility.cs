@@ -22,7 +22,7 @@ namespace ZENLEVIO.Common
         /// for each level up; a path on another root comes back unchanged. For example C:\a\c\f.png
         /// from C:\a\b gives ..\c\f.png.
         /// </summary>
-        public static string ToRelative(string path, string rootDirectory)
+        public static string ToRelative(this string path, string rootDirectory)
         {
             string fullPath = Path.GetFullPath(Path.Combine(rootDirectory, path));
             string fullRoot = Path.GetFullPath(rootDirectory);

@@ -346,7 +346,7 @@ namespace TallaRo.Data.Dialogs.CalibrationV2
 				_dcy_ = Translator.Tr("Distort. Center Y") + ":",
 				_param_ = Translator.Tr("Value");
 
-			if(model.Tag == AnyCameraModelType.Pinhole)
+			if(model.Tag == AnyCameraModelType.PinholeCameraModel)
 			{
 				PinholeCameraModel pinNominal = model.PinholeCameraModel;
 				PinholeCameraModel pinDev = dev.PinholeCameraModel;
@@ -371,7 +371,7 @@ namespace TallaRo.Data.Dialogs.CalibrationV2
 
 				AppendLensParameters(sb, pinNominal.Distortion, pinDev.Distortion, distortionType);
 			}
-			else if (model.Tag == AnyCameraModelType.Telecentric)
+			else if (model.Tag == AnyCameraModelType.TelecentricCameraModel)
 			{
 				TelecentricCameraModel teleNominal = model.TelecentricCameraModel;
 				TelecentricCameraModel teleDev = dev.TelecentricCameraModel;

@@ -184,7 +184,7 @@ namespace TallaRo.Data.Dialogs.CalibrationV2
 			// The covered-region image takes its size from the first element, whether or not that
 			// element is in the calibration set.
 			var imageFormat = Elements.First().ImageFormat;
-			var resultAvlImage = new BravaRex.Image(imageFormat.Width, imageFormat.Height, PlainType.Ub, 3);
+			var resultAvlImage = new BravaRex.Image(imageFormat.Width, imageFormat.Height, imageFormat.Width * 3, PlainType.UInt8, 3, null, IntPtr.Zero);
 			try
 			{
 				CameraCalibration.CreateCoveredRegion(Elements.Where(e => e.InCalibrationSet).ToList(),
@@ -207,7 +207,7 @@ namespace TallaRo.Data.Dialogs.CalibrationV2
 			CalibrationErrors = CameraCalibration.Errors,
 			CameraModel = CameraCalibration.Result?.Value,
 			DistortionType = CameraCalibration.CameraParametersEstimator?.DistortionType ??
-							 LensDistortionModelType.Disable,
+							 LensDistortionModelType.Polynomial,
 			TransformEstimationGrids = TransformEstimation.Grids,
 			TransformErrors = TransformEstimation.Errors,
 			Transform = TransformEstimation.Result?.Value,
@@ -226,7 +226,7 @@ namespace TallaRo.Data.Dialogs.CalibrationV2
 			foreach (var element in Elements)
 			{
 				element.Parent = this;
-				var success = element.LoadThumbnail(WorkingDirectory);
+				var success = element.LoadThumbnail(WorkingDirectory, false);
 				result &= success;
 			}
 
@@ -315,7 +315,7 @@ namespace TallaRo.Data.Dialogs.CalibrationV2
 							// returns before Elements is touched, so an import is all or nothing.
 							errorMessage = Translator.Tr("Invalid image file.", path);
 						}
-						else if (calibrationImage.ImageFormat.Type != PlainType.Ub)
+						else if (calibrationImage.ImageFormat.Type != PlainType.UInt8)
 						{
 							corrupted = true;
 							errorMessage = Translator.Tr("Unsupported image pixel type {1} in file {0}.", path, calibrationImage.ImageFormat.Type);
@@ -951,7 +951,7 @@ namespace TallaRo.Data.Dialogs.CalibrationV2
 			element.ErrorMessage = null;
 			element.Invalid = false;
 			element.FilePath = path;
-			element.LoadThumbnail(WorkingDirectory);
+			element.LoadThumbnail(WorkingDirectory, false);
 			ValidateElementFormat(FindMostSuitableImageFormatForSet(), element);
 		}
 		private Image coveredImage;

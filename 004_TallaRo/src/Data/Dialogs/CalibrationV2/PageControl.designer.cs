@@ -39,7 +39,7 @@ namespace TallaRo.Data.Dialogs.CalibrationV2
             this.zoomInButton = new System.Windows.Forms.ToolStripButton();
             this.zoomOutButton = new System.Windows.Forms.ToolStripButton();
             this.scaleLabel = new System.Windows.Forms.ToolStripLabel();
-            this.scaleComboBox = new TallaRo.Data.Dialogs.CalibrationV2.ScaleComboBox();
+            this.scaleComboBox = new TallaRo.Data.Dialogs.ScaleComboBox();
             this.toolStripSeparator1 = new System.Windows.Forms.ToolStripSeparator();
             this.adjustToImageButton = new System.Windows.Forms.ToolStripButton();
             this.postProcessingSelector = new PostProcessingMethodSelectorToolStripButton();

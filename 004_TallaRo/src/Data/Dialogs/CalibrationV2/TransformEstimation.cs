@@ -1,6 +1,7 @@
 using BravaRex;
 using System;
 using System.Collections.Generic;
+using Vector2D = BravaRex.Vector2D;
 using System.Linq;
 using System.Threading;
 
@@ -194,7 +195,7 @@ namespace TallaRo.Data.Dialogs.CalibrationV2
             var p = grid.TransformPoints[i];
             // Rough points are left out of the planar set; they take the fitted positions
             // afterwards.
-            if (p.Tag != TransformEstimationPoint.Kind.Rough)
+            if (p.Tag != EditSource.Automatic)
               points.Add(new AnnotatedPoint2D(p.WorldPoint, CalculatedWorldPoints[g][i]));
           }
           planarWorldPoints.Add(points);
@@ -228,7 +229,7 @@ namespace TallaRo.Data.Dialogs.CalibrationV2
           for (int i = 0; i < Grids[g].TransformPoints.Length; i++)
           {
             var p = Grids[g].TransformPoints[i];
-            if (p.Tag == TransformEstimationPoint.Kind.Rough)
+            if (p.Tag == EditSource.Automatic)
               p.WorldPoint = totalFinalPoints[g][i].Point;
           }
 

@@ -1,5 +1,6 @@
 using BravaRex;
 using System.Collections.Generic;
+using Vector2D = BravaRex.Vector2D;
 
 namespace TallaRo.Data.Dialogs.CalibrationV2
 {

@@ -204,7 +204,7 @@ namespace TallaRo.Data.Dialogs.CalibrationV2
             // 
             this.breadcrumbs.Dock = System.Windows.Forms.DockStyle.Top;
             this.breadcrumbs.Location = new System.Drawing.Point(0, 0);
-            this.breadcrumbs.Mode = WelreVio.Data.PluginType.AnyCameraModel;
+            this.breadcrumbs.Mode = PluginType.AnyCameraModel;
             this.breadcrumbs.Name = "breadcrumbs";
             this.breadcrumbs.Size = new System.Drawing.Size(1031, 73);
             this.breadcrumbs.TabIndex = 10;
