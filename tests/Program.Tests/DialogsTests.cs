@@ -83,6 +83,17 @@ namespace Program.Tests
             Assert.True(manager.GetTypeEditUsage("Region").HasFlag(DataHandlerUsage.Dialog));
         }
 
+        // Data dialogs of other parts are found, by type name, from a port of their data type.
+        [Theory]
+        [InlineData("RectificationMap", "TallaRo.Data.Dialogs.CalibrationV2.Plugin")]
+        public void DataDialogIsFoundForItsPortType(string typeName, string dialog)
+        {
+            var manager = DataHandlerManager.Instance;
+            manager.TryLoadFromAssembly(typeof(DataHandlerManager).Assembly);
+            var found = manager.LoadedHandlers.OfType<DataDialogDescription>().First(d => d.IsTypeSupported(typeName));
+            Assert.Equal(dialog, found.HandlerType.FullName);
+        }
+
         // Region editor canvas: image points under the cursor, zoom about a point, fitting.
         [Theory]
         [InlineData(50, 50, false, false, 10f, 20f)]

@@ -8,6 +8,10 @@ namespace TallaRo.Shapes {
             : base(display, shapesManager, supportedModifiers) {
         }
 
+        public NotDeletableModifierTool(Data.IDisplay display, ShapesManager shapesManager, IShapeModifier modifier)
+            : this(display, shapesManager, new[] { modifier }) {
+        }
+
         /// <summary>
         /// Delete, A and Ctrl+A never reach the base tool. The match is on the exact KeyData, so
         /// other modifier combinations still pass through.

@@ -753,6 +753,21 @@ namespace BravaRex
         : NativeMatrixBase
     {
         /// <summary>
+        /// An element; the native block holds the height and width as ints, then a pointer to
+        /// the values stored row by row.
+        /// </summary>
+        public unsafe double this[int row, int column]
+        {
+            get
+            {
+                int* native = (int*)GetNativePtr();
+                double result = (*(double**)(native + 2))[row * native[1] + column];
+                System.GC.KeepAlive(this);
+                return result;
+            }
+        }
+
+        /// <summary>
         /// Performs copy constructing on members of <paramref name="rhs"/> to this object.
         /// </summary>
         public unsafe void op_Assign(Matrix rhs)

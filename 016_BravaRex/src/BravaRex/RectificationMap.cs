@@ -130,6 +130,19 @@ namespace BravaRex
 
     public class RectificationMap : RectificationMapHandle
     {
+        /// <summary>
+        /// The spatial map at the start of the native block, shared with this object.
+        /// </summary>
+        public unsafe SpatialMap Map
+        {
+            get
+            {
+                var map = new SpatialMap();
+                map.SetPtr((selriren.SpatialMap*)GetNativePtr(), false);
+                return map;
+            }
+        }
+
         public unsafe RectificationMap()
             : base((selriren.RectificationMap*)null)
         {

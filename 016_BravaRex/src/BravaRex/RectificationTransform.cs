@@ -149,6 +149,91 @@ namespace BravaRex
         {
         }
 
+        /// <summary>
+        /// A transform of the given camera model and homography; a null one stays empty.
+        /// </summary>
+        public RectificationTransform(AnyCameraModel cameraModel, Matrix homography)
+            : this()
+        {
+            if (cameraModel != null)
+                CameraModel.Reset(cameraModel);
+            if (homography != null)
+                Homography.Reset(homography);
+        }
+
+        // The native block holds an optional camera model (a flag, then the 112-byte model at 8)
+        // and an optional homography (a flag at 120, then the 16-byte matrix at 128).
+        public unsafe NullableRef<AnyCameraModel> CameraModel
+        {
+            get { return new NativeOptional<AnyCameraModel>(this, 0); }
+        }
+
+        public unsafe NullableRef<Matrix> Homography
+        {
+            get { return new NativeOptional<Matrix>(this, 120); }
+        }
+
+        /// <summary>
+        /// An optional member read and written in place in the transform's native block.
+        /// </summary>
+        private class NativeOptional<T> : NullableRef<T> where T : class
+        {
+            private readonly RectificationTransform owner;
+            private readonly int offset;
+
+            public NativeOptional(RectificationTransform owner, int offset)
+            {
+                this.owner = owner;
+                this.offset = offset;
+            }
+
+            private unsafe byte* Flag
+            {
+                get { return (byte*)owner.GetNativePtr() + offset; }
+            }
+
+            public override unsafe bool HasValue
+            {
+                get { return *Flag != 0; }
+            }
+
+            public override unsafe T Value
+            {
+                get
+                {
+                    if (!HasValue)
+                        throw new InvalidOperationException("Cannot get a value from an empty NullableRef");
+                    if (typeof(T) == typeof(AnyCameraModel))
+                    {
+                        var model = new AnyCameraModel();
+                        model.SetPtr((selriren.AnyCameraModel*)(Flag + 8), false);
+                        return (T)(object)model;
+                    }
+                    var matrix = new Matrix();
+                    matrix.SetPtr((selriren.Matrix*)(Flag + 8), false);
+                    return (T)(object)matrix;
+                }
+            }
+
+            public override unsafe void Reset(T value)
+            {
+                if (value == null)
+                    throw new ArgumentNullException("newValue");
+                var model = value as AnyCameraModel;
+                if (model != null)
+                    Module1.cnd((selriren.AnyCameraModel*)(Flag + 8), model.GetNativeRef());
+                else
+                    Module1.CopyMatrixData((NativeAtl.NativeRecordA2*)(Flag + 8), (NativeAtl.NativeRecordA2*)((Matrix)(object)value).GetNativeRef());
+                *Flag = 1;
+                GC.KeepAlive(owner);
+            }
+
+            public override unsafe void Reset()
+            {
+                *Flag = 0;
+            }
+        }
+
         public static bool Equals(RectificationTransform lhs, RectificationTransform rhs)
         {
             return lhs == null ? rhs == null : lhs.Equals(rhs);

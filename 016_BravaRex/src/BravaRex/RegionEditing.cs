@@ -154,6 +154,14 @@ namespace BravaRex
             m_width = width;
             m_height = height;
         }
+
+        public Rectangle2D(Point2D origin, float angle, float width, float height)
+        {
+            m_origin = origin;
+            m_angle = angle;
+            m_width = width;
+            m_height = height;
+        }
     }
 }
 

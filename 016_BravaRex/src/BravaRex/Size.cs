@@ -97,9 +97,13 @@ public partial struct Size {
     }
 
     /// <summary>
-    ///Height set only
+    ///Height
     ///</summary>
     public int Height {
+        get
+        {
+            return this.m_height;
+        }
         set 
         {
             this.m_height = value;
@@ -122,9 +126,13 @@ public partial struct Size {
     }
 
     /// <summary>
-    ///Width set only
+    ///Width
     ///</summary>
     public int Width {
+        get
+        {
+            return this.m_width;
+        }
         set 
         {
             this.m_width = value;

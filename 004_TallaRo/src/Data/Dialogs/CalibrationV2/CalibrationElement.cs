@@ -6,6 +6,7 @@ using System.Text;
 using System.Xml.Serialization;
 using BravaRex;
 using Point2D = BravaRex.Point2D;
+using Path = System.IO.Path;
 
 namespace TallaRo.Data.Dialogs.CalibrationV2
 {

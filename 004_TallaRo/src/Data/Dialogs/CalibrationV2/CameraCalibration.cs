@@ -209,7 +209,7 @@ namespace TallaRo.Data.Dialogs.CalibrationV2
 				List<Point2D> tmpPoints;
 				// A copy is needed because a foreach variable cannot be passed by ref.
 				var tmpGrid = grid;
-				if (FindBoardPoints(detector, tmpGrid.Element, ref tmpGrid, out tmpPoints, fast))
+				if (FindBoardPoints(detector, (CalibrationElement)tmpGrid.Element, ref tmpGrid, out tmpPoints, fast))
 				{
 					successCount++;
 					calculatedPoints.Add(tmpPoints);

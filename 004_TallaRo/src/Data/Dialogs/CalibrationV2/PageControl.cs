@@ -13,6 +13,8 @@ using TallaRo.Shapes;
 using BravaRex;
 using Path = BravaRex.Path;
 using Size = System.Drawing.Size;
+using Point = System.Drawing.Point;
+using Matrix = System.Drawing.Drawing2D.Matrix;
 using Translator = TallaRo.Data.Dialogs.Translator;
 using ZENLEVIO.Controls;
 

@@ -1,12 +1,13 @@
 using BravaRex;
 using System;
 using System.Collections.Generic;
-using Vector2D = BravaRex.Vector2D;
 using System.Linq;
 using System.Threading;
 
 namespace TallaRo.Data.Dialogs.CalibrationV2
 {
+  using Vector2D = BravaRex.Vector2D;
+
   /// <summary>
   /// Estimates an image-to-world-plane transform from one or more detected grids and holds the
   /// result and its errors.

@@ -1,9 +1,10 @@
 using BravaRex;
 using System.Collections.Generic;
-using Vector2D = BravaRex.Vector2D;
 
 namespace TallaRo.Data.Dialogs.CalibrationV2
 {
+  using Vector2D = BravaRex.Vector2D;
+
   /// <summary>
   /// Fit quality figures; single-grid runs fill RMS fields, multigrid runs fill the image and world
   /// RMS and per-grid lists.

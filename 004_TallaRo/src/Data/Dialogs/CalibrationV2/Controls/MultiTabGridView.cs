@@ -80,6 +80,7 @@ namespace TallaRo.Data.Dialogs.CalibrationV2.Controls
             public virtual bool CanBeRemoved => true;
 
             public int PointsCount => points.Count;
+            public bool IsEmpty => points.Count == 0;
 
             /// <summary>
             /// Appends the point and returns its row index.

@@ -11,6 +11,8 @@ using BravaRex;
 using Path = BravaRex.Path;
 using ZENLEVIO.Forms;
 using Point = TallaRo.Shapes.Point;
+using Rectangle = System.Drawing.Rectangle;
+using MessageBox = ZENLEVIO.Forms.MessageBox;
 
 namespace TallaRo.Data.Dialogs.CalibrationV2.Pages
 {
