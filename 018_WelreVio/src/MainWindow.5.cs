@@ -22,6 +22,7 @@ using System.ComponentModel;
 
 using WelreVio.SandDockDPIAware;
 using UserFiltersLibraryLoadingEventArgs = WelreVio.LocalUserFiltersManager.UserFiltersLibraryLoadingEventArgs;
+using SelectionType = WelreVio.Controls.ProgramEditor.SelectionType;
 
 namespace WelreVio
 {
@@ -295,7 +296,7 @@ namespace WelreVio
 
         private void consoleWindow_LastConsoleDirChanged(object sender, EventArgs e)
         {
-            SetLastDir(consoleWindow.LastConsoleDir, RecentDirType.ConsoleDir);
+            SetLastDir(consoleWindow.LastConsoleDir, RecentDirType.Console);
         }
 
         #endregion

@@ -80,6 +80,33 @@ namespace Program.Tests
             Assert.Contains("startup", reason);
         }
 
+        // The editor's user-type dialog turns its rows (field name, type name) into a structure
+        // type of the module; a new type always counts as a change.
+        [Fact]
+        public void UserTypeDialogBuildsAStructureFromItsRows()
+        {
+            var program = new ProgramModel(new NoRepository());
+            using (var form = new WelreVio.Dialogs.UserTypeForm(program, program.MainModule))
+            {
+                form.Show();
+                Find<TextBox>(form).Text = "MyPoint";
+                var grid = Find<DataGridView>(form);
+                grid.Rows.Add("x", "Integer");
+                grid.Rows.Add("y", "Real");
+                form.DialogResult = DialogResult.OK;
+                form.Close();
+
+                var type = form.GetUserType();
+                Assert.True(form.IsTypeChanged);
+                Assert.Equal("MyPoint", type.Name);
+                var structure = type.Type.GetRootType().asStructType();
+                Assert.Equal(new[] { "x", "y" }, Enumerable.Range(0, structure.FieldCount).Select(structure.GetFieldName));
+            }
+        }
+
+        static T Find<T>(Control control) where T : Control =>
+            control as T ?? control.Controls.Cast<Control>().Select(Find<T>).FirstOrDefault(found => found != null);
+
         class NoRepository : IRepository
         {
             public IRepoItem FindItem(string name) => null;
@@ -114,6 +141,26 @@ namespace Program.Tests
             selection.Select(port);
             Assert.Equal(SelectionType.MacrofilterIOBlocks | SelectionType.BlockConnector, selection.GetSelectionType());
             Assert.Empty(selection.GetSelectedConnections());
+        }
+
+        // Validating a user action: an action that leaves the program as valid as before passes
+        // without asking; an InvalidActionException from the action is not swallowed, so the
+        // caller can refuse the action.
+        [Fact]
+        public void UserActionValidatorPassesHarmlessActionsAndRethrowsInvalidOnes()
+        {
+            var program = new ProgramModel(new NoRepository());
+            var macro = program.AddEmptyStepMacrofilter("Step1", program.MainModule, MacroAccess.Public);
+            var input = macro.AddInput("inValue", new PinDataType("Integer"));
+            var output = macro.AddOutput("outValue", new PinDataType("Integer"));
+            Connection.MakeConnection(input.Port, output.GetVariantPort(macro.Variants[0]), program);
+
+            Assert.True(UserActionValidator.ValidateAction<Macrofilter>(null, null, macro, m => m.Help = "tip", "", false, ""));
+            Assert.NotEqual("tip", macro.Help);
+            var error = new System.InvalidOperationException("refused");
+            var thrown = Assert.Throws<InvalidActionException>(() => UserActionValidator.ValidateAction<Macrofilter>(
+                null, null, macro, m => throw new InvalidActionException(error), "", false, ""));
+            Assert.Equal("refused", thrown.Message);
         }
     }
 }
