@@ -149,6 +149,22 @@ namespace BravaRex {
     // Object implementation.
     [DebuggerDisplay("IsTrained={IsTrained}")]
     public partial class OcrModel : OcrModelComparableBase {
+        public unsafe bool IsTrained {
+            get {
+                AssertDisposed();
+                bool result = Module1.IsOcrModelTrained(GetNativeRef());
+                GC.KeepAlive(this);
+                return result;
+            }
+        }
+        public unsafe OcrModelType ModelType {
+            get {
+                AssertDisposed();
+                var result = (OcrModelType)Module1.GetOcrModelKind(GetNativeRef());
+                GC.KeepAlive(this);
+                return result;
+            }
+        }
         public unsafe bool Equals(OcrModel other) {
             AssertDisposed();
             if (other == null) {

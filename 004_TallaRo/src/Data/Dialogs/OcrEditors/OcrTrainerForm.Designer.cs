@@ -847,7 +847,7 @@ namespace TallaRo.Data.Dialogs.OcrEditors
             this.classifierParameters.Location = new System.Drawing.Point(0, 0);
             this.classifierParameters.Margin = new System.Windows.Forms.Padding(4);
             this.classifierParameters.Name = "classifierParameters";
-            this.classifierParameters.Rerun = ZENLEVIO.Controls.PropertiesControl.RerunState.Disabled;
+            this.classifierParameters.Rerun = ZENLEVIO.Controls.PropertiesControl.RerunState.Inactive;
             this.classifierParameters.ScrollbarValue = 0;
             this.classifierParameters.SimpleTooltips = false;
             this.classifierParameters.Size = new System.Drawing.Size(213, 224);

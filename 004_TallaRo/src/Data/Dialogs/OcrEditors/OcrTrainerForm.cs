@@ -26,6 +26,7 @@ using Region = BravaRex.Region;
 using Timer = System.Windows.Forms.Timer;
 using MessageBox = ZENLEVIO.Forms.MessageBox;
 using Cursors = TallaRo.Studio.Cursors;
+using Path = System.IO.Path;
 
 
 using TallaRo.Controls;
@@ -64,7 +65,7 @@ namespace TallaRo.Data.Dialogs.OcrEditors
             public Configuration()
             {
                 AutodetectNormalization = true;
-                ClassifierType = OcrModelType.OcrModelSvm;
+                ClassifierType = OcrModelType.SVM;
             }
 
             /// <summary>
@@ -104,8 +105,8 @@ namespace TallaRo.Data.Dialogs.OcrEditors
 
             public string RegionData
             {
-                get { return Convert.ToBase64String(Garmetra.Convert.ToBytes(Region, true)); }
-                set { Region = Garmetra.Convert.ToRegion(Convert.FromBase64String(value), true); }
+                get { return Convert.ToBase64String(BravaRex.Garmetra.Convert.ToBytes(Region, true)); }
+                set { Region = BravaRex.Garmetra.Convert.ToRegion(Convert.FromBase64String(value), true); }
             }
 
             public CharacterSample()
@@ -753,7 +754,7 @@ namespace TallaRo.Data.Dialogs.OcrEditors
         /// </summary>
         public void SetPluginData(Garmetra.Data data)
         {
-            ocrModel = Garmetra.Convert.ToOcrModel(data, true);
+            ocrModel = BravaRex.Garmetra.Convert.ToOcrModel(data, true);
             if (ocrModel.IsTrained)
                 PendingChanges = false;
             tabs.SelectedTab = mainTab;
@@ -761,7 +762,7 @@ namespace TallaRo.Data.Dialogs.OcrEditors
 
         public Garmetra.Data GetPluginData()
         {
-            return Garmetra.Convert.ToGarmetra(ocrModel, true);
+            return BravaRex.Garmetra.Convert.ToGarmetra(ocrModel, true);
         }
 
         /// <summary>
@@ -789,7 +790,7 @@ namespace TallaRo.Data.Dialogs.OcrEditors
                 {
                     for (int i = 0; i < res.RegionArray.Count; i++)
                     {
-                        var region = Garmetra.Convert.ToRegion(res.RegionArray[i], true);
+                        var region = BravaRex.Garmetra.Convert.ToRegion(res.RegionArray[i], true);
                         if (region.Size == 0)
                             continue;
                         BravaRex.Box box;
@@ -819,9 +820,9 @@ namespace TallaRo.Data.Dialogs.OcrEditors
                                     Cropped = cropped
                                 };
                             processedRegions.Add(processedRegion);
-                            IDataResource backgroundR = new BackgroundImageResource
+                            var backgroundR = new BackgroundImageResource
                                 {
-                                    Image = Garmetra.Convert.ToGarmetra(image, true), Identifier = res.Identifier, Caption = res.Caption
+                                    Image = BravaRex.Garmetra.Convert.ToGarmetra(image, true).asStruct(), Identifier = res.Identifier, Caption = res.Caption
                                 };
                             backgroundSelector.AddImage(backgroundR);
                             // The first image added is selected automatically. The event is muted
@@ -866,7 +867,7 @@ namespace TallaRo.Data.Dialogs.OcrEditors
             ignoreNormalizationChanges = true;
             // Configs without a version that use SVM get accuracy reset and a single training
             // repetition before being marked as version 2.
-            if (config.Version == -1 && config.ClassifierType == OcrModelType.OcrModelSvm)
+            if (config.Version == -1 && config.ClassifierType == OcrModelType.SVM)
             {
                 config.TrainingAccuracy = 0;
                 config.SvmParameters.TrainingIteration = 1;
@@ -897,12 +898,12 @@ namespace TallaRo.Data.Dialogs.OcrEditors
                 ignoreNormalizationChanges = false;
 
                 ignoreClassifierChanges = true;
-                if (config.ClassifierType == OcrModelType.OcrModelSvm)
+                if (config.ClassifierType == OcrModelType.SVM)
                 {
                     classifierSelector.SelectedIndex = 0;
                     classifierParameters.DataSource = config.SvmParameters;
                 }
-                else if (config.ClassifierType == OcrModelType.OcrModelMlp)
+                else if (config.ClassifierType == OcrModelType.MLP)
                 {
                     classifierSelector.SelectedIndex = 1;
                     classifierParameters.DataSource = config.MlpParameters;
@@ -1206,7 +1207,7 @@ namespace TallaRo.Data.Dialogs.OcrEditors
                 return;
             if (classifierSelector.SelectedIndex == 0)
             {
-                config.ClassifierType = OcrModelType.OcrModelSvm;
+                config.ClassifierType = OcrModelType.SVM;
                 classifierParameters.DataSource = config.SvmParameters;
                 classifierParameters.ShowHelp(Translator.Tr("SVM Classifier"),
                                      Translator.Tr("Statistical classifier model for supervised learning."), null, null);
@@ -1216,7 +1217,7 @@ namespace TallaRo.Data.Dialogs.OcrEditors
             }
             else if (classifierSelector.SelectedIndex == 1)
             {
-                config.ClassifierType = OcrModelType.OcrModelMlp;
+                config.ClassifierType = OcrModelType.MLP;
                 classifierParameters.DataSource = config.MlpParameters;
                 classifierParameters.ShowHelp(Translator.Tr("MLP Classifier"),
                                      Translator.Tr("Classifier based on artificial neural networks."), null, null);
@@ -1233,10 +1234,10 @@ namespace TallaRo.Data.Dialogs.OcrEditors
         private static BravaRex.CharacterFeatures CreateCharacterFeatures()
         {
             BravaRex.CharacterFeatures features = new BravaRex.CharacterFeatures();
-            features.SetValue(BravaRex.CharacterFeaturesType.cfHistogramHorizontal, true);
-            features.SetValue(BravaRex.CharacterFeaturesType.cfHistogramVertical, true);
-            features.SetValue(BravaRex.CharacterFeaturesType.cfNormalizedInput, true);
-            features.SetValue(BravaRex.CharacterFeaturesType.cfHoles, true);
+            features.SetValue(BravaRex.CharacterFeaturesType.HorizontalProjection, true);
+            features.SetValue(BravaRex.CharacterFeaturesType.VerticalProjection, true);
+            features.SetValue(BravaRex.CharacterFeaturesType.NormalizedPixels, true);
+            features.SetValue(BravaRex.CharacterFeaturesType.NumberOfHoles, true);
             return features;
         }
 
@@ -1409,7 +1410,7 @@ namespace TallaRo.Data.Dialogs.OcrEditors
                             using (var outputImages = new SafeList<Image>())
                             {
 
-                                if (config.ClassifierType == OcrModelType.OcrModelSvm)
+                                if (config.ClassifierType == OcrModelType.SVM)
                                 {
                                     List<BravaRex.CharacterSample> charactersForTrainSvm = new List<BravaRex.CharacterSample>();
 
@@ -1541,7 +1542,7 @@ namespace TallaRo.Data.Dialogs.OcrEditors
                 {
                     ocrModel = model;
                     PendingChanges = false;
-                    if (config.ClassifierType == OcrModelType.OcrModelSvm)
+                    if (config.ClassifierType == OcrModelType.SVM)
                     {
 
                         // For SVM the accuracy is recomputed by reading every training sample back
@@ -1603,14 +1604,14 @@ namespace TallaRo.Data.Dialogs.OcrEditors
             // here until Finish is called from RunWorkerCompleted, which runs on the UI thread.
             worker.RunWorkerAsync(null);
             progressDialog = new ProgressbarDialog(PluginHelper.Tr("Training in progress"), PluginHelper.Tr("Please wait..."),
-                                                   PluginHelper.Tr("Canceling..."), config.ClassifierType == OcrModelType.OcrModelSvm,
+                                                   PluginHelper.Tr("Canceling..."), config.ClassifierType == OcrModelType.SVM,
                                                    string.Empty)
                 {
                     MinimalTime = 200
                 };
             // Only MLP training reports progress through ProcessHelper. The SVM flag passed to the
             // dialog above selects the dialog's other mode.
-            if (config.ClassifierType == OcrModelType.OcrModelMlp)
+            if (config.ClassifierType == OcrModelType.MLP)
                 progressDialog.Progress += progressDialog_Progress;
             progressDialog.TryCancel += (sender, args) =>
                 {
@@ -1814,7 +1815,7 @@ namespace TallaRo.Data.Dialogs.OcrEditors
                             path = Path.Combine(selector.SelectedPath,
                                                      string.Format("x{0}_{1}.bmp", (int)sample.Character, i));
                         }
-                        bitmap.Save(path, ImageFormat.Bmp);
+                        bitmap.Save(path, System.Drawing.Imaging.ImageFormat.Bmp);
                     }
                     i++;
                 }
@@ -2059,13 +2060,13 @@ namespace TallaRo.Data.Dialogs.OcrEditors
         private void buttonOK_Click(object sender, EventArgs e)
         {
             var tooFewSamples = false;
-            if (config.ClassifierType == OcrModelType.OcrModelSvm)
+            if (config.ClassifierType == OcrModelType.SVM)
             {
                 // Checked only for SVM; MLP sets tooFewSamples to false.
                 tooFewSamples = config.Samples.GroupBy(sample => sample.Character).Any(group => group.Count() < 2);
             }
             var passingAccuracy = 0.7f;
-            if (config.ClassifierType == OcrModelType.OcrModelSvm)
+            if (config.ClassifierType == OcrModelType.SVM)
             {
                 passingAccuracy = 0.45f;
             }
