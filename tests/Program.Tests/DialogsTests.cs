@@ -94,6 +94,23 @@ namespace Program.Tests
             Assert.Equal(dialog, found.HandlerType.FullName);
         }
 
+        // Spatial map output: a warning is asked for once the output holds four times the input's
+        // pixels; the size reported is the output's.
+        [Theory]
+        [InlineData(1280, 960, true)]
+        [InlineData(1279, 960, false)]
+        public void SpatialMapWarnsForOutputsFourTimesTheInput(int width, int height, bool warn)
+        {
+            var generator = new TallaRo.Data.Dialogs.CalibrationV2.SpatialMapGenerator
+            {
+                Parameters = new TallaRo.Data.Dialogs.CalibrationV2.SpatialMapGenerator.PixelsOutputConfiguration { OutputWidth = width, OutputHeight = height }
+            };
+            var element = new TallaRo.Data.Dialogs.CalibrationV2.CalibrationElement { ImageFormat = new BravaRex.ImageFormat(640, 480, BravaRex.PlainType.UInt8, 3, 1) };
+            Assert.Equal(warn, generator.IsNotificationAboutTooLargeImageNeeded(element, out var size));
+            Assert.Equal(width, size.Width);
+            Assert.Equal(height, size.Height);
+        }
+
         // Region editor canvas: image points under the cursor, zoom about a point, fitting.
         [Theory]
         [InlineData(50, 50, false, false, 10f, 20f)]
