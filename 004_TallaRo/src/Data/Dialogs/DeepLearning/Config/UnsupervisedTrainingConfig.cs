@@ -147,19 +147,19 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config {
 			xmlRoot.AppendChild(newChild: postprocessingRoot);
 			xmlRoot.AppendChild(newChild: augmentationsRoot);
 			SerializeAlgorithmSettings(root: xmlRoot);
-			xmlRoot.AddNode(nodeName: "ImageWidth", value: ImageWidth);
-			xmlRoot.AddNode(nodeName: "ImageHeight", value: ImageHeight);
-			Preprocessing.Serialize(node: preprocessingRoot);
-			Augmentations.Serialize(node: augmentationsRoot);
-			PostProcessing.Serialize(node: postprocessingRoot);
-			var samplesNode = xmlRoot.AddNode(nodeName: "Samples");
-			samplesNode.AddNode(nodeName: "RoiCommon", value: GenerateUnsupervisedRoiFileName());
+			xmlRoot.AddNode("ImageWidth", value: ImageWidth);
+			xmlRoot.AddNode("ImageHeight", value: ImageHeight);
+			Preprocessing.Serialize(preprocessingRoot);
+			Augmentations.Serialize(augmentationsRoot);
+			PostProcessing.Serialize(postprocessingRoot);
+			var samplesNode = xmlRoot.AddNode("Samples");
+			samplesNode.AddNode("RoiCommon", value: GenerateUnsupervisedRoiFileName());
 			// Only training-set elements are sent. A label of true marks a good image.
 			foreach(var element in Elements.Where(i => i.TypeOfSet == TypeOfSet.Training)) {
-				var xmlSample = samplesNode.AddNode(nodeName: "Sample");
-				xmlSample.AddNode(nodeName: "TypeOfSet", value: element.TypeOfSet.ToString());
-				xmlSample.AddNode(nodeName: "Image", value: element.PreprocessedPath);
-				xmlSample.AddNode(nodeName: "Label", value: element.ActualClass == TrainingClass.TrueClass);
+				var xmlSample = samplesNode.AddNode("Sample");
+				xmlSample.AddNode("TypeOfSet", value: element.TypeOfSet.ToString());
+				xmlSample.AddNode("Image", value: element.PreprocessedPath);
+				xmlSample.AddNode("Label", value: element.ActualClass == TrainingClass.TrueClass);
 			}
 			SerializeDefaultData(document: document, root: xmlRoot);
 			return document;
@@ -170,11 +170,11 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config {
 			root.AppendChild(newChild: xmlNode);
 			// The fixed defaults are sent, not the current T1 and T2. The first two match the
 			// property initializers.
-			xmlNode.AddNode(nodeName: "T1", value: (int)98);
-			xmlNode.AddNode(nodeName: "T2", value: (int)158);
-			xmlNode.AddNode(nodeName: "HeatMapMinimum", value: (int)0);
-			xmlNode.AddNode(nodeName: "HeatMapMiddle", value: (int)127);
-			xmlNode.AddNode(nodeName: "HeatMapMaximum", value: (int)255);
+			xmlNode.AddNode("T1", value: (int)98);
+			xmlNode.AddNode("T2", value: (int)158);
+			xmlNode.AddNode("HeatMapMinimum", value: (int)0);
+			xmlNode.AddNode("HeatMapMiddle", value: (int)127);
+			xmlNode.AddNode("HeatMapMaximum", value: (int)255);
 		}
 
 		protected virtual void SerializeAlgorithmSettings(XmlElement root) {
@@ -182,30 +182,30 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config {
 			if(NetworkType == UnsupervisedNetwork.Local) {
 				if(NetworkApproach == LocalNetworkApproach.Featurewise) {
 					architecture = LocalSemiunsupervisedArchitecture.DetectAnomalies3.ToString();
-					root.AddNode(nodeName: "Density", value: Density);
-					root.AddNode(nodeName: "PatchSize", value: PatchSize);
+					root.AddNode("Density", value: Density);
+					root.AddNode("PatchSize", value: PatchSize);
 				}
 				else if(NetworkApproach == LocalNetworkApproach.Denoising) {
-					root.AddNode(nodeName: "PatchSize", value: PatchSize);
-					root.AddNode(nodeName: "Density", value: Density);
+					root.AddNode("PatchSize", value: PatchSize);
+					root.AddNode("Density", value: Density);
 					architecture = LocalSemiunsupervisedArchitecture.DetectAnomalies4.ToString();
 				}
 				else {
-					root.AddNode(nodeName: "PatchSize", value: PatchSize);
+					root.AddNode("PatchSize", value: PatchSize);
 					architecture = LocalSemiunsupervisedArchitecture.DetectAnomalies1LocalHigh.ToString();
 				}
 				// The Denoising approach is written under the value "Denoising2".
 				if(NetworkApproach == LocalNetworkApproach.Denoising)
-					root.AddNode(nodeName: "NetworkApproach", value: "Denoising2"); // Deprecated parameter value
+					root.AddNode("NetworkApproach", value: "Denoising2"); // Deprecated parameter value
 				else
-					root.AddNode(nodeName: "NetworkApproach", value: NetworkApproach);
+					root.AddNode("NetworkApproach", value: NetworkApproach);
 			}
-			root.AddNode(nodeName: "NetworkType", value: architecture);
-			root.AddNode(nodeName: "NetworkDepth", value: NetworkDepth);
+			root.AddNode("NetworkType", value: architecture);
+			root.AddNode("NetworkDepth", value: NetworkDepth);
 			// Without a configured maximum iteration count, a large constant is sent instead.
-			root.AddNode(nodeName: "Epochs", value: StoppingConditions.MaximumIterationCount ?? StoppingConditions.LARGE_NUMBER_OF_ITERATIONS);
+			root.AddNode("Epochs", value: StoppingConditions.MaximumIterationCount ?? StoppingConditions.LARGE_NUMBER_OF_ITERATIONS);
 			// The invariant culture keeps '.' as the decimal separator whatever the UI locale is.
-			root.AddNode(nodeName: "ImagePatchScale", value: ImagePatchScale.ToString(CultureInfo.InvariantCulture));
+			root.AddNode("ImagePatchScale", value: ImagePatchScale.ToString(CultureInfo.InvariantCulture));
 		}
 
 		protected override void PrepareDeploy() {
