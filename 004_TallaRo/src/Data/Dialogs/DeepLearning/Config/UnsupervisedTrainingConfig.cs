@@ -15,6 +15,7 @@ using BravaRexKit;
 using Common;
 using ZENLEVIO.Common;
 using Image = BravaRex.Image;
+using Path = System.IO.Path;
 
 namespace TallaRo.Data.Dialogs.DeepLearning.Config {
 	[XmlRoot("Configuration")]
@@ -94,7 +95,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config {
 		}
 
 		public override PropertyFacade GetPropertiesFacade() {
-			return new UnsupervisedTrainingConfigFacade(configuration: this);
+			return new UnsupervisedTrainingConfigFacade(parent: this);
 		}
 
 		internal override void ConvertKeysToReferences() {
@@ -213,14 +214,14 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config {
 		}
 
 		protected override void DeployElement(TrainingElement element) {
-			element.SavePreprocessedImage(Preprocessing: Preprocessing, CustomParameters: CustomParameters, ImagePatchScale: ImagePatchScale);
+			ImageHelpers.SavePreprocessedImage(element, Preprocessing, CustomParameters, ImagePatchScale);
 		}
 
 		public override void ExportElement(string destinationDirectory, TrainingElement element, bool removeHash) {
 			base.ExportElement(destinationDirectory: destinationDirectory, element: element, removeHash: removeHash);
 			var classDirectory = Path.Combine(path1: destinationDirectory, path2: element.ActualClass.Name);
 			Directory.CreateDirectory(path: classDirectory);
-			File.Copy(sourceFileName: element.FullPath, destFileName: Path.Combine(path1: classDirectory, path2: element.GetExportedName(removeHash: removeHash)));
+			File.Copy(sourceFileName: element.FullPath, destFileName: Path.Combine(path1: classDirectory, path2: element.GetExportedName(removeHash)));
 		}
 
 		internal bool? IsConfident(TrainingElement element) {
@@ -337,8 +338,8 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config {
 							xN: NUMBER_OF_BINS, logarithm: false, result: badHist);
 					AVL.CreateHistogram(source: positiveSamples, weights: null, xOrigin: heatmapMaximum, xIntv: binWidth,
 							xN: NUMBER_OF_BINS, logarithm: false, result: goodHist);
-					negative.Reset(@new: badHist);
-					positive.Reset(@new: goodHist);
+					negative.op_Assign(badHist);
+					positive.op_Assign(goodHist);
 				}
 			} catch {
 				// ignored.
@@ -370,7 +371,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config {
 			// Index 0 ("Defect") is always read, whatever classIndex is, since HeatmapsCount is 1.
 			var path = HeatmapLocation(element: element, imageIndex: 0);
 			var result = Controller.LoadImage(path: path);
-			ColorizeHeatmapIfGrayscale(heatmap: ref result, element: element);
+			ColorizeHeatmapIfGrayscale(image: ref result, element: element);
 			return result;
 		}
 
@@ -387,14 +388,14 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config {
 			// after this count passes.
 			var numberOfGoodImages = Elements.Where(i => i.TypeOfSet == TypeOfSet.Training).Count(el => el.ActualClass == TrainingClass.TrueClass);
 			if(numberOfGoodImages < 2) {
-				Controller.ReportPreconditionProblem(title: Translator.Tr("Not enough 'Good' images"),
-						message: Translator.Tr("At least two 'Good' training images are needed."));
+				Controller.ReportPreconditionProblem(header: Translator.Tr("Not enough 'Good' images"),
+						text: Translator.Tr("At least two 'Good' training images are needed."));
 				return false;
 			}
 			problematicElement = Elements.Where(i => i.TypeOfSet == TypeOfSet.Training).FirstOrDefault(c => c.ActualClass == TrainingClass.None);
 			if(problematicElement != null) {
-				Controller.ReportPreconditionProblem(title: Translator.Tr("Not all images are labeled"),
-						message: Translator.Tr("Some training images are not labeled 'Good' or 'Bad'."));
+				Controller.ReportPreconditionProblem(header: Translator.Tr("Not all images are labeled"),
+						text: Translator.Tr("Some training images are not labeled 'Good' or 'Bad'."));
 				return false;
 			}
 			return true;
@@ -425,8 +426,8 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config {
 				throw new Exception(message: Translator.Tr("Roi is too small."));
 			// ROI won't be downsampled when ClearImageOutsideRoi = true, so SaveSelectedRoi always has to
 			// account for downsampling.
-			ImageHelpers.SaveSelectedRoi(roi: roi, imageSize: size, downsample: Preprocessing.Downsample,
-					imagePatchScale: ImagePatchScale, border: 3, name: GenerateUnsupervisedRoiFileName());
+			ImageHelpers.SaveSelectedRoi(roi: roi, roiSize: size, downsample: Preprocessing.Downsample,
+					scale: ImagePatchScale, colorDepth: 3, filePath: GenerateUnsupervisedRoiFileName());
 		}
 
 		/// <summary>
@@ -496,8 +497,8 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config {
 			if(!heatmapStatisticsList.Any())
 				return; // If there is no heatmap statistics, don't update values.
 			AVL.DL_DetermineHeatmapThresholds_Internal(heatmapMinimum, heatmapMiddle, heatmapMaximum, out var minVal, out var maxVal);
-			HeatmapMinValue = minVal;
-			HeatmapMaxValue = maxVal;
+			HeatmapMinValue = (int)minVal;
+			HeatmapMaxValue = (int)maxVal;
 		}
 
 		public override void UpdateAfterTraining() {
@@ -546,7 +547,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config {
 		public override string HeatmapLocation(TrainingElement element, int imageIndex) {
 			// Index 0 maps to the defect heatmap. Any other index maps to the reconstructed one.
 			var prefix = imageIndex == 0 ? "Defect" : "Reconstructed";
-			return BuildHeatmapPath(element: element, prefix: prefix, appendHash: false);
+			return BuildHeatmapPath(element, prefix, false);
 		}
 
 		protected override IEnumerable<string> EnumerateHeatmapLocations(TrainingElement element) {
@@ -619,18 +620,18 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config {
 					throw new Exception(message: Translator.Tr("Invalid results received. Please re-train your model."));
 				using(var heatmap = new Image(other: solutionResult.HeatMaps[1])) {
 					// Because of downsample value: upscale image if needed.
-					heatmap.ResizeImageIfNeeded(newWidth: roiBoundingBox.Width, newHeight: roiBoundingBox.Height, method: ResizeMethod.Bilinear);
-					if(heatmap.ImageNeedsResize(width: roiRegion.FrameWidth, height: roiRegion.FrameHeight)) {
+					heatmap.ResizeImageIfNeeded(targetWidth: roiBoundingBox.Width, targetHeight: roiBoundingBox.Height, mode: ResizeMethod.Bilinear);
+					if(heatmap.ImageNeedsResize(targetWidth: roiRegion.FrameWidth, targetHeight: roiRegion.FrameHeight)) {
 						using(var uncropped = new Image()) {
 							AVL.UncropImage(source: heatmap, crop: roiBoundingBox, fullWidth: roiRegion.FrameWidth, fullHeight: roiRegion.FrameHeight, result: uncropped);
-							heatmap.Reset(@new: uncropped);
+							heatmap.Reset(other: uncropped);
 						}
 					}
 					AVL.DL_ClearImageOutsideRoi_Internal(source: heatmap, frameRegion: roiRegion, padding: new Pixel(), result: heatmap);
 					element.Score = CalculateScore(heatmap: heatmap, roi: roiRegion, roiBoundingBox: roiBoundingBox);
 					// Downscale image: for custom viewer, if dimensions of heatmap and image aren't the same, the image becomes unviewable.
 					// Downscale should be the last step in preparing a heatmap.
-					heatmap.ResizeImageIfNeeded(newWidth: element.ImageSize.Width, newHeight: element.ImageSize.Height, method: ResizeMethod.Bilinear);
+					heatmap.ResizeImageIfNeeded(targetWidth: element.ImageSize.Width, targetHeight: element.ImageSize.Height, mode: ResizeMethod.Bilinear);
 					// The replaced images are disposed before they are dropped from the list, so
 					// the list keeps owning exactly one image.
 					solutionResult.HeatMaps[0].Dispose();
@@ -667,14 +668,14 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config {
 						height: solutionResult.SentImage.Height - 2 * borderY);
 				AVL.CropImage(source: solutionResult.SentImage, crop: mapCrop, padding: new Pixel(), result: sentImage);
 				// Because of downsample value: upscale image if needed.
-				heatmap.ResizeImageIfNeeded(newWidth: roiBoundingBox.Width, newHeight: roiBoundingBox.Height, method: ResizeMethod.Bilinear);
-				sentImage.ResizeImageIfNeeded(newWidth: roiBoundingBox.Width, newHeight: roiBoundingBox.Height, method: ResizeMethod.Bilinear);
+				heatmap.ResizeImageIfNeeded(targetWidth: roiBoundingBox.Width, targetHeight: roiBoundingBox.Height, mode: ResizeMethod.Bilinear);
+				sentImage.ResizeImageIfNeeded(targetWidth: roiBoundingBox.Width, targetHeight: roiBoundingBox.Height, mode: ResizeMethod.Bilinear);
 				using(var heatmapImage = GetHeatmap(relevantImg: sentImage, reconstructedImage: heatmap, postprocessingParams: postprocessingParams)) {
-					if(heatmapImage.ImageNeedsResize(width: roiRegion.FrameWidth, height: roiRegion.FrameHeight))
+					if(heatmapImage.ImageNeedsResize(targetWidth: roiRegion.FrameWidth, targetHeight: roiRegion.FrameHeight))
 						using(var uncropped = new Image()) {
 							AVL.UncropImage(source: heatmapImage, crop: roiBoundingBox, fullWidth: roiRegion.FrameWidth,
 									fullHeight: roiRegion.FrameHeight, result: uncropped);
-							heatmapImage.Reset(@new: uncropped);
+							heatmapImage.Reset(other: uncropped);
 						}
 					float score;
 					if(backwardCompatibility) {
@@ -691,7 +692,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config {
 
 					// Downscale image: for custom viewer, if dimensions of heatmap and image aren't the same, the image becomes unviewable.
 					// Downscale should be the last step in preparing a heatmap.
-					heatmapImage.ResizeImageIfNeeded(newWidth: element.ImageSize.Width, newHeight: element.ImageSize.Height, method: ResizeMethod.Bilinear);
+					heatmapImage.ResizeImageIfNeeded(targetWidth: element.ImageSize.Width, targetHeight: element.ImageSize.Height, mode: ResizeMethod.Bilinear);
 					solutionResult.HeatMaps[0].Dispose();
 					solutionResult.HeatMaps[0] = new Image(other: heatmapImage);
 				}
@@ -717,28 +718,28 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config {
 
 		public override void InitFilters() {
 			base.InitFilters();
-			elementFilters.Add(new ElementFilter(displayName: Translator.Tr("Labeled 'Good'"),
-					code: "lg", condition: element => element.ActualClass == TrainingClass.TrueClass));
-			elementFilters.Add(new ElementFilter(displayName: Translator.Tr("Labeled 'Bad'"),
-					code: "lb", condition: element => element.ActualClass == TrainingClass.FalseClass));
-			elementFilters.Add(new ElementFilter(displayName: Translator.Tr("Classified as 'Good'"),
-					code: "cg", condition: element => element.Predicted == TrainingClass.TrueClass));
-			elementFilters.Add(new ElementFilter(displayName: Translator.Tr("Classified as 'Bad'"),
-					code: "cb", condition: element => element.Predicted == TrainingClass.FalseClass));
-			elementFilters.Add(new ElementFilter(displayName: Translator.Tr("Not classified"), code: "nc",
-					condition: element => element.Predicted == null));
-			elementFilters.Add(new ElementFilter(displayName: Translator.Tr("Correct classification"), code: "cc",
-					condition: element => element.Predicted != null && element.ActualClass == element.Predicted));
-			elementFilters.Add(new ElementFilter(displayName: Translator.Tr("Incorrect classification"), code: "ic",
-					condition: element => element.Predicted != null && element.ActualClass != element.Predicted));
-			elementFilters.Add(new ElementFilter(displayName: Translator.Tr("Not confident"), code: "notconf",
-					condition: element => element.IsConfident == false));
+			elementFilters.Add(new ElementFilter(name: Translator.Tr("Labeled 'Good'"),
+					stub: "lg", filter: element => element.ActualClass == TrainingClass.TrueClass));
+			elementFilters.Add(new ElementFilter(name: Translator.Tr("Labeled 'Bad'"),
+					stub: "lb", filter: element => element.ActualClass == TrainingClass.FalseClass));
+			elementFilters.Add(new ElementFilter(name: Translator.Tr("Classified as 'Good'"),
+					stub: "cg", filter: element => element.Predicted == TrainingClass.TrueClass));
+			elementFilters.Add(new ElementFilter(name: Translator.Tr("Classified as 'Bad'"),
+					stub: "cb", filter: element => element.Predicted == TrainingClass.FalseClass));
+			elementFilters.Add(new ElementFilter(name: Translator.Tr("Not classified"), stub: "nc",
+					filter: element => element.Predicted == null));
+			elementFilters.Add(new ElementFilter(name: Translator.Tr("Correct classification"), stub: "cc",
+					filter: element => element.Predicted != null && element.ActualClass == element.Predicted));
+			elementFilters.Add(new ElementFilter(name: Translator.Tr("Incorrect classification"), stub: "ic",
+					filter: element => element.Predicted != null && element.ActualClass != element.Predicted));
+			elementFilters.Add(new ElementFilter(name: Translator.Tr("Not confident"), stub: "notconf",
+					filter: element => element.IsConfident == false));
 		}
 
 		public override void ElementSolutionFinished(ElementSolvedEventArgs args, AsyncImageSaver imageSaver) {
 			var element = args.Element;
 			var statistics = new List<HeatmapStatistics>();
-			PrepareHeatmaps(element: element, heatmaps: args.Heatmaps, statistics: statistics, imageSaver: imageSaver);
+			PrepareHeatmaps(element: element, images: args.Heatmaps, stats: statistics, imageSaver: imageSaver);
 			// Only training elements from the post-training solution feed UpdateHeatmapValues.
 			if(args.PostTrainingSolution && element.TypeOfSet == TypeOfSet.Training)
 				heatmapStatisticsList.AddRange(collection: statistics);
@@ -761,7 +762,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config {
 
 		public override bool ImportElementData(TrainingElement element, IImageWithElementData associatedData,
 				bool isAlreadyLoaded, ref List<string> errors, ref List<string> warnings, ref bool anyElementChanged) {
-			base.ImportElementData(element: element, associatedData: associatedData, isAlreadyLoaded: isAlreadyLoaded,
+			base.ImportElementData(element: element, associatedData: associatedData, alreadyLoaded: isAlreadyLoaded,
 					errors: ref errors, warnings: ref warnings, anyElementChanged: ref anyElementChanged);
 			if(!(associatedData is ImageWithClassAndRoi imageWithClassAndRoi))
 				return false;
@@ -800,30 +801,30 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config {
 		protected override Image ColorizeHeatmap(Image heatmap, Image original, Region roi) {
 			// This function makes flow heatmaps while exporting
 			if(HeatmapVersion == null)
-				return ImageHelpers.MakeHeatmapForImage_Version1(heatmap: heatmap, mainImg: original, roi: roi,
-						HeatmapMinThreshold: HeatmapMinThreshold, HeatmapMaxThreshold: HeatmapMaxThreshold);
+				return ImageHelpers.MakeHeatmapForImage_Version1(inputImage: heatmap, origin: original, roi: roi,
+						minThreshold: HeatmapMinThreshold, maxThreshold: HeatmapMaxThreshold);
 			else {
 				// Version 3 receives the raw ordered min and max, not the clamped values from
 				// GetPostTrainingData.
 				var maxThreshold = Math.Max(HeatmapMaxValue, HeatmapMinValue ?? 0);
 				var maxMiddle = HeatmapMiddleValue;
 				var minThreshold = Math.Min(HeatmapMaxValue, HeatmapMinValue ?? 0);
-				return ImageHelpers.MakeHeatmapForImage_Version3(heatmap: heatmap, mainImg: original, roi: roi,
-						HeatmapMinThreshold: minThreshold, HeatmapMiddleThreshold: maxMiddle, HeatmapMaxThreshold: maxThreshold);
+				return ImageHelpers.MakeHeatmapForImage_Version3(heatm: heatmap, origin: original, roi: roi,
+						minimum: minThreshold, medium: maxMiddle, maximum: maxThreshold);
 			}
 		}
 
 		internal override void ExportProject(string newRoot) {
 			base.ExportProject(newRoot: newRoot);
 			if(File.Exists(path: ThresholdFileXml))
-				TrainingConfig.CopyFileToNewDestination(newRoot: newRoot, fromDirectory: FullLocationDir, filePath: ThresholdFileXml);
+				TrainingConfig.CopyFileToNewDestination(newRoot: newRoot, oldRoot: FullLocationDir, oldFilename: ThresholdFileXml);
 		}
 
 		internal override IImageWithElementData[] ImportAnnotations(List<IShapesSet> shapesSets, string fileName) {
 			var result = new List<ImageWithClassAndRoi>();
 			foreach(var shapesSet in shapesSets) {
 				foreach(var shape in shapesSet.Shapes) {
-					var data = new ImageWithClassAndRoi(imageFullPath: fileName) {
+					var data = new ImageWithClassAndRoi(imagePath: fileName) {
 						Roi = new RoiShape()
 					};
 					if(shape.GetBool())
