@@ -50,7 +50,7 @@ namespace WelreVio {
 					dataPreviewsPanel.UpdateViewsOfPin(PortFinder.GetMacroRegisterPortFinder(location.MacrofilterInstance));
 				else if(macroElementHost.Type == ProgramElementType.MacrofilterInput)
 					dataPreviewsPanel.UpdateViewsOfPin(PortFinder.GetMacroInputPortFinder(location.MacrofilterInstance));
-				else if(macroElementHost.Type == ProgramElementType.MacrofilterEnd)
+				else if(macroElementHost.Type == ProgramElementType.MacrofilterOutputs)
 					dataPreviewsPanel.UpdateViewsOfPin(PortFinder.GetMacroEndPortFinder(location.MacrofilterInstance));
 				resultsGrid.InvalidateRowData(observer => observer is VariantStartPortObserver && ((VariantStartPortObserver)observer).ParentMacroInstance == location.MacrofilterInstance, programExecutor.RunningMode != RunningMode.Run);
 			}
@@ -72,7 +72,7 @@ namespace WelreVio {
 		/// </summary>
 		void UpdateSectionExecutionResults(MacrofilterInstance macrofilterInstance, MacrofilterVariantSection section) {
 			foreach(FilterInstance instance in section.Instances) {
-				if(instance.FilterType.FilterKind == FilterKind.Macrofilter) {
+				if(instance.FilterType.FilterKind == FilterKind.MacroFilter) {
 					MacrofilterInstance subMacrofilterInstance = macrofilterInstance.GetFilterStaticItem(instance, false) as MacrofilterInstance;
 					if(subMacrofilterInstance != null && subMacrofilterInstance.MacrofilterClass.Structure != MacroStructure.Plain)
 						UpdateAllMacroExecutionResults(subMacrofilterInstance);
@@ -246,13 +246,13 @@ namespace WelreVio {
 				infoText = problems.Count > 1 ? Translator.Tr( "Program contains following issues:" ) : Translator.Tr( "Program contains a following issue:" );
 				headerText = Translator.Tr( "Do you really want to execute this program?" );
 				buttons = ProgramProblemsDlg.Buttons.Close | ProgramProblemsDlg.Buttons.RunAnyway;
-				Log.Instance.WriteMessage( LogLevel.LogInfo, MessageHelper.GetInvalidItemsMessage( problems, infoText ) );
+				Log.Instance.WriteMessage( LogLevel.Info, MessageHelper.GetInvalidItemsMessage( problems, infoText, false ) );
 			} else {
 				infoText = problems.Count > 1 ? Translator.Tr( "Program contains invalid elements and cannot be executed:" ) : Translator.Tr( "Program contains an invalid element and cannot be executed:" );
 				headerText = Translator.Tr( "Cannot execute program" );
 				buttons = ProgramProblemsDlg.Buttons.Close;
 				imageType = ProgramProblemsDlg.MessageType.Error;
-				Log.Instance.WriteMessage( LogLevel.Error, MessageHelper.GetInvalidItemsMessage( problems, infoText ) );
+				Log.Instance.WriteMessage( LogLevel.Error, MessageHelper.GetInvalidItemsMessage( problems, infoText, false ) );
 			}
 			using(ProgramProblemsDlg dlg = new ProgramProblemsDlg()) {
 				dlg.HeaderText = headerText;
@@ -283,7 +283,7 @@ namespace WelreVio {
 			ApplicationStatus = ApplicationStatus.Running;
 			if(PrepareToExecution(ModelElementHost.Empty, macroToRun, null) && programExecutor.RunAsync(RunningMode.Run))
 				return;
-			ApplicationStatus = ApplicationStatus.Edit;
+			ApplicationStatus = ApplicationStatus.NotStarted;
 		}
 
 		public void RunUntilHere(ModelElementHost element) {
@@ -291,7 +291,7 @@ namespace WelreVio {
 				return;
 			// Only filters, macrofilters and macrofilter ends can be targets, matching the element
 			// types InitializeBreakPoints turns into a run-until-here breakpoint.
-			if (element.Type != ProgramElementType.FilterInstance && element.Type != ProgramElementType.Macrofilter && element.Type != ProgramElementType.MacrofilterEnd)
+			if (element.Type != ProgramElementType.FilterInstance && element.Type != ProgramElementType.Macrofilter && element.Type != ProgramElementType.MacrofilterOutputs)
 				return;
 			MacrofilterInstance macrofilterInstance = element.MacrofilterInstance;
 			if(macrofilterInstance == null || macrofilterInstance.IsGhostInstance)
@@ -311,7 +311,7 @@ namespace WelreVio {
 			ApplicationStatus = ApplicationStatus.Running;
 			if(PrepareToExecution(element, null, null) && programExecutor.RunAsync(RunningMode.Run))
 				return;
-			ApplicationStatus = ApplicationStatus.Edit;
+			ApplicationStatus = ApplicationStatus.NotStarted;
 		}
 
 		/// <summary>
@@ -321,7 +321,7 @@ namespace WelreVio {
 			if(selectionProvider != null && selectionProvider.Size == 1)
 				RunUntilHere(selectionProvider.SelectedElements.First());
 		}
-		bool IProgramRunner.CanRun { get { return ApplicationStatus == ApplicationStatus.Edit || ApplicationStatus == ApplicationStatus.Stop || ApplicationStatus == ApplicationStatus.SaveAndRestrict; } }
+		bool IProgramRunner.CanRun { get { return ApplicationStatus == ApplicationStatus.NotStarted || ApplicationStatus == ApplicationStatus.SaveAndRestrict; } }
 
 		void SetExecutionParameters() {
 			var param =  new LastExecutionParams() {
@@ -371,7 +371,7 @@ namespace WelreVio {
 			if(!runUntilHerePoint.IsEmpty) {
 				if(runUntilHerePoint.Type == ProgramElementType.FilterInstance || runUntilHerePoint.Type == ProgramElementType.Macrofilter)
 					breakPoints.Add(new RunUntilHereBreakPoint(runUntilHerePoint.FilterInstance, runUntilHerePoint.MacrofilterInstance));
-				else if(runUntilHerePoint.Type == ProgramElementType.MacrofilterEnd)
+				else if(runUntilHerePoint.Type == ProgramElementType.MacrofilterOutputs)
 					breakPoints.Add(new RunUntilHereBreakPoint(runUntilHerePoint.ParentMacrofilterVariant, runUntilHerePoint.MacrofilterInstance));
 			}
 			ProblemFiltrationOptions problemFiltrationOptions = new ProblemFiltrationOptions() {
