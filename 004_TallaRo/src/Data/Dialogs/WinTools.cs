@@ -2,7 +2,7 @@ using System;
 using System.Windows.Forms;
 using ZENLEVIO.Common;
 
-namespace TallaRo.Data.Dialogs.DeepLearning
+namespace TallaRo.Data.Dialogs
 {
     // Turns a control's redrawing off and on around bulk changes (WM_SETREDRAW, a user32 call
     // made only on Windows; elsewhere the control is just redrawn on resume).
