@@ -6,6 +6,8 @@ using System.Threading;
 
 namespace TallaRo.Data.Dialogs.CalibrationV2
 {
+  using Vector2D = BravaRex.Vector2D;
+
   /// <summary>
   /// Estimates an image-to-world-plane transform from one or more detected grids and holds the
   /// result and its errors.
@@ -194,7 +196,7 @@ namespace TallaRo.Data.Dialogs.CalibrationV2
             var p = grid.TransformPoints[i];
             // Rough points are left out of the planar set; they take the fitted positions
             // afterwards.
-            if (p.Tag != TransformEstimationPoint.Kind.Rough)
+            if (p.Tag != EditSource.Automatic)
               points.Add(new AnnotatedPoint2D(p.WorldPoint, CalculatedWorldPoints[g][i]));
           }
           planarWorldPoints.Add(points);
@@ -228,7 +230,7 @@ namespace TallaRo.Data.Dialogs.CalibrationV2
           for (int i = 0; i < Grids[g].TransformPoints.Length; i++)
           {
             var p = Grids[g].TransformPoints[i];
-            if (p.Tag == TransformEstimationPoint.Kind.Rough)
+            if (p.Tag == EditSource.Automatic)
               p.WorldPoint = totalFinalPoints[g][i].Point;
           }
 
