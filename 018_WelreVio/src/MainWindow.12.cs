@@ -109,7 +109,7 @@ namespace WelreVio
                 variants.Add(item.Group.Option);
             }
 
-            var variant = new VariantSelector(propertiesControl, variants, defaultValiant, instance.FilterType.Group.Option);
+            var variant = new ZENLEVIO.Controls.PropertyType.VariantSelector(propertiesControl, variants, defaultValiant, instance.FilterType.Group.Option);
             variant.FilterVariantChanged += FilterVariantChanged;
             propertiesControl.AddProperty(variant);
         }
@@ -355,7 +355,7 @@ namespace WelreVio
             {
                 ModelElementHost portHost = default;
                 // Observers whose port cannot be turned into a host are skipped.
-                if (ModelElementHost.TryCreateFromPort(item.Port, item.ParentMacroInstance, ref portHost)
+                if (ModelElementHost.TryCreateFromPort(item.Port, item.ParentMacroInstance, out portHost)
                     && selectionService.IsSelected(portHost))
                 {
                     resultsGrid.SelectObject(item);
