@@ -228,7 +228,7 @@ namespace WelreVio
                 faultyMacroFilterVariant = faultyModelLocation.MacrofilterVariant;
                 if (faultyRepoFilter != null)
                 {
-                    selection = new ZENLEVIO.Common.ConsoleSelectionObject(faultyRepoFilter, ZENLEVIO.Common.SelectionType.EDITOR, true);
+                    selection = new ZENLEVIO.Common.ConsoleSelectionObject(faultyRepoFilter, ZENLEVIO.Common.SelectionType.Error, true);
 
                     // Errors inside non-browsable macrofilters are reported without navigating to the filter.
                     if (!faultyRepoFilter.ParentMacro.IsBrowsable)

@@ -212,7 +212,7 @@ namespace WelreVio
                 // while running.
                 if (AVSSettings.Instance.Options.ProgramVisualization == ProgramVisualizationMode.OnDemand)
                 {
-                    if ((ApplicationStatus == ZENLEVIO.Common.ApplicationStatus.Paused || ApplicationStatus == ZENLEVIO.Common.ApplicationStatus.NotStarted || ApplicationStatus == ZENLEVIO.Common.ApplicationStatus.Unset) && value)
+                    if ((ApplicationStatus == ZENLEVIO.Common.ApplicationStatus.Paused || ApplicationStatus == ZENLEVIO.Common.ApplicationStatus.NotStarted || ApplicationStatus == ZENLEVIO.Common.ApplicationStatus.NoProgram) && value)
                     {
                         dataPreviewsPanel.PreviewsVisualizationLocked = false;
                         foreach (var docWindow in dataPreviewsPanel.DataPreviewWindows)
@@ -362,7 +362,7 @@ namespace WelreVio
                 {
                     Log.Instance.WriteMessage(LogLevel.Warning, string.Format("Error during accessing path {0}", defaultPath), null);
                 }
-                LoadProgram(defaultPath, confirmSave: true);
+                LoadProgram(defaultPath, true);
             }
             finally
             {
@@ -376,7 +376,7 @@ namespace WelreVio
             {
                 CloseEditingPlugin();
                 SetWaitCursor();
-                LoadProgram(AVSSettings.ExamplesDirectory, confirmSave: false);
+                LoadProgram(AVSSettings.ExamplesDirectory, false);
             }
             finally
             {
@@ -390,7 +390,7 @@ namespace WelreVio
             {
                 CloseEditingPlugin();
                 SetWaitCursor();
-                LoadProgram(TallaRo.DeepLearningLocator.GetDeepLearningStudioExamplesPath(), confirmSave: false);
+                LoadProgram(TallaRo.DeepLearningLocator.GetDeepLearningStudioExamplesPath(), false);
             }
             finally
             {
@@ -404,7 +404,7 @@ namespace WelreVio
             {
                 CloseEditingPlugin();
                 SetWaitCursor();
-                LoadProgram(AVSSettings.TutorialsDirectory, confirmSave: false);
+                LoadProgram(AVSSettings.TutorialsDirectory, false);
             }
             finally
             {

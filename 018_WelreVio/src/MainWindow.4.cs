@@ -20,6 +20,7 @@ using ZENLEVIO.Common.Languages;
 using ZENLEVIO.Controls;
 using ZENLEVIO.Forms;
 using TD.SandDock;
+using SysaLor;
 using MessageBox = ZENLEVIO.Forms.MessageBox;
 
 namespace WelreVio
@@ -402,7 +403,7 @@ namespace WelreVio
             // 4096 wide, or the relative DPI is at least 2.0.
             if (screen.WorkingArea.Height >= 2160 || screen.WorkingArea.Width >= 4096 || dpi >= 2.0f)
             {
-                if (AVSSettings.Instance.Theme != ColorTheme.Normal)
+                if (AVSSettings.Instance.Theme != ColorTheme.None)
                 {
                     var parameters = new MessageBoxParameters
                     {

@@ -385,7 +385,7 @@ namespace WelreVio
                 selectionService.Select(element);
                 // ignoreVisible forces scrolling even when the selection may already be considered
                 // visible.
-                macrofiltersNavigator.CurrentEditor.ScrollToSelection(ignoreVisible: true);
+                macrofiltersNavigator.CurrentEditor.ScrollToSelection(true);
             }
             return;
 

@@ -570,7 +570,7 @@ namespace WelreVio
                                     break;
                                 }
 
-                                foreach (var instance in MacrofilterHelper.EnumerateInstances(macrofilter, includeInputNodes: false))
+                                foreach (var instance in MacrofilterHelper.EnumerateInstances(macrofilter, false))
                                 {
                                     // A LoadObject instance with any connected input may load
                                     // external files whose format the update did not convert. One

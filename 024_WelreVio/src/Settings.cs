@@ -120,7 +120,8 @@ namespace WelreVio
         Black,
         Silver,
         Islander,
-        None
+        None,
+        Dark
     }
 
     /// <summary>

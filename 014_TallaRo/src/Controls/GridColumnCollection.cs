@@ -135,6 +135,36 @@ namespace TallaRo.Controls
             OnChanged();
         }
 
+        /// <summary>
+        /// Applies a saved layout: the named columns take its order, visibility and width; columns
+        /// it does not name keep their state and follow them.
+        /// </summary>
+        public void LoadLayout(GridColumnsLayout layout)
+        {
+            if (layout.Columns == null)
+                return;
+            int position = 0;
+            foreach (GridColumnLayout columnLayout in layout.Columns)
+            {
+                IGridColumn column = columns.FirstOrDefault(c => c.Name == columnLayout.Name);
+                if (column == null)
+                    continue;
+                column.Visible = columnLayout.Visible;
+                column.Width = columnLayout.Width;
+                columns.Remove(column);
+                columns.Insert(position++, column);
+            }
+            OnChanged();
+        }
+
+        public GridColumnsLayout SaveLayout()
+        {
+            return new GridColumnsLayout
+            {
+                Columns = columns.Select(c => new GridColumnLayout { Name = c.Name, Visible = c.Visible, Width = c.Width }).ToList()
+            };
+        }
+
         IEnumerator<IGridColumn> IEnumerable<IGridColumn>.GetEnumerator() => columns.GetEnumerator();
 
         private void OnChanged() => Changed?.Invoke(this, EventArgs.Empty);

@@ -162,7 +162,7 @@ namespace TallaRo.Controls
     /// </summary>
     public interface IActionGridColumn : IGridColumn
     {
-        bool Enabled { get; }
+        bool Enabled { get; set; }
 
         event EventHandler EnabledChanged;
 
@@ -239,6 +239,11 @@ namespace TallaRo.Controls
         public IGridRow Row { get; }
 
         public bool IsEmpty => Column == null || Row == null;
+
+        /// <summary>
+        /// The cell's rectangle in grid content coordinates: its column's span across its row.
+        /// </summary>
+        public Rectangle GetBounds() => new Rectangle(Column.Position, Row.Bounds.Y, Column.Width, Row.Bounds.Height);
 
         public GridCell(IGridColumn column, IGridRow row)
         {

@@ -20,6 +20,7 @@ namespace WelreVio.Resources
         internal static Bitmap formulaRemove => Blank();
         internal static Bitmap globalparameter => Blank();
         internal static Bitmap info_16px => Blank();
+        internal static Bitmap issues => Blank();
         internal static Bitmap intellisense_const => Blank();
         internal static Bitmap intellisense_constructor => Blank();
         internal static Bitmap intellisense_enum => Blank();

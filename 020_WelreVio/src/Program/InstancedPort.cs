@@ -154,6 +154,14 @@ namespace WelreVio.Program
         }
 
         /// <summary>
+        /// False when the port can be hidden and is hidden.
+        /// </summary>
+        public bool IsVisible
+        {
+            get { return !(originalPort is IHideablePort hideablePort && hideablePort.IsHidden); }
+        }
+
+        /// <summary>
         /// Locks a port value so it's safe to use it. Has to be released to let the values propagate.
         /// </summary>
         /// <param name="timeout">Maximum time in miliseconds that should be spent on waiting for port value. Negative value means infinity timeout.</param>
