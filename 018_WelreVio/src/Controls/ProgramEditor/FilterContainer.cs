@@ -128,6 +128,17 @@ namespace WelreVio.Controls.ProgramEditor
 			this.Macrofilter = variant.ParentMacro;
 		}
 		/// <summary>
+		/// Initializes a new instance of the <see cref="FilterContainer"/> struct for the variant
+		/// that holds <paramref name="filter"/>.
+		/// </summary>
+		/// <param name="filter">Filter instance. Cannot be null.</param>
+		/// <param name="instance">Macrofilter instance. Cannot be null.</param>
+		public FilterContainer(FilterInstance filter, MacrofilterInstance instance)
+			: this(filter.ParentVariant, instance)
+		{
+		}
+
+		/// <summary>
 		/// Initializes a new instance of the <see cref="FilterContainer"/> struct.
 		/// When specified only instance value is determined.
 		/// </summary>
