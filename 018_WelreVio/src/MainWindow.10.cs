@@ -523,8 +523,8 @@ namespace WelreVio
 			if(instance == null)
 				return;
 			// Results are synced on every step out until the first iteration completes. After
-			// that, only sequence macros are synced, and only under Complete visualization.
-			if(!isFirstIterationCompleted || instance.MacrofilterClass.Structure == MacroStructure.Sequence && DRAMEVANSettings.Instance.Options.ProgramVisualization == ProgramVisualizationMode.UpdateAfterEachFilter)
+			// that, only task macros are synced, and only under Complete visualization.
+			if(!isFirstIterationCompleted || instance.MacrofilterClass.Structure == MacroStructure.Task && DRAMEVANSettings.Instance.Options.ProgramVisualization == ProgramVisualizationMode.UpdateAfterEachFilter)
 			{
 				if(instance.SyncExecutionResults())
 				{

@@ -175,7 +175,7 @@ namespace WelreVio
                 // output.
                 if (dsType == DataSource.Type.Label)
                 {
-                    Colors.LabelPurpose purpose = DataSourceHelper.GetLabelSource(output);
+                    ILabelablePort purpose = DataSourceHelper.GetLabelSource(output);
                     dataSource.Color = dataSourceColorProvider.GetLabelColor(purpose);
                 }
                 dataSources.Add(dataSource);

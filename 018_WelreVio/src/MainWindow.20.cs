@@ -187,7 +187,7 @@ namespace WelreVio
             {
                 this.SwitchWindow(this.macrofiltersNavigatorWindow);
             }
-            this.macrofiltersNavigator.CurrentEditor.CreateMacrofilterAndAddInstance(MacroStructure.Subroutine);
+            this.macrofiltersNavigator.CurrentEditor.CreateMacrofilterAndAddInstance(MacroStructure.Step);
         }
 
         private void qfiMenuItem_Click(object sender, EventArgs e)

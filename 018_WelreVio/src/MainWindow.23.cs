@@ -371,9 +371,9 @@ namespace WelreVio
 
         private void UpdatePropertiesColumnVisibility(object sender, EventArgs e)
         {
-            // The data type column is hidden only in the simplified editor view and shown in all
+            // The data type column is hidden only in the minimal editor view and shown in all
             // others.
-            if (AVSSettings.Instance.Options.ProgramEditorSettings.EditorViewType == EditorViewType.Simplified)
+            if (AVSSettings.Instance.Options.ProgramEditorSettings.EditorViewType == EditorViewType.Minimal)
                 this.propertiesControl.HideColumn(ColumnName.Type);
             else
                 this.propertiesControl.ShowColumn(ColumnName.Type);

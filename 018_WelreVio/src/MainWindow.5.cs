@@ -854,7 +854,7 @@ namespace WelreVio
             // When the message names no variant, a non-simple macrofilter falls back to its first
             // variant; a simple macrofilter keeps a null variant, which makes this method return
             // null further down.
-            if (!m.Groups[macroVariantReferenceGroup].Success && macrofilter.Structure != MacroStructure.Simple)
+            if (!m.Groups[macroVariantReferenceGroup].Success && macrofilter.Structure != MacroStructure.Step)
             {
                 macrofilterVariant = macrofilter.Variants[0];
             }

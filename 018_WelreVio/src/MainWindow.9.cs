@@ -74,7 +74,7 @@ namespace WelreVio {
 			foreach(FilterInstance instance in section.Instances) {
 				if(instance.FilterType.FilterKind == FilterKind.MacroFilter) {
 					MacrofilterInstance subMacrofilterInstance = macrofilterInstance.GetFilterStaticItem(instance, false) as MacrofilterInstance;
-					if(subMacrofilterInstance != null && subMacrofilterInstance.MacrofilterClass.Structure != MacroStructure.Plain)
+					if(subMacrofilterInstance != null && subMacrofilterInstance.MacrofilterClass.Structure != MacroStructure.Step)
 						UpdateAllMacroExecutionResults(subMacrofilterInstance);
 				}
 				UpdateExecutionResults(instance, macrofilterInstance);
