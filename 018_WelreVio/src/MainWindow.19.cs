@@ -207,10 +207,10 @@ namespace WelreVio
             set
             {
                 KeepPreviewsUpdated_backing = value;
-                // The value is always stored, but previews are locked or resumed only in OnDemand
-                // visualization mode. Resuming happens only when not running, and locking only
+                // The value is always stored, but previews are locked or resumed only with visualization
+                // disabled. Resuming happens only when not running, and locking only
                 // while running.
-                if (AVSSettings.Instance.Options.ProgramVisualization == ProgramVisualizationMode.OnDemand)
+                if (AVSSettings.Instance.Options.ProgramVisualization == ProgramVisualizationMode.DisableVisualization)
                 {
                     if ((ApplicationStatus == ZENLEVIO.Common.ApplicationStatus.Paused || ApplicationStatus == ZENLEVIO.Common.ApplicationStatus.NotStarted || ApplicationStatus == ZENLEVIO.Common.ApplicationStatus.NoProgram) && value)
                     {

@@ -165,9 +165,9 @@ namespace WelreVio {
 				InitializeBreakPoints(runUntilHerePoint);
 				programModel.SyncExecutionResults();
 				executionStatusBar.ClearCallStack();
-				// Visualizing only the last iteration during Play freezes previews, console and
+				// With visualization disabled, Play freezes previews, console and
 				// execution markers now; they are meant to stay suspended until the run completes.
-				if(AVSSettings.Instance.Options.ProgramVisualization == ProgramVisualizationMode.DuringLastIteration && ApplicationStatus == ApplicationStatus.Running) {
+				if(AVSSettings.Instance.Options.ProgramVisualization == ProgramVisualizationMode.DisableVisualization && ApplicationStatus == ApplicationStatus.Running) {
 					foreach(DataPreviewDocument doc in dataPreviewsPanel.DataPreviewWindows)
 						doc.SuspendUpdate();
 					dataPreviewsPanel.PreviewsVisualizationLocked = true;
