@@ -86,6 +86,8 @@ namespace Program.Tests
         // Data dialogs of other parts are found, by type name, from a port of their data type.
         [Theory]
         [InlineData("RectificationMap", "TallaRo.Data.Dialogs.CalibrationV2.Plugin")]
+        [InlineData("OcrModel", "TallaRo.Data.Dialogs.OcrEditors.PluginOcrTrain")]
+        [InlineData("TextSegmentation", "TallaRo.Data.Dialogs.OcrEditors.PluginTextSegmentation")]
         public void DataDialogIsFoundForItsPortType(string typeName, string dialog)
         {
             var manager = DataHandlerManager.Instance;

@@ -14,6 +14,18 @@ namespace BravaRex
     {
         private readonly BravaRex.Region m_sample;
 
+        /// <summary>
+        /// A sample of the given character drawn by the given region; the native sample takes a
+        /// copy of the region.
+        /// </summary>
+        public unsafe CharacterSample(string character, BravaRex.Region sample)
+            : this()
+        {
+            Module1.ResetCharacterSample(GetNativeRef(), character, sample.GetNativeRef());
+            GC.KeepAlive(this);
+            GC.KeepAlive(sample);
+        }
+
         [return: MarshalAs(UnmanagedType.U1)]
         public static bool Equals(CharacterSample lhs, CharacterSample rhs)
         {
@@ -86,4 +98,11 @@ namespace BravaRex
                 base.Dispose(false);
         }
     }
+}
+
+internal partial class Module1
+{
+    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+    [System.Security.SuppressUnmanagedCodeSecurity]
+    internal static extern unsafe void ResetCharacterSample(selriren.CharacterSample* p0, string p1, selriren.Region* p2);
 }

@@ -130,6 +130,30 @@ namespace BravaRex
 
     public class TextSegmentation : TextSegmentationHandleBase
     {
+        // The native block starts with the Extraction method and then the Segmentation method,
+        // one 8-byte handle each; the wrappers returned share this block and do not own it.
+        public unsafe TextThresholdingMethod Extraction
+        {
+            get
+            {
+                AssertDisposed();
+                TextThresholdingMethod result = new TextThresholdingMethod((selriren.TextThresholdingMethod*)GetNativePtr(), false);
+                GC.KeepAlive(this);
+                return result;
+            }
+        }
+
+        public unsafe TextSegmentationMethod Segmentation
+        {
+            get
+            {
+                AssertDisposed();
+                TextSegmentationMethod result = new TextSegmentationMethod((selriren.TextSegmentationMethod*)((byte*)GetNativePtr() + 8), false);
+                GC.KeepAlive(this);
+                return result;
+            }
+        }
+
         public unsafe TextSegmentation()
             : base((selriren.TextSegmentation*)null)
         {

@@ -130,6 +130,27 @@ namespace BravaRex
 
     public class TextSegmentationMethod : TextSegmentationMethodHandleBase
     {
+        // The 8-byte native block points at the settings: Algorithm (int), then Sorting (int).
+        private unsafe int* Settings()
+        {
+            AssertDisposed();
+            int* result = *(int**)GetNativePtr();
+            GC.KeepAlive(this);
+            return result;
+        }
+
+        public unsafe SegmentationAlgorithm Algorithm
+        {
+            get { return (SegmentationAlgorithm)Settings()[0]; }
+            set { Settings()[0] = (int)value; }
+        }
+
+        public unsafe CharacterSortingOrder Sorting
+        {
+            get { return (CharacterSortingOrder)Settings()[1]; }
+            set { Settings()[1] = (int)value; }
+        }
+
         public unsafe TextSegmentationMethod()
             : base((selriren.TextSegmentationMethod*)null)
         {

@@ -130,6 +130,49 @@ namespace BravaRex
 
     public class TextThresholdingMethod : TextThresholdingMethodHandleBase
     {
+        // The 8-byte native block points at the settings: Algorithm (int), then MinValue,
+        // MaxValue, MinDynamic and MaxDynamic, each a has-value flag (int) and a float, then
+        // BlackText (int, nonzero for true).
+        private unsafe int* Settings()
+        {
+            AssertDisposed();
+            int* result = *(int**)GetNativePtr();
+            GC.KeepAlive(this);
+            return result;
+        }
+
+        private unsafe float? GetOptional(int index)
+        {
+            int* field = Settings() + 1 + 2 * index;
+            return field[0] != 0 ? *(float*)(field + 1) : (float?)null;
+        }
+
+        private unsafe void SetOptional(int index, float? value)
+        {
+            int* field = Settings() + 1 + 2 * index;
+            field[0] = value.HasValue ? 1 : 0;
+            *(float*)(field + 1) = value.GetValueOrDefault();
+        }
+
+        public unsafe ThresholdingAlgorithm Algorithm
+        {
+            get { return (ThresholdingAlgorithm)Settings()[0]; }
+            set { Settings()[0] = (int)value; }
+        }
+
+        public float? MinValue { get { return GetOptional(0); } set { SetOptional(0, value); } }
+        public float? MaxValue { get { return GetOptional(1); } set { SetOptional(1, value); } }
+        public float? MinDynamic { get { return GetOptional(2); } set { SetOptional(2, value); } }
+        public float? MaxDynamic { get { return GetOptional(3); } set { SetOptional(3, value); } }
+
+        public unsafe bool BlackText
+        {
+            [return: MarshalAs(UnmanagedType.U1)]
+            get { return Settings()[9] != 0; }
+            [param: MarshalAs(UnmanagedType.U1)]
+            set { Settings()[9] = value ? 1 : 0; }
+        }
+
         public unsafe TextThresholdingMethod()
             : base((selriren.TextThresholdingMethod*)null)
         {

@@ -428,7 +428,7 @@ namespace TallaRo.Data.Dialogs.OcrEditors
             characterSelector.OnItemsCopied += CharacterSelectorOnItemsCopied;
             characterSelector.OnSampleModified += CharacterSelectorOnSampleModified;
 
-            classifierParameters.HideColumn(ColumnName.ColumnImage);
+            classifierParameters.HideColumn(ColumnName.Connected);
             classifierParameters.ContextHelpVisible = true;
             classifierParameters.FieldsDescriptor = propertiesDescriptor;
             classifierParameters.ContextHelpVisible = true;

@@ -57,9 +57,9 @@ namespace TallaRo.Data.Dialogs.OcrEditors
 				BravaRex.TextSegmentation result = BravaRex.Garmetra.Convert.ToTextSegmentation(environment, true);
 
 				if (uniform.Checked)
-					result.Extraction.Algorithm = BravaRex.ThresholdingAlgorithm.Threshold;
+					result.Extraction.Algorithm = BravaRex.ThresholdingAlgorithm.Simple;
 				else
-					result.Extraction.Algorithm = BravaRex.ThresholdingAlgorithm.DynamicThreshold;
+					result.Extraction.Algorithm = BravaRex.ThresholdingAlgorithm.Dynamic;
 
 				// White text keeps pixels at 128 or above, or at least 10 above the local level.
 				// Black text mirrors this: at most 128, or at least 10 below.
@@ -77,12 +77,12 @@ namespace TallaRo.Data.Dialogs.OcrEditors
 					result.Extraction.BlackText = true;
 				}
 
-				result.Segmentation.Sorting = BravaRex.CharacterSortingOrder.Lexicographical;
+				result.Segmentation.Sorting = BravaRex.CharacterSortingOrder.LeftToRight;
 
 				// Only the noncontinuous choice changes the segmentation algorithm. Continuous
 				// leaves the default from the environment.
 				if (!continous.Checked)
-					result.Segmentation.Algorithm = BravaRex.SegmentationAlgorithm.Statistical;
+					result.Segmentation.Algorithm = BravaRex.SegmentationAlgorithm.ProjectionAnalysis;
 
 				return result;
 			}
