@@ -132,7 +132,7 @@ namespace WelreVio
 		{
 			// While iterating in common mode, a forward iterate only switches to step-by-step and
 			// needs no new preparation.
-			if(ApplicationStatus == ApplicationStatus.IteratingCommonMode)
+			if(ApplicationStatus == ApplicationStatus.Paused)
 			{
 				ApplicationStatus = ApplicationStatus.Iterating;
 			}
@@ -484,7 +484,7 @@ namespace WelreVio
 							macrofiltersNavigator.MarkInstanceWithExecutionErrorMarker(filterInstance, parentFilterLocation.MacrofilterInstance);
 						}
 					}
-					else if(e.RerunStatus != ZENLEVIO.Common.Executor.ProcessStatus.Unset)
+					else if(e.RerunStatus != ZENLEVIO.Common.Executor.ProcessStatus.PROCESS_NONE)
 						macrofiltersNavigator.ClearExecutionErrorMarkerOnFilter(filterInstance);
 					break;
 			}
@@ -524,7 +524,7 @@ namespace WelreVio
 				return;
 			// Results are synced on every step out until the first iteration completes. After
 			// that, only sequence macros are synced, and only under Complete visualization.
-			if(!isFirstIterationCompleted || instance.MacrofilterClass.Structure == MacroStructure.Sequence && DRAMEVANSettings.Instance.Options.ProgramVisualization == ProgramVisualizationMode.UpdateAfterEachFilter)
+			if(!isFirstIterationCompleted || instance.MacrofilterClass.Structure == MacroStructure.Step && DRAMEVANSettings.Instance.Options.ProgramVisualization == ProgramVisualizationMode.UpdateAfterEachFilter)
 			{
 				if(instance.SyncExecutionResults())
 				{
@@ -621,14 +621,14 @@ namespace WelreVio
 					dataPreviewsPanel.UpdateAllViews();
 					resultsGrid.InvalidateRowData(
 						observer => observer is PortObserver,
-						keepShownDetails: programExecutor.RunningMode != RunningMode.StepInto);
+						includeArrayElements: programExecutor.RunningMode != RunningMode.StepInto);
 				}
 				else if(DRAMEVANSettings.Instance.Options.ProgramVisualization == ProgramVisualizationMode.UpdateOnceAnIteration)
 				{
 					UpdateAllMacroPortsPreviews(modelLocation.MacrofilterInstance);
 					resultsGrid.InvalidateRowData(
 						observer => observer is PortObserver portObserver && portObserver.OutputInstance.ParentInstance == modelLocation.MacrofilterInstance,
-						keepShownDetails: programExecutor.RunningMode != RunningMode.StepInto);
+						includeArrayElements: programExecutor.RunningMode != RunningMode.StepInto);
 				}
 			}
 		}

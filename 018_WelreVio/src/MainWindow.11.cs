@@ -228,7 +228,7 @@ namespace WelreVio
                 faultyMacroFilterVariant = faultyModelLocation.MacrofilterVariant;
                 if (faultyRepoFilter != null)
                 {
-                    selection = new ZENLEVIO.Common.ConsoleSelectionObject(faultyRepoFilter, ZENLEVIO.Common.SelectionType.EDITOR, true);
+                    selection = new ZENLEVIO.Common.ConsoleSelectionObject(faultyRepoFilter, ZENLEVIO.Common.SelectionType.Error, true);
 
                     // Errors inside non-browsable macrofilters are reported without navigating to the filter.
                     if (!faultyRepoFilter.ParentMacro.IsBrowsable)
@@ -511,11 +511,11 @@ namespace WelreVio
                     text = "<h1>" + ZENLEVIO.Common.Translator.Tr("Macrofilter Outputs") + "</h1>";
                     text += "<p>" + ZENLEVIO.Common.Translator.Tr("Macrofilter Outputs contain ports with this macrofilter's results.") + "</p>";
                     break;
-                case Program.ProgramElementType.MACRO_INPUT_REGISTER_PROXY:
+                case Program.ProgramElementType.AcquisitionRegister:
                     text = "<h1>" + ZENLEVIO.Common.Translator.Tr("Macrofilter Register Inputs") + "</h1>";
                     text += "<p>" + ZENLEVIO.Common.Translator.Tr("Macrofilter Register Inputs contain ports with data from values of registers computed in the previous iteration.") + "</p>";
                     break;
-                case Program.ProgramElementType.MACRO_OUTPUT_REGISTER_PROXY:
+                case Program.ProgramElementType.ProcessingRegister:
                     text = "<h1>" + ZENLEVIO.Common.Translator.Tr("Macrofilter Register Outputs") + "</h1>";
                     text += "<p>" + ZENLEVIO.Common.Translator.Tr("Macrofilter Register Outputs contain ports with data with values of registers passed to the next iteration.") + "</p>";
                     break;
@@ -614,7 +614,7 @@ namespace WelreVio
             propertiesControl.ShowHelp(
                  globalParameter.Name,
                  ZENLEVIO.Common.Translator.Tr("Global parameter"),
-                 WelreVio.Source.Tools.HelpTools.GetUrlForFilterKind(WelreVio.Repository.FilterKind.GLOBAL_VAR),
+                 WelreVio.Source.Tools.HelpTools.GetUrlForFilterKind(WelreVio.Repository.FilterKind.ParameterAccessBlock),
                  null
             );
 
@@ -737,7 +737,7 @@ namespace WelreVio
                             // Only register variant ends of recursive macrofilters get the unused
                             // or warning state; hidden ends are shown as unused, visible ones as
                             // warnings.
-                            if (originalPort != null && variant != null && variant.ParentMacro.Structure == Program.MacroStructure.RECURSIVE)
+                            if (originalPort != null && variant != null && variant.ParentMacro.Structure == Program.MacroStructure.Task)
                             {
                                 if(originalPort.IsHidden)
                                 {

@@ -206,13 +206,13 @@ namespace WelreVio
                         selectionRepresentative = item;
                         break;
                     }
-                    if (representativeInput == null && item.Type == ProgramElementType.RegisterCenterMacrofilter)
+                    if (representativeInput == null && item.Type == ProgramElementType.MacrofilterRegister)
                     {
                         PopulatePropertiesControl(item.ParentMacrofilter);
                         selectionRepresentative = item;
                         break;
                     }
-                    if (representativeInput == null && item.Type == ProgramElementType.RegisterVariantEndPortSymbol)
+                    if (representativeInput == null && item.Type == ProgramElementType.RegisterVariantEndPort)
                     {
                         representativeInput = item.ParentMacrofilterVariant;
                         // Same pattern as the variant port branch, but filtered to register end

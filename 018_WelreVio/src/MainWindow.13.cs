@@ -114,7 +114,7 @@ namespace WelreVio
 				List<InstancedPort> selectedPorts = selected.Where(e => e.Type == ProgramElementType.MacrofilterInputs).SelectMany(e =>
 					e.ParentMacrofilterVariant.VariantStartPorts.Where(p => GetMacroBlockTypeHandlingVariants(p) == MacrofilterBlockType.Inputs)
 						.Select(p => e.MacrofilterInstance.GetInstancePort(p))).GroupBy(p => p.OriginalPort.GetBaseName()).SelectMany(group => group).ToList();
-				selectedPorts.AddRange(selected.Where(e => e.Type == ProgramElementType.VariantStartRegistersBlock).SelectMany(e =>
+				selectedPorts.AddRange(selected.Where(e => e.Type == ProgramElementType.AcquisitionRegister).SelectMany(e =>
 					e.ParentMacrofilterVariant.VariantStartPorts.Where(p => GetMacroBlockTypeHandlingVariants(p) == MacrofilterBlockType.PrevRegisters)
 						.Select(p => e.MacrofilterInstance.GetInstancePort(p))).GroupBy(p => p.OriginalPort.GetBaseName()).SelectMany(group => group));
 				selectedPorts.AddRange(selected.Where(e => e.Type == ProgramElementType.FilterInstance).SelectMany(element =>
@@ -125,7 +125,7 @@ namespace WelreVio
 				HashSet<PortObserver> updated = new HashSet<PortObserver>();
 				// Start ports are built against a single variant, the first one that owns an
 				// inputs or registers block in the selection.
-				MacrofilterVariant variant = selected.FirstOrDefault(e => e.IsAnyOf(ProgramElementType.MacrofilterInputs, ProgramElementType.VariantStartRegistersBlock))?.ParentMacrofilterVariant;
+				MacrofilterVariant variant = selected.FirstOrDefault(e => e.IsAnyOf(ProgramElementType.MacrofilterInputs, ProgramElementType.AcquisitionRegister)).ParentMacrofilterVariant;
 				if (variant != null)
 				{
 					foreach (var blockType in selectedPorts.Where(o => o.OriginalPort is VariantStartPort).ToLookup(port => GetMacroBlockTypeHandlingVariants(port.OriginalPort as VariantStartPort)))

@@ -322,7 +322,7 @@ namespace WelreVio
                             // turned into a worker task so it can act as the start program. Only
                             // Main stays enabled; any other macrofilter is converted disabled.
                             if (program.UseType == MacroUseType.Normal &&
-                                program.Structure == MacroStructure.Expression && program.Inputs.Count == 0 &&
+                                program.Structure == MacroStructure.Task && program.Inputs.Count == 0 &&
                                 program.Outputs.Count == 0 && !program.ParentModule.IsLocked)
                             {
                                 program.SetUseType(MacroUseType.WorkerTask);
@@ -478,7 +478,7 @@ namespace WelreVio
             // Info-level entries alone do not open the dialog. Only errors, warnings or
             // suggestions do.
             IProgramProblem[] problems = GetProgramLoadingProblems(loadStartTime).ToArray();
-            if (problems.Any(problem => problem.Level == ProgramProblemLevel.Error || problem.Level == ProgramProblemLevel.Warning || problem.Level == ProgramProblemLevel.Suggestion))
+            if (problems.Any(problem => problem.Level == ProgramProblemLevel.Error || problem.Level == ProgramProblemLevel.Warning || problem.Level == ProgramProblemLevel.Info))
             {
                 using (ProgramProblemsDlg progProblemDlg = new ProgramProblemsDlg())
                 {

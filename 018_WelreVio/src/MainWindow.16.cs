@@ -74,7 +74,7 @@ namespace WelreVio
                     // Only the value "file" (compared case-insensitively) gives a file attachment;
                     // any other Type value, including one that is misspelled, is treated as a
                     // folder. A missing Type defaults to file.
-                    AttachmentType realType = type.Equals("file", StringComparison.OrdinalIgnoreCase) ? AttachmentType.File : AttachmentType.Folder;
+                    AttachmentType realType = type.Equals("file", StringComparison.OrdinalIgnoreCase) ? AttachmentType.File : AttachmentType.Url;
 
                     if (n.HasAttribute("Message"))
                     {

@@ -207,9 +207,9 @@ namespace WelreVio
 			userLevelBasicMenuItem.Text = UserLevel.Basic.ToTranslatedStringFull();
 			userLevelAdvancedMenuItem.Text = UserLevel.Advanced.ToTranslatedStringFull();
 			userLevelExpertMenuItem.Text = UserLevel.Expert.ToTranslatedStringFull();
-			userLevelBasicMenuItem.ToolTipText = UserLevel.Basic.GetTranslatedDescription(userLowestElementLabel: true);
-			userLevelAdvancedMenuItem.ToolTipText = UserLevel.Advanced.GetTranslatedDescription(userLowestElementLabel: true);
-			userLevelExpertMenuItem.ToolTipText = UserLevel.Expert.GetTranslatedDescription(userLowestElementLabel: true);
+			userLevelBasicMenuItem.ToolTipText = UserLevel.Basic.GetTranslatedDescription(wrapTheDescription: true);
+			userLevelAdvancedMenuItem.ToolTipText = UserLevel.Advanced.GetTranslatedDescription(wrapTheDescription: true);
+			userLevelExpertMenuItem.ToolTipText = UserLevel.Expert.GetTranslatedDescription(wrapTheDescription: true);
 			languageIndicatorMenuItem.ToolTipText = Translator.Tr("Language");
 			// Language names are title-cased with the current thread culture, e.g. "english"
 			// becomes "English". The culture's casing rules apply, so the result can differ for

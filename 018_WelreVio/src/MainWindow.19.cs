@@ -207,12 +207,12 @@ namespace WelreVio
             set
             {
                 KeepPreviewsUpdated_backing = value;
-                // The value is always stored, but previews are locked or resumed only in OnDemand
+                // The value is always stored, but previews are locked or resumed only in DisableVisualization
                 // visualization mode. Resuming happens only when not running, and locking only
                 // while running.
-                if (AVSSettings.Instance.Options.ProgramVisualization == ProgramVisualizationMode.OnDemand)
+                if (AVSSettings.Instance.Options.ProgramVisualization == ProgramVisualizationMode.DisableVisualization)
                 {
-                    if ((ApplicationStatus == ZENLEVIO.Common.ApplicationStatus.Paused || ApplicationStatus == ZENLEVIO.Common.ApplicationStatus.NotStarted || ApplicationStatus == ZENLEVIO.Common.ApplicationStatus.Unset) && value)
+                    if ((ApplicationStatus == ZENLEVIO.Common.ApplicationStatus.Paused || ApplicationStatus == ZENLEVIO.Common.ApplicationStatus.NotStarted || ApplicationStatus == ZENLEVIO.Common.ApplicationStatus.NoProgram) && value)
                     {
                         dataPreviewsPanel.PreviewsVisualizationLocked = false;
                         foreach (var docWindow in dataPreviewsPanel.DataPreviewWindows)
@@ -362,7 +362,7 @@ namespace WelreVio
                 {
                     Log.Instance.WriteMessage(LogLevel.Warning, string.Format("Error during accessing path {0}", defaultPath), null);
                 }
-                LoadProgram(defaultPath, confirmSave: true);
+                LoadProgram(defaultPath, useInitialDirectoryInRecentDirs: true);
             }
             finally
             {
@@ -376,7 +376,7 @@ namespace WelreVio
             {
                 CloseEditingPlugin();
                 SetWaitCursor();
-                LoadProgram(AVSSettings.ExamplesDirectory, confirmSave: false);
+                LoadProgram(AVSSettings.ExamplesDirectory, useInitialDirectoryInRecentDirs: false);
             }
             finally
             {
@@ -390,7 +390,7 @@ namespace WelreVio
             {
                 CloseEditingPlugin();
                 SetWaitCursor();
-                LoadProgram(TallaRo.DeepLearningLocator.GetDeepLearningStudioExamplesPath(), confirmSave: false);
+                LoadProgram(TallaRo.DeepLearningLocator.GetDeepLearningStudioExamplesPath(), useInitialDirectoryInRecentDirs: false);
             }
             finally
             {
@@ -404,7 +404,7 @@ namespace WelreVio
             {
                 CloseEditingPlugin();
                 SetWaitCursor();
-                LoadProgram(AVSSettings.TutorialsDirectory, confirmSave: false);
+                LoadProgram(AVSSettings.TutorialsDirectory, useInitialDirectoryInRecentDirs: false);
             }
             finally
             {

@@ -257,7 +257,7 @@ namespace WelreVio
             // Scrolling and focusing run after the container switch, so they act on the editor
             // that now holds the port.
             ProgramCanvas editor = this.macrofiltersNavigator.CurrentEditor;
-            editor.ScrollToSelection();
+            editor.ScrollToSelection(false);
             editor.Focus();
           
         }

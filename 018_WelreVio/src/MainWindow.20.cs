@@ -187,7 +187,7 @@ namespace WelreVio
             {
                 this.SwitchWindow(this.macrofiltersNavigatorWindow);
             }
-            this.macrofiltersNavigator.CurrentEditor.CreateMacrofilterAndAddInstance(MacroStructure.Subroutine);
+            this.macrofiltersNavigator.CurrentEditor.CreateMacrofilterAndAddInstance(MacroStructure.Step);
         }
 
         private void qfiMenuItem_Click(object sender, EventArgs e)
@@ -580,7 +580,7 @@ namespace WelreVio
             try
             {
                 this.SetWaitCursor();
-                var registrationForm = new RegistrationForm(ZENLEVIO.Common.CLILicenser.ProductType.Vision, true, true, false, "");
+                var registrationForm = new RegistrationForm(ZENLEVIO.Common.CLILicenser.ProductType.Professional, true, true, false, "");
                 var result = registrationForm.ShowDialog();
                 // The window title is only refreshed when the dialog returns OK.
                 if (result == DialogResult.OK)

@@ -546,12 +546,12 @@ namespace WelreVio
                                     {
                                         highlightService.Highlight(
                                             ModelElementHost.CreateMacrofilterInputs(macrofiltersNavigator.CurrentEditor.MacrofilterVariant, CurrentMacrofilterInstance),
-                                            HighlightType.RelatedMacro);
+                                            HighlightType.Dependency);
                                         highlightService.Highlight(
                                             ModelElementHost.CreateMacrofilterVariantInput(
                                                 (MacrofilterVariantInput)((VariantableStartPort)elementInfo.MacrofilterInput).Port,
                                                 CurrentMacrofilterInstance),
-                                            HighlightType.RelatedMacro);
+                                            HighlightType.Dependency);
                                     }
                                     break;
                                 case ProgramElementType.MacrofilterOutput:
@@ -559,7 +559,7 @@ namespace WelreVio
                                     {
                                         highlightService.Highlight(
                                             ModelElementHost.CreateMacrofilterOutputs(macrofiltersNavigator.CurrentEditor.MacrofilterVariant, CurrentMacrofilterInstance),
-                                            HighlightType.RelatedMacro);
+                                            HighlightType.Dependency);
                                         // Finds the variant output that belongs to the variant
                                         // currently in the editor. First() throws if none matches.
                                         highlightService.Highlight(
@@ -568,7 +568,7 @@ namespace WelreVio
                                                 .OfType<MacrofilterVariantOutput>()
                                                 .First(vi => vi.ParentMacroVariant == macrofiltersNavigator.CurrentEditor.MacrofilterVariant),
                                                 CurrentMacrofilterInstance),
-                                            HighlightType.RelatedMacro);
+                                            HighlightType.Dependency);
                                     }
                                     break;
                                 case ProgramElementType.MacrofilterVariantInput:
@@ -580,24 +580,23 @@ namespace WelreVio
                                     highlightService.Highlight(
                                         ModelElementHost.CreateFilterInstance(
                                             (elementInfo.Port as IFilterInstancePort).ParentFilter, CurrentMacrofilterInstance),
-                                        HighlightType.RelatedMacro);
+                                        HighlightType.Dependency);
                                     break;
                                 case ProgramElementType.MacrofilterVariant:
-                                case ProgramElementType.MacrofilterVariantPreview:
                                     highlightService.Highlight(
                                         ModelElementHost.CreateMacrofilterOutputs(elementInfo.ParentMacrofilterVariant, CurrentMacrofilterInstance),
-                                        HighlightType.RelatedMacro);
+                                        HighlightType.Dependency);
                                     break;
 
                             }
 
                             // The element itself is always highlighted in the current program, in
                             // addition to anything added by the switch.
-                            highlightService.Highlight(elementInfo, HighlightType.RelatedMacro);
+                            highlightService.Highlight(elementInfo, HighlightType.Dependency);
                         }
                         else if (!elementInfo.IsEmpty)
                         {
-                            highlightService.Highlight(elementInfo, HighlightType.RelatedMacro);
+                            highlightService.Highlight(elementInfo, HighlightType.Dependency);
                         }
                     }
                 }

@@ -203,7 +203,7 @@ namespace WelreVio
                 instance.ResetPortsExecutionState();
             }
             if (selectionService.SelectedElements.Any((element => element.Type == Program.ProgramElementType.MacrofilterVariant 
-                || element.Type == Program.ProgramElementType.MacrofilterInstance
+                || element.Type == Program.ProgramElementType.FilterInstance
                 || element.Type == Program.ProgramElementType.Macrofilter))) {
                 RefreshPropertiesControl();
             }
@@ -383,7 +383,7 @@ namespace WelreVio
         #region private void ChangeService_BeforeInstanceRemoved(object sender, FilterInstanceEventArgs e)
         private void ChangeService_BeforeInstanceRemoved(object sender, Program.FilterInstanceEventArgs e)
         {
-            selectionService.Deselect(Program.ModelElementHost.CreateFilterInstance(e.Instance));
+            selectionService.Deselect(Program.ModelElementHost.CreateFilterInstance(e.Instance, CurrentMacrofilterInstance));
             selectionPortObservers.RemoveAll<FilterInstanceObserver>((observer => e.Instance == observer.FilterInstance));
             // Collapsed entries may refer to the instance through an output observer or an
             // instance observer, so both kinds are checked.
@@ -421,9 +421,9 @@ namespace WelreVio
         {
             // Links and attachments that use the connection, and nodes that include it, are
             // deselected before it goes away.
-            selectionService.Clear((host => (host.Type == Program.ProgramElementType.Link || host.Type == Program.ProgramElementType.Attachment)
+            selectionService.Clear((host => (host.Type == Program.ProgramElementType.ConnectionLine || host.Type == Program.ProgramElementType.ConnectionLabel)
                                             && host.Connection == e.Connection
-                                            || host.Type == Program.ProgramElementType.Node && host.Connections.Contains(e.Connection)));
+                                            || host.Type == Program.ProgramElementType.ConnectionsRoot && host.Connections.Contains(e.Connection)));
         }
         #endregion
         #region private void ChangeService_ConnectionRemoved(object sender, RemovedConnectionEventArgs e)

@@ -373,7 +373,7 @@ namespace WelreVio
         {
             // The data type column is hidden only in the simplified editor view and shown in all
             // others.
-            if (AVSSettings.Instance.Options.ProgramEditorSettings.EditorViewType == EditorViewType.Simplified)
+            if (AVSSettings.Instance.Options.ProgramEditorSettings.EditorViewType == EditorViewType.Minimal)
                 this.propertiesControl.HideColumn(ColumnName.Type);
             else
                 this.propertiesControl.ShowColumn(ColumnName.Type);
@@ -461,8 +461,8 @@ namespace WelreVio
                                     TD.SandDock.Rendering.Office2007ColorScheme.Black);
                         break;
 
-                    // Dark reuses the Black docking colour scheme.
-                    case ColorTheme.Dark:
+                    // Islander reuses the Black docking colour scheme.
+                    case ColorTheme.Islander:
                         sandDockManager.Renderer = new
                             Office2007Renderer_DPIAware(
                                 TD.SandDock.Rendering.Office2007ColorScheme.Black);

@@ -190,7 +190,7 @@ namespace WelreVio
         // so load events raised here are handled.
         ReloadGlobalRepo();
 
-        NativeFiltersRepository.Instance.GetPossiblePortTypes();
+        NativeFiltersRepository.Instance.GetPossiblePortTypes(true, AssemblyVersion.IsTrunk);
 
         PrepareWatchers();
 

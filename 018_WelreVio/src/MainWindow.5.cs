@@ -95,7 +95,7 @@ namespace WelreVio
             {
                 // The program container itself has no tree entry, so only macrofilters and
                 // variants are located in the project tree.
-                if (macrofiltersNavigator.SelectedContainer.Kind != FilterContainerKind.Program)
+                if (macrofiltersNavigator.SelectedContainer.Kind != FilterContainerKind.Invalid)
                 {
                     this.projectExplorerWindow.Open();
 
@@ -492,12 +492,12 @@ namespace WelreVio
                         {
                             // Saving is not possible while a program runs or keeps a run state, so
                             // the user is asked to stop it first; Cancel aborts the save.
-                            if (ApplicationStatus == ApplicationStatus.Issue
-                                || ApplicationStatus == ApplicationStatus.ProblemAtLastRun
-                                || ApplicationStatus == ApplicationStatus.WarningAtLastRun
-                                || ApplicationStatus == ApplicationStatus.RunningWithIssue
-                                || ApplicationStatus == ApplicationStatus.RunningWithWarning
-                                || ApplicationStatus == ApplicationStatus.RunningStopped
+                            if (ApplicationStatus == ApplicationStatus.Pausing
+                                || ApplicationStatus == ApplicationStatus.Iterating
+                                || ApplicationStatus == ApplicationStatus.SteppingInto
+                                || ApplicationStatus == ApplicationStatus.SteppingOver
+                                || ApplicationStatus == ApplicationStatus.SteppingOut
+                                || ApplicationStatus == ApplicationStatus.RerunningFilter
                                 || ApplicationStatus == ApplicationStatus.Running
                                 || ApplicationStatus == ApplicationStatus.Paused)
                             {
@@ -854,7 +854,7 @@ namespace WelreVio
             // When the message names no variant, a non-simple macrofilter falls back to its first
             // variant; a simple macrofilter keeps a null variant, which makes this method return
             // null further down.
-            if (!m.Groups[macroVariantReferenceGroup].Success && macrofilter.Structure != MacroStructure.Simple)
+            if (!m.Groups[macroVariantReferenceGroup].Success && macrofilter.Structure != MacroStructure.Step)
             {
                 macrofilterVariant = macrofilter.Variants[0];
             }

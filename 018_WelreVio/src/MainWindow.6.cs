@@ -308,22 +308,21 @@ namespace WelreVio
                             TryNavigate(new FilterContainer(element.MacrofilterVariant, MacrofilterHelper.GetMacrofilterInstance(element.MacrofilterVariant.ParentMacro)));
                             break;
                         }
-                    // IFC and MacroFilter items are only revealed in the project explorer. No
+                    // User types are only revealed in the project explorer. No
                     // editor navigation is done for them.
-                    case ProgramElementType.IFC:
-                    case ProgramElementType.MacroFilter:
+                    case ProgramElementType.UserType:
                         {
                             ShowProjectExplorerItem(element);
                             break;
                         }
-                    case ProgramElementType.UserFilter:
+                    case ProgramElementType.MacrofilterRegister:
                         {
                             ShowProjectExplorerItem(element);
                             TryNavigate(new FilterContainer(MacrofilterHelper.GetMacrofilterInstance(element.ParentMacrofilter)));
 
                             break;
                         }
-                    case ProgramElementType.Connection:
+                    case ProgramElementType.ConnectionLabel:
                         {
                             GlobalParameterBase globalParameter;
                             // Only connections whose source is a global parameter are handled.
@@ -383,9 +382,9 @@ namespace WelreVio
                     highlightService.Highlight(element, HighlightType.Found);
 
                 selectionService.Select(element);
-                // ignoreVisible forces scrolling even when the selection may already be considered
+                // showFull forces scrolling even when the selection may already be considered
                 // visible.
-                macrofiltersNavigator.CurrentEditor.ScrollToSelection(ignoreVisible: true);
+                macrofiltersNavigator.CurrentEditor.ScrollToSelection(showFull: true);
             }
             return;
 

@@ -643,7 +643,7 @@ namespace WelreVio
 					Readonly = true;
 					// During iteration only the call stack is marked; when stepping, the last
 					// executed filter is highlighted.
-					ExecutionMarkerAppearance = ApplicationStatus == ApplicationStatus.Iterating ? ExecutionMarkerAppearance.StackOnly : ExecutionMarkerAppearance.LastFilter;
+					ExecutionMarkerAppearance = ApplicationStatus == ApplicationStatus.Iterating ? ExecutionMarkerAppearance.MacroOnly : ExecutionMarkerAppearance.Full;
 					ExecutionMode = true;
 					PluginsExecutionMode = true;
 					AnimateExecution = true;
@@ -699,7 +699,7 @@ namespace WelreVio
 
             //Part of selected element in PropertyControl(ComboBox list) may need to be invalidated to disable/enable item in the combobox.
             //Its definitely related to memorizedInspections filter. This is a quick fix for this filter.
-            if (selectionRepresentative.Type == ProgramElementType.CallMacrofilterParameterElement)
+            if (selectionRepresentative.Type == ProgramElementType.FilterInstance)
             {
                 propertiesControl.Invalidate();
             }

@@ -74,7 +74,7 @@ namespace WelreVio {
 			foreach(FilterInstance instance in section.Instances) {
 				if(instance.FilterType.FilterKind == FilterKind.MacroFilter) {
 					MacrofilterInstance subMacrofilterInstance = macrofilterInstance.GetFilterStaticItem(instance, false) as MacrofilterInstance;
-					if(subMacrofilterInstance != null && subMacrofilterInstance.MacrofilterClass.Structure != MacroStructure.Plain)
+					if(subMacrofilterInstance != null && subMacrofilterInstance.MacrofilterClass.Structure != MacroStructure.Task)
 						UpdateAllMacroExecutionResults(subMacrofilterInstance);
 				}
 				UpdateExecutionResults(instance, macrofilterInstance);
@@ -167,7 +167,7 @@ namespace WelreVio {
 				executionStatusBar.ClearCallStack();
 				// Visualizing only the last iteration during Play freezes previews, console and
 				// execution markers now; they are meant to stay suspended until the run completes.
-				if(AVSSettings.Instance.Options.ProgramVisualization == ProgramVisualizationMode.DuringLastIteration && ApplicationStatus == ApplicationStatus.Running) {
+				if(AVSSettings.Instance.Options.ProgramVisualization == ProgramVisualizationMode.UpdateOnceAnIteration && ApplicationStatus == ApplicationStatus.Running) {
 					foreach(DataPreviewDocument doc in dataPreviewsPanel.DataPreviewWindows)
 						doc.SuspendUpdate();
 					dataPreviewsPanel.PreviewsVisualizationLocked = true;
@@ -321,7 +321,7 @@ namespace WelreVio {
 			if(selectionProvider != null && selectionProvider.Size == 1)
 				RunUntilHere(selectionProvider.SelectedElements.First());
 		}
-		bool IProgramRunner.CanRun { get { return ApplicationStatus == ApplicationStatus.NotStarted || ApplicationStatus == ApplicationStatus.SaveAndRestrict; } }
+		bool IProgramRunner.CanRun { get { return ApplicationStatus == ApplicationStatus.NotStarted || ApplicationStatus == ApplicationStatus.Paused; } }
 
 		void SetExecutionParameters() {
 			var param =  new LastExecutionParams() {
@@ -404,7 +404,7 @@ namespace WelreVio {
 				if(!macrofilter.ParentModule.IsLocked)
 					if(macrofilter.Instances.Any(instance =>
 						!instance.IsGhostInstance && ((StaticRepoItem)instance).StartingMacrofilter is var startingMacro && startingMacro != null && startingMacro.IsRoot
-						&& (startingMacro.IsStart || startingMacro.UseType == MacroUseType.Ignore || !startingMacro.WorkerTaskDisabled)))
+						&& (startingMacro.IsStart || startingMacro.UseType == MacroUseType.EventHandler || !startingMacro.WorkerTaskDisabled)))
 						breakPoints.AddRange(UserBreakPoint.FromMacrofilter(macrofilter));
 			programExecutor.SetBreakPoints(breakPoints);
 		}

@@ -104,7 +104,7 @@ namespace WelreVio
 
                     // Property and attribute changes carry no new value, so only other reasons
                     // write e.Value into the input's default data.
-                    if (e.Reason != ChangeReason.PropertyValueChanged && e.Reason != ChangeReason.AttributeChanged)
+                    if (e.Reason != ChangeReason.EditorChanged && e.Reason != ChangeReason.PluginChanged)
                     {
                         Garmetra.Data d = Garmetra.Type.CreateDataFromRValue(input.DataType.ToGarmetraType(), e.Value);
                         input.DefaultData = d;

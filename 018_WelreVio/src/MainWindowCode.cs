@@ -87,18 +87,17 @@ namespace WelreVio
         switch (this.ApplicationStatus)
         {
             case ApplicationStatus.NotStarted:
-            case ApplicationStatus.AlgorithmEditedNoChanges:
                 enableHmiButtons = true;
                 break;
 
-            case ApplicationStatus.DebuggingOnePatternNoChanges:
-            case ApplicationStatus.DebuggingNoChanges:
+            case ApplicationStatus.Iterating:
+            case ApplicationStatus.SteppingInto:
             case ApplicationStatus.Running:
-            case ApplicationStatus.AlgorithmRunningError:
-            case ApplicationStatus.AlgorithmRunningPaused:
+            case ApplicationStatus.RerunningFilter:
+            case ApplicationStatus.Pausing:
             case ApplicationStatus.Paused:
-            case ApplicationStatus.AlgorithmPausedError:
-            case ApplicationStatus.AlgorithmPausedBreakpoint:
+            case ApplicationStatus.SteppingOver:
+            case ApplicationStatus.SteppingOut:
                 // While debugging or running, the HMI buttons are enabled only if the HMI panel
                 // has already been created.
                 enableHmiButtons = this.hmiPanel != null;
@@ -570,7 +569,7 @@ namespace WelreVio
                                     break;
                                 }
 
-                                foreach (var instance in MacrofilterHelper.EnumerateInstances(macrofilter, includeInputNodes: false))
+                                foreach (var instance in MacrofilterHelper.EnumerateInstances(macrofilter, deep: false))
                                 {
                                     // A LoadObject instance with any connected input may load
                                     // external files whose format the update did not convert. One
