@@ -554,12 +554,12 @@ namespace WelreVio
 						macrofiltersNavigator.InvalidateExecutionResults(modelLocation.Macrofilter.Name);
 					}
 					if(DRAMEVANSettings.Instance.Options.ProgramVisualization == ProgramVisualizationMode.UpdateAfterEachFilter ||
-						(modelLocation.Macrofilter == macrofiltersNavigator.CurrentMacrofilter && filterInstance != null && filterInstance.FilterType.FilterKind != FilterKind.Iterator))
+						(modelLocation.Macrofilter == macrofiltersNavigator.CurrentMacrofilter && filterInstance != null && filterInstance.FilterType.FilterKind != FilterKind.MacroFilter))
 					{
 						UpdateSingleInstancePreview(modelLocation);
 						UpdateExecutionResults(filterInstance, modelLocation.MacrofilterInstance);
 					}
-					else if(modelLocation.Macrofilter == macrofiltersNavigator.CurrentMacrofilter && filterInstance != null && filterInstance.FilterType.FilterKind == FilterKind.Iterator)
+					else if(modelLocation.Macrofilter == macrofiltersNavigator.CurrentMacrofilter && filterInstance != null && filterInstance.FilterType.FilterKind == FilterKind.MacroFilter)
 					{
 						// Used when an iterator in the current macro steps: every port belonging
 						// to an instance in the macro is refreshed, since the iterator's body has

@@ -267,8 +267,8 @@ namespace WelreVio
 		/// </summary>
 		private void UpdateRerunStateForFilter(IGarmetraInputsContainer inputsContainer)
 		{
-			if (inputsContainer == null || inputsContainer.FilterType.FilterType == FilterType.VisualStudio
-				|| inputsContainer.FilterType.FilterType == FilterType.Note)
+			if (inputsContainer == null || inputsContainer.FilterType.FilterType == FilterType.Other
+				|| inputsContainer.FilterType.FilterType == FilterType.StaticObject)
 			{
 				// No input container selected - disable rerun
 				this.propertiesControl.Rerun = PropertiesControl.RerunState.Inactive;
@@ -285,21 +285,21 @@ namespace WelreVio
 				return;
 			}
 
-			// Any filter type other than None shows the control but blocks rerun, with a reason.
-			// The VisualStudio and Note cases repeat types that were already caught above.
-			if (inputsContainer.FilterType.FilterType != FilterType.None)
+			// Any filter type other than PureFunction shows the control but blocks rerun, with a reason.
+			// The Other and StaticObject cases repeat types that were already caught above.
+			if (inputsContainer.FilterType.FilterType != FilterType.PureFunction)
 			{
 				this.propertiesControl.Rerun = PropertiesControl.RerunState.Inactive;
 				string rerunReason;
 
 				switch (inputsContainer.FilterType.FilterType)
 				{
-					case FilterType.Cumulative:
+					case FilterType.LoopAccumulator:
 						rerunReason = Translator.Tr("Filters which accumulated data in next macro iterations cannot be executed in rerun mode.");
 						break;
 
-					case FilterType.MeasuresStatistics:
-					case FilterType.ExternalResources:
+					case FilterType.IOFunction:
+					case FilterType.IOLoopGenerator:
 						rerunReason = Translator.Tr("Filters which uses external resources cannot be executed in rerun mode.");
 						break;
 
@@ -307,8 +307,8 @@ namespace WelreVio
 						rerunReason = Translator.Tr("Loop generators cannot be executed in rerun mode.");
 						break;
 
-					case FilterType.VisualStudio:
-					case FilterType.Note:
+					case FilterType.Other:
+					case FilterType.StaticObject:
 						rerunReason = Translator.Tr("Objects like comment block cannot be executed in rerun mode.");
 						break;
 
@@ -447,11 +447,7 @@ namespace WelreVio
 
 			switch (reason)
 			{
-				case ChangeReason.ConvertToManual:
-				case ChangeReason.UndoingConvertToManual:
-				case ChangeReason.RedoingConvertToManual:
-				case ChangeReason.CopyPortValueToOtherPort:
-				case ChangeReason.UndoingCopyPortValueToOtherPort:
+				case ChangeReason.NilValueSet:
 					PortAttributesContainer.RemoveChild_PreserveOrder(port, nameSplit.Item2);
 					break;
 

@@ -687,7 +687,7 @@ namespace WelreVio
                             dataType = WelreVio.ProgramAnalysis.StructOutputAnalyzer.GetPortType(dataType, accessorName.ToString(), DataTypePattern.Empty);
                         }
                         if (dataType != null) {
-                            e.CanEdit = WelreVio.Data.DataHandlerManager.Instance.GetTypeEditUsage(dataType.GetTypeName()).HasFlag(WelreVio.Data.DataHandlerUsage.Editor);
+                            e.CanEdit = WelreVio.Data.DataHandlerManager.Instance.GetTypeEditUsage(dataType.GetTypeName()).HasFlag(WelreVio.Data.DataHandlerUsage.Dialog);
                         }
                     }
                 }

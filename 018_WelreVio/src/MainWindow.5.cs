@@ -58,7 +58,7 @@ namespace WelreVio
             propertiesControl.ImageProvider = new EditorResourceService(this.macrofiltersNavigator, this.selectionService);
             if (propertiesControl.AutomaticHideConnectionSelector)
             {
-                propertiesControl.ShowColumn(ColumnName.IONames);
+                propertiesControl.ShowColumn(ColumnName.Connected);
             }
 
             consoleWindow.SetLogItemObjectDelegate(GetObjectForLogItem);
