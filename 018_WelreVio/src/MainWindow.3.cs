@@ -379,14 +379,14 @@ namespace WelreVio
             // Macrofilter inputs are matched by the first path segment against the start-port
             // names. When nothing matches, port stays null and nothing is painted.
             port = (from mfp in ((MacrofilterVariantInput)observerPort).ParentMacro.StartPortProperties
-                    where mfp.Port.Name == portPath[0]
+                    where mfp.Port.Name == portPath.Elements.First().PropertyName
                     select mfp).FirstOrDefault()
               ?.Port;
           }
           else if (observerPort is RegisterVariantStartPort)
           {
             port = (from mfp in ((RegisterVariantStartPort)observerPort).ParentMacro.StartPortProperties
-                    where mfp.Port.Name == portPath[0]
+                    where mfp.Port.Name == portPath.Elements.First().PropertyName
                     select mfp).FirstOrDefault()
               ?.Port;
           }
@@ -508,7 +508,7 @@ namespace WelreVio
               // With labels off, the tooltip leaves out the labels as well, so it matches what the
               // grid shows.
               if (!AVSSettings.Instance.Options.ResultsSettings.UseLabels)
-                format |= ToolTipDocumentFactory.PortDocumentParts.IgnoreLabels;
+                format &= ~ToolTipDocumentFactory.PortDocumentParts.DataSourceLabel;
 
               return ToolTipDocumentFactory.CreatePortDocument(po.Port, format);
             }
@@ -612,7 +612,7 @@ namespace WelreVio
 
               if (bounds.Contains(e.Location))
               {
-                e.Support = GridCellTipSupport.Window;
+                e.Support = GridCellTipSupport.Graphic;
               }
             }
           }
