@@ -132,7 +132,7 @@ namespace WelreVio
 		{
 			// While iterating in common mode, a forward iterate only switches to step-by-step and
 			// needs no new preparation.
-			if(ApplicationStatus == ApplicationStatus.Paused)
+			if(ApplicationStatus == ApplicationStatus.Iterating)
 			{
 				ApplicationStatus = ApplicationStatus.Iterating;
 			}

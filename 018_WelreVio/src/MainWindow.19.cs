@@ -362,7 +362,7 @@ namespace WelreVio
                 {
                     Log.Instance.WriteMessage(LogLevel.Warning, string.Format("Error during accessing path {0}", defaultPath), null);
                 }
-                LoadProgram(defaultPath, useInitialDirectoryInRecentDirs: true);
+                LoadProgram(defaultPath, true);
             }
             finally
             {
@@ -376,7 +376,7 @@ namespace WelreVio
             {
                 CloseEditingPlugin();
                 SetWaitCursor();
-                LoadProgram(AVSSettings.ExamplesDirectory, useInitialDirectoryInRecentDirs: false);
+                LoadProgram(AVSSettings.ExamplesDirectory, false);
             }
             finally
             {
@@ -390,7 +390,7 @@ namespace WelreVio
             {
                 CloseEditingPlugin();
                 SetWaitCursor();
-                LoadProgram(TallaRo.DeepLearningLocator.GetDeepLearningStudioExamplesPath(), useInitialDirectoryInRecentDirs: false);
+                LoadProgram(TallaRo.DeepLearningLocator.GetDeepLearningStudioExamplesPath(), false);
             }
             finally
             {
@@ -404,7 +404,7 @@ namespace WelreVio
             {
                 CloseEditingPlugin();
                 SetWaitCursor();
-                LoadProgram(AVSSettings.TutorialsDirectory, useInitialDirectoryInRecentDirs: false);
+                LoadProgram(AVSSettings.TutorialsDirectory, false);
             }
             finally
             {

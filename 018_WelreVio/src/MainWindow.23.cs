@@ -796,7 +796,7 @@ namespace WelreVio
         {
             projectExplorer.projectExplorerTree.ColapseAll();
             projectExplorerWindow.Open(WindowOpenMethod.OnScreenActivate);
-            projectExplorer.SelectItems(new object[] { element.Object });
+            projectExplorer.SelectItems(new[] { element.Object });
         }
     }
 }

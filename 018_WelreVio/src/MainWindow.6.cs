@@ -384,7 +384,7 @@ namespace WelreVio
                 selectionService.Select(element);
                 // showFull forces scrolling even when the selection may already be considered
                 // visible.
-                macrofiltersNavigator.CurrentEditor.ScrollToSelection(showFull: true);
+                macrofiltersNavigator.CurrentEditor.ScrollToSelection(true);
             }
             return;
 

@@ -569,7 +569,7 @@ namespace WelreVio
                                     break;
                                 }
 
-                                foreach (var instance in MacrofilterHelper.EnumerateInstances(macrofilter, deep: false))
+                                foreach (var instance in MacrofilterHelper.EnumerateInstances(macrofilter, false))
                                 {
                                     // A LoadObject instance with any connected input may load
                                     // external files whose format the update did not convert. One
