@@ -402,7 +402,7 @@ namespace WelreVio
             // 4096 wide, or the relative DPI is at least 2.0.
             if (screen.WorkingArea.Height >= 2160 || screen.WorkingArea.Width >= 4096 || dpi >= 2.0f)
             {
-                if (AVSSettings.Instance.Theme != ColorTheme.Blue)
+                if (AVSSettings.Instance.Theme != ColorTheme.None)
                 {
                     var parameters = new MessageBoxParameters
                     {
