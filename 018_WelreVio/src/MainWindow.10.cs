@@ -523,8 +523,8 @@ namespace WelreVio
 			if(instance == null)
 				return;
 			// Results are synced on every step out until the first iteration completes. After
-			// that, only task macros are synced, and only under Complete visualization.
-			if(!isFirstIterationCompleted || instance.MacrofilterClass.Structure == MacroStructure.Task && DRAMEVANSettings.Instance.Options.ProgramVisualization == ProgramVisualizationMode.UpdateAfterEachFilter)
+			// that, only sequence macros are synced, and only under Complete visualization.
+			if(!isFirstIterationCompleted || instance.MacrofilterClass.Structure == MacroStructure.Step && DRAMEVANSettings.Instance.Options.ProgramVisualization == ProgramVisualizationMode.UpdateAfterEachFilter)
 			{
 				if(instance.SyncExecutionResults())
 				{
@@ -554,12 +554,12 @@ namespace WelreVio
 						macrofiltersNavigator.InvalidateExecutionResults(modelLocation.Macrofilter.Name);
 					}
 					if(DRAMEVANSettings.Instance.Options.ProgramVisualization == ProgramVisualizationMode.UpdateAfterEachFilter ||
-						(modelLocation.Macrofilter == macrofiltersNavigator.CurrentMacrofilter && filterInstance != null && filterInstance.FilterType.FilterKind != FilterKind.Iterator))
+						(modelLocation.Macrofilter == macrofiltersNavigator.CurrentMacrofilter && filterInstance != null && filterInstance.FilterType.FilterKind != FilterKind.MacroFilter))
 					{
 						UpdateSingleInstancePreview(modelLocation);
 						UpdateExecutionResults(filterInstance, modelLocation.MacrofilterInstance);
 					}
-					else if(modelLocation.Macrofilter == macrofiltersNavigator.CurrentMacrofilter && filterInstance != null && filterInstance.FilterType.FilterKind == FilterKind.Iterator)
+					else if(modelLocation.Macrofilter == macrofiltersNavigator.CurrentMacrofilter && filterInstance != null && filterInstance.FilterType.FilterKind == FilterKind.MacroFilter)
 					{
 						// Used when an iterator in the current macro steps: every port belonging
 						// to an instance in the macro is refreshed, since the iterator's body has

@@ -207,8 +207,8 @@ namespace WelreVio
             set
             {
                 KeepPreviewsUpdated_backing = value;
-                // The value is always stored, but previews are locked or resumed only with visualization
-                // disabled. Resuming happens only when not running, and locking only
+                // The value is always stored, but previews are locked or resumed only in DisableVisualization
+                // visualization mode. Resuming happens only when not running, and locking only
                 // while running.
                 if (AVSSettings.Instance.Options.ProgramVisualization == ProgramVisualizationMode.DisableVisualization)
                 {

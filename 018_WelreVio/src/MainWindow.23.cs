@@ -461,8 +461,8 @@ namespace WelreVio
                                     TD.SandDock.Rendering.Office2007ColorScheme.Black);
                         break;
 
-                    // Dark reuses the Black docking colour scheme.
-                    case ColorTheme.Dark:
+                    // Islander reuses the Black docking colour scheme.
+                    case ColorTheme.Islander:
                         sandDockManager.Renderer = new
                             Office2007Renderer_DPIAware(
                                 TD.SandDock.Rendering.Office2007ColorScheme.Black);

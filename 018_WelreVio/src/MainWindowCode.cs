@@ -87,18 +87,17 @@ namespace WelreVio
         switch (this.ApplicationStatus)
         {
             case ApplicationStatus.NotStarted:
-            case ApplicationStatus.AlgorithmEditedNoChanges:
                 enableHmiButtons = true;
                 break;
 
-            case ApplicationStatus.DebuggingOnePatternNoChanges:
-            case ApplicationStatus.DebuggingNoChanges:
+            case ApplicationStatus.Iterating:
+            case ApplicationStatus.SteppingInto:
             case ApplicationStatus.Running:
-            case ApplicationStatus.AlgorithmRunningError:
-            case ApplicationStatus.AlgorithmRunningPaused:
+            case ApplicationStatus.RerunningFilter:
+            case ApplicationStatus.Pausing:
             case ApplicationStatus.Paused:
-            case ApplicationStatus.AlgorithmPausedError:
-            case ApplicationStatus.AlgorithmPausedBreakpoint:
+            case ApplicationStatus.SteppingOver:
+            case ApplicationStatus.SteppingOut:
                 // While debugging or running, the HMI buttons are enabled only if the HMI panel
                 // has already been created.
                 enableHmiButtons = this.hmiPanel != null;
