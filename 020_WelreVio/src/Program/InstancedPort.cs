@@ -154,6 +154,24 @@ namespace WelreVio.Program
         }
 
         /// <summary>
+        /// The macrofilter pin the original port is: a register start, another variant start
+        /// (an input), or a variant end (an output or register end).
+        /// </summary>
+        public InstancedPortType Type
+        {
+            get
+            {
+                if (originalPort is RegisterVariantStartPort)
+                    return InstancedPortType.MacroPinRegister;
+                if (originalPort is VariantStartPort)
+                    return InstancedPortType.MacroPinInput;
+                if (originalPort is VariantEndPort)
+                    return InstancedPortType.MacroPinEnd;
+                return InstancedPortType.Other;
+            }
+        }
+
+        /// <summary>
         /// False when the port can be hidden and is hidden.
         /// </summary>
         public bool IsVisible
