@@ -42,8 +42,8 @@ namespace WelreVio
 
                 // Only port observers whose host is in the main program can be highlighted; hosts
                 // that are null are skipped.
-                foreach (var host in resultsGrid.SelectedObjects.OfType<PortObserver>().Select(o => o.ParentProgramPort.HostInMainProgram).Where(h => h != null))
-                    selectionService.Select(host);
+                foreach (var host in resultsGrid.SelectedObjects.OfType<PortObserver>().Select(o => ModelElementHost.TryCreateFromPort(o.Port, o.ParentMacroInstance, out ModelElementHost portHost) && portHost.IsInCurrentProgram ? (ModelElementHost?)portHost : null).Where(h => h != null))
+                    selectionService.Select(host.Value);
             }
         }
 
