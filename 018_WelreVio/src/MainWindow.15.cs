@@ -476,9 +476,9 @@ namespace WelreVio
             BringProjectExplorerToFront();
 
             // Info-level entries alone do not open the dialog. Only errors, warnings or
-            // suggestions do.
+            // questions do.
             IProgramProblem[] problems = GetProgramLoadingProblems(loadStartTime).ToArray();
-            if (problems.Any(problem => problem.Level == ProgramProblemLevel.Error || problem.Level == ProgramProblemLevel.Warning || problem.Level == ProgramProblemLevel.Info))
+            if (problems.Any(problem => problem.Level == ProgramProblemLevel.Error || problem.Level == ProgramProblemLevel.Warning || problem.Level == ProgramProblemLevel.Question))
             {
                 using (ProgramProblemsDlg progProblemDlg = new ProgramProblemsDlg())
                 {

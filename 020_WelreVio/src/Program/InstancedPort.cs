@@ -154,6 +154,32 @@ namespace WelreVio.Program
         }
 
         /// <summary>
+        /// The macrofilter pin the original port is: a register start, another variant start
+        /// (an input), or a variant end (an output or register end).
+        /// </summary>
+        public InstancedPortType Type
+        {
+            get
+            {
+                if (originalPort is RegisterVariantStartPort)
+                    return InstancedPortType.MacroPinRegister;
+                if (originalPort is VariantStartPort)
+                    return InstancedPortType.MacroPinInput;
+                if (originalPort is VariantEndPort)
+                    return InstancedPortType.MacroPinEnd;
+                return InstancedPortType.Other;
+            }
+        }
+
+        /// <summary>
+        /// False when the port can be hidden and is hidden.
+        /// </summary>
+        public bool IsVisible
+        {
+            get { return !(originalPort is IHideablePort hideablePort && hideablePort.IsHidden); }
+        }
+
+        /// <summary>
         /// Locks a port value so it's safe to use it. Has to be released to let the values propagate.
         /// </summary>
         /// <param name="timeout">Maximum time in miliseconds that should be spent on waiting for port value. Negative value means infinity timeout.</param>
