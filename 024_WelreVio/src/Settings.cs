@@ -120,8 +120,7 @@ namespace WelreVio
         Black,
         Silver,
         Islander,
-        None,
-        Dark
+        None
     }
 
     /// <summary>
