@@ -100,6 +100,26 @@ namespace ZENLEVIO.Controls {
             /// Flag indicate, that control received list contains multiple values
             /// </summary>
             VariousValues       = 1 << 20,
+            /// <summary>
+            /// Values can be dropped on this property
+            /// </summary>
+            ALLOW_DROP_HERE     = 1 << 21,
+            /// <summary>
+            /// Mark the value as the default one
+            /// </summary>
+            MARK_DEFAULT        = 1 << 22,
+            /// <summary>
+            /// Property belongs to a port that is not used
+            /// </summary>
+            UNUSED              = 1 << 23,
+            /// <summary>
+            /// Property is shown with a warning
+            /// </summary>
+            WARNING             = 1 << 24,
+            /// <summary>
+            /// Property is built for an input that the instance does not hold itself
+            /// </summary>
+            IsVirtual           = 1 << 25,
         }
 
         /// <summary>

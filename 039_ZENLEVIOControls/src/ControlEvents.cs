@@ -38,7 +38,7 @@ namespace ZENLEVIO.Controls
   public enum ChangeReason
   {
     PluginChanged, EditorChanged, ValueInserted, ValueAdded, ValueRemoved, ValuePasted, ValueImported,
-    DefaultValueSet, NilValueSet, ShowValue, HideValue, RestoreFromNil, RestoreFromVarious, Other
+    DefaultValueSet, NilValueSet, ShowValue, HideValue, RestoreFromNil, RestoreFromVarious, TrackedArrayElements, Other
   }
 
   public delegate void PropertyChangedHandler(Object sender, PropertyChangedArgs e);

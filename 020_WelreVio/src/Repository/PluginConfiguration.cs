@@ -11,6 +11,13 @@ namespace WelreVio.Repository
         public IRepoInput SourcePort { get; private set; }
         public ConfigurationType Type { get; private set; }
         public string Details { get; private set; }
+        /// <summary>
+        /// Every known kind configures a resource of the plugin; Unknown has no attributes.
+        /// </summary>
+        public ConfigurationAttributes[] Attributes
+        {
+            get { return Type == ConfigurationType.Unknown ? new ConfigurationAttributes[0] : new[] { ConfigurationAttributes.Resource }; }
+        }
 
         public PluginConfiguration(IRepoInput port, string configType, string details)
         {
@@ -40,6 +47,11 @@ namespace WelreVio.Repository
             ClosedPath,
             FileFilters,
             Unknown
+        }
+
+        public enum ConfigurationAttributes
+        {
+            Resource
         }
     }
 }

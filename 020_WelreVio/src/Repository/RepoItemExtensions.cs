@@ -8,6 +8,14 @@ namespace WelreVio.Repository
     public static class RepoItemExtensions
     {
         /// <summary>
+        /// A filter can be chosen only while its repository item is valid.
+        /// </summary>
+        public static bool IsEnabled(this IRepoItem item)
+        {
+            return item.IsValid;
+        }
+
+        /// <summary>
         /// Checks whether every generic input and output can be concretized with the given type
         /// parameter; non-generic ports are ignored.
         /// </summary>
