@@ -284,8 +284,8 @@ namespace WelreVio
                 // error.
                 if (probs.All(p => p.Level == Program.ProgramProblemLevel.Info &&
                     (p.ErrorCode != Program.ProblemErrorCodes.PluginInputNotConnected_Error
-                    || ((Program.PortProblem)p).Port.Macrofilter is Program.MacrofilterInvocation
-                    && FilterUtil.IsLocatedPlugin((Program.MacrofilterInvocation)((Program.PortProblem)p).Port.Macrofilter)
+                    || ((Program.PortProblem)p).Port.ParentMacro is Program.MacrofilterInvocation
+                    && FilterUtil.IsLocatedPlugin((Program.MacrofilterInvocation)((Program.PortProblem)p).Port.ParentMacro)
                     )))
                 {
                     headerText = probs.Count > 1 ? Translator.Tr("Program contains following issues:") : Translator.Tr("Program contains a following issue:");

@@ -46,5 +46,10 @@ namespace WelreVio.Program
         /// It returns MacrofilterVariant or null.
         /// </summary>
         MacrofilterVariant ParentMacrofilterVariant { get; }
+
+        /// <summary>
+        /// Code of the problem kind.
+        /// </summary>
+        ProblemErrorCodes ErrorCode { get; }
     }
 }

@@ -55,6 +55,11 @@ namespace WelreVio.Program
         /// </summary>
         public virtual bool IsIgnored { get; } = false;
 
+        /// <summary>
+        /// Code that tells problems of one kind apart; None unless a problem class names one.
+        /// </summary>
+        public virtual ProblemErrorCodes ErrorCode { get { return ProblemErrorCodes.None; } }
+
         [SuppressMessage ("Microsoft.Design", "CA1062:Validate arguments of public methods", MessageId = "1"),
          SuppressMessage ("Microsoft.Design", "CA1062:Validate arguments of public methods", MessageId = "2")]
         protected ProgramProblem (ProgramProblemLevel level, string description, string location,
