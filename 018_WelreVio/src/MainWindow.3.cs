@@ -304,12 +304,12 @@ namespace WelreVio
 
       if (row != null)
       {
-        IObserverResult result = row.RowDescription.Observer as IObserverResult;
+        PortObserver result = row.RowDescription.Observer as PortObserver;
 
         if (result != null)
         {
           // instance type could be evaluated
-          ProgramOutputPort port = result.Output as ProgramOutputPort;
+          FilterInstanceOutput port = result.Port as FilterInstanceOutput;
 
           // Only filters in a valid, non-normal instance mode get a rebuilt type name. In every
           // other case e.Value is left untouched, so the column shows its default value.
