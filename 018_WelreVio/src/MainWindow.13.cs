@@ -208,8 +208,8 @@ namespace WelreVio
 				selectionPortObservers.ResumeEvents(true);
 			}
 			// Runs after events resume, and drops collapsed row entries that no longer have any
-			// row group.
-			selectionPortObservers.RowFactory.RemoveCollapsedEntries((RowEntry entry) => entry.RowGroupCount == 0);
+			// child rows.
+			selectionPortObservers.RowFactory.RemoveCollapsedEntries((RowEntry entry) => entry.DescendantCount == 0);
 			resultsGrid.Invalidate();
 		}
 
