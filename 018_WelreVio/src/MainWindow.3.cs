@@ -621,20 +621,16 @@ namespace WelreVio
     }
 
     /// <summary>
-    /// Yields nothing when no program is loaded. The loader is disposed only once the sequence has
-    /// been read to the end, so callers read it fully with ToArray.
+    /// The tag pictures of the cell's port; nothing for a row that observes no port.
     /// </summary>
     IEnumerable<KeyValuePair<string, ToolTipRenderer.DrawImageSpan>> GetResultsCellTipResources(GridCell cell)
     {
-      ProgramController program = Execution.ProgramController.Instance.Program;
+      var observer = cell.Row.RowDescription.Observer as PortObserver;
 
-      if (program != null)
+      if (observer != null)
       {
-        using (var loader = new LocalImageSpanLoader(this))
-        {
-          foreach (var pair in loader.LoadResources(new FilterCatalog(program.InputProgram.MacrofilterTable), cell.Row.RowDescription.Observer.Output.GetPortType()))
-            yield return pair;
-        }
+        foreach (var pair in ToolTipRenderer.GetTagResources(observer.Port, dataSourceColorProvider, true))
+          yield return pair;
       }
     }
 
