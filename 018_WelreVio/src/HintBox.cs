@@ -25,8 +25,10 @@ namespace WelreVio
 
         [DllImport("user32.dll", CharSet = CharSet.Auto)]
         private static extern IntPtr SendMessage(IntPtr hWnd, uint Msg, IntPtr wParam, IntPtr lParam);
-        [DllImport("user32.dll")]
-        static extern int HideCaret(IntPtr hwnd);
+        [DllImport("user32.dll", EntryPoint = "HideCaret")]
+        static extern int HideCaretWin32(IntPtr hwnd);
+        // Mono has no user32: the caret stays off Windows.
+        static int HideCaret(IntPtr hwnd) => Environment.OSVersion.Platform == PlatformID.Win32NT ? HideCaretWin32(hwnd) : 0;
 
         [DllImport("user32.dll", CharSet = CharSet.Auto, CallingConvention = CallingConvention.StdCall)]
         public static extern void mouse_event(uint dwFlags, uint dx, uint dy, uint cButtons, uint dwExtraInfo);
