@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using WelreVio.Execution;
@@ -8,6 +9,7 @@ using WelreVio.Program;
 using WelreVio.Repository;
 using WelreVio.Source.Tools;
 using Xunit;
+using FormsMessageBox = ZENLEVIO.Forms.MessageBox;
 
 namespace Program.Tests
 {
@@ -17,6 +19,42 @@ namespace Program.Tests
 		{
 			public IRepoItem FindItem(string name) => null;
 			public IEnumerable<IRepoItem> Items => Enumerable.Empty<IRepoItem>();
+		}
+
+		/// <summary>
+		/// The studio's start runs up to the executor's licence check, which the stand-in always
+		/// refuses: the main window is not made, the refusal is shown and Main ends. The studio
+		/// runs in its own domain, where WelreVio.exe is the entry assembly.
+		/// </summary>
+		[Fact]
+		public void StartStopsAtTheExecutorsLicenceCheck()
+		{
+			var studio = AppDomain.CreateDomain("Studio", null, AppDomain.CurrentDomain.SetupInformation);
+			studio.DoCallBack(StartAndAnswer);
+
+			Assert.Equal("Application could not start correctly", studio.GetData("header"));
+			Assert.StartsWith("No valid license found by an executor module.", (string)studio.GetData("message"));
+			Assert.Equal(0, studio.GetData("mainWindows"));
+		}
+
+		private static void StartAndAnswer()
+		{
+			using (var timer = new System.Windows.Forms.Timer { Interval = 100 })
+			{
+				timer.Tick += (s, e) =>
+				{
+					var box = Application.OpenForms.OfType<FormsMessageBox>().FirstOrDefault(b => b.Visible);
+					if (box == null)
+						return;
+					timer.Stop();
+					AppDomain.CurrentDomain.SetData("header", box.Parameters.Header);
+					AppDomain.CurrentDomain.SetData("message", box.Parameters.Message);
+					box.Close();
+				};
+				timer.Start();
+				AppDomain.CurrentDomain.ExecuteAssembly(typeof(WelreVio.MainWindow).Assembly.Location);
+			}
+			AppDomain.CurrentDomain.SetData("mainWindows", Application.OpenForms.OfType<WelreVio.MainWindow>().Count());
 		}
 
 		[Fact]

@@ -7,12 +7,10 @@ namespace ZENLEVIO.Common {
 	/// Measurement error is of the order of 1 us.
 	/// </summary>
 	public class Clock {
-		/// <summary> QueryPerformanceCounter method from kernel32.dll. </summary>
-		[DllImport("kernel32.dll")]
-		private static extern short QueryPerformanceCounter(ref long x);
-		/// <summary> QueryPerformanceFrequency method from kernel32.dll. </summary>
-		[DllImport("kernel32.dll")]
-		private static extern short QueryPerformanceFrequency(ref long x);
+		/// <summary> QueryPerformanceCounter through Stopwatch (which reads it on Windows), so the clock also runs where kernel32 is not there. </summary>
+		private static short QueryPerformanceCounter(ref long x) { x = System.Diagnostics.Stopwatch.GetTimestamp(); return 1; }
+		/// <summary> QueryPerformanceFrequency through Stopwatch. </summary>
+		private static short QueryPerformanceFrequency(ref long x) { x = System.Diagnostics.Stopwatch.Frequency; return 1; }
 		/// <summary> Start moment. </summary>
 		private double start;
 		/// <summary> Time measurement accuracy, i.e 1/f, where f is frequency. </summary>
