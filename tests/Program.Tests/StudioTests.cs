@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
@@ -7,6 +8,7 @@ using System.Windows.Forms;
 using WelreVio.Execution;
 using WelreVio.Program;
 using WelreVio.Repository;
+using WelreVio.Source.MainWindow;
 using WelreVio.Source.Tools;
 using Xunit;
 using FormsMessageBox = ZENLEVIO.Forms.MessageBox;
@@ -55,6 +57,40 @@ namespace Program.Tests
 				AppDomain.CurrentDomain.ExecuteAssembly(typeof(WelreVio.MainWindow).Assembly.Location);
 			}
 			AppDomain.CurrentDomain.SetData("mainWindows", Application.OpenForms.OfType<WelreVio.MainWindow>().Count());
+		}
+
+		/// <summary>
+		/// Changes to a watched project file made outside the studio come to the main window in one
+		/// batch; a deleted file is reported as such and no longer watched.
+		/// </summary>
+		[Fact]
+		public void ProjectFileChangesComeInOneBatchAndADeletedFileIsNoLongerWatched()
+		{
+			string directory = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(directory);
+			string file = Path.Combine(directory, "Program.avproj");
+			File.WriteAllText(file, "");
+			var batches = new List<ProjectFileManager.ProjectFileChangedEventArgs>();
+			var delivered = new ManualResetEventSlim();
+			var manager = new ProjectFileManager((s, e) => { batches.Add(e); delivered.Set(); }, (s, e) => { });
+			try
+			{
+				manager.WatchFile(file);
+				File.AppendAllText(file, "<Program/>");
+				File.Delete(file);
+
+				Assert.True(delivered.Wait(10000));
+				Thread.Sleep(1500);
+				var batch = Assert.Single(batches);
+				Assert.Equal(new[] { "Program.avproj" }, batch.AffectedFiles);
+				Assert.Equal(new[] { "Program.avproj" }, batch.DeletedFiles);
+				Assert.False(manager.IsFileWatched(file));
+			}
+			finally
+			{
+				manager.Close();
+				Directory.Delete(directory, true);
+			}
 		}
 
 		[Fact]
