@@ -6,7 +6,6 @@ using WelreVio.Program;
 using WelreVio.Controls.ProgramEditor.Layout;
 using TallaRo.Controls;
 using TallaRo.Controls.Drawing;
-using WelreVio.Controls.ProgramEditor.Layout;
 
 namespace WelreVio.Controls.ProgramEditor
 {

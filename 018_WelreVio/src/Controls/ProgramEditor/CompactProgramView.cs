@@ -10,7 +10,6 @@ using TallaRo.Controls;
 using WelreVio.Controls.ProgramEditor.ConnectionLines;
 using WelreVio.Controls.ProgramEditor.Layout;
 using WelreVio.Program;
-using WelreVio.Controls.ProgramEditor.Layout;
 using WelreVio.Repository;
 
 #endregion // Using Directives

@@ -510,7 +510,7 @@ namespace WelreVio.Controls.ProgramEditor
                 return;
             }
 
-            this.SelectedContainer = new FilterContainer(filterInstance.ParentVariant, macrofilterInstance);
+            this.SelectedContainer = new FilterContainer(filterInstance, macrofilterInstance);
 
             var element = ModelElementHost.CreateFilterInstance(filterInstance, macrofilterInstance);
             if (!selectionService.IsSelected(element))
