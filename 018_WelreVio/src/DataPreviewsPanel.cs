@@ -377,14 +377,6 @@ namespace WelreVio
             return null;
         }
 
-        /// <summary>
-        /// A worker item shows the plain (non-macro) auto view of the given level.
-        /// </summary>
-        public void OpenWorkerAutoView(int level)
-        {
-            this.ShowAutoDataPreviewWindow(level, false);
-        }
-
         public void ShowAutoDataPreviewWindow(int level, bool macroMode)
         {
             foreach (AutoDataPreviewDocument doc in this.documents.OfType<AutoDataPreviewDocument>())

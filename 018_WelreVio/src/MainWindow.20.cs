@@ -69,7 +69,7 @@ namespace WelreVio
                 }
                 else if (DataPreviewMode.Auto  == this.dataPreviewsPanel.CurrentPreviewSet && this.forWorker)
                 {
-                    this.dataPreviewsPanel.OpenWorkerAutoView(autoPageNumberIndex);
+                    this.dataPreviewsPanel.ShowAutoDataPreviewWindow(autoPageNumberIndex, false);
                 }
                 else
                 {

@@ -125,11 +125,7 @@ namespace ZENLEVIO.Forms
         {
             if (!programSaved || string.IsNullOrEmpty(path) || !Path.IsPathRooted(path))
                 return path;
-            var baseUri = new Uri(projectDirectory.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) + Path.DirectorySeparatorChar);
-            var pathUri = new Uri(path);
-            if (baseUri.Scheme != pathUri.Scheme)
-                return path;
-            return Uri.UnescapeDataString(baseUri.MakeRelativeUri(pathUri).ToString()).Replace('/', Path.DirectorySeparatorChar);
+            return SystemTools.GetRelativePath(projectDirectory.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) + Path.DirectorySeparatorChar, path);
         }
     }
 }
