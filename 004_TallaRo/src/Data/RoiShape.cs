@@ -21,18 +21,6 @@ namespace TallaRo.Data
         {
             Box = box;
         }
-
-        /// <summary>
-        /// The same ellipse by its centre: the box origin moved by half its size along its own
-        /// (rotated) axes.
-        /// </summary>
-        public Ellipse2D ToEllipse2D()
-        {
-            double angle = Box.Angle / 180.0 * Math.PI;
-            double cx = Box.X + Math.Cos(angle) * Box.Width / 2.0 - Math.Sin(angle) * Box.Height / 2.0;
-            double cy = Box.Y + Math.Sin(angle) * Box.Width / 2.0 + Math.Cos(angle) * Box.Height / 2.0;
-            return new Ellipse2D(new Point2D((float)cx, (float)cy), Box.Angle, Box.Width, Box.Height);
-        }
     }
 
     /// <summary>
@@ -84,8 +72,11 @@ namespace TallaRo.Data
         [XmlIgnore]
         public bool Default => CurrentType == Type.None;
 
+        /// <summary>
+        /// The box the ellipse is inscribed in, as the ellipse shapes import it.
+        /// </summary>
         [XmlIgnore]
-        public Ellipse2D Ellipse => EllipseBox.ToEllipse2D();
+        public Rectangle2D Ellipse => EllipseBox.Box;
 
         [XmlIgnore]
         public Region Region => regionData.Value;

@@ -16,10 +16,6 @@ namespace TallaRo.Shapes {
             : base(display, shapesManager, supportedModifiers) {
         }
 
-        public CommitingChangesModifierTool(Data.IDisplay display, ShapesManager shapesManager, IShapeModifier modifier)
-            : this(display, shapesManager, new[] { modifier }) {
-        }
-
         public override bool OnMouseUp(MouseEventArgs e) {
             bool result = base.OnMouseUp(e);
 

@@ -16,7 +16,7 @@ namespace TallaRo.Data.Dialogs
     /// dragged with the modifier tool; the value comes back through GetData. The model and
     /// shape-region editors embed it; it is not a dialog of its own.
     /// </summary>
-    internal class ShapeDesigner : UserControl, IAttributeContainer
+    internal class ShapeDesigner : UserControl
     {
         private static readonly Dictionary<string, Func<IDisplay, IShape>> shapeFactories = new Dictionary<string, Func<IDisplay, IShape>>
         {
@@ -41,7 +41,6 @@ namespace TallaRo.Data.Dialogs
         private readonly ShapesManager shapesManager;
         private readonly ShapeModifierTool modifierTool;
         private readonly List<ToolStripItem> userTools = new List<ToolStripItem>();
-        private readonly Dictionary<string, Tuple<string, byte[]>> attributes = new Dictionary<string, Tuple<string, byte[]>>();
         private string typeName;
         private bool optional;
 
@@ -221,7 +220,6 @@ namespace TallaRo.Data.Dialogs
 
         public void SetAttribute(string name, string value, byte[] data)
         {
-            attributes[name] = Tuple.Create(value, data);
             switch (name)
             {
                 case "HIDE_ALIGNMENT_AND_IMAGES":
@@ -232,16 +230,6 @@ namespace TallaRo.Data.Dialogs
                     Message = value;
                     break;
             }
-        }
-
-        public Tuple<string, byte[]> GetAttribute(string name)
-        {
-            return attributes.TryGetValue(name, out var attribute) ? attribute : null;
-        }
-
-        public IEnumerable<Tuple<string, string, byte[]>> Attributes()
-        {
-            return attributes.Select(a => Tuple.Create(a.Key, a.Value.Item1, a.Value.Item2));
         }
 
         protected override void Dispose(bool disposing)

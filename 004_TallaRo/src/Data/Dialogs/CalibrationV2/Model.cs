@@ -184,7 +184,7 @@ namespace TallaRo.Data.Dialogs.CalibrationV2
 			// The covered-region image takes its size from the first element, whether or not that
 			// element is in the calibration set.
 			var imageFormat = Elements.First().ImageFormat;
-			var resultAvlImage = new BravaRex.Image(imageFormat.Width, imageFormat.Height, imageFormat.Width * 3, PlainType.UInt8, 3, null, IntPtr.Zero);
+			var resultAvlImage = new BravaRex.Image(imageFormat.Width, imageFormat.Height, PlainType.UInt8, 3);
 			try
 			{
 				CameraCalibration.CreateCoveredRegion(Elements.Where(e => e.InCalibrationSet).ToList(),

@@ -488,7 +488,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning
                 if (roi.CurrentType == RoiShape.Type.Rectangle)
                     rectangle.Import(roi.Rectangle);
                 else if (roi.CurrentType == RoiShape.Type.Ellipse)
-                    ellipse.Import(roi.EllipseBox.Box);
+                    ellipse.Import(roi.Ellipse);
 
                 ShowRoiLayer();
             }
@@ -744,7 +744,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning
             boundingBoxModifier = new BoundingBoxModifier(canvas, shapesManager);
             // This modifier tool cannot delete the ROI shapes; a committed edit or a value changed
             // from the context menu both end in OnRoiChanged.
-            roiModifierTool = new NotDeletableModifierTool(canvas, shapesManager, new List<IShapeModifier> { boundingBoxModifier });
+            roiModifierTool = new NotDeletableModifierTool(canvas, shapesManager, boundingBoxModifier);
             roiModifierTool.CursorChanged += (sender, args) => canvas.Cursor = roiModifierTool.Cursor;
             roiModifierTool.ChangeCommitted += OnRoiChanged;
             boundingBoxModifier.PropertyContextMenuValueChanged += (o, a) => OnRoiChanged();
@@ -888,7 +888,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning
 
             if (roi.CurrentType == RoiShape.Type.Ellipse)
             {
-                ellipse.Import(roi.EllipseBox.Box);
+                ellipse.Import(roi.Ellipse);
                 ShowRoiShape(RoiShape.Type.Ellipse);
                 canvas.CurrentTool = roiModifierTool;
             }
@@ -1386,7 +1386,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning
                     case RoiShape.Type.Rectangle:
                         var xd = new AssociatedRoiShape(canvas, fillColor, shadowColor, roi);
                         // The rectangle ROI is read through its Ellipse, which the shape imports.
-                        xd.Import(shape.EllipseBox.Box);
+                        xd.Import(shape.Ellipse);
                         ars = xd;
                         break;
                     case RoiShape.Type.None:

@@ -788,8 +788,8 @@ namespace TallaRo.Data.Dialogs.DeepLearning
             // It needs a connected client, and the reply is read using the value 120 and the
             // separator.
             Socket socket = tcpClient.Client;
-            socket.SendText(requestElement.OuterXml, Separator);
-            socket.ReadString(120, Separator);
+            SocketHelpers.SendText(socket, requestElement.OuterXml, Separator);
+            SocketHelpers.ReadString(socket, 120, Separator);
         }
     }
 }
