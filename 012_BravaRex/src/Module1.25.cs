@@ -90,7 +90,7 @@ internal partial class Module1
 		using (var writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
 		{
 			// The data is written with its own type rather than a named one, so the bytes follow
-			// whatever type the Data actually carries, and GarmetraToSegment2D must be able to read
+			// whatever type the Data actually carries, and ReadSegment2D must be able to read
 			// that layout.
 			data.Type.WriteDataToBinary(writer, data);
 			using (var reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))

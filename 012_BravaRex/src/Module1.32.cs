@@ -94,8 +94,8 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// Reads exactly one segmentation through bgd; an empty or list-shaped data value is not
-    /// checked for here and goes straight to that reader.
+    /// Reads exactly one segmentation through ReadTextSegmentation; an empty or list-shaped data
+    /// value is not checked for here and goes straight to that reader.
     /// </summary>
     internal static TextSegmentation ReadTextSegmentation(Garmetra.Data data, bool deepCopy)
     {
@@ -183,8 +183,8 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// Single-value read decoded by bge; the deepCopy flag only chooses the BinaryMode used for the
-    /// temporary writer and reader.
+    /// Single-value read decoded by ReadTextSegmentationMethod; the deepCopy flag only chooses the
+    /// BinaryMode used for the temporary writer and reader.
     /// </summary>
     internal static TextSegmentationMethod ReadTextSegmentationMethod(Garmetra.Data data, bool deepCopy)
     {
@@ -264,8 +264,8 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// Single-value read decoded by bgf, following the same write-then-read round trip through a
-    /// temporary buffer.
+    /// Single-value read decoded by ReadTextThresholdingMethod, following the same write-then-read
+    /// round trip through a temporary buffer.
     /// </summary>
     internal static TextThresholdingMethod ReadTextThresholdingMethod(Garmetra.Data data, bool deepCopy)
     {

@@ -220,7 +220,7 @@ internal partial class Module1
 
     /// <summary>
     /// This works like DataToValueLimits, but for the double-precision range type. data.Type must
-    /// have the same layout that ReadValueLimitsF64 expects.
+    /// have the same layout that ReadValueLimits_f64 expects.
     /// </summary>
     internal static ValueLimits_f64 DataToValueLimitsF64(Data data, bool deepCopy)
     {

@@ -368,8 +368,8 @@ internal partial class Module1
 			}
 			else
 			{
-				// Appended items are created by bgk, which reads one element from the same reader,
-				// so the stream position stays in step with the count.
+				// Appended items are created by ReadWeaverModelId, which reads one element from the same
+				// reader, so the stream position stays in step with the count.
 				collection.Add(ReadWeaverModelId(reader));
 			}
 		}

@@ -16,9 +16,6 @@ namespace BravaRex
 		private Single m_startAngle;
 		private Single m_sweepAngle;
 
-		/// <summary>
-		/// Provides a strong equality guarantee. The operator == can be less exact.
-		/// </summary>
 		public Arc2D(Point2D center, Single radius, Single startAngle, Single sweepAngle)
 		{
 			m_center = center;
@@ -27,6 +24,9 @@ namespace BravaRex
 			m_sweepAngle = sweepAngle;
 		}
 
+		/// <summary>
+		/// Provides a strong equality guarantee. The operator == can be less exact.
+		/// </summary>
 		public static bool Equals(Arc2D lhs, Arc2D rhs)
 		{
 			return lhs.Equals(rhs);

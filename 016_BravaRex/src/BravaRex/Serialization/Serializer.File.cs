@@ -60,14 +60,14 @@ namespace BravaRex.Serialization
             case TypeKind.Optional:
                 Type contentType = type.GetGenericArguments()[0];
                 bool hasValue = value != null && (bool)value.GetType().GetProperty("HasValue").GetValue(value, null);
-                Module1.WriteInt32(writer, hasValue ? 1 : 0);
+                NativeModule.WriteInt(writer, hasValue ? 1 : 0);
                 if (hasValue)
                     WriteInternal(writeMethod, writer, contentType, value.GetType().GetProperty("Value").GetValue(value, null));
                 break;
             case TypeKind.Array:
                 Type elementType = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
                 var items = (System.Collections.IList)value;
-                Module1.WriteInt32(writer, items.Count);
+                NativeModule.WriteInt(writer, items.Count);
                 foreach (object item in items)
                     WriteInternal(writeMethod, writer, elementType, item);
                 break;
@@ -98,15 +98,11 @@ namespace BravaRex.Serialization
 }
 
 /// <summary>
-/// The native file writer of Save and the count and flag writes of its lists and optionals.
+/// The native file writer of Save.
 /// </summary>
 internal static partial class Module1
 {
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern unsafe NativeAtl.BinaryWriter* CreateFileWriter(string filePath, uint version);
-
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-    [SuppressUnmanagedCodeSecurity]
-    internal static extern unsafe void WriteInt32(NativeAtl.BinaryWriter* writer, int value);
 }
