@@ -195,11 +195,11 @@ namespace BravaRex
         /// <summary>
         /// Makes this image a copy of the other one's pixels.
         /// </summary>
-        public unsafe void Reset(Image other)
+        public unsafe void Reset(Image @new)
         {
             AssertDisposed();
-            Module1.CopyImage(other.GetNativeRef(), GetNativeRef());
-            GC.KeepAlive(other);
+            Module1.CopyImage(@new.GetNativeRef(), GetNativeRef());
+            GC.KeepAlive(@new);
             GC.KeepAlive(this);
         }
 

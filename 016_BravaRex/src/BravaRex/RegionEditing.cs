@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Security;
@@ -91,7 +92,7 @@ namespace BravaRex
         /// <summary>
         /// A path through the given points, closed or open.
         /// </summary>
-        public unsafe Path(Point2D[] points, bool closed)
+        public unsafe Path(IEnumerable<Point2D> points, bool closed)
             : this()
         {
             foreach (var point in points)
@@ -100,6 +101,14 @@ namespace BravaRex
             }
             Module1.SetPathClosed(GetNativeRef(), closed);
             GC.KeepAlive(this);
+        }
+
+        /// <summary>
+        /// An empty path, closed or open.
+        /// </summary>
+        public Path(bool closed)
+            : this(new Point2D[0], closed)
+        {
         }
 
         /// <summary>

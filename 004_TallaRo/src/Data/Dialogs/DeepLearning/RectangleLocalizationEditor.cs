@@ -450,7 +450,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning
             // the ghost is swallowed by the empty catch below, so painting continues.
             var scaleX = rect.Width / PathsSize.Width;
             var scaleY = rect.Height / PathsSize.Height;
-            using var scaledPath = new Path(new Point2D[0], previewPath.Closed);
+            using var scaledPath = new Path(previewPath.Closed);
             for (var pointIndex = 0; pointIndex < previewPath.Size; pointIndex++)
               scaledPath.Add(new Point2D(previewPath[pointIndex].X * scaleX, previewPath[pointIndex].Y * scaleY ));
             AVL.AlignPath(scaledPath, system2D, false, path);

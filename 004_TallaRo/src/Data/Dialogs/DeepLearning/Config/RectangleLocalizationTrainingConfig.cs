@@ -187,7 +187,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config
           {
             Score = score,
             Class = objectClass,
-            Rectangle = new Rectangle2D(rectangle.X + box.X, rectangle.Y + box.Y, rectangle.Angle, rectangle.Width, rectangle.Height)
+            Rectangle = new Rectangle2D(new Point2D(rectangle.X + box.X, rectangle.Y + box.Y), rectangle.Angle, rectangle.Width, rectangle.Height)
           });
         }
         catch (Exception e)

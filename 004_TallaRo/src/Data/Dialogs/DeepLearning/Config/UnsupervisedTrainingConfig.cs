@@ -624,7 +624,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config {
 					if(heatmap.ImageNeedsResize(targetWidth: roiRegion.FrameWidth, targetHeight: roiRegion.FrameHeight)) {
 						using(var uncropped = new Image()) {
 							AVL.UncropImage(source: heatmap, crop: roiBoundingBox, fullWidth: roiRegion.FrameWidth, fullHeight: roiRegion.FrameHeight, result: uncropped);
-							heatmap.Reset(other: uncropped);
+							heatmap.Reset(@new: uncropped);
 						}
 					}
 					AVL.DL_ClearImageOutsideRoi_Internal(source: heatmap, frameRegion: roiRegion, padding: new Pixel(), result: heatmap);
@@ -675,7 +675,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config {
 						using(var uncropped = new Image()) {
 							AVL.UncropImage(source: heatmapImage, crop: roiBoundingBox, fullWidth: roiRegion.FrameWidth,
 									fullHeight: roiRegion.FrameHeight, result: uncropped);
-							heatmapImage.Reset(other: uncropped);
+							heatmapImage.Reset(@new: uncropped);
 						}
 					float score;
 					if(backwardCompatibility) {

@@ -29,7 +29,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Importers.Shapes
 
         public Path GetPath()
         {
-            return new Path(points.ToArray(), false);
+            return new Path(points, false);
         }
 
         public Point2D GetPoint()

@@ -27,7 +27,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Importers.Shapes
         public Path GetPath()
         {
             // true closes the path, so the last point connects back to the first.
-            return new Path(this.points.ToArray(), true);
+            return new Path(this.points, true);
         }
 
         public Point2D GetPoint()

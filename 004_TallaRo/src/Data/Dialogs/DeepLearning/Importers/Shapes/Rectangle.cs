@@ -42,7 +42,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Importers.Shapes
 
             float orientation;
             BravaRexKit.AVL.SegmentOrientation(new Segment2D(points[firstIdx], points[secondIdx]), AngleRange._0_360, out orientation); ;
-            return new Rectangle2D(points[firstIdx].X, points[firstIdx].Y, orientation, firstSide, secondSide);
+            return new Rectangle2D(points[firstIdx], orientation, firstSide, secondSide);
 
         }
     }
