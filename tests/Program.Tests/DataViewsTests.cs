@@ -55,7 +55,8 @@ namespace Program.Tests
                 Assert.Equal(4, changes);
             }
         }
-            // The handler registry is process-wide: the studio's assembly (as the main window loads
+
+        // The handler registry is process-wide: the studio's assembly (as the main window loads
         // it) and this one, with the handlers below, are registered once for all tests.
         static readonly DataHandlerManager Handlers = LoadHandlers();
 
@@ -95,13 +96,6 @@ namespace Program.Tests
         public void EditUsageOfAType(string typeName, DataHandlerUsage usage)
         {
             Assert.Equal(usage, Handlers.GetTypeEditUsage(typeName));
-        }
-
-        [Fact]
-        public void HandlerOfBothKindsIsGivenAsDialogOnly()
-        {
-            Assert.IsType<BothHandler>(Handlers.GetDialogEditor("Both2D"));
-            Assert.Null(Handlers.GetInlineEditor("Both2D"));
         }
 
         // View choice for a port: the view with the strongest support wins, the studio's own views

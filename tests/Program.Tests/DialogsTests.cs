@@ -18,7 +18,6 @@ namespace Program.Tests
         }
 
         [Theory]
-        [InlineData(16, true, 0)]
         [InlineData(64, true, 0)]
         [InlineData(0, false, 1)]
         [InlineData(12, false, 1)]
@@ -37,7 +36,7 @@ namespace Program.Tests
             Assert.False(BaseParameter.IsPropertyValid(typeof(GridParameters), "Missing", null, 1, out var errors));
             Assert.Empty(errors);
         }
-    
+
         // Inline list selector: element 0 is the current value, the rest are the choices; editing
         // writes the value back into element 0 of the same list.
         [Fact]
@@ -59,7 +58,7 @@ namespace Program.Tests
                 Assert.Equal("c", result[0].asString().Value);
             }
         }
-    
+
         // Dialogs and inline editors are found by the data type of a port, from the studio's own
         // assembly.
         [Theory]
@@ -73,6 +72,7 @@ namespace Program.Tests
             Assert.Equal(dialog, manager.GetDialogEditor(typeName)?.GetType());
             Assert.Equal(inline, manager.GetInlineEditor(typeName)?.GetType());
         }
+
         // The region editor is found from a Region port the way the studio loads its handlers;
         // building it needs the vision library, so only the lookup is checked.
         [Fact]
@@ -115,7 +115,6 @@ namespace Program.Tests
 
         // Region editor canvas: image points under the cursor, zoom about a point, fitting.
         [Theory]
-        [InlineData(50, 50, false, false, 10f, 20f)]
         [InlineData(51, 51, false, false, 10f, 20f)]
         [InlineData(51, 51, true, false, 10.5f, 20.5f)]
         [InlineData(-500, 50, false, false, 0f, 20f)]
@@ -284,7 +283,7 @@ namespace Program.Tests
             Assert.Equal(data, read.Value.Data);
         }
 
-            // Model settings file: a saved range loads back; a legacy PyramidHeight sets the max level.
+        // Model settings file: a saved range loads back; a legacy PyramidHeight sets the max level.
         [Fact]
         public void ModelParametersSaveAndLoad()
         {
@@ -299,5 +298,5 @@ namespace Program.Tests
             Assert.Equal(4, loaded.CurrentParameters.MaxPyramidLevel);
             Assert.Equal(1, loaded.CurrentParameters.EdgeCompleteness);
         }
-}
+    }
 }

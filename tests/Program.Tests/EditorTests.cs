@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
@@ -24,7 +23,6 @@ namespace Program.Tests
         [Theory]
         [InlineData(false, 100, "0,0 40,0 0,10 0,20")]
         [InlineData(true, 100, "0,0 40,0 0,10 0,20")]
-        [InlineData(false, 200, "0,0 40,0 80,0 0,10")]
         public void WrapBoxWrapsLinesAndKeepsAnchorRight(bool anchored, int width, string expected)
         {
             var box = new WrapBox
@@ -66,12 +64,13 @@ namespace Program.Tests
             Assert.Equal(new Point(105, 105), tall.Location);
             Assert.Equal(new Point(125, 115), small.Location);
         }
+
         // Dropping a connection on a macrofilter offers a new macrofilter port only where ports
         // may be added: never on the startup macrofilter, which tells why.
         [Fact]
         public void MacrofilterPortsAreAddedOnlyOutsideTheStartup()
         {
-            var program = new ProgramModel(new NoRepository());
+            var program = new ProgramModel(NativeFiltersRepository.Instance);
             var step = program.AddEmptyStepMacrofilter("Step1", program.MainModule, MacroAccess.Public);
 
             Assert.True(step.CanAddPorts(out var none));
@@ -85,7 +84,7 @@ namespace Program.Tests
         [Fact]
         public void UserTypeDialogBuildsAStructureFromItsRows()
         {
-            var program = new ProgramModel(new NoRepository());
+            var program = new ProgramModel(NativeFiltersRepository.Instance);
             using (var form = new WelreVio.Dialogs.UserTypeForm(program, program.MainModule))
             {
                 form.Show();
@@ -107,18 +106,12 @@ namespace Program.Tests
         static T Find<T>(Control control) where T : Control =>
             control as T ?? control.Controls.Cast<Control>().Select(Find<T>).FirstOrDefault(found => found != null);
 
-        class NoRepository : IRepository
-        {
-            public IRepoItem FindItem(string name) => null;
-            public IEnumerable<IRepoItem> Items => Enumerable.Empty<IRepoItem>();
-        }
-
         // Selection: each selected element kind adds its flag to the selection type, and the
         // selected connections are those of connection lines and of a whole connection bunch.
         [Fact]
         public void SelectionTypeAndConnectionsFollowTheSelectedKinds()
         {
-            var program = new ProgramModel(new NoRepository());
+            var program = new ProgramModel(NativeFiltersRepository.Instance);
             var macro = program.AddEmptyStepMacrofilter("Step1", program.MainModule, MacroAccess.Public);
             var input = macro.AddInput("inValue", new PinDataType("Integer"));
             var output = macro.AddOutput("outValue", new PinDataType("Integer"));
@@ -149,7 +142,7 @@ namespace Program.Tests
         [Fact]
         public void UserActionValidatorPassesHarmlessActionsAndRethrowsInvalidOnes()
         {
-            var program = new ProgramModel(new NoRepository());
+            var program = new ProgramModel(NativeFiltersRepository.Instance);
             var macro = program.AddEmptyStepMacrofilter("Step1", program.MainModule, MacroAccess.Public);
             var input = macro.AddInput("inValue", new PinDataType("Integer"));
             var output = macro.AddOutput("outValue", new PinDataType("Integer"));

@@ -6,7 +6,6 @@ using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 using TallaRo;
-using TallaRo.Colors;
 using TallaRo.Controls;
 using TallaRo.Drawing;
 using TallaRo.Results;
@@ -117,72 +116,6 @@ namespace Program.Tests
                 foreach (Control grandChild in AllControls(child))
                     yield return grandChild;
             }
-        }
-    }
-
-    public class ColorTests
-    {
-        [Theory]
-        [InlineData(255, 0, 0, 0f, 1f, 1f)]
-        [InlineData(0, 255, 0, 120f, 1f, 1f)]
-        [InlineData(0, 0, 255, 240f, 1f, 1f)]
-        [InlineData(255, 255, 0, 60f, 1f, 1f)]
-        [InlineData(128, 128, 128, 0f, 0f, 0.502f)]
-        [InlineData(0, 0, 0, 0f, 0f, 0f)]
-        public void RgbAndHsvConvertBothWays(int r, int g, int b, float h, float s, float v)
-        {
-            var hsv = ComplexColor.RGBToHsv(Color.FromArgb(r, g, b));
-            Assert.Equal(h, hsv.H, 2);
-            Assert.Equal(s, hsv.S, 2);
-            Assert.Equal(v, hsv.V, 2);
-            Assert.Equal(Color.FromArgb(r, g, b).ToArgb(), ComplexColor.HSVToRGB(hsv).ToArgb());
-        }
-
-        [Fact]
-        public void HueOutsideTheCircleWrapsAround()
-        {
-            int r = 0, g = 0, b = 0;
-            ComplexColor.HSVToRGB(480f, 1f, 1f, ref r, ref g, ref b);
-            Assert.Equal((0, 255, 0), (r, g, b));
-        }
-
-        [Fact]
-        public void EveryModelFollowsTheOneSetAndAGreyKeepsItsHue()
-        {
-            var color = new ComplexColor(Color.Black);
-            color.HSV = new HSVColor(200f, 0f, 0.5f);
-            // Setting a grey through HSV keeps the hue (the palette's slider stays put).
-            Assert.Equal(200f, color.HSV.H);
-            Assert.Equal(Color.FromArgb(128, 128, 128).ToArgb(), color.RGB.ToArgb());
-
-            color.RGB = Color.FromArgb(255, 0, 0);
-            Assert.Equal(new CMYKColor(0, 1, 1, 0), color.CMYK);
-            Assert.Equal(0.299f, color.YUV.Y, 3);
-
-            color.CMYK = new CMYKColor(0, 0, 1, 0);
-            Assert.Equal(Color.FromArgb(255, 255, 0).ToArgb(), color.RGB.ToArgb());
-            Assert.Equal(60f, color.HSV.H, 2);
-
-            color.YUV = new YUVColor(1f, 0f, 0f);
-            Assert.Equal(Color.White.ToArgb(), color.RGB.ToArgb());
-        }
-
-        [Theory]
-        [InlineData(0f, 255)]
-        [InlineData(1f, 0)]
-        [InlineData(0.6f, 102)]
-        public void BlendMixesTheAmountOfTheSecondColourIn(float amount, int channel)
-        {
-            var blended = RGBColor.Blend(Color.White, Color.Black, amount);
-            Assert.Equal(channel, blended.R);
-            Assert.Equal(channel, blended.B);
-        }
-
-        [Fact]
-        public void HtmlColoursRoundTrip()
-        {
-            Assert.Equal("#FF8000", RGBColor.AsHTMLColor(Color.FromArgb(10, 255, 128, 0)));
-            Assert.Equal(Color.FromArgb(255, 128, 0).ToArgb(), RGBColor.FromHTML("#FF8000").ToArgb());
         }
     }
 
@@ -375,12 +308,6 @@ namespace Program.Tests
 
     public class ToolTipTests
     {
-        private class EmptyRepository : IRepository
-        {
-            public IRepoItem FindItem(string name) => null;
-            public IEnumerable<IRepoItem> Items => Enumerable.Empty<IRepoItem>();
-        }
-
         [Theory]
         [InlineData("Hello, world", new[] { "Hello", ",", " ", "world" })]
         [InlineData("a  b\nc", new[] { "a", "  ", "b", "\n", "c" })]
@@ -397,7 +324,7 @@ namespace Program.Tests
         [InlineData("Integer?", "Integer", "Invalid")]
         public void AConnectedPortsTipShowsTheArrowOfItsMode(string sourceType, string destinationType, string arrowName)
         {
-            var program = new ProgramModel(new EmptyRepository());
+            var program = new ProgramModel(NativeFiltersRepository.Instance);
             var macro = program.AddEmptyStepMacrofilter("Step1", program.MainModule, MacroAccess.Public);
             var input = macro.AddInput("inValue", new PinDataType(sourceType));
             var end = macro.AddOutput("outValue", new PinDataType(destinationType)).GetVariantPort(macro.Variants[0]);

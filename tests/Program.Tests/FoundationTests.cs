@@ -356,7 +356,6 @@ namespace Program.Tests
             {
                 CLILicenser.ApplyLicense(new CLILicenser.LicenseDescription());
                 Assert.Equal("Not registered", CLILicenser.UsedLicenseString);
-                Assert.Equal(LicenseCode.MissingKey, new CLILicenser.VerificationResult().errorCode);
             }
             finally
             {

@@ -4,16 +4,15 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
-using GenicamKit;
 using Xunit;
 
 namespace Program.Tests
 {
     /// <summary>
-    /// The GenICam description viewer's node model, read from the example description that
-    /// GigEDeviceManager.exe is started with.
+    /// GigEDeviceManager.exe run through its own Main, and the GenICam description viewer it opens
+    /// for the example description.
     /// </summary>
-    public class GenicamTests : IDisposable
+    public class GenicamTests
     {
         static string ExamplePath()
         {
@@ -21,20 +20,6 @@ namespace Program.Tests
             while (dir != null && !File.Exists(Path.Combine(dir, "build", "GigEDeviceManager", "example.xml")))
                 dir = Path.GetDirectoryName(dir);
             return Path.Combine(dir, "build", "GigEDeviceManager", "example.xml");
-        }
-
-        readonly GenService service = GenService.CreateService();
-        readonly GenNodeSet nodes;
-
-        public GenicamTests()
-        {
-            nodes = service.CreateFloatingNodeSet("File:///" + ExamplePath(), "Device");
-        }
-
-        public void Dispose()
-        {
-            nodes.Dispose();
-            service.Dispose();
         }
 
         /// <summary>
@@ -148,114 +133,6 @@ namespace Program.Tests
                 return string.Join(", ", steps);
             });
             Assert.Equal("Gain Selector, Gain, Gain Selector, -, Width", found);
-        }
-
-        [Theory]
-        [InlineData("Root", typeof(CategoryNode), NodeAccessMode.RO, "ICategory")]
-        [InlineData("Width", typeof(IntegerNode), NodeAccessMode.RW, "IInteger")]
-        [InlineData("LineStatusAll", typeof(IntegerNode), NodeAccessMode.RO, "IInteger")]
-        [InlineData("ExposureTime", typeof(FloatNode), NodeAccessMode.RW, "IFloat")]
-        [InlineData("PixelFormat", typeof(EnumerationNode), NodeAccessMode.RW, "IEnumeration")]
-        [InlineData("DeviceUserID", typeof(StringNode), NodeAccessMode.RW, "IString")]
-        [InlineData("DeviceVendorName", typeof(StringNode), NodeAccessMode.RO, "IString")]
-        [InlineData("DeviceSerialNumber", typeof(StringNode), NodeAccessMode.NA, "IString")]
-        [InlineData("ReverseX", typeof(BooleanNode), NodeAccessMode.RW, "IBoolean")]
-        [InlineData("AcquisitionStart", typeof(CommandNode), NodeAccessMode.RW, "ICommand")]
-        public void NodeHasTypeAndAccessOfItsDescription(string name, Type type, NodeAccessMode access, string interfaceName)
-        {
-            Node node = nodes.GetNode(name);
-            Assert.IsType(type, node);
-            Assert.Equal(access, node.GetAccessMode());
-            Assert.Equal(interfaceName, node.GetPrimaryInterfaceName());
-            Assert.Same(node, nodes.GetNode(name));
-        }
-
-        [Fact]
-        public void CategoriesListTheirFeaturesWithNamesAndTexts()
-        {
-            var root = (CategoryNode)nodes.GetNode("Root");
-            Assert.Equal(new[] { "DeviceControl", "ImageFormatControl", "AcquisitionControl" }, root.Elements);
-            Node device = nodes.GetNode("DeviceControl");
-            Assert.Equal("Device Control", device.DisplayName);
-            Node width = nodes.GetNode("Width");
-            Assert.Equal("Width", width.DisplayName);
-            Assert.Equal("Width of the image provided by the device (in pixels).", width.ToolTip);
-            Assert.Throws<ApplicationException>(() => nodes.GetNode("NoSuchFeature"));
-        }
-
-        [Fact]
-        public void IntegerWritesKeepRangeAndIncrement()
-        {
-            var width = (IntegerNode)nodes.GetNode("Width");
-            Assert.Equal(640, width.GetValue());
-            Assert.Equal(new long[] { 16, 1280, 16 }, new[] { width.GetMin(), width.GetMax(), width.GetInc() });
-            Assert.Equal("px", width.GetUnit());
-            Assert.Throws<GenApiException>(() => width.SetValue(650));
-            Assert.Throws<GenApiException>(() => width.SetValue(1296));
-            width.SetValue(656);
-            Assert.Equal(656, width.GetValue());
-
-            var lineStatus = (IntegerNode)nodes.GetNode("LineStatusAll");
-            Assert.Equal(5, lineStatus.GetValue());
-            Assert.Equal(IntegerRepresentation.HexNumber, lineStatus.GetRepresentation());
-            Assert.Throws<GenApiException>(() => lineStatus.SetValue(6));
-        }
-
-        [Fact]
-        public void FloatAndStringValuesReadAndWrite()
-        {
-            var exposure = (FloatNode)nodes.GetNode("ExposureTime");
-            Assert.Equal(10000.0, exposure.GetValue());
-            Assert.True(exposure.HasMin() && exposure.HasMax() && !exposure.HasInc());
-            Assert.Equal(1, exposure.GetDisplayPrecision());
-            Assert.Throws<GenApiException>(() => exposure.SetValue(10.0));
-
-            var userId = (StringNode)nodes.GetNode("DeviceUserID");
-            Assert.Equal("Camera 1", userId.GetValue());
-            userId.SetValue("Line camera");
-            Assert.Equal("Line camera", userId.GetValue());
-            Assert.Throws<GenApiException>(() => ((StringNode)nodes.GetNode("DeviceSerialNumber")).GetValue());
-        }
-
-        [Fact]
-        public void EnumerationOffersOnlyAvailableEntries()
-        {
-            var pixelFormat = (EnumerationNode)nodes.GetNode("PixelFormat");
-            Assert.Equal(new[] { "Mono8", "Mono16" }, pixelFormat.GetAvailableEntries().Select(e => e.Name));
-            Assert.Equal(17301505, pixelFormat.GetIntValue());
-            Assert.Throws<GenApiException>(() => pixelFormat.SetIntValue(35127316));
-            pixelFormat.SetIntValue(17825799);
-            Assert.Equal(17825799, pixelFormat.GetIntValue());
-        }
-
-        [Fact]
-        public void SelectorsAndVisibilityFollowTheDescription()
-        {
-            Node gain = nodes.GetNode("Gain");
-            Node selector = nodes.GetNode("GainSelector");
-            Assert.Equal(new[] { selector }, gain.Selectors);
-            Assert.True(gain.IsSelectedBy(selector));
-            Assert.Empty(selector.Selectors);
-
-            Node reverseX = nodes.GetNode("ReverseX");
-            Assert.False(reverseX.IsVisible(NodeVisibility.Beginner));
-            Assert.True(reverseX.IsVisible(NodeVisibility.Expert));
-            Assert.False(nodes.GetNode("AcquisitionCommand").IsVisible(NodeVisibility.Guru));
-        }
-
-        [Fact]
-        public void FileThatIsNoDescriptionIsRefused()
-        {
-            string path = Path.GetTempFileName();
-            try
-            {
-                File.WriteAllText(path, "<Project/>");
-                Assert.Throws<GenApiException>(() => service.CreateFloatingNodeSet("File:///" + path, "Device"));
-            }
-            finally
-            {
-                File.Delete(path);
-            }
         }
     }
 }

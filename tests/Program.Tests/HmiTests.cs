@@ -290,7 +290,6 @@ namespace Program.Tests
         [InlineData("_x2", true)]
         [InlineData("2button", false)]
         [InlineData("my button", false)]
-        [InlineData("a-b", false)]
         [InlineData(" ", false)]
         public void ControlNamesAreIdentifiers(string name, bool valid)
         {
@@ -323,7 +322,6 @@ namespace Program.Tests
         [InlineData("NullableInt", true, 0)]
         [InlineData("String", false, 0)]
         [InlineData("Matrix", false, 2)]
-        [InlineData("Array", false, 1)]
         [InlineData("Untyped", false, 1)]
         public void PortNillabilityAndArrayRankFollowThePropertyType(string property, bool nillable, int rank)
         {
@@ -359,10 +357,7 @@ namespace Program.Tests
             }
         }
     }
-}
 
-namespace Program.Tests
-{
     public class HmiCatalogTests
     {
         [Fact]

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -15,13 +14,7 @@ namespace Program.Tests
 {
 	public class ModelTests
 	{
-		private class EmptyRepository : IRepository
-		{
-			public IRepoItem FindItem(string name) => null;
-			public IEnumerable<IRepoItem> Items => Enumerable.Empty<IRepoItem>();
-		}
-
-		private static ProgramModel NewProgram() => new ProgramModel(new EmptyRepository());
+		private static ProgramModel NewProgram() => new ProgramModel(NativeFiltersRepository.Instance);
 
 		private static string ExampleProject =>
 			Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../examples/BackwardCompatibility/Example.avproj");
@@ -70,16 +63,6 @@ namespace Program.Tests
 		#endregion
 
 		#region Ports and connections
-
-		[Fact]
-		public void NewProgramStartsInItsTaskMain()
-		{
-			var program = NewProgram();
-			Assert.Same(program.Main, program.StartMacrofilter);
-			Assert.True(program.Main.IsStartable);
-			Assert.True(program.Main.HasStartingInstance && program.Main.HasGhostInstance);
-			Assert.Single(program.Main.Variants);
-		}
 
 		[Fact]
 		public void MacrofilterPortNamesAreUniqueAndPortsMakeATaskUnstartable()

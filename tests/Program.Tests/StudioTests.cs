@@ -17,12 +17,6 @@ namespace Program.Tests
 {
 	public class StudioTests
 	{
-		private class EmptyRepository : IRepository
-		{
-			public IRepoItem FindItem(string name) => null;
-			public IEnumerable<IRepoItem> Items => Enumerable.Empty<IRepoItem>();
-		}
-
 		/// <summary>
 		/// The studio's start runs up to the executor's licence check, which the stand-in always
 		/// refuses: the main window is not made, the refusal is shown and Main ends. The studio
@@ -96,7 +90,7 @@ namespace Program.Tests
 		[Fact]
 		public void HelpPageOfARepositoryItemFollowsItsKindOrCategory()
 		{
-			var program = new ProgramModel(new EmptyRepository());
+			var program = new ProgramModel(NativeFiltersRepository.Instance);
 			Macrofilter macro = program.AddEmptyStepMacrofilter("Step1", program.MainModule, MacroAccess.Public);
 
 			Assert.Equal("user_interface/CreatingMacrofilters.html", HelpTools.GetHelpURLForRepoItem(macro));

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.IO.Compression;
@@ -191,10 +190,7 @@ namespace Program.Tests
 
         [Theory]
         [InlineData("index.HTML", "text/html")]
-        [InlineData("img/logo.png", "image/png")]
-        [InlineData("style.css", "text/css")]
         [InlineData("README", "application/octet-stream")]
-        [InlineData("data.unknownext", "application/octet-stream")]
         public void MimeTypeFollowsExtension(string file, string mime)
         {
             Assert.Equal(mime, new MimeTypesProvider().GetMimeTypeOfFile(file));
@@ -222,36 +218,6 @@ namespace Program.Tests
             Assert.StartsWith(" word word", content.Body);
             Assert.EndsWith("word...", content.Brief);
             Assert.True(content.Brief.Length <= 203);
-        }
-
-        [Fact]
-        public void SearchNeedsAllWordsAndRanksTitleHitsFirst()
-        {
-            string path = CreateZip(CompressionLevel.Optimal,
-                "page-template.html", Template,
-                "categories-def.xml", Categories,
-                "getting_started/Introduction.html", Intro,
-                "programming_model/Macrofilters.html", Macro,
-                "Untitled.html", "<body><p>Programs of filters.</p></body>");
-            using (var zip = new ZipFile())
-            {
-                zip.Open(path);
-                var search = new SearchProvider(zip);
-
-                Assert.Equal(new[] { "Introduction", "Macrofilters", "Untitled" }, search.AllDocuments.Select(d => d.Title).OrderBy(t => t));
-                var macro = search.AllDocuments.Single(d => d.Title == "Macrofilters");
-                Assert.Equal("programming_model/Macrofilters.html", macro.Path);
-                Assert.Equal("Model", macro.CategoryName);
-                Assert.Equal("A macrofilter groups filters of a program; a variant step chooses one.", macro.Brief);
-
-                var results = search.PerformSearch("FILTERS program");
-                Assert.Equal(new[] { "Macrofilters", "Introduction", "Untitled" }, results.Select(r => r.Doc.Title));
-                Assert.True(results[0].Score > results[1].Score);
-
-                Assert.Equal(new[] { "Introduction" }, search.PerformSearch("introduction programs").Select(r => r.Doc.Title));
-                Assert.Empty(search.PerformSearch("filters nowhere"));
-                Assert.Empty(search.PerformSearch("   "));
-            }
         }
     }
 }

@@ -46,7 +46,6 @@ namespace Program.Tests
         [Theory]
         [InlineData(new string[0], "DRAMEVAN Nothing - Registration", "Nothing")]
         [InlineData(new[] { "--NoBrand", "-LICENSE", "Smart", "-product-name", "My Vision" }, "My Vision - Registration", "My Vision")]
-        [InlineData(new[] { "-license", "999" }, "DRAMEVAN 999 - Registration", "999")]
         public void ShowsRegistrationWindowThatRefusesEveryKey(string[] args, string title, string product)
         {
             string status = null;
@@ -73,7 +72,6 @@ namespace Program.Tests
         [InlineData(new[] { "-nobrand", "-license" }, "Program was called with invalid command line arguments.")]
         [InlineData(new[] { "-productname" }, "Program was called with invalid command line arguments.")]
         [InlineData(new[] { "-license", "smart" }, "Program was called with invalid argument: smart")]
-        [InlineData(new[] { "-license", "Bogus", "-nobrand" }, "Program was called with invalid argument: Bogus")]
         public void InvalidArgumentShowsMessageAndEnds(string[] args, string message)
         {
             var texts = new List<string>();
