@@ -20,15 +20,6 @@ using ZENLEVIO.Forms;
 
 namespace Program.Tests
 {
-    /// <summary>
-    /// Modal windows are found through Application.OpenForms, so these run alone.
-    /// </summary>
-    [CollectionDefinition("Modal message boxes", DisableParallelization = true)]
-    public class ModalMessageBoxes
-    {
-    }
-
-    [Collection("Modal message boxes")]
     public class MessageBoxTests
     {
         /// <summary>

@@ -104,7 +104,6 @@ namespace Program.Tests
         }
     }
 
-    [Collection("Log")]
     public class LoggerTests
     {
         [Fact]
@@ -183,7 +182,6 @@ namespace Program.Tests
         }
     }
 
-    [Collection("Log")]
     public class FiltersLibraryLoaderTests
     {
         [Theory]
@@ -206,7 +204,6 @@ namespace Program.Tests
         }
     }
 
-    [Collection("Log")]
     public class ProjectFilesTests : IDisposable
     {
         private readonly string dir = Path.Combine(Path.GetTempPath(), "foundation-" + Guid.NewGuid().ToString("N"));
