@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 
 namespace ZENLEVIO.Common
@@ -7,18 +6,14 @@ namespace ZENLEVIO.Common
 	public static class SystemTools
 	{
 		/// <summary>
-		/// Path of <paramref name="path"/> relative to <paramref name="basePath"/>. A base ending with a
-		/// directory separator is a directory; otherwise it is a file and its directory is the base.
-		/// Paths on different roots are returned unchanged (absolute).
+		/// Path of <paramref name="path"/> relative to <paramref name="basePath"/> (see PathUtility.ToRelative).
+		/// A base ending with a directory separator is a directory; otherwise it is a file and its
+		/// directory is the base. Paths on different roots are returned unchanged (absolute).
 		/// </summary>
 		public static string GetRelativePath(string basePath, string path)
 		{
-			var baseUri = new Uri(Path.GetFullPath(basePath));
-			var pathUri = new Uri(Path.GetFullPath(path));
-			if (baseUri.Scheme != pathUri.Scheme)
-				return path;
-			string relative = Uri.UnescapeDataString(baseUri.MakeRelativeUri(pathUri).ToString());
-			return relative.Replace('/', Path.DirectorySeparatorChar);
+			string fullBase = Path.GetFullPath(basePath);
+			return PathUtility.ToRelative(path, Path.GetDirectoryName(fullBase) ?? fullBase);
 		}
 	}
 }

@@ -6,9 +6,6 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using System.Globalization;
 
-// The tests reach the search engine, which the studio keeps internal.
-[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Program.Tests")]
-
 namespace WelreVio.SearchEngine
 {
 	internal class SearchTool : ISearchTool
