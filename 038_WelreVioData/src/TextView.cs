@@ -1811,7 +1811,7 @@ namespace WelreVio.Data
 						return GetPortViewMode(type.asConditionalType().ItemType);
 					case TypeKind.TYPEDEF:
 					case TypeKind.TYPEREF:
-						// Alias or Available types whose name starts with "Matrix" use the matrix
+						// Typedef or typeref types whose name starts with "Matrix" use the matrix
 						// view before resolving their root type.
 						if(type.Name.StartsWith("Matrix"))
 							return TextViewSectionMode.Matrix;

@@ -243,13 +243,13 @@ namespace HMI.Design.Data
 				return ConnectionMode.Invalid;
 
 			ConnectionMode.ModeFlags flags = ConnectionMode.ModeFlags.Normal;
-			// A nillable source feeding a non-nillable port adds the APOS flag.
+			// A nillable source feeding a non-nillable port adds the Conditional flag.
 			if (type.IsNillable && !suggestedDataType.IsNillable)
 				flags |= ConnectionMode.ModeFlags.Conditional;
 			if ((convMode & GarmetraConversionMode.Conditional) != 0)
 				flags |= ConnectionMode.ModeFlags.Conditional;
-			// A source with a lower array rank than the port adds the Iterate flag. For example, a
-			// rank 0 source feeding a rank 1 port gives Iterate.
+			// A source with a lower array rank than the port adds the Singleton flag. For example, a
+			// rank 0 source feeding a rank 1 port gives Singleton.
 			if (suggestedDataType.ArrayRank > type.ArrayRank)
 				flags |= ConnectionMode.ModeFlags.Singleton;
 			return new ConnectionMode(flags);

@@ -243,7 +243,7 @@ namespace HMI.Design.Data
         /// <returns>Number of usages or 0 if macro is null or doesn't belog to current program.</returns>
         public int CalculateEventHandlerUseCount(Macrofilter macro)
         {
-            // Only FilterProvider macros of the current program count as handlers; any other macro
+            // Only EventHandler macros of the current program count as handlers; any other macro
             // gives 0.
             if (macro == null || macro.UseType != MacroUseType.EventHandler || macro.ParentProgram != programModel)
                 return 0;
@@ -302,7 +302,7 @@ namespace HMI.Design.Data
 
         private void programChangeService_MacrofilterAddedOrRemoved(object sender, MacrofilterEventArgs e)
         {
-            // Only FilterProvider macros can be event handlers, so other macros do not change the
+            // Only EventHandler macros can be event handlers, so other macros do not change the
             // handler list.
             if (e.Macrofilter.UseType == MacroUseType.EventHandler)
                 OnEventHandlersChanged();
