@@ -290,8 +290,8 @@ namespace WelreVio.Controls.ProgramEditor
                                                                  dialog.DataType,
                                                                  dialog.Tooltip,
                                                                  dialog.DefaultValue,
-                                                                 dialog.DefaultSourceInput);
-                            output.VariantsModifingRegister = usedVariants;
+                                                                 dialog.DefaultSourceInput,
+                                                                 usedVariants);
                             dialog.ApplyAttributestoPort(output);
                             // Returning from inside the try still runs the finally, which closes
                             // the transaction.
