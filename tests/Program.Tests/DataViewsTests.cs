@@ -120,8 +120,8 @@ namespace Program.Tests
             }
         }
 
-        // The vision library's types come from the filter library; a test gives the ones it needs
-        // a name (their layout is read by the primitives themselves).
+        // Vision types the standard environment lacks come from the filter library; a test gives
+        // the ones it needs a name (their layout is read by the primitives themselves).
         static Garmetra.Type VisionType(string name)
         {
             if (!Garmetra.Type.Env.HasType(name))

@@ -168,6 +168,49 @@ namespace Program.Tests
 			Assert.False(undo.HasUndoActions);
 		}
 
+
+		// Adding a block records an undo step (its description is written through the standard
+		// environment's program types); Undo takes the block out and Redo puts it back.
+		[Fact]
+		public void AddedBlockIsUndoneAndRedone()
+		{
+			var program = NewProgram();
+			var undo = new WelreVio.UndoEngine.UndoEngine();
+			program.ChangeService.UndoEngine = undo;
+			var section = program.Main.Variants[0].DefaultSection;
+
+			undo.BeginTransaction();
+			section.AddInstanceAt(new CommentBlockRepoItem(), null, 0);
+			undo.EndTransaction();
+
+			Assert.True(undo.Undo());
+			Assert.Empty(section.Instances);
+			Assert.True(undo.Redo());
+			Assert.IsType<CommentBlockRepoItem>(section.Instances.Single().FilterType);
+		}
+
+		#endregion
+
+		#region Saving
+
+		// The whole program is written as an AvsProgram and reads back with that type: modules,
+		// macrofilters and the blocks of their sections.
+		[Fact]
+		public void SavedProgramReadsBackAsAvsProgram()
+		{
+			var program = NewProgram();
+			program.AddEmptyStepMacrofilter("Step1", program.MainModule, MacroAccess.Public);
+			program.Main.Variants[0].DefaultSection.AddInstanceAt(new ExpressionRepoItem(), null, 0);
+
+			var bytes = DataHelper.SerializeGarmetra(program.SaveToGarmetra());
+			var module = DataHelper.DeserializeGarmetra("AvsProgram", bytes).asStruct()["Modules"].asList().Single().asStruct();
+
+			var macros = module["Macrofilters"].asList().Select(m => m.asStruct()).ToList();
+			Assert.Equal(new[] { "Main", "Step1" }, macros.Select(m => m["Name"].asString().Value));
+			var body = macros[0]["Variants"].asList()[0].asStruct()["ProcessSection"].asStruct()["Body"].asList();
+			Assert.Contains(body, i => i.asStruct()["Kind"].asUnion().TypeName == "Expression");
+		}
+
 		#endregion
 
 		#region Expressions
