@@ -118,5 +118,36 @@ namespace Program.Tests
 				Assert.IsType<InvalidOperationException>(fromWorker);
 			}
 		}
+
+		/// <summary>
+		/// Opening an old project runs the project updater in its window. Here the project does not
+		/// load past the engine, so the window shows the updater's error and answers Cancel.
+		/// </summary>
+		[Fact]
+		public void UpdateWindowShowsTheUpdatersErrorAndAnswersCancel()
+		{
+			string project = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory,
+				"../../../../../examples/BackwardCompatibility/Example.avproj"));
+			string message = null;
+			using (var timer = new System.Windows.Forms.Timer { Interval = 100 })
+			using (var window = new WelreVio.UpdateForm())
+			{
+				timer.Tick += (s, e) =>
+				{
+					var box = Application.OpenForms.OfType<FormsMessageBox>().FirstOrDefault(b => b.Visible);
+					if (box == null)
+						return;
+					timer.Stop();
+					message = box.Parameters.Message;
+					box.Close();
+				};
+				timer.Start();
+				window.BeginUpdateProject(project);
+
+				Assert.Equal(DialogResult.Cancel, window.ShowDialog());
+				Assert.Null(window.UpdatedProjectFileName);
+			}
+			Assert.Equal("Cannot update corrupted project.", message);
+		}
 	}
 }
