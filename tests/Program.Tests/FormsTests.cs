@@ -327,4 +327,110 @@ namespace Program.Tests
             Assert.Contains(document.Spans, span => span.GetImageSize(out _, arrows) == ConnectionArrowRenderer.ArrowSchemeSize);
         }
     }
+
+    public class StudioWindowsTests
+    {
+        // Each window and editor of the studio that loads a resource set of its own is opened the
+        // way the studio opens it; a timer closes every window that comes up, and each must come up.
+        // They open in a domain of their own where the studio has started up to the executor's
+        // licence check, so that WelreVio.exe is the entry assembly, as in the studio.
+        [Fact]
+        public void WindowsOpenWithTheirResources()
+        {
+            var studio = AppDomain.CreateDomain("Windows", null, AppDomain.CurrentDomain.SetupInformation);
+            studio.DoCallBack(OpenWindows);
+            Assert.Equal("", studio.GetData("notShown"));
+        }
+
+        private static void OpenWindows()
+        {
+            var notShown = new List<string>();
+            using (var timer = new Timer { Interval = 50 })
+            {
+                void Open(string window, Action open)
+                {
+                    var before = System.Windows.Forms.Application.OpenForms.Cast<Form>().ToList();
+                    var shown = new List<string>();
+                    EventHandler close = (s, e) =>
+                    {
+                        foreach (var form in System.Windows.Forms.Application.OpenForms.Cast<Form>().Except(before).Where(f => f.Visible).ToList())
+                        {
+                            shown.AddRange(form.Controls.Cast<Control>().Prepend(form).Select(c => c.GetType().Name));
+                            form.Close();
+                        }
+                    };
+                    timer.Tick += close;
+                    timer.Start();
+                    open();
+                    timer.Stop();
+                    timer.Tick -= close;
+                    if (!shown.Contains(window))
+                        notShown.Add(window);
+                }
+
+                // The licence check refuses (or another test's start holds the single-instance lock);
+                // a lock this start took is given back for the other tests' starts.
+                Open("MessageBox", () => AppDomain.CurrentDomain.ExecuteAssembly(typeof(MainWindow).Assembly.Location));
+                try
+                {
+                    AppProgram.ReleaseLock();
+                }
+                catch (ApplicationException)
+                {
+                }
+                WelreVio.Data.DataHandlerManager.Instance.TryLoadFromAssembly(typeof(WelreVio.Data.DataHandlerManager).Assembly);
+                var program = new ProgramModel(NativeFiltersRepository.Instance);
+                var config = TallaRo.Data.Dialogs.DeepLearning.Config.ConfigurationFactory.CreateEmptyObject(TallaRo.Data.Dialogs.DeepLearning.TrainingMode.Classification);
+                var learning = (TallaRo.Data.Dialogs.DeepLearning.DeepLearningForm)new TallaRo.Data.Dialogs.DeepLearning.DeepLearningPluginCreator().CreateView();
+                var search = new TallaRo.Data.Dialogs.DeepLearning.Windows.GridSearchForm_DL { Mode = TallaRo.Data.Dialogs.DeepLearning.TrainingMode.Classification };
+                search.Init(System.Threading.SynchronizationContext.Current, config);
+                Action<string> dialog = type => WelreVio.Data.DataHandlerManager.Instance.GetDialogEditor(type).ShowDialog(null);
+                // The remote executor answers on this machine (the deploy window would first look for
+                // executors by a network broadcast, so it is only created).
+                new WelreVio.Source.MainWindow.Deploy.Deploy().Dispose();
+                var executor = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 6342);
+                executor.Start();
+                var manager = new WelreVio.Source.MainWindow.Deploy.ExecutorManager("localhost");
+                var control = new WelreVio.Source.MainWindow.Deploy.ExecutorControl("localhost", manager, null);
+                var remoteFiles = new WelreVio.Source.MainWindow.Deploy.RemoteFilesDataProvider(control);
+
+                Open("SettingsForm", () => new SettingsForm("Environment").ShowDialog());
+                Open("StatisticsForm", () => new StatisticsForm(program, new List<StatisticsForm.ItemStatistics>(), new IRepoItem[0], false, 0).ShowDialog());
+                Open("EditUsersForm", () => new HMI.Security.EditUsersForm().ShowDialog());
+                Open("PluginSliderEditValue", () => new Form { Controls = { (Control)WelreVio.Data.DataHandlerManager.Instance.GetInlineEditor("Integer") } }.ShowDialog());
+                Open("ColorEditDialog", () => new TallaRo.Data.Dialogs.ColorEditDialog(Color.White).ShowDialog());
+                Open("DialogPluginForm", () => dialog("Matrix"));
+                Open("OcrTrainerForm", () => dialog("OcrModel"));
+                Open("SegmentationQuickSetup", () => new TallaRo.Data.Dialogs.OcrEditors.SegmentationQuickSetup().ShowDialog());
+                Open("CreateGoldenTemplateWindow", () => dialog("GrayGoldenTemplate"));
+                Open("ImagePathSelector", () => ((Form)learning.CreateImagePathSelector(null)).ShowDialog());
+                Open("ProgramImageSelectorForm", () => new TallaRo.Data.Dialogs.CalibrationV2.ProgramImageSelectorForm().ShowDialog());
+                Open("GridSearchForm_DL", () => search.ShowDialog());
+                // As the grid search's "generate" link does.
+                Open("GenerateGridForm", () => typeof(TallaRo.GridSearch.GridSearchForm).GetMethod("Generate", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(search, null));
+                Open("ClassesEditorView", () => learning.CreateClassEditor(config).ShowDialog(null));
+                Open("ModelDetailsView", () =>
+                {
+                    var details = new TallaRo.Data.Dialogs.DeepLearning.ModelDetailsView { Model = TallaRo.Data.Dialogs.DeepLearning.ServiceDetailsParser.Parse(null, config) };
+                    details.SetData();
+                    details.ShowDialog();
+                });
+                Open("ModelsComparerForm", () => ((Form)learning.CreateModelComparerForm()).ShowDialog());
+                Open("ImagesWithMasksSelector", () => ((Form)learning.CreateImagesWithMasksSelectorDialog()).ShowDialog());
+                Open("ModelLocationCreator", () => learning.CreateLocationSelector(TallaRo.Data.Dialogs.DeepLearning.TrainingMode.Classification, Path.GetTempPath(), null).ShowDialog());
+                Open("AutoMarkThresholdSelector", () => learning.RequestAutoMarkThreshold(null, null, null));
+                Open("MultiplePathSelectorWindow", () => ((Form)learning.CreateMultiplePathSelectorWindow()).ShowDialog());
+                Open("AddMacrofilterForm", () => new WelreVio.Dialogs.AddMacrofilterForm(program) { Module = program.MainModule }.ShowDialog());
+                Open("FirstRunWizardDlg", () => new WelreVio.Dialogs.FirstRunWizardDlg().ShowDialog());
+                Open("FilterOptionSelectionDialog", () => new FilterOptionSelectionDialog(new IRepoItemsSet[0]).ShowDialog());
+                Open("PasswordDialog", () => WelreVio.Source.PasswordManager.AskPassword(out _));
+                Open("FileManager", () => new WelreVio.Source.MainWindow.Deploy.FileManager(new ZENLEVIO.Common.Source.LocalComputerDataProvider(), remoteFiles).ShowDialog());
+                Open("RemoteFileDialog", () => new WelreVio.Source.MainWindow.Deploy.RemoteFileDialog(remoteFiles).ShowDialog());
+                Open("ExecutorControl", () => control.ShowDialog());
+                manager.Dispose();
+                executor.Stop();
+            }
+            AppDomain.CurrentDomain.SetData("notShown", string.Join(", ", notShown));
+        }
+    }
 }

@@ -735,7 +735,9 @@ namespace ZENLEVIO.Forms
 						column.Width = column.GetPreferredWidth(DataGridViewAutoSizeColumnMode.AllCells, true) + margin;
 						break;
 					case SortedColumn.FilterID:
-						column.Width = column.GetPreferredWidth(DataGridViewAutoSizeColumnMode.AllCells, true) - margin;
+						// Mono measures the column narrower than the margin; the width stays at least
+						// the column's minimum, which the setter requires.
+						column.Width = Math.Max(column.MinimumWidth, column.GetPreferredWidth(DataGridViewAutoSizeColumnMode.AllCells, true) - margin);
 						column.DefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleRight;
 						break;
 					case SortedColumn.Count:
