@@ -60,7 +60,9 @@ namespace HMI.Design
         /// </summary>
         private void designSurface_Loaded(object sender, LoadedEventArgs e)
         {
-            if (!e.HasSucceeded)
+            // Mono's design surface offers no BehaviorService (its Behavior, Adorner and Glyph are
+            // not implemented): there the port layer is not built.
+            if (!e.HasSucceeded || designerHost.GetService(typeof(BehaviorService)) == null)
             {
                 return;
             }

@@ -49,7 +49,12 @@ namespace HMI.Design
 		public static void ResetRootControl(Control rootControl)
 		{
 			foreach (PropertyDescriptor pDesc in TypeDescriptor.GetProperties(rootControl))
-				pDesc.ResetValue(rootControl);
+				// Mono's MaximumSize gives its reset value (AmbientValue) as the text "{Width=0, Height=0}",
+				// which ResetValue cannot set: it takes the empty size, its default.
+				if (pDesc.Name == nameof(Control.MaximumSize))
+					rootControl.MaximumSize = Size.Empty;
+				else
+					pDesc.ResetValue(rootControl);
             rootControl.Size = HMIGlobalOptions.DefaultClientSize;
             rootControl.Name = "HMICanvas";
 		}

@@ -385,6 +385,16 @@ namespace Program.Tests
                 var search = new TallaRo.Data.Dialogs.DeepLearning.Windows.GridSearchForm_DL { Mode = TallaRo.Data.Dialogs.DeepLearning.TrainingMode.Classification };
                 search.Init(System.Threading.SynchronizationContext.Current, config);
                 Action<string> dialog = type => WelreVio.Data.DataHandlerManager.Instance.GetDialogEditor(type).ShowDialog(null);
+                // A value editor gets a value of its type, as the properties grid hands it on.
+                Action<string> edit = type =>
+                {
+                    var editor = WelreVio.Data.DataHandlerManager.Instance.GetDialogEditor(type);
+                    editor.SetData(Garmetra.Type.Env.GetType(type).NewData(), "inValue");
+                    editor.ShowDialog(null);
+                };
+                // The HMI panel as initHmiPanel creates it (the executor, its event handler, comes after the licence check).
+                var hmi = new HMIPanel(new ZENLEVIO.Controls.PropertiesControl(), program, new WelreVio.Controls.ProgramEditor.SelectionService(), null);
+                HMI.UserControlsLoader.Load();
                 // The remote executor answers on this machine (the deploy window would first look for
                 // executors by a network broadcast, so it is only created).
                 new WelreVio.Source.MainWindow.Deploy.Deploy().Dispose();
@@ -396,10 +406,18 @@ namespace Program.Tests
 
                 Open("SettingsForm", () => new SettingsForm("Environment").ShowDialog());
                 Open("StatisticsForm", () => new StatisticsForm(program, new List<StatisticsForm.ItemStatistics>(), new IRepoItem[0], false, 0).ShowDialog());
+                // The designer document with its toolbar and controls catalog, as the studio shows it.
+                Open("HMIPreviewDocument", () =>
+                {
+                    var document = new HMIPreviewDocument(hmi);
+                    var toolbar = new ToolStrip();
+                    document.UpdateDocumentToolStrip(toolbar);
+                    new Form { Controls = { toolbar, document, hmi.Designer.CreateControlsCatalog() } }.ShowDialog();
+                });
                 Open("EditUsersForm", () => new HMI.Security.EditUsersForm().ShowDialog());
                 Open("PluginSliderEditValue", () => new Form { Controls = { (Control)WelreVio.Data.DataHandlerManager.Instance.GetInlineEditor("Integer") } }.ShowDialog());
-                Open("ColorEditDialog", () => new TallaRo.Data.Dialogs.ColorEditDialog(Color.White).ShowDialog());
-                Open("DialogPluginForm", () => dialog("Matrix"));
+                Open("ColorEditDialog", () => edit("UiColor"));
+                Open("DialogPluginForm", () => edit("Matrix"));
                 Open("OcrTrainerForm", () => dialog("OcrModel"));
                 Open("SegmentationQuickSetup", () => new TallaRo.Data.Dialogs.OcrEditors.SegmentationQuickSetup().ShowDialog());
                 Open("CreateGoldenTemplateWindow", () => dialog("GrayGoldenTemplate"));
