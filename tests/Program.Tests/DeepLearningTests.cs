@@ -6,6 +6,9 @@ using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
 using System.Xml;
+using System.IO;
+using System.Windows.Forms;
+using WelreVio.Data;
 using TallaRo.Data.Dialogs.DeepLearning;
 using TallaRo.Data.Dialogs.DeepLearning.Communication;
 using Xunit;
@@ -189,6 +192,48 @@ namespace Program.Tests
             {
                 client.Stop();
                 DLSettings.Instance.ServicePort = oldPort;
+            }
+        }
+
+        // The properties window's dialog editor of a model folder runs the deep-learning editor on that
+        // folder: the service is not installed here, and the samples view's region layer is made by
+        // the vision library, a host that does not run here.
+        [Fact]
+        public void ModelFolderEditorRunsTheDeepLearningEditor()
+        {
+            var manager = DataHandlerManager.Instance;
+            manager.TryLoadFromAssembly(typeof(DataHandlerManager).Assembly);
+            Assert.Equal("ReadCharactersModelDirectoryPlugin", manager.GetDialogEditor("ReadCharactersModelDirectory").GetType().Name);
+            var folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(folder);
+            var value = Garmetra.Type.Env.GetType("ClassifyObjectModelDirectory").NewData();
+            value.asString().Value = folder;
+            string header = null;
+            var timer = new Timer { Interval = 100 };
+            timer.Tick += (s, e) =>
+            {
+                var box = Application.OpenForms.OfType<ZENLEVIO.Forms.MessageBox>().FirstOrDefault();
+                if (box == null)
+                    return;
+                header = box.Controls.Find("headerLabel", true)[0].Text;
+                box.DialogResult = DialogResult.OK;
+            };
+            try
+            {
+                using (var dialog = manager.GetDialogEditor("ClassifyObjectModelDirectory"))
+                {
+                    Assert.Equal("PluginDeepLearning", dialog.GetType().Name);
+                    dialog.SetData(value, "inModelDirectory");
+                    timer.Start();
+                    var error = Record.Exception(() => dialog.ShowDialog(null));
+                    Assert.Equal("Deep Learning Service not found", header);
+                    Assert.Contains("BravaRex.Region", error.StackTrace);
+                }
+            }
+            finally
+            {
+                timer.Dispose();
+                Directory.Delete(folder, true);
             }
         }
     }
