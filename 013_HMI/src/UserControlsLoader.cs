@@ -98,7 +98,7 @@ namespace HMI
 
                 foreach (Type type in asm.GetTypes())
                 {
-                    if (controlsProvider == null && typeof(IUserHMIControlsProvider).IsAssignableFrom(type))
+                    if (controlsProvider == null && !type.IsAbstract && typeof(IUserHMIControlsProvider).IsAssignableFrom(type))
                     {
                         controlsProvider = type;
                         if (convertersProvider != null)
@@ -106,7 +106,7 @@ namespace HMI
                         continue;
                     }
                     
-                    if (convertersProvider == null && typeof(IUserGarmetraConvertersProvider).IsAssignableFrom(type))
+                    if (convertersProvider == null && !type.IsAbstract && typeof(IUserGarmetraConvertersProvider).IsAssignableFrom(type))
                     {
                         convertersProvider = type;
                         if (controlsProvider != null)
