@@ -381,4 +381,45 @@ namespace Program.Tests
             }
         }
     }
+
+    public class HmiViewBoxTests
+    {
+        // A vision-library value as the program hands it to an HMI port: a struct of reals.
+        static Garmetra.Data Shape(string typeName, params float[] values)
+        {
+            var type = new StructType();
+            for (int i = 0; i < values.Length; i++)
+                type.AddField("F" + i, new FloatType());
+            var shape = new TypeDef(typeName, type).NewData().asStruct();
+            for (int i = 0; i < values.Length; i++)
+                shape.SetField(i, new Float(values[i]));
+            return shape;
+        }
+
+        [Fact]
+        public void View2DBoxPrimitiveHoldsTheShapeItIsGivenUntilNil()
+        {
+            using (var box = new HMI.Controls.View2DBox())
+            {
+                object primitive = box.Primitive1;
+                var converter = (IGarmetraConverter)Hmi.New("HMI.Data.View2DPrimitiveConverter");
+                converter.ConvertFromGarmetra(Shape("Point2D", 3.5f, 4f), ref primitive);
+                Assert.Equal(new object[] { VideoBoxBase.Native.PrimitiveType2D.Point, 3.5, 4.0 }, box.Primitive1.Shape);
+                converter.ConvertFromGarmetra(null, ref primitive);
+                Assert.Null(box.Primitive1.Shape);
+            }
+        }
+
+        [Fact]
+        public void View3DBoxItemHoldsThePointItIsGiven()
+        {
+            using (var box = new HMI.Controls.View3DBox())
+            {
+                object item = box.Data1;
+                ((IGarmetraConverter)Hmi.New("HMI.Data.View3DDataConverter")).ConvertFromGarmetra(Shape("Point3D", 1f, 2f, 3f), ref item);
+                Assert.Equal(new object[] { 1.0, 2.0, 3.0 }, box.Data1.Shape);
+                Assert.Equal(View3D.Primitive3DType.PointProbeStreamSingle, box.Data1.PrimitiveType);
+            }
+        }
+    }
 }

@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Runtime.InteropServices;
 using VideoBoxBase;
+using PrimitiveType2D = VideoBoxBase.Native.PrimitiveType2D;
 using ShapeRegionType = BravaRex.ShapeRegionType;
 
 namespace HMI.Controls
@@ -31,13 +32,15 @@ namespace HMI.Controls
 
 	/// <summary>
 	/// One primitive of a View2DBox: a single shape or an array of shapes of one kind, each array
-	/// item with its own colour. The shapes go to the box's native renderer, which is absent here
-	/// (see VideoBoxBase); the primitive keeps its kind, item count and colours.
+	/// item with its own colour. The primitive keeps the shapes as they are set, with their colours,
+	/// for the box's native renderer, which is absent here (see VideoBoxBase).
 	/// </summary>
 	public class View2DBoxPrimitive : VideoBoxPrimitive
 	{
 		private VideoBoxPrimitiveType arrayType = VideoBoxPrimitiveType.VIDEOBOX_PRIMITIVE_NONE;
 		private Color[] itemColors;
+		private object[] shape;
+		private object[][] items;
 
 		public View2DBoxPrimitive(BaseView2DBox parent, int id)
 			: base(parent, id)
@@ -57,12 +60,29 @@ namespace HMI.Controls
 			return itemColors == null ? -1 : itemColors.Length;
 		}
 
+		/// <summary>
+		/// The single shape as it was set: its kind (a PrimitiveType2D), then the values given (region,
+		/// path and heatmap data copied); null when the primitive holds an array or nothing.
+		/// </summary>
+		public object[] Shape { get { return shape; } }
+
+		/// <summary>
+		/// The values given to the array item's setter, or null while the item is not set.
+		/// </summary>
+		public object[] GetArrayItem(int index)
+		{
+			CheckItem(index);
+			return items[index];
+		}
+
 		public void SetArrayItemsCount(VideoBoxPrimitiveType type, int count)
 		{
 			if (count < 0 || count > MaxArrayItems)
 				throw new ArgumentOutOfRangeException("count");
 			arrayType = type;
 			itemColors = new Color[count];
+			items = new object[count][];
+			shape = null;
 			for (int i = 0; i < count; i++)
 				itemColors[i] = Color;
 			InvalidateParent();
@@ -93,17 +113,37 @@ namespace HMI.Controls
 			InvalidateParent();
 		}
 
-		private void SetSingle()
+		private void SetSingle(params object[] values)
 		{
 			arrayType = VideoBoxPrimitiveType.VIDEOBOX_PRIMITIVE_NONE;
 			itemColors = null;
+			items = null;
+			shape = values;
 			InvalidateParent();
 		}
 
-		private void SetItem(int index)
+		private void SetItem(int index, params object[] values)
 		{
 			CheckItem(index);
+			items[index] = values;
 			InvalidateParent();
+		}
+
+		private static unsafe byte[] Copy(void* data, int size)
+		{
+			var bytes = new byte[data == null ? 0 : Math.Max(0, size)];
+			if (bytes.Length > 0)
+				Marshal.Copy((IntPtr)data, bytes, 0, bytes.Length);
+			return bytes;
+		}
+
+		/// <summary>
+		/// Clears the shapes held, so a missing result leaves no overlay.
+		/// </summary>
+		public new void ResetPrimitive()
+		{
+			base.ResetPrimitive();
+			SetSingle(null);
 		}
 
 		private void CheckItem(int index)
@@ -112,19 +152,26 @@ namespace HMI.Controls
 				throw new ArgumentOutOfRangeException("index");
 		}
 
-		public void SetBox(double x, double y, double width, double height) { SetSingle(); }
-		public void SetCircle(double xc, double yc, double radius) { SetSingle(); }
-		public void SetEllipse(double xc, double yc, double width, double height, double theta) { SetSingle(); }
-		public void SetRing(double xc, double yc, double radius, double width) { SetSingle(); }
-		public void SetArc(double xc, double yc, double radius, double startPhi, double extentPhi) { SetSingle(); }
-		public void SetRectangle(double xc, double yc, double width, double height, double theta) { SetSingle(); }
-		public void SetShapeRegion(double xc, double yc, double width, double height, double theta, ShapeRegionType type) { SetSingle(); }
-		public void SetCoordinateSystem(double xc, double yc, double width, double height) { SetSingle(); }
-		public void SetSegment(double x1, double y1, double x2, double y2) { SetSingle(); }
-		public void SetPoint(double x, double y) { SetSingle(); }
-		public void SetLine(double row, double column, double phi) { SetSingle(); }
-		public unsafe void SetRegion(int frameWidth, int frameHeight, void* data, int dataSize) { SetSingle(); }
-		public void SetStringLabel(double x, double y, string text) { SetSingle(); }
+		public void SetBox(double x, double y, double width, double height) { SetSingle(PrimitiveType2D.Box, x, y, width, height); }
+		public void SetCircle(double xc, double yc, double radius) { SetSingle(PrimitiveType2D.Circle, xc, yc, radius); }
+		public void SetEllipse(double xc, double yc, double width, double height, double theta) { SetSingle(PrimitiveType2D.Ellipse, xc, yc, width, height, theta); }
+		public void SetRing(double xc, double yc, double radius, double width) { SetSingle(PrimitiveType2D.Ring, xc, yc, radius, width); }
+		public void SetArc(double xc, double yc, double radius, double startPhi, double extentPhi) { SetSingle(PrimitiveType2D.Arc, xc, yc, radius, startPhi, extentPhi); }
+		public void SetRectangle(double xc, double yc, double width, double height, double theta) { SetSingle(PrimitiveType2D.Rectangle, xc, yc, width, height, theta); }
+		public void SetShapeRegion(double xc, double yc, double width, double height, double theta, ShapeRegionType type) { SetSingle(PrimitiveType2D.ShapeRegion, xc, yc, width, height, theta, type); }
+		public void SetCoordinateSystem(double xc, double yc, double width, double height) { SetSingle(PrimitiveType2D.CoordinateSystem, xc, yc, width, height); }
+		public void SetSegment(double x1, double y1, double x2, double y2) { SetSingle(PrimitiveType2D.Segment, x1, y1, x2, y2); }
+		public void SetPoint(double x, double y) { SetSingle(PrimitiveType2D.Point, x, y); }
+		public void SetLine(double row, double column, double phi) { SetSingle(PrimitiveType2D.Line, row, column, phi); }
+		public unsafe void SetRegion(int frameWidth, int frameHeight, void* data, int dataSize) { SetSingle(PrimitiveType2D.Region, frameWidth, frameHeight, Copy(data, dataSize)); }
+		public void SetStringLabel(double x, double y, string text) { SetSingle(PrimitiveType2D.StringLabel, x, y, text); }
+
+		public unsafe new void SetPath(void* data, int dataSize, bool closed) { SetSingle(PrimitiveType2D.Path, Copy(data, dataSize), closed); }
+
+		public unsafe new void SetHeatmap(int width, int height, int depth, ImagePixelType type, int pitch, IntPtr data, int minThreshold, int midThreshold, int maxThreshold)
+		{
+			SetSingle(PrimitiveType2D.Heatmap, width, height, depth, type, pitch, Copy(data.ToPointer(), pitch * height), minThreshold, midThreshold, maxThreshold);
+		}
 
 		public void SetHeatmap(int width, int height, int depth, ImagePixelType type, int pitch, byte[] data, int minThreshold, int midThreshold, int maxThreshold)
 		{
@@ -139,20 +186,20 @@ namespace HMI.Controls
 			}
 		}
 
-		public void SetBoxArrayItem(int index, double x, double y, double width, double height) { SetItem(index); }
-		public void SetCircleArrayItem(int index, double xc, double yc, double radius) { SetItem(index); }
-		public void SetEllipseArrayItem(int index, double xc, double yc, double width, double height, double theta) { SetItem(index); }
-		public void SetRingArrayItem(int index, double xc, double yc, double radius, double width) { SetItem(index); }
-		public void SetArcArrayItem(int index, double xc, double yc, double radius, double startPhi, double extentPhi) { SetItem(index); }
-		public void SetRectangleArrayItem(int index, double xc, double yc, double width, double height, double theta) { SetItem(index); }
-		public void SetShapeRegionArrayItem(int index, double xc, double yc, double width, double height, double theta, ShapeRegionType type) { SetItem(index); }
-		public void SetCoordinateSystemArrayItem(int index, double xc, double yc, double width, double height) { SetItem(index); }
-		public void SetSegmentArrayItem(int index, double x1, double y1, double x2, double y2) { SetItem(index); }
-		public void SetPointArrayItem(int index, double x, double y) { SetItem(index); }
-		public void SetLineArrayItem(int index, double row, double column, double phi) { SetItem(index); }
-		public unsafe void SetRegionArrayItem(int index, int frameWidth, int frameHeight, void* data, int dataSize) { SetItem(index); }
-		public unsafe void SetPathArrayItem(int index, void* data, int dataSize, bool closed) { SetItem(index); }
-		public void SetStringLabelArrayItem(int index, double x, double y, string text) { SetItem(index); }
+		public void SetBoxArrayItem(int index, double x, double y, double width, double height) { SetItem(index, x, y, width, height); }
+		public void SetCircleArrayItem(int index, double xc, double yc, double radius) { SetItem(index, xc, yc, radius); }
+		public void SetEllipseArrayItem(int index, double xc, double yc, double width, double height, double theta) { SetItem(index, xc, yc, width, height, theta); }
+		public void SetRingArrayItem(int index, double xc, double yc, double radius, double width) { SetItem(index, xc, yc, radius, width); }
+		public void SetArcArrayItem(int index, double xc, double yc, double radius, double startPhi, double extentPhi) { SetItem(index, xc, yc, radius, startPhi, extentPhi); }
+		public void SetRectangleArrayItem(int index, double xc, double yc, double width, double height, double theta) { SetItem(index, xc, yc, width, height, theta); }
+		public void SetShapeRegionArrayItem(int index, double xc, double yc, double width, double height, double theta, ShapeRegionType type) { SetItem(index, xc, yc, width, height, theta, type); }
+		public void SetCoordinateSystemArrayItem(int index, double xc, double yc, double width, double height) { SetItem(index, xc, yc, width, height); }
+		public void SetSegmentArrayItem(int index, double x1, double y1, double x2, double y2) { SetItem(index, x1, y1, x2, y2); }
+		public void SetPointArrayItem(int index, double x, double y) { SetItem(index, x, y); }
+		public void SetLineArrayItem(int index, double row, double column, double phi) { SetItem(index, row, column, phi); }
+		public unsafe void SetRegionArrayItem(int index, int frameWidth, int frameHeight, void* data, int dataSize) { SetItem(index, frameWidth, frameHeight, Copy(data, dataSize)); }
+		public unsafe void SetPathArrayItem(int index, void* data, int dataSize, bool closed) { SetItem(index, Copy(data, dataSize), closed); }
+		public void SetStringLabelArrayItem(int index, double x, double y, string text) { SetItem(index, x, y, text); }
 	}
 
 	/// <summary>

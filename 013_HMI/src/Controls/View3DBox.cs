@@ -1,3 +1,4 @@
+using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
@@ -5,14 +6,16 @@ using System.Windows.Forms;
 namespace HMI.Controls
 {
 	/// <summary>
-	/// 3D view of point clouds, surfaces and 3D shapes. Drawing them is the 3D renderer's work,
-	/// which is absent here (the View3D stand-in): the box paints its background only.
+	/// 3D view of point clouds, surfaces and 3D shapes, drawn by the 3D renderer (View3D) as 038's
+	/// 3D view draws them: each data item is one primitive of the renderer.
 	/// </summary>
 	[HMITranslatedDescription("Displays 3D data.")]
 	public partial class View3DBox : Control
 	{
 		private readonly DataItem[] items = new DataItem[4];
 		private readonly ViewState viewState = new ViewState();
+		private readonly global::View3D.DirectX3DView dx = new global::View3D.DirectX3DView();
+		private readonly int[] ids = { -1, -1, -1, -1 };
 
 		/// <summary>
 		/// How the 3D view is shown: grid, projection, world orientation and colouring.
@@ -43,9 +46,81 @@ namespace HMI.Controls
 			Size = new Size(240, 180);
 			for (int i = 0; i < items.Length; i++)
 			{
+				int index = i;
 				items[i] = new DataItem();
-				items[i].Changed += (s, e) => Invalidate();
+				items[i].Changed += (s, e) => UpdatePrimitive(index);
 			}
+		}
+
+		/// <summary>
+		/// Hands an item to the renderer: a primitive of the item's kind (made anew when the kind
+		/// changes) given the item's data, or none while the item holds nothing.
+		/// </summary>
+		private unsafe void UpdatePrimitive(int index)
+		{
+			DataItem item = items[index];
+			if (ids[index] >= 0 && dx.GetPrimitiveType(ids[index]) != item.PrimitiveType)
+			{
+				dx.RemovePrimitive(ids[index]);
+				ids[index] = -1;
+			}
+			byte[] stream = item.ToStream();
+			if (stream != null && item.PrimitiveType != global::View3D.Primitive3DType.None)
+			{
+				if (ids[index] < 0)
+				{
+					ids[index] = dx.AddPrimitive(item.PrimitiveType);
+					dx.AutoSetupPrimitiveColors();
+				}
+				fixed (byte* data = stream)
+				{
+					if (item.ArrayItemsCount < 0)
+						dx.SetPrimitiveStructStream(ids[index], data, item.TypeName);
+					else
+						dx.SetPrimitiveArrayStream(ids[index], data, item.TypeName, false);
+				}
+			}
+			Invalidate();
+		}
+
+		protected override void OnHandleCreated(EventArgs e)
+		{
+			base.OnHandleCreated(e);
+			if (!DesignMode)
+				dx.Init(Handle);
+		}
+
+		protected override void OnHandleDestroyed(EventArgs e)
+		{
+			dx.Cleanup();
+			base.OnHandleDestroyed(e);
+		}
+
+		protected override void OnSizeChanged(EventArgs e)
+		{
+			dx.SetWindowSize(Width, Height);
+			base.OnSizeChanged(e);
+		}
+
+		protected override void OnPaint(PaintEventArgs e)
+		{
+			if (DesignMode)
+			{
+				base.OnPaint(e);
+				return;
+			}
+			dx.GridMode = viewState.GridMode;
+			dx.ViewProjectionMode = viewState.ProjectionMode;
+			dx.OrientationMode = viewState.Orientation;
+			dx.PointsColoringMode = viewState.ColoringMode;
+			dx.Draw();
+		}
+
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing)
+				dx.Dispose();
+			base.Dispose(disposing);
 		}
 
 		[Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
