@@ -422,4 +422,15 @@ namespace Program.Tests
             }
         }
     }
+
+    public class HmiControlsLoaderTests
+    {
+        [Fact]
+        public void ShapeDesignersOfTheStudioAssemblyAreRegisteredAsHmiControls()
+        {
+            UserControlsLoader.AddPredefinedLibrary(typeof(HMI.ShapeDesigners.HmiControlsProvider).Assembly.Location);
+            UserControlsLoader.Load();
+            Assert.Equal(typeof(WelreVio.Imaging.ShapeEditors.Circle2DEditor), ControlsManager.GetControl("Circle2DEditor"));
+        }
+    }
 }
