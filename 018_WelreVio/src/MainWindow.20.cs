@@ -169,7 +169,7 @@ namespace WelreVio
             {
                 this.SwitchWindow(this.macrofiltersNavigatorWindow);
             }
-            this.macrofiltersNavigator.CurrentEditor.CreateMacrofilterAndAddInstance(MacroStructure.Task);
+            this.macrofiltersNavigator.CurrentEditor.CreateMacrofilterAndAddInstance(MacroStructure.Step);
         }
 
         private void addVariantStepMenuItem_Click(object sender, EventArgs e)
@@ -187,7 +187,7 @@ namespace WelreVio
             {
                 this.SwitchWindow(this.macrofiltersNavigatorWindow);
             }
-            this.macrofiltersNavigator.CurrentEditor.CreateMacrofilterAndAddInstance(MacroStructure.Step);
+            this.macrofiltersNavigator.CurrentEditor.CreateMacrofilterAndAddInstance(MacroStructure.Task);
         }
 
         private void qfiMenuItem_Click(object sender, EventArgs e)

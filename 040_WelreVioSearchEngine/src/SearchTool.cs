@@ -138,7 +138,7 @@ namespace WelreVio.SearchEngine
 
 			var filterInstances = programModel.AllInstances.Where(f => f.FilterType.FilterKind != FilterKind.MacroFilter
 																	&& !f.ParentModule.IsLocked);
-			var macroInstances = programModel.AllInstances.Where(q => q.FilterType.FilterKind == FilterKind.MacroFilter && !q.ParentModule.IsLocked);
+			var macroInstances = programModel.AllInstances.Where(q => q.FilterType.FilterKind == FilterKind.QueueAccessBlock && !q.ParentModule.IsLocked);
 			var macros = programModel.AllMacrofilters;
 			var queues = programModel.AllQueues;
 			var globalParams = programModel.AllGlobalParameters;

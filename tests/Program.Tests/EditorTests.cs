@@ -155,5 +155,56 @@ namespace Program.Tests
                 null, null, macro, m => throw new InvalidActionException(error), "", false, ""));
             Assert.Equal("refused", thrown.Message);
         }
+
+        // A program with two steps and a task, each used once in Main.
+        static ProgramModel ProgramWithTwoStepsAndATask()
+        {
+            var program = new ProgramModel(NativeFiltersRepository.Instance);
+            var main = program.StartMacrofilter.Variants[0].DefaultSection;
+            main.AddInstance(program.AddEmptyStepMacrofilter("FindEdges", program.MainModule, MacroAccess.Public), null);
+            main.AddInstance(program.AddEmptyStepMacrofilter("MeasureGap", program.MainModule, MacroAccess.Public), null);
+            main.AddInstance(program.AddEmptyTaskMacrofilter("InspectParts", program.MainModule, MacroAccess.Public, false), null);
+            return program;
+        }
+
+        // Program search over step and task instances lists the matching macrofilter.
+        [Fact]
+        public void SearchListsMatchesOfAProgramWithMacrofilterInstances()
+        {
+            var program = ProgramWithTwoStepsAndATask();
+            var search = new WelreVio.SearchEngine.SearchTool();
+
+            search.Search("Edges", new WelreVio.SearchEngine.SearchParameters(), program);
+
+            Assert.Equal("FindEdges", Assert.Single(search.SearchResults).Macrofilter.Name);
+        }
+
+        // Macrofilter Preview Generator in the Minimal editor view: the ticked steps are drawn, on
+        // the canvas of an undocked editor panel as the dialog makes it.
+        [Fact]
+        public void PreviewGeneratorDrawsTheTickedStepsInTheMinimalView()
+        {
+            var program = ProgramWithTwoStepsAndATask();
+            var navigator = new MacrofiltersNavigator(new SelectionService(), new HighlightService(), null, new DataSourceColorProvider()) { ProgramModel = program };
+            var settings = DRAMEVANSettings.Instance.Options.ProgramEditorSettings;
+            var viewType = settings.EditorViewType;
+            settings.EditorViewType = EditorViewType.Minimal;
+            try
+            {
+                var generator = new MacrofiltersPreviewGenerator(navigator.CreateNewUndockedProgramEditorPanel().ProgramEditorPanel.Canvas);
+                var steps = program.AllMacrofilters.Where(m => m.Structure == MacroStructure.Step).ToList();
+                string error = null;
+                using (var bitmap = generator.GeneratePreviewsBitmap(steps, program.StartMacrofilter, false, true, null, false, ref error))
+                {
+                    Assert.Null(error);
+                    // Each preview is at least 250 wide: both steps are laid out side by side.
+                    Assert.True(bitmap.Width > 2 * 250, bitmap.Size.ToString());
+                }
+            }
+            finally
+            {
+                settings.EditorViewType = viewType;
+            }
+        }
     }
 }

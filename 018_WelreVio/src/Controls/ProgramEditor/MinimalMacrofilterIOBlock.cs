@@ -19,7 +19,7 @@ namespace WelreVio.Controls.ProgramEditor
     /// </summary>
     internal class MinimalMacrofilterIOBlock : MacrofilterIOBlock
     {
-        private readonly List<PortDefinition> portDefinitions;
+        private readonly List<PortDefinition> portDefinitions = new List<PortDefinition>();
         private readonly IPortVisualizer portVisualizer;
 
         protected override IEnumerable<IBlockComponent> BoundableComponents
@@ -40,7 +40,7 @@ namespace WelreVio.Controls.ProgramEditor
             : base(view, layoutManager, null, macrofilterVariant, blockType)
         {
             this.portVisualizer = new LabelledPortVisualizer(view.Canvas);
-            this.portDefinitions = this.Ports.Select(port => this.CreateDefinition(port, macrofilterVariant)).ToList();
+            this.portDefinitions.AddRange(this.Ports.Select(port => this.CreateDefinition(port, macrofilterVariant)));
             this.AdditinalActionsButton = new ToolStripActivatorLink("...", this.GetAdditionalCommands)
             {
                 Appearance = LinkAppearance.Button,
