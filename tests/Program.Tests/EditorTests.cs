@@ -167,6 +167,36 @@ namespace Program.Tests
             return program;
         }
 
+        // Edit > Add New Step... and Add New Task..., on the main window's navigator and undo
+        // engine: each item, its name dialog confirmed, adds an instance of what it says.
+        [Fact]
+        public void AddNewStepAndTaskMenuItemsCreateWhatTheySay()
+        {
+            var program = new ProgramModel(NativeFiltersRepository.Instance);
+            program.ChangeService.UndoEngine = new WelreVio.UndoEngine.UndoEngine();
+            var navigator = new MacrofiltersNavigator(new SelectionService(), new HighlightService(), null, new DataSourceColorProvider()) { ProgramModel = program };
+            navigator.Select(program.StartMacrofilter.StartingInstance);
+            var window = (MainWindow)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(MainWindow));
+            var fields = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+            using (var dock = new TD.SandDock.DockableWindow())
+            using (var timer = new Timer { Interval = 50 })
+            {
+                dock.Controls.Add(navigator);
+                dock.OpenFloating();
+                typeof(MainWindow).GetField("macrofiltersNavigatorWindow", fields).SetValue(window, dock);
+                typeof(MainWindow).GetField("macrofiltersNavigator", fields).SetValue(window, navigator);
+                timer.Tick += (s, e) => Application.OpenForms.OfType<ZENLEVIO.Forms.MessageBox>().FirstOrDefault(b => b.Visible)?.AcceptButton.PerformClick();
+                timer.Start();
+                foreach (var (item, made) in new[] { ("addStepMenuItem_Click", MacroStructure.Step), ("addTaskMenuItem_Click", MacroStructure.Task) })
+                {
+                    typeof(MainWindow).GetMethod(item, fields).Invoke(window, new object[] { null, System.EventArgs.Empty });
+                    Assert.Equal(made, program.AllMacrofilters.Last().Structure);
+                }
+            }
+
+            Assert.Equal(2, program.StartMacrofilter.Variants[0].Sections.Sum(s => s.Instances.Count));
+        }
+
         // Program search over step and task instances lists the matching macrofilter.
         [Fact]
         public void SearchListsMatchesOfAProgramWithMacrofilterInstances()
