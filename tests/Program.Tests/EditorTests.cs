@@ -155,5 +155,86 @@ namespace Program.Tests
                 null, null, macro, m => throw new InvalidActionException(error), "", false, ""));
             Assert.Equal("refused", thrown.Message);
         }
+
+        // A program with two steps and a task, each used once in Main.
+        static ProgramModel ProgramWithTwoStepsAndATask()
+        {
+            var program = new ProgramModel(NativeFiltersRepository.Instance);
+            var main = program.StartMacrofilter.Variants[0].DefaultSection;
+            main.AddInstance(program.AddEmptyStepMacrofilter("FindEdges", program.MainModule, MacroAccess.Public), null);
+            main.AddInstance(program.AddEmptyStepMacrofilter("MeasureGap", program.MainModule, MacroAccess.Public), null);
+            main.AddInstance(program.AddEmptyTaskMacrofilter("InspectParts", program.MainModule, MacroAccess.Public, false), null);
+            return program;
+        }
+
+        // Edit > Add New Step... and Add New Task..., on the main window's navigator and undo
+        // engine: each item, its name dialog confirmed, adds an instance of what it says.
+        [Fact]
+        public void AddNewStepAndTaskMenuItemsCreateWhatTheySay()
+        {
+            var program = new ProgramModel(NativeFiltersRepository.Instance);
+            program.ChangeService.UndoEngine = new WelreVio.UndoEngine.UndoEngine();
+            var navigator = new MacrofiltersNavigator(new SelectionService(), new HighlightService(), null, new DataSourceColorProvider()) { ProgramModel = program };
+            navigator.Select(program.StartMacrofilter.StartingInstance);
+            var window = (MainWindow)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(MainWindow));
+            var fields = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+            using (var dock = new TD.SandDock.DockableWindow())
+            using (var timer = new Timer { Interval = 50 })
+            {
+                dock.Controls.Add(navigator);
+                dock.OpenFloating();
+                typeof(MainWindow).GetField("macrofiltersNavigatorWindow", fields).SetValue(window, dock);
+                typeof(MainWindow).GetField("macrofiltersNavigator", fields).SetValue(window, navigator);
+                timer.Tick += (s, e) => Application.OpenForms.OfType<ZENLEVIO.Forms.MessageBox>().FirstOrDefault(b => b.Visible)?.AcceptButton.PerformClick();
+                timer.Start();
+                foreach (var (item, made) in new[] { ("addStepMenuItem_Click", MacroStructure.Step), ("addTaskMenuItem_Click", MacroStructure.Task) })
+                {
+                    typeof(MainWindow).GetMethod(item, fields).Invoke(window, new object[] { null, System.EventArgs.Empty });
+                    Assert.Equal(made, program.AllMacrofilters.Last().Structure);
+                }
+            }
+
+            Assert.Equal(2, program.StartMacrofilter.Variants[0].Sections.Sum(s => s.Instances.Count));
+        }
+
+        // Program search over step and task instances lists the matching macrofilter.
+        [Fact]
+        public void SearchListsMatchesOfAProgramWithMacrofilterInstances()
+        {
+            var program = ProgramWithTwoStepsAndATask();
+            var search = new WelreVio.SearchEngine.SearchTool();
+
+            search.Search("Edges", new WelreVio.SearchEngine.SearchParameters(), program);
+
+            Assert.Equal("FindEdges", Assert.Single(search.SearchResults).Macrofilter.Name);
+        }
+
+        // Macrofilter Preview Generator in the Minimal editor view: the ticked steps are drawn, on
+        // the canvas of an undocked editor panel as the dialog makes it.
+        [Fact]
+        public void PreviewGeneratorDrawsTheTickedStepsInTheMinimalView()
+        {
+            var program = ProgramWithTwoStepsAndATask();
+            var navigator = new MacrofiltersNavigator(new SelectionService(), new HighlightService(), null, new DataSourceColorProvider()) { ProgramModel = program };
+            var settings = DRAMEVANSettings.Instance.Options.ProgramEditorSettings;
+            var viewType = settings.EditorViewType;
+            settings.EditorViewType = EditorViewType.Minimal;
+            try
+            {
+                var generator = new MacrofiltersPreviewGenerator(navigator.CreateNewUndockedProgramEditorPanel().ProgramEditorPanel.Canvas);
+                var steps = program.AllMacrofilters.Where(m => m.Structure == MacroStructure.Step).ToList();
+                string error = null;
+                using (var bitmap = generator.GeneratePreviewsBitmap(steps, program.StartMacrofilter, false, true, null, false, ref error))
+                {
+                    Assert.Null(error);
+                    // Each preview is at least 250 wide: both steps are laid out side by side.
+                    Assert.True(bitmap.Width > 2 * 250, bitmap.Size.ToString());
+                }
+            }
+            finally
+            {
+                settings.EditorViewType = viewType;
+            }
+        }
     }
 }
