@@ -87,6 +87,18 @@ namespace Program.Tests
 			}
 		}
 
+		/// <summary>
+		/// Opening a project first tests its version, which asks the engine for the program's
+		/// description: the engine stand-in gives none, and the studio opens it as of unknown version.
+		/// </summary>
+		[Fact]
+		public void OpeningAProjectAsksTheEngineForItsProgramDescription()
+		{
+			string project = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../examples/BackwardCompatibility/Example.avproj");
+			var error = Assert.Throws<WelreVio.BackwardCompatibility.UpgradeException>(() => WelreVio.BackwardCompatibility.ProgramUpdater.TestProjectVersion(project));
+			Assert.StartsWith("Could not parse code files.", error.Message);
+		}
+
 		[Fact]
 		public void HelpPageOfARepositoryItemFollowsItsKindOrCategory()
 		{

@@ -86,3 +86,14 @@ EXPORT void* GetExecutorVersion(void) { return 0; }
 EXPORT int AddVirtualOutput(int unitId, void* instancePtr, int baseOutputIndex, const unsigned short* propertyName) { return 0; }
 EXPORT void* ComputeHash(const unsigned short* name) { return 0; }
 EXPORT void* GetFullCallStack(int unitId) { return 0; }
+EXPORT int IsInitialized(void) { return 0; }
+EXPORT int IsDiagnosticMode(void) { return 0; }
+EXPORT int ResetFiltersCancellation(void) { return 0; }
+EXPORT int LoadModules(void* files) { return 0; }
+EXPORT unsigned long long GetMacrofilterSignatureHash(const unsigned short* macroName) { return 0; }
+EXPORT int LoadProgramDescr(void* files, const unsigned short* programVersion, void** programDescription, void** avdataFileList) { *programDescription = 0; *avdataFileList = 0; return 0; }
+EXPORT int ReleaseProgramDescr(void* programDescription, void* avdataFileList) { return 0; }
+EXPORT short CheckAvdataHeader(void* data, unsigned int size) { return 0; }
+EXPORT short GetAvdataHeaderLength(void* data, unsigned int size, unsigned int* length) { return 0; }
+EXPORT int GetAvdataVersion(void* data, unsigned short* version) { *version = 0; return 0; }
+EXPORT int GetAvdataContentVersion(void* data, int* major, int* minor, int* build) { *major = *minor = *build = 0; return 0; }
