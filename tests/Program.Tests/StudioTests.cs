@@ -99,6 +99,16 @@ namespace Program.Tests
 			Assert.StartsWith("Could not parse code files.", error.Message);
 		}
 
+		/// <summary>
+		/// New, Open and Save set the project's library-generation settings, whose compiler is the
+		/// highest Visual Studio installed: off Windows none is found.
+		/// </summary>
+		[Fact]
+		public void ProjectLibrarySettingsFindNoVisualStudioOffWindows()
+		{
+			Assert.True(TallaRo.MRI.Generator.LibraryGenerationSettings.DefaultSettings.Compiler.VisualStudio.IsEmpty);
+		}
+
 		[Fact]
 		public void HelpPageOfARepositoryItemFollowsItsKindOrCategory()
 		{

@@ -22,10 +22,10 @@ namespace WelreVio.CodeGeneration
         private static void PrepareVSWhereExecutable()
         {
             // The copy next to this assembly is preferred; the PATH lookup below runs only when it
-            // is absent.
+            // is absent, and only on Windows (elsewhere there is no `where` and no Visual Studio).
             VSWherePath = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "vswhere.exe");
 
-            if (!string.IsNullOrEmpty(VSWherePath) && !File.Exists(VSWherePath))
+            if (!string.IsNullOrEmpty(VSWherePath) && !File.Exists(VSWherePath) && Environment.OSVersion.Platform == PlatformID.Win32NT)
             {
                 var whereProcess = new Process
                 {
