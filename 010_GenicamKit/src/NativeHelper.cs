@@ -75,11 +75,11 @@ namespace GenicamKit
 
         /// <summary>
         /// True when the Windows firewall lets UDP traffic in for the application, or when there is
-        /// no Windows firewall to ask.
+        /// no Windows firewall to ask (off Windows).
         /// </summary>
         public static Boolean CheckUdpIsOpen(String appPath)
         {
-            Type policyType = Type.GetTypeFromProgID("HNetCfg.FwPolicy2");
+            Type policyType = Environment.OSVersion.Platform == PlatformID.Win32NT ? Type.GetTypeFromProgID("HNetCfg.FwPolicy2") : null;
             if (policyType == null)
                 return true;
             dynamic policy = Activator.CreateInstance(policyType);

@@ -118,6 +118,22 @@ namespace Program.Tests
             }
         }
 
+        /// <summary>
+        /// The studio's Tools menu opens the manager owned by the main window; hosted, it asks the
+        /// firewall whether UDP comes in (on Windows only) before it searches the network.
+        /// </summary>
+        [Fact]
+        public void StudioOpensTheGigEManager()
+        {
+            string shown = RunShown(() =>
+            {
+                var mainWindow = new Form();
+                mainWindow.Shown += (s, e) => ZENLEVIO.Common.GenicamManager.ShowGigEManager(mainWindow);
+                Application.Run(mainWindow);
+            }, form => string.Join(", ", form.OwnedForms.Select(Describe)));
+            Assert.Equal("GigEDeviceManager", shown);
+        }
+
         [Fact]
         public void FindWalksTheTreeAndWrapsAround()
         {
