@@ -127,11 +127,25 @@ namespace Program.Tests
         {
             string shown = RunShown(() =>
             {
-                var mainWindow = new Form();
-                mainWindow.Shown += (s, e) => ZENLEVIO.Common.GenicamManager.ShowGigEManager(mainWindow);
-                Application.Run(mainWindow);
-            }, form => string.Join(", ", form.OwnedForms.Select(Describe)));
-            Assert.Equal("GigEDeviceManager", shown);
+                // The device search reports back on this window thread, as on the studio's UI thread.
+                using (new WindowThreadContext())
+                {
+                    var mainWindow = new Form();
+                    mainWindow.Shown += (s, e) => ZENLEVIO.Common.GenicamManager.ShowGigEManager(mainWindow);
+                    Application.Run(mainWindow);
+                }
+            }, form =>
+            {
+                Form manager = form.OwnedForms.Single();
+                Label empty = Controls(manager).OfType<Label>().Single(label => label.Name == "lbEmptyText");
+                for (int i = 0; i < 100 && (!empty.Visible || empty.Text == "Refreshing..."); i++)
+                {
+                    Application.DoEvents();
+                    Thread.Sleep(100);
+                }
+                return manager.GetType().Name + ": " + empty.Text;
+            });
+            Assert.Equal("GigEDeviceManager: No device found in network", shown);
         }
 
         [Fact]

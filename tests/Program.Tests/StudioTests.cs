@@ -151,6 +151,7 @@ namespace Program.Tests
 			string project = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory,
 				"../../../../../examples/BackwardCompatibility/Example.avproj"));
 			string message = null;
+			using (new WindowThreadContext())
 			using (var timer = new System.Windows.Forms.Timer { Interval = 100 })
 			using (var window = new WelreVio.UpdateForm())
 			{
@@ -170,6 +171,36 @@ namespace Program.Tests
 				Assert.Null(window.UpdatedProjectFileName);
 			}
 			Assert.Equal("Cannot update corrupted project.", message);
+		}
+	}
+
+	/// <summary>
+	/// Mono's WindowsFormsSynchronizationContext posts to the thread that made the first one, in a
+	/// test run an earlier test's thread. While this one is in use, a worker reports back on the
+	/// window thread that made it, as a worker of the studio's windows does on its one UI thread.
+	/// </summary>
+	internal sealed class WindowThreadContext : SynchronizationContext, IDisposable
+	{
+		private readonly SynchronizationContext previous = Current;
+		private readonly Control control = new Control();
+
+		public WindowThreadContext()
+		{
+			control.CreateControl();
+			WindowsFormsSynchronizationContext.AutoInstall = false;
+			SetSynchronizationContext(this);
+		}
+
+		public override void Post(SendOrPostCallback d, object state)
+		{
+			control.BeginInvoke(d, state);
+		}
+
+		public void Dispose()
+		{
+			SetSynchronizationContext(previous);
+			WindowsFormsSynchronizationContext.AutoInstall = true;
+			control.Dispose();
 		}
 	}
 }
