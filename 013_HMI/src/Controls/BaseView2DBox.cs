@@ -66,15 +66,6 @@ namespace HMI.Controls
 		/// </summary>
 		public object[] Shape { get { return shape; } }
 
-		/// <summary>
-		/// The values given to the array item's setter, or null while the item is not set.
-		/// </summary>
-		public object[] GetArrayItem(int index)
-		{
-			CheckItem(index);
-			return items[index];
-		}
-
 		public void SetArrayItemsCount(VideoBoxPrimitiveType type, int count)
 		{
 			if (count < 0 || count > MaxArrayItems)

@@ -44,15 +44,6 @@ namespace HMI.Controls
 			public object[] Shape { get { return shape; } }
 
 			/// <summary>
-			/// The values given to the array item's setter, or null while the item is not set.
-			/// </summary>
-			public object[] GetArrayItem(int index)
-			{
-				CheckItem(index);
-				return items[index];
-			}
-
-			/// <summary>
 			/// Raised after every change of the item, so its box redraws.
 			/// </summary>
 			public event EventHandler Changed;
