@@ -172,6 +172,32 @@ namespace Program.Tests
 			}
 			Assert.Equal("Cannot update corrupted project.", message);
 		}
+
+		/// <summary>
+		/// The toolbox beside the studio lists the program's own blocks and the editor's commands;
+		/// typing in its search box finds a block by a word of its name, a word matching nothing finds none.
+		/// </summary>
+		[Fact]
+		public void ToolboxListsTheProgramsBlocksAndItsSearchFindsThem()
+		{
+			var fields = BindingFlags.NonPublic | BindingFlags.Instance;
+			var repository = new RepositoriesHub(NativeFiltersRepository.Instance, CustomFiltersRepo.Instance);
+			using (var window = new WelreVio.ToolboxAndFilterCatalog())
+			{
+				window.LoadRepository(repository);
+				window.ReloadToolbox(repository, Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "toolbox.xml"));
+				var toolbox = (WelreVio.Toolbox.FiltersToolbox)typeof(WelreVio.ToolboxAndFilterCatalog).GetField("toolbox", fields).GetValue(window);
+				var searchBox = (ZENLEVIO.Controls.SearchBox)typeof(WelreVio.ToolboxAndFilterCatalog).GetField("searchBox", fields).GetValue(window);
+				Assert.Empty(CustomFiltersRepo.Instance.Items.Except(window.GetToolboxFilters()));
+				Assert.Equal(new[] { "CreateStep", "CreateVariant", "CreateTask" },
+					toolbox.Groups.SelectMany(g => g.Elements).OfType<WelreVio.Toolbox.CommandListViewElement>().Select(c => c.Command));
+
+				searchBox.SearchText = "Queue";
+				Assert.Equal(new[] { "Queues" }, toolbox.Groups.Last().Elements.Select(e => e.Name));
+				searchBox.SearchText = "zzz";
+				Assert.Empty(toolbox.Groups.Last().Elements);
+			}
+		}
 	}
 
 	/// <summary>
