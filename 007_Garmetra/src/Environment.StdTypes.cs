@@ -81,6 +81,8 @@ namespace Garmetra
                 "GlobalParameters", "GlobalParameterArray", "Queues", "QueueArray", "Macrofilters", "MacrofilterArray"));
             AddTypeDef("GlobalParameter", NewStruct("Port", "Port", "Access", "String", "Attributes", "AttributeArray"));
             AddTypeDef("Queue", NewStruct("MaxSize", "Integer", "Value", "GlobalParameter"));
+            // The overflow control of Queue_Push, an optional input left nil: no member is read.
+            AddTypeDef("QueueOverflowControl", new StructType());
             AddTypeDef("TaskStructure", new NullType());
             AddTypeDef("StepStructure", new NullType());
             AddTypeDef("VariantStepStructure", new StringType());

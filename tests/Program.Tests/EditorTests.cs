@@ -197,6 +197,31 @@ namespace Program.Tests
             Assert.Equal(2, program.StartMacrofilter.Variants[0].Sections.Sum(s => s.Instances.Count));
         }
 
+        // The formula editor beside a Queue_Push block (whose hidden overflow control is nil):
+        // the editor works on a deep copy of the program, and the edited formula is written back.
+        [Fact]
+        public void FormulaIsEditedInAProgramWithAQueuePushBlock()
+        {
+            var program = new ProgramModel(NativeFiltersRepository.Instance);
+            program.ChangeService.UndoEngine = new WelreVio.UndoEngine.UndoEngine();
+            var navigator = new MacrofiltersNavigator(new SelectionService(), new HighlightService(), null, new DataSourceColorProvider()) { ProgramModel = program };
+            navigator.Select(program.StartMacrofilter.StartingInstance);
+            using (var dock = new TD.SandDock.DockableWindow())
+            {
+                dock.Controls.Add(navigator);
+                dock.OpenFloating();
+                navigator.AddFilterInstanceToCurrentMacro(CustomFiltersRepo.Instance.FindItem("Queue_Push"));
+                var view = navigator.CurrentEditor.View;
+                var formula = view.ViewController.ProgramModifier.AddFormula(new FilterInsertionSlot(view.MacrofilterVariant.DefaultSection, 1, 0, 0, 0));
+
+                var session = (IValueSession<string>)view.EditElement(ModelElementHostProvider.ToElementHost((WelreVio.Expressions.ExpressionRepoItem)formula.FilterType));
+                session.Control.Text = "outSum = 1 + 2";
+                navigator.CurrentEditor.EndEditSession(InlineEditorCloseReason.Accepted, System.EventArgs.Empty);
+
+                Assert.Equal("1 + 2", ((WelreVio.Expressions.ExpressionOutput)Assert.Single(formula.Outputs).OutputType).Formula);
+            }
+        }
+
         // Program search over step and task instances lists the matching macrofilter.
         [Fact]
         public void SearchListsMatchesOfAProgramWithMacrofilterInstances()
