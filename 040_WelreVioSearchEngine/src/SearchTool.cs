@@ -136,7 +136,7 @@ namespace WelreVio.SearchEngine
 			if (!MatchedKeys.Any() && string.IsNullOrEmpty(keyWord))
 				return;
 
-			var filterInstances = programModel.AllInstances.Where(f => f.FilterType.FilterKind != FilterKind.MacroFilter
+			var filterInstances = programModel.AllInstances.Where(f => f.FilterType.FilterKind != FilterKind.QueueAccessBlock
 																	&& !f.ParentModule.IsLocked);
 			var macroInstances = programModel.AllInstances.Where(q => q.FilterType.FilterKind == FilterKind.QueueAccessBlock && !q.ParentModule.IsLocked);
 			var macros = programModel.AllMacrofilters;

@@ -197,16 +197,24 @@ namespace Program.Tests
             Assert.Equal(2, program.StartMacrofilter.Variants[0].Sections.Sum(s => s.Instances.Count));
         }
 
-        // Program search over step and task instances lists the matching macrofilter.
+        // Program search as the search form calls it: a step's instance is listed by its instance
+        // name, and a Queue_Pop block whose name and queue name both match is listed once.
         [Fact]
         public void SearchListsMatchesOfAProgramWithMacrofilterInstances()
         {
             var program = ProgramWithTwoStepsAndATask();
+            var main = program.StartMacrofilter.Variants[0].DefaultSection;
+            var type = new PinDataType("IntegerArray");
+            var queue = new QueuePort(program.MainModule, "PartsQueue", 10, type, type.ToGarmetraType().NewData(), GlobalParameterAccess.Public);
+            program.AddQueue(queue);
+            var pop = main.AddInstance(CustomFiltersRepo.Instance.FindItem("Queue_Pop"), null);
+            ((QueueAccessRepoItem)pop.FilterType).SetQueue(queue);
             var search = new WelreVio.SearchEngine.SearchTool();
 
             search.Search("Edges", new WelreVio.SearchEngine.SearchParameters(), program);
-
-            Assert.Equal("FindEdges", Assert.Single(search.SearchResults).Macrofilter.Name);
+            Assert.Contains(search.SearchResults, r => r.Object == main.Instances[0]);
+            search.Search("Queue", new WelreVio.SearchEngine.SearchParameters(), program);
+            Assert.Single(search.SearchResults, r => r.Object == pop);
         }
 
         // Macrofilter Preview Generator in the Minimal editor view: the ticked steps are drawn, on
