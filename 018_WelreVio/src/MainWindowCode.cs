@@ -271,7 +271,7 @@ namespace WelreVio
         // for finalizers and collects again to free objects those finalizers released, reclaiming
         // memory left by the replaced program.
         GC.Collect(2, GCCollectionMode.Forced, true, true);
-        GC.WaitForFullGCComplete();
+        if (Type.GetType("Mono.Runtime") == null) GC.WaitForFullGCComplete();
         GC.WaitForPendingFinalizers();
         GC.Collect();
     }

@@ -197,6 +197,30 @@ namespace Program.Tests
             Assert.Equal(2, program.StartMacrofilter.Variants[0].Sections.Sum(s => s.Instances.Count));
         }
 
+        // A value typed for a step's input in the properties window, through the main window's
+        // handler: the input keeps it, with an undo step, and the handler ends without an error.
+        [Fact]
+        public void PropertiesWindowValueEditSetsTheInputWithAnUndoStep()
+        {
+            var program = new ProgramModel(NativeFiltersRepository.Instance);
+            program.ChangeService.UndoEngine = new WelreVio.UndoEngine.UndoEngine();
+            var macro = program.AddEmptyStepMacrofilter("Step1", program.MainModule, MacroAccess.Public);
+            macro.AddInput("inValue", new PinDataType("Integer"));
+            var instance = program.StartMacrofilter.Variants[0].DefaultSection.AddInstance(macro, null);
+            var window = (MainWindow)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(MainWindow));
+            var fields = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+            typeof(MainWindow).GetField("macrofiltersNavigator", fields).SetValue(window, new MacrofiltersNavigator(new SelectionService(), new HighlightService(), null, new DataSourceColorProvider()) { ProgramModel = program });
+            typeof(MainWindow).GetField("selectionRepresentative", fields).SetValue(window, ModelElementHost.CreateFilterInstance(instance, program.StartMacrofilter.StartingInstance));
+            var seven = Garmetra.Type.Env.GetType("Integer").NewData();
+            seven.asInt().Value = 7;
+
+            window.OnPropertyChanged(null, new ZENLEVIO.Controls.PropertyChangedArgs { PortName = "inValue", Value = Garmetra.Type.WriteDataToRValue(seven), Reason = ZENLEVIO.Controls.ChangeReason.Other });
+
+            Assert.Equal(7, instance.FindInput("inValue").DefaultData.asInt().Value);
+            Assert.True(program.ChangeService.UndoEngine.Undo());
+            Assert.Equal(0, instance.FindInput("inValue").DefaultData.asInt().Value);
+        }
+
         // Program search over step and task instances lists the matching macrofilter.
         [Fact]
         public void SearchListsMatchesOfAProgramWithMacrofilterInstances()
