@@ -124,7 +124,7 @@ namespace WelreVio.SearchEngine
             if (parameters.Macros)
             {
                 data.UnionWith(notFilteredResults.Where(x => x.IsAnyOf(ProgramElementType.Macrofilter,
-                    ProgramElementType.Macrofilter)));
+                    ProgramElementType.MacrofilterVariant)));
             }
 
             if (parameters.QueueParameters)
@@ -144,7 +144,7 @@ namespace WelreVio.SearchEngine
             if (parameters.GlobalParameters)
             {
                 data.UnionWith(notFilteredResults.Where(x => x.IsAnyOf(ProgramElementType.GlobalParameter,
-                                                                       ProgramElementType.HmiOutput) ||
+                                                                       ProgramElementType.ParameterPortal) ||
                                                              (x.IsPort && x.Port is IFilterInstancePort { ParentFilter.FilterType.FilterKind: Repository.FilterKind.ParameterAccessBlock }) ||
                                                              (x.Type == ProgramElementType.FilterInstance && x.FilterInstance.FilterType.FilterKind ==
                                                                  Repository.FilterKind.ParameterAccessBlock)));
@@ -162,8 +162,8 @@ namespace WelreVio.SearchEngine
 
             if (parameters.Labeledobjs)
             {
-                data.UnionWith(notFilteredResults.Where(x => x.IsAnyOf(ProgramElementType.ConnectionLabel,
-                                                                       ProgramElementType.HmiOutput)));
+                data.UnionWith(notFilteredResults.Where(x => x.IsAnyOf(ProgramElementType.DataConnectionSource,
+                                                                       ProgramElementType.ParameterPortal)));
             }
 
             if (parameters.Registers)

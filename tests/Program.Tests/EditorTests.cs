@@ -266,6 +266,35 @@ namespace Program.Tests
             Assert.Single(search.SearchResults, r => r.Object == pop);
         }
 
+        // The search window's list, as SearchControl joins SearchTool and SearchPresenter with the
+        // results menu's default categories: a variant, a global parameter's connection beside the
+        // parameter, and a labelled output are each listed.
+        [Fact]
+        public void SearchWindowListsVariantsParameterConnectionsAndLabelledOutputs()
+        {
+            var program = new ProgramModel(NativeFiltersRepository.Instance);
+            var integer = new PinDataType("Integer");
+            program.AddEmptyVariantMacrofilter("SortPart", program.MainModule, "inKind", integer, MacroAccess.Public, new[] { new VariantLabel("1", integer), new VariantLabel("2", integer) });
+            var measure = program.AddEmptyStepMacrofilter("Measure", program.MainModule, MacroAccess.Public);
+            measure.AddInput("inLimit", integer);
+            measure.AddOutput("outArea", integer);
+            var instance = program.StartMacrofilter.Variants[0].DefaultSection.AddInstance(measure, null);
+            var limit = new GlobalParameterPort(program.MainModule, "gLimit", integer, integer.ToGarmetraType().NewData(), GlobalParameterAccess.Public);
+            program.AddGlobalParameter(limit);
+            program.ConnectPorts(limit, instance.FindInput("inLimit"));
+            instance.FindOutput("outArea").DataSourceLabel = "AreaLabel";
+            var search = new WelreVio.SearchEngine.SearchTool();
+            var presenter = new WelreVio.SearchEngine.SearchPresenter();
+
+            foreach (var (phrase, listed) in new[] { ("SortPart(1)", new[] { ProgramElementType.MacrofilterVariant }), ("gLimit", new[] { ProgramElementType.GlobalParameter, ProgramElementType.ParameterPortal }), ("AreaLabel", new[] { ProgramElementType.DataConnectionSource }) })
+            {
+                search.Search(phrase, new WelreVio.SearchEngine.SearchParameters(), program);
+                presenter.SetResults(search.SearchResults.ToList(), search.MatchedKeys.ToList(), new WelreVio.SearchEngine.SearchParameters());
+                presenter.FilterResults(new WelreVio.SearchEngine.FiltersParameters());
+                Assert.Equal(listed, presenter.Items.Select(r => r.Type).OrderBy(t => t).ToArray());
+            }
+        }
+
         // Macrofilter Preview Generator in the Minimal editor view: the ticked steps are drawn, on
         // the canvas of an undocked editor panel as the dialog makes it.
         [Fact]
