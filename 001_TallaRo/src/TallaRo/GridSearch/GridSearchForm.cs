@@ -372,7 +372,7 @@ namespace TallaRo.GridSearch
             var parameter = this[e.RowIndex];
             var cell = parametersGrid[e.ColumnIndex, e.RowIndex];
 
-            if (e.ColumnIndex == 0)
+            if (parametersGrid.Columns[e.ColumnIndex].Name == "_status")
             {
                 string message = "";
                 if (!parameter.IsValid(ref message, defaultParameter, null))
@@ -485,9 +485,10 @@ namespace TallaRo.GridSearch
         /// </summary>
         private void ParametersGrid_CellFormatting(object sender, DataGridViewCellFormattingEventArgs e)
         {
-            if (e.ColumnIndex != 0) return;
+            var statusColumn = parametersGrid.Columns["_status"];
+            if (statusColumn == null || e.ColumnIndex != statusColumn.Index) return;
 
-            var statusCell = parametersGrid[0, e.RowIndex];
+            var statusCell = parametersGrid[statusColumn.Index, e.RowIndex];
             if (e.RowIndex == parametersGrid.NewRowIndex)
             {
                 e.Value = emptyImage;
@@ -643,13 +644,16 @@ namespace TallaRo.GridSearch
         }
 
         /// <summary>
-        /// The caller owns the actual training. This only marks the row as current, stamps its
-        /// start time, clears any old end time and raises IterationStarted. The handler is expected
+        /// The caller owns the actual training. This only marks the row as current, clears any
+        /// previous failure, stamps its start time, clears any old end time and raises
+        /// IterationStarted. The handler is expected
         /// to end with ReportFinish or ReportCancel.
         /// </summary>
         private void Train(int id)
         {
             index = id;
+            this[index].Status = Status.None;
+            this[index].Message = null;
             this[index].StartTime = DateTime.Now;
             this[index].EndTime = null;
             iterationStart = DateTime.Now;
@@ -1312,7 +1316,7 @@ namespace TallaRo.GridSearch
         
         /// <summary>
         /// Out-of-range indexes, such as the new-row placeholder, are ignored. The status column
-        /// (index 0) keeps its own tooltip set in CellFormatting. The result columns always stay
+        /// keeps its own tooltip set in CellFormatting. The result columns always stay
         /// gray, while the other cells turn pink when the row is invalid.
         /// </summary>
         private void ValidateRow(int rowIndex)
@@ -1327,7 +1331,7 @@ namespace TallaRo.GridSearch
             {
                 var columnName = columns[i].Name;
 
-                if (i != 0)
+                if (columnName != "_status")
                     cells[i].ToolTipText = message;
 
                 if (SpecialColumns.Contains(columnName))
@@ -1352,7 +1356,8 @@ namespace TallaRo.GridSearch
         /// </summary>
         private void ShowReport()
         {
-            if (parametersGrid.RowCount > 1 && parametersGrid.SelectedCells.Count > 0)
+            if (parametersGrid.RowCount > 1 && parametersGrid.SelectedCells.Count > 0 &&
+                parametersGrid.SelectedCells[0].RowIndex < list.Count)
             {
                 var p = this[parametersGrid.SelectedCells[0].RowIndex];
                 OpenReportRequested?.Invoke(p.ReportFile);
