@@ -336,8 +336,8 @@ namespace TallaRo.Controls
           stringBuilder.Append(AutoCompleteList.SelectedItem.Text);
 
           int filterEnd = filterStartPosition + filterLength;
-          // When filterEnd is 0, the tail is not appended even if text follows.
-          if (filterEnd > 0 && filterEnd < Owner.Text.Length)
+          // Any text following the filter span is appended as the tail, also when filterEnd is 0.
+          if (filterEnd >= 0 && filterEnd < Owner.Text.Length)
           {
             stringBuilder.Append(Owner.Text.Substring(filterEnd));
           }
@@ -425,7 +425,6 @@ namespace TallaRo.Controls
               if (AutoCompleteList.ManualSelection)
               {
                 Accept(AutoCompleteAcceptor.Enter);
-                Close();
               }
               else
               {
@@ -1501,13 +1500,11 @@ namespace TallaRo.Controls
       get => dropDown.AutoCompleteList.SelectedItem;
       set
       {
-        // Looks the item up by text, ignoring case, in the unfiltered Items list. It then adds the
-        // number of suggested items, matched against the owner text, to map the position into
-        // filteredItems, where the suggested copies come first.
-        var selectedItemIndex = this.dropDown.AutoCompleteList.Items.ToList().FindIndex(item => string.Equals(item.Text, value.Text, StringComparison.OrdinalIgnoreCase));
+        // Looks the item up by text, ignoring case, directly in the filtered list, where the
+        // suggested copies come first, so the index matches the displayed rows.
+        var selectedItemIndex = this.dropDown.AutoCompleteList.FilteredItems.ToList().FindIndex(item => string.Equals(item.Text, value.Text, StringComparison.OrdinalIgnoreCase));
         if (selectedItemIndex >= 0)
         {
-          selectedItemIndex += this.dropDown.AutoCompleteList.Items.Where(item => item.IsSuggested(this.Owner?.Text)).Count();
           this.dropDown.AutoCompleteList.SelectedIndex = System.Math.Max(0, selectedItemIndex);
           this.dropDown.AutoCompleteList.ManualSelection = true;
         }
@@ -1545,7 +1542,12 @@ namespace TallaRo.Controls
       this.dropDown.Closed += DropDown_Closed;
       this.dropDown.ReopenRequested += DropDown_ReopenRequested;
       owner.CharAdded += Owner_CharAdded;
-      owner.MouseDown += (s, e) => this.Close();
+      owner.MouseDown += Owner_MouseDown;
+    }
+
+    private void Owner_MouseDown(object sender, MouseEventArgs e)
+    {
+      this.Close();
     }
 
     private void DropDown_ReopenRequested(object sender, EventArgs e)
@@ -1641,6 +1643,8 @@ namespace TallaRo.Controls
       // instance disposed, since the drop-down is a managed object.
       if (disposing && !disposed)
       {
+        Owner.CharAdded -= Owner_CharAdded;
+        Owner.MouseDown -= Owner_MouseDown;
         if (dropDown != null && !dropDown.Disposing)
         {
           dropDown.Close();
