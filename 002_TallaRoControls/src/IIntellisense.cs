@@ -126,11 +126,12 @@ namespace TallaRo.Controls{
 		}
 
 		/// <summary>
-		/// Joins with ", ", giving "a: int, b: string". Aggregate without a seed throws when there
+		/// Joins with ", ", giving "a: int, b: string". An empty string is returned when there
 		/// are no arguments.
 		/// </summary>
 		public static string GetDeclaration(IEnumerable<CallArgument> arguments) {
 			return arguments.Select(arg => arg.GetDeclaration())
+				.DefaultIfEmpty(string.Empty)
 				.Aggregate((c, arg) => c + ", " + arg);
 		}
 	}
