@@ -207,7 +207,7 @@ namespace TallaRo.Controls
 		}
 
 		/// <summary>
-		/// Resize, text update and ResumeLayout run only when ArrayManager reports the update as
+		/// Resize, text update and the layout pass run only when ArrayManager reports the update as
 		/// finished, so nested suspends pay for layout once.
 		/// </summary>
 		internal void ResumeItemsUpdate()
@@ -217,6 +217,10 @@ namespace TallaRo.Controls
 				ResizeDropDown();
                 UpdateText();
 				ArrayManager.ResumeLayout();
+			}
+			else
+			{
+				ArrayManager.ResumeLayout(false);
 			}
 		}
 
