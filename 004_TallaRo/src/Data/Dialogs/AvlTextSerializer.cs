@@ -21,11 +21,13 @@ namespace TallaRo.Data.Dialogs
 
         public AvlTextSerializer()
         {
+            Value?.Dispose();
             Value = new T();
         }
 
         public AvlTextSerializer(T data)
         {
+            Value?.Dispose();
             Value = data;
         }
 
