@@ -146,7 +146,7 @@ namespace TallaRo.Data.Dialogs
         [Browsable(false)]
         public BackgroundImageResource  SelectedBackgroundImage
         {
-            get => backgrounds[selectedIndex].BackgroundImage;
+            get => SelectedItem.BackgroundImage;
             // FindIndex gives -1 for an image not in the list, and Math.Max turns that into 0, so
             // an unknown image selects the first item rather than throwing.
             set => SelectedIndex = Math.Max(0, backgrounds.FindIndex(bc => bc.BackgroundImage == value));
