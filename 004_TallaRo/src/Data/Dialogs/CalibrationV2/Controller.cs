@@ -407,7 +407,8 @@ namespace TallaRo.Data.Dialogs.CalibrationV2
             UpdateGeneralStatistics();
             view.UpdateImagesList();
 
-            return true;
+            // A cancelled search (null) refreshes the view but does not count as found.
+            return FindOk == true;
         }
 
         /// <summary>
