@@ -77,9 +77,9 @@ namespace TallaRo.Data.Dialogs.CalibrationV2.Controls
                 }
                 else
                 {
-                    // Unlike the null branch this is not clamped, so a value outside
-                    // Minimum..Maximum throws here.
-                    this.numericUpDown.Value = (decimal)value;
+                    // Clamped like the null branch, so a value outside Minimum..Maximum is
+                    // brought into range.
+                    this.numericUpDown.SetValueWithClamp((decimal)value);
                     // Setting Checked raises CheckedChanged only when the state actually flips, so
                     // ValueChanged may fire twice, once or not at all.
                     this.checkBox.Checked = true;
