@@ -1791,7 +1791,11 @@ namespace TallaRo.Data.Dialogs.CalibrationV2.Pages
           // recomputes it.
           if (result == true)
           {
+            PointF placedPoint1 = segment.Point1;
+            PointF placedPoint2 = segment.Point2;
             CalculateDefaultOrigin(multiGrid.SelectedTabIndex);
+            segment.Point1 = placedPoint1;
+            segment.Point2 = placedPoint2;
             ResetOrigin();
             this.originPanel.Enabled = true;
             this.segment.Hidden = false;
