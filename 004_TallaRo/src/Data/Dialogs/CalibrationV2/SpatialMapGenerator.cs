@@ -60,7 +60,7 @@ namespace TallaRo.Data.Dialogs.CalibrationV2
 
     public SpatialMapGenerator()
     {
-      Parameters = new OutputConfiguration();
+      Parameters = new DefaultOutputConfiguration();
     }
 
     public bool IsNotificationAboutTooLargeImageNeeded(CalibrationElement element, out Size size)
