@@ -295,6 +295,11 @@ namespace TallaRo.Data.Dialogs.CalibrationV2
         if (xp.Equals(x00Point.X) && yp.Equals(x00Point.Y) && indexX00 == -1)
         {
           indexX00 = i;
+          if (!actualY.Equals(yp))
+          {
+            referenceY = float.MinValue;
+            indexClosestY00 = -1;
+          }
           actualY = yp;
           continue;
         }
