@@ -455,7 +455,7 @@ namespace TallaRo.Data.Dialogs
 				rectToolButton.Enabled = false;
 			}
 			okButton.Enabled = IsSaveEnabled();
-			if (!backgroundSelector.SelectedBackgroundImage.Calculated)
+			if (backgroundSelector.SelectedBackgroundImage != null && !backgroundSelector.SelectedBackgroundImage.Calculated)
 				canvas.BackgroundInfo = Translator.Tr("Selected image is unavailable because {0}", backgroundSelector.SelectedBackgroundImage.Details);
 			else
 				canvas.BackgroundInfo = null;
@@ -505,12 +505,12 @@ namespace TallaRo.Data.Dialogs
 										Source = DataResourceSourceType.Runtime
 									};
 
-									// The decoded image is handed to the active configuration
-									// before the using block disposes decodedImage.
+									// A copy of the decoded image is handed to the active
+									// configuration, since the using block disposes decodedImage.
 									if (ModelType == ModelType.EdgeModel)
-										configEdges.Image = decodedImage;
+										configEdges.Image = Convert.ToImage(garmetra, true);
 									else
-										configIntensity.Image = decodedImage;
+										configIntensity.Image = Convert.ToImage(garmetra, true);
 
 									// Keeps the selector's last item last: it is taken out, the
 									// loaded image is appended, and the last item is re-added
@@ -690,7 +690,8 @@ namespace TallaRo.Data.Dialogs
 			rectToolButton.Enabled = validSystem;
 			if (validSystem)
 			{
-				if (Math.Abs(selectedRectangle.Width) < 0.001f ||
+				if (selectedRectangle == null ||
+					Math.Abs(selectedRectangle.Width) < 0.001f ||
 					Math.Abs(selectedRectangle.Height) < 0.001f)
 				{
 					rectToolButton.PerformClick();
@@ -1156,7 +1157,7 @@ namespace TallaRo.Data.Dialogs
 							configIntensity.EdgeDilation,
 							model, goodPixels, badPixels, diagnosticPixels);
 
-						if (badPixels.FrameWidth > 0 && badPixels.FrameHeight > 0)
+						if (diagnosticPixels.FrameWidth > 0 && diagnosticPixels.FrameHeight > 0)
 						{
 							CreateShape(diagnosticPixels);
 						}
