@@ -64,7 +64,12 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Communication
             byte[] buffer = new byte[sizeof(int)];
             for (int bytesRead = 0; bytesRead < buffer.Length;)
             {
-                bytesRead += socket.Receive(buffer, bytesRead, buffer.Length - bytesRead, System.Net.Sockets.SocketFlags.None);
+                int received = socket.Receive(buffer, bytesRead, buffer.Length - bytesRead, System.Net.Sockets.SocketFlags.None);
+                if (received == 0)
+                {
+                    throw new System.IO.EndOfStreamException("Connection closed before the value was read.");
+                }
+                bytesRead += received;
             }
 
             return BitConverter.ToInt32(buffer, 0);
