@@ -462,8 +462,8 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config
                 for (int j = 0, k = 0; j < solutionResult.Answer.Instances.Count; j++)
                 {
                     var instance = solutionResult.Answer.Instances[j];
-                    var mapScaleX = ImageHeight / (float)solutionResult.SentImage.Height;
-                    var mapScaleY = ImageWidth / (float)solutionResult.SentImage.Width;
+                    var mapScaleX = ImageWidth / (float)solutionResult.SentImage.Width;
+                    var mapScaleY = ImageHeight / (float)solutionResult.SentImage.Height;
                     var newObject = new ObjectMask();
                     // An instance is kept only if its class name sits at its ClassId position in
                     // TrainedClasses; otherwise it is skipped and no heat map is read for it.
