@@ -50,7 +50,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config
 
         protected Dictionary<string, List<double>> ComputePerClassApRange(List<ImageObjects> allImagesObjects)
         {
-            // Only images holding ground truth of a class count for it. A class with no ground
+            // Only images holding ground truth or predictions of a class count for it. A class with no ground
             // truth anywhere is left out, so its false positives do not lower the mean.
             return ClassNames
                 .Select(cn => new
@@ -62,10 +62,10 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config
                             GroundTruthObjects = id.GroundTruthObjects.Where(o => o.Class.Name == cn).ToList(),
                             PredictedObjects = id.PredictedObjects.Where(o => o.Class.Name == cn).ToList()
                         })
-                        .Where(id => id.GroundTruthObjects.Count > 0)
+                        .Where(id => id.GroundTruthObjects.Count > 0 || id.PredictedObjects.Count > 0)
                         .ToList()
                 })
-                .Where(x => x.FilteredAllImageObjects.Count > 0)
+                .Where(x => x.FilteredAllImageObjects.Any(id => id.GroundTruthObjects.Count > 0))
                 .ToDictionary(kv => kv.ClassName, kv => ComputeAveragePrecisionRange(kv.FilteredAllImageObjects));
         }
 
