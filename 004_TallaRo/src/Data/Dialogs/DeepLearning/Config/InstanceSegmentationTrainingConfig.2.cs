@@ -557,10 +557,10 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config
                     .Select(
                         index =>
                             {
-                                // Ground truth and predictions share one index, so
-                                // PredictedObjects must stay aligned with LastTrainedObjects.
+                                // Predictions follow Elements, so they are found by the
+                                // element's position there.
                                 var gt = LastTrainedObjects[index].Objects.Cast<ObjectMask>().ToList();
-                                var predicted = PredictedObjects[index].Objects.Cast<ObjectMask>().ToList();
+                                var predicted = PredictedObjects[Elements.IndexOf(LastTrainedObjects[index].Element)].Objects.Cast<ObjectMask>().ToList();
                                 return new ObjectDetectionStatsUtils<ObjectMask>.ImageObjects { GroundTruthObjects = gt, PredictedObjects = predicted };
                             })
                     .ToList();
@@ -582,12 +582,13 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config
 
             // Elements added after the last training have no trained record, so no score is
             // computed for them.
-            if (index >= LastTrainedObjects.Count)
+            var lastTrained = LastTrainedObjects.FirstOrDefault(o => o.Element == element);
+            if (lastTrained == null)
             {
                 return;
             }
 
-            var groundTruth = LastTrainedObjects[index].Objects.Cast<ObjectMask>().ToList();
+            var groundTruth = lastTrained.Objects.Cast<ObjectMask>().ToList();
 
             var predicted = PredictedObjects[index].Objects.Cast<ObjectMask>().ToList();
 
@@ -596,7 +597,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config
             {
                 new ObjectDetectionStatsUtils<ObjectMask>.ImageObjects { GroundTruthObjects = groundTruth, PredictedObjects = predicted }
             };
-            LastTrainedObjects[index].MeanAveragePrecision = utils.ComputeMeanAveragePrecision(images);
+            lastTrained.MeanAveragePrecision = utils.ComputeMeanAveragePrecision(images);
         }
 
         public override void AddClass(TrainingClass _class)

@@ -182,10 +182,9 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config
             if (index == -1)
                 return;
 
-            // LastTrainedObjects and PredictedObjects are read with the same index, so both lists
-            // must stay aligned by element.
+            // PredictedObjects follows Elements, so it is read at the element's position there.
             var groundTruth = LastTrainedObjects[index].Objects.Cast<LocationObject>().ToList();
-            var predicted = PredictedObjects[index].Objects.Cast<LocationObject>().ToList();
+            var predicted = PredictedObjects[Elements.IndexOf(element)].Objects.Cast<LocationObject>().ToList();
 
             var classNames = Classes.Select(c => c.Name).ToList();
             // The match distance for precision statistics is one feature cell in full-resolution
@@ -221,7 +220,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config
                 .Select(index =>
                 {
                     var groundTruth = LastTrainedObjects[index].Objects.Cast<LocationObject>().ToList();
-                    var predicted = PredictedObjects[index].Objects.Cast<LocationObject>().ToList();
+                    var predicted = PredictedObjects[Elements.IndexOf(LastTrainedObjects[index].Element)].Objects.Cast<LocationObject>().ToList();
                     return new ObjectDetectionStatsUtils<LocationObject>.ImageObjects
                     {
                         GroundTruthObjects = groundTruth,

@@ -241,12 +241,12 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config
       RectangleLocalizationStatsUtils statsUtils = new RectangleLocalizationStatsUtils(TrainedClasses.Select(c => c.Name).ToList());
 
       var imagesGtPred = elements.
-        Select(el => LastTrainedObjects.FindIndex(o => o.Element == el)).
-        Where(index => index > -1).
-        Select(index =>
+        Select(el => new { Trained = LastTrainedObjects.FirstOrDefault(o => o.Element == el), Index = Elements.IndexOf(el) }).
+        Where(p => p.Trained != null && p.Index > -1).
+        Select(p =>
         {
-          var gt = LastTrainedObjects[index].Objects.Cast<RectangleObject>().ToList();
-          var pred = PredictedObjects[index].Objects.Cast<RectangleObject>().ToList();
+          var gt = p.Trained.Objects.Cast<RectangleObject>().ToList();
+          var pred = PredictedObjects[p.Index].Objects.Cast<RectangleObject>().ToList();
 
           return new ImageObjects()
           {
@@ -268,12 +268,13 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config
       if (index == -1)
         return;
 
-      // No per-image score is computed if the element is beyond the objects recorded in the last
+      // No per-image score is computed if the element has no objects recorded in the last
       // training.
-      if (index >= LastTrainedObjects.Count)
+      var lastTrained = LastTrainedObjects.FirstOrDefault(o => o.Element == element);
+      if (lastTrained == null)
         return;
 
-      var gt = LastTrainedObjects[index].Objects.Cast<RectangleObject>().ToList();
+      var gt = lastTrained.Objects.Cast<RectangleObject>().ToList();
       var pred = PredictedObjects[index].Objects.Cast<RectangleObject>().ToList();
 
       RectangleLocalizationStatsUtils statsUtils = new RectangleLocalizationStatsUtils(TrainedClasses.Select(c => c.Name).ToList());
@@ -287,7 +288,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config
         }
       };
 
-        LastTrainedObjects[index].MeanAveragePrecision = statsUtils.ComputeMeanAveragePrecision(imagesGtPred);
+        lastTrained.MeanAveragePrecision = statsUtils.ComputeMeanAveragePrecision(imagesGtPred);
     }
 
     internal override bool IsShapeCompatible(IImportedShape s)
