@@ -2183,7 +2183,8 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config
             get { switch (this.ScoreType)
             {
                 case ScoreType.None:
-                case ScoreType.Error: return false;
+                case ScoreType.Error:
+                case ScoreType.LogError: return false;
                 case ScoreType.Accuracy: return true;
                 default:
                     throw new InvalidOperationException();
