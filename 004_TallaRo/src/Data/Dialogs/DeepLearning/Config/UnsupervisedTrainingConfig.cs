@@ -292,7 +292,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config {
 			var badStrictNum = badElements.Count(g => g.Score.Value >= T);
 			var badMisclassifiedNum = badElements.Count(g => g.Score.Value < T);
 			result.ConfusionTable = new ConfusionTable();
-			AVL.TableOfConfusion_Basic(truePositive: goodStrictNum, trueNegative: badMisclassifiedNum, falsePositive: badStrictNum, falseNegative: goodMisclassifiedNum, result: result.ConfusionTable);
+			AVL.TableOfConfusion_Basic(truePositive: goodStrictNum, trueNegative: badStrictNum, falsePositive: badMisclassifiedNum, falseNegative: goodMisclassifiedNum, result: result.ConfusionTable);
 
 			// Elements of bad class have higher score than elements of good class, so we arrange them reversed, to create
 			// "negative" and "positive" histograms, which are named conventionally.
