@@ -60,6 +60,12 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Controls
 
         private void classesComboBox_SelectedIndexChanged(object sender, EventArgs e)
         {
+            // Keeps the selector in step with the combo box, since the selector holds the selection.
+            var index = classesComboBox.SelectedIndex;
+            if (index >= 0 && index < classSelector.PossibleOptions.Count && classSelector.PossibleOptions[index] != classSelector.SelectedOption)
+            {
+                classSelector.SelectedOption = classSelector.PossibleOptions[index];
+            }
             // The cast assumes every combo item was added by AddClasses as a ClassComboBoxItem.
             var ci = (ClassComboBoxItem)classesComboBox.SelectedItem;
             ClassChanged?.Invoke(ci.Name, ci.Color);
