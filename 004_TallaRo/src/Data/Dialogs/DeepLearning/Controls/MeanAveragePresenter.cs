@@ -260,6 +260,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Controls
 
         protected override void OnSizeChanged(EventArgs e)
         {
+            base.OnSizeChanged(e);
             UpdateColumnsSize();
         }
 
