@@ -586,6 +586,7 @@ internal class ProgressChartControl : UserControl
     private void scroll_Scroll(object sender, EventArgs e)
     {
         freeViewOffset = scroll.Value;
+        DelayedUpdateSeriesChart();
     }
 
     private void linkDetails_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
