@@ -374,7 +374,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Controls
             {
                 if (toolTip.Active)
                 {
-                    this.toolTip.Hide(this);
+                    this.toolTip.Hide(Parent);
                     this.toolTip.LastPoint = null;
                 }
             }
