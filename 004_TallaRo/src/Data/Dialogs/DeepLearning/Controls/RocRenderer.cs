@@ -130,7 +130,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Controls
                     string text;
                     // Labels run from the top down; with rangeY = 1 they read 1, 0.75, 0.5, 0.25.
                     // The bottom label is always forced to "0".
-                    text = (1.0 - rangeY / 4.0 * i).ToString("G2");
+                    text = (rangeY - rangeY / 4.0 * i).ToString("G2");
                     if (i == 4)
                         text = "0";
                     var txtSize = g.MeasureString(text, mfont);
