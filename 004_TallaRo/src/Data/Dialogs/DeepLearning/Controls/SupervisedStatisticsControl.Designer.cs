@@ -88,9 +88,9 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Controls
             this.tableLayoutPanel1.Controls.Add(this.column3Label, 3, 0);
             this.tableLayoutPanel1.Controls.Add(this.trainingPrec, 3, 1);
             this.tableLayoutPanel1.Controls.Add(this.trainingRecall, 3, 2);
-            this.tableLayoutPanel1.Controls.Add(this.trainingF1, 2, 4);
-            this.tableLayoutPanel1.Controls.Add(this.trainingFPR, 2, 3);
-            this.tableLayoutPanel1.Controls.Add(this.setF1, 1, 4);
+            this.tableLayoutPanel1.Controls.Add(this.trainingF1, 3, 4);
+            this.tableLayoutPanel1.Controls.Add(this.trainingFPR, 3, 3);
+            this.tableLayoutPanel1.Controls.Add(this.setF1, 2, 4);
             this.tableLayoutPanel1.Controls.Add(this.currentF1, 1, 4);
             this.tableLayoutPanel1.Controls.Add(this.setRecall, 2, 2);
             this.tableLayoutPanel1.Controls.Add(this.currentRecal, 1, 2);
