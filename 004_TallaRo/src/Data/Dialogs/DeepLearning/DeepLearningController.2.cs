@@ -257,9 +257,9 @@ namespace TallaRo.Data.Dialogs.DeepLearning
                             validShapes.RemoveAll(vs => vs.Name == path);
                         }
                     }
-                    // This is always true, so anyImagesValid becomes true as soon as one image
-                    // passes the file-exists check, even if its format is later rejected.
-                    if (debug)
+                    // anyImagesValid becomes true once an image passes the file-exists check
+                    // and its format is not rejected.
+                    if (debug && message == "")
                     {
                         anyImagesValid = true;
                     }
@@ -366,9 +366,12 @@ namespace TallaRo.Data.Dialogs.DeepLearning
                     return false;
                 }
             }
-            // This replaces the matching-only list set in update mode with all data sets, so the
-            // read-only list the user sees holds every data set in the file.
-            dialog.DataSets = project.DataSets.Select(ds => ds.Name);
+            // In a new import the list holds every data set in the file; update mode keeps the
+            // matching-only list set above.
+            if (!dialog.UseExistingSettings)
+            {
+                dialog.DataSets = project.DataSets.Select(ds => ds.Name);
+            }
             return true;
         }
 
