@@ -676,7 +676,10 @@ namespace TallaRo.Data.Dialogs.DeepLearning
 				{
 					if (!automaticTraining.Enabled)
 					{
-						progressForm.ShowError(errorMessage);
+						if (progressForm != null && !progressForm.IsDisposed)
+							progressForm.ShowError(errorMessage);
+						else
+							ShowMessageBox(Translator.Tr("Error occurred"), errorMessage, MessageBoxButtons.OK, MessageBoxIcon.Error);
 					}
 					else
 					{
