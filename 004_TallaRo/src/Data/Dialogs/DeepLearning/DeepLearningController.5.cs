@@ -322,7 +322,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning
                 try
                 {
                     config.ExportElementPointsToCSVFile(CurrentElement, fileDialog.FileName,
-                        c => c == model.CurrentClass || selection == ExportSelectionType.SelectedOnly, preserveFilenames);
+                        c => c == model.CurrentClass || selection == ExportSelectionType.All, preserveFilenames);
                 }
                 catch (Exception ex)
                 {

@@ -197,9 +197,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning
                 {
                     return;
                 }
-                // The "Current Class" item passes ExportSelectionType.All and the "All Classes"
-                // item passes SelectedOnly.
-                OnExportButtonClicked(ExportSelectionType.All);
+                OnExportButtonClicked(ExportSelectionType.SelectedOnly);
             };
             exportAllClassesButton = pointsExportButton.DropDownItems.Add(Translator.Tr("All Classes"));
             exportAllClassesButton.Image = Resources.export;
@@ -209,7 +207,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning
                 {
                     return;
                 }
-                OnExportButtonClicked(ExportSelectionType.SelectedOnly);
+                OnExportButtonClicked(ExportSelectionType.All);
             };
             toolStrip.Items.Add(pointsExportButton);
             InitAutoLabelButton(Tab.Work);
