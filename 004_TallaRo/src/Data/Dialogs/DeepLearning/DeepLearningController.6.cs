@@ -316,16 +316,17 @@ namespace TallaRo.Data.Dialogs.DeepLearning
 		private void ChangeElementPath(TrainingElement element, string newPath, bool isDifferent)
 		{
 			// A path that does not exist is ignored silently, and the element keeps its old path.
-			if (!File.Exists(newPath))
+			var fullPath = Path.Combine(model.FullLocationDir, newPath);
+			if (!File.Exists(fullPath))
 				return;
 
 			element.OriginalImagePath = newPath;
 
 			if (isDifferent)
 			{
-				var size = ImageHelpers.LoadImageSize(newPath);
+				var size = ImageHelpers.LoadImageSize(fullPath);
 
-				element.FileHash = FileHelpers.ComputeFileHash(newPath);
+				element.FileHash = FileHelpers.ComputeFileHash(fullPath);
 				element.ImageSize = new Size(size.Width, size.Height);
 			}
 
@@ -492,7 +493,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning
 						countedFilesCount++;
 						if (File.Exists(newFullPath))
 							replacedFilesCount++;
-						ChangeElementPath(element, newFullPath, element.IsThisSameImage(newFullPath));
+						ChangeElementPath(element, newFullPath, !element.IsThisSameImage(newFullPath));
 					}
 				}
 				ProgramChanged();
