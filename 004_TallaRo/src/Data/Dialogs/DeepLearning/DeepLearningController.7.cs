@@ -818,6 +818,17 @@ namespace TallaRo.Data.Dialogs.DeepLearning
 							// read.
 							do { } while (backgroundWorker.IsBusy);
 
+							if (error != null)
+							{
+								ShowMessageBox(
+									Translator.Tr("Could not save report"),
+									error.Message,
+									MessageBoxButtons.OK,
+									MessageBoxIcon.Error
+								);
+								return null;
+							}
+
 							if (!success)
 							{
 								return null;
