@@ -60,11 +60,11 @@ namespace TallaRo.Data.Dialogs.DeepLearning
         {
             var fileModelDir = Path.GetFileName(this.model.FullLocationDir);
             const string datePattern = "yyyyMMddHHmmss";
-            // IsMatch is not anchored, so this is true whenever the last 15 characters contain an
-            // underscore followed by a digit. For a name ending in "_" plus 14 digits, that suffix
+            // IsMatch is anchored, so this is true only when the last 15 characters are an
+            // underscore followed by 14 digits. For a name ending in "_" plus 14 digits, that suffix
             // is cut off before the new stamp is added. Repeated renames therefore replace the
             // stamp instead of stacking a new one on top.
-            if (fileModelDir.Length > datePattern.Length + 1 && Regex.IsMatch(fileModelDir.Substring(fileModelDir.Length - datePattern.Length - 1), @"_[0-9]+"))
+            if (fileModelDir.Length > datePattern.Length + 1 && Regex.IsMatch(fileModelDir.Substring(fileModelDir.Length - datePattern.Length - 1), @"^_[0-9]{14}$"))
                 fileModelDir = fileModelDir.Substring(0, fileModelDir.Length - datePattern.Length - 1);
             // The result is the base name, "_", and the current time as 14 digits, so its length
             // stays fixed across versions.
