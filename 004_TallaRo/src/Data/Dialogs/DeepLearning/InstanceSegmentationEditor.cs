@@ -171,7 +171,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning
 			resultsSelectorButton.Location = editToolButton.Location;
 			resultsSelectorButton.Size = editToolButton.Size;
 			resultsSelectorButton.Image = (Image)Resources.Arrow.ScaleImage();
-			resultsSelectorButton.Tool = instanceSelectorTool;
+			resultsSelectorButton.Tool = resultsSelectorTool;
 			InitToolButton(resultsSelectorButton);
 			toolsPanel.Controls.Add(resultsSelectorButton);
 			// The results selector button starts behind the instance selector. OnTabChanged brings
