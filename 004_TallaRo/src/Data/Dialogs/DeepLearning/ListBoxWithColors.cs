@@ -123,7 +123,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning
                 {
                     // Sizes the column to the number of digits: 250 items gives Ceiling(Log10 250)
                     // = 3 digits. Math.Max makes it at least one digit, including 0 or 1 items.
-                    index_col_width = baseFontWidth * (int)Math.Max(1, Math.Ceiling(Math.Log10(Items.Count))) + 4 - polyWidth;
+                    index_col_width = baseFontWidth * (int)Math.Max(1, Math.Ceiling(Math.Log10(Items.Count))) + 4;
                     var rectIndex = new RectangleF(polyWidth + 2, rect.Y, index_col_width - 4, rect.Height);
                     e.Graphics.DrawString(string.Format("{0}", e.Index), DefaultFont, brush, rectIndex, textStyle);
                 }
