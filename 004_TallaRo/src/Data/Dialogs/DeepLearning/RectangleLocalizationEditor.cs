@@ -785,7 +785,8 @@ namespace TallaRo.Data.Dialogs.DeepLearning
     protected override void UpdateToolsPanelState()
     {
       toolsPanel.Enabled = IsAnyElementSelected;
-      rectangleSelectorToolButton.Enabled = shapesManager.Shapes.Any() && CurrentTab == Tab.Work;
+      if (rectangleSelectorToolButton != null)
+        rectangleSelectorToolButton.Enabled = shapesManager.Shapes.Any() && CurrentTab == Tab.Work;
       // The buttons are null while PrepareEditorTools is still building them, which is when the
       // base class can already call this method.
       if (removeRectangleToolButton != null)
