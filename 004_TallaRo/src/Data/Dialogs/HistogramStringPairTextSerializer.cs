@@ -13,7 +13,7 @@ namespace TallaRo.Data.Dialogs
     /// Holds named histograms and stores them as one Base64 text block, so the list can sit as a
     /// single text node inside XML.
     /// </summary>
-    public class HistogramStringPairTextSerializer
+    public class HistogramStringPairTextSerializer : IXmlSerializable
     {
         public XmlSchema GetSchema()
         {
@@ -96,7 +96,9 @@ namespace TallaRo.Data.Dialogs
             // Reads the element's text content and then advances past the element so the caller's
             // reader continues after it.
             var text = reader.ReadString();
-            ReadFromString(text);
+            // An empty node, as stored while the pairs were not written, leaves the list empty.
+            if (text.Length != 0)
+                ReadFromString(text);
             reader.Read();
         }
 
