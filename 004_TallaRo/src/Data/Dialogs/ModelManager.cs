@@ -334,27 +334,46 @@ namespace TallaRo.Data.Dialogs
 							}
 							else
 							{
-								if (_grayModel == null)
-									_grayModel = new GrayModel();
+								var grayModel = new GrayModel();
 
 								BravaRex.Point2D point2d = default(BravaRex.Point2D);
-								AVL.CreateGrayModel(sourceImage, region, referenceFrame, minLevel, maxLevel, minAngle, maxAngle, anglePrec, minScale, maxScale, scalePrec, _grayModel, ref point2d, trainImages);
+								AVL.CreateGrayModel(sourceImage, region, referenceFrame, minLevel, maxLevel, minAngle, maxAngle, anglePrec, minScale, maxScale, scalePrec, grayModel, ref point2d, trainImages);
 								point2D = point2d;
+
+								lock (MSyncObject)
+								{
+									if (_grayModel != null)
+										_grayModel.Dispose();
+									_grayModel = grayModel;
+								}
 							}
 						}
 						else
 						{	
+							var edgeModel = Nullable.CreateSafe<EdgeModel>();
+							var edgeModel2 = Nullable.CreateSafe<EdgeModel2>();
+
 							if(this.isExperimental)
-								AVL.CreateEdgeModel2(sourceImage, region, referenceFrame, minLevel, maxLevel, sigma, threshold, hysteresis, minAngle, maxAngle, anglePrec, minScale, maxScale, scalePrec, edgeCompletness, _edgeModel2, out point2D, edges, outEdgesMoving);
+								AVL.CreateEdgeModel2(sourceImage, region, referenceFrame, minLevel, maxLevel, sigma, threshold, hysteresis, minAngle, maxAngle, anglePrec, minScale, maxScale, scalePrec, edgeCompletness, edgeModel2, out point2D, edges, outEdgesMoving);
 							else
-								AVL.CreateEdgeModel1(sourceImage, region, referenceFrame, minLevel, maxLevel, sigma, threshold, hysteresis, minAngle, maxAngle, anglePrec, minScale, maxScale, scalePrec, edgeCompletness, _edgeModel, out point2D, edges, outEdgesMoving);
+								AVL.CreateEdgeModel1(sourceImage, region, referenceFrame, minLevel, maxLevel, sigma, threshold, hysteresis, minAngle, maxAngle, anglePrec, minScale, maxScale, scalePrec, edgeCompletness, edgeModel, out point2D, edges, outEdgesMoving);
+
+							lock (MSyncObject)
+							{
+								if (_edgeModel != null)
+									_edgeModel.Dispose();
+								_edgeModel = edgeModel;
+								if (_edgeModel2 != null)
+									_edgeModel2.Dispose();
+								_edgeModel2 = edgeModel2;
+							}
 
 							// Returns pooled image memory to the system after edge model creation.
 							AVL.DischargeAVLImageMemoryPools();
 
 							// Only one of the two edge holders is filled by the call above, so
 							// checking both detects the case where neither produced a model.
-							if (!_edgeModel.HasValue && !_edgeModel2.HasValue)
+							if (!edgeModel.HasValue && !edgeModel2.HasValue)
 							{
 								point2D = null;
 								WasErrorOccurred = true;
