@@ -745,16 +745,15 @@ namespace TallaRo.Data.Dialogs.OcrEditors
                     try
                     {
                         BravaRexKit.AVL.RegionToImage(sample.Region, image);
+                        this.images.Add(ResizeBitmap(image.CreateBitmap(), ImageSize));
                     }
                     catch (Exception)
                     {
-                        // A sample whose region cannot be converted gets no bitmap and joins no
-                        // group, so it is never shown. images.Count then stays below
-                        // samples.Count, and OnPaint rebuilds on every paint while that holds.
-                        continue;
+                        // A sample whose region cannot be converted gets a blank bitmap, so
+                        // images stays aligned with samples by index and the sample stays in
+                        // its group where it can still be edited or removed.
+                        this.images.Add(new Bitmap(ImageSize.Width, ImageSize.Height));
                     }
-
-                    this.images.Add(ResizeBitmap(image.CreateBitmap(), ImageSize));
                 }
 
                 // Groups are matched by character, and the index of each sample is appended in
@@ -1257,8 +1256,8 @@ namespace TallaRo.Data.Dialogs.OcrEditors
                     if (e.ClipRectangle.IntersectsWith(new Rectangle(x, y, ImageSize.Width, ImageSize.Height)))
                     {
                         // The value in Images is an index into parent.images and parent.samples.
-                        // UpdateDataSet keeps these aligned by sample index, but it only adds a
-                        // bitmap when the region conversion succeeds.
+                        // UpdateDataSet keeps these aligned by sample index, adding a blank
+                        // bitmap when the region conversion fails.
                         e.Graphics.DrawImage(parent.images[pos], x, y);
                         // Selection is keyed by sample index (the value stored in Images), not by
                         // the position i within this group.
