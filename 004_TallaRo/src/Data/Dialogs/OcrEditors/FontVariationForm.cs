@@ -121,11 +121,13 @@ namespace TallaRo.Data.Dialogs.OcrEditors
         }
 
         /// <summary>
-        /// Closing only hides the form so it can be shown again with the same choices. The owner
+        /// A close by the user only hides the form so it can be shown again with the same choices. The owner
         /// has to dispose it.
         /// </summary>
         private void FontVariationForm_FormClosing(object sender, FormClosingEventArgs e)
         {
+            if (e.CloseReason != CloseReason.UserClosing)
+                return;
             Hide();
             e.Cancel = true;
         }
