@@ -624,8 +624,8 @@ namespace TallaRo.Data.Dialogs.OcrEditors
             if (updateInputText)
             {
                 textInput.Text = addText;
-                textInput.Mask = inputMask;
             }
+            textInput.Mask = inputMask;
             readText = addText;
             previewCanvas.Refresh();
             textInput.Refresh();
@@ -850,12 +850,12 @@ namespace TallaRo.Data.Dialogs.OcrEditors
         }
 
         /// <summary>
-        /// Indexes storedSesources by the selector index; the two match only while every resource
-        /// added a background image in SetResources.
+        /// Maps the selector index to the resource that added that background image in
+        /// SetResources, using the same filter.
         /// </summary>
         public List<IDataResource> GetResources()
         {
-            return new List<IDataResource> { storedSesources[backgroundSelector.SelectedIndex] };
+            return new List<IDataResource> { storedSesources.OfType<RegionArrayResource>().Where(r => r.RegionArray != null && r.RegionArray.Count != 0).ElementAt(backgroundSelector.SelectedIndex) };
         }
 
         /// <summary>
