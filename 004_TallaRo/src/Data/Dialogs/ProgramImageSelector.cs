@@ -117,9 +117,8 @@ namespace TallaRo.Data.Dialogs
         protected override void OnResize(EventArgs e)
         {
             // Number of whole columns that fit; with miniatureWidth 120 and itemMargin 5, a width
-            // of 400 gives 400 / 130 = 3. A width below one column gives 0, and Rows and
-            // GetIndexAtLocation then divide by zero.
-            itemsInRow = ClientSize.Width/(miniatureWidth + 2*itemMargin);
+            // of 400 gives 400 / 130 = 3. A width below one column still counts as one column.
+            itemsInRow = Math.Max(1, ClientSize.Width/(miniatureWidth + 2*itemMargin));
             UpdateContent();
             UpdateScrollbar();
             Invalidate();
