@@ -166,10 +166,10 @@ namespace TallaRo.Data.Dialogs
 
                 if (finishedArg.Finished)
                     Finish();
-
-                // Restarted even after Finish stopped it, so polling goes on until the window
-                // closes.
-                timer.Start();
+                else
+                    // Restarted only while the operation is not finished, so polling goes on
+                    // until the window closes.
+                    timer.Start();
             }
 
             if (cancelMode && TryCancel != null)
@@ -239,9 +239,8 @@ namespace TallaRo.Data.Dialogs
             // closes at once.
             if (deltaTime.TotalMilliseconds > MinimalTime)
             {
-                // A finished operation closes with Cancel here, but with OK through the end timer
-                // path.
-                UI.DialogResult = DialogResult.Cancel;
+                // A finished operation closes with OK here, as through the end timer path.
+                UI.DialogResult = DialogResult.OK;
                 UI.Close();
             }
             else
