@@ -191,7 +191,7 @@ namespace TallaRo.Data.Dialogs.RegionEditor
             {
                 TryRestoreShapeTool(rectToolButton);
                 TryRestoreShapeTool(ellipseToolButton);
-                TryRestoreShapeTool(panToolButton);
+                TryRestoreShapeTool(polygonToolButton);
             }
         }
 
@@ -579,7 +579,7 @@ namespace TallaRo.Data.Dialogs.RegionEditor
 
             // Activating any tool other than the edit tool ends the shape editing session. A
             // creator tool activated from code also gets its button checked here.
-            if (sender != editToolButton)
+            if (sender != editToolButton.Tool)
             {
                 ClearEditingTool();
 
