@@ -206,7 +206,7 @@ namespace TallaRo.Data.Dialogs
 			for (int i = index1; i != index2; i += increment)
 			{
 				int item = (int)ComboBox.Items[i];
-				if ((up && item >= value) || (!up && item <= value))
+				if ((up && item > value) || (!up && item < value))
 				{
 					break;
 				}
