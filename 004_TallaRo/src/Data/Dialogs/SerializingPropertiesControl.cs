@@ -583,13 +583,17 @@ namespace TallaRo.Data.Dialogs
                     }
                     // Type resolution order: GarmetraType attribute, then descriptor, then the CLR type
                     // mapping, and finally the OverridenPropertyType hook.
-                    string type1 = GetGarmetraTypeFromAttributes(member) ?? MapType(member.PropertyType.UnderlyingSystemType);
+                    var clrType = member.PropertyType.UnderlyingSystemType;
+                    var plainClrType = System.Nullable.GetUnderlyingType(clrType) ?? clrType;
+                    string type1 = GetGarmetraTypeFromAttributes(member) ?? (plainClrType == typeof(Color) ? null : MapType(clrType));
                     if (changeTypeMethod != null)
                     {
                         var str = GetOverridenString(newSource, changeTypeMethod, member);
                         if (str != null)
                             type1 = str;
                     }
+                    if (type1 == null)
+                        continue;
 
                     var property = CreateProperty(member.Name, type1, member.GetValue(newSource, null), defaultValue);
                     if (property == null)
