@@ -188,7 +188,7 @@ namespace TallaRo.Data.Dialogs.Tools
         public override bool OnMouseUp(MouseEventArgs e)
         {
             if (e.Button != MouseButtons.Left)
-                return base.OnMouseDown(e);
+                return base.OnMouseUp(e);
 
             // The end is taken again on release so the final scan uses the exact release point,
             // not the last move.
