@@ -68,9 +68,9 @@ namespace TallaRo.Data.Dialogs.Tools
                     using (var comp = new Region())
                     {
                         AVL.RegionComplement(region, comp);
-                        // Eight-direction connectivity, so blobs touching only at corners count as
-                        // one.
-                        AVL.SplitRegionIntoBlobs(comp, RegionConnectivity.EightDirections, 0, false, blobs);
+                        // Four-direction connectivity, so blobs touching only at corners stay
+                        // separate.
+                        AVL.SplitRegionIntoBlobs(comp, RegionConnectivity.FourDirections, 0, false, blobs);
                     }
                 }
                 else
