@@ -155,7 +155,7 @@ namespace TallaRo.Data.Dialogs.Tools
         /// </summary>
         private void RestoreBackground()
         {
-            var regionBuffer = BravaRex.Garmetra.Convert.ToRegion(buffer, true);
+            using (var regionBuffer = BravaRex.Garmetra.Convert.ToRegion(buffer, true))
             using (var restored = new BravaRex.Region())
             {
                 BravaRexKit.AVL.RegionComplement(regionBuffer, restored);
@@ -476,6 +476,7 @@ namespace TallaRo.Data.Dialogs.Tools
             // instead of the base modifier deleting it.
             if (e.KeyCode == Keys.Delete)
             {
+                if (KeyDown != null) KeyDown(this, e);
                 return;
             }
             if (KeyDown != null) KeyDown(this, e);
