@@ -131,12 +131,11 @@ namespace TallaRo.Data.Dialogs.Tools
             }
             else if (ToolBase.IsShiftPressed())
             {
-                int dx = Math.Abs(_x - rectStart.X);
-                int dy = Math.Abs(_y - rectStart.Y);
-                currentRect.X = rectStart.X - dx;
-                currentRect.Y = rectStart.Y - dy;
-                currentRect.Width = dx + dx;
-                currentRect.Height = dy + dy;
+                int d = GetControlledWidth(point);
+                currentRect.X = _x < rectStart.X ? rectStart.X - d : rectStart.X;
+                currentRect.Y = _y < rectStart.Y ? rectStart.Y - d : rectStart.Y;
+                currentRect.Width = d;
+                currentRect.Height = d;
             }
             else
             {
