@@ -608,7 +608,7 @@ namespace TallaRo.Shapes
             }
             else
             {            
-                var pcorners = GetCorners();
+                var pcorners = corners;
                 // Corners outside the range GDI can draw skip the whole paint, handles included.
                 if (pcorners.Any(p => !GDIHelper.IsPointValid(p)))
                     return;
