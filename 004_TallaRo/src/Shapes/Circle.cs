@@ -117,7 +117,7 @@ namespace TallaRo.Shapes
 
 	 public override RectangleF GetBoundingBox()
 		{
-			return new RectangleF(circle.Center.X - circle.Radius - Display.PointNeighbourhood, circle.Center.Y - circle.Radius - Display.PointNeighbourhood, circle.Radius + circle.Radius, circle.Radius + circle.Radius);
+			return new RectangleF(circle.Center.X - circle.Radius - Display.PointNeighbourhood, circle.Center.Y - circle.Radius - Display.PointNeighbourhood, 2f * (circle.Radius + Display.PointNeighbourhood), 2f * (circle.Radius + Display.PointNeighbourhood));
 		}
 
 		public override float GetPointDistance(PointF location)
