@@ -198,7 +198,7 @@ namespace TallaRo.Shapes
 
             items.AddRange(innerModifier.GetContextMenuItems(location, out allowMerge));
 
-            if (items.Count == 0 && IsShapeBrowsable(FittingShape.Axis))
+            if (items.Count == 0 && FittingShape != null && IsShapeBrowsable(FittingShape.Axis))
                 items.Add(new PropertiesToolStripItem(FittingShape.Axis));
 
             if (allowMerge && IsShapeBrowsable(Shape))
