@@ -190,7 +190,7 @@ namespace TallaRo.Shapes
 					{
 						JointsShape.InsertJoint(point);						
 					}
-					else if (Mode == JointModificationMode.Delete)
+					else if (Mode == JointModificationMode.Delete && GetControllerIndexAtLocation(point) != -1)
 					{
 						if (JointsShape.JointCount > JointsShape.MinimumJointCount)
 						{
@@ -236,7 +236,8 @@ namespace TallaRo.Shapes
 				if (selectionRect.Contains(JointsShape.Joints[index]))
 				{
 					result = true;
-					selectedControllers.Add(index);
+					if (!selectedControllers.Contains(index))
+						selectedControllers.Add(index);
 					if (actives == -1)
 						actives = index;
 				}
