@@ -88,7 +88,7 @@ namespace TallaRo.Shapes
 
 		public override Cursor GetCursorAt(PointF location)
 		{
-			if (GetControllerIndexAtLocation(location) == 1)
+			if (Line != null && GetControllerIndexAtLocation(location) == 1)
 				return Studio.Cursors.Rotate;
 			return System.Windows.Forms.Cursors.Arrow;
 		}
