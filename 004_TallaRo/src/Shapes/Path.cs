@@ -140,9 +140,9 @@ namespace TallaRo.Shapes
 		{	
 			distance = float.PositiveInfinity;
 			int nearestPoint = -1;
-			// In an open path the last point is left out by the loop bound, so it is never
-			// returned as the nearest point.
-			for (int i = 0; i < points.Count - (closed ? 0 : 1); ++i)
+			// Every point, the last point of an open path included, can be returned as the
+			// nearest point.
+			for (int i = 0; i < points.Count; ++i)
 			{
 				float d = Geometry.PointToPointDistance(points[i], location);
 				if (d < distance)
@@ -218,8 +218,10 @@ namespace TallaRo.Shapes
 
 		public void Import(BravaRex.Path data)
 		{
-			// The fields are written directly with no OnChanged, so no change event is raised and
-			// the cached length and segments are not cleared here.
+			// The fields are written directly with no OnChanged, so no change event is raised;
+			// the cached length and segments are cleared here.
+			length = float.NaN;
+			segmentCenters = null;
 			points.Clear();
 			points.AddRange(data.ToArray().Select(p => p.ToPointF()));
 			closed = data.Closed;
@@ -341,7 +343,7 @@ namespace TallaRo.Shapes
 			// The new joint is projected onto the first segment within PointNeighbourhood and
 			// inserted after its start. The modulo puts a joint on the closing segment at index 0.
 			// Nothing is inserted when no segment is near.
-			for (int i = 0; i < points.Count; ++i)
+			for (int i = 0; i < points.Count - (closed ? 0 : 1); ++i)
 				if (Geometry.PointToSegmentDistance(points[i], points[(i + 1) % points.Count], value) < Display.PointNeighbourhood)
 				{
 					value = Geometry.PointProjectionOntoLine(points[i], points[(i + 1) % points.Count], value);
