@@ -513,7 +513,7 @@ namespace TallaRo.Shapes
 
             if (allowUndo)
                 PushUndoableChange(new ShapeReplacedUndoStep(index, replacedShape));
-            OnShapeSetChanged(ShapeSetChange.Replaced);
+            OnShapeReplaced();
         }
 
         /// <summary>
