@@ -61,7 +61,7 @@ namespace Garmetra
                 byte* ptr = (byte*)Pointer + offset;
                 action(ptr, Math.Min(size, (Size - offset)));
             } else {
-                if (Data.Length != 0)
+                if (Data != null && Data.Length != 0)
                 {
                     if (offset < 0 || offset > Data.Length)
                     {
