@@ -119,7 +119,7 @@ namespace Garmetra
         @param value enumeration item name. */
         public Enum(Type type, string value) : base(type)
         {
-            this.selected = GetItemValue(value);
+            this.selected = GetRootType().asEnumType().IndexOf(value);
         }
 
         public override TypeKind TypeKind {
