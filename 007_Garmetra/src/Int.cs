@@ -108,7 +108,12 @@ namespace Garmetra
             }
             else if (other is Long)
             {
-                return TryAssignValue((int)other.asLong().Value);
+                long v = other.asLong().Value;
+                if (v < Min || v > Max)
+                {
+                    return false;
+                }
+                return TryAssignValue((int)v);
             }
             return false;
         }
