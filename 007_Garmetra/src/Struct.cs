@@ -193,7 +193,7 @@ namespace Garmetra
 
 		public override Data CloneDepth()
 		{
-			Struct @struct = new Struct(type);
+			Struct @struct = new Struct(type.Clone());
 			int fieldCount = @struct.FieldCount;
 			@struct.values = new List<Data>(fieldCount);
 			for (int i = 0; i < fieldCount; i++)
