@@ -62,6 +62,18 @@ namespace GenicamKit.UI
 			}
 		}
 
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing)
+			{
+				animationTimer.Stop();
+				animationTimer.Tick -= animationTimer_Tick;
+				animationTimer.Dispose();
+			}
+
+			base.Dispose(disposing);
+		}
+
 		#region Public properties
 
 		[DefaultValue(false), Browsable(false)]
