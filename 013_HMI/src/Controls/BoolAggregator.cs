@@ -61,6 +61,8 @@ namespace HMI.Controls
             {
                 throw new ArgumentNullException("container");
             }
+
+            container.Add(this);
         }
 
         /// <inheritdoc/>
