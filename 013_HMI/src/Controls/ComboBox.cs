@@ -137,7 +137,7 @@ namespace HMI.Controls
                 }
                 // Events are raised only after EndUpdate and after the flag is cleared, so
                 // handlers see the finished list.
-                if (changed)
+                if (changed && !initializing)
                 {
                     if (selectionValue >= 0)
                     {
