@@ -102,7 +102,7 @@ namespace HMI.Controls
         private static extern IntPtr SetWindowsHookEx(int idHook, HookHandlerDelegate lpfn, IntPtr hMod, uint dwThreadId);
 
         [DllImport("user32.dll", CharSet = CharSet.Auto, SetLastError = true)]
-        private static extern int CallNextHookEx(IntPtr hhk, int nCode, IntPtr wParam, ref KeyboardHookStruct lParam);
+        private static extern int CallNextHookEx(IntPtr hhk, int nCode, IntPtr wParam, KeyboardHookStruct lParam);
 
         [DllImport("user32.dll", CharSet = CharSet.Auto, SetLastError = true)]
         private static extern bool UnhookWindowsHookEx(IntPtr hhk);
@@ -254,7 +254,7 @@ namespace HMI.Controls
 
             // The event is always forwarded, so other hooks and the focused window still receive
             // the key.
-            return CallNextHookEx(this.hookId, nCode, wParam, ref lParam);
+            return CallNextHookEx(this.hookId, nCode, wParam, lParam);
         }
 
         private void OnKeyDown(int vkCode)
