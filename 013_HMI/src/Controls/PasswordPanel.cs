@@ -1294,7 +1294,7 @@ namespace HMI.Controls
 
 			var focus = ContainsFocus;
 
-			if ( lockAfterTimeout )
+			if ( lockAfterTimeout || lockWhenHidden )
 			{
 				StartIdleDetection();
 			}
@@ -1645,10 +1645,10 @@ namespace HMI.Controls
 						{
 							RequestLock();
 						}
-						else
+						else if ( !lockWhenHidden )
 						{
-							// With auto-lock off there is nothing left to measure, so the timer
-							// stops. LockWhenHidden is then no longer polled either.
+							// With auto-lock off and LockWhenHidden off there is nothing left to
+							// measure, so the timer stops.
 							StopIdleDetection();
 						}
 					}
