@@ -215,7 +215,7 @@ namespace HMI.Controls
 
 		// property for setting the header visibility according to the input
 		[HMIBrowsable(false)]
-		[DefaultValue(false)]
+		[DefaultValue(true)]
 		public bool HeaderVisible
 		{
 			get
