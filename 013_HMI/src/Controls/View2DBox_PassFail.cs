@@ -230,7 +230,7 @@ namespace HMI.Controls
     [Browsable(false)]
     [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
     [HMITranslatedDescriptionAttribute("Pass/Fail status of 7th primitive shown in preview.")]
-    [HMIPortProperty(HMIPortDirection.Output, SortingOrder = 71)]
+    [HMIPortProperty(HMIPortDirection.Input, SortingOrder = 71)]
     [GarmetraType("View2DStatus", IsNillable = true)]
     public View2DBoxStatus Status7 { get { return this.dataStatus[6]; } }
     #endregion
@@ -241,7 +241,8 @@ namespace HMI.Controls
     [Browsable(false)]
     [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
     [HMITranslatedDescriptionAttribute("Pass/Fail status of 8th primitive shown in preview.")]
-    [HMIPortProperty(HMIPortDirection.Output, SortingOrder = 81)]
+    [HMIPortProperty(HMIPortDirection.Input, SortingOrder = 81)]
+    [GarmetraType("View2DStatus", IsNillable = true)]
     public View2DBoxStatus Status8 { get { return this.dataStatus[7]; } }
     #endregion
     #region bool <-> FIXED9
@@ -251,7 +252,7 @@ namespace HMI.Controls
     [Browsable(false)]
     [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
     [HMITranslatedDescriptionAttribute("Pass/Fail status of 9th primitive shown in preview.")]
-    [HMIPortProperty(HMIPortDirection.Output, SortingOrder = 91)]
+    [HMIPortProperty(HMIPortDirection.Input, SortingOrder = 91)]
     [GarmetraType("View2DStatus", IsNillable = true)]
     public View2DBoxStatus Status9 { get { return this.dataStatus[8]; } }
     #endregion
@@ -262,7 +263,7 @@ namespace HMI.Controls
     [Browsable(false)]
     [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
     [HMITranslatedDescriptionAttribute("Pass/Fail status of 10th primitive shown in preview.")]
-    [HMIPortProperty(HMIPortDirection.Output, SortingOrder = 101)]
+    [HMIPortProperty(HMIPortDirection.Input, SortingOrder = 101)]
     [GarmetraType("View2DStatus", IsNillable = true)]
     public View2DBoxStatus Status10 { get { return this.dataStatus[9]; } }
     #endregion
@@ -273,7 +274,7 @@ namespace HMI.Controls
     [Browsable(false)]
     [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
     [HMITranslatedDescriptionAttribute("Pass/Fail status of 11th primitive shown in preview.")]
-    [HMIPortProperty(HMIPortDirection.Output, SortingOrder = 111)]
+    [HMIPortProperty(HMIPortDirection.Input, SortingOrder = 111)]
     [GarmetraType("View2DStatus", IsNillable = true)]
     public View2DBoxStatus Status11 { get { return this.dataStatus[10]; } }
     #endregion
@@ -284,7 +285,7 @@ namespace HMI.Controls
     [Browsable(false)]
     [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
     [HMITranslatedDescriptionAttribute("Pass/Fail status of 12th primitive shown in preview.")]
-    [HMIPortProperty(HMIPortDirection.Output, SortingOrder = 121)]
+    [HMIPortProperty(HMIPortDirection.Input, SortingOrder = 121)]
     [GarmetraType("View2DStatus", IsNillable = true)]
     public View2DBoxStatus Status12 { get { return this.dataStatus[11]; } }
     #endregion
@@ -295,7 +296,7 @@ namespace HMI.Controls
     [Browsable(false)]
     [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
     [HMITranslatedDescriptionAttribute("Pass/Fail status of 13th primitive shown in preview.")]
-    [HMIPortProperty(HMIPortDirection.Output, SortingOrder = 131)]
+    [HMIPortProperty(HMIPortDirection.Input, SortingOrder = 131)]
     [GarmetraType("View2DStatus", IsNillable = true)]
     public View2DBoxStatus Status13 { get { return this.dataStatus[12]; } }
     #endregion
@@ -306,7 +307,7 @@ namespace HMI.Controls
     [Browsable(false)]
     [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
     [HMITranslatedDescriptionAttribute("Pass/Fail status of 14th primitive shown in preview.")]
-    [HMIPortProperty(HMIPortDirection.Output, SortingOrder = 141)]
+    [HMIPortProperty(HMIPortDirection.Input, SortingOrder = 141)]
     [GarmetraType("View2DStatus", IsNillable = true)]
     public View2DBoxStatus Status14 { get { return this.dataStatus[13]; } }
     #endregion
@@ -317,7 +318,7 @@ namespace HMI.Controls
     [Browsable(false)]
     [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
     [HMITranslatedDescriptionAttribute("Pass/Fail status of 15th primitive shown in preview.")]
-    [HMIPortProperty(HMIPortDirection.Output, SortingOrder = 151)]
+    [HMIPortProperty(HMIPortDirection.Input, SortingOrder = 151)]
     [GarmetraType("View2DStatus", IsNillable = true)]
     public View2DBoxStatus Status15 { get { return this.dataStatus[14]; } }
     #endregion
@@ -328,7 +329,7 @@ namespace HMI.Controls
     [Browsable(false)]
     [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
     [HMITranslatedDescriptionAttribute("Pass/Fail status of 16th primitive shown in preview.")]
-    [HMIPortProperty(HMIPortDirection.Output, SortingOrder = 161)]
+    [HMIPortProperty(HMIPortDirection.Input, SortingOrder = 161)]
     [GarmetraType("View2DStatus", IsNillable = true)]
     public View2DBoxStatus Status16 { get { return this.dataStatus[15]; } }
     #endregion
