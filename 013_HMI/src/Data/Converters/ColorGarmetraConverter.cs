@@ -172,8 +172,9 @@ namespace HMI.Data.Converters
 			dataStruct["X"].asFloat().Value = color.R;
 			dataStruct["Y"].asFloat().Value = color.G;
 			dataStruct["Z"].asFloat().Value = color.B;
-			// W is always written as 0.
-			dataStruct["W"].asFloat().Value = 0;
+			// W, when present, is written as 0.
+			if (destinationData.GetRootType().asStructType().HasFieldOfKind("W", TypeKind.FLOAT))
+				dataStruct["W"].asFloat().Value = 0;
 		}
 
 		public bool ConvertFromGarmetra(Garmetra.Data sourceData, ref object destinationData)
