@@ -447,9 +447,12 @@ namespace HMI.Data
         /// <param name="provider">A provider of the property, or null for a direct property.</param>
         public void AddComponent(object component, string propertyName, IComponent provider)
         {
-            // Components added after the pin type has been resolved never get InitConverter
-            // called, and their SetData would dereference a null converter.
-            components.Add(new ComponentBinder(component, propertyName, provider));
+            // Components added after the pin type has been resolved get their converter
+            // initialized here, since Update will not call InitConverter again.
+            ComponentBinder binder = new ComponentBinder(component, propertyName, provider);
+            if (pinType != null)
+                binder.InitConverter(pinType);
+            components.Add(binder);
         }
 
         /// <summary>
@@ -504,8 +507,16 @@ namespace HMI.Data
                 if (pinType == null)
                     throw new Exception("Unable to read filter output type.");
                 // update converter data type
-                foreach (ComponentBinder component in components)
-                    component.InitConverter(pinType);
+                try
+                {
+                    foreach (ComponentBinder component in components)
+                        component.InitConverter(pinType);
+                }
+                catch
+                {
+                    pinType = null;
+                    throw;
+                }
             }
             // Get macro instance output
             using (PortStreamRef item = Executor.LockOutputStream(instancePointer, pinIndex, macroInstanceId, pinType, -1))
