@@ -137,7 +137,7 @@ namespace HMI.Data
 					var data = str["Data"].asBlob();
 					if (data.Pointer != IntPtr.Zero)
 						item.SetPointCloud((void*)data.Pointer, data.Size, w, h);
-					else if (data.Data != null && data.Data.Length >= data.Size)
+					else if (data.Data != null && data.Data.Length > 0 && data.Data.Length >= data.Size)
 						fixed (byte* pointer = &data.Data[0])
 							item.SetPointCloud((void*)pointer, data.Size, w, h);
 					else
@@ -162,7 +162,7 @@ namespace HMI.Data
 							str["ZOffset"].asDouble().Value,
 							str["ZScale"].asDouble().Value
 						);
-					else if (data.Data != null && data.Data.Length >= data.Size)
+					else if (data.Data != null && data.Data.Length > 0 && data.Data.Length >= data.Size)
 						fixed (byte* pointer = &data.Data[0])
 							item.SetSurface(
 								str["Width"].asInt().Value,
@@ -187,7 +187,7 @@ namespace HMI.Data
 					var data = str["Points"].asBlob();
 					if (data.Pointer != IntPtr.Zero)
 						item.SetPath((void*)data.Pointer, data.Size / 2 / 4, str["Closed"].asBool().Value);
-					else if (data.Data != null && data.Data.Length >= data.Size)
+					else if (data.Data != null && data.Data.Length > 0 && data.Data.Length >= data.Size)
 						fixed (byte* pointer = &data.Data[0])
 							item.SetPath((void*)pointer, data.Size / 2 / 4, str["Closed"].asBool().Value);
 					else
@@ -201,7 +201,7 @@ namespace HMI.Data
 					var data = str["Data"].asBlob();
 					if (data.Pointer != IntPtr.Zero)
 						item.SetRegion((void*)data.Pointer, data.Size, w, h);
-					else if (data.Data != null && data.Data.Length >= data.Size)
+					else if (data.Data != null && data.Data.Length > 0 && data.Data.Length >= data.Size)
 						fixed (byte* pointer = &data.Data[0])
 							item.SetRegion((void*)pointer, data.Size, w, h);
 					else
@@ -368,7 +368,7 @@ namespace HMI.Data
 							var data = str["Points"].asBlob();
 							if (data.Pointer != IntPtr.Zero)
 								item.SetPathArrayItem(i, (void*)data.Pointer, data.Size / 2 / 4, str["Closed"].asBool().Value);
-							else if (data.Data != null && data.Data.Length >= data.Size)
+							else if (data.Data != null && data.Data.Length > 0 && data.Data.Length >= data.Size)
 								fixed (byte* pointer = &data.Data[0])
 									item.SetPathArrayItem(i, (void*)pointer, data.Size / 2 / 4, str["Closed"].asBool().Value);
 							else
@@ -388,7 +388,7 @@ namespace HMI.Data
 							var data = str["Data"].asBlob();
 							if (data.Pointer != IntPtr.Zero)
 								item.SetRegionArrayItem(i, (void*)data.Pointer, data.Size, w, h);
-							else if (data.Data != null && data.Data.Length >= data.Size)
+							else if (data.Data != null && data.Data.Length > 0 && data.Data.Length >= data.Size)
 								fixed (byte* pointer = &data.Data[0])
 									item.SetRegionArrayItem(i, (void*)pointer, data.Size, w, h);
 							else
