@@ -334,7 +334,16 @@ namespace HMI
 
 			foreach (XmlElement property in propertyNodes)
 			{
-				IComponent propertyComponent = ReadProviderAttribute(property);
+				IComponent propertyComponent;
+				try
+				{
+					propertyComponent = ReadProviderAttribute(property);
+				}
+				catch (Exception exc)
+				{
+					HMILogger.FormatError("Error while deserializing property \"{0}\" of HMI component \"{1}\". {2}", property.Name, GetComponentDisplayName(obj), exc.Message);
+					continue;
+				}
 				PropertyDescriptor p = PropertyHelper.GetProperty(pdc, property.Name, propertyComponent);
 
 				if (p == null)
