@@ -103,7 +103,6 @@ namespace HMI
                         controlsProvider = type;
                         if (convertersProvider != null)
                             break;
-                        continue;
                     }
                     
                     if (convertersProvider == null && !type.IsAbstract && typeof(IUserGarmetraConvertersProvider).IsAssignableFrom(type))
