@@ -234,8 +234,8 @@ namespace HMI.VirtualKeyboard
                     {
                         case WM_ACTIVATE:
                             // Only the low word of wParam is meant to hold the activation state.
-                            // Comparing the full value assumes the high word is zero.
-                            var wparam = ((IntPtr)msg->wParam).ToInt32();
+                            // The high word carries the minimized state and is masked off.
+                            var wparam = ((IntPtr)msg->wParam).ToInt64() & 0xFFFF;
                             if (wparam == WA_ACTIVE || wparam == WA_CLICKACTIVE)
                             {
                                 m_isInputActive = true;
