@@ -56,6 +56,7 @@ namespace TallaRo.Controls
                     else
                     {
                         text = value;
+                        isDirty = true;
                         OnTextChanged();
                         OnChanged();
                     }
