@@ -70,9 +70,14 @@ namespace TallaRo.Controls
                 result.Format += formatHandlers;
                 result.FormattingEnabled = true;
             }
-            // The cast fails with an exception when T is a value type and the combo has no
-            // selection, because SelectedItem is then null.
-            result.Leave += (s, e) => SelectedItem = (T)(s as ComboBox).SelectedItem;
+            // When T is a value type and the combo has no selection, SelectedItem is null and the
+            // current value is kept.
+            result.Leave += (s, e) =>
+            {
+                object item = (s as ComboBox).SelectedItem;
+                if (item != null || default(T) == null)
+                    SelectedItem = (T)item;
+            };
             result.KeyDown += (s, e) =>
             {
                 ComboBox cb = s as ComboBox;
