@@ -1106,7 +1106,7 @@ namespace TallaRo.Controls
                                     row2.Selected = false;
                                 }
 
-                                selectionChanged |= oldSelected != objectRow.Selected;
+                                selectionChanged |= oldSelected != row2.Selected;
                             }
                         }
                         else
@@ -1759,7 +1759,7 @@ namespace TallaRo.Controls
         /// </summary>
         private int GetRowIndex(Point location)
         {
-            if (HeadersRow.Bounds.Top <= location.Y && location.Y < HeadersRow.Bounds.Bottom)
+            if (HeadersRow.Visible && HeadersRow.Bounds.Top <= location.Y && location.Y < HeadersRow.Bounds.Bottom)
             {
                 return -1;
             }
@@ -1767,7 +1767,7 @@ namespace TallaRo.Controls
             location = PointToContent(location);
             // For example, content Y 130 with a header height of 20 and RowHeight 22 gives
             // (110)/22 = row 5.
-            return (location.Y - HeadersRow.Bounds.Height) / RowHeight;
+            return (location.Y - HeadersHeight) / RowHeight;
         }
         private IGridColumn GetColumn(Point location)
         {
