@@ -35,9 +35,9 @@ namespace TallaRo.Results
 
       /// <summary>
       /// True only for the default instance, whose name is null and index 0; an index element built
-      /// with 0 has an empty name and also reports empty.
+      /// with 0 has an empty name and does not report empty.
       /// </summary>
-      public bool IsEmpty => string.IsNullOrEmpty( PropertyName ) && arrayIndex == 0;
+      public bool IsEmpty => PropertyName == null && arrayIndex == 0;
 
       #endregion properties
 
@@ -265,7 +265,7 @@ namespace TallaRo.Results
          }
 
          // Reached when at most one side is empty; a default path here has a null list.
-         return elements.SequenceEqual( path.elements );
+         return !IsEmpty && !path.IsEmpty && elements.SequenceEqual( path.elements );
       }
 
       public static bool Equals( PropertyPath lhs, PropertyPath rhs )
@@ -313,7 +313,7 @@ namespace TallaRo.Results
       /// <param name="other">Path to be added.</param>
       public PropertyPath Append( PropertyPath other )
       {
-         return new PropertyPath( elements.Concat( other.Elements ) );
+         return new PropertyPath( ( elements ?? Enumerable.Empty<PropertyPathElement>() ).Concat( other.Elements ?? Enumerable.Empty<PropertyPathElement>() ) );
       }
 
       /// <summary>
@@ -360,7 +360,7 @@ namespace TallaRo.Results
          List<string>.Enumerator pathEnumerator = stringPath.GetEnumerator();
          // Elements are skipped while they match the given segments in order; matching stops at
          // the first difference or when segments run out, so a partial prefix is also removed.
-         return new PropertyPath( elements.SkipWhile( element => pathEnumerator.MoveNext() && element.ToString().Equals( pathEnumerator.Current ) ) );
+         return new PropertyPath( ( elements ?? Enumerable.Empty<PropertyPathElement>() ).SkipWhile( element => pathEnumerator.MoveNext() && element.ToString().Equals( pathEnumerator.Current ) ) );
       }
 
       /// <summary>
@@ -423,8 +423,8 @@ namespace TallaRo.Results
                return true;
             }
 
-            // Only the first partial match is tried: once matching has begun, any mismatch ends
-            // the search with false, so ["a","x","a","b"] does not contain ["a","b"].
+            // After a partial match, a mismatch restarts matching one element after where it
+            // began, so ["a","x","a","b"] contains ["a","b"].
             if ( elements[ i ].Equals( other.elements[ pathToCheckCurrentIdx ] ) )
             {
                hasStarted = true;
@@ -439,7 +439,9 @@ namespace TallaRo.Results
             {
                if ( hasStarted )
                {
-                  return false;
+                  i -= pathToCheckCurrentIdx;
+                  pathToCheckCurrentIdx = 0;
+                  hasStarted = false;
                }
             }
          }
