@@ -608,6 +608,8 @@ namespace BravaRex
                 selriren.ScanMap* iter3 = rhs.GetNativeRef();
                 bool iter0 = Module1.TestScanMapEqual(iter2, iter3);
                 bool iter1 = iter0;
+                GC.KeepAlive(this); // Protect from gc during P/Invoke calls
+                GC.KeepAlive(rhs); // Protect from gc during P/Invoke calls
                 return iter1;
             }
             else

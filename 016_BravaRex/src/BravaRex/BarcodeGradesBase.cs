@@ -32,7 +32,10 @@ namespace BravaRex
 			}
 			else if (GetNativePtr() != null && rhs.GetNativePtr() != null)
 			{
-				return Module1.TestBarcodeGradesEqual(GetNativeRef(), rhs.GetNativeRef());
+				bool equal = Module1.TestBarcodeGradesEqual(GetNativeRef(), rhs.GetNativeRef());
+				GC.KeepAlive(this);
+				GC.KeepAlive(rhs);
+				return equal;
 			}
 			GC.KeepAlive(this);
 			return false;

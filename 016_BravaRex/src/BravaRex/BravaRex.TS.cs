@@ -311,6 +311,8 @@ namespace BravaRex
                     this.GetNativeRef(),
                     otherRef.GetNativeRef()
                 );
+                GC.KeepAlive(this);
+                GC.KeepAlive(otherRef);
                 return tmp;
             }
 
@@ -1114,6 +1116,8 @@ namespace BravaRex
                     this.GetNativeRef(),
                     otherRef.GetNativeRef()
                 );
+                GC.KeepAlive(this);
+                GC.KeepAlive(otherRef);
                 return tmp;
             }
 

@@ -32,8 +32,10 @@ namespace BravaRex {
 			if (GetNativePtr() != null && handle.GetNativePtr() != null) {
 				selriren.PointCloudCoordinateTransform* lhs = GetNativeRef();
 				selriren.PointCloudCoordinateTransform* rhs = handle.GetNativeRef();
-				// This return path skips the KeepAlive below.
-				return NativeModule.PointCloudCoordinateTransformEquals(lhs, rhs);
+				bool equal = NativeModule.PointCloudCoordinateTransformEquals(lhs, rhs);
+				GC.KeepAlive(this);
+				GC.KeepAlive(handle);
+				return equal;
 			}
 			GC.KeepAlive(this);
 			return false;

@@ -177,9 +177,10 @@ namespace BravaRex {
 				var _lhs = GetNativeRef();
 				var _rhs = lhs.GetNativeRef();
 
-				// This returns before the KeepAlive below, so this wrapper is not kept reachable
-				// across the native comparison.
-				return Module1.abz(_lhs, _rhs);
+				var _retVal = Module1.abz(_lhs, _rhs);
+				System.GC.KeepAlive(this);
+				System.GC.KeepAlive(lhs);
+				return _retVal;
 			}
 			System.GC.KeepAlive(this);
 			return false;

@@ -28,7 +28,10 @@ namespace BravaRex
 			}
 			else if (GetNativePtr() != null && rhs.GetNativePtr() != null)
 			{
-				return Module1.TestFittingMapEqual(GetNativeRef(), rhs.GetNativeRef());
+				bool equal = Module1.TestFittingMapEqual(GetNativeRef(), rhs.GetNativeRef());
+				GC.KeepAlive(this);
+				GC.KeepAlive(rhs);
+				return equal;
 			}
 			GC.KeepAlive(this);
 			return false;

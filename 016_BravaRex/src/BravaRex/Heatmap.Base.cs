@@ -267,7 +267,10 @@ namespace BravaRex
                 
                 n = GetNativeRef();
                 nOther = t.GetNativeRef();
-                return(UnsafeMethods.HeatmapEquals(n, nOther));
+                bool result = UnsafeMethods.HeatmapEquals(n, nOther);
+                GC.KeepAlive(this);
+                GC.KeepAlive(t);
+                return(result);
             }
             
             GC.KeepAlive(this);

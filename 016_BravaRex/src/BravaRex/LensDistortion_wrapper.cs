@@ -67,7 +67,10 @@ namespace BravaRex
                         selriren.LensDistortion* ptr2 = otherNative.GetNativeRef();
                         // Content comparison is done by the native module, not by pointer
                         // identity.
-                        return NativeModule.AreEqual(ptr1, ptr2);
+                        bool equal = NativeModule.AreEqual(ptr1, ptr2);
+                        GC.KeepAlive(this);
+                        GC.KeepAlive(otherNative);
+                        return equal;
                     }                  
 
                 }

@@ -155,7 +155,10 @@ namespace BravaRex
 				selriren.Region * lptr = GetNativeRef();
 				selriren.Region * rptr = (selriren.Region *)rhs.GetNativeRef();
 				// Module1.zm compares the native regions' contents, not their addresses.
-				return Module1.zm(lptr, rptr);
+				bool equal = Module1.zm(lptr, rptr);
+				GC.KeepAlive(this);
+				GC.KeepAlive(rhs);
+				return equal;
 			}
 			GC.KeepAlive(this);
 			return false;
@@ -294,7 +297,10 @@ namespace BravaRex
 			{
 				selriren.CharacterSample * lptr = GetNativeRef();
 				selriren.CharacterSample * rptr = rhs.GetNativeRef();
-				return Module1.zn(lptr, rptr);
+				bool equal = Module1.zn(lptr, rptr);
+				GC.KeepAlive(this);
+				GC.KeepAlive(rhs);
+				return equal;
 			}
 			GC.KeepAlive(this);
 			return false;

@@ -43,7 +43,12 @@ public abstract class NativeComparableObject : NativeDataObject2
         // Only when both pointers are set does the native library decide; one null and one set
         // compare unequal.
         if (GetNativePtr() != null && wrapper.GetNativePtr() != null)
-            return NativeMethods.TestEdgeGoldenTemplateEqual(GetNativeRef(), wrapper.GetNativeRef());
+        {
+            bool equal = NativeMethods.TestEdgeGoldenTemplateEqual(GetNativeRef(), wrapper.GetNativeRef());
+            GC.KeepAlive(this);
+            GC.KeepAlive(wrapper);
+            return equal;
+        }
 
         // Keeps this instance reachable until after the pointer reads above.
         GC.KeepAlive(this);

@@ -24,7 +24,12 @@ namespace BravaRex
 			if (GetNativePtr() == null && otherObject.GetNativePtr() == null)
 				return true;
 			if (GetNativePtr() != null && otherObject.GetNativePtr() != null)
-				return Module1.ShapeRegion_Equals(GetNativeRef(), otherObject.GetNativeRef());
+			{
+				bool equal = Module1.ShapeRegion_Equals(GetNativeRef(), otherObject.GetNativeRef());
+				GC.KeepAlive(this);
+				GC.KeepAlive(otherObject);
+				return equal;
+			}
 			GC.KeepAlive(this);
 			return false;
 		}

@@ -42,7 +42,12 @@ public abstract class NativeEdgeModel2Comparable : NativeEdgeModel2Wrapper
 
         // Only two set pointers reach the native comparison; one null and one set compare unequal.
         if (GetNativePtr() != null && wrapper.GetNativePtr() != null)
-            return NativeMethods.TestEdgeModel2Equal(GetNativeRef(), wrapper.GetNativeRef());
+        {
+            bool equal = NativeMethods.TestEdgeModel2Equal(GetNativeRef(), wrapper.GetNativeRef());
+            GC.KeepAlive(this);
+            GC.KeepAlive(wrapper);
+            return equal;
+        }
 
         // Keeps this instance reachable until after the pointer reads above.
         GC.KeepAlive(this);

@@ -42,7 +42,12 @@ public abstract class NativeEdgeModelComparable : NativeEdgeModelWrapper
 
         // Only two set pointers reach the native comparison; one null and one set compare unequal.
         if (GetNativePtr() != null && wrapper.GetNativePtr() != null)
-            return NativeMethods.TestEdgeModelEqual(GetNativeRef(), wrapper.GetNativeRef());
+        {
+            bool equal = NativeMethods.TestEdgeModelEqual(GetNativeRef(), wrapper.GetNativeRef());
+            GC.KeepAlive(this);
+            GC.KeepAlive(wrapper);
+            return equal;
+        }
 
         // Keeps this instance reachable until after the pointer reads above.
         GC.KeepAlive(this);

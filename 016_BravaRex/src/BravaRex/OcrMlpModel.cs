@@ -132,7 +132,10 @@ namespace BravaRex {
             if (GetNativePtr() != null && otherHandle.GetNativePtr() != null) {
                 var lhs = GetNativeRef();
                 var rhs = otherHandle.GetNativeRef();
-                return Module1.TestOcrMlpModelEqual(lhs, rhs);
+                bool equal = Module1.TestOcrMlpModelEqual(lhs, rhs);
+                GC.KeepAlive(this);
+                GC.KeepAlive(otherHandle);
+                return equal;
             }
             // Keeps this wrapper reachable until the native comparison ends, so its finalizer
             // cannot free the pointer during the call.

@@ -38,7 +38,10 @@ public abstract class OcrSvmModelBase : OcrSvmNativeBase
 			selriren.OcrSvmModel* left = this.GetNativeRef();
 			selriren.OcrSvmModel* right = rhs.GetNativeRef();
 
-			return Module1.TestOcrSvmModelEqual(left, right);
+			bool equal = Module1.TestOcrSvmModelEqual(left, right);
+			GC.KeepAlive(this);
+			GC.KeepAlive(rhs);
+			return equal;
 		}
 		GC.KeepAlive(this);
 

@@ -37,7 +37,10 @@ public abstract class OrganicModelBase : OrganicNativeBase
 			selriren.OrganicModel* right = rhs.GetNativeRef();
 
 			// Arguments go right, left, matching the order used by OrganicModel.Equals.
-			return Module1.TestOrganicModelEqual(right, left);
+			bool equal = Module1.TestOrganicModelEqual(right, left);
+			GC.KeepAlive(this);
+			GC.KeepAlive(rhs);
+			return equal;
 		}
 		GC.KeepAlive(this);
 

@@ -36,7 +36,10 @@ public abstract class PathFittingFieldBase : PathFittingHandleBase
 			selriren.PathFittingField* left = this.GetNativeRef();
 			selriren.PathFittingField* right = rhs.GetNativeRef();
 
-			return Module1.aju(left, right);
+			bool equal = Module1.aju(left, right);
+			GC.KeepAlive(this);
+			GC.KeepAlive(rhs);
+			return equal;
 		}
 		GC.KeepAlive(this);
 

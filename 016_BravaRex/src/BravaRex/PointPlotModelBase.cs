@@ -48,6 +48,8 @@ public abstract class PointPlotModelBase: NativePointPlotHandle {
             selriren.GoPointPlot * otherPtr = otherPlot.GetNativeRef();
             // Two live plots are compared by the native test, not by address.
             Boolean result = Module1.bul(thisPtr, otherPtr);
+            GC.KeepAlive(this);
+            GC.KeepAlive(otherPlot);
             return result;
         }
         else 

@@ -46,6 +46,8 @@ public abstract class ProfileModelBase: NativeProfileHandle {
             selriren.GoProfile * otherPtr = otherProfile.GetNativeRef();
             // Two live profiles are compared by the native test, not by address.
             Boolean result = Module1.buw(thisPtr, otherPtr);
+            GC.KeepAlive(this);
+            GC.KeepAlive(otherProfile);
             return result;
         }
         else 

@@ -37,6 +37,8 @@ namespace BravaRex
                 selriren.QRCode *lhs = GetNativeRef();
                 selriren.QRCode *rhs = myOther.GetNativeRef();
                 bool res = Module1.aln(lhs, rhs);
+                GC.KeepAlive(this);
+                GC.KeepAlive(myOther);
                 return (res);
             }
             GC.KeepAlive(this);

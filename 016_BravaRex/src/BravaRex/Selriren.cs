@@ -135,7 +135,10 @@ namespace BravaRex {
             if (GetNativePtr() != null && otherHandle.GetNativePtr() != null) {
                 var lhs = GetNativeRef();
                 var rhs = otherHandle.GetNativeRef();
-                return Module1.TestMlpModelEqual(lhs, rhs);
+                bool equal = Module1.TestMlpModelEqual(lhs, rhs);
+                GC.KeepAlive(this);
+                GC.KeepAlive(otherHandle);
+                return equal;
             }
             // Keeps this wrapper alive until the native comparison is done, so a finalizer cannot
             // free the pointer in the middle.

@@ -29,6 +29,8 @@ namespace BravaRex
                 selriren.SpatialMap *lhs = GetNativeRef();
                 selriren.SpatialMap *rhs = myOther.GetNativeRef();
                 bool res = Module1.TestSpatialMapEqual(lhs, rhs);
+                GC.KeepAlive(this);
+                GC.KeepAlive(myOther);
                 return (res);
             }
             GC.KeepAlive(this);

@@ -17,7 +17,12 @@ namespace BravaRex
       if (GetNativePtr() == null && other_casted.GetNativePtr() == null)
         return true;
       if (GetNativePtr() != null && other_casted.GetNativePtr() != null)
-        return Module1.xa(this.GetNativeRef(), other_casted.GetNativeRef());
+      {
+        bool equal = Module1.xa(this.GetNativeRef(), other_casted.GetNativeRef());
+        System.GC.KeepAlive(this);
+        System.GC.KeepAlive(other_casted);
+        return equal;
+      }
       System.GC.KeepAlive(this);
       return false;
     }
@@ -47,7 +52,12 @@ namespace BravaRex
       if (GetNativePtr() == null && other_casted.GetNativePtr() == null)
         return true;
       if (GetNativePtr() != null && other_casted.GetNativePtr() != null)
-        return Module1.wz(this.GetNativeRef(), other_casted.GetNativeRef());
+      {
+        bool equal = Module1.wz(this.GetNativeRef(), other_casted.GetNativeRef());
+        System.GC.KeepAlive(this);
+        System.GC.KeepAlive(other_casted);
+        return equal;
+      }
       System.GC.KeepAlive(this);
       return false;
     }
@@ -73,7 +83,12 @@ namespace BravaRex
       if (GetNativePtr() == null && other_casted.GetNativePtr() == null)
         return true;
       if (GetNativePtr() != null && other_casted.GetNativePtr() != null)
-        return Module1.xd(this.GetNativeRef(), other_casted.GetNativeRef());
+      {
+        bool equal = Module1.xd(this.GetNativeRef(), other_casted.GetNativeRef());
+        System.GC.KeepAlive(this);
+        System.GC.KeepAlive(other_casted);
+        return equal;
+      }
       System.GC.KeepAlive(this);
       return false;
     }
@@ -100,7 +115,12 @@ namespace BravaRex
       if (GetNativePtr() == null && other_casted.GetNativePtr() == null)
         return true;
       if (GetNativePtr() != null && other_casted.GetNativePtr() != null)
-        return Module1.xe(this.GetNativeRef(), other_casted.GetNativeRef());
+      {
+        bool equal = Module1.xe(this.GetNativeRef(), other_casted.GetNativeRef());
+        System.GC.KeepAlive(this);
+        System.GC.KeepAlive(other_casted);
+        return equal;
+      }
       System.GC.KeepAlive(this);
       return false;
     }

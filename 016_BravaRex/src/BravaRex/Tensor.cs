@@ -141,7 +141,10 @@ namespace BravaRex
                 {
                     selriren.Tensor* _left = GetNativeRef();
                     selriren.Tensor* _right = casted.GetNativeRef();
-                    return Module1.TestTensorEqual(_left, _right);
+                    bool equal = Module1.TestTensorEqual(_left, _right);
+                    GC.KeepAlive(this);
+                    GC.KeepAlive(casted);
+                    return equal;
                 }
 			}
 			GC.KeepAlive(this);

@@ -149,7 +149,10 @@ namespace BravaRex
                 {
                     selriren.SvmModel* _left = GetNativeRef();
                     selriren.SvmModel* _right = casted.GetNativeRef();
-                    return Module1.TestSvmModelEqual(_left, _right);
+                    bool equal = Module1.TestSvmModelEqual(_left, _right);
+                    GC.KeepAlive(this);
+                    GC.KeepAlive(casted);
+                    return equal;
                 }
 			}
 			GC.KeepAlive(this);

@@ -117,7 +117,10 @@ namespace BravaRex
                 {
                     selriren.TensorFormat* _left = GetNativeRef();
                     selriren.TensorFormat* _right = casted.GetNativeRef();
-                    return Module1.TestTensorFormatEqual(_left, _right);
+                    bool equal = Module1.TestTensorFormatEqual(_left, _right);
+                    GC.KeepAlive(this);
+                    GC.KeepAlive(casted);
+                    return equal;
                 }
 			}
 			GC.KeepAlive(this);

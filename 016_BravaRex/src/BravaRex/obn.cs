@@ -740,7 +740,10 @@ namespace BravaRex
                     var thisPtr =  this.GetNativeRef();
                     var thatPtr = that.GetNativeRef();
 
-                    return global::Module1.TestCOMModelEqual(thisPtr,thatPtr);
+                    bool equal = global::Module1.TestCOMModelEqual(thisPtr,thatPtr);
+                    GC.KeepAlive(this);
+                    GC.KeepAlive(that);
+                    return equal;
                 }
                 else
                 {
@@ -1031,7 +1034,10 @@ namespace BravaRex
                     var thisPtr =  this.GetNativeRef();
                     var thatPtr = that.GetNativeRef();
 
-                    return global::Module1.TestCOMModelFullEqual(thisPtr,thatPtr);
+                    bool equal = global::Module1.TestCOMModelFullEqual(thisPtr,thatPtr);
+                    GC.KeepAlive(this);
+                    GC.KeepAlive(that);
+                    return equal;
                 }
                 else
                 {
@@ -1314,7 +1320,10 @@ namespace BravaRex
                     var thisPtr =  this.GetNativeRef();
                     var thatPtr = that.GetNativeRef();
 
-                    return global::Module1.ConfusionTableIsEqual(thisPtr,thatPtr);
+                    bool equal = global::Module1.ConfusionTableIsEqual(thisPtr,thatPtr);
+                    GC.KeepAlive(this);
+                    GC.KeepAlive(that);
+                    return equal;
                 }
                 else
                 {
