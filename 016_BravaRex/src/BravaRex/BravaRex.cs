@@ -543,7 +543,7 @@ namespace BravaRex
 		public static bool operator == (ClassConfidence lhs, ClassConfidence rhs)
 		{
 			// Class names are compared by string value. Two null names count as equal here,
-			// whereas Equals throws when the name is null.
+			// as they do in Equals.
 			return (lhs.m_className == rhs.m_className) && (lhs.m_confidence == rhs.m_confidence);
 		}
 
@@ -571,9 +571,8 @@ namespace BravaRex
 
 		public override int GetHashCode ()
 		{
-			// This throws NullReferenceException when the class name is null, for example in a
-			// default-constructed instance.
-			return m_className.GetHashCode() ^ m_confidence.GetHashCode();
+			// A null class name, for example in a default-constructed instance, hashes as 0.
+			return (m_className == null ? 0 : m_className.GetHashCode()) ^ m_confidence.GetHashCode();
 		}
 
 		public override string ToString ()
@@ -590,8 +589,8 @@ namespace BravaRex
 
 		public bool Equals (ClassConfidence other)
 		{
-			// The string's own Equals is used, so a null class name on this side throws.
-			return m_className.Equals(other.m_className) && m_confidence.Equals(other.m_confidence);
+			// The static string Equals is used, so null class names compare without throwing.
+			return string.Equals(m_className, other.m_className) && m_confidence.Equals(other.m_confidence);
 		}
 
 		#endregion
@@ -664,9 +663,8 @@ namespace BravaRex
 		{
 			if (other == null) return false;
 
-			// A null class name on this instance throws, while a null on the other side just
-			// compares unequal.
-			return m_rectangle.Equals(other.m_rectangle) && m_className.Equals(other.m_className) && m_score.Equals(other.m_score);
+			// Null class names compare without throwing; two nulls are equal.
+			return m_rectangle.Equals(other.m_rectangle) && string.Equals(m_className, other.m_className) && m_score.Equals(other.m_score);
 		}
 
 		[return: MarshalAs(UnmanagedType.I1)]
@@ -682,8 +680,8 @@ namespace BravaRex
 
 		public override int GetHashCode ()
 		{
-			// This throws when the class name is null.
-			return m_rectangle.GetHashCode() ^ m_className.GetHashCode() ^ m_score.GetHashCode();
+			// A null class name hashes as 0.
+			return m_rectangle.GetHashCode() ^ (m_className == null ? 0 : m_className.GetHashCode()) ^ m_score.GetHashCode();
 		}
 
 		#region private implementations
@@ -850,9 +848,9 @@ namespace BravaRex
 		{
 			if (other == null) return false;
 
-			// A null model directory on this instance throws. For nullable devices, null equals
+			// Null model directories compare without throwing. For nullable devices, null equals
 			// null.
-			return m_modelDirectory.Equals(other.m_modelDirectory) && m_targetDevice.Equals(other.m_targetDevice);
+			return string.Equals(m_modelDirectory, other.m_modelDirectory) && m_targetDevice.Equals(other.m_targetDevice);
 		}
 
 		[return: MarshalAs(UnmanagedType.I1)]
@@ -868,8 +866,8 @@ namespace BravaRex
 
 		public override int GetHashCode ()
 		{
-			// This throws when the model directory is null. A null device hashes to 0.
-			return m_modelDirectory.GetHashCode() ^ m_targetDevice.GetHashCode();
+			// A null model directory and a null device both hash to 0.
+			return (m_modelDirectory == null ? 0 : m_modelDirectory.GetHashCode()) ^ m_targetDevice.GetHashCode();
 		}
 
 		#region private implementations

@@ -25,8 +25,8 @@ namespace BravaRex {
 			if (other == null)
 				return false;
 
-			// m_text.Equals throws NullReferenceException when this object's text is null.
-			return (m_position.Equals(other.m_position) && m_text.Equals(other.m_text) && m_type.Equals(other.m_type)) != false;
+			// Null texts compare without throwing; two nulls are equal.
+			return (m_position.Equals(other.m_position) && string.Equals(m_text, other.m_text) && m_type.Equals(other.m_type)) != false;
 		}
 
 		[return: MarshalAs(UnmanagedType.U1)]
@@ -43,9 +43,8 @@ namespace BravaRex {
 
 		public override int GetHashCode()
 		{
-			// The hash uses XOR over type, text and position. GetHashCode throws if the text is
-			// null.
-			var textHashCode = m_type.GetHashCode() ^ m_text.GetHashCode();
+			// The hash uses XOR over type, text and position. A null text hashes as 0.
+			var textHashCode = m_type.GetHashCode() ^ (m_text == null ? 0 : m_text.GetHashCode());
 			return m_position.GetHashCode() ^ textHashCode;
 		}
 

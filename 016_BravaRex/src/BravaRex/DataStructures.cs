@@ -582,9 +582,9 @@ namespace BravaRex
                 return false;
             }
 
-            // A null model directory throws NullReferenceException here when other is not null.
+            // Null model directories compare without throwing; two nulls are equal.
             return
-                m_modelDirectory.Equals(other.m_modelDirectory) &&
+                string.Equals(m_modelDirectory, other.m_modelDirectory) &&
                 m_targetDevice.Equals(other.m_targetDevice);
         }
 
@@ -614,9 +614,9 @@ namespace BravaRex
         /// </summary>
         public override int GetHashCode()
         {
-            // A null model directory also throws here, so such an instance cannot be hashed.
+            // A null model directory hashes as 0.
             return
-                m_modelDirectory.GetHashCode() ^
+                (m_modelDirectory == null ? 0 : m_modelDirectory.GetHashCode()) ^
                 m_targetDevice.GetHashCode();
         }
 
@@ -689,7 +689,7 @@ namespace BravaRex
             }
 
             return
-                m_modelDirectory.Equals(other.m_modelDirectory) &&
+                string.Equals(m_modelDirectory, other.m_modelDirectory) &&
                 m_targetDevice.Equals(other.m_targetDevice);
         }
 
@@ -720,7 +720,7 @@ namespace BravaRex
         public override int GetHashCode()
         {
             return
-                m_modelDirectory.GetHashCode() ^
+                (m_modelDirectory == null ? 0 : m_modelDirectory.GetHashCode()) ^
                 m_targetDevice.GetHashCode();
         }
 

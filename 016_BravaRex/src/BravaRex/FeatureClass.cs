@@ -36,8 +36,8 @@ namespace BravaRex
             if( ReferenceEquals( null, other ) ) {
                 return false;
             }
-            // A null name throws NullReferenceException here, and also in GetHashCode.
-            return m_name.Equals( other.m_name )
+            // Null names compare without throwing here, and hash as 0 in GetHashCode.
+            return string.Equals( m_name, other.m_name )
                 && m_color.Equals( other.m_color );
         }
         
@@ -58,7 +58,7 @@ namespace BravaRex
         public override
             int GetHashCode()
         {
-            return m_name.GetHashCode()
+            return (m_name == null ? 0 : m_name.GetHashCode())
                 ^ m_color.GetHashCode();
         }
         

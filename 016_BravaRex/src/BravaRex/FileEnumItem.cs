@@ -18,13 +18,12 @@ namespace BravaRex
         public override
             int GetHashCode()
         {
-            // Each string is hashed directly, so this throws NullReferenceException while path,
-            // name or extension is still null.
+            // A path, name or extension that is still null hashes as 0.
             return m_size.GetHashCode()
                 ^ m_date.GetHashCode()
-                ^ m_path.GetHashCode()
-                ^ m_name.GetHashCode()
-                ^ m_ext.GetHashCode();
+                ^ (m_path == null ? 0 : m_path.GetHashCode())
+                ^ (m_name == null ? 0 : m_name.GetHashCode())
+                ^ (m_ext == null ? 0 : m_ext.GetHashCode());
         }
         
         public ulong Date

@@ -12,14 +12,14 @@ namespace BravaRex {
             m_score = score;
         }
         /// <summary>
-        /// Throws NullReferenceException when this object's m_value is null.
+        /// A null m_value equals only another null m_value.
         /// </summary>
         public bool Equals(OcrResult other) {
             if (other == null) {
                 return false;
             }
             return m_box.Equals(other.m_box)
-                && m_value.Equals(other.m_value)
+                && string.Equals(m_value, other.m_value)
                 && m_score.Equals(other.m_score);
         }
         public override bool Equals(object obj) {
@@ -33,9 +33,9 @@ namespace BravaRex {
             return Equals((OcrResult)obj);
         }
         public override int GetHashCode() {
-            // XOR of the field hashes; a null m_value makes this throw.
+            // XOR of the field hashes; a null m_value hashes as 0.
             return m_score.GetHashCode()
-                 ^ m_value.GetHashCode()
+                 ^ (m_value == null ? 0 : m_value.GetHashCode())
                  ^ m_box.GetHashCode();
         }
         /// <summary>

@@ -21,9 +21,9 @@ namespace BravaRex
 		{
 			if (other is null)
 				return false;
-			// A null model directory throws here; the nullable device compares equal when both
+			// Null model directories compare equal here; the nullable device compares equal when both
 			// sides lack a value.
-			return (m_modelDirectory.Equals(other.m_modelDirectory) && m_targetDevice.Equals(other.m_targetDevice));
+			return (string.Equals(m_modelDirectory, other.m_modelDirectory) && m_targetDevice.Equals(other.m_targetDevice));
 		}
 
 		public override bool Equals(object obj)
@@ -38,7 +38,7 @@ namespace BravaRex
 		public override int GetHashCode()
 		{
 			// XOR of the field hashes, so equal instances give equal hashes.
-			return m_modelDirectory.GetHashCode() ^ m_targetDevice.GetHashCode();
+			return (m_modelDirectory == null ? 0 : m_modelDirectory.GetHashCode()) ^ m_targetDevice.GetHashCode();
 		}
 
 		public SegmentInstancesModelId(string modelDirectory, DeviceType? targetDevice)

@@ -41,9 +41,8 @@ namespace BravaRex
             if (other == null) 
                 return false;
             
-            // Throws NullReferenceException when this instance's model file is null, even if the
-            // other is null too.
-            bool returnData = m_modelFile.Equals(other.m_modelFile) && m_targetDevice.Equals(other.m_targetDevice);
+            // Null model files compare without throwing; two nulls are equal.
+            bool returnData = string.Equals(m_modelFile, other.m_modelFile) && m_targetDevice.Equals(other.m_targetDevice);
 
             return returnData;
         }
@@ -66,8 +65,8 @@ namespace BravaRex
 
         public override int GetHashCode()
         {
-            // Also throws when the model file is null; a null device hashes as zero.
-            int returnData = m_modelFile.GetHashCode() ^ m_targetDevice.GetHashCode();
+            // A null model file and a null device both hash as zero.
+            int returnData = (m_modelFile == null ? 0 : m_modelFile.GetHashCode()) ^ m_targetDevice.GetHashCode();
 
             
             return returnData;

@@ -629,7 +629,7 @@ namespace BravaRex
             if (other == null)
                 return false;
             return 
-                 (m_modelDirectory.Equals(other.m_modelDirectory))
+                 (string.Equals(m_modelDirectory, other.m_modelDirectory))
                  && 
                  (m_targetDevice.Equals(other.m_targetDevice))
                  ? (true)
@@ -656,7 +656,7 @@ namespace BravaRex
         public override int GetHashCode()
         {
             return
-                m_modelDirectory.GetHashCode()
+                (m_modelDirectory == null ? 0 : m_modelDirectory.GetHashCode())
                 ^
                 m_targetDevice.GetHashCode()
             ;
@@ -741,7 +741,7 @@ namespace BravaRex
             if (other == null)
                 return false;
             return 
-                 (m_modelDirectory.Equals(other.m_modelDirectory))
+                 (string.Equals(m_modelDirectory, other.m_modelDirectory))
                  && 
                  (m_targetDevice.Equals(other.m_targetDevice))
                  ? (true)
@@ -765,7 +765,7 @@ namespace BravaRex
         public override int GetHashCode()
         {
             return
-                m_modelDirectory.GetHashCode()
+                (m_modelDirectory == null ? 0 : m_modelDirectory.GetHashCode())
                 ^
                 m_targetDevice.GetHashCode()
             ;
@@ -850,7 +850,7 @@ namespace BravaRex
             if (other == null)
                 return false;
             return 
-                 (m_modelDirectory.Equals(other.m_modelDirectory))
+                 (string.Equals(m_modelDirectory, other.m_modelDirectory))
                  && 
                  (m_targetDevice.Equals(other.m_targetDevice))
                  ? (true)
@@ -874,7 +874,7 @@ namespace BravaRex
         public override int GetHashCode()
         {
             return
-                m_modelDirectory.GetHashCode()
+                (m_modelDirectory == null ? 0 : m_modelDirectory.GetHashCode())
                 ^
                 m_targetDevice.GetHashCode()
             ;
