@@ -248,9 +248,8 @@ namespace BravaRex
             if(null == (other))
                 return(false);
             
-            // A direct cast: an object of another type throws InvalidCastException instead of
-            // returning false.
-            BravaRex.NativeHandleBase2 t = ((BravaRex.NativeHandleBase2) other);
+            // Safe cast, so an object of another type yields null and returns false.
+            BravaRex.NativeHandleBase2 t = (other as BravaRex.NativeHandleBase2);
             if(null == (t))
                 return(false);
             

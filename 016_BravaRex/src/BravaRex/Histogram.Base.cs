@@ -241,9 +241,8 @@ namespace BravaRex
             if(null == (other))
                 return(false);
             
-            // Direct cast, so a non-histogram argument throws InvalidCastException rather than
-            // returning false.
-            BravaRex.HistogramHandleBase t = ((BravaRex.HistogramHandleBase) other);
+            // Safe cast, so a non-histogram argument yields null and returns false.
+            BravaRex.HistogramHandleBase t = (other as BravaRex.HistogramHandleBase);
             if(null == (t))
                 return(false);
             
@@ -261,8 +260,11 @@ namespace BravaRex
                 nOther = t.GetNativeRef();
                 // Equality needs both the histogram fields and the underlying record contents to
                 // match; the record check is skipped once the first fails.
-                return(UnsafeMethods.HistogramEquals(n, nOther) &&
+                bool result = (UnsafeMethods.HistogramEquals(n, nOther) &&
                         UnsafeMethods.RecordFEquals((NativeAtl.NativeRecordF*) n, (NativeAtl.NativeRecordF*) nOther));
+                GC.KeepAlive(this);
+                GC.KeepAlive(t);
+                return(result);
             }
             
             GC.KeepAlive(this);

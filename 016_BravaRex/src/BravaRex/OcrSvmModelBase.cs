@@ -23,9 +23,8 @@ public abstract class OcrSvmModelBase : OcrSvmNativeBase
 		if (other == null)
 			return false;
 
-		// A non-null object of another type makes this cast throw InvalidCastException instead of
-		// returning false.
-		NativeHandleBase3 rhs = (NativeHandleBase3)other;
+		// A non-null object of another type yields null and compares unequal.
+		NativeHandleBase3 rhs = other as NativeHandleBase3;
 		if (rhs == null)
 			return false;
 

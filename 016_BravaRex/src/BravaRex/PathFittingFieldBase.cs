@@ -23,8 +23,8 @@ public abstract class PathFittingFieldBase : PathFittingHandleBase
 		if (other == null)
 			return false;
 
-		// A non-null object of an unrelated type throws here instead of returning false.
-		PathFittingNativeBase rhs = (PathFittingNativeBase)other;
+		// A non-null object of an unrelated type yields null and compares unequal.
+		PathFittingNativeBase rhs = other as PathFittingNativeBase;
 		if (rhs == null)
 			return false;
 

@@ -129,8 +129,8 @@ namespace BravaRex
             AssertDisposed();
 			if (other == null) return false;
 
-			// A hard cast, so a non-handle argument throws InvalidCastException.
-			var casted = (TensorHandleBase)other;
+			// A safe cast, so a non-handle argument yields null and returns false.
+			var casted = other as TensorHandleBase;
 
 			if (casted == null) return false;
 			// Two empty handles count as equal.

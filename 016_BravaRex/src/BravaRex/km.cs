@@ -136,9 +136,8 @@ namespace BravaRex
             AssertDisposed();
 			if (other == null) return false;
 
-			// A hard cast, so a non-handle argument throws InvalidCastException rather than
-			// returning false.
-			var casted = (SvmModelHandleBase)other;
+			// A safe cast, so a non-handle argument yields null and returns false.
+			var casted = other as SvmModelHandleBase;
 
 			if (casted == null) return false;
 			// Two empty handles count as equal.

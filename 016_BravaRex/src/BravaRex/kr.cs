@@ -104,9 +104,8 @@ namespace BravaRex
             AssertDisposed();
 			if (other == null) return false;
 
-			// A hard cast, so a non-handle argument throws InvalidCastException instead of
-			// returning false.
-			var casted = (TensorFormatHandleBase)other;
+			// A safe cast, so a non-handle argument yields null and returns false.
+			var casted = other as TensorFormatHandleBase;
 
 			if (casted == null) return false;
 			// Two empty handles count as equal.
