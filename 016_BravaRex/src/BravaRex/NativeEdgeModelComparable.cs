@@ -55,13 +55,13 @@ public abstract class NativeEdgeModelComparable : NativeEdgeModelWrapper
     }
 
     /// <summary>
-    /// Returns the hash code of the current instance's type
+    /// Returns a hash code shared by all comparable edge model wrappers
     /// </summary>
     public override int GetHashCode()
     {
         AssertDisposed();
-        // All instances of a type share one hash code, consistent with native equality but with
-        // many collisions.
-        return GetType().GetHashCode();
+        // All comparable instances share one hash code, consistent with native equality across
+        // types but with many collisions.
+        return typeof(NativeEdgeModelComparable).GetHashCode();
     }
 }
