@@ -92,6 +92,11 @@ namespace BravaRex
                 this.DeletePtr();
             }
         }
+        ~NativeReaderBase()
+        {
+            Dispose(false);
+        }
+
         public void Dispose()
         {
             Dispose(true);

@@ -91,6 +91,11 @@ namespace BravaRex
                 this.DeletePtr();
             }
         }
+        ~NativeWriterBase()
+        {
+            Dispose(false);
+        }
+
         public void Dispose()
         {
             Dispose(true);

@@ -135,6 +135,11 @@ namespace BravaRex
             }
         }
 
+        ~NativeObject7()
+        {
+            Dispose(false);
+        }
+
         public void Dispose()
         {   
             Dispose(true);

@@ -112,6 +112,11 @@ namespace BravaRex {
 			}
 		}
 
+		~NativeCodeObject()
+		{
+			Dispose(false);
+		}
+
 		/// <summary>
 		///    Call this method to trigger code-execution as soon as possible without relying on the GC.
 		/// </summary>

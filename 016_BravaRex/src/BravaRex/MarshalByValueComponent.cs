@@ -110,6 +110,11 @@ namespace BravaRex
 			get{return disposed;}
 		}
 
+		~RegionHandleBase()
+		{
+			Dispose(false);
+		}
+
 		public void Dispose()
 		{
 			Dispose(true); 
@@ -261,6 +266,11 @@ namespace BravaRex
 		{
 			[return: MarshalAs(UnmanagedType.U1)]
 			get{return disposed;}
+		}
+
+		~CharacterSampleHandleBase()
+		{
+			Dispose(false);
 		}
 
 		public void Dispose()

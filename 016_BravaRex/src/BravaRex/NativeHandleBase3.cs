@@ -141,6 +141,11 @@ public abstract class NativeHandleBase3 : IDisposable
 		this.ReleaseNative();
 	}
 
+	~NativeHandleBase3()
+	{
+		Dispose(false);
+	}
+
 	public void Dispose()
 	{
 		Dispose(true);

@@ -188,6 +188,14 @@ namespace BravaRex
                 DestroyResources();
             }
         }
+
+        /// <summary>
+        /// Finalizer. Releases native resources of an instance that was not disposed explicitly.
+        /// </summary>
+        ~NativeHandleBase6()
+        {
+            Dispose(false);
+        }
         #endregion
 
         #region IDisposable overrides

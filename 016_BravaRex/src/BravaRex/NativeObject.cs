@@ -156,6 +156,11 @@ namespace BravaRex
             }
         }
 
+        ~NativeObject()
+        {
+            Dispose(false);
+        }
+
         public void Dispose()
         {
             Dispose(true);

@@ -136,6 +136,11 @@ public abstract class NativeOrganicHandleBase : IDisposable
 		this.ReleaseNative();
 	}
 
+	~NativeOrganicHandleBase()
+	{
+		Dispose(false);
+	}
+
 	public void Dispose()
 	{
 		Dispose(true);

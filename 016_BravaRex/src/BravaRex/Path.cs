@@ -128,6 +128,11 @@ namespace BravaRex {
 			}
 		}
 
+		~NativeObject3()
+		{
+			Dispose(false);
+		}
+
 		/// <summary>
 		///    Call this method to trigger code-execution as soon as possible without relying on the GC.
 		/// </summary>

@@ -97,6 +97,11 @@ public abstract partial class PathFittingMapNativeBase : IDisposable
 		this.ReleaseNative();
 	}
 
+	~PathFittingMapNativeBase()
+	{
+		Dispose(false);
+	}
+
 	public void Dispose()
 	{
 		Dispose(true);

@@ -133,6 +133,11 @@ public abstract class PathFittingNativeBase : IDisposable
 		this.ReleaseNative();
 	}
 
+	~PathFittingNativeBase()
+	{
+		Dispose(false);
+	}
+
 	public void Dispose()
 	{
 		Dispose(true);

@@ -94,6 +94,11 @@ namespace BravaRex
 			}
 			FreeNative();
 		}
+		~TensorHandleBase()
+		{
+			Dispose(false);
+		}
+
 		public void Dispose()
 		{
 			Dispose(true);

@@ -100,6 +100,11 @@ namespace BravaRex
 			}
 			FreeNative();
 		}
+		~SvmModelHandleBase()
+		{
+			Dispose(false);
+		}
+
 		public void Dispose()
 		{
 			Dispose(true);

@@ -69,6 +69,11 @@ namespace BravaRex
 			}
 			FreeNative();
 		}
+		~TensorFormatHandleBase()
+		{
+			Dispose(false);
+		}
+
 		public void Dispose()
 		{
 			Dispose(true);

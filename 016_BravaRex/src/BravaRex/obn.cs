@@ -674,6 +674,11 @@ namespace BravaRex
             }
         }
         
+        ~NativeHandle2()
+        {
+            Dispose(false);
+        }
+
         public void Dispose()
         {
             this.Dispose(true);
@@ -971,6 +976,11 @@ namespace BravaRex
             }
         }
         
+        ~NativeFullHandle()
+        {
+            Dispose(false);
+        }
+
         public void Dispose()
         {
             this.Dispose(true);
