@@ -37,6 +37,7 @@ namespace BravaRex
             // Only the native address is stored in the slot.
             selriren.Region* native = ((RegionHandleBase) newValue).GetNativeRef();
             *(long*) optional = (long) native;
+            obj = newValue;
         }
 
         public virtual unsafe void Reset()
