@@ -146,9 +146,8 @@ namespace BravaRex
 				return false;
 			}
 
-			// A non-null object of another type throws InvalidCastException here instead of
-			// returning false.
-			return (this.Equals((NullableValue<T>)other));
+			// A non-null object of another type is not equal.
+			return (this.Equals(other as NullableValue<T>));
 		}
 
 		public bool Equals(NullableValue<T> other)
