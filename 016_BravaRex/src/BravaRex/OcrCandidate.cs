@@ -10,12 +10,12 @@ namespace BravaRex {
             m_score = score;
         }
         /// <summary>
-        /// Throws NullReferenceException when m_name is null, which is the case for a
-        /// default-constructed struct.
+        /// A null m_name, which is the case for a default-constructed struct, equals only
+        /// another null m_name.
         /// </summary>
         public bool Equals(OcrCandidate other) {
             return m_score.Equals(other.m_score)
-                && m_name.Equals(other.m_name);
+                && String.Equals(m_name, other.m_name);
         }
         public override bool Equals(object obj) {
             if (obj == null) {
@@ -28,15 +28,15 @@ namespace BravaRex {
             return Equals((OcrCandidate)obj);
         }
         public override int GetHashCode() {
-            // A null name makes this throw, as it does in Equals.
+            // A null name hashes as zero.
             return m_score.GetHashCode()
-                 ^ m_name.GetHashCode();
+                 ^ (m_name == null ? 0 : m_name.GetHashCode());
         }
         public override string ToString() {
             return String.Format("{0}, {1}", Score, Name);
         }
         public static bool operator ==(OcrCandidate lhs, OcrCandidate rhs) {
-            // Uses string ==, so two null names compare equal here, unlike Equals.
+            // Uses string ==, so two null names compare equal here, as in Equals.
             return lhs.m_score == rhs.m_score
                 && lhs.m_name == rhs.m_name;
         }
