@@ -23,8 +23,8 @@ public abstract class OrganicModelBase : OrganicNativeBase
 		if (other == null)
 			return false;
 
-		// Throws InvalidCastException for an unrelated non-null type rather than returning false.
-		NativeOrganicHandleBase rhs = (NativeOrganicHandleBase)other;
+		// An unrelated non-null type yields null and compares unequal.
+		NativeOrganicHandleBase rhs = other as NativeOrganicHandleBase;
 		if (rhs == null)
 			return false;
 
