@@ -660,7 +660,7 @@ namespace BravaRex
             if (other == null) return false;
             selriren.ScanMap* iter2 = GetNativeRef();
             selriren.ScanMap* iter3 = other.GetNativeRef();
-            bool iter0 = Module1.TestScanMapEqual(iter2, iter3);
+            bool iter0 = (iter2 == null || iter3 == null) ? iter2 == iter3 : Module1.TestScanMapEqual(iter2, iter3);
             bool iter1 = iter0;
             GC.KeepAlive(this); // Protect from gc during P/Invoke calls
             GC.KeepAlive(other); // Protect from gc during P/Invoke calls

@@ -30,7 +30,7 @@ namespace BravaRex
 				return false;
 			}
 			// KeepAlive keeps both wrappers reachable until the native comparison returns.
-			var isEqual = Module1.TestBarcodeGradesEqual(GetNativeRef(), other.GetNativeRef());
+			var isEqual = (GetNativeRef() == null || other.GetNativeRef() == null) ? GetNativeRef() == other.GetNativeRef() : Module1.TestBarcodeGradesEqual(GetNativeRef(), other.GetNativeRef());
 			GC.KeepAlive(this);
 			GC.KeepAlive(other);
 			return isEqual;

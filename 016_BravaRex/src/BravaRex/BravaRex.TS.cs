@@ -360,7 +360,8 @@ namespace BravaRex
                     return false;
                 }
 
-                var tmp = Module1.ahs(
+                var tmp = (this.GetNativeRef() == null || other.GetNativeRef() == null) ? this.GetNativeRef() == other.GetNativeRef() :
+                    Module1.ahs(
                     this.GetNativeRef(),
                     other.GetNativeRef()
                 );
@@ -1158,7 +1159,8 @@ namespace BravaRex
                     return false;
                 }
 
-                var tmp = Module1.TestKNNModelEqual(
+                var tmp = (this.GetNativeRef() == null || other.GetNativeRef() == null) ? this.GetNativeRef() == other.GetNativeRef() :
+                    Module1.TestKNNModelEqual(
                     this.GetNativeRef(),
                     other.GetNativeRef()
                 );

@@ -42,7 +42,7 @@ namespace BravaRex
                 return false;
             selriren.CharacterSample* lptr = GetNativeRef();
             selriren.CharacterSample* rptr = other.GetNativeRef();
-            bool equal = Module1.zn(lptr, rptr);
+            bool equal = (lptr == null || rptr == null) ? lptr == rptr : Module1.zn(lptr, rptr);
             GC.KeepAlive(this);
             GC.KeepAlive(other);
             return equal;

@@ -23,7 +23,7 @@ namespace BravaRex {
 
 			// Equality is decided by the native comparison of the two native objects, not by
 			// reference identity of the wrappers.
-			var _retVal = Module1.abg(_ptr, _rhs);
+			var _retVal = (_ptr == null || _rhs == null) ? _ptr == _rhs : Module1.abg(_ptr, _rhs);
 
 			// Keeps both wrappers reachable until the native call returns, so a finalizer cannot
 			// free the native data while it is in use.

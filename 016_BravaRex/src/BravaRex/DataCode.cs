@@ -229,7 +229,7 @@ namespace BravaRex {
             var _ptr = GetNativeRef();
             var _rhs = other.GetNativeRef();
 
-			var _retVal = Module1.abz(_ptr, _rhs);
+			var _retVal = (_ptr == null || _rhs == null) ? _ptr == _rhs : Module1.abz(_ptr, _rhs);
 
 			System.GC.KeepAlive(this);
 			System.GC.KeepAlive(other);

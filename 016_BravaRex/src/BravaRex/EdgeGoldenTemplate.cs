@@ -56,7 +56,7 @@ public partial class EdgeGoldenTemplate : NativeComparableObject
         {
             // Equality is decided by the native library on the two native objects, not by
             // reference identity.
-            res = NativeMethods.TestEdgeGoldenTemplateEqual(GetNativeRef(), other.GetNativeRef());
+            res = (GetNativeRef() == null || other.GetNativeRef() == null) ? GetNativeRef() == other.GetNativeRef() : NativeMethods.TestEdgeGoldenTemplateEqual(GetNativeRef(), other.GetNativeRef());
         }
 
         // Keeping both wrappers alive until after the native call stops a finalizer from freeing

@@ -42,7 +42,7 @@ public partial class EdgeModel : NativeEdgeModelComparable
         unsafe
         {
             // The native library decides equality of the two edge models.
-            res = NativeMethods.TestEdgeModelEqual(GetNativeRef(), other.GetNativeRef());
+            res = (GetNativeRef() == null || other.GetNativeRef() == null) ? GetNativeRef() == other.GetNativeRef() : NativeMethods.TestEdgeModelEqual(GetNativeRef(), other.GetNativeRef());
         }
 
         // Both wrappers stay reachable until the native comparison has returned, so neither can be

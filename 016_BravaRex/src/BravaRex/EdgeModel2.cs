@@ -42,7 +42,7 @@ public partial class EdgeModel2 : NativeEdgeModel2Comparable
         unsafe
         {
             // The native library decides equality of the two edge models.
-            res = NativeMethods.TestEdgeModel2Equal(GetNativeRef(), other.GetNativeRef());
+            res = (GetNativeRef() == null || other.GetNativeRef() == null) ? GetNativeRef() == other.GetNativeRef() : NativeMethods.TestEdgeModel2Equal(GetNativeRef(), other.GetNativeRef());
         }
 
         // Both wrappers stay reachable until the native comparison has returned, so neither can be

@@ -29,7 +29,7 @@ namespace BravaRex
 			}
 			// KeepAlive stops either wrapper from being finalized while the native comparison
 			// still reads its pointer.
-			var isEqual = Module1.TestFittingMapEqual(GetNativeRef(), other.GetNativeRef());
+			var isEqual = (GetNativeRef() == null || other.GetNativeRef() == null) ? GetNativeRef() == other.GetNativeRef() : Module1.TestFittingMapEqual(GetNativeRef(), other.GetNativeRef());
 			GC.KeepAlive(this);
 			GC.KeepAlive(other);
 			return isEqual;

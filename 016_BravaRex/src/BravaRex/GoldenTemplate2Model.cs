@@ -40,7 +40,7 @@ public unsafe partial class GoldenTemplate2Model: TemplateModelBase
         selriren.GoldenTemplate2Model * thisPtr = this.GetNativeRef();
         selriren.GoldenTemplate2Model * otherPtr = other.GetNativeRef();
         Boolean result ;
-        result = Module1.GoldenTemplate2Model_TestEqual(thisPtr, otherPtr);
+        result = (thisPtr == null || otherPtr == null) ? thisPtr == otherPtr : Module1.GoldenTemplate2Model_TestEqual(thisPtr, otherPtr);
         // Keeps both wrappers reachable until the native call returns, so a finalizer cannot free
         // either object during the comparison.
         GC.KeepAlive(this);

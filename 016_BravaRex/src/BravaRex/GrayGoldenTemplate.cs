@@ -164,7 +164,7 @@ namespace BravaRex
             {
                 return false;
             }
-            bool res = Module1.TestGrayGoldenTemplateEqual(GetNativeRef(), other.GetNativeRef());
+            bool res = (GetNativeRef() == null || other.GetNativeRef() == null) ? GetNativeRef() == other.GetNativeRef() : Module1.TestGrayGoldenTemplateEqual(GetNativeRef(), other.GetNativeRef());
             GC.KeepAlive(this);
             GC.KeepAlive(other);
             return res;

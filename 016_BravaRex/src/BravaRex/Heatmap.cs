@@ -30,7 +30,8 @@ namespace BravaRex
             if(null == ((object) other))
                 return(false);
             bool r;
-            r = global::UnsafeMethods.HeatmapEquals(
+            r = (null == GetNativeRef() || null == other.GetNativeRef()) ? GetNativeRef() == other.GetNativeRef() :
+                global::UnsafeMethods.HeatmapEquals(
                     GetNativeRef(),
                     other.GetNativeRef()
                 );

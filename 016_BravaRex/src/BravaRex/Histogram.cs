@@ -29,9 +29,10 @@ namespace BravaRex
 
             selriren.Histogram* native = GetNativeRef( );
             selriren.Histogram* nativeOther = other.GetNativeRef( );
-            // Both the histogram fields and the record data must match. Unlike the base Equals, a
-            // null native pointer is passed straight to the native calls.
-            bool r = UnsafeMethods.HistogramEquals( native, nativeOther ) &&
+            // Both the histogram fields and the record data must match. As in the base Equals, null
+            // native pointers are compared directly and never reach the native calls.
+            bool r = ( native == null || nativeOther == null ) ? native == nativeOther :
+                     UnsafeMethods.HistogramEquals( native, nativeOther ) &&
                      UnsafeMethods.RecordFEquals( (NativeAtl.NativeRecordF*) native, (NativeAtl.NativeRecordF*) nativeOther );
             // Keeps both wrappers reachable until the native calls finish so no finalizer frees
             // their memory mid-compare.

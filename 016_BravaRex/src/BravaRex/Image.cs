@@ -313,7 +313,7 @@ namespace BravaRex
             {
                 return false;
             }
-            bool res = Module1.TestImageEqual(GetNativeRef(), other.GetNativeRef());
+            bool res = (GetNativeRef() == null || other.GetNativeRef() == null) ? GetNativeRef() == other.GetNativeRef() : Module1.TestImageEqual(GetNativeRef(), other.GetNativeRef());
             GC.KeepAlive(this);
             GC.KeepAlive(other);
             return res;

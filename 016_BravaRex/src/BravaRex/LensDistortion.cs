@@ -11,7 +11,7 @@ namespace BravaRex
         return false;
       // Equality is decided by the native comparison of both models' contents, not by reference; a
       // disposed argument throws ObjectDisposedException from GetNativeRef.
-      bool result = Module1.xc(GetNativeRef(), other.GetNativeRef());
+      bool result = (GetNativeRef() == null || other.GetNativeRef() == null) ? GetNativeRef() == other.GetNativeRef() : Module1.xc(GetNativeRef(), other.GetNativeRef());
       // Keeps both wrappers reachable until the native call returns, so a finalizer cannot free
       // the memory mid-compare.
       System.GC.KeepAlive(this);

@@ -175,7 +175,7 @@ namespace BravaRex {
             }
             var lhs = GetNativeRef();
             var rhs = other.GetNativeRef();
-            bool result = Module1.TestOcrModelEqual(lhs, rhs);
+            bool result = (lhs == null || rhs == null) ? lhs == rhs : Module1.TestOcrModelEqual(lhs, rhs);
             GC.KeepAlive(this);
             GC.KeepAlive(other);
             return result;

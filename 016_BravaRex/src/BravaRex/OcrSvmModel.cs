@@ -27,9 +27,9 @@ public partial class OcrSvmModel : OcrSvmModelBase
 		selriren.OcrSvmModel* thisRef = this.GetNativeRef();
 		selriren.OcrSvmModel* otherRef = other.GetNativeRef();
 
-		// Both pointers may be null here, unlike in the base Equals, so the native comparison gets
-		// whatever the wrappers hold.
-		bool result = Module1.TestOcrSvmModelEqual(thisRef, otherRef);
+		// As in the base Equals, null pointers are compared directly and never reach the native
+		// comparison.
+		bool result = (thisRef == null || otherRef == null) ? thisRef == otherRef : Module1.TestOcrSvmModelEqual(thisRef, otherRef);
 
 		// Keeps both wrappers alive until the native call has returned so their memory is not
 		// freed mid-comparison.

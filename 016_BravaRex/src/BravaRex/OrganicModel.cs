@@ -30,7 +30,7 @@ public partial class OrganicModel : OrganicModelBase
 		selriren.OrganicModel* otherRef = other.GetNativeRef();
 
 		// Arguments are passed as other, this; the same order as the base Equals.
-		bool result = Module1.TestOrganicModelEqual(otherRef, thisRef);
+		bool result = (otherRef == null || thisRef == null) ? otherRef == thisRef : Module1.TestOrganicModelEqual(otherRef, thisRef);
 
 		// Both wrappers stay reachable until the native comparison finishes.
 		GC.KeepAlive(this);

@@ -31,8 +31,8 @@ public partial class PathFittingField : PathFittingFieldBase
 		selriren.PathFittingField* thisRef = this.GetNativeRef();
 		selriren.PathFittingField* otherRef = other.GetNativeRef();
 
-		// Unlike the base Equals, both pointers may be null when reaching the native comparison.
-		bool result = Module1.aju(thisRef, otherRef);
+		// As in the base Equals, null pointers are compared directly and never reach the native comparison.
+		bool result = (thisRef == null || otherRef == null) ? thisRef == otherRef : Module1.aju(thisRef, otherRef);
 
 		GC.KeepAlive(this);
 		GC.KeepAlive(other);

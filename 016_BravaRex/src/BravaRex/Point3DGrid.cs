@@ -37,7 +37,7 @@ namespace BravaRex {
 			selriren.Point3DGrid* lhs = GetNativeRef();
 			bool result;
 			selriren.Point3DGrid* rhs = other.GetNativeRef();
-			result = NativeModule.Point3DGridEquals(lhs, rhs);
+			result = (lhs == null || rhs == null) ? lhs == rhs : NativeModule.Point3DGridEquals(lhs, rhs);
 			// Keeps both wrappers reachable until the native comparison returns, so a finalizer
 			// cannot release the data while it is being read.
 			GC.KeepAlive(this);

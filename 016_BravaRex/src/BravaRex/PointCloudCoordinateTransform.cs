@@ -41,7 +41,7 @@ namespace BravaRex {
 			selriren.PointCloudCoordinateTransform* lhs = GetNativeRef();
 			bool result;
 			selriren.PointCloudCoordinateTransform* rhs = other.GetNativeRef();
-			result = NativeModule.PointCloudCoordinateTransformEquals(lhs, rhs);
+			result = (lhs == null || rhs == null) ? lhs == rhs : NativeModule.PointCloudCoordinateTransformEquals(lhs, rhs);
 			// Keeps both wrappers reachable until the native comparison returns.
 			GC.KeepAlive(this);
 			GC.KeepAlive((object)other);

@@ -36,7 +36,7 @@ namespace BravaRex {
 			selriren.Profile* lhs = GetNativeRef();
 			bool result;
 			selriren.Profile* rhs = other.GetNativeRef();
-			result = NativeModule.ProfileEquals(lhs, rhs);
+			result = (lhs == null || rhs == null) ? lhs == rhs : NativeModule.ProfileEquals(lhs, rhs);
 			// Keeps both wrappers alive until the native comparison returns, so a finalizer cannot
 			// release the data mid-call.
 			GC.KeepAlive(this);

@@ -58,7 +58,7 @@ namespace BravaRex
             }
             selriren.QRCode *lhs = GetNativeRef();
             selriren.QRCode *rhs = other.GetNativeRef();
-            bool res = Module1.aln(lhs, rhs);
+            bool res = (lhs == null || rhs == null) ? lhs == rhs : Module1.aln(lhs, rhs);
             GC.KeepAlive(this);
             GC.KeepAlive(other);
             return (res);

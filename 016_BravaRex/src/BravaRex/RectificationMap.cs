@@ -177,7 +177,7 @@ namespace BravaRex
             {
                 return false;
             }
-            bool res = Module1.TestRectificationMapEqual(GetNativeRef(), other.GetNativeRef());
+            bool res = (GetNativeRef() == null || other.GetNativeRef() == null) ? GetNativeRef() == other.GetNativeRef() : Module1.TestRectificationMapEqual(GetNativeRef(), other.GetNativeRef());
             GC.KeepAlive(this);
             GC.KeepAlive(other);
             return res;

@@ -31,7 +31,7 @@ namespace BravaRex
 			selriren.Region * rptr = other.GetNativeRef();
 			// The KeepAlive calls below keep both wrappers from being finalized while native code
 			// still uses their pointers.
-			bool equal = Module1.zm(lptr, rptr);
+			bool equal = (lptr == null || rptr == null) ? lptr == rptr : Module1.zm(lptr, rptr);
 			GC.KeepAlive(this);
 			GC.KeepAlive(other);
 			return equal;

@@ -161,7 +161,7 @@ namespace BravaRex {
             }
             var lhs = GetNativeRef();
             var rhs = other.GetNativeRef();
-            bool result = Module1.TestMlpModelEqual(lhs, rhs);
+            bool result = (lhs == null || rhs == null) ? lhs == rhs : Module1.TestMlpModelEqual(lhs, rhs);
             GC.KeepAlive(this);
             GC.KeepAlive(other);
             return result;

@@ -25,7 +25,7 @@ namespace BravaRex
 			AssertDisposed();
 			if (other is null)
 				return false;
-			bool retVal = Module1.ShapeRegion_Equals(GetNativeRef(), other.GetNativeRef());
+			bool retVal = (GetNativeRef() == null || other.GetNativeRef() == null) ? GetNativeRef() == other.GetNativeRef() : Module1.ShapeRegion_Equals(GetNativeRef(), other.GetNativeRef());
 			GC.KeepAlive(this);
 			GC.KeepAlive(other);
 			return retVal;

@@ -38,7 +38,7 @@ namespace BravaRex
             }
             selriren.SpatialMap *lhs = GetNativeRef();
             selriren.SpatialMap *rhs = other.GetNativeRef();
-            bool res = Module1.TestSpatialMapEqual(lhs, rhs);
+            bool res = (lhs == null || rhs == null) ? lhs == rhs : Module1.TestSpatialMapEqual(lhs, rhs);
             GC.KeepAlive(this);
             GC.KeepAlive(other);
             return (res);

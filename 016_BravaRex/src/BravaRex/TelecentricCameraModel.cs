@@ -10,7 +10,7 @@ namespace BravaRex
       if (other == null)
         return false;
       // Compares native contents; the private distortion wrapper is not consulted separately.
-      bool result = Module1.xa(GetNativeRef(), other.GetNativeRef());
+      bool result = (GetNativeRef() == null || other.GetNativeRef() == null) ? GetNativeRef() == other.GetNativeRef() : Module1.xa(GetNativeRef(), other.GetNativeRef());
       System.GC.KeepAlive(this);
       System.GC.KeepAlive(other);
       return result;
@@ -73,7 +73,7 @@ namespace BravaRex
       if (other == null)
         return false;
       // Native content comparison; both wrappers stay alive below until it returns.
-      bool result = Module1.wz(GetNativeRef(), other.GetNativeRef());
+      bool result = (GetNativeRef() == null || other.GetNativeRef() == null) ? GetNativeRef() == other.GetNativeRef() : Module1.wz(GetNativeRef(), other.GetNativeRef());
       System.GC.KeepAlive(this);
       System.GC.KeepAlive(other);
       return result;
@@ -136,7 +136,7 @@ namespace BravaRex
       if (other == null)
         return false;
       // Native content comparison for line-scan models.
-      bool result = Module1.xd(GetNativeRef(), other.GetNativeRef());
+      bool result = (GetNativeRef() == null || other.GetNativeRef() == null) ? GetNativeRef() == other.GetNativeRef() : Module1.xd(GetNativeRef(), other.GetNativeRef());
       System.GC.KeepAlive(this);
       System.GC.KeepAlive(other);
       return result;
@@ -178,7 +178,7 @@ namespace BravaRex
         return false;
       // Compares the tagged models natively, so the active model kind and its contents both come
       // from the native side.
-      bool result = Module1.xe(GetNativeRef(), other.GetNativeRef());
+      bool result = (GetNativeRef() == null || other.GetNativeRef() == null) ? GetNativeRef() == other.GetNativeRef() : Module1.xe(GetNativeRef(), other.GetNativeRef());
       System.GC.KeepAlive(this);
       System.GC.KeepAlive(other);
       return result;

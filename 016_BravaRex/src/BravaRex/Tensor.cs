@@ -177,7 +177,7 @@ namespace BravaRex
 		{
             AssertDisposed();
 			if (other == null) return false;
-			Boolean result_ = Module1.TestTensorEqual(GetNativeRef(), other.GetNativeRef());
+			Boolean result_ = (GetNativeRef() == null || other.GetNativeRef() == null) ? GetNativeRef() == other.GetNativeRef() : Module1.TestTensorEqual(GetNativeRef(), other.GetNativeRef());
 			// Keeps both wrappers alive until the native comparison finishes.
 			GC.KeepAlive(this);
 			GC.KeepAlive(other);

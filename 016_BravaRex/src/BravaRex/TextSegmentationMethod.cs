@@ -185,7 +185,7 @@ namespace BravaRex
             {
                 return false;
             }
-            bool res = Module1.TestTextSegmentationMethodEqual(GetNativeRef(), other.GetNativeRef());
+            bool res = (GetNativeRef() == null || other.GetNativeRef() == null) ? GetNativeRef() == other.GetNativeRef() : Module1.TestTextSegmentationMethodEqual(GetNativeRef(), other.GetNativeRef());
             GC.KeepAlive(this);
             GC.KeepAlive(other);
             return res;

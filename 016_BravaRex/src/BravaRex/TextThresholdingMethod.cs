@@ -207,7 +207,7 @@ namespace BravaRex
             {
                 return false;
             }
-            bool res = Module1.TestTextThresholdingMethodEqual(GetNativeRef(), other.GetNativeRef());
+            bool res = (GetNativeRef() == null || other.GetNativeRef() == null) ? GetNativeRef() == other.GetNativeRef() : Module1.TestTextThresholdingMethodEqual(GetNativeRef(), other.GetNativeRef());
             GC.KeepAlive(this);
             GC.KeepAlive(other);
             return res;

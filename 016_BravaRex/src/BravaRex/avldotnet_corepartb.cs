@@ -254,7 +254,7 @@ namespace BravaRex
                 return false;
             var lhs_native = GetNativeRef();
             var rhs_native = other.GetNativeRef();
-            bool __result__ = NativeMethods.DataMatrixCodeParamsEquals(lhs_native, rhs_native);
+            bool __result__ = (lhs_native == null || rhs_native == null) ? lhs_native == rhs_native : NativeMethods.DataMatrixCodeParamsEquals(lhs_native, rhs_native);
             // Both wrappers are kept reachable until the native comparison returns, so neither
             // buffer can be finalized during the call.
             GC.KeepAlive(this);
@@ -538,7 +538,7 @@ namespace BravaRex
                 return false;
             var lhs_native = GetNativeRef();
             var rhs_native = other.GetNativeRef();
-            bool __result__ = NativeMethods.DataMatrixDetectionParamsEquals(lhs_native, rhs_native);
+            bool __result__ = (lhs_native == null || rhs_native == null) ? lhs_native == rhs_native : NativeMethods.DataMatrixDetectionParamsEquals(lhs_native, rhs_native);
             // Both wrappers are kept reachable until the native comparison returns.
             GC.KeepAlive(this);
             GC.KeepAlive(other);

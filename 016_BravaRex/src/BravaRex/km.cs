@@ -183,7 +183,7 @@ namespace BravaRex
             AssertDisposed();
 			if (other == null) return false;
 			// Compares the native models by content, not by pointer.
-			Boolean result_ = Module1.TestSvmModelEqual(GetNativeRef(), other.GetNativeRef());
+			Boolean result_ = (GetNativeRef() == null || other.GetNativeRef() == null) ? GetNativeRef() == other.GetNativeRef() : Module1.TestSvmModelEqual(GetNativeRef(), other.GetNativeRef());
 			// Keeps both wrappers alive until the native comparison returns, so a finalizer cannot
 			// free the pointers mid-call.
 			GC.KeepAlive(this);

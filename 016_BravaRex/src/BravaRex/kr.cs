@@ -155,7 +155,7 @@ namespace BravaRex
             AssertDisposed();
 			if (other == null) return false;
 			// Compares the native formats by content, not by pointer.
-			Boolean result_ = Module1.TestTensorFormatEqual(GetNativeRef(), other.GetNativeRef());
+			Boolean result_ = (GetNativeRef() == null || other.GetNativeRef() == null) ? GetNativeRef() == other.GetNativeRef() : Module1.TestTensorFormatEqual(GetNativeRef(), other.GetNativeRef());
 			// Keeps both wrappers alive until the native comparison returns.
 			GC.KeepAlive(this);
 			GC.KeepAlive(other);

@@ -796,7 +796,7 @@ namespace BravaRex
                 selriren.COMModel* thisPtr =  this.GetNativeRef();
                 selriren.COMModel* otherPtr = other.GetNativeRef();
 
-                result = global::Module1.TestCOMModelEqual(thisPtr, otherPtr);
+                result = (thisPtr == null || otherPtr == null) ? thisPtr == otherPtr : global::Module1.TestCOMModelEqual(thisPtr, otherPtr);
             }
             GC.KeepAlive(this);
 			if ( other != null)
@@ -1088,7 +1088,7 @@ namespace BravaRex
                 selriren.COMModelFull* thisPtr =  this.GetNativeRef();
                 selriren.COMModelFull* otherPtr = other.GetNativeRef();
 
-                result = global::Module1.TestCOMModelFullEqual(thisPtr, otherPtr);
+                result = (thisPtr == null || otherPtr == null) ? thisPtr == otherPtr : global::Module1.TestCOMModelFullEqual(thisPtr, otherPtr);
             }
             GC.KeepAlive(this);
 			if ( other != null)
