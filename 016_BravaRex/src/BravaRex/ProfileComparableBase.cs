@@ -31,8 +31,11 @@ namespace BravaRex {
 			if (GetNativePtr() != null && handle.GetNativePtr() != null) {
 				selriren.Profile* lhs = GetNativeRef();
 				selriren.Profile* rhs = handle.GetNativeRef();
-				// This return path skips the KeepAlive below.
-				return NativeModule.ProfileEquals(lhs, rhs);
+				// Both wrappers are kept alive until the native comparison returns.
+				bool equal = NativeModule.ProfileEquals(lhs, rhs);
+				GC.KeepAlive(this);
+				GC.KeepAlive(handle);
+				return equal;
 			}
 			GC.KeepAlive(this);
 			return false;
