@@ -113,7 +113,9 @@ namespace BravaRex
                         base.Dispose(true);
                     } finally {
                         // Dispose the position
-                        m_position.Dispose();
+                        if (m_position != null) {
+                            m_position.Dispose();
+                        }
                     }
                 }
             } else {
