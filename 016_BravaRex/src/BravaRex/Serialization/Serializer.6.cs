@@ -58,11 +58,27 @@ namespace BravaRex.Serialization
 		/// </summary>
 		public static void Read(Stream stream, Profile value)
 		{
-			byte[] data = new byte[stream.Length];
-			// Only one Read call is made, and the buffer is then parsed from offset 0.
-			stream.Read(data, 0, (int)stream.Length);
+			byte[] data = ReadToEnd(stream);
 
 			Read(data, value);
+		}
+
+		/// <summary>
+		/// Reads the stream from its position to its end. Read is repeated until the buffer is
+		/// full, and the buffer is then parsed from offset 0.
+		/// </summary>
+		private static byte[] ReadToEnd(Stream stream)
+		{
+			byte[] data = new byte[stream.Length - stream.Position];
+			int total = 0;
+			while (total < data.Length)
+			{
+				int count = stream.Read(data, total, data.Length - total);
+				if (count <= 0)
+					throw new EndOfStreamException();
+				total += count;
+			}
+			return data;
 		}
 
 		public unsafe static void Read(byte[] data, Profile value)
@@ -103,8 +119,7 @@ namespace BravaRex.Serialization
 		/// </summary>
 		public static void Read(Stream stream, [In][Out]ref Position3D value)
 		{
-			byte[] data = new byte[stream.Length];
-			stream.Read(data, 0, (int)stream.Length);
+			byte[] data = ReadToEnd(stream);
 
 			Read(data, ref value);
 		}
@@ -140,8 +155,7 @@ namespace BravaRex.Serialization
 
 		public static void Read(Stream stream, PointCloudCoordinateTransform value)
 		{
-			byte[] data = new byte[stream.Length];
-			stream.Read(data, 0, (int)stream.Length);
+			byte[] data = ReadToEnd(stream);
 
 			Read(data, value);
 		}
@@ -175,8 +189,7 @@ namespace BravaRex.Serialization
 
 		public static void Read(Stream stream, Point3DGrid value)
 		{
-			byte[] data = new byte[stream.Length];
-			stream.Read(data, 0, (int)stream.Length);
+			byte[] data = ReadToEnd(stream);
 
 			Read(data, value);
 		}
@@ -210,8 +223,7 @@ namespace BravaRex.Serialization
 
 		public static void Read(Stream stream, out Point3D value)
 		{
-			byte[] data = new byte[stream.Length];
-			stream.Read(data, 0, (int)stream.Length);
+			byte[] data = ReadToEnd(stream);
 
 			Read(data, out value);
 		}
@@ -248,8 +260,7 @@ namespace BravaRex.Serialization
 
 		public static void Read(Stream stream, out Point2D value)
 		{
-			byte[] data = new byte[stream.Length];
-			stream.Read(data, 0, (int)stream.Length);
+			byte[] data = ReadToEnd(stream);
 
 			Read(data, out value);
 		}
@@ -286,8 +297,7 @@ namespace BravaRex.Serialization
 
 		public static void Read(Stream stream, out Plane3D value)
 		{
-			byte[] data = new byte[stream.Length];
-			stream.Read(data, 0, (int)stream.Length);
+			byte[] data = ReadToEnd(stream);
 
 			Read(data, out value);
 		}
@@ -324,8 +334,7 @@ namespace BravaRex.Serialization
 
 		public static void Read(Stream stream, out Pixel value)
 		{
-			byte[] data = new byte[stream.Length];
-			stream.Read(data, 0, (int)stream.Length);
+			byte[] data = ReadToEnd(stream);
 
 			Read(data, out value);
 		}
@@ -361,8 +370,7 @@ namespace BravaRex.Serialization
 
 		public static void Read(Stream stream, PinholeCameraModel value)
 		{
-			byte[] data = new byte[stream.Length];
-			stream.Read(data, 0, (int)stream.Length);
+			byte[] data = ReadToEnd(stream);
 
 			Read(data, value);
 		}
@@ -398,8 +406,7 @@ namespace BravaRex.Serialization
 
 		public static void Read(Stream stream, [In][Out]ref PinholeCameraBasicParams value)
 		{
-			byte[] data = new byte[stream.Length];
-			stream.Read(data, 0, (int)stream.Length);
+			byte[] data = ReadToEnd(stream);
 
 			Read(data, ref value);
 		}
@@ -436,8 +443,7 @@ namespace BravaRex.Serialization
 
 		public static void Read(Stream stream, [In][Out]ref PDF417DetectionParams value)
 		{
-			byte[] data = new byte[stream.Length];
-			stream.Read(data, 0, (int)stream.Length);
+			byte[] data = ReadToEnd(stream);
 
 			Read(data, ref value);
 		}
@@ -471,8 +477,7 @@ namespace BravaRex.Serialization
 
 		public static void Read(Stream stream, [In][Out]ref PDF417CodeParams value)
 		{
-			byte[] data = new byte[stream.Length];
-			stream.Read(data, 0, (int)stream.Length);
+			byte[] data = ReadToEnd(stream);
 
 			Read(data, ref value);
 		}
@@ -506,8 +511,7 @@ namespace BravaRex.Serialization
 
 		public static void Read(Stream stream, [In][Out]ref PDF417Code value)
 		{
-			byte[] data = new byte[stream.Length];
-			stream.Read(data, 0, (int)stream.Length);
+			byte[] data = ReadToEnd(stream);
 
 			Read(data, ref value);
 		}
@@ -541,8 +545,7 @@ namespace BravaRex.Serialization
 
 		public static void Read(Stream stream, PCAModel value)
 		{
-			byte[] data = new byte[stream.Length];
-			stream.Read(data, 0, (int)stream.Length);
+			byte[] data = ReadToEnd(stream);
 
 			Read(data, value);
 		}
@@ -576,8 +579,7 @@ namespace BravaRex.Serialization
 
 		public static void Read(Stream stream, PathFittingField value)
 		{
-			byte[] data = new byte[stream.Length];
-			stream.Read(data, 0, (int)stream.Length);
+			byte[] data = ReadToEnd(stream);
 
 			Read(data, value);
 		}
@@ -611,8 +613,7 @@ namespace BravaRex.Serialization
 
 		public static void Read(Stream stream, Path value)
 		{
-			byte[] data = new byte[stream.Length];
-			stream.Read(data, 0, (int)stream.Length);
+			byte[] data = ReadToEnd(stream);
 
 			Read(data, value);
 		}
@@ -648,8 +649,7 @@ namespace BravaRex.Serialization
 
 		public static void Read(Stream stream, [In][Out]ref OutputSurfaceFormat value)
 		{
-			byte[] data = new byte[stream.Length];
-			stream.Read(data, 0, (int)stream.Length);
+			byte[] data = ReadToEnd(stream);
 
 			Read(data, ref value);
 		}
@@ -683,8 +683,7 @@ namespace BravaRex.Serialization
 
 		public static void Read(Stream stream, OrganicModel value)
 		{
-			byte[] data = new byte[stream.Length];
-			stream.Read(data, 0, (int)stream.Length);
+			byte[] data = ReadToEnd(stream);
 
 			Read(data, value);
 		}
@@ -718,8 +717,7 @@ namespace BravaRex.Serialization
 
 		public static void Read(Stream stream, OcrSvmModel value)
 		{
-			byte[] data = new byte[stream.Length];
-			stream.Read(data, 0, (int)stream.Length);
+			byte[] data = ReadToEnd(stream);
 
 			Read(data, value);
 		}
@@ -753,8 +751,7 @@ namespace BravaRex.Serialization
 
 		public static void Read(Stream stream, [In][Out]ref OcrResult value)
 		{
-			byte[] data = new byte[stream.Length];
-			stream.Read(data, 0, (int)stream.Length);
+			byte[] data = ReadToEnd(stream);
 
 			Read(data, ref value);
 		}
@@ -788,8 +785,7 @@ namespace BravaRex.Serialization
 
 		public static void Read(Stream stream, OcrModel value)
 		{
-			byte[] data = new byte[stream.Length];
-			stream.Read(data, 0, (int)stream.Length);
+			byte[] data = ReadToEnd(stream);
 
 			Read(data, value);
 		}
@@ -823,8 +819,7 @@ namespace BravaRex.Serialization
 
 		public static void Read(Stream stream, OcrMlpModel value)
 		{
-			byte[] data = new byte[stream.Length];
-			stream.Read(data, 0, (int)stream.Length);
+			byte[] data = ReadToEnd(stream);
 
 			Read(data, value);
 		}
@@ -858,8 +853,7 @@ namespace BravaRex.Serialization
 
 		public static void Read(Stream stream, out OcrDeployHint value)
 		{
-			byte[] data = new byte[stream.Length];
-			stream.Read(data, 0, (int)stream.Length);
+			byte[] data = ReadToEnd(stream);
 
 			Read(data, out value);
 		}
@@ -895,8 +889,7 @@ namespace BravaRex.Serialization
 
 		public static void Read(Stream stream, out OcrCandidate value)
 		{
-			byte[] data = new byte[stream.Length];
-			stream.Read(data, 0, (int)stream.Length);
+			byte[] data = ReadToEnd(stream);
 
 			Read(data, out value);
 		}
@@ -933,8 +926,7 @@ namespace BravaRex.Serialization
 
 		public static void Read(Stream stream, [In][Out]ref Object2D value)
 		{
-			byte[] data = new byte[stream.Length];
-			stream.Read(data, 0, (int)stream.Length);
+			byte[] data = ReadToEnd(stream);
 
 			Read(data, ref value);
 		}
@@ -970,8 +962,7 @@ namespace BravaRex.Serialization
 
 		public static void Read(Stream stream, MlpModel value)
 		{
-			byte[] data = new byte[stream.Length];
-			stream.Read(data, 0, (int)stream.Length);
+			byte[] data = ReadToEnd(stream);
 
 			Read(data, value);
 		}
@@ -1005,8 +996,7 @@ namespace BravaRex.Serialization
 
 		public static void Read(Stream stream, Matrix value)
 		{
-			byte[] data = new byte[stream.Length];
-			stream.Read(data, 0, (int)stream.Length);
+			byte[] data = ReadToEnd(stream);
 
 			Read(data, value);
 		}
@@ -1047,8 +1037,7 @@ namespace BravaRex.Serialization
 		/// </summary>
 		public static void Read(Stream stream, out long value)
 		{
-			byte[] data = new byte[stream.Length];
-			stream.Read(data, 0, (int)stream.Length);
+			byte[] data = ReadToEnd(stream);
 
 			// BitConverter uses the machine's byte order and reads only the first eight bytes;
 			// anything after them is ignored. On a little-endian machine the bytes 01 00 00 00 00
