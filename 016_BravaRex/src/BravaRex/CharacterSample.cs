@@ -91,7 +91,7 @@ namespace BravaRex
                 }
                 finally
                 {
-                    m_sample.Dispose();
+                    m_sample?.Dispose();
                 }
             }
             else

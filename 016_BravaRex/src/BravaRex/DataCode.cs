@@ -290,7 +290,7 @@ namespace BravaRex {
 					try { base.Dispose(true); }
 					finally
 					{
-						m_outline.Dispose();
+						m_outline?.Dispose();
 					}
 				}
 			}

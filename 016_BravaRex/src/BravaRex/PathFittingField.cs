@@ -80,7 +80,7 @@ public partial class PathFittingField : PathFittingFieldBase
 			finally
 			{
 				// Generated code to destruct fields created in constructor
-				m_axis.Dispose();
+				m_axis?.Dispose();
 			}
 		}
 		else

@@ -33,11 +33,11 @@ public partial class PathFittingMap : PathFittingMapBase
 				{
 					// Nested finally blocks make m_fittingMap disposed even if disposing m_object
 					// throws.
-					m_object.Dispose();
+					m_object?.Dispose();
 				}
 				finally
 				{
-					m_fittingMap.Dispose();
+					m_fittingMap?.Dispose();
 				}
 			}
 		}

@@ -22,7 +22,7 @@ namespace BravaRex
 				}
 				finally
 				{
-					m_fittingMap.Dispose();
+					m_fittingMap?.Dispose();
 				}
 			}
 			else

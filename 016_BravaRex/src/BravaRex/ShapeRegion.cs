@@ -94,11 +94,11 @@ namespace BravaRex
 				{
 					try
 					{
-						m_polygon.Dispose();
+						m_polygon?.Dispose();
 					}
 					finally
 					{
-						m_region.Dispose();
+						m_region?.Dispose();
 					}
 				}
 			}

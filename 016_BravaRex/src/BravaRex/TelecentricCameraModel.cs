@@ -57,7 +57,7 @@ namespace BravaRex
         {
           // The inner finally still disposes the distortion wrapper when base disposal throws.
           try { base.Dispose(true); }
-          finally { m_distortion.Dispose(); }
+          finally { m_distortion?.Dispose(); }
         }
       else
         base.Dispose(false);
@@ -120,7 +120,7 @@ namespace BravaRex
         {
           // Distortion disposal runs even if the base dispose throws.
           try { base.Dispose(true); }
-          finally { m_distortion.Dispose(); }
+          finally { m_distortion?.Dispose(); }
         }
       else
         base.Dispose(false);
@@ -159,7 +159,7 @@ namespace BravaRex
         {
           // The finally keeps the distortion wrapper released when base disposal fails.
           try { base.Dispose(true); }
-          finally { m_distortion.Dispose(); }
+          finally { m_distortion?.Dispose(); }
         }
       else
         base.Dispose(false);
@@ -254,11 +254,11 @@ namespace BravaRex
           try { base.Dispose(true); }
           finally
           {
-            try { m_lineScanCameraModel.Dispose(); }
+            try { m_lineScanCameraModel?.Dispose(); }
             finally
             {
-              try { m_telecentricCameraModel.Dispose(); }
-              finally { m_pinholeCameraModel.Dispose(); }
+              try { m_telecentricCameraModel?.Dispose(); }
+              finally { m_pinholeCameraModel?.Dispose(); }
             }
           }
         }
