@@ -84,7 +84,9 @@ namespace BravaRex
                     [Optional, DefaultParameterValue(null)] BravaRex.QRCode other) : 
                 this()
         {
-            op_Assign(other);
+            if (other != null) {
+                op_Assign(other);
+            }
         }
         /// <summary>
         /// Constructor.

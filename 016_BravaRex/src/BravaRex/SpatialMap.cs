@@ -82,7 +82,9 @@ namespace BravaRex
         public SpatialMap([Optional, DefaultParameterValue(null)] BravaRex.SpatialMap other) : 
             this()
         {
-            op_Assign(other);
+            if (other != null) {
+                op_Assign(other);
+            }
         }
         /// <summary>
         /// Constructor.
