@@ -16,8 +16,8 @@ namespace BravaRex
 
 		public bool Equals(StringLabel other)
 		{
-			// A null text throws here, while == below compares null texts without error.
-			return m_text.Equals(other.m_text) && m_position.Equals(other.m_position);
+			// Null texts compare equal here, as they do with == below.
+			return string.Equals(m_text, other.m_text) && m_position.Equals(other.m_position);
 		}
 
 		public override bool Equals(object obj)
@@ -31,8 +31,8 @@ namespace BravaRex
 
 		public override int GetHashCode()
 		{
-			// A null text throws when hashing.
-			return m_text.GetHashCode() ^ m_position.GetHashCode();
+			// A null text hashes as zero.
+			return (m_text == null ? 0 : m_text.GetHashCode()) ^ m_position.GetHashCode();
 		}
 
 		public override string ToString()
