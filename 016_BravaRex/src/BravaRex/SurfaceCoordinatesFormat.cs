@@ -116,21 +116,21 @@ namespace BravaRex
         /// <summary>
         /// X offset.
         /// </summary>
-        public double XOffset { set { xOffset = value; } }
+        public double XOffset { get { return xOffset; } set { xOffset = value; } }
 
         /// <summary>
         /// X scale.
         /// </summary>
-        public double XScale { set { xScale = value; } }
+        public double XScale { get { return xScale; } set { xScale = value; } }
 
         /// <summary>
         /// Y offset.
         /// </summary>
-        public double YOffset { set { yOffset = value; } }
+        public double YOffset { get { return yOffset; } set { yOffset = value; } }
 
         /// <summary>
         /// Y scale.
         /// </summary>
-        public double YScale { set { yScale = value; } }
+        public double YScale { get { return yScale; } set { yScale = value; } }
     }
 }
