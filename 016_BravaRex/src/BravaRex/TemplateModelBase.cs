@@ -51,6 +51,8 @@ public abstract class TemplateModelBase: NativeTemplateResource {
             selriren.GoldenTemplate2Model * otherPtr = otherModel.GetNativeRef();
             // Two live objects are compared by the native equality test, not by address.
             Boolean result = Module1.GoldenTemplate2Model_TestEqual(thisPtr, otherPtr);
+            GC.KeepAlive(this);
+            GC.KeepAlive(otherModel);
             return result;
         }
         else 
