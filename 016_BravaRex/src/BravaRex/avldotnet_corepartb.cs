@@ -202,7 +202,10 @@ namespace BravaRex
                 // Equality is decided by the native comparison of the two structures' contents,
                 // not by pointer identity, so two separate buffers with the same settings compare
                 // equal.
-                return NativeMethods.DataMatrixCodeParamsEquals(lhs_native, rhs_native);                
+                bool __result__ = NativeMethods.DataMatrixCodeParamsEquals(lhs_native, rhs_native);
+                GC.KeepAlive(this);
+                GC.KeepAlive(obj);
+                return __result__;
             }
             else
             {
@@ -490,7 +493,10 @@ namespace BravaRex
             {
                 selriren.DataMatrixDetectionParams* lhs_native = GetNativeRef();
                 selriren.DataMatrixDetectionParams* rhs_native = obj.GetNativeRef();
-                return NativeMethods.DataMatrixDetectionParamsEquals(lhs_native, rhs_native);                
+                bool __result__ = NativeMethods.DataMatrixDetectionParamsEquals(lhs_native, rhs_native);
+                GC.KeepAlive(this);
+                GC.KeepAlive(obj);
+                return __result__;
             }
             else
             {
