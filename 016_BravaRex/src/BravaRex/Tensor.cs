@@ -203,7 +203,7 @@ namespace BravaRex
 			if (rhs.IsDataOwner)
 			{
 				selriren.Tensor * source = rhs.GetNativeRef();
-				Module1.CopyTensor(GetNativeRef(), source);
+				Module1.CopyTensor(source, GetNativeRef());
 				return;
 			}
 			SetPtr(rhs.GetNativePtr(), false);

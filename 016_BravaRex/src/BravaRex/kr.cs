@@ -181,7 +181,7 @@ namespace BravaRex
 			if (rhs.IsDataOwner)
 			{
 				selriren.TensorFormat * source = rhs.GetNativeRef();
-				Module1.CopyTensorFormat(GetNativeRef(), source);
+				Module1.CopyTensorFormat(source, GetNativeRef());
 				return;
 			}
 			SetPtr(rhs.GetNativePtr(), false);
