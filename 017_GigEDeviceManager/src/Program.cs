@@ -9,9 +9,9 @@ namespace GigEDeviceManager
     {
         private static void OpenGenicamDescriptionFile(string filePath)
         {
-            // A relative path yields a URI that is not anchored to the working directory; Main
-            // only checks File.Exists, which resolves relative paths itself.
-            string uriPath = string.Format("File:///{0}", filePath);
+            // The path is made absolute so the URI is anchored to the working directory, as
+            // File.Exists in Main resolves relative paths itself.
+            string uriPath = string.Format("File:///{0}", Path.GetFullPath(filePath));
 
             try
             {
