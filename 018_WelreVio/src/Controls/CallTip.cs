@@ -230,6 +230,12 @@ namespace WelreVio.Controls
 		{
 			if (disposed == false && disposing == true)
 			{
+				this.ownerControl.CharAdded -= OwnerControl_CharAdded;
+				this.ownerControl.KeyDown -= OwnerControl_KeyDown;
+				this.ownerControl.KeyUp -= OwnerControl_KeyUp;
+				this.ownerControl.MouseDown -= OwnerControl_MouseDown;
+				this.ownerControl.CurrentPositionChanged -= OwnerControl_CurrentPositionChanged;
+				this.ownerControl.GetControl().PreviewKeyDown -= CallTip_PreviewKeyDown;
 				this.form.Dispose();
 			}
 
