@@ -12,6 +12,8 @@ namespace WelreVio.Controls
     {
         public Image CustomErrorImage { get; set; }
 
+        private DataGridViewElementStates paintCellState;
+
         public string Text
         {
             get { return Value?.ToString(); }
@@ -43,7 +45,7 @@ namespace WelreVio.Controls
                 errorBounds.Offset((iconBounds.Width - errorBounds.Width) / 2, (iconBounds.Height - errorBounds.Height) / 2);
 
                 // Fill error icon cell with cell back color.
-                using (Brush backgroundBrush = new SolidBrush(this.Selected ? this.DataGridView.DefaultCellStyle.SelectionBackColor : this.DataGridView.DefaultCellStyle.BackColor))
+                using (Brush backgroundBrush = new SolidBrush((this.paintCellState & DataGridViewElementStates.Selected) != 0 ? this.DataGridView.DefaultCellStyle.SelectionBackColor : this.DataGridView.DefaultCellStyle.BackColor))
                 {
                     // Painting the background first covers anything already drawn in the icon area
                     // before the custom image goes on top.
@@ -66,6 +68,7 @@ namespace WelreVio.Controls
                                     DataGridViewAdvancedBorderStyle advancedBorderStyle,
                                     DataGridViewPaintParts paintParts)
         {
+            this.paintCellState = cellState;
             base.Paint(graphics, clipBounds, cellBounds, rowIndex, cellState, value, formattedValue, errorText, cellStyle, advancedBorderStyle, paintParts);
 
             // Draws only when there is error text and the grid is set to show cell errors.
