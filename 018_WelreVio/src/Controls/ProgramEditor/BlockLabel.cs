@@ -433,6 +433,7 @@ namespace WelreVio.Controls.ProgramEditor
                 if (bounds.Size != value)
                 {
                     bounds.Size = value;
+                    isSizeDirty = true;
                     Layout();
                 }
             }
