@@ -107,11 +107,11 @@ namespace WelreVio.Controls.ProgramEditor
     {
       var removeCount = 0;
 
-      // Outside a transaction, items that clash with the first item are removed before the new one
+      // Outside a transaction, items that clash with the new item are removed before the new one
       // is added; inside one, this check waits until EndTransaction.
-      if (!IsInTransaction && references.Any() && references.Skip(1).Any())
+      if (!IsInTransaction && references.Any())
       {
-        var incompatibles = GetIncompatibleItems(references.Skip(1), references.First()).ToList();
+        var incompatibles = GetIncompatibleItems(references.Where(r => !r.Equals(context)), context).ToList();
         removeCount = RemoveAll(c => incompatibles.Contains(c));
       }
 
@@ -232,11 +232,12 @@ namespace WelreVio.Controls.ProgramEditor
       // Work runs only when the outermost transaction ends.
       if (transactionManager.Leave())
       {
-        if (references.Count > 1 && currentTransactionElements != null && currentTransactionElements.Any())
+        if (references.Count > 1 && currentTransactionElements != null && currentTransactionElements.Any(e => references.Contains(e)))
         {
-          // The last element changed in the transaction is the reference; items that clash with it
-          // are removed.
-          var incompatibles = GetIncompatibleItems(references.Except(new[] { currentTransactionElements.Last() }), currentTransactionElements.Last()).ToList();
+          // The last element changed in the transaction that is still held is the reference; items
+          // that clash with it are removed.
+          var last = currentTransactionElements.Last(e => references.Contains(e));
+          var incompatibles = GetIncompatibleItems(references.Except(new[] { last }), last).ToList();
           if (incompatibles.Any())
           {
             references.ExceptWith(incompatibles);
@@ -246,10 +247,9 @@ namespace WelreVio.Controls.ProgramEditor
         if (hasPendingChanges)
         {
           OnChanged();
-          // The sender is reset only after a Changed event is raised; with no pending change the
-          // last sender stays set.
-          currentChangeSender = null;
         }
+        // The sender is reset when the outermost transaction ends.
+        currentChangeSender = null;
       }
     }
   }
