@@ -187,11 +187,11 @@ namespace WelreVio.Controls.ProgramEditor.ConnectionLines
 
         internal void Paint(PaintEventArgs e, Pen pen)
         {
-            if (IsEmpty)
+            if (IsEmpty || points.Length < 2)
                 return;
             
             // DrawLines needs at least two points. A single point passes the IsEmpty check, so
-            // only the empty case is caught here.
+            // it is caught here as well.
             e.Graphics.DrawLines(pen, points);
         }
 
