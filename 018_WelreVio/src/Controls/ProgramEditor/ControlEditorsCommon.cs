@@ -133,7 +133,8 @@ namespace WelreVio.Controls.ProgramEditor
 		public IValueSession<ValueType> BeginSession(Func<Rectangle> boundsGetter, Func<Font> fontFinder, Action<ControlType> controlInit)
 		{
 			// Assigned before the control is placed, so IsActiveChanged fires before the editor is
-			// visible. A session already open here is replaced without being closed.
+			// visible. A session already open here is closed before being replaced.
+			Deactivate(true);
 			CurrentSession = CreateEditorSession(boundsGetter, fontFinder, controlInit);
 
 			Control canvasControl = Canvas.GetControl();
@@ -163,11 +164,13 @@ namespace WelreVio.Controls.ProgramEditor
 			canvasControl.ResumeLayout(false);
 
 			// drop the session when it gets closed
+			IValueSession<ValueType> session = CurrentSession;
 			CurrentSession.Closed += (reason, value) =>
 			{
 				// Writes through the setter, so IsActiveChanged fires; the subscription is made
 				// after the host is added, so a Close raised during setup would not clear it.
-				CurrentSession = null;
+				if (CurrentSession == session)
+					CurrentSession = null;
 			};
 
 			// activate editor control
