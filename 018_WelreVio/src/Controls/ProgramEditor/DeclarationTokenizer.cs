@@ -127,9 +127,9 @@ namespace WelreVio.Controls.ProgramEditor
 				else if (char.IsDigit(text[i]))
 				{
 					var literalEnd = i;
-					// Scans a wide run that may contain '.', '+' and '-', so "1.5e-3" is checked
-					// against FloatRegex as a whole.
-					while (literalEnd < text.Length && (char.IsLetterOrDigit(text[literalEnd]) || text[literalEnd] == '.' || text[literalEnd] == '+' || text[literalEnd] == '-'))
+					// Scans a wide run that may contain '.', and '+' or '-' right after an 'e', so
+					// "1.5e-3" is checked against FloatRegex as a whole.
+					while (literalEnd < text.Length && (char.IsLetterOrDigit(text[literalEnd]) || text[literalEnd] == '.' || ((text[literalEnd] == '+' || text[literalEnd] == '-') && literalEnd > i && (text[literalEnd - 1] == 'e' || text[literalEnd - 1] == 'E'))))
 					{
 						literalEnd++;
 					}
