@@ -99,9 +99,9 @@ namespace WelreVio.Controls.ProgramEditor
 
                         {
                             Rectangle rect = new Rectangle(location.X + HighDPIHelper.Rescale(5), connector.Location.Y, Width, connector.Size.Height);
-                            // Only connectors whose full row lies inside the clip area are drawn,
-                            // so partly clipped rows are skipped entirely.
-                            if (connector.ShowsDefaultValue && e.Graphics.ClipBounds.Top <= rect.Top && e.Graphics.ClipBounds.Bottom >= rect.Bottom)
+                            // Only connectors whose row overlaps the clip area are drawn,
+                            // so rows entirely outside it are skipped.
+                            if (connector.ShowsDefaultValue && e.Graphics.ClipBounds.Top <= rect.Bottom && e.Graphics.ClipBounds.Bottom >= rect.Top)
                             {
                                 string value = connector.FormattedDefaultValue;
                                 if (!string.IsNullOrEmpty(value))
