@@ -333,9 +333,10 @@ namespace WelreVio.Controls.ProgramEditor
             // than the box itself.
             DropDownListView.MinimumSize = new Size(ClientSize.Width, 0); // enlarge the minimum width of the drop-down panel to at least the editor (row) width, for better consistency
             Size size = DropDownListView.GetPreferredSize(Size.Empty);
-            // The working-area height is compared directly with screen Y coordinates.
-            int screenBottomY = Screen.FromPoint(screenLocation).WorkingArea.Height;
-            if (screenLocation.Y > screenBottomY * 0.7f && size.Height < screenLocation.Y && size.Height < screenBottomY - screenLocation.Y)
+            // The working area's top and bottom edges are compared with screen Y coordinates.
+            Rectangle workingArea = Screen.FromPoint(screenLocation).WorkingArea;
+            int screenBottomY = workingArea.Bottom;
+            if (screenLocation.Y - workingArea.Top > workingArea.Height * 0.7f && size.Height < screenLocation.Y - workingArea.Top && size.Height < screenBottomY - screenLocation.Y)
             {
                 suggestedDirection = ToolStripDropDownDirection.AboveRight;
             }
@@ -363,7 +364,7 @@ namespace WelreVio.Controls.ProgramEditor
                 // The anchor is expressed in this control's client coordinates, because
                 // dropDown.Show(this, ...) takes a point relative to this control. The screen
                 // version is used only for sizing.
-                Point dropDownLocation = new Point(0, Bottom + SystemInformation.Border3DSize.Height);
+                Point dropDownLocation = new Point(0, Height + SystemInformation.Border3DSize.Height);
                 Point dropDownLocationOnScreen = PointToScreen(dropDownLocation);
                 // Layout is suspended while the size and the hosted control are set, so the
                 // drop-down lays itself out only once, through the explicit PerformLayout that
@@ -744,19 +745,19 @@ namespace WelreVio.Controls.ProgramEditor
         {
             if ((keyData & Keys.Alt) == Keys.Alt) return true;
 
-            if ((keyData & Keys.Down) == Keys.Down)
+            if ((keyData & Keys.KeyCode) == Keys.Down)
             {
                 if (control != null) control.TryToSelectNextMacrofilter();
                 return true;
             }
-            if ((keyData & Keys.Up) == Keys.Up)
+            if ((keyData & Keys.KeyCode) == Keys.Up)
             {
                 if (control != null) control.TryToSelectPreviousMacrofilter();
                 return true;
             }
             // Return or Space confirms the current item and closes the list with the Keyboard
             // reason.
-            if ((keyData & Keys.Return) == Keys.Return || (keyData & Keys.Space) == Keys.Space)
+            if ((keyData & Keys.KeyCode) == Keys.Return || (keyData & Keys.KeyCode) == Keys.Space)
             {
                 Close(ToolStripDropDownCloseReason.Keyboard);
                 return true;
