@@ -56,9 +56,10 @@ namespace WelreVio.Controls.ProgramEditor
 			AVSSettings.Instance.Options.ProgramEditorSettings.NavigatorTreeViewChanged += ProgramEditorSettings_NavigatorTreeViewChanged;
 			AVSSettings.Instance.Options.ProgramEditorSettings.HideMacrosListAfterSelectionChanged += ProgramEditorSettings_HideMacrosListAfterSelectionChanged;
 
-			// Only the tooltip preview flag is read at startup. Tree view and auto-hide keep their
-			// designer defaults until their settings raise a change.
+			// The tooltip preview, tree view and auto-hide flags are all read at startup.
 			RefreshCheckBoxShowTooltipsState(this, EventArgs.Empty);
+			ProgramEditorSettings_NavigatorTreeViewChanged(this, EventArgs.Empty);
+			ProgramEditorSettings_HideMacrosListAfterSelectionChanged(this, EventArgs.Empty);
 		}
 
 		private void ProgramEditorSettings_HideMacrosListAfterSelectionChanged(object sender, EventArgs e)
@@ -281,6 +282,12 @@ namespace WelreVio.Controls.ProgramEditor
 		#region Disposal and initialization code
 		protected override void Dispose(bool disposing)
 		{
+			if (disposing)
+			{
+				AVSSettings.Instance.Options.ProgramEditorSettings.NavigatorShowToolTipsChanged -= RefreshCheckBoxShowTooltipsState;
+				AVSSettings.Instance.Options.ProgramEditorSettings.NavigatorTreeViewChanged -= ProgramEditorSettings_NavigatorTreeViewChanged;
+				AVSSettings.Instance.Options.ProgramEditorSettings.HideMacrosListAfterSelectionChanged -= ProgramEditorSettings_HideMacrosListAfterSelectionChanged;
+			}
 			if (disposing && components != null)
 			{
 				components.Dispose();
