@@ -67,9 +67,9 @@ namespace WelreVio.Controls.ProgramEditor
 		{
 			get
 			{
-				// Only the session is null-checked here; a session with a null control would throw
-				// instead of falling back to black.
-				return EditorSession?.Control.ForeColor ?? Color.Black;
+				// Both the session and its control are null-checked here; either being null falls
+				// back to black.
+				return EditorSession?.Control?.ForeColor ?? Color.Black;
 			}
 			set
 			{
