@@ -74,6 +74,7 @@ namespace WelreVio.Controls.ProgramEditor
 
 			// Called once here so a canvas that already shows a view gets its model and markers
 			// before the first view-source event.
+			this.View = this.Canvas.View;
 			Canvas_ViewSourceChanged();
 		}
 
