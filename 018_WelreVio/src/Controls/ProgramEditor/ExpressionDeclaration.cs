@@ -266,7 +266,8 @@ namespace WelreVio.Controls.ProgramEditor
 			       Label.Equals(other.Label) &&
 			       Type.Equals(other.Type) &&
 			       Expression.Equals(other.Expression) &&
-			       UnexpectedDeclarations.SequenceEqual(other.UnexpectedDeclarations);
+			       (UnexpectedDeclarations ?? Enumerable.Empty<DeclarationHint>())
+				       .SequenceEqual(other.UnexpectedDeclarations ?? Enumerable.Empty<DeclarationHint>());
 		}
 
 		/// <inheritdoc />
