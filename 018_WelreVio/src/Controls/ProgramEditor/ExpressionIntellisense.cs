@@ -231,9 +231,12 @@ namespace WelreVio.Controls.ProgramEditor
             AvailableDataSources = new List<Program.ILabelablePort>();
             renames = new Queue<RenameOperands>();
 
-            AvailableDataSources = filterInstance.ParentMacro.GetAvailableDataSources(filterInstance)
-                .Where(s => s.HasLabel)
-                .ToList();
+            if (filterInstance.ParentMacro != null)
+            {
+                AvailableDataSources = filterInstance.ParentMacro.GetAvailableDataSources(filterInstance)
+                    .Where(s => s.HasLabel)
+                    .ToList();
+            }
 
             if (isReadonly)
             {
@@ -486,7 +489,7 @@ namespace WelreVio.Controls.ProgramEditor
                 bool isMemberAccess = false;
                 bool filterToGlobalParameters = false;
 
-                int identifierStartPosition = position;
+                int identifierStartPosition = Math.Min(position, context.Length - 1);
                 // The scan walks back over letters and spaces to find what comes before the word:
                 // "." for member access or "::" for global parameters.
                 for (; identifierStartPosition > 0; identifierStartPosition--)
@@ -1521,7 +1524,7 @@ namespace WelreVio.Controls.ProgramEditor
                                     expression = new Expression(RepoItem.AddOutput(outputName, type, formula, alias, declaration.Type.IsValid)) { Declaration = declaration };
                                     // A negative move from the end of the list places the new
                                     // output at the declaration's index.
-                                    expression.Output.Move(i - RepoItem.Outputs.Count - 1);
+                                    expression.Output.Move(i - RepoItem.Outputs.Count + 1);
 
                                     expressions.Insert(Math.Min(expressions.Count, i), expression);
                                     isChanged |= true;
