@@ -509,6 +509,7 @@ namespace WelreVio.Controls.ProgramEditor
                                    string renameTarget = null;
                                    bool modifyLabel = false;
                                    string originalName = null;
+                                   renameCaretIndex = -1;
 
                                    // x == x;
                                    if (current.Name.Contains(box.CurrentPosition))
