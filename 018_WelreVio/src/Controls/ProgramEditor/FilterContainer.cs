@@ -401,6 +401,12 @@ namespace WelreVio.Controls.ProgramEditor
 			if (!(this.MacrofilterInstance.GetFilterStaticItem(filter, false) is MacrofilterInstance instance))
 				return false;
 
+			if (variant != null && variant.ParentMacro == macro)
+			{
+				container = new FilterContainer(variant, instance);
+				return true;
+			}
+
 			return TryNavigateToDefaultVariant(macro, instance, out container);
 		}
 	}
