@@ -52,9 +52,9 @@ namespace WelreVio.Controls.ProgramEditor
 
 		public override void InvalidateDefaultValue( GarmetraTypedInput input )
 		{
-			// Connected inputs and inputs of the macrofilter variant being viewed show no default
+			// Connected inputs and inputs of macrofilter variants not being viewed show no default
 			// preview, so nothing to redraw.
-			if(input.IsConnected || input.ParentMacroVariant == ViewSource.MacrofilterVariant)
+			if(input.IsConnected || input.ParentMacroVariant != ViewSource.MacrofilterVariant)
 				return;
 			
 			Point start;
