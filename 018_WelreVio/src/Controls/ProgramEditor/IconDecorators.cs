@@ -639,7 +639,11 @@ namespace WelreVio.Controls.ProgramEditor
         protected override Rectangle GetIconRect()
         {
             // Icon size is read from the resource each time, rescaled.
-            var resourceIconSize = Resources.ProgramEditor.fork.Size.Rescale();
+            Size resourceIconSize;
+            using (var forkIcon = Resources.ProgramEditor.fork)
+            {
+                resourceIconSize = forkIcon.Size.Rescale();
+            }
             // Outside the block logic view the icon sits beside the connector on its outer side.
             // In that view it sits inside the connector, 1 px from its left and top.
             if (ParentElement.View.Canvas.Settings.EditorViewType != EditorViewType.Full)
@@ -655,7 +659,10 @@ namespace WelreVio.Controls.ProgramEditor
 
         public override void Draw(PaintEventArgs e)
         {
-            e.Graphics.DrawImage(GetIcon(), Bounds);
+            using (var icon = GetIcon())
+            {
+                e.Graphics.DrawImage(icon, Bounds);
+            }
         }
     }
 }
