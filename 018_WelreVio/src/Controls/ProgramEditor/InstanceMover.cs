@@ -155,6 +155,7 @@ namespace WelreVio.Controls.ProgramEditor
                 // The region is captured here so that Finish and the expansion timer act on the
                 // section of the last slot that changed.
                 currentSectionRegion = CurrentSlot.GetRegion(View);
+                expansionTimer.Start();
             }
             else
             {
