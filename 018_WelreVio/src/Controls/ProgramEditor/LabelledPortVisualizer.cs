@@ -25,13 +25,6 @@ namespace WelreVio.Controls.ProgramEditor
 
         public IEnumerable<IDecorator<BlockPortConnector>> GetDecorators(BlockPortConnector connector)
         {
-            // With port warning icons turned off the port gets no decorators at all, and that
-            // includes fork and array-sync ones.
-            if (!Canvas.Settings.DrawWarningsIconsOnPorts)
-            {
-                yield break;
-            }
-
             if (connector.ArraySyncVisualization != null &&
                 connector.ParentContainer.Canvas.Settings.ShowArraySynchronizationInProgramEditor)
             {
@@ -52,7 +45,9 @@ namespace WelreVio.Controls.ProgramEditor
             {
                 yield return new ForkPortDecorator(connector);
             }
-            if (connector.GetIssues().Any())
+            // With port warning icons turned off the port gets no warning decorator; fork and
+            // array-sync ones are still added.
+            if (Canvas.Settings.DrawWarningsIconsOnPorts && connector.GetIssues().Any())
             {
                 yield return new BlockPortWarningDecorator(connector);
             }
