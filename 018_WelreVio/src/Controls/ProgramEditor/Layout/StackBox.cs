@@ -361,8 +361,8 @@ namespace WelreVio.Controls.ProgramEditor.Layout
             // Get width of "fit content" elements
             foreach (var element in Elements.Where(e => e.SizeMode.Width != DimensionMode.Fill && e.SizeMode.Width != DimensionMode.ClippedShrink))
             {
-                // Measured against the box's current Size.Width, which still includes padding.
-                var elementSize = GetElementSize(element, Size.Width);
+                // Measured against the box's current Size.Width less the horizontal padding.
+                var elementSize = GetElementSize(element, Size.Width - Padding.Horizontal);
                 width = Math.Max(width, elementSize.Width);
                 element.Size = elementSize;
             }
@@ -371,7 +371,7 @@ namespace WelreVio.Controls.ProgramEditor.Layout
             if (width == 0)
             {
                 if(Elements.All(e => e.SizeMode.Width == DimensionMode.Fill))
-                    width = Elements.Select(e => GetElementSize(e, Size.Width).Width).DefaultIfEmpty().Max();
+                    width = Elements.Select(e => GetElementSize(e, Size.Width - Padding.Horizontal).Width).DefaultIfEmpty().Max();
             }
 
             // Set size of "fill" elements
