@@ -227,11 +227,11 @@ namespace WelreVio.Controls.ProgramEditor
                 this.RefreshProgramComboBoxDataSource();
 
                 // we need to set SelectedContainer here because RefreshProgramComboBoxDataSource above can trigger some changes causing SelectedContainer to be null
-                if (this.programModel.StartMacrofilter.ParentModule.IsLocked)
+                if (this.programModel != null && this.programModel.StartMacrofilter.ParentModule.IsLocked)
                 {
                     this.SelectedContainer = new FilterContainer(this.programModel.Main.Variants.First(), this.programModel.Main.Instances.First());
                 }
-                else
+                else if (this.programModel != null)
                 {
                     this.SelectedContainer = new FilterContainer(this.programModel.StartMacrofilter.Variants.First(), this.programModel.StartMacrofilter.FirstInstance());
                 }
