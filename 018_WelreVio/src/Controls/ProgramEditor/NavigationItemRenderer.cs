@@ -174,7 +174,7 @@ namespace WelreVio.Controls.ProgramEditor
 			else
 			{
 				// Darker box for 'Ghost' instances.
-				if (item.MacrofilterInstance.IsGhostInstance)
+				if (item.MacrofilterInstance?.IsGhostInstance == true)
 				{
 					// Ghost box: red and green drop to 90%, and blue rises by 10% capped at 255,
 					// so white becomes (229, 229, 255).
