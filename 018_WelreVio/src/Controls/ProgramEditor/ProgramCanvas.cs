@@ -2294,9 +2294,9 @@ namespace WelreVio.Controls.ProgramEditor
                 if (e.Button == MouseButtons.Middle)
                 {
                     // grabScrollPosition holds the negative AutoScrollPosition, but the setter
-                    // takes positive offsets, so panning here also counts the grab offset in;
+                    // takes positive offsets, so it is negated here;
                     // moving right by 10 px changes the target X by +10.
-                    AutoScrollPosition = new Point(grabScrollPosition.X + e.Location.X - mouseGrabPoint.X, grabScrollPosition.Y + e.Location.Y - mouseGrabPoint.Y);
+                    AutoScrollPosition = new Point(-grabScrollPosition.X + e.Location.X - mouseGrabPoint.X, -grabScrollPosition.Y + e.Location.Y - mouseGrabPoint.Y);
                     //manually drag since scroll timer was to complicated
                     Capture = true;
                 }
@@ -2816,7 +2816,7 @@ namespace WelreVio.Controls.ProgramEditor
                 // repaints live while it closes; the same count is restored in finally, whether
                 // Close returns false or throws, so transactions that called SuspendDrawing still
                 // balance with their ResumeDrawing.
-                for (int i = 0; i < drawSuspensionCounter; i++) ResumeDrawing();
+                for (int i = 0; i < originalCounter; i++) ResumeDrawing();
                 try
                 {
                     if (!activeSession.Close(reason, requestArgs))
