@@ -653,9 +653,8 @@ namespace WelreVio.Controls.ProgramEditor
 		{
 			name = name ?? ProgramView.MacrofilterVariant.ParentProgram.GetNewUniqueGlobalParameterName(true, "", "GlobalParameter");
 
-			// Type is dereferenced to build default data, so a call without a type cannot succeed
-			// even though the parameter is optional.
-			return CreateGlobalParameter(ProgramView.MacrofilterVariant.ParentModule, name, type, type.ToGarmetraType().NewData(), null);
+			// Default data is built from the type only when a type is given; otherwise no data is passed.
+			return CreateGlobalParameter(ProgramView.MacrofilterVariant.ParentModule, name, type, type?.ToGarmetraType().NewData(), null);
 		}
 	}
 }
