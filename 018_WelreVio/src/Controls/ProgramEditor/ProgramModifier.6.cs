@@ -89,9 +89,9 @@ namespace WelreVio.Controls.ProgramEditor
                 }
                 else if (connectionMaker.EndElement.IsAnyOf(ProgramElementType.AcquisitionRegister, ProgramElementType.ProcessingRegister))
                 {
-                    // dataType is dereferenced without a null check on this branch.
+                    // A null dataType leaves the register type empty on this branch.
                     var outputRegisterModif = AddMacrofilterRegister(connectionMaker.EndElement.ParentMacrofilter,
-                        GetDefaultPortName(connectionMaker.EndElement.ParentMacrofilter, "reg", ProgramModel.CreatePortName(startName, isArray, true)), dataType.GetTypeName());
+                        GetDefaultPortName(connectionMaker.EndElement.ParentMacrofilter, "reg", ProgramModel.CreatePortName(startName, isArray, true)), dataType?.GetTypeName() ?? string.Empty);
                     if (outputRegisterModif != null)
                         result = (connectionMaker.EndElement.Type == ProgramElementType.ProcessingRegister) ?
                             outputRegisterModif.EndPort.GetVariantPort(connectionMaker.EndElement.ParentMacrofilterVariant) :
