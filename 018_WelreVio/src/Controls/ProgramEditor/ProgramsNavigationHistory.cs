@@ -244,6 +244,11 @@ namespace WelreVio.Controls.ProgramEditor
 				}
 			}
 
+			if (this.CurrentHistoryIndex < 0 && this.navigationHistory.Count > 0)
+			{
+				this.CurrentHistoryIndex = 0;
+			}
+
 			// Removals can leave equal views next to each other, for example A B A with B removed;
 			// these are merged into one.
 			this.CompactHistory();
