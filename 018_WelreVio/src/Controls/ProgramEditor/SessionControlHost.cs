@@ -36,6 +36,7 @@ namespace WelreVio.Controls.ProgramEditor
 
 			SuspendLayout();
 			Padding = Padding.Empty;
+			Size = control.Size;
 			Controls.Add(control);
 			ResumeLayout(false);
 		}
