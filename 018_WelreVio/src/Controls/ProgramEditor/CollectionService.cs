@@ -223,7 +223,7 @@ namespace WelreVio.Controls.ProgramEditor
       }
       if (transaction == null)
       {
-        transaction = new ServiceTransaction(this);
+        transaction = new ServiceTransaction(this, false);
       }
     }
 

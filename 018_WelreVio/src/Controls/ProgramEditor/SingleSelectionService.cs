@@ -56,7 +56,7 @@ namespace WelreVio.Controls.ProgramEditor
 			// create a transaction description
 			if (transaction == null)
 			{
-				transaction = new ServiceTransaction(this);
+				transaction = new ServiceTransaction(this, false);
 			}
 		}
 

@@ -15,13 +15,17 @@ namespace WelreVio.Controls.ProgramEditor
 		/// Constructor. Initializes the transaction at the same time.
 		/// </summary>
 		/// <param name="transactable">Service accepting this transaction.</param>
-		public ServiceTransaction(ITransactable transactable)
+		public ServiceTransaction(ITransactable transactable) : this(transactable, true)
+		{
+		}
+
+		internal ServiceTransaction(ITransactable transactable, bool begin)
 		{
 			this.transactable = transactable ?? throw new ArgumentNullException(nameof(transactable));
 
-			// Only the outermost ServiceTransaction begins the transaction; nested ones still call
-			// EndTransaction on Dispose, so the transactable is expected to count nesting.
-			if (!transactable.IsInTransaction)
+			// Every ServiceTransaction begins one level, nested ones too, so its Dispose ends only
+			// that level; a transactable that has already entered passes false.
+			if (begin)
 				transactable.BeginTransaction(this);
 		}
 
