@@ -508,6 +508,7 @@ namespace WelreVio.Controls
                         // it a second time.
                         item.Selected = item.Tag == value;
                     }
+                    this.selectedItem = this.ContentItems.OfType<RadioItem>().FirstOrDefault(_item => _item.Selected);
                     OnSelectionChanged();
                 }
             }
@@ -901,7 +902,7 @@ namespace WelreVio.Controls
 
             if (moveBy != 0)
             {
-                if (SelectedItem == null)
+                if (SelectedItem == null || !ContentItems.Contains(SelectedItem))
                 {
                     SelectedItem = moveBy < 0 ? ContentItems.OfType<RadioItem>().LastOrDefault(item => item.Enabled) : ContentItems.OfType<RadioItem>().FirstOrDefault(item => item.Enabled);
                 }
@@ -913,7 +914,9 @@ namespace WelreVio.Controls
                     int position = contents.IndexOf(SelectedItem);
                     int movedBy = 0;
                     int index = position;
-                    // Steps one entry at a time, skipping disabled items, until |moveBy| enabled
+                    // A page key holds a pixel amount, so it is turned into a count of rows.
+                    int steps = Math.Sign(moveBy) * Math.Max(1, Math.Abs(moveBy) / GetItemHeight());
+                    // Steps one entry at a time, skipping disabled items, until |steps| enabled
                     // items have been passed or the list ends; at either end the last enabled item
                     // reached stays selected.
                     while (true)
@@ -933,7 +936,7 @@ namespace WelreVio.Controls
                             {
                                 position = index;
                                 movedBy += Math.Sign(moveBy);
-                                if (movedBy == moveBy)
+                                if (movedBy == steps)
                                 {
                                     break;
                                 }
@@ -1028,7 +1031,7 @@ namespace WelreVio.Controls
                 var clientRect = GetClientRectangle();
                 // The visible rectangle is moved into content coordinates to skip rows outside the
                 // view.
-                clientRect.Offset(0, scrollbar.Value);
+                clientRect.Offset(0, scrollbar.Enabled ? scrollbar.Value : 0);
                 if (item.Bounds.IntersectsWith(clientRect))
                 {
                     // Handled is reset for each item because the same args object is reused across
@@ -1287,7 +1290,7 @@ namespace WelreVio.Controls
                 // SmallChange is 9.
                 scrollbar.SmallChange = GetItemHeight() / 2;
                 // LargeChange is the visible height in pixels and never drops below SmallChange,
-                // so PageUp and PageDown in MoveSelection move by a pixel count, not by an item
+                // so PageUp and PageDown in MoveSelection receive a pixel count, not an item
                 // count.
                 scrollbar.LargeChange = Math.Max(scrollbar.SmallChange, GetClientRectangle().Height);
                 if (scrollbar.Enabled)
