@@ -59,7 +59,7 @@ namespace WelreVio.Controls
 						// Ranged types are never valid. Otherwise the core type name must match a
 						// listed item, compared without case. Nillable types pass only when
 						// AllowNillableTypes is set.
-						return type.IsRanged
+						return type.IsRanged || ( type.IsNillable && !AllowNillableTypes )
 								   ? false
 								   : autoCompleteItems.Any(
 										 item => String.Compare( type.GetCoreTypeName(), item.Text, StringComparison.OrdinalIgnoreCase ) == 0 ) ||
