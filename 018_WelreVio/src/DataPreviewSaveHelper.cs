@@ -324,8 +324,8 @@ namespace WelreVio
             XmlAttribute macroNameAttribute = pinNode.Attributes["Start"] ?? pinNode.Attributes["start"];
             if (macroNameAttribute != null && !string.IsNullOrEmpty(macroNameAttribute.Value))
             {
-                // A Start name that cannot be resolved leaves macrofilter null, and the code then
-                // fails at StartingInstance when an instance id is present.
+                // A Start name that cannot be resolved leaves macrofilter null, which is reported
+                // below only when an instance id is present.
                 macrofilter = program.FindMacrofilter(macroNameAttribute.Value);
             }
 
@@ -343,6 +343,11 @@ namespace WelreVio
 
             if (instanceId >= 0 && port.ParentMacro != null)
             {
+                if (macrofilter == null)
+                {
+                    throw new InvalidOperationException(string.Format("Unable to find macrofilter \"{0}\".", macroNameAttribute.Value));
+                }
+
                 // The ids must be recomputed the same way SaveInstancedPortToXml did, otherwise
                 // the saved id would point at a different instance.
                 program.ResetMacroInstancesId();
