@@ -81,10 +81,10 @@ namespace WelreVio.Dialogs
 				foreach (var lang in Translator.LoadedLanguages)
 					langCombo.Items.Add(lang);
 
-				// First throws InvalidOperationException when no loaded language matches the
-				// current setting. The handler is attached after this so the initial selection
+				// When no loaded language matches the current setting, nothing is selected. The
+				// handler is attached after this so the initial selection
 				// does not count as a change.
-				langCombo.SelectedItem = Translator.LoadedLanguages.First(x => language == Translator.GetSymbolByName(x.LanguageName));
+				langCombo.SelectedItem = Translator.LoadedLanguages.FirstOrDefault(x => language == Translator.GetSymbolByName(x.LanguageName));
 				langCombo.SelectedIndexChanged += langCombo_SelectedIndexChanged;
 			}
 
