@@ -116,7 +116,7 @@ namespace WelreVio.Execution
                 executorIndex = instance.FindExecutorInstanceIndex() - 1;
             }
 
-            return new ExecutionRawLocation(ma.Name, macrofilterInstance.ExecutorId, variant.FindVariantIndex(), executorIndex);
+            return new ExecutionRawLocation(ma.Name, macrofilterInstance?.ExecutorId ?? MacrofilterInstance.ExecutorIdNotAssignedFlag, variant.FindVariantIndex(), executorIndex);
         }
 
         /// <summary>
