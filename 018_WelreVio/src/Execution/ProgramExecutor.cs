@@ -1032,7 +1032,7 @@ namespace WelreVio.Execution
             OnWorkerStateChanged(task.StartMacroName);
             if (this.CheckAllTasksStopped())
                 this.OnProgramEnded();
-            else if (pauseRequest != PauseReason.None && !cancelationPending && state == ExecutionState.Unset && this.CheckAndRequestAllTasksPaused())
+            else if (pauseRequest != PauseReason.None && !cancelationPending && state == ExecutionState.Running && this.CheckAndRequestAllTasksPaused())
                 this.OnProgramPaused();
         }
 
@@ -1071,7 +1071,7 @@ namespace WelreVio.Execution
         private void RunHmiEventProcessing()
         {
             // Event handling is suspended if program is already working or paused or if there's a pending pause request.            
-            if (this.state != ExecutionState.Unset || this.cancelationPending || this.hmiPumpThreadState != ThreadState.Paused || 
+            if (this.state != ExecutionState.Running || this.cancelationPending || this.hmiPumpThreadState != ThreadState.Paused || 
                 this.pauseRequest != PauseReason.None || hmiPumpThread == null || !hmiPumpThread.IsWorking)
             {
                 return;
@@ -1892,8 +1892,8 @@ namespace WelreVio.Execution
                 }
 
                 // Choosing Continue resumes all workers, but only when no other pause reason
-                // remains and the state is still Unset. Error is the only reason cleared above.
-                if (result == ExecutionErrorMessageBoxResult.Continue && this.pauseRequest == PauseReason.None && state == ExecutionState.Unset) // ignore non-halting exceptions and proceed
+                // remains and the state is still Running. Error is the only reason cleared above.
+                if (result == ExecutionErrorMessageBoxResult.Continue && this.pauseRequest == PauseReason.None && state == ExecutionState.Running) // ignore non-halting exceptions and proceed
                 {
                     RunWorkers();
                     return;
