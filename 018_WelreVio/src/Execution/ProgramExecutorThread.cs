@@ -577,6 +577,9 @@ namespace WelreVio.Execution
 				UpdateFullLocation();
 
 				workerSignal.Reset();
+				// A worker from a finished session may still be exiting; wait for it to end.
+				if (thread != null && thread.IsAlive && Thread.CurrentThread != thread)
+					thread.Join();
 				// if the worker thread was not started, start it, otherwise just go for another work...
 				if (thread == null || !thread.IsAlive)
 				{
