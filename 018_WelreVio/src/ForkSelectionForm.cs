@@ -500,8 +500,9 @@ namespace WelreVio
                     isTypeValid = typeComboBox.IsTypeValid && DataHelper.IsForkDataTypeValid( typeComboBox.Type );
                 }
                 acceptButton.Enabled = isTypeValid && !string.IsNullOrEmpty( portNameTextBox.Text );
-                // Every refresh in New mode puts focus back in the name box.
-                portNameTextBox.Focus();
+                // A refresh in New mode puts focus back in the name box, unless the type box holds it.
+                if( !typeComboBox.ContainsFocus )
+                    portNameTextBox.Focus();
             }
         }
 
