@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -11,6 +12,7 @@ using System.Windows.Forms;
 using WelreVio.Data;
 using TallaRo.Data.Dialogs.DeepLearning;
 using TallaRo.Data.Dialogs.DeepLearning.Communication;
+using TallaRo.Data.Dialogs.DeepLearning.Config;
 using Xunit;
 
 namespace Program.Tests
@@ -62,6 +64,71 @@ namespace Program.Tests
         public void KeepAliveRequestSwitchesMonitoring(bool active, string expected)
         {
             Assert.Equal(expected, SendOverSocket(new SetKeepAliveRequest(active)));
+        }
+
+        // The service closes the connection before the four length bytes of an answer have arrived.
+        [Fact]
+        public void AnswerCutShortEndsTheRead()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            try
+            {
+                using (var client = new TcpClient())
+                {
+                    client.Connect(IPAddress.Loopback, ((IPEndPoint)listener.LocalEndpoint).Port);
+                    using (var server = listener.AcceptSocket())
+                        server.Send(new byte[] { 7, 0 });
+                    var read = System.Threading.Tasks.Task.Run(() => Record.Exception(() => SocketHelpers.ReadInt(client.Client)));
+                    Assert.True(read.Wait(5000));
+                    Assert.IsType<EndOfStreamException>(read.Result);
+                }
+            }
+            finally
+            {
+                listener.Stop();
+            }
+        }
+
+        // Point localization results: a point predicted on an image with no labelled point of its
+        // class is a false positive and halves the precision here.
+        [Fact]
+        public void FalsePositivesOnImagesWithoutLabelsLowerPrecision()
+        {
+            var cls = new TrainingClass("A", System.Drawing.Color.Red);
+            Func<int, float, LocationObject> at = (x, score) => new LocationObject { Point = new BravaRex.Location(x, 10), Class = cls, Score = score };
+            var result = new PointLocationStatsUtils(new List<string> { "A" }, 16, 0).ComputeMeanAveragePrecision(new List<PointLocationStatsUtils.ImageObjects>
+            {
+                new PointLocationStatsUtils.ImageObjects { GroundTruthObjects = new List<LocationObject> { at(10, 0) }, PredictedObjects = new List<LocationObject> { at(10, 0.5f) } },
+                new PointLocationStatsUtils.ImageObjects { GroundTruthObjects = new List<LocationObject>(), PredictedObjects = new List<LocationObject> { at(50, 0.9f) } }
+            });
+            Assert.Equal(0.5, result.MeanAveragePrecision.Value, 3);
+        }
+
+        // The model details of an instance segmentation model, whose score is a logarithmic error.
+        [Fact]
+        public void ModelDetailsShowTheLowestLogarithmicError()
+        {
+            var response = new XmlDocument();
+            response.LoadXml("<Information><Model><Path>m</Path><FileSize>0</FileSize><TimeModificationFile>0</TimeModificationFile>" +
+                "<ValidationHistory><Validation>3</Validation><Validation>1</Validation></ValidationHistory>" +
+                "<Configuration><NetworkType>instance_segmentation</NetworkType></Configuration></Model></Information>");
+            var data = ServiceDetailsParser.Parse(response, ConfigurationFactory.CreateEmptyObject(TrainingMode.InstanceSegmentation));
+            Assert.Equal(Math.Log(2).ToString("F3"), data.Items.Single(i => i.Name == "Validation error (logarithmic)").StoredValue);
+        }
+
+        // With more than 25 classes the editor's class selector is a combo box; the class picked
+        // there gives the drawing colour.
+        [Fact]
+        public void ClassPickedInTheComboBoxIsSelected()
+        {
+            using (var panel = new TallaRo.Data.Dialogs.DeepLearning.Controls.ClassSelectorPanel())
+            {
+                panel.AddClasses(Enumerable.Range(0, 30).Select(i => new TrainingClass("C" + i, System.Drawing.Color.FromArgb(i, 0, 0))));
+                ((ComboBox)panel.Controls.Find("classesComboBox", true)[0]).SelectedIndex = 3;
+                Assert.Equal(System.Drawing.Color.FromArgb(3, 0, 0), panel.GetSelectedColor());
+                Assert.False(panel.CanSelectClass(3));
+            }
         }
 
         // Annotations of an imported data set are read from well-known text.
@@ -234,6 +301,42 @@ namespace Program.Tests
             {
                 timer.Dispose();
                 Directory.Delete(folder, true);
+            }
+        }
+
+        // The grid search's status column shows a row's state; a failed row trained again and
+        // finished is Ok; Show report on the new-row placeholder opens nothing.
+        [Fact]
+        public void GridSearchShowsRowStatusAndRetrainsAFailedRow()
+        {
+            var config = TallaRo.Data.Dialogs.DeepLearning.Config.ConfigurationFactory.CreateEmptyObject(TrainingMode.Classification);
+            using (var search = new TallaRo.Data.Dialogs.DeepLearning.Windows.GridSearchForm_DL { Mode = TrainingMode.Classification })
+            {
+                search.Init(new System.Threading.SynchronizationContext(), config);
+                var grid = (DataGridView)search.Controls.Find("parametersGrid", true)[0];
+                var row = (TallaRo.GridSearch.BaseParameter)Activator.CreateInstance(search.ElementType);
+                // Mono's grid fails to add a bound row while its new-row placeholder is shown.
+                grid.AllowUserToAddRows = false;
+                ((BindingSource)grid.DataSource).Add(row);
+                grid.AllowUserToAddRows = true;
+
+                var status = grid.Rows[0].Cells["_status"];
+                Assert.IsAssignableFrom<System.Drawing.Image>(status.FormattedValue);
+                Assert.StartsWith("Not started.", status.ToolTipText);
+
+                row.Status = TallaRo.GridSearch.Status.Fail;
+                row.Message = "Out of memory.";
+                typeof(TallaRo.GridSearch.GridSearchForm).GetMethod("Train", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(search, new object[] { 0 });
+                search.ReportFinish();
+                Assert.Equal(TallaRo.GridSearch.Status.Ok, row.Status);
+                Assert.Null(row.Message);
+
+                string opened = null;
+                search.OpenReportRequested += file => opened = file;
+                grid.ClearSelection();
+                grid.Rows[grid.NewRowIndex].Cells[0].Selected = true;
+                typeof(TallaRo.GridSearch.GridSearchForm).GetMethod("ShowReport", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(search, null);
+                Assert.Null(opened);
             }
         }
     }

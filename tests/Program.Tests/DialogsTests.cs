@@ -150,6 +150,68 @@ namespace Program.Tests
             }
         }
 
+        // Zoom box of the editors' toolbars: the mouse wheel steps to the next listed zoom.
+        [Theory]
+        [InlineData(120, 2f)]
+        [InlineData(-120, 0.5f)]
+        public void ZoomBoxWheelStepsToTheNextListedZoom(int delta, float expected)
+        {
+            using (var box = new ScaleComboBox { Value = 1 })
+            {
+                typeof(ScaleComboBox).GetMethod("ComboBox_MouseWheel", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                    .Invoke(box, new object[] { box.ComboBox, new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.None, 0, 0, 0, delta) });
+                Assert.Equal(expected, box.Value);
+            }
+        }
+
+        // Shape editor, open path: a joint is added only on a segment the path has, and a delete
+        // click on the path away from its joints removes nothing.
+        [Fact]
+        public void ShapeEditorChangesAnOpenPathOnlyAtItsSegmentsAndJoints()
+        {
+            using (var canvas = new TallaRo.Controls.ViewPanel { Size = new System.Drawing.Size(100, 100) })
+            {
+                var path = new TallaRo.Shapes.Path(canvas, false);
+                path.Unmap(new[] { new System.Drawing.PointF(0, 0), new System.Drawing.PointF(20, 0), new System.Drawing.PointF(20, 20) });
+                var joints = (TallaRo.Shapes.IJointsContainer)path;
+                joints.InsertJoint(new System.Drawing.PointF(10, 10));
+                Assert.Equal(3, joints.JointCount);
+                joints.InsertJoint(new System.Drawing.PointF(10, 1));
+                Assert.Equal(new System.Drawing.PointF(10, 0), joints.Joints[1]);
+
+                path.Unmap(new[] { new System.Drawing.PointF(0, 0), new System.Drawing.PointF(20, 0) });
+                var modifier = new TallaRo.Shapes.JointsModifier(canvas, new TallaRo.Shapes.ShapesManager(canvas)) { Shape = path };
+                var destroyed = 0;
+                modifier.ShapeDestroyed += (sender, e) => destroyed++;
+                // The joint mode is shared by all joint editors, so it is set back to moving.
+                modifier.GetToolStripItems().Single(b => b.Text == "RemoveButton").PerformClick();
+                modifier.Click(System.Drawing.Point.Round(canvas.ShapeToControl(10, 0)));
+                modifier.GetToolStripItems().Single(b => b.Text == "MoveButton").PerformClick();
+                Assert.Equal(0, destroyed);
+                Assert.Equal(2, joints.JointCount);
+            }
+        }
+
+        // OCR samples are listed in groups by character, also a sample whose region cannot be
+        // drawn (here every one: the vision library is not present).
+        [Fact]
+        public void OcrSamplesAreListedByCharacterAlsoWhenTheirImageCannotBeDrawn()
+        {
+            var samples = new List<TallaRo.Data.Dialogs.OcrEditors.OcrTrainerForm.CharacterSample>
+            {
+                new TallaRo.Data.Dialogs.OcrEditors.OcrTrainerForm.CharacterSample(new BravaRex.Region(), 'b', ""),
+                new TallaRo.Data.Dialogs.OcrEditors.OcrTrainerForm.CharacterSample(new BravaRex.Region(), 'a', ""),
+            };
+            using (var selector = new TallaRo.Data.Dialogs.OcrEditors.CharacterSelector { Size = new System.Drawing.Size(200, 200) })
+            using (var bitmap = new System.Drawing.Bitmap(200, 200))
+            {
+                selector.SetData(samples);
+                selector.DrawToBitmap(bitmap, new System.Drawing.Rectangle(0, 0, 200, 200));
+                selector.SelectFirstElement();
+                Assert.Equal(new[] { 1 }, selector.SelectedItems);
+            }
+        }
+
         // Canvas undo history: steps are states after a change; undo and redo restore the
         // neighbouring state, a new push drops the redo branch, suspended pushes are not kept.
         class RecordedStep : IExternalUndoStep
@@ -248,6 +310,54 @@ namespace Program.Tests
                 grid.DeleteSelectedRows();
                 Assert.Equal(1, allDeleted);
                 Assert.Equal(0, grid.PointsCount);
+            }
+        }
+
+        // Offgrid origin: the default X axis runs from the world origin to the farthest point of
+        // the origin's own row, also when the origin lies mid-grid after a row of negative Y.
+        [Fact]
+        public void CalibrationDefaultAxisStaysOnTheOriginsRow()
+        {
+            var points = (from y in new[] { -1, 0, 1 }
+                          from x in new[] { -1, 0, 1 }
+                          select new TallaRo.Data.Dialogs.CalibrationV2.TransformEstimationPoint(
+                              new BravaRex.Point2D(10 * x + 10, 10 * y + 10), new BravaRex.Point2D(x, y))).ToArray();
+            var estimation = new TallaRo.Data.Dialogs.CalibrationV2.TransformEstimation
+            {
+                Grids = new List<TallaRo.Data.Dialogs.CalibrationV2.TransformEstimationGrid>
+                {
+                    new TallaRo.Data.Dialogs.CalibrationV2.TransformEstimationGrid { TransformPoints = points }
+                }
+            };
+            var axis = default(BravaRex.Segment2D);
+            estimation.CalculateDefaultOrigin(0, ref axis);
+            Assert.Equal(new[] { 10f, 10f, 20f, 10f }, new[] { axis.Point1.X, axis.Point1.Y, axis.Point2.X, axis.Point2.Y });
+        }
+
+        // Progress window of the calibration and OCR editors: a finished operation is polled once
+        // and closes the window with OK, at once or after the minimal time.
+        [Theory]
+        [InlineData(1)]
+        [InlineData(500)]
+        public void ProgressWindowClosesWithOkOnceTheOperationFinishes(int minimalTime)
+        {
+            using (var dialog = new ProgressbarDialog("Calibration Editor", "Finding calibration boards", "Canceling...", true) { MinimalTime = minimalTime })
+            {
+                int polls = 0;
+                dialog.Finished += (s, e) => { polls++; e.Finished = true; };
+                Assert.Equal(System.Windows.Forms.DialogResult.OK, dialog.ShowDialog());
+                Assert.Equal(1, polls);
+            }
+        }
+
+        // Image browser: a width below one miniature still lays the images out in one column.
+        [Fact]
+        public void ImageBrowserNarrowerThanOneMiniatureKeepsOneColumn()
+        {
+            using (var selector = new ProgramImageSelector())
+            {
+                selector.Width = 50;
+                Assert.False(selector.SelectImage(10, 10));
             }
         }
 

@@ -65,6 +65,21 @@ namespace Program.Tests
             Assert.Equal(new Point(125, 115), small.Location);
         }
 
+        // A column lays its elements out inside its padding: a line of 95 px in a box 100 px
+        // wide with 5 px padding each side wraps, as only 90 px are inside.
+        [Fact]
+        public void StackBoxLaysOutItsElementsInsideItsPadding()
+        {
+            var box = new StackBox { Padding = new Padding(5) };
+            var line = new WrapBox();
+            line.AddElements(new[] { Piece(50, 10, "a"), Piece(45, 10, "b") });
+            box.AddElement(line);
+
+            box.SetBounds(new Rectangle(0, 0, 100, 40));
+
+            Assert.Equal(new Rectangle(5, 5, 50, 20), new Rectangle(line.Location, line.Size));
+        }
+
         // Dropping a connection on a macrofilter offers a new macrofilter port only where ports
         // may be added: never on the startup macrofilter, which tells why.
         [Fact]
@@ -134,6 +149,102 @@ namespace Program.Tests
             selection.Select(port);
             Assert.Equal(SelectionType.MacrofilterIOBlocks | SelectionType.BlockConnector, selection.GetSelectionType());
             Assert.Empty(selection.GetSelectedConnections());
+
+            // A block selected beside a connection line clashes with it, so the line is dropped.
+            selection.Clear();
+            selection.Select(ModelElementHost.CreateConnectionLine(connection));
+            selection.Select(ModelElementHost.CreateMacrofilterInputs(macro.Variants[0], null));
+            Assert.Equal(SelectionType.MacrofilterIOBlocks, selection.GetSelectionType());
+
+            // Changes in a transaction are told once, when the outermost transaction ends, also
+            // when selecting several elements opens one inside it; a transaction begun by the
+            // service ends with its using block.
+            int changes = 0;
+            selection.Changed += (sender, e) => changes++;
+            using (new ServiceTransaction(selection))
+            {
+                selection.Clear();
+                selection.Select(new[] { port });
+                Assert.Equal(0, changes);
+            }
+            Assert.Equal(1, changes);
+            using (selection.BeginTransaction())
+                selection.Clear();
+            Assert.Equal(2, changes);
+        }
+
+        // Navigation history: going back to the first view and closing it keeps the next view
+        // current, and a view opened afterwards is added after it and becomes current.
+        [Fact]
+        public void NavigationHistoryKeepsACurrentViewWhenTheFirstIsRemoved()
+        {
+            var program = ProgramWithTwoStepsAndATask();
+            var steps = program.AllMacrofilters.Where(m => m.Name == "FindEdges" || m.Name == "MeasureGap").ToList();
+            ProgramViewSource View(Macrofilter macro) => new ProgramViewSource(macro.Variants[0], macro.FirstInstance());
+            var history = new ProgramsNavigationHistory(new SingleSelectionService<FilterContainer>());
+            history.Add(View(steps[0]));
+            history.Add(View(steps[1]));
+
+            history.NavigateBackward();
+            history.RemoveMacrofilter(steps[0]);
+            Assert.Equal(View(steps[1]), history.CurrentItem);
+            history.Add(View(program.StartMacrofilter));
+            Assert.Equal(View(program.StartMacrofilter), history.CurrentItem);
+        }
+
+        // The fork port list: the arrow keys and End move the selection also after the selected
+        // port was removed or the selection was cleared.
+        [Fact]
+        public void ForkPortListMovesTheSelectionAfterRemovalOrClearing()
+        {
+            using (var list = new WelreVio.Controls.RadioListBox())
+            {
+                foreach (var tag in new[] { "a", "b", "c" })
+                    list.AddItem(tag, "Ports", true, t => (string)t);
+
+                list.SelectedObject = "b";
+                list.RemoveItem("b");
+                list.MoveSelection(Keys.Up);
+                Assert.Equal("c", list.SelectedObject);
+
+                list.SelectedObject = null;
+                list.MoveSelection(Keys.End);
+                Assert.Equal("c", list.SelectedObject);
+            }
+        }
+
+        // A mandatory-input breakpoint on a step inside a macrofilter that has no instance yet is
+        // placed at that position of every instance of the macrofilter.
+        [Fact]
+        public void MandatoryInputBreakpointInAMacrofilterWithoutInstances()
+        {
+            var program = new ProgramModel(NativeFiltersRepository.Instance);
+            var unused = program.AddEmptyStepMacrofilter("Unused", program.MainModule, MacroAccess.Public);
+            var measure = program.AddEmptyStepMacrofilter("Measure", program.MainModule, MacroAccess.Public);
+            measure.AddInput("inLimit", new PinDataType("Integer"));
+            var step = unused.Variants[0].DefaultSection.AddInstance(measure, null);
+
+            var location = new WelreVio.Execution.MandatoryInputBreakPoint(step, step.Inputs.ToList()).BreakPointLocation;
+
+            Assert.Equal("Unused", location.MacrofilterName);
+            Assert.Equal(-1, location.MacrofilterInstanceIndex);
+        }
+
+        // The type box of the port dialogs takes a listed type, and its conditional form only
+        // where nillable types are allowed, as for a fork port.
+        [Fact]
+        public void PortTypeBoxTakesNillableTypesOnlyWhereAllowed()
+        {
+            using (var box = new WelreVio.Controls.TypeComboBox())
+            {
+                box.PopulateTypes(new string[0], new[] { "Integer" }, new string[0]);
+                box.Text = "Integer";
+                Assert.True(box.IsTypeValid);
+                box.Text = "Integer?";
+                Assert.False(box.IsTypeValid);
+                box.AllowNillableTypes = true;
+                Assert.True(box.IsTypeValid);
+            }
         }
 
         // Validating a user action: an action that leaves the program as valid as before passes
@@ -197,6 +308,25 @@ namespace Program.Tests
             Assert.Equal(2, program.StartMacrofilter.Variants[0].Sections.Sum(s => s.Instances.Count));
         }
 
+        // The macrofilter navigator's toolbar starts with its tree view button as the stored
+        // setting has it.
+        [Fact]
+        public void NavigatorToolbarShowsTheStoredTreeViewSetting()
+        {
+            var settings = DRAMEVANSettings.Instance.Options.ProgramEditorSettings;
+            var treeView = settings.NavigatorTreeView;
+            settings.NavigatorTreeView = false;
+            try
+            {
+                using (var toolbar = new FilterContainerListBoxController())
+                    Assert.False(toolbar.NavigationModeExpandedTreeView);
+            }
+            finally
+            {
+                settings.NavigatorTreeView = treeView;
+            }
+        }
+
         // The formula editor beside a Queue_Push block (whose hidden overflow control is nil):
         // the editor works on a deep copy of the program, and the edited formula is written back.
         [Fact]
@@ -219,6 +349,10 @@ namespace Program.Tests
                 navigator.CurrentEditor.EndEditSession(InlineEditorCloseReason.Accepted, System.EventArgs.Empty);
 
                 Assert.Equal("1 + 2", ((WelreVio.Expressions.ExpressionOutput)Assert.Single(formula.Outputs).OutputType).Formula);
+
+                // The editor's tokenizer keeps a number and the operator after it apart.
+                using (var tokens = new DeclarationTokenizer("3-1"))
+                    Assert.Equal(new[] { "3", "-", "1" }, Enumerable.Repeat(0, 3).Select(_ => tokens.MoveNext() ? tokens.Current.Text : null));
             }
         }
 

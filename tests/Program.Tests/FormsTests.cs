@@ -230,13 +230,14 @@ namespace Program.Tests
             public int Populated;
             public event EventHandler<GridDataSourceChangeEventArgs> Changed;
             public event EventHandler RowCountChanged;
-            public int RowCount => 0;
+            public IGridRow[] Rows = new IGridRow[0];
+            public int RowCount => Rows.Length;
             public void PopulateColumns(GridColumnCollection columns, Grid grid)
             {
                 Populated++;
                 columns.Add(new GridTextColumn());
             }
-            public IEnumerable<IGridRow> GetRows(int position, int count) => Enumerable.Empty<IGridRow>();
+            public IEnumerable<IGridRow> GetRows(int position, int count) => Rows.Skip(position).Take(count);
             public bool ExpandRow(IGridRow row) => false;
             public bool CollapseRow(IGridRow row) => false;
             public bool InvalidateRowCount() => false;
@@ -273,6 +274,33 @@ namespace Program.Tests
             }
         }
 
+        // A plain click selects only the row under the pointer, with or without headers, and
+        // tells of a change only.
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void PlainClickSelectsTheRowUnderThePointer(bool headers)
+        {
+            using (var grid = new Grid { Size = new Size(300, 200), Font = new Font(FontFamily.GenericSansSerif, 9), ShowHeaders = headers })
+            {
+                var rows = Enumerable.Range(0, 3).Select(i => new GridObjectRow(new RowEntry("Row" + i, null, new PropertyPath("Row" + i), false, false))).ToArray();
+                grid.DataSource = new Source { Rows = rows };
+                grid.PerformLayout();
+                rows[0].Selected = rows[1].Selected = true;
+                int changes = 0;
+                grid.SelectedObjectsChanged += (s, e) => changes++;
+
+                // Rows are painted below the header when it is shown.
+                var point = new Point(rows[1].Bounds.Left + 5, rows[1].Bounds.Top + rows[1].Bounds.Height / 2 + (headers ? grid.HeadersRow.Bounds.Height : 0));
+                // A second click on the same row changes nothing.
+                for (int click = 0; click < 2; click++)
+                    typeof(Grid).GetMethod("OnMouseDown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                        .Invoke(grid, new object[] { new MouseEventArgs(MouseButtons.Left, 1, point.X, point.Y, 0) });
+                Assert.Equal(new[] { false, true, false }, rows.Select(r => r.Selected));
+                Assert.Equal(1, changes);
+            }
+        }
+
         [Fact]
         public void ChangesWhileSuspendedAreReportedOnceWhenTheOutermostSuspensionEnds()
         {
@@ -294,6 +322,25 @@ namespace Program.Tests
             observers.SuspendEvents();
             observers.ResumeEvents(true);
             Assert.Single(raised);
+        }
+
+        // Result rows are found by their property paths: a path without elements compares, joins
+        // and trims like the empty path, an item's index 0 is a real element, and a sub-path is
+        // found after an interrupted prefix.
+        [Fact]
+        public void PropertyPathsCompareJoinAndContainSubPaths()
+        {
+            var none = default(PropertyPath);
+            var width = PropertyPath.Parse("Region.Width");
+            Assert.False(none == width);
+            Assert.True(none != width);
+            Assert.Equal("Region.Width", (none | width).ToString());
+            Assert.Equal("Region.Width", (width | none).ToString());
+            Assert.True(none.TrimStart("Region").IsEmpty);
+
+            Assert.False(PropertyPath.Parse("Items.[0]").CurrentElement.IsEmpty);
+            Assert.True(PropertyPath.Parse("Region.Height.Region.Width").Contains(width));
+            Assert.False(PropertyPath.Parse("Region.Height.Width").Contains(width));
         }
     }
 

@@ -101,6 +101,30 @@ namespace Program.Tests
             Assert.Equal(TypeKind.NULL, Type.CreateDataFromRValue(colour, literal("Default")).TypeKind);
             var ex = Assert.Throws<UnrecognizedIdentifierException>(() => Type.CreateDataFromRValue(colour, literal("Blue")));
             Assert.Equal("Blue", ex.Identifier);
+
+            // An item chosen by name is selected, also where item values are not positions.
+            var level = new EnumType();
+            level.AddItem("Low", 10);
+            level.AddItem("High", 20);
+            Assert.Equal("High", new Garmetra.Enum(level, "High").SelectedIdent);
+        }
+
+        // A value taken from a wider or copied value keeps its own range and type.
+        [Fact]
+        public void AssignedAndCopiedValuesKeepTheirRangesAndTypes()
+        {
+            var count = new Int(7);
+            Assert.False(count.TryAssignFrom(new Long(4294967301L)));
+            Assert.Equal(7, count.Value);
+            Assert.True(count.TryAssignFrom(new Long(-5)));
+            Assert.Equal(-5, count.Value);
+
+            var point = new Struct();
+            point.AddField("X", new Int(1));
+            var copy = point.CloneDepth().asStruct();
+            copy.AddField("Y", new Int(2));
+            Assert.Equal("{1;2}", copy.ToString());
+            Assert.Equal("{1}", point.ToString());
         }
     }
 

@@ -137,6 +137,17 @@ namespace Program.Tests
             Assert.Equal(3, back.Count);
             Assert.Equal(3, back[2].asInt().Value);
         }
+
+        [Fact]
+        public void ColourIsWrittenIntoAPixelWithoutFourthChannel()
+        {
+            var type = new StructType();
+            foreach (var field in new[] { "X", "Y", "Z" })
+                type.AddField(field, new FloatType());
+            Garmetra.Data pixel = new TypeDef("Pixel", type).NewData();
+            Hmi.Converter("ColorGarmetraConverter").ConvertToGarmetra(System.Drawing.Color.FromArgb(10, 20, 30), ref pixel);
+            Assert.Equal(20f, pixel.asStruct()["Y"].asFloat().Value);
+        }
     }
 
     public class HmiNullableConverterTests
@@ -201,6 +212,31 @@ namespace Program.Tests
                     File.Delete(all);
                     File.Delete(pageOnly);
                 }
+            }
+        }
+    }
+
+    public class HmiFormLoadTests
+    {
+        [Fact]
+        public void SavedFormLoadsBackWithItsSettingsAndEveryControl()
+        {
+            using (var components = new System.ComponentModel.Container())
+            using (var form = new Panel())
+            using (var runtime = new RuntimePanel())
+            {
+                var tab = new HMI.Controls.TabControl { Name = "tab1", HeaderVisible = false };
+                components.Add(tab, "tab1");
+                form.Controls.Add(tab);
+                var document = new System.Xml.XmlDocument();
+                var controls = document.AppendChild(document.CreateElement("HMI")).AppendChild(document.CreateElement("Controls"));
+                new HMI.Design.HMISerialization(components, null).SerializeChildControls(form, (System.Xml.XmlElement)controls);
+                // One property of the label names an extender provider the form does not have.
+                controls.InnerXml += "<Label Name=\"label1\"><Text>ready</Text><ToolTip Provider=\"toolTip1\">hint</ToolTip></Label>";
+
+                Loader.LoadHMI(document, runtime, new HMIRuntimeDeserialization(runtime, new HMIServiceContainer(), null), out _);
+                Assert.False(((HMI.Controls.TabControl)runtime.Controls["tab1"]).HeaderVisible);
+                Assert.Equal("ready", runtime.Controls["label1"]?.Text);
             }
         }
     }
@@ -419,6 +455,15 @@ namespace Program.Tests
                 ((IGarmetraConverter)Hmi.New("HMI.Data.View3DDataConverter")).ConvertFromGarmetra(Shape("Point3D", 1f, 2f, 3f), ref item);
                 Assert.Equal(new object[] { 1.0, 2.0, 3.0 }, box.Data1.Shape);
                 Assert.Equal(View3D.Primitive3DType.PointProbeStreamSingle, box.Data1.PrimitiveType);
+
+                var type = new StructType();
+                type.AddField("Points", new BlobType());
+                type.AddField("Closed", new BoolType());
+                var path = new TypeDef("Path", type).NewData().asStruct();
+                path["Points"].asBlob().Data = new byte[0];
+                ((IGarmetraConverter)Hmi.New("HMI.Data.View3DDataConverter")).ConvertFromGarmetra(path, ref item);
+                Assert.Equal(View3D.Primitive3DType.PathSingle, box.Data1.PrimitiveType);
+                Assert.Empty((byte[])box.Data1.Shape[0]);
             }
         }
     }

@@ -36,6 +36,28 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void DefaultValuesWithNullNamesCompareAndHash()
+        {
+            Assert.True(new ClassConfidence().IsDefault);
+            Assert.Equal(default(ClassConfidence).GetHashCode(), new ClassConfidence().GetHashCode());
+            Assert.True(new OcrCandidate().IsDefault);
+            Assert.Equal(default(OcrCandidate).GetHashCode(), new OcrCandidate().GetHashCode());
+            Assert.True(new StringLabel().Equals(new StringLabel()));
+            Assert.Equal(default(StringLabel).GetHashCode(), new StringLabel().GetHashCode());
+            Assert.False(new NullableValue<int>(1).Equals((object)1));
+        }
+
+        [Fact]
+        public void EmptyWrappersCompareCopyAndDisposeWithoutTheNativeLibrary()
+        {
+            Assert.True(new PathFittingField().Equals(new PathFittingField()));
+            using (SpatialMap map = new SpatialMap(null))
+                Assert.True(map.IsEmpty);
+            new QRCode().Dispose();
+            new ShapeRegion().Dispose();
+        }
+
+        [Fact]
         public void SerializerLoadRejectsBadPathsBeforeReading()
         {
             Assert.Throws<System.ArgumentNullException>(() => BravaRex.Serialization.Serializer.Load<Box>(null));
