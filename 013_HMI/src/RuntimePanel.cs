@@ -61,7 +61,7 @@ namespace HMI
             if (components.Any(c => c.Site != null && c.Site.Name == name))
                 throw new ArgumentException(String.Format("Component with name \"{0}\" already exists in the container", name));
 
-            component.Site = new RuntimeSite(this, component, name);
+            component.Site = new HMIRuntimeDeserialization.RuntimeSite(component, name, new System.ComponentModel.Design.ServiceContainer(), this);
             components.Add(component);
         }
 
@@ -78,21 +78,5 @@ namespace HMI
         #endregion
 
         private List<IComponent> components;
-
-        private class RuntimeSite : ISite
-        {
-            public RuntimeSite(IContainer container, IComponent component, string name)
-            {
-                Container = container;
-                Component = component;
-                Name = name;
-            }
-
-            public IComponent Component { get; private set; }
-            public IContainer Container { get; private set; }
-            public bool DesignMode { get { return false; } }
-            public string Name { get; set; }
-            public object GetService(Type serviceType) { return null; }
-        }
     }
 }
