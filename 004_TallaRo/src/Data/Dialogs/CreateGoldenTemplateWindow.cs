@@ -455,7 +455,7 @@ namespace TallaRo.Data.Dialogs
 				rectToolButton.Enabled = false;
 			}
 			okButton.Enabled = IsSaveEnabled();
-			if (backgroundSelector.SelectedBackgroundImage != null && !backgroundSelector.SelectedBackgroundImage.Calculated)
+			if (!backgroundSelector.SelectedBackgroundImage.Calculated)
 				canvas.BackgroundInfo = Translator.Tr("Selected image is unavailable because {0}", backgroundSelector.SelectedBackgroundImage.Details);
 			else
 				canvas.BackgroundInfo = null;
