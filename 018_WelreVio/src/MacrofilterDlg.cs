@@ -111,8 +111,8 @@ namespace WelreVio
             selectingModuleComboBox.SelectedItem = macro.ParentModule;
             MacroTip = macro.Help;
 
-            selectingModuleComboBox.Enabled = false;
-            selectingModuleComboBox.SelectedItem = macro.ParentProgram.MainModule;
+            if (selectingModuleComboBox.SelectedItem == null)
+                selectingModuleComboBox.SelectedItem = macro.ParentProgram.MainModule;
 
             Retranslate();
         }
