@@ -428,6 +428,7 @@ namespace WelreVio
 
                     // Layout regions were computed from the first-pass bitmap sizes. This call
                     // replaces current.Bitmap.Bitmap, so only its new size is drawn from here on.
+                    current.Bitmap.Bitmap.Dispose();
                     current.Bitmap.GenerateSingleMacrofilterBitmap(programEditor, percentsOfOriginalSize, allBlocksActive, bitmapPreferredWidth);
                     Bitmap singleMacrofilterBitmap = current.Bitmap.Bitmap;
 
