@@ -649,7 +649,10 @@ namespace WelreVio
         void PopulatePropertiesControl(Program.IGarmetraInputsContainer inputsContainer, Func<Program.GarmetraTypedInput, bool> filter = null)
         {
             // Update property control's help panel using help provided by related repo item.
-            propertiesControl.ShowHelp(inputsContainer.Name, inputsContainer.FilterType.Tip, Source.Tools.HelpTools.GetHelpURLForRepoItem(inputsContainer.FilterType), inputsContainer.FilterType.Icon16);
+            if (inputsContainer != null)
+            {
+                propertiesControl.ShowHelp(inputsContainer.Name, inputsContainer.FilterType.Tip, Source.Tools.HelpTools.GetHelpURLForRepoItem(inputsContainer.FilterType), inputsContainer.FilterType.Icon16);
+            }
             UpdateRerunStateForFilter(inputsContainer);
 
             if (inputsContainer == null)
