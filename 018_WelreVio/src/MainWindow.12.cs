@@ -96,11 +96,10 @@ namespace WelreVio
 
             var variants = new List<string>();
             var defaultValiant = "";
-            var gr = instance.FilterType.Group.Option;
+            var gr = instance.FilterType.Group.Name;
 
-            // Repository items with the same group option and the same filter name make up the
-            // list.
-            foreach (var item in programModel.Repository.Items.Where(p => p.Group.Option == gr).Where(p => p.Name == instance.FilterType.Name))
+            // Repository items in an assigned group with the same group name make up the list.
+            foreach (var item in programModel.Repository.Items.Where(p => p.Group.Assigned).Where(p => p.Group.Name == gr))
             {
                 // If no item is marked default, the default stays an empty string.
                 if (item.Group.IsDefault)
