@@ -157,9 +157,9 @@ namespace WelreVio
 					if (elementSelectedPorts.Any())
 					{
 						FilterInstanceObserver filterObserver = null;
-						// With labeled-only display the outputs get no parent filter row, so a
+						// With flat list display the outputs get no parent filter row, so a
 						// null parent is passed on to each output observer.
-						if (showOnlyLabeled == false)
+						if (flatList == false)
 						{
 							filterObserver = new FilterInstanceObserver(element.Key);
 							selectionPortObservers.Add(filterObserver);
