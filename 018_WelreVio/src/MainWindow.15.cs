@@ -192,11 +192,11 @@ namespace WelreVio
                     tmpRuntimeExecutableSettings.LoadFrom(runtimeExecutableSettingsNode);
 
                 filesGarmetra = AVGarmetra.Type.Env.NewData("FileList").asStruct();
-                filesGarmetra["Files"].asList().Add(new AVGarmetra.String(Path.Combine(Path.GetDirectoryName(Path.GetFullPath(programFilePath)), programFilePath)));
+                filesGarmetra["Files"].asList().Add(new AVGarmetra.String(Path.GetFullPath(programFilePath)));
                 moduleAttributesList.Add(ModuleAVProjAttributes.FromLibNode(programFilePath, programFileNode));
 
                 if (!String.IsNullOrEmpty(programFilePath))
-                    includedFilePaths.Add(Path.Combine(programDir, programFilePath));
+                    includedFilePaths.Add(Path.GetFullPath(programFilePath));
                 if (!String.IsNullOrEmpty(uiFilePath))
                     includedFilePaths.Add(Path.Combine(avprojDir, uiFilePath));
                 if (!String.IsNullOrEmpty(viewFilePath))
