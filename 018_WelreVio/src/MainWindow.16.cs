@@ -333,9 +333,8 @@ namespace WelreVio
             {
                 if (!HasCurrentProjectEverBeenSaved)
                     return SaveProgramAs();
-                // An existing project is saved relative to the current working directory, which
-                // SaveWholeProgram sets to the project folder on every non-temporary save.
-                if (!CheckModuleFilesOverride(Environment.CurrentDirectory))
+                // An existing project is saved relative to the folder of the current project file.
+                if (!CheckModuleFilesOverride(Path.GetDirectoryName(currentProgramFileName)))
                     return ProgramSaveResult.Canceled;
                 return SaveWholeProgram(currentProgramFileName, false);
             }
@@ -515,7 +514,7 @@ namespace WelreVio
                 string oldWorkingDirectory = Environment.CurrentDirectory;
                 // The working directory is switched to the project folder. Module paths and watch
                 // checks below are resolved against it. It is put back only for temporary saves;
-                // after a normal save, it stays as the project folder that SaveProgram relies on.
+                // after a normal save, it stays as the project folder.
                 Environment.CurrentDirectory = Path.GetDirectoryName(fileName);
 
                 string selectedProgramFilePath = GetFullPathWithoutExtenstion(fileName);
