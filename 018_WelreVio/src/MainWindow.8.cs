@@ -793,9 +793,8 @@ namespace WelreVio
                     ex.ToString(),
                     MessageBoxButtons.OK,
                     MessageBoxIcon.Error);
-                // After the error is logged and shown to the user, the exception is rethrown to
-                // the caller.
-                throw;
+                // After the error is logged and shown to the user, the handler returns.
+                return;
             }
 
         }
