@@ -64,6 +64,8 @@ namespace WelreVio {
     /// of that macro drops it.
     /// </summary>
     private bool RemovePortsOfVariants(PortItem portItem, MacrofilterVariant variant) {
+      if (portItem.Port == null)
+        return false;
       if (portItem.Port.OriginalPort is VariantStartPort)
         return (portItem.Port.ParentMacro == variant.ParentMacro);
       return (portItem.Port.ParentMacroVariant == variant);
@@ -85,12 +87,12 @@ namespace WelreVio {
     }
 
     public void PortRemoved(Port port) {
-      ports.RemoveAll(p => (p.Port.OriginalPort == port));
+      ports.RemoveAll(p => (p.Port != null && p.Port.OriginalPort == port));
     }
 
     public bool ContainsPort(Port port) {
       foreach (var p in ports)
-        if (p.Port.OriginalPort == port)
+        if (p.Port != null && p.Port.OriginalPort == port)
           return true;
       return false;
     }
