@@ -41,7 +41,7 @@ namespace WelreVio
             // progress 70 gives 20.
             this.DrawWave(e, (progress > 50) ? (progress - 50) : (100 + progress - 50));
             // Edge fades are an eighth of the width each, e.g. 400 px gives 50 px on each side.
-            int frameWidth = Bounds.Width / 8;
+            int frameWidth = System.Math.Max(1, Bounds.Width / 8);
             Rectangle rect = new Rectangle(Bounds.Left, Bounds.Top, frameWidth, Bounds.Height);
             using (LinearGradientBrush brush = new LinearGradientBrush(rect, this.BackgroundColor, Color.Transparent, LinearGradientMode.Horizontal))
             {
@@ -66,7 +66,7 @@ namespace WelreVio
             Rectangle rect = new Rectangle(
                 (Bounds.Width + WaveLength) * position / 100 - WaveLength,
                 0, 
-                2 * WaveLength / 3, 
+                System.Math.Max(1, 2 * WaveLength / 3), 
                 Bounds.Height);
             using (LinearGradientBrush brush = new LinearGradientBrush(rect, Color.Transparent, WaveColor, LinearGradientMode.Horizontal))
             {
@@ -79,7 +79,7 @@ namespace WelreVio
             rect.Inflate(1, 0);
             rect.X -= 2;
             rect.X += rect.Width;
-            rect.Width /= 3;
+            rect.Width = System.Math.Max(1, rect.Width / 3);
             using (LinearGradientBrush brush = new LinearGradientBrush(rect, WaveColor, Color.Transparent, LinearGradientMode.Horizontal))
             {
                 rect.Inflate(-1, 0);
