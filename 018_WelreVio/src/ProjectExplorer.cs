@@ -99,6 +99,7 @@ namespace WelreVio
 			RefreshButtonsVisiblity();
 
 			this.selectionService = selectionService;
+			this.selectionService.Changed += SelectionService_Changed;
 		}
 
 		/// <summary>
@@ -871,6 +872,10 @@ namespace WelreVio
 			if (disposing && components != null)
 			{
 				components.Dispose();
+			}
+			if (disposing && selectionService != null)
+			{
+				selectionService.Changed -= SelectionService_Changed;
 			}
 			base.Dispose(disposing);
 		}
