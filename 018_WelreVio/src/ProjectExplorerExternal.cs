@@ -168,7 +168,7 @@ namespace WelreVio {
 
             Tip = sb.ToString();
 
-            return Tip;
+            return base.Tip;
         }
         string _tipDataText = string.Empty;
 

@@ -153,9 +153,10 @@ namespace WelreVio {
                 }
             }
 
-            Tip = sb.ToString();
+            string tip = sb.ToString();
+            Tip = tip;
 
-            return Tip;
+            return tip;
         }
         string _tipDataText = string.Empty;
 
