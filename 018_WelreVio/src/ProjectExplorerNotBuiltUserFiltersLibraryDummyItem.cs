@@ -26,7 +26,7 @@ namespace WelreVio
         {
             // The solution menu item is enabled only when the path from the project file is set
             // and the file exists on disk.
-            bool doesVisualStudioSolutionExist = libInfo.InfoFromAvproj.Solution != null && new System.IO.FileInfo(libInfo.InfoFromAvproj.Solution).Exists;
+            bool doesVisualStudioSolutionExist = libInfo.SolutionFullPath != null && new System.IO.FileInfo(libInfo.SolutionFullPath).Exists;
             var res = new List<ToolStripItem>();
             
             // Opening the solution and reloading are offered only when some non-Express Visual

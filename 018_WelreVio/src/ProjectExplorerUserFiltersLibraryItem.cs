@@ -85,6 +85,9 @@ namespace WelreVio
         public virtual IEnumerable<ToolStripItem> GetMenuItems()
         {
             var slnPath = libInfo.InfoFromAvproj.Solution;
+            var programFilePath = InfoProvider.ProgramFilePathProvider?.CurrentProgramFilePath;
+            if (slnPath != null && programFilePath != null)
+                slnPath = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(programFilePath), slnPath);
             bool doesVisualStudioSolutionExist = slnPath != null && new System.IO.FileInfo(slnPath).Exists;
             var res = new List<ToolStripItem>();
             
