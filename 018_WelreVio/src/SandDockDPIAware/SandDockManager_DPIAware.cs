@@ -62,7 +62,7 @@ namespace WelreVio.SandDockDPIAware {
         internal static System.Drawing.Bitmap GetButtonBitmap(SandDockButtonType buttonType, System.Windows.Forms.DrawItemState state, bool toggled, bool isDocument) {
             bool enabled = (state & System.Windows.Forms.DrawItemState.Disabled) == 0;
             // Close is the default bitmap for any button type not handled below.
-            System.Drawing.Bitmap buttonBitmap = Resources.sanddockClose;
+            System.Drawing.Bitmap buttonBitmap = null;
             switch(buttonType) {
                 case SandDockButtonType.ScrollLeft:
                     buttonBitmap = enabled ? Resources.sanddockPreviewScrollLeftEnabled : Resources.sanddockPreviewScrollLeftDisabled;
@@ -80,7 +80,7 @@ namespace WelreVio.SandDockDPIAware {
                     buttonBitmap = Resources.sanddockDownArrow;
                     break;
             }
-            return buttonBitmap;
+            return buttonBitmap ?? Resources.sanddockClose;
         }
     }
     /// <summary>
