@@ -44,7 +44,9 @@ namespace WelreVio.SandDockDPIAware {
             DrawButtonBackground(graphics, scaledBounds, state);
             // The bitmap is stretched to the scaled bounds instead of drawing the library's own
             // glyph at its unscaled size.
-            graphics.DrawImage(SandDockManager_DPIAware.GetButtonBitmap(buttonType, state, false, true), scaledBounds);
+            using(Image buttonBitmap = SandDockManager_DPIAware.GetButtonBitmap(buttonType, state, false, true)) {
+                graphics.DrawImage(buttonBitmap, scaledBounds);
+            }
         }
         protected override void DrawDocumentStripBackground(Graphics graphics, Rectangle bounds) {
             base.DrawDocumentStripBackground(graphics, bounds);
@@ -55,7 +57,9 @@ namespace WelreVio.SandDockDPIAware {
         protected override void DrawTitleBarButton(Graphics graphics, Rectangle bounds, SandDockButtonType buttonType, DrawItemState state, bool focused, bool toggled) {
             Rectangle scaledBounds = SandDockManager_DPIAware.ScaleButton(bounds, TitleBar);
             DrawButtonBackground(graphics, scaledBounds, state);
-            graphics.DrawImage(SandDockManager_DPIAware.GetButtonBitmap(buttonType, state, toggled, false), scaledBounds);
+            using(Image buttonBitmap = SandDockManager_DPIAware.GetButtonBitmap(buttonType, state, toggled, false)) {
+                graphics.DrawImage(buttonBitmap, scaledBounds);
+            }
         }
         protected override void DrawTitleBarBackground(Graphics graphics, Rectangle bounds, bool focused) {
             base.DrawTitleBarBackground(graphics, bounds, focused);
