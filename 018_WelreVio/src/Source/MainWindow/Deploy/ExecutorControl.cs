@@ -150,7 +150,7 @@ namespace WelreVio.Source.MainWindow.Deploy
                    
                     ContextMenuStrip menuStrip = new ContextMenuStrip() { ShowImageMargin = false };
                     var toolStripItem = new ToolStripMenuItem(Translator.Tr("Save As..."));
-                    toolStripItem.Click += (sender, e) => { SaveImage(pictureBox.Image); };                    
+                    toolStripItem.Click += (sender, e) => { using (var image = (Image)pictureBox.Image.Clone()) SaveImage(image); };                    
                     menuStrip.Items.Add(toolStripItem);
                     pictureBox.ContextMenuStrip = menuStrip;
 
@@ -170,7 +170,12 @@ namespace WelreVio.Source.MainWindow.Deploy
                     // The picture box is found by the name "Image" given when it was created.
                     var pb = _imageStreamForm.Controls.Find("Image", true).FirstOrDefault() as PictureBox;
                     if (pb != null)
+                    {
+                        var oldImage = pb.Image;
                         pb.Image = img;
+                        if (oldImage != null)
+                            oldImage.Dispose();
+                    }
                 }               
             }
             else
