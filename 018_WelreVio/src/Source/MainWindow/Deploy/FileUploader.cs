@@ -59,7 +59,7 @@ namespace WelreVio.Source.MainWindow.Deploy
             List<MyFileInfo> result = new List<MyFileInfo>();
 
             if (file.FileType != FileType.Directory) return result;
-            if (e.Cancel) return result;
+            if (_worker.CancellationPending) return result;
 
             try
             {
@@ -70,7 +70,7 @@ namespace WelreVio.Source.MainWindow.Deploy
                     // unescaped back to a plain relative path.
                     string relativePath = Uri.UnescapeDataString(uri.MakeRelativeUri(new Uri(f)).ToString());
                     result.Add(new MyFileInfo {FileName = relativePath, FileType = FileType.File});
-                    if (e.Cancel) return result;
+                    if (_worker.CancellationPending) return result;
                 }
 
                 foreach (string f in Directory.GetDirectories(Path.Combine(_baseDirectoryLocal, file.FileName)))
@@ -78,7 +78,7 @@ namespace WelreVio.Source.MainWindow.Deploy
                     string relativePath = Uri.UnescapeDataString(uri.MakeRelativeUri(new Uri(f)).ToString());
                     var myFile = new MyFileInfo {FileName = relativePath, FileType = FileType.Directory};
                     result.Add(myFile);
-                    if (e.Cancel) return result;
+                    if (_worker.CancellationPending) return result;
                     result.AddRange(GetAllFiles(myFile, e));
                 }
             }
@@ -127,8 +127,8 @@ namespace WelreVio.Source.MainWindow.Deploy
 
             InitializeUploading(e);
             _uploading = true;
-            if (!e.Cancel && !UI.Disposing)
-                UI.BeginInvoke((MethodInvoker) delegate { Upload(string.Empty); });
+            if (!e.Cancel && !_worker.CancellationPending && !UI.Disposing)
+                UI.BeginInvoke((MethodInvoker) delegate { if (!_worker.CancellationPending) Upload(string.Empty); });
         }
 
         private void Upload(string lastError)
