@@ -290,7 +290,15 @@ namespace SysaLor
 
 						// DOS date packs year since 1980, month and day; DOS time packs hour,
 						// minute and seconds halved, so seconds are even.
-						DateTime origin = new DateTime((date >> 9) + 1980, (date >> 5) & 15, (date & 31), time >> 11 & 31, time >> 5 & 63, (time & 31) << 1, DateTimeKind.Unspecified);
+						DateTime origin;
+						try
+						{
+							origin = new DateTime((date >> 9) + 1980, (date >> 5) & 15, (date & 31), time >> 11 & 31, time >> 5 & 63, (time & 31) << 1, DateTimeKind.Unspecified);
+						}
+						catch (ArgumentOutOfRangeException)
+						{
+							origin = new DateTime(1980, 1, 1, 0, 0, 0, DateTimeKind.Unspecified);
+						}
 						// DOS times carry no zone, so they are interpreted in DefaultTimeZone; a
 						// later NTFS field overrides this with an exact UTC time.
 						item.FileDate = TimeZoneInfo.ConvertTimeToUtc(origin, DefaultTimeZone);
@@ -421,9 +429,12 @@ namespace SysaLor
 				// object.
 				using (DeflateStream decompressionStream = new DeflateStream(file, CompressionMode.Decompress, true))
 				{
-					// A single Read call must deliver the whole uncompressed size; a shorter
+					// Reads until the whole uncompressed size is delivered; a shorter
 					// result is reported as an invalid archive.
-					if (decompressionStream.Read(result, 0, (int)entry.UncompressedSize) != entry.UncompressedSize)
+					int total = 0, read;
+					while (total < (int)entry.UncompressedSize && (read = decompressionStream.Read(result, total, (int)entry.UncompressedSize - total)) > 0)
+						total += read;
+					if (total != entry.UncompressedSize)
 						throw new InvalidZipFormatException();
 				}
 			}
