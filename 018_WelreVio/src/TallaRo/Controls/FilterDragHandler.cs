@@ -42,6 +42,7 @@ namespace TallaRo.Controls
             }
             else
             {
+                this.View.Canvas.FrameChanged -= Canvas_FrameChanged;
                 this.HideInsertionHints();
             }
         }
