@@ -352,6 +352,7 @@ namespace TallaRo.Controls
 
                     if (currentRootOutput != null)
                     {
+                        CurrentPath = PropertyPath.Empty;
                         if (CurrentFilterInstance != null)
                             CurrentPath = new PropertyPath(CurrentFilterInstance.ShortLocationDescription);
                         else
