@@ -21,7 +21,6 @@ namespace TallaRo.Controls.ProgramEditor.Accessibility
             this.presenter = presenter;
             this.intellisense = intellisense;
             this.expression = expression;
-            ((IAccessibleHost)presenter).AccessibleObject = this;
         }
 
         public override AccessibleRole Role => AccessibleRole.Text;
