@@ -48,10 +48,11 @@ namespace TallaRo.Controls
 		/// </summary>
 		public int Move(int offset)
 		{
-			for (int i = 0; i < offset && CurrentIndex < Size - 1; ++i)
+			int i = 0;
+			for (; i < offset && CurrentIndex < Size - 1; ++i)
 				if (!MoveNext())
 					return i;
-			return offset;
+			return i;
 		}
 
 		public void Dispose()
