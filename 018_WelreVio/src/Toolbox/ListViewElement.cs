@@ -249,12 +249,12 @@ namespace WelreVio.Toolbox {
             // must stay unscaled until then.
             int width = Math.Max(TextWidth, ImageWidth) + 2 * Padding;
             int height = 2 * Padding + ImagePadding + ImageHeight + TextImagePadding;
-            // TextRectangle still holds the previous layout here, so the first call wraps against
-            // an empty width; the measured text height then lags by one layout pass.
-            splitName = SplitWord_Width(g, Parent.Font, Name, TextRectangle.Width);
+            // Wraps against the same text width that TextRectangle receives from this layout below.
+            int textWidth = Scale(TextWidth - TextMargin);
+            splitName = SplitWord_Width(g, Parent.Font, Name, textWidth);
             // Divided by RelativeDPI to bring the measured height back to unscaled units before
             // mixing it with the other unscaled terms.
-            int textHeightMeasured = (int)(g.MeasureString(splitName, Parent.Font, new Size(TextRectangle.Width, 0), format).Height / HighDPIHelper.RelativeDPI);
+            int textHeightMeasured = (int)(g.MeasureString(splitName, Parent.Font, new Size(textWidth, 0), format).Height / HighDPIHelper.RelativeDPI);
             height += TextBottomPadding + Math.Min(TextHeight, textHeightMeasured);
             width = Scale(width);
             height = Scale(height);
