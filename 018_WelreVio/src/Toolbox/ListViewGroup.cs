@@ -483,6 +483,9 @@ namespace WelreVio.Toolbox
             {
                 if (AlwaysOpen)
                     return;
+                if (m_selectedItem != null)
+                    m_selectedItem.Deselect();
+                m_selectedItem = null;
                 m_barSelected = true;
                 m_parent.SelectGroup(this);
                 m_parent.Invalidate();
