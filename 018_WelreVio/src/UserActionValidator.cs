@@ -99,7 +99,7 @@ namespace WelreVio
 
                 // If the shown variant belongs to a cloned model, it is mapped back to the same
                 // variant in the program that was shown before.
-                if(problemVisualizer != null && problemVisualizer.CurrentVariant.ParentProgram.IsClonedModel)
+                if(problemVisualizer != null && previousVariant != null && problemVisualizer.CurrentVariant.ParentProgram.IsClonedModel)
                 {
                     problemVisualizer.CurrentVariant = problemVisualizer.CurrentVariant.FindSibling(previousVariant.ParentProgram);
                 }
