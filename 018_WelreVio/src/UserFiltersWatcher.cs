@@ -64,7 +64,7 @@ namespace WelreVio
         }
         private void watcher_Deleted(object sender, FileSystemEventArgs e)
         {
-            if (IsFileWatched(e))
+            if (IsFileWatched(e) && innerWatchers[e.FullPath] == sender)
             {
                 if (Deleted != null)
                 {
@@ -74,7 +74,7 @@ namespace WelreVio
         }
         void watcher_Created(object sender, FileSystemEventArgs e)
         {
-            if (IsFileWatched(e))
+            if (IsFileWatched(e) && innerWatchers[e.FullPath] == sender)
             {
                 if (Created != null)
                 {
@@ -84,7 +84,7 @@ namespace WelreVio
         }
         void watcher_Changed(object sender, FileSystemEventArgs e)
         {
-            if (IsFileWatched(e))
+            if (IsFileWatched(e) && innerWatchers[e.FullPath] == sender)
             {
                 if (Changed != null)
                 {
