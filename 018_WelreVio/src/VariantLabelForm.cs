@@ -387,13 +387,13 @@ namespace WelreVio
 		}
 
 		/// <summary>
-		/// Default and Nil are always accepted because their radio buttons are disabled when
-		/// already in use. A typed label is accepted only if it converts to the fork type and is
+		/// Default and Nil are accepted while their radio buttons are enabled, as they are disabled
+		/// when already in use. A typed label is accepted only if it converts to the fork type and is
 		/// free, or equals the label being edited.
 		/// </summary>
 		private void validateForm()
 		{
-			acceptButton.Enabled = true;
+			acceptButton.Enabled = !nilVariantRB.Checked || nilVariantRB.Enabled;
 			if (labelledVariantRB.Checked)
 			{
 				acceptButton.Enabled = true;
