@@ -246,8 +246,10 @@ namespace ZENLEVIO.Controls
 
         private void tscSecurityLevel_SelectedIndexChanged(object sender, EventArgs e)
         {
-            // This cast throws if the selection becomes null, for example when UpdateLogLevel
+            // Nothing is raised when the selection becomes null, for example when UpdateLogLevel
             // cannot restore the previous item.
+            if (tscSecurityLevel.SelectedItem == null)
+                return;
             TallaRo.LogLevel logLevel = (TallaRo.LogLevel)tscSecurityLevel.SelectedItem;
             if (this.LogLevelChanged != null)
             {
