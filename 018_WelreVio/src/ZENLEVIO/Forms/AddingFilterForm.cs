@@ -45,9 +45,10 @@ namespace ZENLEVIO.Forms
             }
 
             lfSolutionDirectory.FileName = solutionDirectoryPath;
-            // Relative paths in the loader resolve against the program's folder. This is null when
-            // there is no provider or no saved program path.
-            lfSolutionDirectory.RootDirectory = Path.GetDirectoryName(currentProgramPathProvider?.CurrentProgramFilePath);
+            // Relative paths in the loader resolve against the program's folder for a local
+            // library (null when there is no provider or no saved program path), else against the
+            // user filter root.
+            lfSolutionDirectory.RootDirectory = rbLocalLibrary.Checked ? Path.GetDirectoryName(currentProgramPathProvider?.CurrentProgramFilePath) : globalUserFilterRootDirectory;
         }
 
         /// <summary>
@@ -237,10 +238,9 @@ namespace ZENLEVIO.Forms
             }
 
             // A local library with a relative folder has nothing to resolve against while the
-            // program has no saved path, so such a path is refused. This line reads the provider
-            // without a null check.
+            // program has no saved path, so such a path is refused.
             if (rbLocalLibrary.Checked && 
-                string.IsNullOrEmpty(currentProgramPathProvider.CurrentProgramFilePath) && 
+                string.IsNullOrEmpty(currentProgramPathProvider?.CurrentProgramFilePath) && 
                 !Path.IsPathRooted(SolutionDirectory))
             {
                 MessageBox.Show(
@@ -255,7 +255,7 @@ namespace ZENLEVIO.Forms
 
             // Spaces become underscores, so "My Filter" in "C:\Libs" gives the base
             // "C:\Libs\My_Filter". This is tested with .sln, .vcxproj, .cpp and .h.
-            string basePath = Path.Combine(SolutionDirectory, LibraryName.Replace(" ", "_"));
+            string basePath = Path.Combine(lfSolutionDirectory.RootDirectory ?? string.Empty, SolutionDirectory, LibraryName.Replace(" ", "_"));
             List<string> potentialFilesToBeOverwritten = new List<string>();
             potentialFilesToBeOverwritten.Add(basePath + ".sln");
             potentialFilesToBeOverwritten.Add(basePath + ".vcxproj");
