@@ -70,9 +70,9 @@ namespace WelreVio
                    writer.Write((UInt32)inplacedata.Length);
                    writer.Write(inplacedata);
 
-                   // GetBuffer returns the whole internal array, which can be longer than the
-                   // written bytes; the trailing bytes are unused capacity.
-                   return memAvDataStream.GetBuffer();
+                   // ToArray returns only the written bytes, without the stream's unused
+                   // capacity.
+                   return memAvDataStream.ToArray();
                }
            }
        }
