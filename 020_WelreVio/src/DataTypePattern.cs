@@ -538,16 +538,18 @@ namespace WelreVio
             }
 
             Int32 buffer = 0;
-            // Walks the tail pattern from its end and collects segments until one equals the base
-            // pattern's last segment. Shifting left puts the earlier segments into higher pairs,
+            Int32 count = 0;
+            // Walks the tail pattern from its end and collects segments until the remaining prefix
+            // equals the base pattern. Shifting left puts the earlier segments into higher pairs,
             // which reverses their order in the buffer.
             foreach (DataTypePatternSegment segment in tailPattern.Reverse())
             {
-                if (basePattern.EndsWith(segment))
+                if (tailPattern.TrimEnd(count) == basePattern)
                 {
                     break;
                 }
                 buffer = (buffer << 2) | (Byte)segment;
+                count++;
             }
             return new DataTypePattern(buffer);
         }
