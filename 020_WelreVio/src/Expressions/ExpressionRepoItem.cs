@@ -397,7 +397,7 @@ namespace WelreVio.Expressions {
       // InitContextInputIdentifiers already declared them by alias or name.
       List<ILabelablePort> usedPortsWithLabels = inputs.Where(input => input.IsInternal)
         .Select(input => Instance.FindInput(input))
-        .Where(input => input.IsConnected)
+        .Where(input => input != null && input.IsConnected)
         .Select(input => input.Connection.SourcePort.GetLabelSource())
         .Where(label => label.HasLabel)
         .ToList();
