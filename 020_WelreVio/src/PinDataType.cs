@@ -208,9 +208,9 @@ namespace WelreVio
                 else
                     throw new BadPinDataTypeExpression(typeExpression, ZENLEVIO.Common.Translator.Tr("Invalid type range definition."));
 
-                // The core name is everything before the first '<' of the original expression, not
-                // of the trimmed copy.
-                coreTypeName = typeExpression.Substring(0, typeExpression.IndexOf('<'));
+                // The core name is the text before the range's '<' in the trimmed copy, with
+                // trailing white space removed.
+                coreTypeName = e;
             }
             else
             {
