@@ -353,9 +353,18 @@ namespace WelreVio.Program
             {
                 var module = modules[i].asStruct();
                 var path = module["Path"].asString().Value;
-                // Entries with an empty path are skipped in this pass.
+                // An entry with an empty path is the main module. It is created here but kept out
+                // of the modules list.
                 if (string.IsNullOrEmpty(path))
+                {
+                    if (program.mainProgramModule == null)
+                    {
+                        program.mainProgramModule = new ProgramModule(program, DefaultProgramModuleName,
+                            module["Password"].asString().Value);
+                        program.LoadModuleUserTypes(program.mainProgramModule, module);
+                    }
                     continue;
+                }
 
                 //skip module if already added - priority to this loaded first
                 if (program.FindModuleByPath(path) != null)
