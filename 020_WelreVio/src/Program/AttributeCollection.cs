@@ -44,6 +44,8 @@ namespace WelreVio.Program
                                 attr.Parameter = value;
                             else if (attr.Parameter.StartsWith(ownerName + "."))
                                 attr.Parameter = value + "." + attr.Parameter.Substring(ownerName.Length + 1);
+                            else if (attr.Parameter.StartsWith(ownerName + "["))
+                                attr.Parameter = value + attr.Parameter.Substring(ownerName.Length);
                         }
                     }
                     ownerName = value;
@@ -75,10 +77,12 @@ namespace WelreVio.Program
                     attributes.RemoveAt(index);
                     return;
                 }
-                // Removing same-key duplicates can shift positions, so index may then point past
-                // the end or at another entry.
-                RemoveAttributes(value);
+                // The entry at index is replaced first, then same-key duplicates at other positions
+                // are removed.
                 attributes[index] = value;
+                for (int i = attributes.Count - 1; i >= 0; i--)
+                    if ((i != index) && attributes[i].Type.Equals(value.Type) && attributes[i].Parameter.Equals(value.Parameter))
+                        attributes.RemoveAt(i);
             }
         }
 
@@ -144,9 +148,9 @@ namespace WelreVio.Program
         public void Insert(int index, Attribute item)
         {
             // If the removal shortened the list, an index that was valid before may now be past
-            // the end, so it is clamped to the last position.
+            // the end, so it is clamped to the end of the list.
             if (RemoveAttributes(item) && (index >= attributes.Count))
-                index = attributes.Count - 1;
+                index = attributes.Count;
             attributes.Insert(index, item);
         }
 
