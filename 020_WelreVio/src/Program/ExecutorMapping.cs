@@ -97,7 +97,7 @@ namespace WelreVio.Program
                         idx++;
                     // Finalization also comes after the processing register, which adds a second
                     // shift.
-                    if (parentSection.IsFinalize)
+                    if (parentSection.IsFinalize && filterInstance.ParentVariant.Structure != VariantStructure.ErrorHandler)
                         idx++;
                 }
                 idx += filterInstance.ParentVariant.FindInstanceIndex(filterInstance);
