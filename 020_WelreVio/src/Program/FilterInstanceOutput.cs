@@ -54,10 +54,10 @@ namespace WelreVio.Program {
 			if(newPinType == pinType && currentDataType == FindOutputDataType(parent.InstanceMode) && name == newPinType.Name)
 				return false;
 
-			// Limits are cleared only when the new repository type differs from the current
-			// resolved type. The limit text was written for the old type and may not apply to the
-			// new one.
-			if(currentDataType != newPinType.Type) {
+			// Limits are cleared only when the type resolved from the new repository output differs
+			// from the current resolved type. The limit text was written for the old type and may
+			// not apply to the new one.
+			if(currentDataType != FindOutputDataType(newPinType, parent.TypeParam, parent.InstanceMode)) {
 				this.Limit = null;
 				this.ElementLimit = null;
 			}
@@ -194,6 +194,8 @@ namespace WelreVio.Program {
 						if(!expressionOutput.IsFormulaValid)
 							return true;
 					}
+					if(ParentFilter.Outputs.Where(o=>o != this && o.Name == this.Name).Any())
+						return true;
 				}
 			}
 			if(levels.Contains(ProgramProblemLevel.Info))
