@@ -1361,7 +1361,7 @@ namespace WelreVio.Program
             // Moved steps keep their execution order when inserted.
             List<InstanceEntry> entries = getSortedInstanceEntries(moveInstances);
 
-            targetSectionInstances.InsertRange(newIndex, entries.Select(i => i.instance));
+            targetSectionInstances.InsertRange(Math.Min(newIndex, targetSectionInstances.Count), entries.Select(i => i.instance));
 
             return newMapping;
         }
