@@ -396,7 +396,7 @@ namespace WelreVio.Program
 						s.MacrofilterClass.RemoveInstance(s);
 					}
 
-					RemoveRepoItem(label, i, false);
+					RemoveRepoItem(label, i + ExecutorMapping.GetRegisterInputsIndex(Macrofilter), false);
 				}
 			}
 
