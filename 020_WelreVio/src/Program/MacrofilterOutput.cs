@@ -111,8 +111,7 @@ namespace WelreVio.Program
 				throw new ArgumentException("Null reference with default source input for macrofilter output.");
 			if (input.ParentMacro != ParentMacro)
 				throw new ArgumentException("Default source input port for macro output is from different macro.");
-			// Requires full type equality, which is stricter than the plain Equals used in
-			// SetProperties.
+			// Requires full type equality, the same check used in SetProperties.
 			if (!input.DataType.Equals(DataType, PinDataType.TypeEquality.FullTypeEquality))
 				throw new ArgumentException("Default source input port for macro output got incompatible data type.");
 
@@ -399,7 +398,7 @@ namespace WelreVio.Program
 			// Type validation.
 			if (sourceInput != null)
 			{
-				if (sourceInput.ParentMacro != ParentMacro || !sourceInput.DataType.Equals(type))
+				if (sourceInput.ParentMacro != ParentMacro || !sourceInput.DataType.Equals(type, PinDataType.TypeEquality.FullTypeEquality))
 					throw new ArgumentException(
 						string.Format("Macrofilter input \"{0}\" cannot be used as default source for this output.",
 							sourceInput.FullLocationDescription));
