@@ -1832,19 +1832,19 @@ namespace WelreVio.Program
             {
                 // A label counts as unique if only the named source port carries it among the
                 // connected end ports.
-                if (DataSourceHelper.GetLabelSource(o.Connection.SourcePort).DataSourceLabel == name && o.Connection.SourcePort.Name != portName)
+                if (DataSourceHelper.GetLabelSource(o.Connection.SourcePort)?.DataSourceLabel == name && o.Connection.SourcePort.Name != portName)
                     return false;
             }
 
             foreach(var r in RegisterEndPorts.Where(o => o.IsConnected))
             {
-                if (DataSourceHelper.GetLabelSource(r.Connection.SourcePort).DataSourceLabel == name && r.Connection.SourcePort.Name != portName)
+                if (DataSourceHelper.GetLabelSource(r.Connection.SourcePort)?.DataSourceLabel == name && r.Connection.SourcePort.Name != portName)
                     return false;
             }
 
             foreach(var p in EndPortProperties.Where(o => o.IsConnected))
             {
-                if (DataSourceHelper.GetLabelSource(p.Connection.SourcePort).DataSourceLabel == name && p.Connection.SourcePort.Name != portName)
+                if (DataSourceHelper.GetLabelSource(p.Connection.SourcePort)?.DataSourceLabel == name && p.Connection.SourcePort.Name != portName)
                     return false;
             }
 
