@@ -501,14 +501,14 @@ namespace WelreVio.Program
       const MacrofilterVariantSectionType init = MacrofilterVariantSectionType.Initialize;
 
       // Any two sections may be connected unless one of them is finalize. The only other pair
-      // allowed is a finalize source feeding an initialize destination; everything else involving
+      // allowed is an initialize source feeding a finalize destination; everything else involving
       // finalize is refused.
       if (sectionType1 != final && sectionType2 != final)
         return true;
 
-      var finalToInit = sectionType1 == final && sectionType2 == init;
+      var initToFinal = sectionType1 == init && sectionType2 == final;
 
-      return finalToInit;
+      return initToFinal;
     }
 
     internal Struct ToGarmetra(Predicate<Connection> connectionMatch = null, bool storeAtributes = true)
@@ -968,14 +968,14 @@ namespace WelreVio.Program
 
     protected bool Equals(UndoSectionLocator other)
     {
-      // Equality compares the macro and the section type but not the label, so the same section
-      // type in two variants gives equal locators.
-      return base.Equals((UndoMacroLocator)other) && type == other.type;
+      // Equality compares the macro, the section type and the label, so the same section
+      // type in two variants gives distinct locators.
+      return base.Equals((UndoMacroLocator)other) && type == other.type && label.Equals(other.label);
     }
 
     public override int GetHashCode()
     {
-      return base.GetHashCode() ^ type.GetHashCode();
+      return base.GetHashCode() ^ type.GetHashCode() ^ label.GetHashCode();
     }
 
     public override bool Equals(object obj)
