@@ -275,7 +275,7 @@ namespace WelreVio.Program
         /// <summary>
         /// These are the ports drawn on a macro's inputs block.
         /// </summary>
-        public bool IsMacrofilterInputsBlockPort => IsAnyOf(ProgramElementType.MacrofilterVariantInput, ProgramElementType.RegisterVariantStartPort); 
+        public bool IsMacrofilterInputsBlockPort => IsAnyOf(ProgramElementType.MacrofilterVariantInput, ProgramElementType.RegisterVariantStartPort, ProgramElementType.MacrofilterVariantStartPortProperty); 
 
         /// <summary>
         /// These are the ports drawn on a macro's outputs block.
