@@ -126,9 +126,9 @@ namespace WelreVio.Program
     /// <returns><c>True</c> if the names are equal. <c>False</c> otherwise</returns>
     public bool Equals(PortPropertyName other)
     {
-      // A null segment list and an empty non-null list count as different here, although IsEmpty
-      // treats both as empty.
-      return (this.segments == null && other.segments == null) ||
+      // A null segment list and an empty non-null list count as equal here, as IsEmpty treats both
+      // as empty.
+      return (this.IsEmpty && other.IsEmpty) ||
              (this.segments != null && other.segments != null &&
               this.segments.SequenceEqual(other.segments));
     }
