@@ -157,7 +157,7 @@ namespace WelreVio.Program
             }
 
             // A block in an encrypted module may use only queues from its own module.
-            if (instance.ParentModule.IsEncrypted && instance.ParentModule != port.ParentModule)
+            if (port != null && instance.ParentModule.IsEncrypted && instance.ParentModule != port.ParentModule)
             {
                 error = TR.Tr("Unable to use queue in encrypted module.");
                 return false;
