@@ -22,8 +22,8 @@ namespace WelreVio.Program
             // An empty property means the input maps to no named filter property.
             this.Property = PortPropertyName.Empty;
             this.Tip = tip;
-            // The default value argument is not stored by this constructor, so DefaultData keeps
-            // its unassigned value.
+            // The default value argument is stored as DefaultData.
+            this.DefaultData = defaultValue;
             this.Type = type;
         }
 
