@@ -120,7 +120,7 @@ namespace WelreVio.Program
         {
             // The initialization section is checked before any variant, so an item listed there
             // always yields null even if a variant also holds it.
-            if (this.ParentInstance.InitializeSectionInstances.Contains(this))
+            if (this.ParentInstance == null || this.ParentInstance.InitializeSectionInstances.Contains(this))
             {
                 return null;
             }
