@@ -65,13 +65,13 @@ namespace WelreVio.Program
 					{
 						foreach (ExpressionInput expressionInput in expr.Inputs)
 						{
-							PinDataType pinDataType = expressionInput.Type;
+							PinDataType pinDataType = expressionInput.Type.GetCoreType();
 							AddUsageToListOrToNormalTypes(pinDataType, expressionInput);
 						}
 
 						foreach (ExpressionOutput outputPort in expr.Outputs)
 						{
-							PinDataType pinDataType = outputPort.Type;
+							PinDataType pinDataType = outputPort.Type.GetCoreType();
 							AddUsageToListOrToNormalTypes(pinDataType, outputPort);
 						}
 					}
