@@ -266,9 +266,8 @@ namespace WelreVio.Program
 
 		public override int GetHashCode()
 		{
-            // Mixes in the value text too, so equal labels hash alike only while value is never
-            // null; every constructor here sets it.
-            return base.GetHashCode() ^ type.GetHashCode() ^ value.GetHashCode();
+            // Mixes in the value text too; a null value, as in an uninitialised label, adds nothing.
+            return base.GetHashCode() ^ type.GetHashCode() ^ (value == null ? 0 : value.GetHashCode());
 		}
 
 		public override bool Equals (object obj)
