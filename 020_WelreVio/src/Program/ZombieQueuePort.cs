@@ -84,9 +84,10 @@ namespace WelreVio.Program
         /// <param name="clonedModel">The model being the source of the cloned port.</param>
         public override Port FindSibling(ProgramModel clonedModel)
         {
-            // The sibling is a fresh zombie clone in the module with the same path in the other
-            // model, since a zombie has no counterpart to look up.
-            return CloneDeep(clonedModel.FindModuleByPath(parentModule.Path));
+            // The sibling is the zombie clone that already exists in the other model, found the
+            // same way as for a valid queue port; a zombie the program does not hold (a block's
+            // missing queue) gets a fresh clone in the module with the same path.
+            return base.FindSibling(clonedModel) ?? CloneDeep(clonedModel.FindModuleByPath(parentModule.Path));
         }
 
         #endregion
