@@ -181,8 +181,12 @@ namespace WelreVio.ProgramAnalysis
             IList<InputsArraySynchronization> inputsWithoutArraySync;
 
             // Results are cached per filter instance and macro instance. The cache key does not
-            // include checkArraySyncOfPortWithConstEmptyTables, so a later call with the other
-            // flag value gets whatever was stored first, until the cache is cleared.
+            // include checkArraySyncOfPortWithConstEmptyTables, so only results computed with the
+            // flag set, as the studio asks, are cached; with it unset they are always computed afresh.
+            if (!checkArraySyncOfPortWithConstEmptyTables)
+            {
+                return FindArraySyncProblemsOfFilterInstance().ToList();
+            }
             if (!FilterInstanceProblemCache.TryGetInputsWithoutArraySync(filterInstance, macroInstance, out inputsWithoutArraySync))
             {
                 inputsWithoutArraySync = FindArraySyncProblemsOfFilterInstance().ToList();
