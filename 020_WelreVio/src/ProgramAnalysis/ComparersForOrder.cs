@@ -42,6 +42,8 @@ namespace WelreVio.ProgramAnalysis
             var parentPropertyIndexY = parentFilter.Outputs.IndexOf(parentFilter.FindOutput(y.PropertyBaseName));
             if(parentPropertyIndexX != parentPropertyIndexY)
                 return parentPropertyIndexX.CompareTo(parentPropertyIndexY);
+            if (x.IsVirtual != y.IsVirtual)
+                return x.IsVirtual ? 1 : -1;
 
             if (x.Property == y.Property)
                 return 0;
