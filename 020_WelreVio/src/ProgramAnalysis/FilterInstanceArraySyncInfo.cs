@@ -68,7 +68,7 @@ namespace WelreVio.ProgramAnalysis
                     var metaSrc = metadataSourceLibrary.GetMetadataSource(inp);
                     // Merging, fixed-size and cumulative sources never count toward either
                     // grouping, so inputs fed by them never need to stay in step.
-                    if (metaSrc is ParallelMergingMetadataSource || metaSrc is FixedSizeArrayMetadataSource || metaSrc is CumulativeMetadataSource)
+                    if (metaSrc == null || metaSrc is ParallelMergingMetadataSource || metaSrc is FixedSizeArrayMetadataSource || metaSrc is CumulativeMetadataSource)
                     {
                         continue;
                     }
