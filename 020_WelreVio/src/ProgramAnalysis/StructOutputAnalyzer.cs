@@ -52,11 +52,10 @@ namespace WelreVio.ProgramAnalysis
                     if (enumerator.CurrentPropertyName.EndsWith(propertyName))
                         break;
 
-                    // A hidden property stops the search at that position when hidden ones are
-                    // skipped, so MoveToProperty then descends into the hidden property instead of
-                    // continuing to look for the name.
+                    // A hidden property is passed over when hidden ones are skipped, so the search
+                    // continues to look for the name.
                     if (skipHidden && enumerator.Current.IsHidden)
-                        break;
+                        continue;
                 }
 
                 // If the matched property cannot be entered, the prefix leads nowhere and nothing
@@ -139,12 +138,12 @@ namespace WelreVio.ProgramAnalysis
                         break;
 
                     if (skipHidden && enumerator.Current.IsHidden)
-                        break;
+                        continue;
                 }
             }
 
-            // After the loop the enumerator sits on the last matched segment, which may be hidden
-            // if the loop stopped early on a hidden entry.
+            // After the loop the enumerator sits on the last matched segment, which may itself be
+            // hidden.
             if (skipHidden && enumerator.Current.IsHidden)
                 return OutputProperty.Empty;
             return enumerator.Current;
