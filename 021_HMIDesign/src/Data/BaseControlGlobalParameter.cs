@@ -518,6 +518,14 @@ namespace HMI.Design.Data
 			baseControlOutput = basePort.ParentOutput;
 		}
 
+		private ControlGlobalParameterDummy(ProgramModule parentModule, ControlGlobalParameterDummy basePort)
+			: base(basePort, parentModule)
+		{
+			name = basePort.name;
+			defaultData = (Data)basePort.defaultData.CloneDepth();
+			baseControlOutput = basePort.baseControlOutput;
+		}
+
 		public ControlGlobalParameterDummy(PinDataType type, ControlGlobalParameterDummy basePort)
 			: base(basePort.ParentModule, basePort.baseControlOutput.Converter, type)
 		{
@@ -597,8 +605,8 @@ namespace HMI.Design.Data
 		/// </summary>
 		public override GlobalParameterBase CloneDeep(ProgramModule clonedParentModule)
 		{
-			// Cloning reuses this dummy's own module and ignores the module passed in.
-			return new ControlGlobalParameterDummy(DataType, this);
+			// Cloning places the copy in the module passed in.
+			return new ControlGlobalParameterDummy(clonedParentModule, this);
 		}
 		#endregion Clonning protocol
 
