@@ -105,10 +105,10 @@ namespace HMI.Design.Data
     {
       if (!components.Contains(e.Component)) return;
 
-      // Events are not cleared here, so event descriptors of a removed control stay until the
-      // selection changes.
+      // Events are cleared here too, so event descriptors of a removed control do not remain.
       components.Clear();
       properties.Clear();
+      events.Clear();
       propertyChangePending = false;
     }
 
