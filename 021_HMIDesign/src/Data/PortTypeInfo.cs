@@ -56,7 +56,7 @@ namespace HMI.Design.Data
                 return GetTypeArrayRank(Array.Find(type.GetInterfaces(), iType => IsGenericICollection(iType)).GetGenericArguments()[0]) + 1;
             }
 
-            if (IsICollection(type) || Array.Exists(type.GetInterfaces(), iType => IsICollection(iType)))
+            if (!type.IsArray && (IsICollection(type) || Array.Exists(type.GetInterfaces(), iType => IsICollection(iType))))
                 return 1;
 
             // Arrays implement ICollection<T>, so a one-dimensional array is already handled
