@@ -382,7 +382,8 @@ namespace HMI.Design
 
 		private int measurePortName(string portName)
 		{
-			return (int)Math.Ceiling(parent.BehaviorService.AdornerWindowGraphics.MeasureString(portName, textFont).Width);
+			using (Graphics g = parent.BehaviorService.AdornerWindowGraphics)
+				return (int)Math.Ceiling(g.MeasureString(portName, textFont).Width);
 		}
 
 		/// <summary>
