@@ -25,8 +25,10 @@ namespace HMI.Design.Designers
 
 		public override void InitializeNewComponent(IDictionary defaultValues)
 		{
-			// Writes into defaultValues, so a null dictionary would throw here. Setting Visible
+			// Writes into defaultValues, so a null dictionary is replaced with an empty one first. Setting Visible
 			// before the base call means the new control starts hidden.
+			if (defaultValues == null)
+				defaultValues = new Hashtable();
 			defaultValues["Visible"] = false;
 			base.InitializeNewComponent(defaultValues);
 		}
