@@ -103,7 +103,7 @@ namespace TallaRo.Controls
             {
                 // Holds the rectangle the cell had when this object was created; a later layout
                 // does not update it.
-                get { return this.rect; }
+                get { return this.Owner.RectangleToScreen(this.rect); }
             }
 
             /// <summary>
@@ -187,9 +187,10 @@ namespace TallaRo.Controls
             {
                 // Returns a new object on each call; callers should not compare results by
                 // reference.
+                var pt = BasicColorSelector.PointToClient(new Point(x, y));
                 for (var i = 0; i < BasicColorSelector.cells.Count; i++)
                 {
-                    if (BasicColorSelector.cells[i].Rect.Contains(x, y))
+                    if (BasicColorSelector.cells[i].Rect.Contains(pt))
                         return new BasicColorSelectorCellAccessibilityObject(BasicColorSelector, BasicColorSelector.cells[i].Color, BasicColorSelector.cells[i].Rect);
                 }
 
