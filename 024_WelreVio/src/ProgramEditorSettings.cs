@@ -252,7 +252,7 @@ namespace WelreVio
         private bool showInstanceIndices = true;
 
         [XmlElement("ShowInstanceIndices")]
-        [System.ComponentModel.DefaultValue(false)]
+        [System.ComponentModel.DefaultValue(true)]
         [SettingsControl(Name = "Show indices of filter instances", ControlType = typeof(CheckBox), Group = "Program Editor", Section = "Program Edition",
             ToolTip = "If checked, indices of filter instances will be visible.")]
         public bool ShowInstanceIndices
@@ -335,7 +335,7 @@ namespace WelreVio
         [XmlElement("EditorZoom")]
         [SettingsControl(Name = "Editor Zoom [%]: ", ControlType = typeof(NumericUpDownSettingControl), Group = "Program Editor", Section = "Program Edition",
             ToolTip = "Defines a program editor font and image size.")]
-        [DefaultValue(MinProgramEditorZoom)]
+        [DefaultValue(100)]
         [SettingsControlProperty("Minimum", MinProgramEditorZoom)]
         [SettingsControlProperty("Maximum", MaxProgramEditorZoom)]
         [SettingsControlProperty("Increment", 10)]
