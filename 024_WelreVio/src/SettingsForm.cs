@@ -270,6 +270,11 @@ namespace WelreVio
                     // Values are pushed only after every section is built, so bindings that share
                     // one property all start from the same stored value.
                     this.SetControlValue(setting.Control, setting.PropertyInfo.GetValue(setting.SettingsObject, null));
+
+                    if (!this.ExecutionSensitiveOptionsEnabled && setting.IsExecutionSensitive)
+                    {
+                        setting.Control.Enabled = false;
+                    }
                 }
 
                 // Align all controls to have edit boxes aligned
