@@ -182,6 +182,23 @@ namespace Common
             return node.InnerText;
         }
 
+        private static readonly Dictionary<Tuple<Type, string>, XmlSerializer> serializerCache = new Dictionary<Tuple<Type, string>, XmlSerializer>();
+
+        private static XmlSerializer GetSerializer(Type type, string rootName, XmlAttributeOverrides overrides)
+        {
+            var key = Tuple.Create(type, rootName);
+            lock (serializerCache)
+            {
+                XmlSerializer serializer;
+                if (!serializerCache.TryGetValue(key, out serializer))
+                {
+                    serializer = new XmlSerializer(type, overrides);
+                    serializerCache[key] = serializer;
+                }
+                return serializer;
+            }
+        }
+
         public static bool DeserializeNode(this XmlNode element, string path, Type type, out object value)
         {
             value = null;
@@ -199,7 +216,7 @@ namespace Common
                     var rootOverride = new XmlRootAttribute(node.Name);
                     var attributes = new XmlAttributes { XmlRoot = rootOverride };
                     serializerOverrides.Add(type, attributes);
-                    var serializer = new XmlSerializer(type, serializerOverrides);
+                    var serializer = GetSerializer(type, node.Name, serializerOverrides);
 
                     // Any serializer failure returns false, with value left null.
                     value = serializer.Deserialize(reader);
@@ -228,7 +245,7 @@ namespace Common
                     var rootOverride = new XmlRootAttribute(node.Name);
                     var attributes = new XmlAttributes { XmlRoot = rootOverride };
                     serializerOverrides.Add(type, attributes);
-                    var serializer = new XmlSerializer(type, serializerOverrides);
+                    var serializer = GetSerializer(type, node.Name, serializerOverrides);
 
                     value = serializer.Deserialize(reader);
                 }
@@ -262,7 +279,7 @@ namespace Common
                 // attributes.
                 xnsEmpty.Add("", "");
                 
-                XmlSerializer serializer = new XmlSerializer(type, serializerOverrides);
+                XmlSerializer serializer = GetSerializer(type, node.Name, serializerOverrides);
                 XmlWriterSettings settings = new XmlWriterSettings {Indent = true, OmitXmlDeclaration = true, ConformanceLevel = ConformanceLevel.Fragment};
                 XPathNavigator navigator = node.CreateNavigator();
                 
@@ -289,9 +306,9 @@ namespace Common
             var node = element.SelectSingleNode(path);
             if (node == null)
                 return false;
-            // Calls ToString with the current culture, so floats may be written with a comma, and
-            // ReadFloatAttribute and GetNodeValue read with the invariant culture.
-            node.InnerText = value.ToString();
+            // Formattable values are written with the invariant culture, which ReadFloatAttribute
+            // and GetNodeValue read with.
+            node.InnerText = value is IFormattable ? ((IFormattable)value).ToString(null, CultureInfo.InvariantCulture) : value.ToString();
             return true;
         }
     }
