@@ -314,10 +314,10 @@ namespace TallaRo
         /// </summary>
         public static PointF SnapAngles(PointF p1, PointF p2, PointF snappingPoint, float snappingDistance)
         {            
-            // Eleven directions from 0° up to 150° in 15-degree steps cover every line direction
+            // Twelve directions from 0° up to 165° in 15-degree steps cover every line direction
             // at this spacing. Index 0 is horizontal and index 6 (90°) is vertical.
-            Line[] lines1 = new Line[11];
-            Line[] lines2 = new Line[11];
+            Line[] lines1 = new Line[12];
+            Line[] lines2 = new Line[12];
 
             for (int i = 0; i < lines1.Length; i++)
             {
