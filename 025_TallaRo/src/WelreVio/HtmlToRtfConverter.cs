@@ -98,6 +98,8 @@ namespace WelreVio
                     {
                         if (c > 127)
                             b.AppendUnicodeCharacter(c);
+                        else if (c == '\\' || c == '{' || c == '}')
+                            b.AppendRaw("\\" + c);
                         else
                             b.AppendRaw(c);
                     }
@@ -195,6 +197,8 @@ namespace WelreVio
                         {
                             if (c > 127)
                                 b.AppendUnicodeCharacter(c);
+                            else if (c == '\\' || c == '{' || c == '}')
+                                b.AppendRaw("\\" + c);
                             else
                                 b.AppendRaw(c);
                         }
