@@ -120,12 +120,10 @@ namespace ZENLEVIO.Common
                 try
                 {
                     byte[] imageData = this.images[skinPart.ImageFile];
-                    // Disposing the stream right after FromStream follows this code's order; GDI+
-                    // images normally expect their stream to stay open.
-                    using (MemoryStream ms = new MemoryStream(imageData))
-                    {
-                        skinPart.Image = Image.FromStream(ms);
-                    }
+                    // The stream is left open for the image's lifetime, as GDI+ images expect
+                    // their stream to stay open.
+                    MemoryStream ms = new MemoryStream(imageData);
+                    skinPart.Image = Image.FromStream(ms);
                 }
                 catch (Exception)
                 {
