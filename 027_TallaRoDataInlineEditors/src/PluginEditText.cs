@@ -73,6 +73,8 @@ namespace TallaRo.Data.InlineEditors
 
         public void SetData(Garmetra.Data newData)
         {
+            var update = updateEachChange;
+            updateEachChange = false;
             Text = newData.ToString();
             // Line breaks become visible symbols so the text stays on one line. GetData and
             // DecodeString reverse this. A typed literal symbol decodes as a line break too.
@@ -83,6 +85,7 @@ namespace TallaRo.Data.InlineEditors
             usedDataKind = newData.TypeKind;
 
             data = newData;
+            updateEachChange = update;
         }
 
         public Garmetra.Data GetData()
