@@ -18,7 +18,7 @@ namespace ZENLEVIO.Common
         /// <summary>
         /// startUpMacro is passed by ref so the caller's value stays when the project has no
         /// StartUpProgramName attribute. Throws if the project comes from a refused edition, if the
-        /// program path is empty or missing, or if a relative HMI path points to a missing file.
+        /// program path is empty or missing, or if the HMI path points to a missing file.
         /// </summary>
         public static void ExtractProjectPaths(string projectFile, out System.Xml.XmlDocument hmiDocument, out string programVersion, 
             out List<UserFiltersLibraryDescription> localDllLibraries,out Garmetra.Struct localMacrofilterLibraries, ref string startUpMacro)
@@ -117,9 +117,9 @@ namespace ZENLEVIO.Common
 		        }
 		    }
 
-            // A rooted program path also takes the else branch and throws. Only a relative path
-            // that exists is accepted and added to the file list.
-            if (codePathTmp != null && !Path.IsPathRooted(codePathTmp))
+            // A rooted program path is used as written. Only a path that exists is accepted
+            // and added to the file list.
+            if (codePathTmp != null)
             {
                 codePathTmp = Path.Combine(dir, codePathTmp);
                 if (!File.Exists(codePathTmp))
@@ -135,9 +135,7 @@ namespace ZENLEVIO.Common
 
             if (hmiPathTmp != null)
             {
-                // An HMI path that is already rooted is neither loaded nor checked, so hmiDocument
-                // stays null.
-                if (!Path.IsPathRooted(hmiPathTmp))
+                // An HMI path that is already rooted is used as written by Path.Combine.
                 {
                     hmiPathTmp = Path.Combine(dir, hmiPathTmp);
                     if (File.Exists(hmiPathTmp))
