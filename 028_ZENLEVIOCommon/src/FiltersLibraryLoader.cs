@@ -376,9 +376,11 @@ namespace ZENLEVIO.Common
       if (string.IsNullOrEmpty(pathToRestore))
         pathToRestore = temporaryDllDir;
       var handle = IntPtr.Zero;
+      var loadError = 0;
       try
       {
         handle = LoadLibrary(libraryFileToLoad);
+        loadError = Marshal.GetLastWin32Error();
       }
       finally
       {
@@ -393,9 +395,9 @@ namespace ZENLEVIO.Common
 
       if (handle == IntPtr.Zero)
       {
-        // GetLastWin32Error is read first, before the bitness analysis below runs, because those
-        // calls could overwrite the thread's last error.
-        var ex = new Win32Exception(Marshal.GetLastWin32Error());
+        // GetLastWin32Error is read right after LoadLibrary, before the cleanup and the bitness
+        // analysis below run, because those calls could overwrite the thread's last error.
+        var ex = new Win32Exception(loadError);
 
         // Check bitness problems
         bool? libIs64bit = null;
