@@ -370,6 +370,12 @@ namespace ClassSelectorControlWinForms
 			UpdateThreeDotsButton();
 		}
 
+		protected override void OnVisibleChanged(EventArgs e)
+		{
+			base.OnVisibleChanged(e);
+			UpdateThreeDotsButton();
+		}
+
 		private void UpdateThreeDotsButton()
 		{
 			int currentWidth = 0;
