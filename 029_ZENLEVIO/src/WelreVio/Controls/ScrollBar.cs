@@ -262,7 +262,7 @@ namespace WelreVio.Controls
 
 				int scrollBarWidth = vertical ? ClientRectangle.Height : ClientRectangle.Width;
 				// The thumb is never narrower than minimumPadWidth pixels.
-				trackPadWidth = Math.Max(minimumPadWidth, (int)Math.Round(largeChange * (double)largeChange / (largeChange + (double)scrollRange)));
+				trackPadWidth = Math.Max(minimumPadWidth, (int)Math.Round(scrollBarWidth * (double)largeChange / (largeChange + (double)scrollRange)));
 				// Position is proportional to Value; e.g. bar 200, thumb 30, Value 45 of range 90
 				// gives 170 * 0.5 = 85.
 				trackPadPos = (int)Math.Round((scrollBarWidth - trackPadWidth) * (scrollPos / (double)scrollRange));
