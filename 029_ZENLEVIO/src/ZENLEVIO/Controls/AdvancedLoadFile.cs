@@ -155,8 +155,8 @@ namespace ZENLEVIO.Controls
                 _rootDirectory = value;
 
                 // Setting the root overwrites any earlier PathButtonsEnabled value. A non-blank
-                // root enables the buttons even when ReadOnly is true.
-                PathButtonsEnabled = !string.IsNullOrWhiteSpace(_rootDirectory);
+                // root enables the buttons unless ReadOnly is true.
+                PathButtonsEnabled = !ReadOnly && !string.IsNullOrWhiteSpace(_rootDirectory);
             }
         }
 
