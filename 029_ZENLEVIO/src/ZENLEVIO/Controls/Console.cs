@@ -646,6 +646,14 @@ namespace ZENLEVIO.Controls
 
         protected override void Dispose(bool disposing)
         {
+            if (disposing)
+            {
+                Log.Instance.Cleared -= Log_Cleared;
+                Log.Instance.ItemAdded -= Log_ItemAdded;
+                delayedRowsAdderTimer.Stop();
+                delayedRowsAdderTimer.Dispose();
+            }
+
             // The fonts are created lazily and owned here, so they are released only if they were
             // ever made.
             if (disposing && (underlinedFont != null))
