@@ -63,9 +63,9 @@ namespace ZENLEVIO.Controls
             if (DropDownItems.Count == 0)
                 return;
 
-            // Wraps from the last item back to the first. Starting from -1, the first click
-            // selects item 0.
-            if (current == DropDownItems.Count-1)
+            // Wraps from the last item, or from past it when Clear left current beyond a shorter
+            // list, back to the first. Starting from -1, the first click selects item 0.
+            if (current >= DropDownItems.Count-1)
             {
                 current = 0;
             }
