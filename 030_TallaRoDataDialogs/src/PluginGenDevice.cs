@@ -97,9 +97,14 @@ namespace TallaRo.Data.Dialogs
         
         Form MyDialog
         {
-            // The GigE manager takes precedence whenever both managers exist, because both may
-            // have been created if this instance edited both families of types.
-            get{ return gevManager != null ? (Form)gevManager : genManager; }
+            // Both managers may exist if this instance edited both families of types, so the
+            // manager matching the current data's type family is chosen when it exists.
+            get
+            {
+                if(currentData != null && genManager != null && (currentData.TypeName ?? "").StartsWith("Gen", StringComparison.Ordinal))
+                    return genManager;
+                return gevManager != null ? (Form)gevManager : genManager;
+            }
         }
         
         DialogResult IDataDialog.ShowDialog(Control owner)
