@@ -141,17 +141,17 @@ namespace TallaRo.MRI.Generator
         }
        
         /// <summary>
-        /// Missing strings and arrays contribute the constant 1. Arrays contribute their reference
-        /// hash, not their contents.
+        /// Missing strings and arrays contribute the constant 1. Arrays contribute a hash of their
+        /// contents in order.
         /// </summary>
         public override int GetHashCode()
         {
-            return base.GetHashCode() ^
+            return Compiler.GetHashCode() ^
                    (DllPath == null ? 1 : DllPath.GetHashCode()) ^
                    (Namespace == null ? 1 : Namespace.GetHashCode()) ^
                    (Class == null ? 1 : Class.GetHashCode()) ^
-                   (UserTypes?.GetHashCode() ?? 1) ^
-                   (Macrofilters?.GetHashCode() ?? 1) ^
+                   (UserTypes?.Aggregate(17, (h, s) => unchecked(h * 31 + (s?.GetHashCode() ?? 0))) ?? 1) ^
+                   (Macrofilters?.Aggregate(17, (h, s) => unchecked(h * 31 + (s?.GetHashCode() ?? 0))) ?? 1) ^
                    (ApplicationName == null ? 1 : ApplicationName.GetHashCode()) ^
                    IsGenerateSolutionEnabled.GetHashCode() ^
                    (SigningKeyPath?.GetHashCode() ?? 1);
