@@ -215,7 +215,7 @@ namespace WelreVio.CodeGeneration
           // For example, version 14.0 gives VS140COMNTOOLS; the IDE folder is looked up next to
           // the Common7\Tools path that this variable holds.
           var envVar = $"VS{version.Major}0COMNTOOLS";
-          var vsIdePath = (from name in new string[] { "devenv.exe", "vcexpress.exe", "wdexpress.exe" }
+          var vsIdePath = Environment.GetEnvironmentVariable(envVar) == null ? null : (from name in new string[] { "devenv.exe", "vcexpress.exe", "wdexpress.exe" }
                            select Path.Combine(Environment.GetEnvironmentVariable(envVar), "..", "IDE", name)).FirstOrDefault(path => File.Exists(path));
 
           // Versions up to 11 get no MSBuild, and later ones take the first installed MSBuild with
@@ -232,7 +232,7 @@ namespace WelreVio.CodeGeneration
               ServicePack = servicePack,
               EnvironmentVariable = envVar,
               ExecutablePath = vsIdePath,
-              InstallationPath = Path.GetFullPath(Path.Combine(vsIdePath, "..", "..")),
+              InstallationPath = Path.GetFullPath(Path.Combine(vsIdePath, "..", "..", "..")),
               MsBuild = msbuildDetails
             };
             return true;
