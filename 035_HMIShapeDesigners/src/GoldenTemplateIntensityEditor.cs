@@ -15,7 +15,7 @@ namespace HMI.ShapeDesigners
 	class GoldenTemplateIntensityEditor : ButtonDesignerWithPluginConfiguration<GarmetraGrayGoldenTemplate>
 	{
         /// <summary>
-        /// Null until Alignment is set; FillAdditionalResources calls IsDefault on it.
+        /// Null until Alignment is set; FillAdditionalResources then takes the absolute system.
         /// </summary>
         GarmetraCoordinateSystem2D alignment;
 
@@ -70,7 +70,7 @@ namespace HMI.ShapeDesigners
             //#21813 Template alignment is not taken into account in Compare Golden Template and Find templates VisionPrograms
             CoordinateSystemResource absoluteCoordinateSystemResource = CoordinateSystemResource.GetAbsoluteSystem();
             resources.Add(absoluteCoordinateSystemResource);
-            if (alignment.IsDefault())
+            if (alignment == null || alignment.IsDefault())
             {
                 absoluteCoordinateSystemResource.IsDefault = true;
             }
