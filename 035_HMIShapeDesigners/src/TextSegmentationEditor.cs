@@ -16,7 +16,7 @@ namespace HMI.ShapeDesigners
 	{
 		GarmetraRectangle2D roi;
 		/// <summary>
-		/// Null until the port is assigned; FillAdditionalResources reads it without a check.
+		/// Starts as a default coordinate system; FillAdditionalResources reads it without a check.
 		/// </summary>
 		GarmetraCoordinateSystem2D roiAlignment;
 
@@ -25,6 +25,7 @@ namespace HMI.ShapeDesigners
          {
 			 // The ROI starts as an empty rectangle so the ROI resource can always be built.
 			 roi=new GarmetraRectangle2D();
+			 roiAlignment=new GarmetraCoordinateSystem2D();
          }
 
 		[Browsable(false)]
