@@ -1673,7 +1673,7 @@ namespace WelreVio.BackwardCompatibility
             }
 
             // copy views and other non-code files
-            foreach (var projectFile in projectFiles.Where(_pf => _pf.Type != FileType.Code && _pf.Type != FileType.Data))
+            foreach (var projectFile in projectFiles.Where(_pf => _pf.Type != FileType.Code && _pf.Type != FileType.Data).GroupBy(_pf => _pf.RelativePath).Select(_g => _g.First()))
                 File.Copy(Path.Combine(projectDirectory, projectFile.RelativePath), Path.Combine(OutputDirectory, Path.GetFileName(projectFile.RelativePath)));
 
             return result;
