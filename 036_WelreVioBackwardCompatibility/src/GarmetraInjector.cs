@@ -82,10 +82,28 @@ namespace WelreVio.BackwardCompatibility
             // field types are bound by name rather than by reference.
             Garmetra.TypeDef edgeModel = CloneWithoutMaxTemplateSize("EdgeModel");
             Garmetra.TypeDef grayModel = CloneWithoutMaxTemplateSize("GrayModel");
-            AddObsoleteType(AVSItem.MaxModelSizeVersion, "EdgeModel", edgeModel);
-            AddObsoleteType(AVSItem.MaxModelSizeVersion, "GrayModel", grayModel);
+            types.Add(new VersionedGarmetraType
+            {
+                ObsoleteVersion = AVSItem.MaxModelSizeVersion,
+                MinMergeVersion = AVSItem.SingleScaledTransformVersion,
+                MaxMergeVersion = AVSItem.MaxModelSizeVersion,
+                Type = edgeModel,
+                Name = "EdgeModel"
+            });
+            types.Add(new VersionedGarmetraType
+            {
+                ObsoleteVersion = AVSItem.MaxModelSizeVersion,
+                MinMergeVersion = AVSItem.SingleScaledTransformVersion,
+                MaxMergeVersion = AVSItem.MaxModelSizeVersion,
+                Type = grayModel,
+                Name = "GrayModel"
+            });
             AddObsoleteType(AVSItem.SingleScaledTransformVersion, "EdgeModel", edgeModel);
             AddObsoleteType(AVSItem.SingleScaledTransformVersion, "GrayModel", grayModel);
+
+            // Puts the current CoordinateSystem2D back in place so that only the cloned obsolete
+            // types keep the old layout.
+            RevertInjections();
 
             Garmetra.TypeDef edgeModelWithoutEdges = Garmetra.Type.Env.GetType("EdgeModel").Clone().asTypeDef();
             edgeModelWithoutEdges.GetBaseType().asStructType().RemoveField("ModelEdges");
@@ -97,10 +115,6 @@ namespace WelreVio.BackwardCompatibility
                 Type = edgeModelWithoutEdges,
                 Name = "EdgeModel"
             });
-
-            // Puts the current CoordinateSystem2D back in place so that only the cloned obsolete
-            // types keep the old layout.
-            RevertInjections();
         }
 
         private static void SetCoordinateSystemTypes()
@@ -241,10 +255,10 @@ namespace WelreVio.BackwardCompatibility
                         {
                             moved.asStruct()["Scale"].asReal().Value = source.asStruct()["ScaleX"].asReal().Value;
                         }
-                        else if (newDataType.Name.Equals("Profile"))
+                        else if (newDataType.Name.Equals("Profile") && !source.asStruct().HasField("XScale"))
                         {
                             // Old profiles had no transform, so identity values are set here. This
-                            // happens on every Profile move, including current ones.
+                            // happens only when the source has no transform fields.
                             moved.asStruct()["XScale"].asReal().Value = 1f;
                             moved.asStruct()["XOffset"].asReal().Value = 0f;
                         }
