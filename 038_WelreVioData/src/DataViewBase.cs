@@ -305,7 +305,7 @@ namespace WelreVio.Data
         e.Graphics.TranslateTransform(-AutoScrollPosition.X + scrollableArea.Left, (float)(-AutoScrollPosition.Y + scrollableArea.Top));
         // Move the clip rectangle into the same translated coordinates so it still covers the
         // region Windows asked to repaint.
-        e.Graphics.SetClip(new Rectangle(e.ClipRectangle.Left + AutoScrollPosition.X + scrollableArea.Left, e.ClipRectangle.Top + AutoScrollPosition.Y + scrollableArea.Top, e.ClipRectangle.Width, e.ClipRectangle.Height));
+        e.Graphics.SetClip(new Rectangle(e.ClipRectangle.Left + AutoScrollPosition.X - scrollableArea.Left, e.ClipRectangle.Top + AutoScrollPosition.Y - scrollableArea.Top, e.ClipRectangle.Width, e.ClipRectangle.Height));
       }
     }
 
