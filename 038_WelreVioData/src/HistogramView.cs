@@ -458,7 +458,8 @@ namespace WelreVio.Data
                             // its bin width; both are scaled by 1000 and truncated, so offsets are
                             // compared to three decimals. Example: start 2.5 and bin 1.0 give 2500
                             // % 1000 = 500, which matches start 0.5 but not start 0.0.
-                            var newIntegerPart = (int)(hs.CurrentXMinimum * 1000) % (int)(hs.CurrentHistogram.BinSize * 1000);
+                            var divisor = Math.Abs((int)(hs.CurrentHistogram.BinSize * 1000));
+                            var newIntegerPart = ((int)(hs.CurrentXMinimum * 1000) % divisor + divisor) % divisor;
                             if (firstIndex == 0)
                             {
                                 currentIntegerPart = newIntegerPart;
@@ -685,10 +686,10 @@ namespace WelreVio.Data
             // reaches past it.
             double minBound = Math.Ceiling((BottomAxis.ScreenToAxis(AutoScrollPosition.X) - BottomAxis.Minimum) / channelSize) * channelSize + BottomAxis.Minimum;
             DrawDomainTick(minBound, e);
-            // unifiedIndex is measured from BottomAxis.Minimum, yet it is compared to the absolute
-            // Maximum; the snapped branch adds Minimum back.
+            // unifiedIndex is measured from BottomAxis.Minimum, so Minimum is added back before it
+            // is compared to the absolute Maximum; the snapped branch adds Minimum back.
             double unifiedIndex = BottomAxis.ScreenToAxis(AutoScrollPosition.X + ChartRect.Width) - BottomAxis.Minimum;
-            if (unifiedIndex > BottomAxis.Maximum)
+            if (unifiedIndex + BottomAxis.Minimum > BottomAxis.Maximum)
             {
                 unifiedIndex = BottomAxis.Maximum;
             }
