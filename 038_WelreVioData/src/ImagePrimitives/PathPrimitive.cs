@@ -70,11 +70,17 @@ namespace WelreVio.Data.ImagePrimitives
 
                     float dx = points[i].X - points[i - 1].X;
                     float dy = points[i].Y - points[i - 1].Y;
-                    // The step length is |dx| + |dy|, not the straight-line distance, so length
-                    // and average spacing overestimate diagonal steps. A step of (3,4) adds 7.
-                    sum += Math.Abs(dx) + Math.Abs(dy);
+                    // The step length is the straight-line distance between neighbouring points.
+                    sum += Math.Sqrt((double) dx*dx + (double) dy*dy);
                 }
-                length = (float) sum;
+                double closingLength = 0;
+                if (closed)
+                {
+                    double cx = points[0].X - points[points.Count - 1].X;
+                    double cy = points[0].Y - points[points.Count - 1].Y;
+                    closingLength = Math.Sqrt(cx*cx + cy*cy);
+                }
+                length = (float) (sum + closingLength);
                 averagePointDistance = (float) (sum/(points.Count - 1));
                 // Half a pixel is added on each side so the box covers whole pixels around the end
                 // points.
