@@ -21,11 +21,10 @@ namespace WelreVio.Data.ImagePrimitives
 				// are rendered.
 				for (int i = 0; i < pointCount; i++)
 				{
+					// Non-finite points are skipped; the labels after them are still drawn.
+					if (!DataHelper.IsFinite(points[i]))
+						continue;
 					Point pos = t.Transform(points[i]);
-					// Drawing stops at the first non-finite point, so every label after it is also
-					// left undrawn.
-					if (!DataHelper.IsFinite(pos))
-						return;
 					RenderAnnotatedPoint(g, brush, pos, i);
 				}
 			}
