@@ -2606,6 +2606,14 @@ namespace WelreVio.Data {
 			using (WaitForm waitForm = new WaitForm("WelreVio", Translator.Tr("Saving image..."))) {
 
 				Exception exception = null;
+				Image viewImage = null;
+				if (!imageOnly) {
+					try {
+						viewImage = DrawViewToImage();
+					} catch (Exception x) {
+						exception = x;
+					}
+				}
 				// Saving runs on a worker thread while the modal wait form keeps the UI thread
 				// pumping messages. The exception is handed back through the captured variable.
 				Thread saveThread = new Thread(() => {
@@ -2625,7 +2633,7 @@ namespace WelreVio.Data {
 							default: format = System.Drawing.Imaging.ImageFormat.Png; break;
 							}
 
-							using (Image bitmap = DrawViewToImage()) {
+							using (Image bitmap = viewImage) {
 								if (bitmap != null) {
 									bitmap.Save(fileName, format);
 								}
