@@ -154,15 +154,15 @@ namespace WelreVio.Data.ImageViewTools
 				{
 					// Assigning the same view again is skipped, so the toolbar is not rebuilt for
 					// nothing.
-					if (view == value)
+					if (view == value && refreshButton != null)
 						return;
 					if (view != null)
 						toolStripContainer.ContentPanel.Controls.Clear();
-					// Rebuilds the toolbar before the new view is stored, so option buttons see
-					// View as null here and start disabled.
+					view = value;
+					// Rebuilds the toolbar after the new view is stored, so option buttons read
+					// their state from it.
 					toolStrip.Items.Clear();
 					AddProfileTools();
-					view = value;
 					if (view != null)
 					{
 						view.Dock = DockStyle.Fill;
