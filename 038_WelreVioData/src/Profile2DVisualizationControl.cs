@@ -312,7 +312,7 @@ namespace WelreVio.Data
 					list = negatedList;
 				}
 				// The extra convexityFactor rows give the first profile room to rise.
-				bmp = new Bitmap(list[0].Length, list.Count + convexityFactor, PixelFormat.Format24bppRgb);
+				bmp = new Bitmap(list.Max((float[] r) => r.Length), list.Count + convexityFactor, PixelFormat.Format24bppRgb);
 				int baseline = convexityFactor;
 				int fillingRatio = 0;
 				if (transparency < fillingRatios.Length)
