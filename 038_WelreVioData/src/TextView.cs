@@ -2202,6 +2202,8 @@ namespace WelreVio.Data
 			public void SelectAll()
 			{
 				Clear();
+				if(view.sections.Count==0)
+					return;
 				// Select all spans from the origin to the furthest column and row of any section.
 				selection.Add(new Selection{ Column = 0, Row = 0, ColumnRange = view.sections.Max(s => s.Column + s.ColumnCount), RowRange = view.sections.Max(s => s.Row + s.RowCount) });
 				view.Invalidate();
@@ -3005,7 +3007,7 @@ namespace WelreVio.Data
 				foreach(ITextViewSection s in sections)
 				{
 					if(i >= s.Row && i < s.Row + s.RowCount)
-						maxLineCount = Math.Max(maxLineCount, s.GetRowLineCount(i));
+						maxLineCount = Math.Max(maxLineCount, s.GetRowLineCount(i - s.Row));
 				}
 				if(maxLineCount>1)
 					bigRows.Add(new BigRowDescription{ LineCount = maxLineCount, RowIndex = i });
@@ -3174,8 +3176,8 @@ namespace WelreVio.Data
 		{
 			base.OnFontChanged(e);
 
-			UpdateLineHeight();
 			UpdateFonts();
+			UpdateLineHeight();
 		}
 
 		private void UpdateFonts()
@@ -3770,8 +3772,8 @@ namespace WelreVio.Data
 				tooltip.AutomaticDelay = 0;
 				tooltip.ReshowDelay = 0;
 			}
-			// The tooltip cell is section-local, yet it is looked up as a global cell here.
-			ITextViewSection targetSection = GetCellSection(currentToolTipCell.Column, currentToolTipCell.Row);
+			// The tooltip cell is section-local, so it is turned into a global cell for the lookup.
+			ITextViewSection targetSection = GetCellSection(currentToolTipCell.Column + currentTipSection.Column, currentToolTipCell.Row + currentTipSection.Row);
 			if(targetSection == null)
 			{
 				HideTooltip();
