@@ -1602,10 +1602,10 @@ namespace WelreVio.Data.View3D
             item.Hidden = false;
             item.UpdateError = null;
             // The item is added with Id -1 first, so the legend insertion below sees the new
-            // count. InsertItem is given portItems.Count, which is one past the new item's index.
+            // count. InsertItem is given the new item's index, portItems.Count - 1.
             portItems.Add(item);
             item.Id = dx.AddPrimitive(primitiveType);
-            dx.Legend.InsertItem(portItems.Count);
+            dx.Legend.InsertItem(portItems.Count - 1);
 
             {
                 var result = UpdatePortItem(item);
@@ -1863,8 +1863,8 @@ namespace WelreVio.Data.View3D
         {
             foreach (var item in portItems)
             {
-                // Only Ids above 0 are reset here, so the primitive with Id 0 keeps its data.
-                if (item.Id > 0)
+                // Every item with a primitive, including Id 0, is reset here.
+                if (item.Id >= 0)
                 {
                     dx.ResetPrimitive(item.Id);
                 }
