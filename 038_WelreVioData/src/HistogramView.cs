@@ -251,9 +251,8 @@ namespace WelreVio.Data
             {
                 get
                 {
-                    // Indexed by currentIndex even when not in array mode, where CurrentHistogram
-                    // is always element 0.
-                    return CurrentHistogram == null ? 0.0f : (float)histogramMaximas[currentIndex];
+                    // Indexed like CurrentHistogram: element 0 when not in array mode.
+                    return CurrentHistogram == null ? 0.0f : (float)histogramMaximas[arrayMode ? currentIndex : 0];
                 }
             }
 
@@ -261,7 +260,7 @@ namespace WelreVio.Data
             {
                 get
                 {
-                    return CurrentHistogram == null ? 0.0f : (float)histogramMinimas[currentIndex];
+                    return CurrentHistogram == null ? 0.0f : (float)histogramMinimas[arrayMode ? currentIndex : 0];
                 }
             }
 

@@ -23,9 +23,9 @@ namespace WelreVio.Controls
 		public int CurrentPage {
 			get { return currentPage; }
 			set {
-				// The value is clamped to the range 0 to Count-1. When Count is 0 this gives 0,
-				// not -1.
-				value = Math.Max(0, Math.Min(count - 1, value));
+				// The value is clamped to the range 0 to Count-1. When Count is 0 this gives -1,
+				// not 0.
+				value = Math.Min(count - 1, Math.Max(0, value));
 				if (currentPage != value) {
 					currentPage = value;
 					UpdateTextValue();
