@@ -101,6 +101,11 @@ namespace WelreVio
 							tabIndex++;
 						}
 					}
+					else if (text[tabIndex] == '\t')
+					{
+						if (actualChunkLength == 0)
+							indexesToSkip = 1;
+					}
 					else if (text[tabIndex] == '\r')
 					{
 						actualChunkLength = tabIndex - chunkStartIndex;
@@ -159,10 +164,10 @@ namespace WelreVio
 					lineSize = Size.Empty;
 				}
 			}
-			// An unterminated last line counts for width. Its height is added only through Max, so
+			// An unterminated last line counts for width. Its height is added as well, so
 			// text with no line feed has the height of a single line.
 			result.Width = Math.Max(result.Width, lineSize.Width);
-			result.Height = Math.Max(result.Height, lineSize.Height);
+			result.Height += lineSize.Height;
 			return result;
 		}
 
@@ -173,13 +178,10 @@ namespace WelreVio
 			{
 				chunkRect.Width = chunk.Size.Width;
 				chunkRect.Height = chunk.Size.Height;
-				// Chunks past the right clip edge stop drawing, since later chunks on the same
-				// line lie further right. Because this also stops later lines, it depends on the
-				// text being laid out left to right.
-				if (chunkRect.Left > graphics.ClipBounds.Right)
-					return;
+				// Chunks past the right clip edge are not drawn, but later lines restart at the
+				// left, so drawing goes on with the following chunks.
 				// Chunks wholly left of the clip are skipped but still advance the position.
-				if (chunkRect.Right > graphics.ClipBounds.Left)
+				if (chunkRect.Left <= graphics.ClipBounds.Right && chunkRect.Right > graphics.ClipBounds.Left)
 				{
 					TextRenderer.DrawText(graphics, chunk.Text, font, chunkRect, foreColor, backColor,
 						TextFormatFlags.NoClipping | TextFormatFlags.NoPrefix | TextFormatFlags.VerticalCenter |
