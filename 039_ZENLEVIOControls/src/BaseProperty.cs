@@ -215,10 +215,8 @@ namespace ZENLEVIO.Controls {
             }
 
             public override AccessibleObject HitTest(int x, int y) {
-                // Converts the screen point to client coordinates before comparing with Bounds,
-                // which are screen based.
-                Point client = property.ParentController.PointToClient(new Point(x, y));
-                if(!Bounds.Contains(client)) {
+                // Compares the screen point with Bounds, which are screen based.
+                if(!Bounds.Contains(new Point(x, y))) {
                     return null;
                 }
                 return this;
