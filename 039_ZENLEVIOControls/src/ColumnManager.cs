@@ -446,8 +446,7 @@ namespace ZENLEVIO.Controls
                 this.name = name;
                 manager = controller.Manager;
                 this.controller = controller;
-                // A None column has no settings; Name handles that, while State dereferences
-                // columnSettings directly.
+                // A None column has no settings; Name, State and Bounds handle that.
                 columnSettings = (name == ColumnName.None) ? null : manager[name];
             }
 
@@ -465,6 +464,8 @@ namespace ZENLEVIO.Controls
             {
                 get
                 {
+                    if (columnSettings == null)
+                        return AccessibleStates.Unavailable;
                     // Debug-only takes precedence over hidden when both are set.
                     if (columnSettings.DebugOnly)
                         return AccessibleStates.Unavailable;
@@ -478,6 +479,8 @@ namespace ZENLEVIO.Controls
             {
                 get
                 {
+                    if (columnSettings == null)
+                        return Rectangle.Empty;
                     Point point = controller.PointToScreen(new Point(manager[name].Left, 0));
                     Point scroll = controller.ScrollOffset;
                     // The screen X is shifted back by the horizontal scroll offset so the bounds
