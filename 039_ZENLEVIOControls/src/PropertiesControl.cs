@@ -429,7 +429,7 @@ namespace ZENLEVIO.Controls
                 try
                 {
                     SuspendRedrawing();
-                    OnRequestConnect(hoveredItem.Name, EllipsisString(source.Description));
+                    OnRequestConnect(hoveredItem.Name, source.Description);
                     connectorMenu.Close();
                 }
                 finally
@@ -913,6 +913,8 @@ namespace ZENLEVIO.Controls
             BackColor = baseColor;
 
             DisposeGraphics();
+            ItalicFont = new Font(Font, FontStyle.Italic);
+            BoldFont = new Font(Font, FontStyle.Bold);
             firstBackgroundBrush = new SolidBrush(ColorHelpers.Scale(baseColor, FirstColorScale));
             secondBackgroundBrush = new SolidBrush(ColorHelpers.Scale(baseColor, SecondColorScale));
             categoryBackgroundBrush = new SolidBrush(ColorHelpers.Scale(baseColor, CategoryBgColorScale));
@@ -935,8 +937,7 @@ namespace ZENLEVIO.Controls
 
         private void DisposeGraphics()
         {
-            // The fonts are disposed here but are only created in InitializeComponents. After a
-            // theme change ItalicFont and BoldFont stay disposed.
+            // The fonts are disposed here and created again by CalculateColors.
             ItalicFont?.Dispose();
             BoldFont?.Dispose();
             firstBackgroundBrush?.Dispose();
@@ -1003,8 +1004,6 @@ namespace ZENLEVIO.Controls
             GlobalVisualThemesHelper.RegisterThemeChangeListener(this);
 
             HidingDisabled = false;
-            ItalicFont = new Font(Font, FontStyle.Italic);
-            BoldFont = new Font(Font, FontStyle.Bold);
         }
 
         private void InitializeStyles()
@@ -2294,7 +2293,7 @@ namespace ZENLEVIO.Controls
         {
             foreach (ColumnManager.ColumnSettings column in Manager.Columns)
             {
-                if (!column.Hidden && Math.Abs(column.Left - x + column.Width) < 3)
+                if (!column.Hidden && Math.Abs(column.Left - (x + ScrollOffset.X) + column.Width) < 3)
                 {
                     return column.Name;
                 }
@@ -2314,7 +2313,7 @@ namespace ZENLEVIO.Controls
                 isResizingColum = true;
                 // The anchor is the column's left edge, so the new width is simply the mouse x
                 // minus that edge.
-                reszizingColumnAnchor = Manager[nearestColumn].Left;
+                reszizingColumnAnchor = Manager[nearestColumn].Left - ScrollOffset.X;
                 resizingColumn = nearestColumn;
                 return;
             }
