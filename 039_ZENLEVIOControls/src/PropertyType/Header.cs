@@ -66,12 +66,12 @@ namespace ZENLEVIO.Controls.PropertyType
             }
 
             /// <summary>
-            /// x and y are screen coordinates; they are turned into control coordinates before
-            /// testing against Bounds, which is computed in screen space.
+            /// x and y are screen coordinates; they are tested directly against Bounds, which is
+            /// computed in screen space.
             /// </summary>
             public override AccessibleObject HitTest(int x, int y)
             {
-                var point = header.ParentController.PointToClient(new Point(x, y));
+                var point = new Point(x, y);
                 if (!Bounds.Contains(point))
                     return null;
 
