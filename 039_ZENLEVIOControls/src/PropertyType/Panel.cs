@@ -322,7 +322,7 @@ namespace ZENLEVIO.Controls.PropertyType
             base.OnClick(e);
             // Clicks are ignored when the control is disabled, the parent is read-only or the row
             // is frozen. The mouse y is made relative to the row before hit-testing the buttons.
-            if (!ParentController.Enabled || Parent.IsReadonly || IsFrozen)
+            if (!ParentController.Enabled || Parent.IsReadonly || IsFrozen || !Enabled)
                 return;
 
             foreach (var button in buttons)
