@@ -58,6 +58,12 @@ namespace ZENLEVIO.Controls.PropertyType
         public Array(PropertiesControl controller, string name, Garmetra.List dataList)
             : base(controller, name, dataList.Type, null, null)
         {
+            // Assign array item type.
+            if (UnwrappedType != null && UnwrappedType.Kind == TypeKind.LIST)
+                arrayItemType = UnwrappedType.asListType().ItemsType;
+            else if (FullType.Kind == TypeKind.LIST)
+                arrayItemType = FullType.asListType().ItemsType;
+
             SetValueFromData(dataList);
 
             CreateArrayChildren();
