@@ -1266,7 +1266,7 @@ namespace ZENLEVIO.Controls.PropertyType
                 return;
 
             //Check if user clicked [+] sign
-            if (Expandable && ParentController.Manager.IsFirstColumn(colName) && !IsValueNil() && !IsDisabled)
+            if (Expandable && ParentController.Manager.IsFirstColumn(colName) && !IsValueNil() && !AlwaysExpanded && !IsDisabled)
             {
                 if (Expanded)
                     Collapse();
