@@ -43,7 +43,7 @@ namespace ZENLEVIO.Controls.PropertyType
 
         public override string GetValueAsString()
         {
-            return elements[index];
+            return index == -1 ? string.Empty : elements[index];
         }
 
         public override string GetTypeAsString()
