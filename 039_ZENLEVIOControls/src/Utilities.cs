@@ -20,7 +20,7 @@ namespace ZENLEVIO.Controls
             // Math.Min with 0 makes the shift zero or negative, so the colour only darkens: with
             // limit 100 and channels averaging 150 each channel drops by 50.
             avg = Math.Min(0, limit - avg / 3);
-            return Color.FromArgb(knownColor.A, knownColor.R + avg, knownColor.G + avg, knownColor.B + avg);
+            return Color.FromArgb(knownColor.A, Math.Max(0, knownColor.R + avg), Math.Max(0, knownColor.G + avg), Math.Max(0, knownColor.B + avg));
         }
 
         public static string PrintStackTrace(Exception e)
