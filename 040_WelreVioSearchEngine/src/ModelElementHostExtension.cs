@@ -130,8 +130,8 @@ namespace WelreVio.SearchEngine
 				}
 				return true;
 			case ProgramElementType.UserType:
-				// Assumes every user type here is a ModuleUserType; any other kind throws.
-				if ((element.UserType as ModuleUserType).Module != null)
+				// A user type that is not a ModuleUserType has no module and counts as removed.
+				if ((element.UserType as ModuleUserType)?.Module != null)
 				{
 					return !(element.UserType as ModuleUserType).Module.UserTypeNames.Contains(element.UserType.Name);
 				}
