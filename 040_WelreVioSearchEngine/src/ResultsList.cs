@@ -155,6 +155,9 @@ namespace WelreVio.SearchEngine
       // An empty list has no row to scroll to.
       if (drawableList == null || !drawableList.Any())
         return;
+      // A selection index outside the rows (such as -1 for nothing selected) needs no scrolling.
+      if (SelectedIndex < 0 || SelectedIndex >= drawableList.Count)
+        return;
       // Scrolls just enough to bring the selected row into view: to its top edge when it is above,
       // or so its bottom edge lines up with the control's bottom when it is below. The index must
       // lie inside drawableList.
@@ -200,6 +203,9 @@ namespace WelreVio.SearchEngine
           widestElementWidth = widestElementContetnWithIconWidth + detailsMeasurement +
                                HighDPIHelper.Rescale(10);
       }
+      // Row widths are set again now that the widest width has been measured.
+      foreach (var rowRectangle in drawableList)
+        rowRectangle.RowRect = new Rectangle(0, rowRectangle.RowRect.Y, widestElementWidth + Width, RowHeight);
       // The accessible child list is rebuilt so it matches the new rows.
       InvalidateAccessibleObject();
     }
@@ -525,7 +531,7 @@ namespace WelreVio.SearchEngine
       public override AccessibleObject HitTest(int x, int y)
       {
         var point = control.PointToClient(new Point(x, y));
-        if (!control.Bounds.Contains(point))
+        if (!control.ClientRectangle.Contains(point))
           return null;
 
         // The bounds come from each item's accessible object; if no child contains the point, the
