@@ -58,8 +58,8 @@ namespace WelreVio.SearchEngine
       IsSearchControlOpened = false;
       // After closing, the link shows only when there are no results, so existing results stay
       // visible.
-      openSearchLinkLabel.Visible = !presenter.Items.Any();
-      resultsPanel.Visible = presenter.Items.Any();
+      openSearchLinkLabel.Visible = presenter.Items == null || !presenter.Items.Any();
+      resultsPanel.Visible = presenter.Items != null && presenter.Items.Any();
     }
 
 
