@@ -97,6 +97,7 @@ namespace WelreVio.SearchEngine
         /// </summary>
         public void ChangeSelection(int index)
         {
+            if (Items == null) return;
             if (index >= Items.Count) SelectedIndex = 0;
             else if (index < 0) SelectedIndex = Items.Count - 1;
             else SelectedIndex = index;
