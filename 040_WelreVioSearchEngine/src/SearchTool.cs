@@ -125,6 +125,8 @@ namespace WelreVio.SearchEngine
 				return;
 
 			var keyWord = ExtractKeyWord(phraseLine);
+			if (searchParameters.UseRegex && keyWord != null && !IsValidRegex(keyWord))
+				return;
 			ReadParameters(phraseLine);
 
 			if (keyWord != null)
@@ -133,7 +135,7 @@ namespace WelreVio.SearchEngine
 			// Only a phrase made solely of inline filters passes this check with no keyword. With
 			// no keyword every element kind below is kept unfiltered, and the inline rules do the
 			// narrowing.
-			if (!MatchedKeys.Any() && string.IsNullOrEmpty(keyWord))
+			if (!MatchedKeys.Any() && string.IsNullOrEmpty(keyWord) && !extraParams.Any())
 				return;
 
 			var filterInstances = programModel.AllInstances.Where(f => f.FilterType.FilterKind != FilterKind.QueueAccessBlock
