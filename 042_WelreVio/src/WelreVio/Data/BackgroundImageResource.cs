@@ -54,9 +54,8 @@ namespace WelreVio.Data
 
         public override int GetHashCode()
         {
-            // Caption or Identifier being null throws here, and the base hash makes equal
-            // instances hash differently.
-            return Caption.GetHashCode() ^ Identifier.GetHashCode() ^ base.GetHashCode();
+            // Only caption and identifier are hashed, matching equality; null values hash as zero.
+            return (Caption == null ? 0 : Caption.GetHashCode()) ^ (Identifier == null ? 0 : Identifier.GetHashCode());
         }
 
         public override bool Equals(object obj)
