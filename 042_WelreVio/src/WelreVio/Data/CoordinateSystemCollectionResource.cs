@@ -216,9 +216,8 @@ namespace WelreVio.Data
 
         public override int GetHashCode()
         {
-            // Mixing in the base hash ties the hash to the instance, so two equal resources
-            // usually hash differently.
-            return Caption.GetHashCode() ^ Identifier.GetHashCode() ^ base.GetHashCode();
+            // Built from the caption and identifier only, so equal resources hash the same.
+            return (Caption == null ? 0 : Caption.GetHashCode()) ^ (Identifier == null ? 0 : Identifier.GetHashCode());
         }
 
         public override bool Equals(object obj)
