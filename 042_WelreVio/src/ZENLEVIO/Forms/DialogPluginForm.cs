@@ -84,6 +84,7 @@ namespace ZENLEVIO.Forms
 			if (validator != null)
 			{
 				validator.AcceptButtonEnabledChanged += DialogPluginForm_AcceptButtonEnabledChanged;
+				buttonOK.Enabled = validator.AcceptButtonEnabled;
 			}
 		}
 
