@@ -176,12 +176,11 @@ namespace ZENLEVIO.Common.Languages
         }
 
         /// <summary>
-        /// Uses the reference-based hash, so two items equal by == usually hash differently and
-        /// will not match as dictionary or set keys.
+        /// Hash is based on Source and Addon, consistent with ==.
         /// </summary>
         public override Int32 GetHashCode()
         {
-            return base.GetHashCode();
+            return unchecked(((source ?? "").GetHashCode() * 397) ^ (addon ?? "").GetHashCode());
         }
     }
 
