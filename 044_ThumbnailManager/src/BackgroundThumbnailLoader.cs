@@ -42,7 +42,9 @@ namespace ThumbnailManager
                 int firstIndex = filePaths.IndexOf(path);
                 if (firstIndex != -1)
                 {
-                    filePaths = filePaths.Skip(firstIndex).Concat(filePaths.Take(firstIndex)).ToList();
+                    var rotated = filePaths.Skip(firstIndex).Concat(filePaths.Take(firstIndex)).ToList();
+                    filePaths.Clear();
+                    filePaths.AddRange(rotated);
                 }
             }
 
