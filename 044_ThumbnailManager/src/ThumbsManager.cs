@@ -51,8 +51,11 @@ namespace ThumbnailManager
         {
             // Skips the resize when a thumb for this path matches the file's current length and
             // write time.
-            if (repository.IsCurrentAndExists(path))
-                return;
+            lock (syncLock)
+            {
+                if (repository.IsCurrentAndExists(path))
+                    return;
+            }
             var img = CreateThumbFromImage(loadedImage, width, height, out ImageFormat originalImgFormat);
             if (img != null)
             {
@@ -65,8 +68,11 @@ namespace ThumbnailManager
 
         public void AddThumbnail(string path, int width, int height)
         {
-            if (repository.IsCurrentAndExists(path))
-                return;
+            lock (syncLock)
+            {
+                if (repository.IsCurrentAndExists(path))
+                    return;
+            }
             var img = CreateThumbFromPath(path, width, height, out ImageFormat originalImgFormat);
             if (img != null)
             {
@@ -81,7 +87,11 @@ namespace ThumbnailManager
         {
             // A null result means no current entry, so the thumbnail is rebuilt from the file and
             // stored.
-            var img = repository.Get(path, out originalImgFormat);
+            Image img;
+            lock (syncLock)
+            {
+                img = repository.Get(path, out originalImgFormat);
+            }
             if (img != null)
                 return img;
 
@@ -100,7 +110,11 @@ namespace ThumbnailManager
 
         public Image GetThumbnail(Image loadedImage, string path, int width, int height, out ImageFormat originalImgFormat)
         {
-            var img = repository.Get(path, out originalImgFormat);
+            Image img;
+            lock (syncLock)
+            {
+                img = repository.Get(path, out originalImgFormat);
+            }
             if (img != null)
                 return img;
 
@@ -120,7 +134,10 @@ namespace ThumbnailManager
 
         public void SaveThumbnails()
         {
-            repository.SaveToFile();
+            lock (syncLock)
+            {
+                repository.SaveToFile();
+            }
         }
 
         /// <summary>
@@ -147,7 +164,10 @@ namespace ThumbnailManager
 
         public bool ThumbnailExists(string path)
         {
-            return repository.IsCurrentAndExists(path);
+            lock (syncLock)
+            {
+                return repository.IsCurrentAndExists(path);
+            }
         }
 
         public void Dispose()
