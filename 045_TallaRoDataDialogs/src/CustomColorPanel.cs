@@ -22,6 +22,10 @@ namespace TallaRo.Data.Dialogs {
                 luminanceColorSlider.H = hsColorPanel.H = color.GetHue();
                 luminanceColorSlider.S = hsColorPanel.S = color.GetSaturation();
                 luminanceColorSlider.L = color.GetBrightness();
+                txAlpha.Value = color.A;
+                txRed.Value = color.R;
+                txGreen.Value = color.G;
+                txBlue.Value = color.B;
             }
             panelColor.BackColor = color;
             this.color = color;
