@@ -294,8 +294,8 @@ namespace TallaRo.Data.Dialogs
 			{
 				for (int row = args.TopLeftCell.Y; row <= args.BottomRightCell.Y; row++)
 				{	
-					// Parses with the current culture, while validation used formatProvider.
-					matrix[column,row] = float.Parse(args.Value);
+					// Parses with formatProvider, the same format validation used.
+					matrix[column,row] = float.Parse(args.Value, NumberStyles.Float, formatProvider);
 				}
 			}
 			if(garmetraGridView.ColumnsWidth != GetColumnsWidth(args.Value))
