@@ -301,6 +301,7 @@ namespace WelreVio.Controls
         private void scrollbar_ValueChanged(object sender, EventArgs e)
         {
             editBox.Visible = false;
+            mode = GridMode.Display;
             Invalidate();
         }
 
