@@ -100,8 +100,7 @@ namespace TallaRo.Data.Dialogs
                 if(garmetraData.Type.Name =="StaticImage" ||garmetraData.Type.Name =="HmiIcon")
                 {
                     this.dataBlob = garmetraData.asBlob();
-                    if (garmetraData.Type.Name == "HmiIcon")
-                        this.pluginType = PluginType.Icon;
+                    this.pluginType = garmetraData.Type.Name == "HmiIcon" ? PluginType.Icon : PluginType.StaticImage;
                 }
                 else
                 {
