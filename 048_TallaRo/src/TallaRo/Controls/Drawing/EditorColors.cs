@@ -471,7 +471,7 @@ namespace TallaRo.Controls.Drawing
         /// The single-int FromArgb overload reads its argument as a packed ARGB value, alpha
         /// included.
         /// </summary>
-        private static Color blockErrorType = Color.FromArgb(10498610);
+        private static Color blockErrorType = Color.FromArgb(255, Color.FromArgb(10498610));
         public static Color BlockErrorType
         {
             get
@@ -491,7 +491,7 @@ namespace TallaRo.Controls.Drawing
             }
         }
 
-        private static Color blockErrorTypeDark = Color.FromArgb(11534336);
+        private static Color blockErrorTypeDark = Color.FromArgb(255, Color.FromArgb(11534336));
         public static Color BlockErrorTypeDark
         {
             get
