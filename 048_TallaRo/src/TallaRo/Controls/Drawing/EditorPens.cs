@@ -48,7 +48,7 @@ namespace TallaRo.Controls.Drawing
             if(ConnectionLineShadow == null || ConnectionLineShadow.Color != EditorColors.ConnectionLineShadow || ConnectionLineShadow.Width != WelreVio.DRAMEVANSettings.Instance.Options.ProgramEditorSettings.ProgramEditorConnectionLineWidth * 2)
             {
                 ConnectionLineShadow?.Dispose();
-                ConnectionLineShadow = new Pen(EditorColors.Workspace)
+                ConnectionLineShadow = new Pen(EditorColors.ConnectionLineShadow)
                 {
                     Width = WelreVio.DRAMEVANSettings.Instance.Options.ProgramEditorSettings.ProgramEditorConnectionLineWidth * 2
                 };
