@@ -217,7 +217,7 @@ namespace TallaRo.Drawing
 
                             var textSize = TextRenderer.MeasureText(graphics, text, spanFont, new Size(int.MaxValue, int.MaxValue), TextFormatFlags.NoClipping | TextFormatFlags.NoPrefix | TextFormatFlags.NoPadding);
 
-                            if (textSize.Width + location.X > rectangle.Right) {
+                            if (textSize.Width + location.X > rectangle.Right && text.Length > 1) {
                                 // Wrapped text starts one font height in from the left edge, the
                                 // same indent Measure counts.
                                 location.X = rectangle.Left + spanFont.Height;
