@@ -15,7 +15,8 @@ namespace WelreVio.Controls.ProgramEditor.ConnectionLines
 		private static void ValidateElements(ArrowElement elements)
 		{
 			// OpenArrow must stand alone, except that it may be combined with Singleton.
-			if (elements != ArrowElement.OpenArrow && (elements & ArrowElement.OpenArrow) == ArrowElement.OpenArrow)
+			if (elements != ArrowElement.OpenArrow && elements != (ArrowElement.OpenArrow | ArrowElement.Singleton)
+			    && (elements & ArrowElement.OpenArrow) == ArrowElement.OpenArrow)
 				throw new ArgumentException("Open arrow cannot be combined with any other type of arrow element");
 			if ((elements & (ArrowElement.LeadingArrow | ArrowElement.TrailingArrow | ArrowElement.Singleton))
 			    == (ArrowElement.LeadingArrow | ArrowElement.TrailingArrow | ArrowElement.Singleton))
