@@ -65,8 +65,8 @@ namespace WelreVio.Controls.ProgramEditor.Linq
 			// The offset is scaled by 255, not 360, so an offset of 1.0 moves the hue 255 degrees
 			// rather than a full turn; example: 0.333 adds about 85 degrees.
 			hue += offset*255;
-			if (hue < 0d) hue += 255;
-			if (hue > 255d) hue -= 255;
+			hue %= 360d;
+			if (hue < 0d) hue += 360;
 
 			// HsvToColor returns an opaque colour, so the original alpha is put back here.
 			return Color.FromArgb(baseColor.A, HsvToColor(hue, saturation, value));
