@@ -35,6 +35,23 @@ namespace Program.Tests
             }
         }
 
+        // A view's scroll bar thumb takes the page's share of the bar, so a large page still leaves
+        // it room to be dragged: 9 of the 18 free pixels move the value half its range.
+        [Fact]
+        public void ScrollBarThumbIsDraggedAlongTheFreeTrack()
+        {
+            using (var bar = new WelreVio.Controls.ScrollBar { Size = new Size(200, 17), Maximum = 1100, LargeChange = 1000 })
+            using (var image = new Bitmap(200, 17))
+            {
+                bar.DrawToBitmap(image, bar.ClientRectangle);
+                Action<string, int> mouse = (name, x) => typeof(Control).GetMethod(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                    .Invoke(bar, new object[] { new MouseEventArgs(MouseButtons.Left, 1, x, 5, 0) });
+                mouse("OnMouseDown", 1);
+                mouse("OnMouseMove", 10);
+                Assert.Equal(50, bar.Value);
+            }
+        }
+
         // Array navigation: the shown item stays within 0..Count-1, and shrinking the array pulls
         // it back, telling the view each time the item changes.
         [Fact]
@@ -53,6 +70,29 @@ namespace Program.Tests
                 menu.Count = 2;
                 Assert.Equal(1, menu.CurrentPage);
                 Assert.Equal(4, changes);
+                // An empty array has no item to show: first page (Home) leaves it at -1.
+                menu.Count = 0;
+                menu.CurrentPage = 0;
+                Assert.Equal(-1, menu.CurrentPage);
+                Assert.Equal(5, changes);
+            }
+        }
+
+        // A string editor that reports each change: a new value leaves the old one as it was and
+        // reports no change.
+        [Fact]
+        public void TextEditorGivenANewValueLeavesTheOldOneAlone()
+        {
+            using (var editor = new PluginEditText())
+            {
+                editor.SetAttribute("UpdateEachChange", "true", null);
+                var first = new Garmetra.String("a");
+                editor.SetData(first);
+                int changes = 0;
+                editor.EditChange += (sender, e) => changes++;
+                editor.SetData(new Garmetra.String("b"));
+                Assert.Equal("a", first.Value);
+                Assert.Equal(0, changes);
             }
         }
 
@@ -182,6 +222,47 @@ namespace Program.Tests
             Assert.True(nil.HasNilData);
             Assert.True(nil.GetBoundingBox().IsEmpty);
             Assert.False(nil.HitTest(0, 0, 100));
+        }
+
+        // Labelled points: a point off the plane (NaN) is skipped, and the labels after it are
+        // drawn as if it were not there.
+        [Fact]
+        public void LabelsAfterAPointOffThePlaneAreDrawn()
+        {
+            if (!Garmetra.Type.Env.HasType("LabeledPoint2DArray"))
+                Garmetra.Type.Env.AddTypeDef("LabeledPoint2DArray", new Garmetra.ListType(VisionType("LabeledPoint2D")));
+            Func<int, float> bits = i => BitConverter.ToSingle(BitConverter.GetBytes(i), 0);
+            Func<float[], Bitmap> draw = values =>
+            {
+                var bitmap = new Bitmap(60, 40);
+                using (var g = Graphics.FromImage(bitmap))
+                using (var colors = new TallaRo.Data.Visualization.ColorSource())
+                    Primitive<WelreVio.Data.ImagePrimitives.LabeledPoint2DArrayPrimitive>("LabeledPoint2DArray", values).DrawPrimitive(g, colors, new PreviewTransform());
+                return bitmap;
+            };
+            using (var alone = draw(new[] { bits(1), 20, 20, bits(7) }))
+            using (var afterNaN = draw(new[] { bits(2), float.NaN, 5, bits(3), 20, 20, bits(7) }))
+                for (int x = 0; x < alone.Width; x++)
+                    for (int y = 0; y < alone.Height; y++)
+                        Assert.Equal(alone.GetPixel(x, y), afterNaN.GetPixel(x, y));
+        }
+
+        // Text views draw a value with a tab in a font without a fixed character width, and
+        // Ctrl+A in a view with no ports selects nothing.
+        [Fact]
+        public void TextViewDrawsTabsAndSelectsAllWhenEmpty()
+        {
+            using (var bitmap = new Bitmap(200, 40))
+            using (var g = Graphics.FromImage(bitmap))
+            {
+                var drawing = System.Threading.Tasks.Task.Run(() => StringRenderer.DrawText(g, "a\tb\nc", SystemFonts.DefaultFont, new Rectangle(0, 0, 200, 40), Color.Black, Color.White, null));
+                Assert.True(drawing.Wait(10000));
+            }
+            using (var view = new TextView())
+            {
+                var key = typeof(TextView).GetMethod("ProcessCmdKey", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+                key.Invoke(view, new object[] { new Message(), Keys.Control | Keys.A });
+            }
         }
 
         // Drawing colours: in synchronized mode a colour pinned to a port is taken last in the

@@ -131,6 +131,45 @@ namespace Program.Tests
             }
         }
 
+        // Classes that do not fit the selector row are offered from its "..." button, also when
+        // they were added before the window came up.
+        [Fact]
+        public void ClassesBeyondTheRowAreOfferedFromTheOverflowButton()
+        {
+            using (var form = new Form { ClientSize = new System.Drawing.Size(500, 100) })
+            using (var panel = new TallaRo.Data.Dialogs.DeepLearning.Controls.ClassSelectorPanel { Dock = DockStyle.Fill })
+            {
+                form.Controls.Add(panel);
+                form.PerformLayout();
+                panel.AddClasses(Enumerable.Range(0, 10).Select(i => new TrainingClass("C" + i, System.Drawing.Color.FromArgb(i, 0, 0))));
+                form.Show();
+                System.Func<Control, IEnumerable<Control>> all = null;
+                all = c => c.Controls.Cast<Control>().SelectMany(x => all(x).Prepend(x));
+                Assert.True(all(panel).Single(c => c is Button && c.Text == "...").Visible);
+            }
+        }
+
+        // The editors' cyclic selectors step to the next item, also after their items were rebuilt
+        // for another class count.
+        [Fact]
+        public void CyclicSelectorStepsOnAfterItsItemsAreRebuilt()
+        {
+            var selector = new ZENLEVIO.Controls.CyclicValueSelector<DisplayModes>();
+            selector.Add("Single class", null, DisplayModes.SingleClass);
+            selector.Add("All classes", null, DisplayModes.AllClasses);
+            selector.Add("No classes", null, DisplayModes.NoClasses);
+            selector.SetIndex(DisplayModes.SingleClass);
+            selector.Clear();
+            selector.Add("Single class", null, DisplayModes.SingleClass);
+            selector.Add("No classes", null, DisplayModes.NoClasses);
+            selector.PerformButtonClick();
+            Assert.Equal(DisplayModes.NoClasses, selector.Value);
+            selector.Clear();
+            selector.Add("Single class", null, DisplayModes.SingleClass);
+            selector.PerformButtonClick();
+            Assert.Equal(DisplayModes.SingleClass, selector.Value);
+        }
+
         // Annotations of an imported data set are read from well-known text.
         static IList ImportShapes(string text, string shapeType = null)
         {

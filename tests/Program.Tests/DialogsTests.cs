@@ -393,6 +393,33 @@ namespace Program.Tests
             Assert.Equal(data, read.Value.Data);
         }
 
+        // Matrix editor: after the grid scrolls under an open cell edit, the next cell is edited
+        // and its value reaches the matrix.
+        [Fact]
+        public void MatrixEditorEditsACellAfterScrollingUnderAnOpenEdit()
+        {
+            var data = Garmetra.Type.Env.GetType("Matrix").NewData();
+            data.asStruct()["RowCount"].asInt().Value = 30;
+            data.asStruct()["ColCount"].asInt().Value = 3;
+            var editor = new PluginDialogEditMatrix();
+            editor.SetData(data, "inMatrix");
+            using (var form = new System.Windows.Forms.Form { Size = new System.Drawing.Size(400, 300), Controls = { editor } })
+            {
+                form.Show();
+                var grid = (WelreVio.Controls.Grid)editor.Controls.Find("garmetraGridView", true)[0];
+                System.Action<int> click = y => typeof(WelreVio.Controls.Grid).GetMethod("OnMouseDown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                    .Invoke(grid, new object[] { new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.Left, 1, 5, y, 0) });
+                click(5);
+                click(5);
+                grid.Controls.OfType<System.Windows.Forms.VScrollBar>().Single().Value = 5;
+                click(5);
+                click(5);
+                grid.Controls.OfType<System.Windows.Forms.TextBox>().Single().Text = "7";
+                click(grid.RowsHeight + 5);
+                Assert.Equal(7f, System.BitConverter.ToSingle(((Garmetra.Data)editor.GetData()).asStruct()["Data"].asBlob().Data, 5 * 3 * 4));
+            }
+        }
+
         // Model settings file: a saved range loads back; a legacy PyramidHeight sets the max level.
         [Fact]
         public void ModelParametersSaveAndLoad()

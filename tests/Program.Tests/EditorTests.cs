@@ -327,6 +327,31 @@ namespace Program.Tests
             }
         }
 
+        // Editor settings turned away from their start values come back after the settings are
+        // saved and loaded again.
+        [Fact]
+        public void EditorSettingsSurviveSavingAndLoading()
+        {
+            var settings = DRAMEVANSettings.Instance.Options.ProgramEditorSettings;
+            var (indices, zoom) = (settings.ShowInstanceIndices, settings.ProgramEditorZoom);
+            settings.ShowInstanceIndices = false;
+            settings.ProgramEditorZoom = 80;
+            try
+            {
+                var serializer = new System.Xml.Serialization.XmlSerializer(typeof(DRAMEVANSettings));
+                var text = new System.IO.StringWriter();
+                serializer.Serialize(text, DRAMEVANSettings.Instance);
+                var loaded = ((DRAMEVANSettings)serializer.Deserialize(new System.IO.StringReader(text.ToString()))).Options.ProgramEditorSettings;
+                Assert.False(loaded.ShowInstanceIndices);
+                Assert.Equal(80, loaded.ProgramEditorZoom);
+            }
+            finally
+            {
+                settings.ShowInstanceIndices = indices;
+                settings.ProgramEditorZoom = zoom;
+            }
+        }
+
         // The formula editor beside a Queue_Push block (whose hidden overflow control is nil):
         // the editor works on a deep copy of the program, and the edited formula is written back.
         [Fact]
@@ -398,6 +423,12 @@ namespace Program.Tests
             Assert.Contains(search.SearchResults, r => r.Object == main.Instances[0]);
             search.Search("Queue", new WelreVio.SearchEngine.SearchParameters(), program);
             Assert.Single(search.SearchResults, r => r.Object == pop);
+            // A phrase of inline filters only lists what they keep; a regex phrase whose first word
+            // alone is no pattern finds nothing.
+            search.Search("parent:" + program.StartMacrofilter.Name, new WelreVio.SearchEngine.SearchParameters(), program);
+            Assert.Contains(search.SearchResults, r => r.Object == main.Instances[0]);
+            search.Search("(Edges )", new WelreVio.SearchEngine.SearchParameters { UseRegex = true }, program);
+            Assert.Empty(search.SearchResults);
         }
 
         // The search window's list, as SearchControl joins SearchTool and SearchPresenter with the
@@ -426,6 +457,40 @@ namespace Program.Tests
                 presenter.SetResults(search.SearchResults.ToList(), search.MatchedKeys.ToList(), new WelreVio.SearchEngine.SearchParameters());
                 presenter.FilterResults(new WelreVio.SearchEngine.FiltersParameters());
                 Assert.Equal(listed, presenter.Items.Select(r => r.Type).OrderBy(t => t).ToArray());
+            }
+        }
+
+        // The editor's execution bar, a few pixels wide, paints its waves and faded edges.
+        [Fact]
+        public void ExecutionBarPaintsWhenAFewPixelsWide()
+        {
+            using (var bar = new ExecutionProgressBar { Size = new Size(5, 5) })
+            using (var bitmap = new Bitmap(5, 5))
+                bar.DrawToBitmap(bitmap, new Rectangle(0, 0, 5, 5));
+        }
+
+        // The project explorer as the main window makes it, on its selection service: a macro
+        // selected elsewhere is selected in its tree, and a queue and a global parameter show
+        // their tooltips.
+        [Fact]
+        public void ProjectExplorerFollowsTheSelectionAndShowsTips()
+        {
+            var program = ProgramWithTwoStepsAndATask();
+            var type = new PinDataType("IntegerArray");
+            program.AddQueue(new QueuePort(program.MainModule, "PartsQueue", 10, type, type.ToGarmetraType().NewData(), GlobalParameterAccess.Public));
+            program.AddGlobalParameter(new GlobalParameterPort(program.MainModule, "gLimit", type, type.ToGarmetraType().NewData(), GlobalParameterAccess.Public));
+            var selection = new SelectionService();
+            using (var explorer = new ProjectExplorer(selection))
+            {
+                explorer.projectExplorerTree.LocalUserFiltersManager = new LocalUserFiltersManager((MainWindow)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(MainWindow)), (modules, libraries) => true);
+                explorer.projectExplorerTree.ProgramModel = program;
+                var items = explorer.projectExplorerTree.Items.SelectMany(module => module.Items).ToList();
+                Assert.Contains("Access:\tPublic", items.OfType<ProjectExplorerQueue>().Single().Tip);
+                Assert.Contains("Access:\tPublic", items.OfType<ProjectExplorerExternal>().Single().Tip);
+
+                var macro = program.AllMacrofilters.First(m => m.Name == "MeasureGap");
+                selection.Select(ModelElementHost.CreateMacrofilter(macro));
+                Assert.Equal(macro, Assert.IsType<ProjectExplorerMacro>(explorer.projectExplorerTree.SelectedItem).Item);
             }
         }
 

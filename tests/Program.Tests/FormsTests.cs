@@ -197,6 +197,15 @@ namespace Program.Tests
             Assert.Equal(1f, foot.Y, 3);
             Assert.Throws<ArgumentException>(() => Geometry.PointProjectionOntoLine(new Geometry.Line(0, 0, 1), new PointF(0, 0)));
         }
+
+        // A joint dragged next to the 165-degree ray from its neighbour snaps onto that ray.
+        [Fact]
+        public void DraggedPointSnapsOntoThe165DegreeRay()
+        {
+            var snapped = Geometry.SnapAngles(new PointF(0, 0), new PointF(100, 0), new PointF(-9.737f, 2.298f), 1);
+            Assert.Equal(-9.659f, snapped.X, 2);
+            Assert.Equal(2.588f, snapped.Y, 2);
+        }
     }
 
     public class PropertyRowTests
@@ -355,6 +364,18 @@ namespace Program.Tests
             Assert.Equal(tokens, ToolTipRenderer.SplitSpanToken(text));
         }
 
+        // The hint box shows the backslashes and braces of a filter's tip and of a link as written.
+        [Fact]
+        public void HintShowsBackslashesAndBraces()
+        {
+            using (var hint = new HintBox())
+            {
+                hint.LoadHtml(@"<p>Reads C:\Images\{0}.png</p><p><a href=""x.html"">{more}</a></p>");
+                Assert.Contains(@"Reads C:\Images\{0}.png", hint.Text);
+                Assert.Contains("{more}", hint.Text);
+            }
+        }
+
         // The tip of a connected port shows the connection's arrow, an invalid connection's too:
         // the factory names it by the mode and the renderer draws the picture under that name.
         [Theory]
@@ -372,6 +393,23 @@ namespace Program.Tests
             var document = ToolTipDocumentFactory.CreatePortDocument(end, ToolTipDocumentFactory.PortDocumentParts.Connections);
             var arrows = ToolTipRenderer.GetArrowResources(end.Connection).ToArray();
             Assert.Contains(document.Spans, span => span.GetImageSize(out _, arrows) == ConnectionArrowRenderer.ArrowSchemeSize);
+        }
+    }
+
+    public class SettingsFormTests
+    {
+        // Settings locked while a program runs stay locked when the dialog is built again
+        // (retranslated).
+        [Fact]
+        public void LockedExecutionSettingsStayLockedAfterRetranslation()
+        {
+            using (var form = new SettingsForm("Program Execution") { ExecutionSensitiveOptionsEnabled = false })
+            {
+                form.Show();
+                form.Retranslate();
+                IEnumerable<Control> all(Control c) => c.Controls.Cast<Control>().SelectMany(all).Prepend(c);
+                Assert.False(all(form).Single(c => c.Text == "Break on assertion failed").Enabled);
+            }
         }
     }
 
@@ -468,6 +506,13 @@ namespace Program.Tests
                 Open("OcrTrainerForm", () => dialog("OcrModel"));
                 Open("SegmentationQuickSetup", () => new TallaRo.Data.Dialogs.OcrEditors.SegmentationQuickSetup().ShowDialog());
                 Open("CreateGoldenTemplateWindow", () => dialog("GrayGoldenTemplate"));
+                // The HMI editor buttons open their editors also while no alignment was given to them.
+                Action<Control> click = button => typeof(Control).GetMethod("OnClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(button, new object[] { EventArgs.Empty });
+                Open("CreateGoldenTemplateWindow", () => click(new HMI.ShapeDesigners.GoldenTemplateEdgesEditor()));
+                Open("CreateGoldenTemplateWindow", () => click(new HMI.ShapeDesigners.GoldenTemplateIntensityEditor()));
+                // That of the text segmentation gets past its resources to the native library.
+                try { click(new HMI.ShapeDesigners.TextSegmentationEditor()); }
+                catch (System.Reflection.TargetInvocationException e) when (e.InnerException is BadImageFormatException) { }
                 Open("ImagePathSelector", () => ((Form)learning.CreateImagePathSelector(null)).ShowDialog());
                 Open("ProgramImageSelectorForm", () => new TallaRo.Data.Dialogs.CalibrationV2.ProgramImageSelectorForm().ShowDialog());
                 Open("GridSearchForm_DL", () => search.ShowDialog());

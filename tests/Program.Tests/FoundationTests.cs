@@ -139,6 +139,9 @@ namespace Program.Tests
             EventHandler<LogItemEventArgs> handler = (s, e) => { if (e.LogItem.Message.StartsWith("foundation: ")) added.Add(e.LogItem); };
             Log.Instance.Update();
             Log.Instance.ItemAdded += handler;
+            // The console links each new item without an object through its delegate while it is open.
+            var linked = new List<string>();
+            var console = new ZENLEVIO.Controls.Console { GetLogObjectDelegate = i => { if (i.Message.StartsWith("foundation: ")) linked.Add(i.Message); return null; } };
             try
             {
                 Log.Instance.SetDirectory(dir);
@@ -163,6 +166,12 @@ namespace Program.Tests
                 Assert.Contains("[WARNING]", text);
                 Assert.Contains("camera lost", text);
                 Assert.DoesNotContain("foundation: below the level", text);
+
+                Assert.Equal(new[] { "foundation: disk C is slow" }, linked);
+                console.Dispose();
+                Log.Warning("foundation: console closed");
+                Log.Instance.Update();
+                Assert.Single(linked);
             }
             finally
             {
@@ -267,6 +276,20 @@ namespace Program.Tests
             var element = dll.ToXmlElement(new XmlDocument(), false);
             Assert.Equal("x86/uf.dll", element.GetAttribute("Path32"));
             Assert.False(element.HasAttribute("Solution"));
+        }
+
+        // Program and HMI entries may hold absolute paths; they are used as written.
+        [Fact]
+        public void RootedProgramAndHmiPathsAreUsedAsWritten()
+        {
+            var code = Path.Combine(dir, "main.avcode");
+            var view = Path.Combine(dir, "view.avhmi");
+            File.WriteAllText(code, "");
+            File.WriteAllText(view, "<Hmi/>");
+            string startUp = null;
+            CommonUtils.ExtractProjectPaths(WriteProject("", "<Program Path=\"" + code + "\"/><HMI Path=\"" + view + "\"/>"), out var hmi, out _, out _, out var libraries, ref startUp);
+            Assert.Equal("Hmi", hmi.DocumentElement.Name);
+            Assert.Equal(code, libraries["Files"].asList()[0].asString().Value);
         }
 
         [Theory]

@@ -348,6 +348,7 @@ namespace Program.Tests
             public List<List<int>> Matrix { get; set; }
             public int[] Array { get; set; }
             public System.Collections.ArrayList Untyped { get; set; }
+            public int[,] Grid { get; set; }
         }
 
         [Theory]
@@ -359,6 +360,7 @@ namespace Program.Tests
         [InlineData("String", false, 0)]
         [InlineData("Matrix", false, 2)]
         [InlineData("Untyped", false, 1)]
+        [InlineData("Grid", false, 2)]
         public void PortNillabilityAndArrayRankFollowThePropertyType(string property, bool nillable, int rank)
         {
             var descriptor = System.ComponentModel.TypeDescriptor.GetProperties(typeof(PortSamples))[property];

@@ -116,6 +116,50 @@ namespace Program.Tests
 			Assert.Same(copy.Inputs.Single().Port, copiedEnd.Connection.SourcePort);
 		}
 
+		// An output takes its default from a ranged input (written with a space before the range)
+		// and keeps it when renamed.
+		[Fact]
+		public void OutputKeepsItsRangedDefaultSourceWhenRenamed()
+		{
+			var program = NewProgram();
+			var macro = program.AddEmptyTaskMacrofilter("Worker", program.MainModule, MacroAccess.Public, false);
+			var input = macro.AddInput("inValue", new PinDataType("Integer <0, 10>"));
+			var output = macro.AddOutput("outValue", new PinDataType("Integer"), "", null, input);
+
+			output.SetProperties("outRenamed", output.DataType, output.Tip, null, output.DefaultSourceInput);
+			Assert.Equal("outRenamed", output.Name);
+			Assert.Same(input, output.DefaultSourceInput);
+		}
+
+		// Queue blocks of a loaded program in its copy: a queue whose type is unknown loads as a
+		// zombie queue of the program, a missing one as the block's own zombie; the copied blocks
+		// use the copy's zombie and keep the missing queue's name. A new Queue_Pop_Timeout block
+		// waits 500 ms by default.
+		[Fact]
+		public void ProgramCopyKeepsTheZombieQueuesOfQueueBlocks()
+		{
+			var program = NewProgram();
+			var main = program.Main.Variants[0].DefaultSection;
+			var type = new PinDataType("IntegerArray");
+			foreach (var name in new[] { "Unknown", "Missing" })
+			{
+				var queue = new QueuePort(program.MainModule, name, 10, type, type.ToGarmetraType().NewData(), GlobalParameterAccess.Public);
+				program.AddQueue(queue);
+				((QueueAccessRepoItem)main.AddInstance(CustomFiltersRepo.Instance.FindItem("Queue_Pop_Timeout"), null).FilterType).SetQueue(queue);
+			}
+			Assert.Equal(500, main.Instances[0].FindInput("inTimeout").DefaultData.asInt().Value);
+			var desc = program.SaveToGarmetra();
+			var queues = desc["Modules"].asList()[0].asStruct()["Queues"].asList();
+			queues[0].asStruct()["Value"].asStruct()["Port"].asStruct()["Type"].asString().Value = "NoSuchTypeArray";
+			queues.Remove(1);
+
+			var copy = ProgramModel.FromGarmetra(desc, NativeFiltersRepository.Instance).CreateModelDeepCopy();
+
+			var blocks = copy.Main.Variants[0].DefaultSection.Instances.Select(i => (QueueAccessRepoItem)i.FilterType).ToList();
+			Assert.Same(copy.FindQueue("Unknown"), Assert.IsType<ZombieQueuePort>(blocks[0].Queue));
+			Assert.Equal("Missing", blocks[1].QueueName);
+		}
+
 		[Fact]
 		public void MacrofilterNamesMustBeValidAndUnique()
 		{
@@ -203,12 +247,17 @@ namespace Program.Tests
 			program.Main.Variants[0].DefaultSection.AddInstanceAt(new ExpressionRepoItem(), null, 0);
 
 			var bytes = DataHelper.SerializeGarmetra(program.SaveToGarmetra());
-			var module = DataHelper.DeserializeGarmetra("AvsProgram", bytes).asStruct()["Modules"].asList().Single().asStruct();
+			var saved = DataHelper.DeserializeGarmetra("AvsProgram", bytes).asStruct();
+			var module = saved["Modules"].asList().Single().asStruct();
 
 			var macros = module["Macrofilters"].asList().Select(m => m.asStruct()).ToList();
 			Assert.Equal(new[] { "Main", "Step1" }, macros.Select(m => m["Name"].asString().Value));
 			var body = macros[0]["Variants"].asList()[0].asStruct()["ProcessSection"].asStruct()["Body"].asList();
 			Assert.Contains(body, i => i.asStruct()["Kind"].asUnion().TypeName == "Expression");
+
+			// The main module is saved with an empty path; it loads back holding its macrofilters.
+			var loaded = ProgramModel.FromGarmetra(saved, NativeFiltersRepository.Instance);
+			Assert.Same(loaded.MainModule, loaded.FindMacrofilter("Step1").ParentModule);
 		}
 
 		#endregion

@@ -175,6 +175,18 @@ namespace Program.Tests
                 Assert.Equal("File checksum error.", ex.Message);
             }
 
+            // an entry whose DOS date is zero (month and day 0) still opens and loads
+            path = CreateZip(CompressionLevel.Optimal, "a.txt", "undated");
+            bytes = File.ReadAllBytes(path);
+            int date = IndexOf(bytes, new byte[] { 0x50, 0x4B, 1, 2 }) + 14;
+            bytes[date] = bytes[date + 1] = 0;
+            File.WriteAllBytes(path, bytes);
+            using (var zip = new ZipFile())
+            {
+                zip.Open(path);
+                Assert.Equal("undated", Encoding.UTF8.GetString(zip.LoadFile(0)));
+            }
+
             string notZip = Path.Combine(dir, "not.zip");
             File.WriteAllText(notZip, "this is not a zip archive at all");
             Assert.Throws<InvalidZipFormatException>(() => new ZipFile().Open(notZip));
