@@ -1,6 +1,6 @@
 using BravaRex.Garmetra;
 
-// Readers of one value from a Garmetra binary reader, P to W, in the shapes of Module1.41's:
+// Readers of one value from a Garmetra binary reader, P to W, in the shapes of Module1.ReadersBToP's:
 // the serializer overload a type has decides default-then-ref, construct-then-fill or out.
 internal partial class Module1
 {
