@@ -561,13 +561,13 @@ namespace TallaRo.GridSearch
                 }
 
 
-                string text2 = "";
-                bool valid = this[e.RowIndex].IsValid(ref text2, defaultParameter, null);
+                string errorMessage = "";
+                bool valid = this[e.RowIndex].IsValid(ref errorMessage, defaultParameter, null);
 
                 if (valid)
                     statusCell.ToolTipText = message;
                 else
-                    statusCell.ToolTipText = message + Environment.NewLine + Environment.NewLine + text2;
+                    statusCell.ToolTipText = message + Environment.NewLine + Environment.NewLine + errorMessage;
             }
         }
 
