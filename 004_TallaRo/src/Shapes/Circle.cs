@@ -287,8 +287,7 @@ namespace TallaRo.Shapes
 				{
 					float start = ((IAxisShape)this).Length * (float)i / 4f;
 					yield return new AxisSegment(((IAxisShape)this).GetPointAt(start), start, ((IAxisShape)this).Length / 8f);
-					int i2 = i;
-					i = i2 + 1;
+					i = i + 1;
 				}
 			}
 		}

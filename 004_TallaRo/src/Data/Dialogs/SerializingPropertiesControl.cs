@@ -585,17 +585,17 @@ namespace TallaRo.Data.Dialogs
                     // mapping, and finally the OverridenPropertyType hook.
                     var clrType = member.PropertyType.UnderlyingSystemType;
                     var plainClrType = System.Nullable.GetUnderlyingType(clrType) ?? clrType;
-                    string type1 = GetGarmetraTypeFromAttributes(member) ?? (plainClrType == typeof(Color) ? null : MapType(clrType));
+                    string garmetraType = GetGarmetraTypeFromAttributes(member) ?? (plainClrType == typeof(Color) ? null : MapType(clrType));
                     if (changeTypeMethod != null)
                     {
                         var str = GetOverridenString(newSource, changeTypeMethod, member);
                         if (str != null)
-                            type1 = str;
+                            garmetraType = str;
                     }
-                    if (type1 == null)
+                    if (garmetraType == null)
                         continue;
 
-                    var property = CreateProperty(member.Name, type1, member.GetValue(newSource, null), defaultValue);
+                    var property = CreateProperty(member.Name, garmetraType, member.GetValue(newSource, null), defaultValue);
                     if (property == null)
                         continue;
                     string description = GetDescriptionFromAttributes(member);

@@ -385,8 +385,8 @@ namespace TallaRo.Data.Dialogs.CalibrationV2
 					{
 						if (!String.IsNullOrEmpty(s))
 						{
-							SizeF size2 = e.Graphics.MeasureString(s, DefaultFont);
-							textBoxSize = Math.Max(textBoxSize, (int)size2.Width + 10);
+							SizeF lineSize = e.Graphics.MeasureString(s, DefaultFont);
+							textBoxSize = Math.Max(textBoxSize, (int)lineSize.Width + 10);
 							++linesCount;
 						}
 					}

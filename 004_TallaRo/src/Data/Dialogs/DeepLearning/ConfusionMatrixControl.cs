@@ -112,21 +112,21 @@ namespace TallaRo.Data.Dialogs.DeepLearning
 			dataGridView.DefaultCellStyle.Padding = new Padding(HighDPIHelper.Rescale((count <= 3) ? 4 : 1));
 			// The grid is (count+1) by (count+1): row 0 and column 0 hold the labels, so grid cell
 			// (j, k) shows Values[j-1][k-1]. For 3 labels the grid is 4 by 4.
-			DataGridViewRow[] array = new DataGridViewRow[count + 1];
-			DataGridViewColumn[] array2 = new DataGridViewColumn[count + 1];
+			DataGridViewRow[] rows = new DataGridViewRow[count + 1];
+			DataGridViewColumn[] columns = new DataGridViewColumn[count + 1];
 			for (int i = 0; i < count + 1; i++)
 			{
-				array2[i] = new DataGridViewTextBoxColumn();
-				array2[i].SortMode = DataGridViewColumnSortMode.NotSortable;
-				array[i] = new DataGridViewRow();
+				columns[i] = new DataGridViewTextBoxColumn();
+				columns[i].SortMode = DataGridViewColumnSortMode.NotSortable;
+				rows[i] = new DataGridViewRow();
 			}
 			for (int j = 0; j < count + 1; j++)
 			{
-				DataGridViewCell[] array3 = new DataGridViewCell[count + 1];
+				DataGridViewCell[] rowCells = new DataGridViewCell[count + 1];
 				for (int k = 0; k < count + 1; k++)
 				{
-					array3[k] = new DataGridViewTextBoxCell();
-					DataGridViewCell dataGridViewCell = array3[k];
+					rowCells[k] = new DataGridViewTextBoxCell();
+					DataGridViewCell dataGridViewCell = rowCells[k];
 					if (j == 0)
 					{
 						if (k == 0)
@@ -137,7 +137,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning
 						}
 						if (UseVerticalHeader)
 						{
-							dataGridViewCell = (array3[k] = new DataGridViewVerticalTextBoxCell());
+							dataGridViewCell = (rowCells[k] = new DataGridViewVerticalTextBoxCell());
 						}
 						dataGridViewCell.Value = Labels[k - 1];
 					}
@@ -170,11 +170,11 @@ namespace TallaRo.Data.Dialogs.DeepLearning
 						}
 					}
 				}
-				array[j].Cells.AddRange(array3);
+				rows[j].Cells.AddRange(rowCells);
 			}
 			// Columns are added before rows, so each row's count+1 cells have matching columns.
-			dataGridView.Columns.AddRange(array2);
-			dataGridView.Rows.AddRange(array);
+			dataGridView.Columns.AddRange(columns);
+			dataGridView.Rows.AddRange(rows);
 			int val = HighDPIHelper.Rescale(80);
 			for (int l = 0; l < dataGridView.Rows.Count; l++)
 			{

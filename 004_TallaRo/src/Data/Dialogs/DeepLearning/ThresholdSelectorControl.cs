@@ -437,16 +437,16 @@ namespace TallaRo.Data.Dialogs.DeepLearning
         this.PaintThreshold(graphics, this.parent.Histogram1);
         this.PaintThresholdHandle(graphics, this.parent.Histogram2);
         this.PaintThresholdHandle(graphics, this.parent.Histogram1);
-        int num1 = this.ThresholdToPixel(this.parent.Histogram1.Threshold);
+        int threshold1Pixel = this.ThresholdToPixel(this.parent.Histogram1.Threshold);
         string s1 = this.parent.Histogram1.Threshold.ToString("N2");
         Size size1 = TextRenderer.MeasureText(s1, this.Font);
-        Point point1 = new Point(num1 - size1.Width / 2, 0);
+        Point point1 = new Point(threshold1Pixel - size1.Width / 2, 0);
         point1.X = Math.Max(0, Math.Min(this.Width - size1.Width - 1, point1.X));
         Rectangle rectangle1 = new Rectangle(point1, size1);
-        int num2 = this.ThresholdToPixel(this.parent.Histogram2.Threshold);
+        int threshold2Pixel = this.ThresholdToPixel(this.parent.Histogram2.Threshold);
         string s2 = this.parent.Histogram2.Threshold.ToString("N2");
         Size size2 = TextRenderer.MeasureText(s2, this.Font);
-        Point point2 = new Point(num2 - size2.Width / 2, 0);
+        Point point2 = new Point(threshold2Pixel - size2.Width / 2, 0);
         point2.X = Math.Max(0, Math.Min(this.Width - size2.Width - 1, point2.X));
         Rectangle rectangle2 = new Rectangle(point2, size2);
         // When the two value labels overlap, they are placed side by side and split at the middle
@@ -454,10 +454,10 @@ namespace TallaRo.Data.Dialogs.DeepLearning
         // control's width.
         if (rectangle1.IntersectsWith(rectangle2))
         {
-          int num3 = rectangle2.Left + (rectangle1.Right - rectangle2.Left) / 2;
-          int num4 = Math.Max(rectangle1.Width, Math.Min(this.Width - rectangle2.Width - 1, num3));
-          rectangle1.X = num4 - rectangle1.Width;
-          rectangle2.X = num4;
+          int overlapMiddle = rectangle2.Left + (rectangle1.Right - rectangle2.Left) / 2;
+          int splitX = Math.Max(rectangle1.Width, Math.Min(this.Width - rectangle2.Width - 1, overlapMiddle));
+          rectangle1.X = splitX - rectangle1.Width;
+          rectangle2.X = splitX;
         }
         graphics.FillRectangle(this.textBackgroundBrush, rectangle1);
         if (!this.Enabled)
@@ -471,21 +471,21 @@ namespace TallaRo.Data.Dialogs.DeepLearning
         else
           graphics.DrawRectangle(this.parent.Histogram2.BorderPen, rectangle2);
         graphics.DrawString(s2, this.Font, this.textBrush, (PointF) rectangle2.Location);
-        string s3 = this.parent.VisibleMinimum.ToString("N2");
-        Size size3 = TextRenderer.MeasureText(s3, this.Font);
-        PointF point3 = new PointF((float) this.contentRectangle.Left, (float) (this.Height - size3.Height));
-        graphics.DrawString(s3, this.Font, this.textBrush, point3);
-        string s4 = this.parent.VisibleMaximum.ToString("N2");
-        Size size4 = TextRenderer.MeasureText(s4, this.Font);
-        PointF point4 = new PointF((float) (this.contentRectangle.Right - size4.Width), (float) (this.Height - size4.Height));
-        graphics.DrawString(s4, this.Font, this.textBrush, point4);
-        string s5 = this.maxHistogramValue.ToString();
-        PointF point5 = new PointF(0.0f, (float) this.contentRectangle.Top);
-        graphics.DrawString(s5, this.Font, this.textBrush, point5);
-        string s6 = "0";
-        Size size5 = TextRenderer.MeasureText(s6, this.Font);
-        PointF point6 = new PointF((float) (this.contentRectangle.Left - size5.Width), (float) (this.contentRectangle.Bottom - size5.Height));
-        graphics.DrawString(s6, this.Font, this.textBrush, point6);
+        string minimumText = this.parent.VisibleMinimum.ToString("N2");
+        Size minimumSize = TextRenderer.MeasureText(minimumText, this.Font);
+        PointF minimumLocation = new PointF((float) this.contentRectangle.Left, (float) (this.Height - minimumSize.Height));
+        graphics.DrawString(minimumText, this.Font, this.textBrush, minimumLocation);
+        string maximumText = this.parent.VisibleMaximum.ToString("N2");
+        Size maximumSize = TextRenderer.MeasureText(maximumText, this.Font);
+        PointF maximumLocation = new PointF((float) (this.contentRectangle.Right - maximumSize.Width), (float) (this.Height - maximumSize.Height));
+        graphics.DrawString(maximumText, this.Font, this.textBrush, maximumLocation);
+        string maxCountText = this.maxHistogramValue.ToString();
+        PointF maxCountLocation = new PointF(0.0f, (float) this.contentRectangle.Top);
+        graphics.DrawString(maxCountText, this.Font, this.textBrush, maxCountLocation);
+        string zeroText = "0";
+        Size zeroSize = TextRenderer.MeasureText(zeroText, this.Font);
+        PointF zeroLocation = new PointF((float) (this.contentRectangle.Left - zeroSize.Width), (float) (this.contentRectangle.Bottom - zeroSize.Height));
+        graphics.DrawString(zeroText, this.Font, this.textBrush, zeroLocation);
       }
 
       private void UpdateMaxHistogramValue()
@@ -507,35 +507,35 @@ namespace TallaRo.Data.Dialogs.DeepLearning
         // The reversed cumulative starts at the total and subtracts each bin after using it, so
         // bin i shows the count at or above it. The forward cumulative adds each bin first, so bin
         // i shows the count at or below it.
-        int num1 = histogram.ReversedCumulative ? histogram.Data.Sum() : 0;
+        int runningTotal = histogram.ReversedCumulative ? histogram.Data.Sum() : 0;
         for (int index = 0; index < histogram.Data.Count; ++index)
         {
-          int num2;
+          int binValue;
           if (this.parent.Cumulative)
           {
             if (histogram.ReversedCumulative)
             {
-              num2 = num1;
-              num1 -= histogram.Data[index];
+              binValue = runningTotal;
+              runningTotal -= histogram.Data[index];
             }
             else
             {
-              num1 += histogram.Data[index];
-              num2 = num1;
+              runningTotal += histogram.Data[index];
+              binValue = runningTotal;
             }
           }
           else
-            num2 = histogram.Data[index];
+            binValue = histogram.Data[index];
           // Integer math, with multiplication done first so small counts are not truncated to 0
           // before scaling.
-          int num3 = num2 * this.contentRectangle.Height / this.maxHistogramValue;
+          int barHeight = binValue * this.contentRectangle.Height / this.maxHistogramValue;
           // Bins divide Minimum..Maximum evenly. With 0..255 and 256 bins, bin 10 spans
           // 9.96..10.96.
           float t1 = this.parent.Minimum + index * (this.parent.Maximum - this.parent.Minimum) / histogram.Data.Count;
           float t2 = this.parent.Minimum + (index + 1) * (this.parent.Maximum - this.parent.Minimum) / histogram.Data.Count;
-          int num4 = this.ThresholdToPixel(t1);
-          int num5 = this.ThresholdToPixel(t2);
-          Rectangle rect = new Rectangle(num4, this.contentRectangle.Bottom - num3, num5 - num4, num3);
+          int barLeft = this.ThresholdToPixel(t1);
+          int barRight = this.ThresholdToPixel(t2);
+          Rectangle rect = new Rectangle(barLeft, this.contentRectangle.Bottom - barHeight, barRight - barLeft, barHeight);
           g.FillRectangle(this.Enabled ? histogram.Brush : histogram.DisabledBrush, rect);
           // Bins lying strictly between the two thresholds are tinted yellow as the uncertain
           // band.
@@ -607,16 +607,16 @@ namespace TallaRo.Data.Dialogs.DeepLearning
       protected override void OnMouseDown(MouseEventArgs e)
       {
         base.OnMouseDown(e);
-        bool flag1 = this.parent.Histogram1 != null && this.IsClose(this.ThresholdToPixel(this.parent.Histogram1.Threshold), e.X, ThresholdSelectorControl.ThresholdSelector.lineGrabRadius);
-        bool flag2 = this.parent.Histogram2 != null && this.IsClose(this.ThresholdToPixel(this.parent.Histogram2.Threshold), e.X, ThresholdSelectorControl.ThresholdSelector.lineGrabRadius);
-        if (flag1 && !flag2)
+        bool nearThreshold1 = this.parent.Histogram1 != null && this.IsClose(this.ThresholdToPixel(this.parent.Histogram1.Threshold), e.X, ThresholdSelectorControl.ThresholdSelector.lineGrabRadius);
+        bool nearThreshold2 = this.parent.Histogram2 != null && this.IsClose(this.ThresholdToPixel(this.parent.Histogram2.Threshold), e.X, ThresholdSelectorControl.ThresholdSelector.lineGrabRadius);
+        if (nearThreshold1 && !nearThreshold2)
           this.underCursor = this.parent.Histogram1;
-        else if (!flag1 & flag2)
+        else if (!nearThreshold1 & nearThreshold2)
           this.underCursor = this.parent.Histogram2;
-        else if (flag1 & flag2)
+        else if (nearThreshold1 & nearThreshold2)
           this.underCursor = e.Y >= (this.contentRectangle.Bottom + this.contentRectangle.Top) / 2 ? this.parent.Histogram2 : this.parent.Histogram1;
         else
-          this.underCursor = (ThresholdSelectorControl.Histogram) null;
+          this.underCursor = null;
         switch (e.Button)
         {
           case MouseButtons.Left:

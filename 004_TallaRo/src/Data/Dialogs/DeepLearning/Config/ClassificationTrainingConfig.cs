@@ -353,10 +353,10 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config
             {
                 // Builds an N×N zero matrix for both counts and colours, N being the number of
                 // trained classes.
-                var lista = TrainedClasses.Select(t2 => 0f).ToList();
-                var list2 = TrainedClasses.Select(t2 => 0f).ToList();
-                lists.Add(lista);
-                colors.Add(list2);
+                var countRow = TrainedClasses.Select(t2 => 0f).ToList();
+                var colorRow = TrainedClasses.Select(t2 => 0f).ToList();
+                lists.Add(countRow);
+                colors.Add(colorRow);
             }
 
             var elementsForCell = new int[TrainedClasses.Count];

@@ -330,17 +330,17 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config
                         }
                     }
 
-                    var result = new List<List<int>>();
-                    var result2 = new List<List<float>>();
+                    var neighbourIndices = new List<List<int>>();
+                    var neighbourDistances = new List<List<float>>();
                     // The second output holds distances to neighbouring points; a neighbour closer
                     // than 2 pixels is treated as a duplicate annotation and blocks training.
-                    BravaRexKit.AVL.CreatePointGraph(points.Select(p => p.point).ToList(), 1, 0, result, result2);
+                    BravaRexKit.AVL.CreatePointGraph(points.Select(p => p.point).ToList(), 1, 0, neighbourIndices, neighbourDistances);
                     
-                    for (var i = 0; i < result2.Count; i++)
+                    for (var i = 0; i < neighbourDistances.Count; i++)
                     {
                         // An image with a single point has no neighbours, so its distance list is
                         // empty and the check is skipped.
-                        if (result2[i].Any() && result2[i].Min() < 2)
+                        if (neighbourDistances[i].Any() && neighbourDistances[i].Min() < 2)
                         {
                             Controller.ReportPreconditionProblem(
                                 Translator.Tr("Duplicated points"), Translator.Tr("Some points on image {0} are duplicated. Training cannot be started.",

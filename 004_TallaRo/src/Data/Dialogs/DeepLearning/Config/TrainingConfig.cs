@@ -730,10 +730,10 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config
         {
             string path = element.FullPath;
             string directoryName = Path.GetDirectoryName(path);
-            string str2 = Path.GetFileNameWithoutExtension(path);
+            string fileName = Path.GetFileNameWithoutExtension(path);
             string extension = Path.GetExtension(path);
-            var str3 = $"{str2}.thumbnail{extension}";
-            return Path.Combine(directoryName, str3);
+            var thumbnailFileName = $"{fileName}.thumbnail{extension}";
+            return Path.Combine(directoryName, thumbnailFileName);
         }
 
         internal virtual void BeforeElementChanged(TrainingElement element)

@@ -166,7 +166,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Controls
                 if (points == null || points.Count == 0)
                     continue;
 
-                var list2 = new List<Tuple<float?, Point>>();
+                var screenPoints = new List<Tuple<float?, Point>>();
                 Point? lastPoint = null;
                 for (int i = 0; i < points.Count; i++)
                 {
@@ -174,7 +174,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Controls
                     int px, py;
                     if (Convert(p, out px, out py, ref a))
                     {
-                        list2.Add(Tuple.Create<float?, Point>(threshold, new Point(px, py)));
+                        screenPoints.Add(Tuple.Create<float?, Point>(threshold, new Point(px, py)));
                         // Only a point whose T equals the threshold within float.Epsilon gets the
                         // highlight, so in practice this is an exact match. If several points
                         // match, the last one wins.
@@ -183,9 +183,9 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Controls
                     }
                 }
 
-                if (list2.Any())
+                if (screenPoints.Any())
                 {
-                    var uniquePoints = list2.Distinct().OrderBy(p => p.Item1).Distinct().ToArray();
+                    var uniquePoints = screenPoints.Distinct().OrderBy(p => p.Item1).Distinct().ToArray();
                     if (uniquePoints.Any())
                     {
                         using (Pen pen = new Pen(Color.FromArgb(200, r.Color), 1))
@@ -205,10 +205,10 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Controls
                 // line through the points.
                 using (SolidBrush brush = new SolidBrush(r.Color))
                 {
-                    for (int i = 0; i < list2.Count; i++)
+                    for (int i = 0; i < screenPoints.Count; i++)
                     {
 
-                        var p = list2[i].Item2;
+                        var p = screenPoints[i].Item2;
                         g.FillEllipse(brush, new RectangleF(p.X - 1, p.Y - 1, 3, 3));
                     }
 

@@ -314,14 +314,14 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Windows
         case Sorting.AllReverse:
           // A missing score sorts as 0.0, placing such models together with the lowest-scoring
           // ones.
-          var value1 = m.Results?.GetAllImagesScore() ?? 0.0;
-          var value2 = n.Results?.GetAllImagesScore() ?? 0.0;
-          return value1.CompareTo(value2);
+          var allImagesScore1 = m.Results?.GetAllImagesScore() ?? 0.0;
+          var allImagesScore2 = n.Results?.GetAllImagesScore() ?? 0.0;
+          return allImagesScore1.CompareTo(allImagesScore2);
         case Sorting.Test:
         case Sorting.TestReverse:
-          var num1 = m.Results?.GetTestSetScore() ?? 0.0;
-          var num2 = n.Results?.GetTestSetScore() ?? 0.0;
-          return num1.CompareTo(num2);
+          var testScore1 = m.Results?.GetTestSetScore() ?? 0.0;
+          var testScore2 = n.Results?.GetTestSetScore() ?? 0.0;
+          return testScore1.CompareTo(testScore2);
         default:
           return 0;
       }
