@@ -15,38 +15,37 @@ internal partial class Module1
 	/// </summary>
 	internal static unsafe Data Vector3DToData(Vector3D value, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool deepCopy, string typeName)
 	{
-		int num;
+		int writerModeValue;
 		if (!deepCopy)
 		{
-			num = 0;
+			writerModeValue = 0;
 		}
 		else
 		{
-			num = 1;
+			writerModeValue = 1;
 		}
-		using (BinaryWriter binaryWriter = new BinaryWriter((BinaryMode)num))
+		using (BinaryWriter binaryWriter = new BinaryWriter((BinaryMode)writerModeValue))
 		{
 			IntPtr nativeWriter = binaryWriter.NativeWriter;
 			// Writes to the native writer behind the managed wrapper; this must finish before
 			// Buffer is handed to the reader below.
 			Serializer.Write(nativeWriter.ToPointer(), value);
-			int num2;
+			int readerModeValue;
 			if (!deepCopy)
 			{
-				num2 = 0;
+				readerModeValue = 0;
 			}
 			else
 			{
-				num2 = 1;
+				readerModeValue = 1;
 			}
 			// The reader works over the writer's buffer, so it is nested inside the writer's using
 			// block; disposing the writer first would leave the buffer it reads from gone.
-			using (BinaryReader binaryReader = new BinaryReader(binaryWriter.Buffer, (BinaryMode)num2))
+			using (BinaryReader binaryReader = new BinaryReader(binaryWriter.Buffer, (BinaryMode)readerModeValue))
 			{
 				// Env.GetType resolves the type by name; typeName must name a type whose binary
 				// layout matches a single serialized Vector3D.
-				Data result = Env.GetType(typeName).ReadDataFromBinary(binaryReader);
-				return result;
+				return Env.GetType(typeName).ReadDataFromBinary(binaryReader);
 			}
 		}
 	}
@@ -57,31 +56,30 @@ internal partial class Module1
 	/// </summary>
 	internal static Data Vector3DListToData(IList<Vector3D> value, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool deepCopy, string typeName)
 	{
-		int num;
+		int writerModeValue;
 		if (!deepCopy)
 		{
-			num = 0;
+			writerModeValue = 0;
 		}
 		else
 		{
-			num = 1;
+			writerModeValue = 1;
 		}
-		using (BinaryWriter binaryWriter = new BinaryWriter((BinaryMode)num))
+		using (BinaryWriter binaryWriter = new BinaryWriter((BinaryMode)writerModeValue))
 		{
 			WriteVector3DList(binaryWriter, value);
-			int num2;
+			int readerModeValue;
 			if (!deepCopy)
 			{
-				num2 = 0;
+				readerModeValue = 0;
 			}
 			else
 			{
-				num2 = 1;
+				readerModeValue = 1;
 			}
-			using (BinaryReader binaryReader = new BinaryReader(binaryWriter.Buffer, (BinaryMode)num2))
+			using (BinaryReader binaryReader = new BinaryReader(binaryWriter.Buffer, (BinaryMode)readerModeValue))
 			{
-				Data result = Env.GetType(typeName).ReadDataFromBinary(binaryReader);
-				return result;
+				return Env.GetType(typeName).ReadDataFromBinary(binaryReader);
 			}
 		}
 	}
@@ -92,42 +90,40 @@ internal partial class Module1
 	/// </summary>
 	internal static byte[] Vector3DToBytes(Vector3D value, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool deepCopy, string typeName)
 	{
-		Data value2 = Vector3DToData(value, deepCopy, typeName);
-		int num;
+		Data data = Vector3DToData(value, deepCopy, typeName);
+		int writerModeValue;
 		if (!deepCopy)
 		{
-			num = 0;
+			writerModeValue = 0;
 		}
 		else
 		{
-			num = 1;
+			writerModeValue = 1;
 		}
-		using (BinaryWriter binaryWriter = new BinaryWriter((BinaryMode)num))
+		using (BinaryWriter binaryWriter = new BinaryWriter((BinaryMode)writerModeValue))
 		{
-			Env.GetType(typeName).WriteDataToBinary(binaryWriter, value2);
+			Env.GetType(typeName).WriteDataToBinary(binaryWriter, data);
 			// ExportData is taken before the writer is disposed at the end of the using block.
-			byte[] result = binaryWriter.ExportData();
-			return result;
+			return binaryWriter.ExportData();
 		}
 	}
 
 	internal static byte[] Vector3DListToBytes(IList<Vector3D> value, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool deepCopy, string typeName)
 	{
-		Data value2 = Vector3DListToData(value, deepCopy, typeName);
-		int num;
+		Data data = Vector3DListToData(value, deepCopy, typeName);
+		int writerModeValue;
 		if (!deepCopy)
 		{
-			num = 0;
+			writerModeValue = 0;
 		}
 		else
 		{
-			num = 1;
+			writerModeValue = 1;
 		}
-		using (BinaryWriter binaryWriter = new BinaryWriter((BinaryMode)num))
+		using (BinaryWriter binaryWriter = new BinaryWriter((BinaryMode)writerModeValue))
 		{
-			Env.GetType(typeName).WriteDataToBinary(binaryWriter, value2);
-			byte[] result = binaryWriter.ExportData();
-			return result;
+			Env.GetType(typeName).WriteDataToBinary(binaryWriter, data);
+			return binaryWriter.ExportData();
 		}
 	}
 
@@ -141,31 +137,30 @@ internal partial class Module1
 		{
 			throw new ArgumentNullException("data");
 		}
-		int num;
+		int writerModeValue;
 		if (!deepCopy)
 		{
-			num = 0;
+			writerModeValue = 0;
 		}
 		else
 		{
-			num = 1;
+			writerModeValue = 1;
 		}
-		using (BinaryWriter binaryWriter = new BinaryWriter((BinaryMode)num))
+		using (BinaryWriter binaryWriter = new BinaryWriter((BinaryMode)writerModeValue))
 		{
 			data.Type.WriteDataToBinary(binaryWriter, data);
-			int num2;
+			int readerModeValue;
 			if (!deepCopy)
 			{
-				num2 = 0;
+				readerModeValue = 0;
 			}
 			else
 			{
-				num2 = 1;
+				readerModeValue = 1;
 			}
-			using (BinaryReader binaryReader = new BinaryReader(binaryWriter.Buffer, (BinaryMode)num2))
+			using (BinaryReader binaryReader = new BinaryReader(binaryWriter.Buffer, (BinaryMode)readerModeValue))
 			{
-				WeaverModelId result = ReadWeaverModelId(binaryReader);
-				return result;
+				return ReadWeaverModelId(binaryReader);
 			}
 		}
 	}
@@ -184,28 +179,28 @@ internal partial class Module1
 		{
 			throw new ArgumentNullException("value");
 		}
-		int num;
+		int writerModeValue;
 		if (!deepCopy)
 		{
-			num = 0;
+			writerModeValue = 0;
 		}
 		else
 		{
-			num = 1;
+			writerModeValue = 1;
 		}
-		using (BinaryWriter binaryWriter = new BinaryWriter((BinaryMode)num))
+		using (BinaryWriter binaryWriter = new BinaryWriter((BinaryMode)writerModeValue))
 		{
 			data.Type.WriteDataToBinary(binaryWriter, data);
-			int num2;
+			int readerModeValue;
 			if (!deepCopy)
 			{
-				num2 = 0;
+				readerModeValue = 0;
 			}
 			else
 			{
-				num2 = 1;
+				readerModeValue = 1;
 			}
-			using (BinaryReader binaryReader = new BinaryReader(binaryWriter.Buffer, (BinaryMode)num2))
+			using (BinaryReader binaryReader = new BinaryReader(binaryWriter.Buffer, (BinaryMode)readerModeValue))
 			{
 				ReadWeaverModelIdList(binaryReader, value);
 			}
@@ -217,63 +212,61 @@ internal partial class Module1
 	/// </summary>
 	internal static unsafe Data WeaverModelIdToData(WeaverModelId value, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool deepCopy, string typeName)
 	{
-		int num;
+		int writerModeValue;
 		if (!deepCopy)
 		{
-			num = 0;
+			writerModeValue = 0;
 		}
 		else
 		{
-			num = 1;
+			writerModeValue = 1;
 		}
-		using (BinaryWriter binaryWriter = new BinaryWriter((BinaryMode)num))
+		using (BinaryWriter binaryWriter = new BinaryWriter((BinaryMode)writerModeValue))
 		{
 			IntPtr nativeWriter = binaryWriter.NativeWriter;
 			Serializer.Write(nativeWriter.ToPointer(), value);
-			int num2;
+			int readerModeValue;
 			if (!deepCopy)
 			{
-				num2 = 0;
+				readerModeValue = 0;
 			}
 			else
 			{
-				num2 = 1;
+				readerModeValue = 1;
 			}
-			using (BinaryReader binaryReader = new BinaryReader(binaryWriter.Buffer, (BinaryMode)num2))
+			using (BinaryReader binaryReader = new BinaryReader(binaryWriter.Buffer, (BinaryMode)readerModeValue))
 			{
-				Data result = Env.GetType(typeName).ReadDataFromBinary(binaryReader);
-				return result;
+				return Env.GetType(typeName).ReadDataFromBinary(binaryReader);
 			}
 		}
 	}
 
 	internal static Data WeaverModelIdListToData(IList<WeaverModelId> value, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool deepCopy, string typeName)
 	{
-		int num;
+		int writerModeValue;
 		if (!deepCopy)
 		{
-			num = 0;
+			writerModeValue = 0;
 		}
 		else
 		{
-			num = 1;
+			writerModeValue = 1;
 		}
-		using (BinaryWriter binaryWriter = new BinaryWriter((BinaryMode)num))
+		using (BinaryWriter binaryWriter = new BinaryWriter((BinaryMode)writerModeValue))
 		{
 			WriteWeaverModelIdList(binaryWriter, value);
-			int num2;
+			int readerModeValue;
 			if (!deepCopy)
 			{
-				num2 = 0;
+				readerModeValue = 0;
 			}
 			else
 			{
-				num2 = 1;
+				readerModeValue = 1;
 			}
-			using (BinaryReader binaryReader = new BinaryReader(binaryWriter.Buffer, (BinaryMode)num2))
+			using (BinaryReader binaryReader = new BinaryReader(binaryWriter.Buffer, (BinaryMode)readerModeValue))
 			{
-				Data result = Env.GetType(typeName).ReadDataFromBinary(binaryReader);
-				return result;
+				return Env.GetType(typeName).ReadDataFromBinary(binaryReader);
 			}
 		}
 	}
@@ -283,41 +276,39 @@ internal partial class Module1
 	/// </summary>
 	internal static byte[] WeaverModelIdToBytes(WeaverModelId value, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool deepCopy, string typeName)
 	{
-		Data value2 = WeaverModelIdToData(value, deepCopy, typeName);
-		int num;
+		Data data = WeaverModelIdToData(value, deepCopy, typeName);
+		int writerModeValue;
 		if (!deepCopy)
 		{
-			num = 0;
+			writerModeValue = 0;
 		}
 		else
 		{
-			num = 1;
+			writerModeValue = 1;
 		}
-		using (BinaryWriter binaryWriter = new BinaryWriter((BinaryMode)num))
+		using (BinaryWriter binaryWriter = new BinaryWriter((BinaryMode)writerModeValue))
 		{
-			Env.GetType(typeName).WriteDataToBinary(binaryWriter, value2);
-			byte[] result = binaryWriter.ExportData();
-			return result;
+			Env.GetType(typeName).WriteDataToBinary(binaryWriter, data);
+			return binaryWriter.ExportData();
 		}
 	}
 
 	internal static byte[] WeaverModelIdListToBytes(IList<WeaverModelId> value, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool deepCopy, string typeName)
 	{
-		Data value2 = WeaverModelIdListToData(value, deepCopy, typeName);
-		int num;
+		Data data = WeaverModelIdListToData(value, deepCopy, typeName);
+		int writerModeValue;
 		if (!deepCopy)
 		{
-			num = 0;
+			writerModeValue = 0;
 		}
 		else
 		{
-			num = 1;
+			writerModeValue = 1;
 		}
-		using (BinaryWriter binaryWriter = new BinaryWriter((BinaryMode)num))
+		using (BinaryWriter binaryWriter = new BinaryWriter((BinaryMode)writerModeValue))
 		{
-			Env.GetType(typeName).WriteDataToBinary(binaryWriter, value2);
-			byte[] result = binaryWriter.ExportData();
-			return result;
+			Env.GetType(typeName).WriteDataToBinary(binaryWriter, data);
+			return binaryWriter.ExportData();
 		}
 	}
 

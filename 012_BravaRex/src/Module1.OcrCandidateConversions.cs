@@ -15,79 +15,79 @@ internal partial class Module1
 
 		global::BravaRex.Garmetra.BinaryReader binaryReader = null;
 
-		int num;
+		int writerModeValue;
 		if (!deepCopy)
 		{
-			num = 0;
+			writerModeValue = 0;
 		}
 		else
 		{
-			num = 1;
+			writerModeValue = 1;
 		}
 		global::Garmetra.Data result;
-		global::BravaRex.Garmetra.BinaryReader binaryReader2;
-		global::BravaRex.Garmetra.BinaryWriter binaryWriter2;
-		global::BravaRex.Garmetra.BinaryMode key;
-		IntPtr nativeWriter2;
+		global::BravaRex.Garmetra.BinaryReader newReader;
+		global::BravaRex.Garmetra.BinaryWriter newWriter;
+		global::BravaRex.Garmetra.BinaryMode readerMode;
+		IntPtr nativeWriter;
 		// deepCopy picks the BinaryMode: false gives mode 0 and true gives mode 1. The reader
 		// below is built with the same mapping, so writer and reader always agree. Change both
 		// together, or the reader will decode the buffer under a different mode from the one it
 		// was written in.
-		global::BravaRex.Garmetra.BinaryMode key2 = (global::BravaRex.Garmetra.BinaryMode)num;
-		binaryWriter2 = new global::BravaRex.Garmetra.BinaryWriter(key2);
-		var obj = false;
+		global::BravaRex.Garmetra.BinaryMode writerMode = (global::BravaRex.Garmetra.BinaryMode)writerModeValue;
+		newWriter = new global::BravaRex.Garmetra.BinaryWriter(writerMode);
+		var writerSucceeded = false;
 		try
 		{
-			binaryWriter = binaryWriter2;
+			binaryWriter = newWriter;
 			// The raw pointer is valid only while binaryWriter is alive. Serializer.Write must
 			// finish before the writer is disposed.
-			nativeWriter2 = binaryWriter.NativeWriter;
+			nativeWriter = binaryWriter.NativeWriter;
 			// The object is written in the native library's serialized form. The host type named
 			// by typeName then reads that same stream back. So typeName must name a host type
 			// whose binary layout matches this object type.
-			global::BravaRex.Serialization.Serializer.Write(nativeWriter2.ToPointer(), value);
-			int num2;
+			global::BravaRex.Serialization.Serializer.Write(nativeWriter.ToPointer(), value);
+			int readerModeValue;
 			if (!deepCopy)
 			{
-				num2 = 0;
+				readerModeValue = 0;
 			}
 			else
 			{
-				num2 = 1;
+				readerModeValue = 1;
 			}
-			key = (global::BravaRex.Garmetra.BinaryMode)num2;
+			readerMode = (global::BravaRex.Garmetra.BinaryMode)readerModeValue;
 			// The reader wraps the writer's own Buffer, so the writer must stay alive for as long
 			// as the reader is used. That is why the reader is disposed inside the writer's try,
 			// before the writer.
-			binaryReader2 = new global::BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, key);
-			var obj2 = false;
+			newReader = new global::BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, readerMode);
+			var readerSucceeded = false;
 			try
 			{
-				binaryReader = binaryReader2;
+				binaryReader = newReader;
 				// typeName is looked up again on every call. The result comes from the host type's
 				// own reader, not from value, so what is returned depends on that type's layout.
 				result = global::Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(binaryReader);
-				obj2 = true;
+				readerSucceeded = true;
 			}
 			finally
 			{
-				// obj2 is set only after the read returns, so this finally disposes the reader
+				// readerSucceeded is set only after the read returns, so this finally disposes the reader
 				// only when the read threw. On success the reader is disposed once, just after the
 				// try. Either way it is disposed exactly once.
-				if (!obj2)
+				if (!readerSucceeded)
 				{
 					((IDisposable)binaryReader).Dispose();
 				}
 			}
 			((IDisposable)binaryReader).Dispose();
-			obj = true;
+			writerSucceeded = true;
 		}
 		finally
 		{
 			// The same success-flag pattern as for the reader. On an exception the writer is
 			// disposed here and the exception goes on. On success it is disposed once, after the
 			// try, by which point the reader has already been released.
-			if (!obj)
+			if (!writerSucceeded)
 			{
 				((IDisposable)binaryWriter).Dispose();
 			}
@@ -107,59 +107,59 @@ internal partial class Module1
 
 		global::BravaRex.Garmetra.BinaryReader binaryReader = null;
 
-		int num;
+		int writerModeValue;
 		if (!deepCopy)
 		{
-			num = 0;
+			writerModeValue = 0;
 		}
 		else
 		{
-			num = 1;
+			writerModeValue = 1;
 		}
 		global::Garmetra.Data result;
-		global::BravaRex.Garmetra.BinaryReader binaryReader2;
-		global::BravaRex.Garmetra.BinaryWriter binaryWriter2;
-		global::BravaRex.Garmetra.BinaryMode key;
-		global::BravaRex.Garmetra.BinaryMode key2 = (global::BravaRex.Garmetra.BinaryMode)num;
-		binaryWriter2 = new global::BravaRex.Garmetra.BinaryWriter(key2);
-		var obj = false;
+		global::BravaRex.Garmetra.BinaryReader newReader;
+		global::BravaRex.Garmetra.BinaryWriter newWriter;
+		global::BravaRex.Garmetra.BinaryMode readerMode;
+		global::BravaRex.Garmetra.BinaryMode writerMode = (global::BravaRex.Garmetra.BinaryMode)writerModeValue;
+		newWriter = new global::BravaRex.Garmetra.BinaryWriter(writerMode);
+		var writerSucceeded = false;
 		try
 		{
-			binaryWriter = binaryWriter2;
+			binaryWriter = newWriter;
 			// The layout written here must match what the host list type typeName expects to read
 			// at the next step.
 			WriteMlpModels(binaryWriter, value);
-			int num2;
+			int readerModeValue;
 			if (!deepCopy)
 			{
-				num2 = 0;
+				readerModeValue = 0;
 			}
 			else
 			{
-				num2 = 1;
+				readerModeValue = 1;
 			}
-			key = (global::BravaRex.Garmetra.BinaryMode)num2;
-			binaryReader2 = new global::BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, key);
-			var obj2 = false;
+			readerMode = (global::BravaRex.Garmetra.BinaryMode)readerModeValue;
+			newReader = new global::BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, readerMode);
+			var readerSucceeded = false;
 			try
 			{
-				binaryReader = binaryReader2;
+				binaryReader = newReader;
 				result = global::Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(binaryReader);
-				obj2 = true;
+				readerSucceeded = true;
 			}
 			finally
 			{
-				if (!obj2)
+				if (!readerSucceeded)
 				{
 					((IDisposable)binaryReader).Dispose();
 				}
 			}
 			((IDisposable)binaryReader).Dispose();
-			obj = true;
+			writerSucceeded = true;
 		}
 		finally
 		{
-			if (!obj)
+			if (!writerSucceeded)
 			{
 				((IDisposable)binaryWriter).Dispose();
 			}
@@ -181,32 +181,32 @@ internal partial class Module1
 		// This runs before the second writer exists, so a failure here leaves nothing for this
 		// method to dispose.
 		global::Garmetra.Data data = global::Module1.ConvertMlpModelToData(value, deepCopy, typeName);
-		int num;
+		int writerModeValue;
 		if (!deepCopy)
 		{
-			num = 0;
+			writerModeValue = 0;
 		}
 		else
 		{
-			num = 1;
+			writerModeValue = 1;
 		}
-		global::BravaRex.Garmetra.BinaryMode key = (global::BravaRex.Garmetra.BinaryMode)num;
-		global::BravaRex.Garmetra.BinaryWriter binaryWriter2 = new global::BravaRex.Garmetra.BinaryWriter(key);
-		var obj = false;
+		global::BravaRex.Garmetra.BinaryMode writerMode = (global::BravaRex.Garmetra.BinaryMode)writerModeValue;
+		global::BravaRex.Garmetra.BinaryWriter newWriter = new global::BravaRex.Garmetra.BinaryWriter(writerMode);
+		var writerSucceeded = false;
 		try
 		{
-			binaryWriter = binaryWriter2;
+			binaryWriter = newWriter;
 			// The bytes come from the host type's writer, not the native serializer, so their
 			// format is the host type's binary format.
 			global::Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(binaryWriter, data);
 			// ExportData is called before the writer is disposed. The result array is held only in
 			// result, which is returned once the writer is released.
 			result = binaryWriter.ExportData();
-			obj = true;
+			writerSucceeded = true;
 		}
 		finally
 		{
-			if (!obj)
+			if (!writerSucceeded)
 			{
 				((IDisposable)binaryWriter).Dispose();
 			}
@@ -224,28 +224,28 @@ internal partial class Module1
 
 		byte[] result;
 		global::Garmetra.Data data = global::Module1.ConvertMlpModelListToData(value, deepCopy, typeName);
-		int num;
+		int writerModeValue;
 		if (!deepCopy)
 		{
-			num = 0;
+			writerModeValue = 0;
 		}
 		else
 		{
-			num = 1;
+			writerModeValue = 1;
 		}
-		global::BravaRex.Garmetra.BinaryMode key = (global::BravaRex.Garmetra.BinaryMode)num;
-		global::BravaRex.Garmetra.BinaryWriter binaryWriter2 = new global::BravaRex.Garmetra.BinaryWriter(key);
-		var obj = false;
+		global::BravaRex.Garmetra.BinaryMode writerMode = (global::BravaRex.Garmetra.BinaryMode)writerModeValue;
+		global::BravaRex.Garmetra.BinaryWriter newWriter = new global::BravaRex.Garmetra.BinaryWriter(writerMode);
+		var writerSucceeded = false;
 		try
 		{
-			binaryWriter = binaryWriter2;
+			binaryWriter = newWriter;
 			global::Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(binaryWriter, data);
 			result = binaryWriter.ExportData();
-			obj = true;
+			writerSucceeded = true;
 		}
 		finally
 		{
-			if (!obj)
+			if (!writerSucceeded)
 			{
 				((IDisposable)binaryWriter).Dispose();
 			}
@@ -270,59 +270,59 @@ internal partial class Module1
 		{
 			throw new ArgumentNullException("data");
 		}
-		int num;
+		int writerModeValue;
 		if (!deepCopy)
 		{
-			num = 0;
+			writerModeValue = 0;
 		}
 		else
 		{
-			num = 1;
+			writerModeValue = 1;
 		}
 		global::BravaRex.Object2D result;
-		global::BravaRex.Garmetra.BinaryReader binaryReader2;
-		global::BravaRex.Garmetra.BinaryWriter binaryWriter2;
-		global::BravaRex.Garmetra.BinaryMode key;
-		global::BravaRex.Garmetra.BinaryMode key2 = (global::BravaRex.Garmetra.BinaryMode)num;
-		binaryWriter2 = new global::BravaRex.Garmetra.BinaryWriter(key2);
-		var obj = false;
+		global::BravaRex.Garmetra.BinaryReader newReader;
+		global::BravaRex.Garmetra.BinaryWriter newWriter;
+		global::BravaRex.Garmetra.BinaryMode readerMode;
+		global::BravaRex.Garmetra.BinaryMode writerMode = (global::BravaRex.Garmetra.BinaryMode)writerModeValue;
+		newWriter = new global::BravaRex.Garmetra.BinaryWriter(writerMode);
+		var writerSucceeded = false;
 		try
 		{
-			binaryWriter = binaryWriter2;
+			binaryWriter = newWriter;
 			// data.Type does the writing, so the stream has the layout of whatever type the Data
 			// actually carries. ReadObject2D will only decode it if that layout is an Object2D.
 			data.Type.WriteDataToBinary(binaryWriter, data);
-			int num2;
+			int readerModeValue;
 			if (!deepCopy)
 			{
-				num2 = 0;
+				readerModeValue = 0;
 			}
 			else
 			{
-				num2 = 1;
+				readerModeValue = 1;
 			}
-			key = (global::BravaRex.Garmetra.BinaryMode)num2;
-			binaryReader2 = new global::BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, key);
-			var obj2 = false;
+			readerMode = (global::BravaRex.Garmetra.BinaryMode)readerModeValue;
+			newReader = new global::BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, readerMode);
+			var readerSucceeded = false;
 			try
 			{
-				binaryReader = binaryReader2;
+				binaryReader = newReader;
 				result = global::Module1.ReadObject2D(binaryReader);
-				obj2 = true;
+				readerSucceeded = true;
 			}
 			finally
 			{
-				if (!obj2)
+				if (!readerSucceeded)
 				{
 					((IDisposable)binaryReader).Dispose();
 				}
 			}
 			((IDisposable)binaryReader).Dispose();
-			obj = true;
+			writerSucceeded = true;
 		}
 		finally
 		{
-			if (!obj)
+			if (!writerSucceeded)
 			{
 				((IDisposable)binaryWriter).Dispose();
 			}
@@ -351,59 +351,59 @@ internal partial class Module1
 		{
 			throw new ArgumentNullException("value");
 		}
-		int num;
+		int writerModeValue;
 		if (!deepCopy)
 		{
-			num = 0;
+			writerModeValue = 0;
 		}
 		else
 		{
-			num = 1;
+			writerModeValue = 1;
 		}
-		global::BravaRex.Garmetra.BinaryReader binaryReader2;
-		global::BravaRex.Garmetra.BinaryWriter binaryWriter2;
-		global::BravaRex.Garmetra.BinaryMode key;
-		global::BravaRex.Garmetra.BinaryMode key2 = (global::BravaRex.Garmetra.BinaryMode)num;
-		binaryWriter2 = new global::BravaRex.Garmetra.BinaryWriter(key2);
-		var obj = false;
+		global::BravaRex.Garmetra.BinaryReader newReader;
+		global::BravaRex.Garmetra.BinaryWriter newWriter;
+		global::BravaRex.Garmetra.BinaryMode readerMode;
+		global::BravaRex.Garmetra.BinaryMode writerMode = (global::BravaRex.Garmetra.BinaryMode)writerModeValue;
+		newWriter = new global::BravaRex.Garmetra.BinaryWriter(writerMode);
+		var writerSucceeded = false;
 		try
 		{
-			binaryWriter = binaryWriter2;
+			binaryWriter = newWriter;
 			data.Type.WriteDataToBinary(binaryWriter, data);
-			int num2;
+			int readerModeValue;
 			if (!deepCopy)
 			{
-				num2 = 0;
+				readerModeValue = 0;
 			}
 			else
 			{
-				num2 = 1;
+				readerModeValue = 1;
 			}
-			key = (global::BravaRex.Garmetra.BinaryMode)num2;
-			binaryReader2 = new global::BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, key);
-			var obj2 = false;
+			readerMode = (global::BravaRex.Garmetra.BinaryMode)readerModeValue;
+			newReader = new global::BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, readerMode);
+			var readerSucceeded = false;
 			try
 			{
-				binaryReader = binaryReader2;
+				binaryReader = newReader;
 				// The caller's list is passed straight through. If this read throws, the reader
 				// and writer are still disposed, and the list keeps whatever ReadObject2DList had
 				// added before it failed.
 				global::Module1.ReadObject2DList(binaryReader, value);
-				obj2 = true;
+				readerSucceeded = true;
 			}
 			finally
 			{
-				if (!obj2)
+				if (!readerSucceeded)
 				{
 					((IDisposable)binaryReader).Dispose();
 				}
 			}
 			((IDisposable)binaryReader).Dispose();
-			obj = true;
+			writerSucceeded = true;
 		}
 		finally
 		{
-			if (!obj)
+			if (!writerSucceeded)
 			{
 				((IDisposable)binaryWriter).Dispose();
 			}
@@ -420,61 +420,61 @@ internal partial class Module1
 
 		global::BravaRex.Garmetra.BinaryReader binaryReader = null;
 
-		int num;
+		int writerModeValue;
 		if (!deepCopy)
 		{
-			num = 0;
+			writerModeValue = 0;
 		}
 		else
 		{
-			num = 1;
+			writerModeValue = 1;
 		}
 		global::Garmetra.Data result;
-		global::BravaRex.Garmetra.BinaryReader binaryReader2;
-		global::BravaRex.Garmetra.BinaryWriter binaryWriter2;
-		global::BravaRex.Garmetra.BinaryMode key;
-		IntPtr nativeWriter2;
-		global::BravaRex.Garmetra.BinaryMode key2 = (global::BravaRex.Garmetra.BinaryMode)num;
-		binaryWriter2 = new global::BravaRex.Garmetra.BinaryWriter(key2);
-		var obj = false;
+		global::BravaRex.Garmetra.BinaryReader newReader;
+		global::BravaRex.Garmetra.BinaryWriter newWriter;
+		global::BravaRex.Garmetra.BinaryMode readerMode;
+		IntPtr nativeWriter;
+		global::BravaRex.Garmetra.BinaryMode writerMode = (global::BravaRex.Garmetra.BinaryMode)writerModeValue;
+		newWriter = new global::BravaRex.Garmetra.BinaryWriter(writerMode);
+		var writerSucceeded = false;
 		try
 		{
-			binaryWriter = binaryWriter2;
-			nativeWriter2 = binaryWriter.NativeWriter;
+			binaryWriter = newWriter;
+			nativeWriter = binaryWriter.NativeWriter;
 			// The pointer is used only inside the writer's lifetime, before the reader is created
 			// over Buffer.
-			global::BravaRex.Serialization.Serializer.Write(nativeWriter2.ToPointer(), value);
-			int num2;
+			global::BravaRex.Serialization.Serializer.Write(nativeWriter.ToPointer(), value);
+			int readerModeValue;
 			if (!deepCopy)
 			{
-				num2 = 0;
+				readerModeValue = 0;
 			}
 			else
 			{
-				num2 = 1;
+				readerModeValue = 1;
 			}
-			key = (global::BravaRex.Garmetra.BinaryMode)num2;
-			binaryReader2 = new global::BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, key);
-			var obj2 = false;
+			readerMode = (global::BravaRex.Garmetra.BinaryMode)readerModeValue;
+			newReader = new global::BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, readerMode);
+			var readerSucceeded = false;
 			try
 			{
-				binaryReader = binaryReader2;
+				binaryReader = newReader;
 				result = global::Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(binaryReader);
-				obj2 = true;
+				readerSucceeded = true;
 			}
 			finally
 			{
-				if (!obj2)
+				if (!readerSucceeded)
 				{
 					((IDisposable)binaryReader).Dispose();
 				}
 			}
 			((IDisposable)binaryReader).Dispose();
-			obj = true;
+			writerSucceeded = true;
 		}
 		finally
 		{
-			if (!obj)
+			if (!writerSucceeded)
 			{
 				((IDisposable)binaryWriter).Dispose();
 			}
@@ -492,57 +492,57 @@ internal partial class Module1
 
 		global::BravaRex.Garmetra.BinaryReader binaryReader = null;
 
-		int num;
+		int writerModeValue;
 		if (!deepCopy)
 		{
-			num = 0;
+			writerModeValue = 0;
 		}
 		else
 		{
-			num = 1;
+			writerModeValue = 1;
 		}
 		global::Garmetra.Data result;
-		global::BravaRex.Garmetra.BinaryReader binaryReader2;
-		global::BravaRex.Garmetra.BinaryWriter binaryWriter2;
-		global::BravaRex.Garmetra.BinaryMode key;
-		global::BravaRex.Garmetra.BinaryMode key2 = (global::BravaRex.Garmetra.BinaryMode)num;
-		binaryWriter2 = new global::BravaRex.Garmetra.BinaryWriter(key2);
-		var obj = false;
+		global::BravaRex.Garmetra.BinaryReader newReader;
+		global::BravaRex.Garmetra.BinaryWriter newWriter;
+		global::BravaRex.Garmetra.BinaryMode readerMode;
+		global::BravaRex.Garmetra.BinaryMode writerMode = (global::BravaRex.Garmetra.BinaryMode)writerModeValue;
+		newWriter = new global::BravaRex.Garmetra.BinaryWriter(writerMode);
+		var writerSucceeded = false;
 		try
 		{
-			binaryWriter = binaryWriter2;
+			binaryWriter = newWriter;
 			global::Module1.WriteObject2DList(binaryWriter, value);
-			int num2;
+			int readerModeValue;
 			if (!deepCopy)
 			{
-				num2 = 0;
+				readerModeValue = 0;
 			}
 			else
 			{
-				num2 = 1;
+				readerModeValue = 1;
 			}
-			key = (global::BravaRex.Garmetra.BinaryMode)num2;
-			binaryReader2 = new global::BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, key);
-			var obj2 = false;
+			readerMode = (global::BravaRex.Garmetra.BinaryMode)readerModeValue;
+			newReader = new global::BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, readerMode);
+			var readerSucceeded = false;
 			try
 			{
-				binaryReader = binaryReader2;
+				binaryReader = newReader;
 				result = global::Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(binaryReader);
-				obj2 = true;
+				readerSucceeded = true;
 			}
 			finally
 			{
-				if (!obj2)
+				if (!readerSucceeded)
 				{
 					((IDisposable)binaryReader).Dispose();
 				}
 			}
 			((IDisposable)binaryReader).Dispose();
-			obj = true;
+			writerSucceeded = true;
 		}
 		finally
 		{
-			if (!obj)
+			if (!writerSucceeded)
 			{
 				((IDisposable)binaryWriter).Dispose();
 			}
@@ -561,28 +561,28 @@ internal partial class Module1
 
 		byte[] result;
 		global::Garmetra.Data data = global::Module1.ConvertObject2DToData(value, deepCopy, typeName);
-		int num;
+		int writerModeValue;
 		if (!deepCopy)
 		{
-			num = 0;
+			writerModeValue = 0;
 		}
 		else
 		{
-			num = 1;
+			writerModeValue = 1;
 		}
-		global::BravaRex.Garmetra.BinaryMode key = (global::BravaRex.Garmetra.BinaryMode)num;
-		global::BravaRex.Garmetra.BinaryWriter binaryWriter2 = new global::BravaRex.Garmetra.BinaryWriter(key);
-		var obj = false;
+		global::BravaRex.Garmetra.BinaryMode writerMode = (global::BravaRex.Garmetra.BinaryMode)writerModeValue;
+		global::BravaRex.Garmetra.BinaryWriter newWriter = new global::BravaRex.Garmetra.BinaryWriter(writerMode);
+		var writerSucceeded = false;
 		try
 		{
-			binaryWriter = binaryWriter2;
+			binaryWriter = newWriter;
 			global::Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(binaryWriter, data);
 			result = binaryWriter.ExportData();
-			obj = true;
+			writerSucceeded = true;
 		}
 		finally
 		{
-			if (!obj)
+			if (!writerSucceeded)
 			{
 				((IDisposable)binaryWriter).Dispose();
 			}
@@ -600,28 +600,28 @@ internal partial class Module1
 
 		byte[] result;
 		global::Garmetra.Data data = global::Module1.ConvertObject2DListToData(value, deepCopy, typeName);
-		int num;
+		int writerModeValue;
 		if (!deepCopy)
 		{
-			num = 0;
+			writerModeValue = 0;
 		}
 		else
 		{
-			num = 1;
+			writerModeValue = 1;
 		}
-		global::BravaRex.Garmetra.BinaryMode key = (global::BravaRex.Garmetra.BinaryMode)num;
-		global::BravaRex.Garmetra.BinaryWriter binaryWriter2 = new global::BravaRex.Garmetra.BinaryWriter(key);
-		var obj = false;
+		global::BravaRex.Garmetra.BinaryMode writerMode = (global::BravaRex.Garmetra.BinaryMode)writerModeValue;
+		global::BravaRex.Garmetra.BinaryWriter newWriter = new global::BravaRex.Garmetra.BinaryWriter(writerMode);
+		var writerSucceeded = false;
 		try
 		{
-			binaryWriter = binaryWriter2;
+			binaryWriter = newWriter;
 			global::Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(binaryWriter, data);
 			result = binaryWriter.ExportData();
-			obj = true;
+			writerSucceeded = true;
 		}
 		finally
 		{
-			if (!obj)
+			if (!writerSucceeded)
 			{
 				((IDisposable)binaryWriter).Dispose();
 			}
@@ -644,59 +644,59 @@ internal partial class Module1
 		{
 			throw new ArgumentNullException("data");
 		}
-		int num;
+		int writerModeValue;
 		if (!deepCopy)
 		{
-			num = 0;
+			writerModeValue = 0;
 		}
 		else
 		{
-			num = 1;
+			writerModeValue = 1;
 		}
 		global::BravaRex.OcrCandidate result;
-		global::BravaRex.Garmetra.BinaryReader binaryReader2;
-		global::BravaRex.Garmetra.BinaryWriter binaryWriter2;
-		global::BravaRex.Garmetra.BinaryMode key;
-		global::BravaRex.Garmetra.BinaryMode key2 = (global::BravaRex.Garmetra.BinaryMode)num;
-		binaryWriter2 = new global::BravaRex.Garmetra.BinaryWriter(key2);
-		var obj = false;
+		global::BravaRex.Garmetra.BinaryReader newReader;
+		global::BravaRex.Garmetra.BinaryWriter newWriter;
+		global::BravaRex.Garmetra.BinaryMode readerMode;
+		global::BravaRex.Garmetra.BinaryMode writerMode = (global::BravaRex.Garmetra.BinaryMode)writerModeValue;
+		newWriter = new global::BravaRex.Garmetra.BinaryWriter(writerMode);
+		var writerSucceeded = false;
 		try
 		{
-			binaryWriter = binaryWriter2;
+			binaryWriter = newWriter;
 			data.Type.WriteDataToBinary(binaryWriter, data);
-			int num2;
+			int readerModeValue;
 			if (!deepCopy)
 			{
-				num2 = 0;
+				readerModeValue = 0;
 			}
 			else
 			{
-				num2 = 1;
+				readerModeValue = 1;
 			}
-			key = (global::BravaRex.Garmetra.BinaryMode)num2;
-			binaryReader2 = new global::BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, key);
-			var obj2 = false;
+			readerMode = (global::BravaRex.Garmetra.BinaryMode)readerModeValue;
+			newReader = new global::BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, readerMode);
+			var readerSucceeded = false;
 			try
 			{
-				binaryReader = binaryReader2;
+				binaryReader = newReader;
 				// result is assigned only when the read returns. If it throws, the disposal blocks
 				// run and nothing is returned.
 				result = global::Module1.ReadOcrCandidate(binaryReader);
-				obj2 = true;
+				readerSucceeded = true;
 			}
 			finally
 			{
-				if (!obj2)
+				if (!readerSucceeded)
 				{
 					((IDisposable)binaryReader).Dispose();
 				}
 			}
 			((IDisposable)binaryReader).Dispose();
-			obj = true;
+			writerSucceeded = true;
 		}
 		finally
 		{
-			if (!obj)
+			if (!writerSucceeded)
 			{
 				((IDisposable)binaryWriter).Dispose();
 			}
@@ -723,56 +723,56 @@ internal partial class Module1
 		{
 			throw new ArgumentNullException("value");
 		}
-		int num;
+		int writerModeValue;
 		if (!deepCopy)
 		{
-			num = 0;
+			writerModeValue = 0;
 		}
 		else
 		{
-			num = 1;
+			writerModeValue = 1;
 		}
-		global::BravaRex.Garmetra.BinaryReader binaryReader2;
-		global::BravaRex.Garmetra.BinaryWriter binaryWriter2;
-		global::BravaRex.Garmetra.BinaryMode key;
-		global::BravaRex.Garmetra.BinaryMode key2 = (global::BravaRex.Garmetra.BinaryMode)num;
-		binaryWriter2 = new global::BravaRex.Garmetra.BinaryWriter(key2);
-		var obj = false;
+		global::BravaRex.Garmetra.BinaryReader newReader;
+		global::BravaRex.Garmetra.BinaryWriter newWriter;
+		global::BravaRex.Garmetra.BinaryMode readerMode;
+		global::BravaRex.Garmetra.BinaryMode writerMode = (global::BravaRex.Garmetra.BinaryMode)writerModeValue;
+		newWriter = new global::BravaRex.Garmetra.BinaryWriter(writerMode);
+		var writerSucceeded = false;
 		try
 		{
-			binaryWriter = binaryWriter2;
+			binaryWriter = newWriter;
 			data.Type.WriteDataToBinary(binaryWriter, data);
-			int num2;
+			int readerModeValue;
 			if (!deepCopy)
 			{
-				num2 = 0;
+				readerModeValue = 0;
 			}
 			else
 			{
-				num2 = 1;
+				readerModeValue = 1;
 			}
-			key = (global::BravaRex.Garmetra.BinaryMode)num2;
-			binaryReader2 = new global::BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, key);
-			var obj2 = false;
+			readerMode = (global::BravaRex.Garmetra.BinaryMode)readerModeValue;
+			newReader = new global::BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, readerMode);
+			var readerSucceeded = false;
 			try
 			{
-				binaryReader = binaryReader2;
+				binaryReader = newReader;
 				global::Module1.ReadOcrCandidates(binaryReader, value);
-				obj2 = true;
+				readerSucceeded = true;
 			}
 			finally
 			{
-				if (!obj2)
+				if (!readerSucceeded)
 				{
 					((IDisposable)binaryReader).Dispose();
 				}
 			}
 			((IDisposable)binaryReader).Dispose();
-			obj = true;
+			writerSucceeded = true;
 		}
 		finally
 		{
-			if (!obj)
+			if (!writerSucceeded)
 			{
 				((IDisposable)binaryWriter).Dispose();
 			}
@@ -790,59 +790,59 @@ internal partial class Module1
 
 		global::BravaRex.Garmetra.BinaryReader binaryReader = null;
 
-		int num;
+		int writerModeValue;
 		if (!deepCopy)
 		{
-			num = 0;
+			writerModeValue = 0;
 		}
 		else
 		{
-			num = 1;
+			writerModeValue = 1;
 		}
 		global::Garmetra.Data result;
-		global::BravaRex.Garmetra.BinaryReader binaryReader2;
-		global::BravaRex.Garmetra.BinaryWriter binaryWriter2;
-		global::BravaRex.Garmetra.BinaryMode key;
-		IntPtr nativeWriter2;
-		global::BravaRex.Garmetra.BinaryMode key2 = (global::BravaRex.Garmetra.BinaryMode)num;
-		binaryWriter2 = new global::BravaRex.Garmetra.BinaryWriter(key2);
-		var obj = false;
+		global::BravaRex.Garmetra.BinaryReader newReader;
+		global::BravaRex.Garmetra.BinaryWriter newWriter;
+		global::BravaRex.Garmetra.BinaryMode readerMode;
+		IntPtr nativeWriter;
+		global::BravaRex.Garmetra.BinaryMode writerMode = (global::BravaRex.Garmetra.BinaryMode)writerModeValue;
+		newWriter = new global::BravaRex.Garmetra.BinaryWriter(writerMode);
+		var writerSucceeded = false;
 		try
 		{
-			binaryWriter = binaryWriter2;
-			nativeWriter2 = binaryWriter.NativeWriter;
-			global::BravaRex.Serialization.Serializer.Write(nativeWriter2.ToPointer(), value);
-			int num2;
+			binaryWriter = newWriter;
+			nativeWriter = binaryWriter.NativeWriter;
+			global::BravaRex.Serialization.Serializer.Write(nativeWriter.ToPointer(), value);
+			int readerModeValue;
 			if (!deepCopy)
 			{
-				num2 = 0;
+				readerModeValue = 0;
 			}
 			else
 			{
-				num2 = 1;
+				readerModeValue = 1;
 			}
-			key = (global::BravaRex.Garmetra.BinaryMode)num2;
-			binaryReader2 = new global::BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, key);
-			var obj2 = false;
+			readerMode = (global::BravaRex.Garmetra.BinaryMode)readerModeValue;
+			newReader = new global::BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, readerMode);
+			var readerSucceeded = false;
 			try
 			{
-				binaryReader = binaryReader2;
+				binaryReader = newReader;
 				result = global::Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(binaryReader);
-				obj2 = true;
+				readerSucceeded = true;
 			}
 			finally
 			{
-				if (!obj2)
+				if (!readerSucceeded)
 				{
 					((IDisposable)binaryReader).Dispose();
 				}
 			}
 			((IDisposable)binaryReader).Dispose();
-			obj = true;
+			writerSucceeded = true;
 		}
 		finally
 		{
-			if (!obj)
+			if (!writerSucceeded)
 			{
 				((IDisposable)binaryWriter).Dispose();
 			}
@@ -861,57 +861,57 @@ internal partial class Module1
 
 		global::BravaRex.Garmetra.BinaryReader binaryReader = null;
 
-		int num;
+		int writerModeValue;
 		if (!deepCopy)
 		{
-			num = 0;
+			writerModeValue = 0;
 		}
 		else
 		{
-			num = 1;
+			writerModeValue = 1;
 		}
 		global::Garmetra.Data result;
-		global::BravaRex.Garmetra.BinaryReader binaryReader2;
-		global::BravaRex.Garmetra.BinaryWriter binaryWriter2;
-		global::BravaRex.Garmetra.BinaryMode key;
-		global::BravaRex.Garmetra.BinaryMode key2 = (global::BravaRex.Garmetra.BinaryMode)num;
-		binaryWriter2 = new global::BravaRex.Garmetra.BinaryWriter(key2);
-		var obj = false;
+		global::BravaRex.Garmetra.BinaryReader newReader;
+		global::BravaRex.Garmetra.BinaryWriter newWriter;
+		global::BravaRex.Garmetra.BinaryMode readerMode;
+		global::BravaRex.Garmetra.BinaryMode writerMode = (global::BravaRex.Garmetra.BinaryMode)writerModeValue;
+		newWriter = new global::BravaRex.Garmetra.BinaryWriter(writerMode);
+		var writerSucceeded = false;
 		try
 		{
-			binaryWriter = binaryWriter2;
+			binaryWriter = newWriter;
 			global::Module1.WriteOcrCandidates(binaryWriter, value);
-			int num2;
+			int readerModeValue;
 			if (!deepCopy)
 			{
-				num2 = 0;
+				readerModeValue = 0;
 			}
 			else
 			{
-				num2 = 1;
+				readerModeValue = 1;
 			}
-			key = (global::BravaRex.Garmetra.BinaryMode)num2;
-			binaryReader2 = new global::BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, key);
-			var obj2 = false;
+			readerMode = (global::BravaRex.Garmetra.BinaryMode)readerModeValue;
+			newReader = new global::BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, readerMode);
+			var readerSucceeded = false;
 			try
 			{
-				binaryReader = binaryReader2;
+				binaryReader = newReader;
 				result = global::Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(binaryReader);
-				obj2 = true;
+				readerSucceeded = true;
 			}
 			finally
 			{
-				if (!obj2)
+				if (!readerSucceeded)
 				{
 					((IDisposable)binaryReader).Dispose();
 				}
 			}
 			((IDisposable)binaryReader).Dispose();
-			obj = true;
+			writerSucceeded = true;
 		}
 		finally
 		{
-			if (!obj)
+			if (!writerSucceeded)
 			{
 				((IDisposable)binaryWriter).Dispose();
 			}
@@ -930,28 +930,28 @@ internal partial class Module1
 
 		byte[] result;
 		global::Garmetra.Data data = global::Module1.ConvertOcrCandidateToData(value, deepCopy, typeName);
-		int num;
+		int writerModeValue;
 		if (!deepCopy)
 		{
-			num = 0;
+			writerModeValue = 0;
 		}
 		else
 		{
-			num = 1;
+			writerModeValue = 1;
 		}
-		global::BravaRex.Garmetra.BinaryMode key = (global::BravaRex.Garmetra.BinaryMode)num;
-		global::BravaRex.Garmetra.BinaryWriter binaryWriter2 = new global::BravaRex.Garmetra.BinaryWriter(key);
-		var obj = false;
+		global::BravaRex.Garmetra.BinaryMode writerMode = (global::BravaRex.Garmetra.BinaryMode)writerModeValue;
+		global::BravaRex.Garmetra.BinaryWriter newWriter = new global::BravaRex.Garmetra.BinaryWriter(writerMode);
+		var writerSucceeded = false;
 		try
 		{
-			binaryWriter = binaryWriter2;
+			binaryWriter = newWriter;
 			global::Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(binaryWriter, data);
 			result = binaryWriter.ExportData();
-			obj = true;
+			writerSucceeded = true;
 		}
 		finally
 		{
-			if (!obj)
+			if (!writerSucceeded)
 			{
 				((IDisposable)binaryWriter).Dispose();
 			}
@@ -969,28 +969,28 @@ internal partial class Module1
 
 		byte[] result;
 		global::Garmetra.Data data = global::Module1.ConvertOcrCandidateListToData(value, deepCopy, typeName);
-		int num;
+		int writerModeValue;
 		if (!deepCopy)
 		{
-			num = 0;
+			writerModeValue = 0;
 		}
 		else
 		{
-			num = 1;
+			writerModeValue = 1;
 		}
-		global::BravaRex.Garmetra.BinaryMode key = (global::BravaRex.Garmetra.BinaryMode)num;
-		global::BravaRex.Garmetra.BinaryWriter binaryWriter2 = new global::BravaRex.Garmetra.BinaryWriter(key);
-		var obj = false;
+		global::BravaRex.Garmetra.BinaryMode writerMode = (global::BravaRex.Garmetra.BinaryMode)writerModeValue;
+		global::BravaRex.Garmetra.BinaryWriter newWriter = new global::BravaRex.Garmetra.BinaryWriter(writerMode);
+		var writerSucceeded = false;
 		try
 		{
-			binaryWriter = binaryWriter2;
+			binaryWriter = newWriter;
 			global::Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(binaryWriter, data);
 			result = binaryWriter.ExportData();
-			obj = true;
+			writerSucceeded = true;
 		}
 		finally
 		{
-			if (!obj)
+			if (!writerSucceeded)
 			{
 				((IDisposable)binaryWriter).Dispose();
 			}
@@ -1013,57 +1013,57 @@ internal partial class Module1
 		{
 			throw new ArgumentNullException("data");
 		}
-		int num;
+		int writerModeValue;
 		if (!deepCopy)
 		{
-			num = 0;
+			writerModeValue = 0;
 		}
 		else
 		{
-			num = 1;
+			writerModeValue = 1;
 		}
 		global::BravaRex.OcrDeployHint result;
-		global::BravaRex.Garmetra.BinaryReader binaryReader2;
-		global::BravaRex.Garmetra.BinaryWriter binaryWriter2;
-		global::BravaRex.Garmetra.BinaryMode key;
-		global::BravaRex.Garmetra.BinaryMode key2 = (global::BravaRex.Garmetra.BinaryMode)num;
-		binaryWriter2 = new global::BravaRex.Garmetra.BinaryWriter(key2);
-		var obj = false;
+		global::BravaRex.Garmetra.BinaryReader newReader;
+		global::BravaRex.Garmetra.BinaryWriter newWriter;
+		global::BravaRex.Garmetra.BinaryMode readerMode;
+		global::BravaRex.Garmetra.BinaryMode writerMode = (global::BravaRex.Garmetra.BinaryMode)writerModeValue;
+		newWriter = new global::BravaRex.Garmetra.BinaryWriter(writerMode);
+		var writerSucceeded = false;
 		try
 		{
-			binaryWriter = binaryWriter2;
+			binaryWriter = newWriter;
 			data.Type.WriteDataToBinary(binaryWriter, data);
-			int num2;
+			int readerModeValue;
 			if (!deepCopy)
 			{
-				num2 = 0;
+				readerModeValue = 0;
 			}
 			else
 			{
-				num2 = 1;
+				readerModeValue = 1;
 			}
-			key = (global::BravaRex.Garmetra.BinaryMode)num2;
-			binaryReader2 = new global::BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, key);
-			var obj2 = false;
+			readerMode = (global::BravaRex.Garmetra.BinaryMode)readerModeValue;
+			newReader = new global::BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, readerMode);
+			var readerSucceeded = false;
 			try
 			{
-				binaryReader = binaryReader2;
+				binaryReader = newReader;
 				result = global::Module1.ReadOcrDeployHint(binaryReader);
-				obj2 = true;
+				readerSucceeded = true;
 			}
 			finally
 			{
-				if (!obj2)
+				if (!readerSucceeded)
 				{
 					((IDisposable)binaryReader).Dispose();
 				}
 			}
 			((IDisposable)binaryReader).Dispose();
-			obj = true;
+			writerSucceeded = true;
 		}
 		finally
 		{
-			if (!obj)
+			if (!writerSucceeded)
 			{
 				((IDisposable)binaryWriter).Dispose();
 			}
@@ -1090,56 +1090,56 @@ internal partial class Module1
 		{
 			throw new ArgumentNullException("value");
 		}
-		int num;
+		int writerModeValue;
 		if (!deepCopy)
 		{
-			num = 0;
+			writerModeValue = 0;
 		}
 		else
 		{
-			num = 1;
+			writerModeValue = 1;
 		}
-		global::BravaRex.Garmetra.BinaryReader binaryReader2;
-		global::BravaRex.Garmetra.BinaryWriter binaryWriter2;
-		global::BravaRex.Garmetra.BinaryMode key;
-		global::BravaRex.Garmetra.BinaryMode key2 = (global::BravaRex.Garmetra.BinaryMode)num;
-		binaryWriter2 = new global::BravaRex.Garmetra.BinaryWriter(key2);
-		var obj = false;
+		global::BravaRex.Garmetra.BinaryReader newReader;
+		global::BravaRex.Garmetra.BinaryWriter newWriter;
+		global::BravaRex.Garmetra.BinaryMode readerMode;
+		global::BravaRex.Garmetra.BinaryMode writerMode = (global::BravaRex.Garmetra.BinaryMode)writerModeValue;
+		newWriter = new global::BravaRex.Garmetra.BinaryWriter(writerMode);
+		var writerSucceeded = false;
 		try
 		{
-			binaryWriter = binaryWriter2;
+			binaryWriter = newWriter;
 			data.Type.WriteDataToBinary(binaryWriter, data);
-			int num2;
+			int readerModeValue;
 			if (!deepCopy)
 			{
-				num2 = 0;
+				readerModeValue = 0;
 			}
 			else
 			{
-				num2 = 1;
+				readerModeValue = 1;
 			}
-			key = (global::BravaRex.Garmetra.BinaryMode)num2;
-			binaryReader2 = new global::BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, key);
-			var obj2 = false;
+			readerMode = (global::BravaRex.Garmetra.BinaryMode)readerModeValue;
+			newReader = new global::BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, readerMode);
+			var readerSucceeded = false;
 			try
 			{
-				binaryReader = binaryReader2;
+				binaryReader = newReader;
 				global::Module1.ReadOcrDeployHints(binaryReader, value);
-				obj2 = true;
+				readerSucceeded = true;
 			}
 			finally
 			{
-				if (!obj2)
+				if (!readerSucceeded)
 				{
 					((IDisposable)binaryReader).Dispose();
 				}
 			}
 			((IDisposable)binaryReader).Dispose();
-			obj = true;
+			writerSucceeded = true;
 		}
 		finally
 		{
-			if (!obj)
+			if (!writerSucceeded)
 			{
 				((IDisposable)binaryWriter).Dispose();
 			}
@@ -1157,59 +1157,59 @@ internal partial class Module1
 
 		global::BravaRex.Garmetra.BinaryReader binaryReader = null;
 
-		int num;
+		int writerModeValue;
 		if (!deepCopy)
 		{
-			num = 0;
+			writerModeValue = 0;
 		}
 		else
 		{
-			num = 1;
+			writerModeValue = 1;
 		}
 		global::Garmetra.Data result;
-		global::BravaRex.Garmetra.BinaryReader binaryReader2;
-		global::BravaRex.Garmetra.BinaryWriter binaryWriter2;
-		global::BravaRex.Garmetra.BinaryMode key;
-		IntPtr nativeWriter2;
-		global::BravaRex.Garmetra.BinaryMode key2 = (global::BravaRex.Garmetra.BinaryMode)num;
-		binaryWriter2 = new global::BravaRex.Garmetra.BinaryWriter(key2);
-		var obj = false;
+		global::BravaRex.Garmetra.BinaryReader newReader;
+		global::BravaRex.Garmetra.BinaryWriter newWriter;
+		global::BravaRex.Garmetra.BinaryMode readerMode;
+		IntPtr nativeWriter;
+		global::BravaRex.Garmetra.BinaryMode writerMode = (global::BravaRex.Garmetra.BinaryMode)writerModeValue;
+		newWriter = new global::BravaRex.Garmetra.BinaryWriter(writerMode);
+		var writerSucceeded = false;
 		try
 		{
-			binaryWriter = binaryWriter2;
-			nativeWriter2 = binaryWriter.NativeWriter;
-			global::BravaRex.Serialization.Serializer.Write(nativeWriter2.ToPointer(), value);
-			int num2;
+			binaryWriter = newWriter;
+			nativeWriter = binaryWriter.NativeWriter;
+			global::BravaRex.Serialization.Serializer.Write(nativeWriter.ToPointer(), value);
+			int readerModeValue;
 			if (!deepCopy)
 			{
-				num2 = 0;
+				readerModeValue = 0;
 			}
 			else
 			{
-				num2 = 1;
+				readerModeValue = 1;
 			}
-			key = (global::BravaRex.Garmetra.BinaryMode)num2;
-			binaryReader2 = new global::BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, key);
-			var obj2 = false;
+			readerMode = (global::BravaRex.Garmetra.BinaryMode)readerModeValue;
+			newReader = new global::BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, readerMode);
+			var readerSucceeded = false;
 			try
 			{
-				binaryReader = binaryReader2;
+				binaryReader = newReader;
 				result = global::Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(binaryReader);
-				obj2 = true;
+				readerSucceeded = true;
 			}
 			finally
 			{
-				if (!obj2)
+				if (!readerSucceeded)
 				{
 					((IDisposable)binaryReader).Dispose();
 				}
 			}
 			((IDisposable)binaryReader).Dispose();
-			obj = true;
+			writerSucceeded = true;
 		}
 		finally
 		{
-			if (!obj)
+			if (!writerSucceeded)
 			{
 				((IDisposable)binaryWriter).Dispose();
 			}
@@ -1228,57 +1228,57 @@ internal partial class Module1
 
 		global::BravaRex.Garmetra.BinaryReader binaryReader = null;
 
-		int num;
+		int writerModeValue;
 		if (!deepCopy)
 		{
-			num = 0;
+			writerModeValue = 0;
 		}
 		else
 		{
-			num = 1;
+			writerModeValue = 1;
 		}
 		global::Garmetra.Data result;
-		global::BravaRex.Garmetra.BinaryReader binaryReader2;
-		global::BravaRex.Garmetra.BinaryWriter binaryWriter2;
-		global::BravaRex.Garmetra.BinaryMode key;
-		global::BravaRex.Garmetra.BinaryMode key2 = (global::BravaRex.Garmetra.BinaryMode)num;
-		binaryWriter2 = new global::BravaRex.Garmetra.BinaryWriter(key2);
-		var obj = false;
+		global::BravaRex.Garmetra.BinaryReader newReader;
+		global::BravaRex.Garmetra.BinaryWriter newWriter;
+		global::BravaRex.Garmetra.BinaryMode readerMode;
+		global::BravaRex.Garmetra.BinaryMode writerMode = (global::BravaRex.Garmetra.BinaryMode)writerModeValue;
+		newWriter = new global::BravaRex.Garmetra.BinaryWriter(writerMode);
+		var writerSucceeded = false;
 		try
 		{
-			binaryWriter = binaryWriter2;
+			binaryWriter = newWriter;
 			global::Module1.WriteOcrDeployHints(binaryWriter, value);
-			int num2;
+			int readerModeValue;
 			if (!deepCopy)
 			{
-				num2 = 0;
+				readerModeValue = 0;
 			}
 			else
 			{
-				num2 = 1;
+				readerModeValue = 1;
 			}
-			key = (global::BravaRex.Garmetra.BinaryMode)num2;
-			binaryReader2 = new global::BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, key);
-			var obj2 = false;
+			readerMode = (global::BravaRex.Garmetra.BinaryMode)readerModeValue;
+			newReader = new global::BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, readerMode);
+			var readerSucceeded = false;
 			try
 			{
-				binaryReader = binaryReader2;
+				binaryReader = newReader;
 				result = global::Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(binaryReader);
-				obj2 = true;
+				readerSucceeded = true;
 			}
 			finally
 			{
-				if (!obj2)
+				if (!readerSucceeded)
 				{
 					((IDisposable)binaryReader).Dispose();
 				}
 			}
 			((IDisposable)binaryReader).Dispose();
-			obj = true;
+			writerSucceeded = true;
 		}
 		finally
 		{
-			if (!obj)
+			if (!writerSucceeded)
 			{
 				((IDisposable)binaryWriter).Dispose();
 			}
@@ -1297,28 +1297,28 @@ internal partial class Module1
 
 		byte[] result;
 		global::Garmetra.Data data = global::Module1.ConvertOcrDeployHintToData(value, deepCopy, typeName);
-		int num;
+		int writerModeValue;
 		if (!deepCopy)
 		{
-			num = 0;
+			writerModeValue = 0;
 		}
 		else
 		{
-			num = 1;
+			writerModeValue = 1;
 		}
-		global::BravaRex.Garmetra.BinaryMode key = (global::BravaRex.Garmetra.BinaryMode)num;
-		global::BravaRex.Garmetra.BinaryWriter binaryWriter2 = new global::BravaRex.Garmetra.BinaryWriter(key);
-		var obj = false;
+		global::BravaRex.Garmetra.BinaryMode writerMode = (global::BravaRex.Garmetra.BinaryMode)writerModeValue;
+		global::BravaRex.Garmetra.BinaryWriter newWriter = new global::BravaRex.Garmetra.BinaryWriter(writerMode);
+		var writerSucceeded = false;
 		try
 		{
-			binaryWriter = binaryWriter2;
+			binaryWriter = newWriter;
 			global::Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(binaryWriter, data);
 			result = binaryWriter.ExportData();
-			obj = true;
+			writerSucceeded = true;
 		}
 		finally
 		{
-			if (!obj)
+			if (!writerSucceeded)
 			{
 				((IDisposable)binaryWriter).Dispose();
 			}
@@ -1336,28 +1336,28 @@ internal partial class Module1
 
 		byte[] result;
 		global::Garmetra.Data data = global::Module1.ConvertOcrDeployHintListToData(value, deepCopy, typeName);
-		int num;
+		int writerModeValue;
 		if (!deepCopy)
 		{
-			num = 0;
+			writerModeValue = 0;
 		}
 		else
 		{
-			num = 1;
+			writerModeValue = 1;
 		}
-		global::BravaRex.Garmetra.BinaryMode key = (global::BravaRex.Garmetra.BinaryMode)num;
-		global::BravaRex.Garmetra.BinaryWriter binaryWriter2 = new global::BravaRex.Garmetra.BinaryWriter(key);
-		var obj = false;
+		global::BravaRex.Garmetra.BinaryMode writerMode = (global::BravaRex.Garmetra.BinaryMode)writerModeValue;
+		global::BravaRex.Garmetra.BinaryWriter newWriter = new global::BravaRex.Garmetra.BinaryWriter(writerMode);
+		var writerSucceeded = false;
 		try
 		{
-			binaryWriter = binaryWriter2;
+			binaryWriter = newWriter;
 			global::Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(binaryWriter, data);
 			result = binaryWriter.ExportData();
-			obj = true;
+			writerSucceeded = true;
 		}
 		finally
 		{
-			if (!obj)
+			if (!writerSucceeded)
 			{
 				((IDisposable)binaryWriter).Dispose();
 			}

@@ -130,12 +130,12 @@ internal partial class Module1
 	{
 		BinaryWriter binaryWriter = default(BinaryWriter);
 		byte[] result = default(byte[]);
-		Garmetra.Data value2 = SegmentInstancesModelIdToData(value, deepCopy, typeName);
+		Garmetra.Data data = SegmentInstancesModelIdToData(value, deepCopy, typeName);
 		BinaryMode mode = (!deepCopy) ? BinaryMode.Internal : BinaryMode.External;
 		binaryWriter = new BinaryWriter(mode);
 		try
 		{
-			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(binaryWriter, value2);
+			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(binaryWriter, data);
 			// The export is taken before the writer is disposed in finally; reading the buffer
 			// afterwards would be too late.
 			result = binaryWriter.ExportData();
@@ -154,12 +154,12 @@ internal partial class Module1
 	{
 		BinaryWriter binaryWriter = default(BinaryWriter);
 		byte[] result = default(byte[]);
-		Garmetra.Data value2 = SegmentInstancesModelIdListToData(value, deepCopy, typeName);
+		Garmetra.Data data = SegmentInstancesModelIdListToData(value, deepCopy, typeName);
 		BinaryMode mode = (!deepCopy) ? BinaryMode.Internal : BinaryMode.External;
 		binaryWriter = new BinaryWriter(mode);
 		try
 		{
-			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(binaryWriter, value2);
+			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(binaryWriter, data);
 			result = binaryWriter.ExportData();
 			return result;
 		}
@@ -312,12 +312,12 @@ internal partial class Module1
 	{
 		BinaryWriter binaryWriter = default(BinaryWriter);
 		byte[] result = default(byte[]);
-		Garmetra.Data value2 = SegmentScanFieldToData(value, deepCopy, typeName);
+		Garmetra.Data data = SegmentScanFieldToData(value, deepCopy, typeName);
 		BinaryMode mode = (!deepCopy) ? BinaryMode.Internal : BinaryMode.External;
 		binaryWriter = new BinaryWriter(mode);
 		try
 		{
-			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(binaryWriter, value2);
+			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(binaryWriter, data);
 			result = binaryWriter.ExportData();
 			return result;
 		}
@@ -334,12 +334,12 @@ internal partial class Module1
 	{
 		BinaryWriter binaryWriter = default(BinaryWriter);
 		byte[] result = default(byte[]);
-		Garmetra.Data value2 = SegmentScanFieldListToData(value, deepCopy, typeName);
+		Garmetra.Data data = SegmentScanFieldListToData(value, deepCopy, typeName);
 		BinaryMode mode = (!deepCopy) ? BinaryMode.Internal : BinaryMode.External;
 		binaryWriter = new BinaryWriter(mode);
 		try
 		{
-			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(binaryWriter, value2);
+			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(binaryWriter, data);
 			result = binaryWriter.ExportData();
 			return result;
 		}
@@ -486,12 +486,12 @@ internal partial class Module1
 	{
 		BinaryWriter binaryWriter = default(BinaryWriter);
 		byte[] result = default(byte[]);
-		Garmetra.Data value2 = ShapeRegionToData(value, deepCopy, typeName);
+		Garmetra.Data data = ShapeRegionToData(value, deepCopy, typeName);
 		BinaryMode mode = (!deepCopy) ? BinaryMode.Internal : BinaryMode.External;
 		binaryWriter = new BinaryWriter(mode);
 		try
 		{
-			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(binaryWriter, value2);
+			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(binaryWriter, data);
 			result = binaryWriter.ExportData();
 			return result;
 		}
@@ -508,12 +508,12 @@ internal partial class Module1
 	{
 		BinaryWriter binaryWriter = default(BinaryWriter);
 		byte[] result = default(byte[]);
-		Garmetra.Data value2 = ShapeRegionListToData(value, deepCopy, typeName);
+		Garmetra.Data data = ShapeRegionListToData(value, deepCopy, typeName);
 		BinaryMode mode = (!deepCopy) ? BinaryMode.Internal : BinaryMode.External;
 		binaryWriter = new BinaryWriter(mode);
 		try
 		{
-			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(binaryWriter, value2);
+			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(binaryWriter, data);
 			result = binaryWriter.ExportData();
 			return result;
 		}
