@@ -578,11 +578,11 @@ namespace HMI.Controls
 					// When disabled, the image is drawn into an offscreen bitmap the size of the
 					// client area, at the same rectangle. It is then copied greyed to the client
 					// origin, so it lands where the enabled image would.
-					using (Bitmap image2 = new Bitmap(ClientRectangle.Width, ClientRectangle.Height))
-					using (Graphics g2 = Graphics.FromImage(image2))
+					using (Bitmap offscreenImage = new Bitmap(ClientRectangle.Width, ClientRectangle.Height))
+					using (Graphics offscreenGraphics = Graphics.FromImage(offscreenImage))
 					{
-						DrawImage(g2, image, imageRect);
-						ControlPaint.DrawImageDisabled(g, image2, ClientRectangle.X, ClientRectangle.Y, BackColor);
+						DrawImage(offscreenGraphics, image, imageRect);
+						ControlPaint.DrawImageDisabled(g, offscreenImage, ClientRectangle.X, ClientRectangle.Y, BackColor);
 					}
 				}
 			}

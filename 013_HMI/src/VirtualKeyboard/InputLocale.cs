@@ -148,11 +148,11 @@ namespace HMI.VirtualKeyboard
         {
             FlushDeadkeyBuffer();
 
-            Keys key1 = ScancodeToVKey(0x56);
+            Keys oem102Key = ScancodeToVKey(0x56);
 
             // Any mapping other than OemBackslash for this scan code means the key is reported as
             // present.
-            if (key1 != Keys.OemBackslash)
+            if (oem102Key != Keys.OemBackslash)
                 return true;
 
             // If OemBackslash gives the same characters as another OEM key in all shift states, it
