@@ -719,7 +719,7 @@ internal unsafe partial class Module1
     internal static unsafe int _initatexit_m()
     {
         bool num = true;
-        int num2 = 0;
+        int result = 0;
         if (TryAcquireState() == num)
         {
             // 256 bytes hold 32 pointer entries of 8 bytes each, which is why the size is set to
@@ -728,10 +728,10 @@ internal unsafe partial class Module1
             __onexitbegin_m = (delegate*<void>*)EncodePointer(ptr.ToPointer());
             __onexitend_m = __onexitbegin_m;
             __exit_list_size = 32uL;
-            num2 = 1;
+            result = 1;
         }
         // Returns 0 when the state could not be acquired. In that case no list is allocated.
-        return num2;
+        return result;
     }
 
     [SecurityCritical]

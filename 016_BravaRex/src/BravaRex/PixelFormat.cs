@@ -48,16 +48,16 @@ public partial struct PixelFormat {
     [return: MarshalAs(UnmanagedType.U1)]
     public Boolean Equals(PixelFormat other)
     {
-        Boolean result0 ;
+        Boolean result ;
         if( m_type.Equals(other.m_type) ) 
         {
-            result0 = this.m_depth.Equals(other.m_depth);
+            result = this.m_depth.Equals(other.m_depth);
         }
         else 
         {
-            result0 = false;
+            result = false;
         }
-        return result0;
+        return result;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]

@@ -49,16 +49,16 @@ public partial struct Size {
     [return: MarshalAs(UnmanagedType.U1)]
     public Boolean Equals(Size other)
     {
-        Boolean result0 ;
+        Boolean result ;
         if( this.m_width.Equals(other.m_width) ) 
         {
-            result0 = this.m_height.Equals(other.m_height);
+            result = this.m_height.Equals(other.m_height);
         }
         else 
         {
-            result0 = false;
+            result = false;
         }
-        return result0;
+        return result;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]

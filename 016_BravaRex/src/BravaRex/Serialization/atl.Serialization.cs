@@ -22,12 +22,12 @@ namespace BravaRex.Serialization
                 // pinned for as long as native code writes through the pointer. If the call is
                 // moved outside the fixed block, the garbage collector could relocate the target
                 // mid-write.
-                fixed (long* value2 = &value)
+                fixed (long* pinnedValue = &value)
                 {
                     // data is only reinterpreted as a raw pointer here. It must point at a
                     // serialized buffer that stays valid for the whole call, because nothing here
                     // checks its length or content.
-                    NativeAtl.BinaryReader.Deserialize((void*) data, deepCopy, value2);
+                    NativeAtl.BinaryReader.Deserialize((void*) data, deepCopy, pinnedValue);
                 }
             }
         }
@@ -43,9 +43,9 @@ namespace BravaRex.Serialization
         {
             // The target is pinned for the same reason as in the IntPtr overload: native code
             // writes straight into managed memory.
-            fixed (long* value2 = &value)
+            fixed (long* pinnedValue = &value)
             {
-                NativeAtl.BinaryReader.Deserialize((NativeAtl.BinaryReader*) reader, value2);
+                NativeAtl.BinaryReader.Deserialize((NativeAtl.BinaryReader*) reader, pinnedValue);
             }
         }
 
@@ -666,9 +666,9 @@ namespace BravaRex.Serialization
             {
                 // The int is pinned directly, with no wrapper _Native field, because it is a
                 // primitive.
-                fixed (int* value2 = &value)
+                fixed (int* pinnedValue = &value)
                 {
-                    NativeAtl.BinaryReader.Deserialize((void*) data, deepCopy, value2);
+                    NativeAtl.BinaryReader.Deserialize((void*) data, deepCopy, pinnedValue);
                 }
             }
         }
@@ -676,9 +676,9 @@ namespace BravaRex.Serialization
         [EditorBrowsable(EditorBrowsableState.Never)]
         public static unsafe void Read(void* reader, out int value)
         {
-            fixed (int* value2 = &value)
+            fixed (int* pinnedValue = &value)
             {
-                NativeAtl.BinaryReader.Deserialize((NativeAtl.BinaryReader*) reader, value2);
+                NativeAtl.BinaryReader.Deserialize((NativeAtl.BinaryReader*) reader, pinnedValue);
             }
         }
 
