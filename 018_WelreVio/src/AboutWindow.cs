@@ -238,8 +238,8 @@ namespace WelreVio {
 						// Index 0 is replaced by the "plugin" key set below; the dictionary value
 						// becomes the Version column.
 						var item = new ListViewItem(filePath, 0);
-						var item2 = new ListViewItem.ListViewSubItem(item, value[filePath]);
-						item.SubItems.Add(item2);
+						var versionSubItem = new ListViewItem.ListViewSubItem(item, value[filePath]);
+						item.SubItems.Add(versionSubItem);
 						item.ImageKey = "plugin";
 						pluginsListView.Items.Add(item);
 					}

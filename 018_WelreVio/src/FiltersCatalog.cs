@@ -556,10 +556,10 @@ namespace WelreVio
 
             DataObject dataObject = new DataObject();
 
-            FilterCatalogItem item1 = this.filtersTree.SelectedItem as FilterCatalogItem;
-            if(item1 != null)
+            FilterCatalogItem filterItem = this.filtersTree.SelectedItem as FilterCatalogItem;
+            if(filterItem != null)
             {
-                dataObject.SetData(typeof(IRepoItem), item1.RepoItem);
+                dataObject.SetData(typeof(IRepoItem), filterItem.RepoItem);
                 OnDragStart(dataObject);
                 filtersTree.DoDragDrop(dataObject, DragDropEffects.Copy);
                 return;

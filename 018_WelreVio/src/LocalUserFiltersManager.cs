@@ -394,12 +394,12 @@ namespace WelreVio
             _librariesToSkipDuringReloading.Clear();
 
             //dll2Load can be empty, so it is necessary to call method below to unload existing custom libraries
-            var result2 = new Dictionary<UserFiltersLibraryDescription, bool>();
+            var loadResults = new Dictionary<UserFiltersLibraryDescription, bool>();
             bool anyChanges;
             
             try
             {
-                anyChanges = FiltersLibraryLoader.LoadLocalUserFilterLibraries(avprojDirectory, true, dll2Load, out result2);
+                anyChanges = FiltersLibraryLoader.LoadLocalUserFilterLibraries(avprojDirectory, true, dll2Load, out loadResults);
             }
             catch (Exception e)
             {
@@ -408,7 +408,7 @@ namespace WelreVio
             }
             // Libraries the loader tried but failed on are treated like missing DLLs and
             // registered as not built.
-            var notLoaded = result2.Where(kvp => !kvp.Value).Select(kvp => kvp.Key);
+            var notLoaded = loadResults.Where(kvp => !kvp.Value).Select(kvp => kvp.Key);
 
             notBuiltDlls.AddRange(notLoaded);
 

@@ -87,9 +87,9 @@ namespace WelreVio
                 else if (observer is VariantStartPortObserver obs)
                 {
                     var basePort = obs.StartPort;
-                    if (basePort is MacrofilterVariantStartPortProperty property1)
+                    if (basePort is MacrofilterVariantStartPortProperty variantProperty)
                     {
-                        basePort = property1.BasePort;
+                        basePort = variantProperty.BasePort;
                     }
                     // For a property row of a variant start port, the first two path elements are
                     // stripped before matching; the match also requires the same base port, so a
@@ -226,9 +226,9 @@ namespace WelreVio
                         else if (observer is VariantStartPortObserver startPortObserver)
                         {
                             var basePort = startPortObserver.StartPort;
-                            if (basePort is MacrofilterVariantStartPortProperty property1)
+                            if (basePort is MacrofilterVariantStartPortProperty variantProperty)
                             {
-                                basePort = property1.BasePort;
+                                basePort = variantProperty.BasePort;
                             }
                             startPortObserver.StartPort.ParentMacro.AddStartPortProperty(basePort.Parent, property.TrimStart(2));
                         }

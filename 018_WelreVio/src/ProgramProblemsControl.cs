@@ -171,21 +171,21 @@ namespace WelreVio
 				// Fill weights follow the longest description and location. When both exceed 10,
 				// the larger is halved until it is at most twice the other. For example, 100 and
 				// 12 become 100, 50, 25, then stop, giving a weight ratio of 25:12.
-				int num = problems.Max((IProgramProblem problem) => (problem.ProblemDescription != null) ? problem.ProblemDescription.Length : 0);
-				int num2 = problems.Max((IProgramProblem problem) => (problem.ProblemLocation != null) ? problem.ProblemLocation.Length : 0);
-				if (num > 10 && num2 > 10)
+				int descriptionWeight = problems.Max((IProgramProblem problem) => (problem.ProblemDescription != null) ? problem.ProblemDescription.Length : 0);
+				int locationWeight = problems.Max((IProgramProblem problem) => (problem.ProblemLocation != null) ? problem.ProblemLocation.Length : 0);
+				if (descriptionWeight > 10 && locationWeight > 10)
 				{
-					while (num > 2 * num2)
+					while (descriptionWeight > 2 * locationWeight)
 					{
-						num /= 2;
+						descriptionWeight /= 2;
 					}
-					while (num2 > 2 * num)
+					while (locationWeight > 2 * descriptionWeight)
 					{
-						num2 /= 2;
+						locationWeight /= 2;
 					}
 				}
-				DescriptionColumn.FillWeight = num;
-				LocationColumn.FillWeight = num2;
+				DescriptionColumn.FillWeight = descriptionWeight;
+				LocationColumn.FillWeight = locationWeight;
 			}
 			// The headers follow the location column, so a panel with descriptions only has no
 			// header row.

@@ -166,19 +166,19 @@ namespace WelreVio.Controls.ProgramEditor
 						continue;
 					}
 
-					var text1 = text.Substring(startIndex, i - startIndex);
+					var operatorText = text.Substring(startIndex, i - startIndex);
 					// Greedy longest match: "<=>" becomes "<=" then ">", because any single
 					// character is always accepted.
-					while (!string.IsNullOrEmpty(text1))
+					while (!string.IsNullOrEmpty(operatorText))
 					{
-						for (var j = text1.Length; j > 0; j--)
+						for (var j = operatorText.Length; j > 0; j--)
 						{
-							var d = text1.Substring(0, j);
+							var d = operatorText.Substring(0, j);
 							if (KnownDigraphOperators.Contains(d) || j == 1)
 							{
 								tokens.Add(new DeclarationToken(d, DeclarationTokenType.Operator, startIndex));
 								startIndex += j;
-								text1 = text1.Substring(j, text1.Length - j);
+								operatorText = operatorText.Substring(j, operatorText.Length - j);
 								break;
 							}
 						}

@@ -610,7 +610,7 @@ namespace WelreVio.Controls.ProgramEditor
                         if (((this.SelectionService.Size == 2 && (this.SelectionService.GetSelectionType() & SelectionType.BlockConnector) == SelectionType.BlockConnector)
                               || this.SelectionService.GetSelectionType() == SelectionType.ExternalConnectors))
                         {
-                            ModelElementHost element = this.SelectionService.SelectedElements.Where(element1 => element1.IsPort).FirstOrDefault();
+                            ModelElementHost element = this.SelectionService.SelectedElements.Where(candidate => candidate.IsPort).FirstOrDefault();
                             ProgramElementType elementType = element.Type;
                             switch (elementType)
                             {
@@ -1021,9 +1021,9 @@ namespace WelreVio.Controls.ProgramEditor
             else
             {
                 tipProvider = null;
-                foreach (var element1 in this.View.VisitElements<IProgramViewElement>(this.View.Canvas.Frame))
+                foreach (var viewElement in this.View.VisitElements<IProgramViewElement>(this.View.Canvas.Frame))
                 {
-                    switch (element1)
+                    switch (viewElement)
                     {
                         case null:
                             break;

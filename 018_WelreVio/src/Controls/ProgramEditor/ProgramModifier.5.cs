@@ -229,13 +229,13 @@ namespace WelreVio.Controls.ProgramEditor
 		public async Task<Port> AddExpressionPort(IConnectionMaker connectionMaker, MacrofilterVariant variant)
 		{
 			bool isRootAnOutput = connectionMaker.IsRootAnOutput;
-			// flag is true only when the drag started from a global parameter access whose
+			// globalParameterTypeDefined is true only when the drag started from a global parameter access whose
 			// effective type is defined. The null PinDataType relies on IsDefined being callable
 			// on null, which is an extension call.
-			bool flag = ((connectionMaker.StartElement.Type != ProgramElementType.GlobalParameter) ? ((PinDataType)null) : connectionMaker.StartElement.Port.DataType).IsDefined();
-			// flag2 decides whether the chosen pinDataType is written onto the new port after
+			bool globalParameterTypeDefined = ((connectionMaker.StartElement.Type != ProgramElementType.GlobalParameter) ? ((PinDataType)null) : connectionMaker.StartElement.Port.DataType).IsDefined();
+			// applyPinDataType decides whether the chosen pinDataType is written onto the new port after
 			// creation.
-			bool flag2 = true;
+			bool applyPinDataType = true;
 			if (isRootAnOutput)
 			{
 				PinDataType pinDataType = GetStartElementDataType(connectionMaker, true);
@@ -248,19 +248,19 @@ namespace WelreVio.Controls.ProgramEditor
 					pinDataType = pinDataType.GetNonRangedType();
 				}
 				// Non-array types are not forced on a new output. It becomes the parameter's
-				// effective type or UnknownType, and flag2 is cleared so DataType is not
+				// effective type or UnknownType, and applyPinDataType is cleared so DataType is not
 				// overwritten afterwards.
 				if (pinDataType != null && !pinDataType.IsArray)
 				{
-					pinDataType = ((!flag) ? PinDataType.UnknownType : connectionMaker.StartElement.Port.DataType);
-					flag2 = false;
+					pinDataType = ((!globalParameterTypeDefined) ? PinDataType.UnknownType : connectionMaker.StartElement.Port.DataType);
+					applyPinDataType = false;
 				}
 				PinDataType dataType = pinDataType;
 				ExpressionOutput expressionOutput = await AddExpressionOutput(connectionMaker.EndElement.FilterInstance, GetDefaultPortName((ExpressionRepoItem)connectionMaker.EndElement.FilterInstance.FilterType, "out", GetStartElementName(connectionMaker)), false, dataType);
 				if (expressionOutput != null)
 				{
 					FilterInstanceOutput filterInstanceOutput = connectionMaker.EndElement.FilterInstance.FindOutput(expressionOutput);
-					if (flag2)
+					if (applyPinDataType)
 					{
 						expressionOutput.Type = pinDataType;
 					}
@@ -274,29 +274,29 @@ namespace WelreVio.Controls.ProgramEditor
 				{
 					pinDataType = null;
 				}
-				if (pinDataType == null && flag)
+				if (pinDataType == null && globalParameterTypeDefined)
 				{
 					pinDataType = connectionMaker.StartElement.Port.DataType;
-					flag2 = false;
+					applyPinDataType = false;
 				}
 				// A root input of unknown type keeps the new input untyped, so the start type is
 				// not applied.
 				if (((FilterInstanceInput)connectionMaker.StartElement.Port).DataType == PinDataType.UnknownType)
 				{
-					flag2 = false;
+					applyPinDataType = false;
 				}
-				ExpressionInput expressionInput = AddExpressionInput(connectionMaker.EndElement.FilterInstance, GetDefaultPortName((ExpressionRepoItem)connectionMaker.EndElement.FilterInstance.FilterType, "in", GetStartElementName(connectionMaker)), pinDataType, flag ? connectionMaker.StartElement.Port.DataType : null);
+				ExpressionInput expressionInput = AddExpressionInput(connectionMaker.EndElement.FilterInstance, GetDefaultPortName((ExpressionRepoItem)connectionMaker.EndElement.FilterInstance.FilterType, "in", GetStartElementName(connectionMaker)), pinDataType, globalParameterTypeDefined ? connectionMaker.StartElement.Port.DataType : null);
 				if (expressionInput != null)
 				{
 					FilterInstanceInput filterInstanceInput = connectionMaker.EndElement.FilterInstance.FindInput(expressionInput);
 					// For a parameter source without a forced type, the input is reset to
 					// UnknownType after the dialog, so it follows the connection instead of the
 					// dialog's selection.
-					if (!flag2 && flag)
+					if (!applyPinDataType && globalParameterTypeDefined)
 					{
 						expressionInput.Type = PinDataType.UnknownType;
 					}
-					if (flag2)
+					if (applyPinDataType)
 					{
 						expressionInput.Type = pinDataType;
 					}
@@ -371,11 +371,11 @@ namespace WelreVio.Controls.ProgramEditor
 							{
 								stringBuilder.AppendLine();
 							}
-							// num marks where the new line starts, so the selection can cover the
-							// inserted name. For example, text "a = 1" plus a newline gives num 7
+							// selectionStart marks where the new line starts, so the selection can cover the
+							// inserted name. For example, text "a = 1" plus a newline gives selectionStart 7
 							// on Windows; with "outX" the selection starts at 10 and has length 1,
 							// covering only "X".
-							int num = stringBuilder.Length;
+							int selectionStart = stringBuilder.Length;
 							if (ProgramView.Canvas.Settings.EditorViewType == EditorViewType.Compact)
 							{
 								// Substring assumes name starts with "out", as it does for names
@@ -390,17 +390,17 @@ namespace WelreVio.Controls.ProgramEditor
 							}
 							stringBuilder.Append(" = ");
 							textControl.Text = stringBuilder.ToString();
-							int num2 = name.Length;
+							int selectionLength = name.Length;
 							if (name.StartsWith("out"))
 							{
 								int length = "out".Length;
-								num += length;
-								num2 -= length;
+								selectionStart += length;
+								selectionLength -= length;
 							}
 							ProgramView.Canvas.GetControl().Refresh();
 							textControl.TextBox.Refresh();
 							textControl.TextBox.Select();
-							textControl.SelectText(num, num2);
+							textControl.SelectText(selectionStart, selectionLength);
 							textControl.Intellisense?.Colorize(textControl.TextBox);
 						}
 						await semaphoreSlim.WaitAsync();

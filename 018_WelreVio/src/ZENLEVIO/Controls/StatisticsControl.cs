@@ -690,10 +690,10 @@ namespace ZENLEVIO.Controls
                         var color = Color.FromArgb(alpha, Color.Gray);
                         if (miscelaneousPos > 0.001f)
                         {
-                            RectangleF rect3 = new RectangleF(leftMargin, (float)pos, chartW, miscelaneousPos);
-                            using (SolidBrush brush2 = new SolidBrush(color))
-                                g.FillRectangle(brush2, rect3);
-                            g.DrawRectangle(penBlackStyled, rect3.X, rect3.Y, rect3.Width, rect3.Height);
+                            RectangleF othersRect = new RectangleF(leftMargin, (float)pos, chartW, miscelaneousPos);
+                            using (SolidBrush othersBrush = new SolidBrush(color))
+                                g.FillRectangle(othersBrush, othersRect);
+                            g.DrawRectangle(penBlackStyled, othersRect.X, othersRect.Y, othersRect.Width, othersRect.Height);
                         }
                         using (Font others = new Font(FontFamily.GenericSansSerif, 8, FontStyle.Regular))
                         {

@@ -392,11 +392,11 @@ namespace WelreVio.Controls.ProgramEditor.ConnectionLines
 						toolTipDocument.FeedLine();
 						toolTipDocument.AddText(Translator.Tr("Nullability dropped due to variant label value."), FontStyle.Italic);
 					}
-					foreach (IProgramProblem current2 in current.Connection.GetIssues())
+					foreach (IProgramProblem problem in current.Connection.GetIssues())
 					{
 						toolTipDocument.FeedLine();
 						toolTipDocument.AddText("  ", FontStyle.Regular);
-						toolTipDocument.AddProgramProblem(current2);
+						toolTipDocument.AddProgramProblem(problem);
 					}
 					toolTipDocument.FeedLine();
 					toolTipDocument.AddText("  ", FontStyle.Regular);

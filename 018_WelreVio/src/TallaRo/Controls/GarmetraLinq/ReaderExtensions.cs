@@ -89,11 +89,11 @@ namespace TallaRo.Controls.GarmetraLinq
                 {
                     // Vector is sometimes converted to a polyline so a cast is required
 
-                    var i32 = reader.ReadI32();
+                    var byteCount = reader.ReadI32();
                     // The first integer is a byte count of float pairs, so dividing by two and by
                     // the float size gives the point count; for example 40 bytes of 4-byte floats
                     // is 5 points.
-                    int size = i32 / 2 / FloatType.DataSize;
+                    int size = byteCount / 2 / FloatType.DataSize;
                     copyPtr = new IntPtr(reader.ReadI64());
 
                     // A non-zero pointer means the points live in a separate buffer, so the reader
