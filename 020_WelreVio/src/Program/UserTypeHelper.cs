@@ -113,15 +113,15 @@ namespace WelreVio.Program
 
 
 			//check whether user types are nested to each other - get all fields and compare cores of theirs data types
-			foreach (var item1 in programUserTypes)
+			foreach (var nestedType in programUserTypes)
 			{
-				foreach (var item2 in programUserTypes)
+				foreach (var outerType in programUserTypes)
 				{
 					// The direct check only (recursive false) avoids counting one use of a nested
 					// struct more than once. The usage is recorded against the contained type.
-					if (!ReferenceEquals(item2, item1) && item2.Item1.Contains(item1.Item1, false))
+					if (!ReferenceEquals(outerType, nestedType) && outerType.Item1.Contains(nestedType.Item1, false))
 					{
-						typesDict[item1.Item2].Add(item2);
+						typesDict[nestedType.Item2].Add(outerType);
 					}
 				}
 			}
