@@ -119,7 +119,7 @@ namespace HMI.Design {
 				return null;
 			}
 			int i = 0;
-			int num = 0;
+			int wordCount = 0;
 			while (i < query.Length) {
 				while (i < query.Length && !Char.IsLetterOrDigit(query, i)) {
 					i++;
@@ -130,14 +130,14 @@ namespace HMI.Design {
 				while (i < query.Length && Char.IsLetterOrDigit(query, i)) {
 					i++;
 				}
-				num++;
+				wordCount++;
 			}
-			if (num <= 0) {
+			if (wordCount <= 0) {
 				return null;
 			}
-			string[] array = new string[num];
+			string[] array = new string[wordCount];
 			i = 0;
-			num = 0;
+			wordCount = 0;
 			while (i < query.Length) {
 				while (i < query.Length && !Char.IsLetterOrDigit(query, i)) {
 					i++;
@@ -145,11 +145,11 @@ namespace HMI.Design {
 				if (i >= query.Length) {
 					break;
 				}
-				int num2 = i;
+				int wordStart = i;
 				while (i < query.Length && Char.IsLetterOrDigit(query, i)) {
 					i++;
 				}
-				array[num++] = query.Substring(num2, i - num2);
+				array[wordCount++] = query.Substring(wordStart, i - wordStart);
 			}
 			return array;
 		}
@@ -161,51 +161,51 @@ namespace HMI.Design {
 		/// covered, e.g. 1000 for a 4-char match in an 8-char name gives 1500.
 		/// </summary>
 		private static int MatchSearchItem(string name, string[] words) {
-			int num = 0;
-			int num2 = 0;
+			int score = 0;
+			int matchedWords = 0;
 			string[] array = words;
 			for (int i = 0; i < array.Length; i++) {
 				string value = array[i];
-				int num3 = -1;
-				bool flag = false;
-				while ((num3 = name.IndexOf(value, num3 + 1, StringComparison.InvariantCultureIgnoreCase)) >= 0) {
-					flag = true;
+				int matchIndex = -1;
+				bool found = false;
+				while ((matchIndex = name.IndexOf(value, matchIndex + 1, StringComparison.InvariantCultureIgnoreCase)) >= 0) {
+					found = true;
 					// A word starts at the name start, after whitespace or underscore, or at a
 					// lower-to-upper or lower-to-digit boundary.
-					bool flag2 = num3 == 0 || Char.IsWhiteSpace(name, num3 - 1) || name[num3 - 1] == '_' || (Char.IsUpper(name, num3) && Char.IsLower(name, num3 - 1)) || (Char.IsDigit(name, num3) && Char.IsLower(name, num3 - 1));
-					bool flag3 = num3 + value.Length == name.Length || Char.IsWhiteSpace(name, num3 + value.Length) || name[num3 + value.Length] == '_' || (Char.IsDigit(name, num3 + value.Length) && !Char.IsDigit(name, num3 + value.Length - 1)) || (name.Length > num3 + value.Length + 1 && Char.IsUpper(name, num3 + value.Length) && Char.IsLower(name, num3 + value.Length + 1));
-					int num4 = (num3 != name.IndexOf(value, num3, value.Length, StringComparison.InvariantCulture)) ? 0 : 1;
-					int num5;
-					if (flag2 && flag3) {
-						if (num3 == 0) {
-							num5 = 1000;
+					bool startsWord = matchIndex == 0 || Char.IsWhiteSpace(name, matchIndex - 1) || name[matchIndex - 1] == '_' || (Char.IsUpper(name, matchIndex) && Char.IsLower(name, matchIndex - 1)) || (Char.IsDigit(name, matchIndex) && Char.IsLower(name, matchIndex - 1));
+					bool endsWord = matchIndex + value.Length == name.Length || Char.IsWhiteSpace(name, matchIndex + value.Length) || name[matchIndex + value.Length] == '_' || (Char.IsDigit(name, matchIndex + value.Length) && !Char.IsDigit(name, matchIndex + value.Length - 1)) || (name.Length > matchIndex + value.Length + 1 && Char.IsUpper(name, matchIndex + value.Length) && Char.IsLower(name, matchIndex + value.Length + 1));
+					int exactCase = (matchIndex != name.IndexOf(value, matchIndex, value.Length, StringComparison.InvariantCulture)) ? 0 : 1;
+					int matchScore;
+					if (startsWord && endsWord) {
+						if (matchIndex == 0) {
+							matchScore = 1000;
 						} else {
-							num5 = 900;
+							matchScore = 900;
 						}
-					} else if (flag2) {
-						if (num3 == 0) {
-							num5 = 700;
+					} else if (startsWord) {
+						if (matchIndex == 0) {
+							matchScore = 700;
 						} else {
-							num5 = 600;
+							matchScore = 600;
 						}
 					} else {
-						num5 = 100;
+						matchScore = 100;
 					}
-					if (num4 > 0) {
-						num5 += num5 / 2;
+					if (exactCase > 0) {
+						matchScore += matchScore / 2;
 					}
-					num += num5 * value.Length / name.Length + num5;
+					score += matchScore * value.Length / name.Length + matchScore;
 				}
-				if (flag) {
-					num2++;
+				if (found) {
+					matchedWords++;
 				}
 			}
-			if (num == 0) {
+			if (score == 0) {
 				return 0;
 			}
 			// Total is scaled by the square of the fraction of words found, e.g. 2 of 3 words
 			// multiplies by 4/9.
-			return num * num2 * num2 / (words.Length * words.Length);
+			return score * matchedWords * matchedWords / (words.Length * words.Length);
 		}
 
 		public void PerformSearch(string query) {
@@ -213,8 +213,8 @@ namespace HMI.Design {
 			string[] array = ControlsCatalog.SplitQueryString(query);
 			if (array != null && array.Length != 0) {
 				foreach (KeyValuePair<string, FiltersTreeItem> current in this.categories) {
-					foreach (FiltersTreeItem current2 in current.Value.Items) {
-						CatalogItem catalogItem = current2 as CatalogItem;
+					foreach (FiltersTreeItem treeItem in current.Value.Items) {
+						CatalogItem catalogItem = treeItem as CatalogItem;
 						if (catalogItem != null && catalogItem.Data != null) {
 							int num = ControlsCatalog.MatchSearchItem(catalogItem.Data.DisplayName, array);
 							if (num > 0) {
@@ -227,8 +227,8 @@ namespace HMI.Design {
 				list.Sort((KeyValuePair<int, ToolboxItem> a, KeyValuePair<int, ToolboxItem> b) => Math.Sign(b.Key - a.Key));
 			}
 			base.Items.Clear();
-			foreach (KeyValuePair<int, ToolboxItem> current3 in list) {
-				base.Items.Add(new CatalogItem(current3.Value));
+			foreach (KeyValuePair<int, ToolboxItem> match in list) {
+				base.Items.Add(new CatalogItem(match.Value));
 			}
 			this.searchActive = true;
 			this.searchTokens = array;
@@ -275,9 +275,9 @@ namespace HMI.Design {
 						};
 					}
 					this.textFormat.SetMeasurableCharacterRanges(list.ToArray());
-					Region[] array2 = g.MeasureCharacterRanges(text, font, rect, this.textFormat);
-					for (int j = 0; j < array2.Length; j++) {
-						Region region = array2[j];
+					Region[] rangeRegions = g.MeasureCharacterRanges(text, font, rect, this.textFormat);
+					for (int j = 0; j < rangeRegions.Length; j++) {
+						Region region = rangeRegions[j];
 						g.FillRectangle(Brushes.Yellow, region.GetBounds(g));
 					}
 				}

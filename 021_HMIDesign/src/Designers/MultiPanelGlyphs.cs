@@ -259,23 +259,23 @@ namespace HMI.Design.Designers
 			this.DrawArrow(g, MultiPanelNavigatorGlyph.RArrow, bounds.X + MultiPanelNavigatorGlyph.SectionWidth * 3, bounds.Y, nextEnabled, pressedButton == 3);
 			g.SmoothingMode = SmoothingMode.None;
 			g.PixelOffsetMode = PixelOffsetMode.None;
-			using (Pen pen1 = new Pen(Color.FromArgb(255, 48, 48, 72)))
+			using (Pen borderPen = new Pen(Color.FromArgb(255, 48, 48, 72)))
 			{
-				g.DrawLine(pen1, bounds.X + 1, bounds.Y, bounds.Right - 2, bounds.Y);
-				g.DrawLine(pen1, bounds.X + 1, bounds.Bottom - 1, bounds.Right - 2, bounds.Bottom - 1);
-				g.DrawLine(pen1, bounds.X, bounds.Y + 1, bounds.X, bounds.Bottom - 2);
-				g.DrawLine(pen1, bounds.Right - 1, bounds.Y + 1, bounds.Right - 1, bounds.Bottom - 2);
+				g.DrawLine(borderPen, bounds.X + 1, bounds.Y, bounds.Right - 2, bounds.Y);
+				g.DrawLine(borderPen, bounds.X + 1, bounds.Bottom - 1, bounds.Right - 2, bounds.Bottom - 1);
+				g.DrawLine(borderPen, bounds.X, bounds.Y + 1, bounds.X, bounds.Bottom - 2);
+				g.DrawLine(borderPen, bounds.Right - 1, bounds.Y + 1, bounds.Right - 1, bounds.Bottom - 2);
 			}
-			using (Pen pen2 = new Pen(Color.FromArgb(255, 96, 96, 120)))
+			using (Pen separatorPen = new Pen(Color.FromArgb(255, 96, 96, 120)))
 			{
 				int y1 = bounds.Y + 1;
 				int y2 = bounds.Bottom - 2;
 				int x = bounds.X + MultiPanelNavigatorGlyph.SectionWidth;
-				g.DrawLine(pen2, x, y1, x, y2);
+				g.DrawLine(separatorPen, x, y1, x, y2);
 				x = bounds.X + MultiPanelNavigatorGlyph.SectionWidth * 2;
-				g.DrawLine(pen2, x, y1, x, y2);
+				g.DrawLine(separatorPen, x, y1, x, y2);
 				x = bounds.X + MultiPanelNavigatorGlyph.SectionWidth * 3;
-				g.DrawLine(pen2, x, y1, x, y2);
+				g.DrawLine(separatorPen, x, y1, x, y2);
 			}
 			g.Restore(gs);
 		}
