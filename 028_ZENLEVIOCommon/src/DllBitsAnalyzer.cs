@@ -116,11 +116,11 @@ namespace ZENLEVIO.Common
             if (pos==-1)
                 return "";
 
-            string key2=text.Substring(pos,key.Length+20);
+            string markerText=text.Substring(pos,key.Length+20);
             // The text is cut at the first '#' and split on '_'. The marker itself makes up fields
             // 0 to 4, so fields 5 to 7 are the version parts. For example,
             // "avl_dll_required_in_version_4_11_2" gives "4.11.2".
-            string[] values=key2.Split('#')[0].Split('_');
+            string[] values=markerText.Split('#')[0].Split('_');
             return values[5]+"."+values[6]+"."+values[7];
         }
     }
