@@ -624,10 +624,10 @@ namespace WelreVio.Data
                         // order.
                         if (DataSourceHelper.HasLabel(portItem.Port.OriginalPort, out label))
                         {
-                            var color2 = ColorSource.GetPinnedColorIndex(portItem.Port.OriginalPort);
-                            if (color2 != null)
+                            var pinnedColorIndex = ColorSource.GetPinnedColorIndex(portItem.Port.OriginalPort);
+                            if (pinnedColorIndex != null)
                             {
-                                ColorSource.SetCurrentColor(ColorSource.GetColorByIndex((int)color2, false, false));
+                                ColorSource.SetCurrentColor(ColorSource.GetColorByIndex((int)pinnedColorIndex, false, false));
                                 currentTone = false;
                             }
                         }

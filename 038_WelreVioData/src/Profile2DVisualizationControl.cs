@@ -205,9 +205,9 @@ namespace WelreVio.Data
 			}
 			else
 			{
-				using (Brush brush2 = new SolidBrush(Color.Black))
+				using (Brush brush = new SolidBrush(Color.Black))
 				{
-					graphics.FillRectangle(brush2, e.ClipRectangle);
+					graphics.FillRectangle(brush, e.ClipRectangle);
 				}
 				double scaleX = (double)base.ClientRectangle.Width / (double)bmp.Width;
 				double scaleY = (double)base.ClientRectangle.Height / (double)bmp.Height;

@@ -2429,12 +2429,12 @@ namespace WelreVio.Data
 							if(cell.Any(ch => char.IsControl(ch) || ch == '\t'))
 							{
 								var chars = cell.ToCharArray();
-								for(int j1 = 0; j1 < chars.Length; j1++)
+								for(int charIndex = 0; charIndex < chars.Length; charIndex++)
 								{
-									if(chars[j1]=='\t')
-										chars[j1] = ' ';
-									else if(char.IsControl(chars[j1]))
-										chars[j1] = '?';
+									if(chars[charIndex]=='\t')
+										chars[charIndex] = ' ';
+									else if(char.IsControl(chars[charIndex]))
+										chars[charIndex] = '?';
 								}
 								cell = new string(chars);
 							}

@@ -67,15 +67,15 @@ namespace WelreVio.Data.ImagePrimitives
             {
                 return false;
             }
-            double num = (double)base.Width * 0.5;
-            double num2 = (double)base.Height * 0.5;
-            double num3 = pointF.X - num;
-            double num4 = pointF.Y - num2;
+            double semiAxisX = (double)base.Width * 0.5;
+            double semiAxisY = (double)base.Height * 0.5;
+            double offsetX = pointF.X - semiAxisX;
+            double offsetY = pointF.Y - semiAxisY;
             // The tolerance is added to each semi-axis, so hits are accepted slightly outside the
             // ellipse edge.
-            num += tolerance;
-            num2 += tolerance;
-            return num3 * num3 / (num * num) + num4 * num4 / (num2 * num2) <= 1.0;
+            semiAxisX += tolerance;
+            semiAxisY += tolerance;
+            return offsetX * offsetX / (semiAxisX * semiAxisX) + offsetY * offsetY / (semiAxisY * semiAxisY) <= 1.0;
         }
 
         protected override void Draw(Graphics g, ColorSource color, PreviewTransform t)

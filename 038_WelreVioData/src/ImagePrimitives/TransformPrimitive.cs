@@ -124,12 +124,12 @@ namespace WelreVio.Data.ImagePrimitives
 			HSVColor baseHSV = ComplexColor.RGBToHsv(color.Color);
 			// The Y axis is drawn with 70% brightness to tell it apart from the X axis.
 			baseHSV.V = baseHSV.V * 0.7f;
-			Color color2 = ComplexColor.HSVToRGB(baseHSV);
+			Color yAxisColor = ComplexColor.HSVToRGB(baseHSV);
 			using (Pen penX = new Pen(color.Color, color.Pen.Width))
 			{
 				using (Pen penXEnd = new Pen(color.Color, color.Pen.Width))
 				{
-					using (Pen penYEnd = new Pen(color2, color.Pen.Width))
+					using (Pen penYEnd = new Pen(yAxisColor, color.Pen.Width))
 					{
 						penXEnd.CustomEndCap = VectorEndCap;
 						penYEnd.CustomEndCap = VectorEndCap;
