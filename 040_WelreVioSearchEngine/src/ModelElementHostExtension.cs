@@ -172,14 +172,14 @@ namespace WelreVio.SearchEngine
 			// With no variants, nothing can hold the port, so it is reported as removed.
 			if (port.ParentMacro != null && port.ParentModule != null && port.ParentModule.Macrofilters.Contains(port.ParentMacro) && port.ParentMacro.Variants.Any())
 			{
-				bool flag = port.ParentMacro.Variants.Any((MacrofilterVariant v) => v.Instances.Any((FilterInstance instance) => instance.Ports.Contains(port))) || (port.ParentMacroSection != null && port.ParentMacroSection.Instances.Any((FilterInstance instance) => instance.Ports.Contains(port)));
-				bool flag2 = port.ParentMacro.Variants.Any((MacrofilterVariant v) => v.Inputs.Any((MacrofilterVariantInput i) => i == port));
+				bool usedByInstance = port.ParentMacro.Variants.Any((MacrofilterVariant v) => v.Instances.Any((FilterInstance instance) => instance.Ports.Contains(port))) || (port.ParentMacroSection != null && port.ParentMacroSection.Instances.Any((FilterInstance instance) => instance.Ports.Contains(port)));
+				bool usedAsVariantInput = port.ParentMacro.Variants.Any((MacrofilterVariant v) => v.Inputs.Any((MacrofilterVariantInput i) => i == port));
 				// Only start port property variants have a parent to match; for other ports the
 				// null result matches no property.
-				bool flag3 = port.ParentMacro.StartPortProperties.Any((MacrofilterStartPortProperty p) => p == (port as MacrofilterVariantStartPortProperty)?.Parent);
-				bool flag4 = port.ParentMacro.Variants.Any((MacrofilterVariant v) => v.Outputs.Any((MacrofilterVariantOutput o) => o == port));
-				bool flag5 = port.ParentMacro.Variants.Any((MacrofilterVariant v) => v.EndPortProperties.Any((MacrofilterVariantEndPortProperty p) => p == port));
-				bool flag6 = port.ParentMacro.Registers.Any(delegate(MacrofilterRegister r)
+				bool usedAsStartProperty = port.ParentMacro.StartPortProperties.Any((MacrofilterStartPortProperty p) => p == (port as MacrofilterVariantStartPortProperty)?.Parent);
+				bool usedAsVariantOutput = port.ParentMacro.Variants.Any((MacrofilterVariant v) => v.Outputs.Any((MacrofilterVariantOutput o) => o == port));
+				bool usedAsEndProperty = port.ParentMacro.Variants.Any((MacrofilterVariant v) => v.EndPortProperties.Any((MacrofilterVariantEndPortProperty p) => p == port));
+				bool usedByRegister = port.ParentMacro.Registers.Any(delegate(MacrofilterRegister r)
 				{
 					if ((r.StartPort != null && ((VariantableStartPort)r.StartPort).Port == port) || (r.EndPort != null && r.EndPort.Variants.Any((VariantEndPort v) => v == port)) || MacrofilterInputsHelper.PortProperties(r).Any((MacrofilterStartPortProperty p) => port is MacrofilterVariantStartPortProperty && p.Equals((port as MacrofilterVariantStartPortProperty).Parent)))
 					{
@@ -193,7 +193,7 @@ namespace WelreVio.SearchEngine
 					}
 					return false;
 				});
-				return !(flag || flag2 || flag3 || flag5 || flag4 || flag6);
+				return !(usedByInstance || usedAsVariantInput || usedAsStartProperty || usedAsEndProperty || usedAsVariantOutput || usedByRegister);
 			}
 			return true;
 		}
