@@ -111,8 +111,8 @@ namespace ZENLEVIO.Controls
                 // click depends on.
                 foreach (ToolStripMenuItem item in DropDownItems.OfType<ToolStripMenuItem>())
                     item.Checked = false;
-                if (DropDownItems[(int)method] is ToolStripMenuItem item2)
-                    item2.Checked = true;
+                if (DropDownItems[(int)method] is ToolStripMenuItem selectedItem)
+                    selectedItem.Checked = true;
             }
         }
     }
