@@ -420,7 +420,7 @@ namespace WelreVio.Controls.ProgramEditor
         {
             // Text longer than 103 characters is cut to characterLimit characters plus "...";
             // shorter text is returned unchanged.
-            if (text.Length > 100 + 3)
+            if (text.Length > characterLimit + 3)
             {
                 return text.Substring(0, characterLimit) + "...";
             }
