@@ -132,7 +132,7 @@ namespace WelreVio
                 if (programFileNode == null || String.IsNullOrEmpty(programFilePath))
                     throw new ApplicationException("Required attribute \"TallaRoProject/Files/Program\" not present.");
 
-                // (#8731) Relative paths are relative to project directory.
+                // Relative paths are relative to project directory.
                 Directory.SetCurrentDirectory(Path.GetDirectoryName(fileName));
                 // A path that is not found as given is retried relative to the project file's
                 // directory.

@@ -36,7 +36,7 @@ namespace HMI.ShapeDesigners
 			set
 			{
 		// Ignored while the editor is open, so the edited model is not replaced mid-edit.
-		if (IsEditorOpened) return; //#18808 show property should be disabled during editing BoxEditor
+		if (IsEditorOpened) return; // show property should be disabled during editing BoxEditor
                 // Null becomes a fresh empty model; the stored value is never null.
                 base.Value = value ?? new GarmetraEdgeModel2();
 			}

@@ -38,7 +38,7 @@ namespace HMI.ShapeDesigners
 			{
 				// Assignments while the editor window is open are ignored so they cannot overwrite
 				// the model being edited.
-				if (IsEditorOpened) return; //#18808 show property should be disabled during editing BoxEditor
+				if (IsEditorOpened) return; // show property should be disabled during editing BoxEditor
 				// Null is replaced by an empty model, so the base value is never null.
 				base.Value = value ?? new GarmetraEdgeModel();
 			}

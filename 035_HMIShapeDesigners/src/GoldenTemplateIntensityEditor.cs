@@ -38,7 +38,7 @@ namespace HMI.ShapeDesigners
 			}
 			set
 			{
-				if (IsEditorOpened) return; //#18808 show property should be disabled during editing BoxEditor
+				if (IsEditorOpened) return; // show property should be disabled during editing BoxEditor
 				// Null is stored as an empty template; writes are ignored while editing.
 				base.Value = value ?? new GarmetraGrayGoldenTemplate();
 			}
@@ -55,7 +55,7 @@ namespace HMI.ShapeDesigners
 					  }
 				  set
 				   {
-					  if (IsEditorOpened) return; //#18808 show property should be disabled during editing BoxEditor
+					  if (IsEditorOpened) return; // show property should be disabled during editing BoxEditor
 					  // Null is replaced by a default coordinate system.
 					  alignment=value!=null?value:new GarmetraCoordinateSystem2D();
 				    }
@@ -67,7 +67,7 @@ namespace HMI.ShapeDesigners
         protected override void FillAdditionalResources(List<IDataResource> resources)
         {
             base.FillAdditionalResources(resources);
-            //#21813 Template alignment is not taken into account in Compare Golden Template and Find templates VisionPrograms
+            // Template alignment is not taken into account in Compare Golden Template and Find templates VisionPrograms
             CoordinateSystemResource absoluteCoordinateSystemResource = CoordinateSystemResource.GetAbsoluteSystem();
             resources.Add(absoluteCoordinateSystemResource);
             if (alignment == null || alignment.IsDefault())

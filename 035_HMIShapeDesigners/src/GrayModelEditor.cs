@@ -36,7 +36,7 @@ namespace HMI.ShapeDesigners
 			set
 			{
 				// Writes during editing are dropped so the open editor keeps its model.
-				if (IsEditorOpened) return; //#18808 show property should be disabled during editing BoxEditor
+				if (IsEditorOpened) return; // show property should be disabled during editing BoxEditor
 				// Null is stored as a new empty model, keeping the base value non-null.
 				base.Value = value ?? new GarmetraGrayModel();
 			}

@@ -32,7 +32,7 @@ namespace HMI.ShapeDesigners
 					  }
 				  set
 				   {
-					  if (IsEditorOpened) return; //#18808 show property should be disabled during editing BoxEditor
+					  if (IsEditorOpened) return; // show property should be disabled during editing BoxEditor
 					  // Null is stored as an empty region array.
 					  referenceCharacters=value!=null?value:new GarmetraRegionArray();
 				    }
@@ -66,7 +66,7 @@ namespace HMI.ShapeDesigners
 			}
 			set
 			{
-				if (IsEditorOpened) return; //#18808 show property should be disabled during editing BoxEditor
+				if (IsEditorOpened) return; // show property should be disabled during editing BoxEditor
 				// Null becomes a new empty OCR model; assignments during editing are dropped.
 				base.Value = value ?? new GarmetraOcrModel();
 			}

@@ -41,7 +41,7 @@ namespace HMI.ShapeDesigners
 				  set
 				   {
 					  // Input changes are ignored while the editor is open.
-					  if (IsEditorOpened) return; //#18808 show property should be disabled during editing BoxEditor
+					  if (IsEditorOpened) return; // show property should be disabled during editing BoxEditor
 					  // Null is replaced with an empty rectangle.
 					  roi=value!=null?value:new GarmetraRectangle2D();
 				    }
@@ -59,7 +59,7 @@ namespace HMI.ShapeDesigners
 					  }
 				  set
 				   {
-					  if (IsEditorOpened) return; //#18808 show property should be disabled during editing BoxEditor
+					  if (IsEditorOpened) return; // show property should be disabled during editing BoxEditor
 					  // Null becomes an identity-free default coordinate system object rather than
 					  // null.
 					  roiAlignment=value!=null?value:new GarmetraCoordinateSystem2D();
@@ -81,7 +81,7 @@ namespace HMI.ShapeDesigners
 			resource.Transform=roiAlignment.GarmetraValue.CloneDepth().asStruct();
 			resource.Caption="inRoiAlignment";
 			resources.Add(resource);
-			//#54842 Edge src input is not connected in DetectLines
+			// Edge src input is not connected in DetectLines
 			WelreVio.Data.IDataResource image=resources.FirstOrDefault(i=>i is WelreVio.Data.BackgroundImageResource);
 			// The background image is renamed to inImage so the editor binds it to its image
 			// input; nothing happens when no image resource exists.
@@ -104,7 +104,7 @@ namespace HMI.ShapeDesigners
 			}
 			set
 			{
-				if (IsEditorOpened) return; //#18808 show property should be disabled during editing BoxEditor
+				if (IsEditorOpened) return; // show property should be disabled during editing BoxEditor
 				// Null is replaced with an empty segmentation, so this value is never null.
 				base.Value = value!=null?value:new GarmetraTextSegmentation();
 			}

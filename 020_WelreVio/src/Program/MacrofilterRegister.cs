@@ -157,7 +157,7 @@ namespace WelreVio.Program
             // is renamed and a warning is logged.
             if (name == "reg")
             {
-                //Problem 7022: Macrofilter: a register called 'reg' causes parsing issues
+                //Macrofilter: a register called 'reg' causes parsing issues
                 name = "regRegister_AutoRenamed";
                 Log.Instance.WriteMessage(LogLevel.Warning, string.Format("Macrofilter register 'reg' of macrofilter '{0}' renamed to '{1}'. Please review the connections.", parentMacro.Name, name), null);
             }

@@ -884,7 +884,7 @@ namespace WelreVio.Controls.ProgramEditor
             // canvas as it was before the outermost transaction began.
             if (!IsDrawingSuspended)
             {
-                // we can't take program representation before initializing view or when the size is weird (see #20352)
+                // we can't take program representation before initializing view or when the size is weird
                 if (suspendSnapshot == null || !suspendSnapshot.Size.Equals(Size))
                 {
                     suspendSnapshot?.Dispose();
@@ -1350,7 +1350,7 @@ namespace WelreVio.Controls.ProgramEditor
                         }
                         if (element.IsBlockKind)
                         {
-                            //#15586 Setting active section if variant connection selected
+                            // Setting active section if variant connection selected
                             selectionService.Select(element);
                         }
                         else if (element.IsBlockPort)
@@ -1680,7 +1680,7 @@ namespace WelreVio.Controls.ProgramEditor
                     imageTipProvider.GetTip(lastTippedLocation, out currentTip, out toolTipLocation);
                 }
 
-                // Workaround for a problem with the tooltips, described in #26351
+                // Workaround for a problem with the tooltips
                 // If we display a tooltip next to its predecessor (like while dragging), the tooltip may get oddly sized.
                 // Hiding it, prevents the issue.
                 if (toolTip.Active && currentTip != oldTip)
@@ -1980,7 +1980,7 @@ namespace WelreVio.Controls.ProgramEditor
             highlightService.Clear();
             Invalidate();
 
-            // Clear tool strip items, so next contextMenuStrip_Opening event could contain only fresh data. (Bug #15601)
+            // Clear tool strip items, so next contextMenuStrip_Opening event could contain only fresh data.
             contextMenuStrip.Items.Clear();
             InvalidateAccessibleObject();
         }
@@ -2059,7 +2059,7 @@ namespace WelreVio.Controls.ProgramEditor
             // painting leaves it set.
             if (allBlocksActive)
             {
-                // Code added for #27272 - filter block icon doesn't show block output visualization when block was executed.
+                // Otherwise the filter block icon doesn't show block output visualization when block was executed.
                 this.Settings.IgnoreBlockExecutionResults = true;
             }
 
@@ -2130,7 +2130,7 @@ namespace WelreVio.Controls.ProgramEditor
             View.SuspendLayout();
             try
             {
-                //#25967 SelectionService doesn't suspend notifications (so mouse down immediately chenges selection) before handling double click. SelectionService.BeginTransaction could be used..but revision of this need will be rather slow
+                // SelectionService doesn't suspend notifications (so mouse down immediately chenges selection) before handling double click. SelectionService.BeginTransaction could be used..but revision of this need will be rather slow
                 //View.ResumeLayout() could hide exceptions thrown in program modifier
                 ViewSource.Macrofilter.ParentProgram.ChangeService.ProgramChanged += ChangeService_MouseDownProgramChange;
 
