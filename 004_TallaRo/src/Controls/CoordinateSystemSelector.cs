@@ -35,7 +35,7 @@ namespace TallaRo.Controls
 				{
 					var detailsText = GetSystemDetails(system);
 					var detailsSize = TextRenderer.MeasureText(e.Graphics, detailsText, infoFont, new Size(bounds.Width - (int)(28 * HighDPIHelper.RelativeDPI), 0), TextFormatFlags.EndEllipsis | TextFormatFlags.WordEllipsis);
-					var mainBounds = new Rectangle((int)(23 * HighDPIHelper.RelativeDPI), bounds.Top + bounds.Height / 2 - (int)(font.Height + detailsSize.Height) / 2, bounds.Width - (int)((23) * HighDPIHelper.RelativeDPI), font.Height);
+					var mainBounds = new Rectangle((int)(23 * HighDPIHelper.RelativeDPI), bounds.Top + bounds.Height / 2 - (font.Height + detailsSize.Height) / 2, bounds.Width - (int)((23) * HighDPIHelper.RelativeDPI), font.Height);
 					var detailsBounds = new Rectangle((int)(28 * HighDPIHelper.RelativeDPI), mainBounds.Bottom, detailsSize.Width, detailsSize.Height);
 
 					// Grid systems use a bold italic copy of the font; that copy is disposed
@@ -53,7 +53,7 @@ namespace TallaRo.Controls
 						var captionBounds = new Rectangle(mainBounds.X, bounds.Y, mainBounds.Width, bounds.Height);
 						TextRenderer.DrawText(e.Graphics, (obj as CoordinateSystemCollectionResource).Caption, sysFont, captionBounds, Color.Black, Color.Transparent, TextFormatFlags.EndEllipsis | TextFormatFlags.VerticalCenter | TextFormatFlags.PreserveGraphicsClipping | TextFormatFlags.PreserveGraphicsTranslateTransform);
 					}
-					if ((object)sysFont != (object)font)
+					if (sysFont != font)
 					{
 						sysFont.Dispose();
 					}
@@ -348,7 +348,7 @@ namespace TallaRo.Controls
 						{
 							SelectedItem = subobject;
 						};
-						(item as SystemMenuStripItem).DropDownItems.Add(subitem);
+						item.DropDownItems.Add(subitem);
 					}
 				}
 				// A collection row shows checked when the selected system is one of its members.

@@ -140,7 +140,7 @@ namespace TallaRo.Shapes
 			BeginPaint(e);
 			System.Drawing.Point location = Display.ShapeSpaceToView(Center, system);
 			float num = Radius * Display.Scale / Display.AdditionalAverageScale;
-			System.Drawing.Rectangle rect = System.Drawing.Rectangle.FromLTRB((int)((float)location.X - num * system.Scale), (int)((float)location.Y - num * system.Scale), (int)((float)location.X + num * system.Scale), (int)((float)location.Y + num * system.Scale));
+			System.Drawing.Rectangle rect = System.Drawing.Rectangle.FromLTRB((int)(location.X - num * system.Scale), (int)(location.Y - num * system.Scale), (int)(location.X + num * system.Scale), (int)(location.Y + num * system.Scale));
 			e.Graphics.DrawEllipse(pen, rect);
 			EndPaint(e);
 		}
@@ -285,7 +285,7 @@ namespace TallaRo.Shapes
 				int i = 0;
 				while (i < 4)
 				{
-					float start = ((IAxisShape)this).Length * (float)i / 4f;
+					float start = ((IAxisShape)this).Length * i / 4f;
 					yield return new AxisSegment(((IAxisShape)this).GetPointAt(start), start, ((IAxisShape)this).Length / 8f);
 					i = i + 1;
 				}

@@ -29,7 +29,7 @@ namespace TallaRo.Shapes
         {
             get
             {
-                return (IShape)axis;
+                return axis;
             }
             set
             {
@@ -333,7 +333,7 @@ namespace TallaRo.Shapes
         {
             get
             {
-                yield return (IShape)axis;
+                yield return axis;
             }
         }
 

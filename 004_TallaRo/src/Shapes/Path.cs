@@ -103,7 +103,7 @@ namespace TallaRo.Shapes
 			var matchingShapePoints = points.ToArray();
 			matchingShapePoints = Display.ShapeSpaceToView(matchingShapePoints);
 			for (int i = 0; i < matchingShapePoints.Length; ++i)
-				if (!viewRect.Contains((PointF)matchingShapePoints[i]))
+				if (!viewRect.Contains(matchingShapePoints[i]))
 					return false;
 			return true;
 		}

@@ -201,7 +201,7 @@ namespace TallaRo.Data.Dialogs {
             Image globalImg = null;
 
             try {
-              float imageRectHeight = BackgroundImage.Calculated ? image.Height * ((float)MiniatureWidth / (float)image.Width) : Resources.missing_resource.Height * HighDPIHelper.RelativeDPI;
+              float imageRectHeight = BackgroundImage.Calculated ? image.Height * (MiniatureWidth / (float)image.Width) : Resources.missing_resource.Height * HighDPIHelper.RelativeDPI;
               float imageRectWidth = BackgroundImage.Calculated ? MiniatureWidth : Resources.missing_resource.Width * HighDPIHelper.RelativeDPI;
               // Centres the drawn picture in the square thumbnail. A calculated picture fills the
               // full width, and its height keeps the aspect ratio; with MiniatureWidth 50 and a

@@ -20,7 +20,7 @@ namespace TallaRo.Data.Dialogs
             {
                 BravaRexKit.AVL.LoadImage(path, false, image);
                 // Pixels brighter than 128 become part of the region.
-                BravaRexKit.AVL.ThresholdToRegion(image, (BravaRex.NullableRef<BravaRex.Region>)null, 128.0f, null, 0.0f, region);
+                BravaRexKit.AVL.ThresholdToRegion(image, null, 128.0f, null, 0.0f, region);
             }
         }
 

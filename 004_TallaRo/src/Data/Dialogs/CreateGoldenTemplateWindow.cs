@@ -655,13 +655,13 @@ namespace TallaRo.Data.Dialogs
 			selectedRectangle = new FilledRect(canvas, fillBrush);
 			Garmetra.Struct model_struct = model.asStruct();
 
-			if (((Garmetra.Data)model_struct).TypeName == "GrayGoldenTemplate")
+			if (model_struct.TypeName == "GrayGoldenTemplate")
 			{
 				this.ModelType = ModelType.GrayModel;
 				Garmetra.Struct position_struct = model.asStruct()["GoldenImagePosition"].asStruct();
 				selectedRectangle.Import(position_struct);
 			}
-			else if (((Garmetra.Data)model_struct).TypeName == "EdgeGoldenTemplate")
+			else if (model_struct.TypeName == "EdgeGoldenTemplate")
 			{
 				this.ModelType = ModelType.EdgeModel;
 				Garmetra.Struct position_struct = model.asStruct()["GoldenImagePosition"].asStruct();
@@ -700,7 +700,7 @@ namespace TallaRo.Data.Dialogs
 					okButton.Enabled = false;
 				}
 			}
-			return base.ShowDialog((IWin32Window)owner);
+			return base.ShowDialog(owner);
 		}
 
 		/// <summary>

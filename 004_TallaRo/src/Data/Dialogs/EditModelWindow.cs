@@ -270,7 +270,7 @@ namespace TallaRo.Data.Dialogs
         {
             get
             {
-                return Convert.ToRegion((Garmetra.Data)_modelManager.Parameters.RegionData, true);
+                return Convert.ToRegion(_modelManager.Parameters.RegionData, true);
             }
             set
             {

@@ -588,7 +588,7 @@ namespace TallaRo.Data.Dialogs
             set
             {
                 // A stored null always counts as a change, even when the new value is also null.
-                if ((object)_parameters.ImageData == null || !((Garmetra.Data)_parameters.ImageData).Equals((Garmetra.Data)value))
+                if (_parameters.ImageData == null || !_parameters.ImageData.Equals(value))
                 {
                     _parameters.ImageData = value;
                     OnImageDataChanged();
@@ -604,7 +604,7 @@ namespace TallaRo.Data.Dialogs
             get { return _parameters.RegionData; }
             set
             {
-                if ((object)_parameters.RegionData == null || !((Garmetra.Data)_parameters.RegionData).Equals((Garmetra.Data)value))
+                if (_parameters.RegionData == null || !_parameters.RegionData.Equals(value))
                 {
                     _parameters.RegionData = value;
                     OnRegionDataChanged();

@@ -141,7 +141,7 @@ namespace TallaRo.Data.Dialogs
       var parameters = _modelManager.Parameters;
       // Unwraps field 1 of the struct and then its union value. This is computed for every port,
       // including the optional maximum pyramid level, which is re-parsed below.
-      Garmetra.Data prop = ((Garmetra.Data)e.Value).asStruct()[1].asUnion().Value;
+      Garmetra.Data prop = e.Value.asStruct()[1].asUnion().Value;
       switch (e.PortName)
       {
         case MinPyramidLevelName:
@@ -151,7 +151,7 @@ namespace TallaRo.Data.Dialogs
           // The maximum pyramid level is rebuilt as an "Integer*" optional type so that a cleared
           // value can be detected as nil and stored as null.
           Garmetra.Data maxPyramidLevel = Garmetra.Type.CreateDataFromRValue(Garmetra.Type.Env.GetType("Integer*"), e.Value);
-          parameters.MaxPyramidLevel = maxPyramidLevel.asOptional().IsNil ? (int?)null : maxPyramidLevel.asOptional().Value.asInt().Value;
+          parameters.MaxPyramidLevel = maxPyramidLevel.asOptional().IsNil ? null : maxPyramidLevel.asOptional().Value.asInt().Value;
           break;
         case EdgeMagnitudeThresholdName:
           parameters.EdgeMagnitudeThreshold = prop.asReal().Value;
@@ -324,7 +324,7 @@ namespace TallaRo.Data.Dialogs
     {
       properties.MinPyramidLevel.asInt().Value = parameters.MinPyramidLevel;
       properties.MaxPyramidLevel.asOptional().Value =
-        parameters.MaxPyramidLevel != null ? (Garmetra.Data)new Int(parameters.MaxPyramidLevel.Value) : (Garmetra.Data)new Garmetra.Null();
+        parameters.MaxPyramidLevel != null ? new Int(parameters.MaxPyramidLevel.Value) : new Garmetra.Null();
       properties.EdgeMagnitudeThreshold.asFloat().Value = parameters.EdgeMagnitudeThreshold;
       properties.EdgeHysteresis.asFloat().Value = parameters.EdgeHysteresis;
       properties.MinAngle.asFloat().Value = parameters.MinAngle;

@@ -1362,7 +1362,7 @@ namespace TallaRo.Data.Dialogs.CalibrationV2
 
                                 // Only labeled-grid mode ties a grid to an element, using the
                                 // index of the first transform-set element.
-                                grid.ElementID = (xmlMode == TransformEstimationMode.LabeledGrid) ? (int?)index : null;
+                                grid.ElementID = (xmlMode == TransformEstimationMode.LabeledGrid) ? index : null;
                             }
                         }
                         else

@@ -260,7 +260,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning
                 // The pen is centred on the rectangle edge, so only about half its width shows
                 // inside the canvas. At 100% scaling that is roughly 7 of the 14 pixels.
                 using (var pen = new Pen(currentElementStats.Predicted == true ? Color.Green : Color.Red,
-                    (float) HighDPIHelper.Rescale(14)))
+                    HighDPIHelper.Rescale(14)))
                 {
                     paintEventArgs.Graphics.DrawRectangle(pen, 0,0, canvas.Width, canvas.Height);
                 }

@@ -122,7 +122,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning
 
             // Channels become floats with alpha fixed at 255, so a new class is always fully
             // opaque.
-            newClass.Color = new Pixel((float) newColor.R, (float) newColor.G, (float) newColor.B, 255f);
+            newClass.Color = new Pixel(newColor.R, newColor.G, newColor.B, 255f);
 
             // generate default name
             string suffix = "";

@@ -268,8 +268,8 @@ namespace TallaRo.Data.Dialogs.DeepLearning
             rightSplitContainer.SplitterDistance = HighDPIHelper.Rescale(315);
 
             // Button images are scaled for the current DPI.
-            trainButton.Image = (System.Drawing.Image)HighDPIHelper.ScaleImage(Properties.Resources.training_start_small);
-            resumeButton.Image = (System.Drawing.Image)HighDPIHelper.ScaleImage(Properties.Resources.training_resume_small);
+            trainButton.Image = HighDPIHelper.ScaleImage(Properties.Resources.training_start_small);
+            resumeButton.Image = HighDPIHelper.ScaleImage(Properties.Resources.training_resume_small);
 
             // Hints column hidden to save width.
             modelProperties.HideColumn(ColumnName.Tip);

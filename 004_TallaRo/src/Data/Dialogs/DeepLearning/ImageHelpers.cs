@@ -25,7 +25,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning
             scaleY = 1;
             if (source.Width > maxWidth)
             {
-                var scale = (float)maxWidth / (float)source.Width;
+                var scale = maxWidth / (float)source.Width;
                 var newHeight = source.Height * scale;
                 float newWidth = maxWidth;
 
@@ -398,7 +398,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning
 
                 using (var colorHeatmap = new BravaRex.Heatmap(t, (int)min, (int)med, (int)max))
                 {
-                    BravaRexKit.AVL.VisualizeHeatmap(origin, colorHeatmap, BravaRex.ColorPalette.HeatColors, (float?)10, false, true, resultHeatmap);
+                    BravaRexKit.AVL.VisualizeHeatmap(origin, colorHeatmap, BravaRex.ColorPalette.HeatColors, 10, false, true, resultHeatmap);
                     // A grayscale origin is expanded to three channels first, because the blend
                     // needs images of equal depth.
                     if (origin.Depth == resultHeatmap.Depth)

@@ -75,7 +75,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning
 		/// The results shapes are shown only on the Results tab with the plain Results view. The
 		/// contours view paints outlines in Canvas_Paint instead.
 		/// </summary>
-		bool IsResultVisible { get { return (ResultsType)resultsSelector.Value == ResultsType.Results && CurrentTab == Tab.Results; } }
+		bool IsResultVisible { get { return resultsSelector.Value == ResultsType.Results && CurrentTab == Tab.Results; } }
 
 		public InstanceSegmentationEditor()
 		{
@@ -158,7 +158,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning
 			instanceSelectorTool.ContextMenuOpenedOnInstance += InstanceSelectorTool_ContextMenuOpenedOnInstance;
 			instanceSelectorButton.Location = editToolButton.Location;
 			instanceSelectorButton.Size = editToolButton.Size;
-			instanceSelectorButton.Image = (Image)Resources.Arrow.ScaleImage();
+			instanceSelectorButton.Image = Resources.Arrow.ScaleImage();
 			instanceSelectorButton.Tool = instanceSelectorTool;
 			InitToolButton(instanceSelectorButton);
 			toolsPanel.Controls.Add(instanceSelectorButton);
@@ -170,7 +170,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning
 			resultsSelectorTool.InstanceSelected += ResultsSelectorTool_InstanceSelected;
 			resultsSelectorButton.Location = editToolButton.Location;
 			resultsSelectorButton.Size = editToolButton.Size;
-			resultsSelectorButton.Image = (Image)Resources.Arrow.ScaleImage();
+			resultsSelectorButton.Image = Resources.Arrow.ScaleImage();
 			resultsSelectorButton.Tool = resultsSelectorTool;
 			InitToolButton(resultsSelectorButton);
 			toolsPanel.Controls.Add(resultsSelectorButton);

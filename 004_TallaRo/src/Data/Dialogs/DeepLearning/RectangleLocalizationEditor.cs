@@ -87,7 +87,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning
           // The score label is pinned to the top-left corner of the axis-aligned bounding box, so
           // it stays at the visual top-left even when the rectangle is rotated.
           AVL.RectangleBoundingBox(RectangleObject.Rectangle, out var bbox);
-          var textPosition = Display.ShapeSpaceToView(new PointF((float)bbox.X, (float)bbox.Y));
+          var textPosition = Display.ShapeSpaceToView(new PointF(bbox.X, bbox.Y));
           // Score is already multiplied by 100 when the predicted shape is built, so 0.873 shows
           // as "87.30%". A null score means no label is drawn at all.
           var text = Score?.ToString("F2", CultureInfo.InvariantCulture);

@@ -112,9 +112,9 @@ namespace TallaRo.Data.Dialogs.DeepLearning
       {
         // Clamps zoom to 0.01..10 and disables whichever button could not move it further, so the
         // buttons never show an action that would do nothing.
-        this.zoom = Math.Max((float) this.minZoom, Math.Min((float) this.maxZoom, value));
-        this.zoomInButton.Enabled = (double) this.zoom < (double) this.maxZoom;
-        this.zoomOutButton.Enabled = (double) this.zoom > (double) this.minZoom;
+        this.zoom = Math.Max(minZoom, Math.Min(maxZoom, value));
+        this.zoomInButton.Enabled = zoom < (double) this.maxZoom;
+        this.zoomOutButton.Enabled = zoom > (double) this.minZoom;
       }
     }
 
@@ -177,7 +177,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning
     {
       if (this.ThresholdChanged == null)
         return;
-      this.ThresholdChanged((object) this, new ThresholdChangedArgs(this.Histogram1.Threshold, this.Histogram2.Threshold));
+      this.ThresholdChanged(this, new ThresholdChangedArgs(this.Histogram1.Threshold, this.Histogram2.Threshold));
     }
 
     private void ZoomInButton_Click(object sender, EventArgs e)
@@ -223,32 +223,32 @@ namespace TallaRo.Data.Dialogs.DeepLearning
       this.thresholdSelector.Dock = DockStyle.Fill;
       this.toolStripContainer.Name = "toolStripContainer";
       this.toolStripContainer.Dock = DockStyle.Left;
-      this.toolStripContainer.LeftToolStripPanel.Controls.Add((Control) this.toolStrip);
+      this.toolStripContainer.LeftToolStripPanel.Controls.Add(toolStrip);
       this.toolStripContainer.AutoSize = true;
       this.toolStrip.Name = "toolStrip";
       this.toolStrip.GripStyle = ToolStripGripStyle.Hidden;
       this.toolStrip.ImageScalingSize = new Size(HighDPIHelper.Rescale(16), HighDPIHelper.Rescale(16));
-      this.toolStrip.Items.Add((ToolStripItem) this.zoomInButton);
-      this.toolStrip.Items.Add((ToolStripItem) this.zoomOutButton);
-      this.toolStrip.Items.Add((ToolStripItem) this.cumulativeButton);
+      this.toolStrip.Items.Add(zoomInButton);
+      this.toolStrip.Items.Add(zoomOutButton);
+      this.toolStrip.Items.Add(cumulativeButton);
       this.zoomInButton.Name = "zoomInButton";
       this.zoomInButton.ToolTipText = "Zooms in the current view";
-      this.zoomInButton.Image = (Image) Properties.Resources.zoomInIcon;
+      this.zoomInButton.Image = Properties.Resources.zoomInIcon;
       this.zoomInButton.Click += new EventHandler(this.ZoomInButton_Click);
       this.zoomOutButton.Name = "zoomOutButton";
       this.zoomOutButton.ToolTipText = "Zooms out the current view";
-      this.zoomOutButton.Image = (Image) Properties.Resources.zoomOutIcon;
+      this.zoomOutButton.Image = Properties.Resources.zoomOutIcon;
       this.zoomOutButton.Click += new EventHandler(this.ZoomOutButton_Click);
       this.cumulativeButton.Name = "cumulativeButton";
       this.cumulativeButton.ToolTipText = "Cumulative histogram";
-      this.cumulativeButton.Image = (Image) Properties.Resources.cumulativeHistogram;
+      this.cumulativeButton.Image = Properties.Resources.cumulativeHistogram;
       this.cumulativeButton.CheckOnClick = true;
       this.cumulativeButton.CheckedChanged += new EventHandler(this.CumulativeButton_CheckedChanged);
       this.AutoScaleDimensions = new SizeF(6f, 13f);
       this.AutoScaleMode = AutoScaleMode.Font;
       this.Name = "ThresholdSelectorControl";
-      this.Controls.Add((Control) this.thresholdSelector);
-      this.Controls.Add((Control) this.toolStripContainer);
+      this.Controls.Add(thresholdSelector);
+      this.Controls.Add(toolStripContainer);
       this.toolStripContainer.ResumeLayout(false);
       this.toolStripContainer.PerformLayout();
       this.ResumeLayout(false);
@@ -276,7 +276,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning
         }
         set
         {
-          this.threshold = Math.Max(0.0f, Math.Min((float) byte.MaxValue, value));
+          this.threshold = Math.Max(0.0f, Math.Min(byte.MaxValue, value));
         }
       }
 
@@ -296,11 +296,11 @@ namespace TallaRo.Data.Dialogs.DeepLearning
           this.DisabledPen?.Dispose();
           this.BorderPen?.Dispose();
           this.color = value;
-          this.Brush = (Brush) new SolidBrush(Color.FromArgb(128, this.color));
-          this.HandleBrush = (Brush) new SolidBrush(this.color);
+          this.Brush = new SolidBrush(Color.FromArgb(128, this.color));
+          this.HandleBrush = new SolidBrush(this.color);
           // GetBrightness returns a value from 0 to 1, so these gray components are always 0 or 1
           // once cast to int.
-          this.DisabledBrush = (Brush) new SolidBrush(Color.FromArgb(128, (int) this.color.GetBrightness(), (int) this.color.GetBrightness(), (int) this.color.GetBrightness()));
+          this.DisabledBrush = new SolidBrush(Color.FromArgb(128, (int)this.color.GetBrightness(), (int)this.color.GetBrightness(), (int)this.color.GetBrightness()));
           float num = 2f * HighDPIHelper.RelativeDPI;
           this.Pen = new Pen(this.color, num);
           this.DisabledPen = new Pen(Color.FromArgb((int) this.color.GetBrightness(), (int) this.color.GetBrightness(), (int) this.color.GetBrightness()), num);
@@ -340,12 +340,12 @@ namespace TallaRo.Data.Dialogs.DeepLearning
         this.Pen?.Dispose();
         this.DisabledPen?.Dispose();
         this.BorderPen?.Dispose();
-        this.Brush = (Brush) null;
-        this.HandleBrush = (Brush) null;
-        this.DisabledBrush = (Brush) null;
-        this.Pen = (Pen) null;
-        this.DisabledPen = (Pen) null;
-        this.BorderPen = (Pen) null;
+        this.Brush = null;
+        this.HandleBrush = null;
+        this.DisabledBrush = null;
+        this.Pen = null;
+        this.DisabledPen = null;
+        this.BorderPen = null;
       }
     }
 
@@ -356,11 +356,11 @@ namespace TallaRo.Data.Dialogs.DeepLearning
     private class ThresholdSelector : UserControl
     {
       private readonly Brush textBrush = Brushes.Black;
-      private readonly Brush textBackgroundBrush = (Brush) new SolidBrush(Color.FromArgb(192, Color.LightGray));
-      private readonly Brush notSelectedBrush = (Brush) new SolidBrush(Color.FromArgb((int) byte.MaxValue, 245, 245, 220));
-      private readonly Brush selectedBrush = (Brush) new SolidBrush(Color.FromArgb(128, Color.White));
-      private readonly Brush uncertainBrush = (Brush) new SolidBrush(Color.FromArgb(128, (int) byte.MaxValue, (int) byte.MaxValue, 0));
-      private readonly Brush highlightedBrush = (Brush) new SolidBrush(Color.FromArgb(64, Color.White));
+      private readonly Brush textBackgroundBrush = new SolidBrush(Color.FromArgb(192, Color.LightGray));
+      private readonly Brush notSelectedBrush = new SolidBrush(Color.FromArgb(byte.MaxValue, 245, 245, 220));
+      private readonly Brush selectedBrush = new SolidBrush(Color.FromArgb(128, Color.White));
+      private readonly Brush uncertainBrush = new SolidBrush(Color.FromArgb(128, byte.MaxValue, byte.MaxValue, 0));
+      private readonly Brush highlightedBrush = new SolidBrush(Color.FromArgb(64, Color.White));
       private static readonly int lineGrabRadius = HighDPIHelper.Rescale(10);
       private static readonly int thresholdHandleWidth = HighDPIHelper.Rescale(Properties.Resources.thresholdHandleLower.Width);
       private Rectangle contentRectangle;
@@ -384,8 +384,8 @@ namespace TallaRo.Data.Dialogs.DeepLearning
         this.menuItemToggleCumulative.CheckOnClick = true;
         this.menuItemToggleCumulative.Click += new EventHandler(this.MenuItemToggleCumulativeOnClick);
         this.contextMenu = new ContextMenuStrip();
-        this.contextMenu.Items.Add((ToolStripItem) this.menuItemEditValue);
-        this.contextMenu.Items.Add((ToolStripItem) this.menuItemToggleCumulative);
+        this.contextMenu.Items.Add(menuItemEditValue);
+        this.contextMenu.Items.Add(menuItemToggleCumulative);
         this.ContextMenuStrip = this.contextMenu;
         this.maxHistogramValue = 0;
         this.Retranslate();
@@ -473,18 +473,18 @@ namespace TallaRo.Data.Dialogs.DeepLearning
         graphics.DrawString(s2, this.Font, this.textBrush, (PointF) rectangle2.Location);
         string minimumText = this.parent.VisibleMinimum.ToString("N2");
         Size minimumSize = TextRenderer.MeasureText(minimumText, this.Font);
-        PointF minimumLocation = new PointF((float) this.contentRectangle.Left, (float) (this.Height - minimumSize.Height));
+        PointF minimumLocation = new PointF(contentRectangle.Left, this.Height - minimumSize.Height);
         graphics.DrawString(minimumText, this.Font, this.textBrush, minimumLocation);
         string maximumText = this.parent.VisibleMaximum.ToString("N2");
         Size maximumSize = TextRenderer.MeasureText(maximumText, this.Font);
-        PointF maximumLocation = new PointF((float) (this.contentRectangle.Right - maximumSize.Width), (float) (this.Height - maximumSize.Height));
+        PointF maximumLocation = new PointF(this.contentRectangle.Right - maximumSize.Width, this.Height - maximumSize.Height);
         graphics.DrawString(maximumText, this.Font, this.textBrush, maximumLocation);
         string maxCountText = this.maxHistogramValue.ToString();
-        PointF maxCountLocation = new PointF(0.0f, (float) this.contentRectangle.Top);
+        PointF maxCountLocation = new PointF(0.0f, contentRectangle.Top);
         graphics.DrawString(maxCountText, this.Font, this.textBrush, maxCountLocation);
         string zeroText = "0";
         Size zeroSize = TextRenderer.MeasureText(zeroText, this.Font);
-        PointF zeroLocation = new PointF((float) (this.contentRectangle.Left - zeroSize.Width), (float) (this.contentRectangle.Bottom - zeroSize.Height));
+        PointF zeroLocation = new PointF(this.contentRectangle.Left - zeroSize.Width, this.contentRectangle.Bottom - zeroSize.Height);
         graphics.DrawString(zeroText, this.Font, this.textBrush, zeroLocation);
       }
 
@@ -568,7 +568,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning
           image = this.Enabled ? Properties.Resources.thresholdHandleUpper : Properties.Resources.thresholdHandleUpperOff;
         int x = this.ThresholdToPixel(histogram.Threshold) - HighDPIHelper.Rescale(image.Width) / 2;
         int y = histogram.HandleIsDown ? this.contentRectangle.Bottom - HighDPIHelper.Rescale(image.Height) : this.contentRectangle.Top;
-        g.DrawImage(image, new RectangleF((float) x, (float) y, (float) HighDPIHelper.Rescale(image.Width), (float) HighDPIHelper.Rescale(image.Height)));
+        g.DrawImage(image, new RectangleF(x, y, HighDPIHelper.Rescale(image.Width), HighDPIHelper.Rescale(image.Height)));
       }
 
       private int ThresholdToPixel(float threshold)
@@ -577,7 +577,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning
         float num = Math.Max(this.parent.VisibleMaximum - this.parent.VisibleMinimum, 0.0001f);
         // Clamps the result to the content area, so values outside the visible range are drawn at
         // its edges.
-        return (int) Math.Max((float) this.contentRectangle.Left, Math.Min((float) this.contentRectangle.Right, (threshold - this.parent.VisibleMinimum) * this.contentRectangle.Width / num + this.contentRectangle.Left));
+        return (int) Math.Max(contentRectangle.Left, Math.Min(contentRectangle.Right, (threshold - this.parent.VisibleMinimum) * this.contentRectangle.Width / num + this.contentRectangle.Left));
       }
 
       private float PixelToThreshold(int x)
@@ -677,7 +677,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning
         base.OnMouseUp(e);
         if (this.draggedHistogram != null)
         {
-          this.draggedHistogram = (ThresholdSelectorControl.Histogram) null;
+          this.draggedHistogram = null;
           this.Cursor = this.DefaultCursor;
           this.parent.OnThresholdChanged();
         }
@@ -693,7 +693,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning
         base.OnMouseWheel(e);
         // One standard wheel notch (Delta equal to MouseWheelScrollDelta) is one zoom step,
         // centered on the value under the pointer.
-        this.parent.PerformZoom((float) e.Delta / (float) SystemInformation.MouseWheelScrollDelta, this.PixelToThreshold(e.X));
+        this.parent.PerformZoom(e.Delta / (float) SystemInformation.MouseWheelScrollDelta, this.PixelToThreshold(e.X));
         this.Invalidate();
       }
 
@@ -709,7 +709,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning
         {
           MessageBoxParameters parameters = new MessageBoxParameters()
           {
-            Owner = (IWin32Window) this,
+            Owner = this,
             Title = Translator.Tr("Deep Learning Editor"),
             Header = Translator.Tr("Enter new threshold value"),
             InputText = s,
@@ -732,7 +732,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning
               flag = true;
             }
             else
-              ZENLEVIO.Forms.MessageBox.Show((IWin32Window) this, Translator.Tr("Deep Learning Editor"), Translator.Tr("Invalid value"), string.Format(Translator.Tr("{0} is not a valid floating point value."), (object) s), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+              ZENLEVIO.Forms.MessageBox.Show(this, Translator.Tr("Deep Learning Editor"), Translator.Tr("Invalid value"), string.Format(Translator.Tr("{0} is not a valid floating point value."), s), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
           }
           else
             flag = true;

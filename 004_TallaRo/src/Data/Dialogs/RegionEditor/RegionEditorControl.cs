@@ -1214,8 +1214,8 @@ namespace TallaRo.Data.Dialogs.RegionEditor
                 {
                     // The preview is capped at 65535 on each side, and the boxes are then
                     // rewritten to show the capped value.
-                    panTool.SizePreview = new RectangleF(0, 0, Math.Min((int)ushort.MaxValue, width),
-                    Math.Min((int)ushort.MaxValue, height));
+                    panTool.SizePreview = new RectangleF(0, 0, Math.Min(ushort.MaxValue, width),
+                    Math.Min(ushort.MaxValue, height));
                     canvas.Invalidate();
                     canvas.Update();
                 }

@@ -502,7 +502,7 @@ namespace TallaRo.Data.Dialogs.TMEditor
 
             if (this._lastRegionData != null)
             {
-                this.Parameters.RegionData = (Garmetra.Struct)this._lastRegionData;
+                this.Parameters.RegionData = _lastRegionData;
             }
         }
 
@@ -748,7 +748,7 @@ namespace TallaRo.Data.Dialogs.TMEditor
             // labelProgress
             // 
             this.labelProgress.AutoSize = true;
-            this.labelProgress.Font = new Font("Microsoft Sans Serif", 14F, FontStyle.Regular, GraphicsUnit.Point, (Byte)(238));
+            this.labelProgress.Font = new Font("Microsoft Sans Serif", 14F, FontStyle.Regular, GraphicsUnit.Point, 238);
             this.labelProgress.Location = new Point(142, 3);
             this.labelProgress.Name = "labelProgress";
             this.labelProgress.Size = new Size(35, 24);

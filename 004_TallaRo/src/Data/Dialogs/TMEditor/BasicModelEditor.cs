@@ -32,10 +32,10 @@ namespace TallaRo.Data.Dialogs.TMEditor
         {
             InitializeComponent();
 
-            this.editTool.Image = (Image)HighDPIHelper.ScaleImage(Data.Dialogs.Properties.Resources.Arrow);
-            this.zoomToolButton.Image = (Image)HighDPIHelper.ScaleImage(Data.Dialogs.Properties.Resources.view_zoom);
-            this.rectToolButton.Image = (Image)HighDPIHelper.ScaleImage(Data.Dialogs.Properties.Resources.Rectangle);
-            this.panToolButton.Image = (Image)HighDPIHelper.ScaleImage(Data.Dialogs.Properties.Resources.openedHand);
+            this.editTool.Image = HighDPIHelper.ScaleImage(Data.Dialogs.Properties.Resources.Arrow);
+            this.zoomToolButton.Image = HighDPIHelper.ScaleImage(Data.Dialogs.Properties.Resources.view_zoom);
+            this.rectToolButton.Image = HighDPIHelper.ScaleImage(Data.Dialogs.Properties.Resources.Rectangle);
+            this.panToolButton.Image = HighDPIHelper.ScaleImage(Data.Dialogs.Properties.Resources.openedHand);
             this.toolStrip.ImageScalingSize = HighDPIHelper.Rescale(new Size(16, 16));
 
             _active = false;

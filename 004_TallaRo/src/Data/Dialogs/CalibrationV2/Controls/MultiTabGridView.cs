@@ -285,7 +285,7 @@ namespace TallaRo.Data.Dialogs.CalibrationV2.Controls
                 point = new GridPoint
                 {
                     ImagePoint = new Point2D(ix.Value, iy.Value),
-                    WorldPoint = wx.HasValue ? new Point2D(wx.Value, wy.Value) : (Point2D?)null
+                    WorldPoint = wx.HasValue ? new Point2D(wx.Value, wy.Value) : null
                 };
                 return true;
             }

@@ -401,8 +401,8 @@ namespace TallaRo.Data.Dialogs.CalibrationV2.Pages
 					case SpatialMapGenerator.PixelsOutputConfiguration pixelsCfg:
 					{
 						this.usePixels.Checked = true;
-						this.imageWidth.Value = (decimal) pixelsCfg.OutputWidth;
-						this.imageHeight.Value = (decimal) pixelsCfg.OutputHeight;
+						this.imageWidth.Value = pixelsCfg.OutputWidth;
+						this.imageHeight.Value = pixelsCfg.OutputHeight;
 						this.imageScale.Value = (decimal) pixelsCfg.WorldScale;
 						this.imageCenter.Value = pixelsCfg.CenterPoint;
 						break;

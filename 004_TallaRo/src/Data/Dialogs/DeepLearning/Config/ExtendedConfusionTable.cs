@@ -49,7 +49,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config
                     return null;
                 }
 
-                return ((float?) FalsePositive)/NFPR_Denominator_FPSum;
+                return FalsePositive / NFPR_Denominator_FPSum;
             }
         } 
 

@@ -565,7 +565,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config
 					statistics.Threshold = Threshold;
 					ComputeConfusionTable(positive, negative, Threshold, statistics.ConfusionTable);
 
-					element.Score = (float?)ComputeElementScore(statistics.ConfusionTable.ConfusionTable);
+					element.Score = ComputeElementScore(statistics.ConfusionTable.ConfusionTable);
 				}
 			}
 
@@ -706,7 +706,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config
 			// and closes the ROC curve.
 			while (Th <= 256)
 			{
-				float t = (float)Th;
+				float t = Th;
 				var table = new ExtendedConfusionTable();
 				// These sums do not depend on Th, but they are recomputed on each of the 257
 				// passes.
@@ -1074,7 +1074,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config
 			if (BestThresholdTest != null)
 				Threshold = (int)BestThresholdTest;
 			else
-				Threshold = (int)(BestThresholdAll ?? 128);
+				Threshold = BestThresholdAll ?? 128;
 			UpdateCommonConfusionTable();
 			UpdateScores();
 			Controller.UpdateAlgorithmSpecificSettings();

@@ -209,7 +209,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config
                 int deepestMapLevel = featureMapLevels.Max();
                 return (int)(2.0 * Math.Pow(2, deepestMapLevel) * (int)Math.Pow(2.0, this.Preprocessing.Downsample));
             }
-            return this.PatchSize * (int)Math.Pow(2.0, (double)this.Preprocessing.Downsample);
+            return this.PatchSize * (int)Math.Pow(2.0, Preprocessing.Downsample);
         }
 
         /// <summary>

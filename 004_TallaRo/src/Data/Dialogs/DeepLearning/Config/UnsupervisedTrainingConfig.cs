@@ -170,11 +170,11 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config {
 			root.AppendChild(newChild: xmlNode);
 			// The fixed defaults are sent, not the current T1 and T2. The first two match the
 			// property initializers.
-			xmlNode.AddNode("T1", value: (int)98);
-			xmlNode.AddNode("T2", value: (int)158);
-			xmlNode.AddNode("HeatMapMinimum", value: (int)0);
-			xmlNode.AddNode("HeatMapMiddle", value: (int)127);
-			xmlNode.AddNode("HeatMapMaximum", value: (int)255);
+			xmlNode.AddNode("T1", value: 98);
+			xmlNode.AddNode("T2", value: 158);
+			xmlNode.AddNode("HeatMapMinimum", value: 0);
+			xmlNode.AddNode("HeatMapMiddle", value: 127);
+			xmlNode.AddNode("HeatMapMaximum", value: 255);
 		}
 
 		protected virtual void SerializeAlgorithmSettings(XmlElement root) {

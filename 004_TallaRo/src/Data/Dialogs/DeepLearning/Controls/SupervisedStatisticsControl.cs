@@ -118,7 +118,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Controls
                 // so 0 or negative input is raised to 1. The graph still receives the unclamped
                 // value.
                 thresholdSelector.Value = Math.Max(1, value);
-                rocGraph1.SelectThreshold((float)value);
+                rocGraph1.SelectThreshold(value);
             }
             finally
             {

@@ -74,7 +74,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Reports
       if (!value.HasValue)
         ret = "-";
       else {
-        ret = FToS((double?)value);
+        ret = FToS(value);
         if (usePercentageScore)
           ret += "%";
       }

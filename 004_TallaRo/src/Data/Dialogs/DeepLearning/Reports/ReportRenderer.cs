@@ -88,7 +88,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Reports
           return;
         }
         Interlocked.Increment(ref done);
-        progress?.Invoke((float)done / (float)(2 * config.Elements.Count));
+        progress?.Invoke(done / (float)(2 * config.Elements.Count));
       });
 
       // Cancel returns false and leaves files already written in the data folder.

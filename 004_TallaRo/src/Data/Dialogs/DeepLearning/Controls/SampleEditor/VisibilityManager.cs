@@ -68,7 +68,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Controls.SampleEditor {
             if (negate)
             {
                 // A negated mask makes the element visible on every tab except those given.
-                realMask = (Tab) ~(int) mask;
+                realMask = (Tab) ~mask;
             }
             elements.Add(new VisibleStripElement(item, realMask));
         }
@@ -79,7 +79,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Controls.SampleEditor {
             Tab realMask = mask;
             if (negate)
             {
-                realMask = (Tab)~(int)mask;
+                realMask = (Tab)~mask;
             }
             elements.Add(new VisibleControlElement(item, realMask));
         }
