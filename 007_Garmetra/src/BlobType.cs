@@ -49,7 +49,7 @@ namespace Garmetra
 		{
 			Blob blob = data.asBlob();
 			writer.WriteI32(blob.Size);
-			writer.WriteI64(((System.IntPtr)blob.Pointer).ToInt64());
+			writer.WriteI64(blob.Pointer.ToInt64());
 			if (blob.Pointer == System.IntPtr.Zero)
 			{
 				writer.WriteBlob(blob.Data);

@@ -139,7 +139,7 @@ namespace Garmetra
 			// HasInc is optional in the description; when it is absent the type gets no step.
 			return new DoubleType(descr["Min"].asDouble().Value,
 				descr["Max"].asDouble().Value,
-				descr.HasField("HasInc") && descr["HasInc"].asBool().Value ? (double?)descr["Inc"].asDouble().Value : null);
+				descr.HasField("HasInc") && descr["HasInc"].asBool().Value ? descr["Inc"].asDouble().Value : null);
 		}
 
 		public static Data WriteTypeToData(Garmetra.Type _type)

@@ -186,7 +186,7 @@ namespace Garmetra
                     int start = stringToInt(rangeStrings[0]);
                     int end = stringToInt(rangeStrings[1]);
                     // With exactly two parts there is no step. Any part past the third is ignored.
-                    int? step = rangeStrings.Length == 2 ? null : (int?)stringToInt(rangeStrings[2]);
+                    int? step = rangeStrings.Length == 2 ? null : stringToInt(rangeStrings[2]);
                     return new IntType(start, end, step);
                 }
                 if (String.Equals(innerTypeName, "Real"))

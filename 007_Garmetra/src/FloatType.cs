@@ -141,7 +141,7 @@ namespace Garmetra
 			// HasInc is optional in the description; when it is absent the type gets no step.
 			return new FloatType(descr["Min"].asFloat().Value,
 				descr["Max"].asFloat().Value,
-				descr.HasField("HasInc") && descr["HasInc"].asBool().Value ? (float?)descr["Inc"].asFloat().Value : null);
+				descr.HasField("HasInc") && descr["HasInc"].asBool().Value ? descr["Inc"].asFloat().Value : null);
 		}
 		public static Data WriteTypeToData(Garmetra.Type _type)
 		{

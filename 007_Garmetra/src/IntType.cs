@@ -133,7 +133,7 @@ namespace Garmetra
 
 		public override void WriteDataToBinary(IBinaryWriter writer, Data data)
 		{
-			writer.WriteI32((int)data.asInt().Value);
+			writer.WriteI32(data.asInt().Value);
 		}
 
 		public static Type ReadTypeFromData(Data _typeDescr)
@@ -141,7 +141,7 @@ namespace Garmetra
 			Struct descr = _typeDescr.asStruct();
 			return new IntType(descr["Min"].asInt().Value,
 				descr["Max"].asInt().Value,
-				descr.HasField("HasInc") && descr["HasInc"].asBool().Value ? (int?)descr["Inc"].asInt().Value : null);
+				descr.HasField("HasInc") && descr["HasInc"].asBool().Value ? descr["Inc"].asInt().Value : null);
 		}
 		public static Data WriteTypeToData(Garmetra.Type _type)
 		{

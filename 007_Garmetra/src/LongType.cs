@@ -130,7 +130,7 @@ namespace Garmetra
 
 		public override void WriteDataToBinary(IBinaryWriter writer, Data data)
 		{
-			writer.WriteI64((long)data.asLong().Value);
+			writer.WriteI64(data.asLong().Value);
 		}
 
 		public static Type ReadTypeFromData(Data _typeDescr)
@@ -138,7 +138,7 @@ namespace Garmetra
 			Struct descr = _typeDescr.asStruct();
 			return new LongType(descr["Min"].asLong().Value,
 				descr["Max"].asLong().Value,
-				descr.HasField("HasInc") && descr["HasInc"].asBool().Value ? (long?)descr["Inc"].asLong().Value : null);
+				descr.HasField("HasInc") && descr["HasInc"].asBool().Value ? descr["Inc"].asLong().Value : null);
 		}
 		public static Data WriteTypeToData(Garmetra.Type _type)
 		{

@@ -59,8 +59,8 @@ namespace Garmetra
 		public override void WriteDataToBinary(IBinaryWriter writer, Data data)
 		{
 			// The value is written before the function; the reader expects this order.
-			writer.WriteI64(((NI)data.asPtr().Value).ToInt64());
-			writer.WriteI64(((NI)data.asPtr().Func).ToInt64());
+			writer.WriteI64(data.asPtr().Value.ToInt64());
+			writer.WriteI64(data.asPtr().Func.ToInt64());
 		}
 
 		public override PtrType asPtrType()

@@ -53,7 +53,7 @@ namespace Garmetra
 
 		public override void WriteDataToBinary(IBinaryWriter writer, Data data)
 		{
-			writer.WriteString((string)data.asString().Value);
+			writer.WriteString(data.asString().Value);
 		}
 		
 		public static Type ReadTypeFromData(Data _typeDescr)

@@ -17,7 +17,7 @@ namespace Garmetra
 		void Align(int wordSize)
 		{
 			int addSize = (wordSize - buffer.Size % wordSize) % wordSize;
-			buffer.Extend((byte)0, addSize);
+			buffer.Extend(0, addSize);
 		}
 		
 		public Writer()
@@ -87,7 +87,7 @@ namespace Garmetra
 			{
 				buffer.Extend(new IntPtr(ch), value.Length * 2);
 			}
-			buffer.Extend((byte)0, 2);
+			buffer.Extend(0, 2);
 			
 			Align(4);
 		}
