@@ -135,7 +135,7 @@ namespace GenicamKit.UI
                     // three-string constructor.
                     var ctor = typeof(GenTLDeviceAddress).GetConstructor(new System.Type[] { typeof(string), typeof(string), typeof(string) });
                     if (ctor != null)
-                        return new System.ComponentModel.Design.Serialization.InstanceDescriptor(ctor, new object[] { (object)a.VendorName, (object)a.TLType, (object)a.DeviceId });
+                        return new System.ComponentModel.Design.Serialization.InstanceDescriptor(ctor, new object[] { a.VendorName, a.TLType, a.DeviceId });
                 }
             }
 

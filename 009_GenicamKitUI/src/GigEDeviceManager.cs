@@ -1049,8 +1049,8 @@ namespace GenicamKit.UI
         if (ModifierKeys.HasFlag(Keys.Shift))
         {
           menu.MenuItems.Add("-");
-          menu.MenuItems.Add("Save XML Description Primary File...", new EventHandler(SaveDeviceXmlDescription)).Tag = (int)0;
-          menu.MenuItems.Add("Save XML Description Secondary File...", new EventHandler(SaveDeviceXmlDescription)).Tag = (int)1;
+          menu.MenuItems.Add("Save XML Description Primary File...", new EventHandler(SaveDeviceXmlDescription)).Tag = 0;
+          menu.MenuItems.Add("Save XML Description Secondary File...", new EventHandler(SaveDeviceXmlDescription)).Tag = 1;
         }
         menu.Show(listDevices, e.Location);
       }

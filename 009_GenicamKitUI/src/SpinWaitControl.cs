@@ -139,8 +139,8 @@ namespace GenicamKit.UI
 			float dotRadius = Math.Min(ClientRectangle.Width, ClientRectangle.Height) *
 				dotRadiusFactor;
 
-			float circleCenterX = (float)ClientRectangle.Width * 0.5f;
-			float circleCenterY = (float)ClientRectangle.Height * 0.5f;
+			float circleCenterX = ClientRectangle.Width * 0.5f;
+			float circleCenterY = ClientRectangle.Height * 0.5f;
 			// Keeps whole dots plus one pixel inside the control; for 30x30 this is 15 - 3.39 - 1
 			// = 10.61.
 			float circleRadius = Math.Min(circleCenterX, circleCenterY) - dotRadius - 1;
@@ -186,7 +186,7 @@ namespace GenicamKit.UI
 						dotCenterX - dotRadius, dotCenterY - dotRadius, dotRadius * 2, dotRadius * 2);
 				}
 
-				x += 1.0 / (double)dotsCount;
+				x += 1.0 / dotsCount;
 			}
 		}
 

@@ -602,7 +602,7 @@ namespace GenicamKit.UI.Tools
 			// menuItemCopy
 			// 
 			this.menuItemCopy.Name = "menuItemCopy";
-			this.menuItemCopy.ShortcutKeys = ((System.Windows.Forms.Keys)((System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.C)));
+			this.menuItemCopy.ShortcutKeys = (System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.C);
 			this.menuItemCopy.Size = new System.Drawing.Size(136, 24);
 			this.menuItemCopy.Text = "#";
 			this.menuItemCopy.Click += new System.EventHandler(this.menuItemCopy_Click);

@@ -65,7 +65,7 @@ using System.Windows.Forms;
 			this.comboBox.Items.Clear();
 
 			// might just open nonreadable device so node invokes exception at read
-			this.originalValue = this.enumeration.IsReadable() ? this.enumeration.GetIntValue() : (long?)null;
+			this.originalValue = this.enumeration.IsReadable() ? this.enumeration.GetIntValue() : null;
 
 			// Entries keep the order the node returns them. Only the entry equal to the read value
 			// is selected, so an unreadable node leaves nothing selected.

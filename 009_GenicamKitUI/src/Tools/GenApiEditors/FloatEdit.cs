@@ -73,7 +73,7 @@ using System.Linq;
 			this.node = (FloatNode)n;
 
 			// A zero increment disables the plus and minus buttons in ValueEdit.
-			this.Increment = this.node.HasInc() ? (decimal)this.node.GetInc() : (decimal)0;
+			this.Increment = this.node.HasInc() ? (decimal)this.node.GetInc() : 0;
 			// Must come before Init, because the value-less Init enables Save from the writable
 			// state.
 			this.ReadOnly = !this.node.IsWriteable();

@@ -377,7 +377,7 @@ using System.Windows.Forms;
 			{
 				// Snaps down to a step counted from min. With min 0, step 4 and v 10: 10/4 = 2.5,
 				// truncated to 2, so s = 8. The text becomes 8 and nothing is saved.
-				decimal s = (decimal)((long)decimal.Truncate((v - this.min) / this.increment)) * this.increment + this.min;
+				decimal s = (long)decimal.Truncate((v - this.min) / this.increment) * this.increment + this.min;
 				if (v != s)
 				{
 					this.textValue.Text = s.ToString();
