@@ -20,7 +20,7 @@ internal partial class Module1
 		{
 			BinaryWriter binaryWriter = default(BinaryWriter);
 			BinaryReader binaryReader = default(BinaryReader);
-			if ((object)data == null)
+			if (data == null)
 			{
 				throw new ArgumentNullException("data");
 			}
@@ -239,7 +239,7 @@ internal partial class Module1
 		{
 			BinaryWriter binaryWriter = default(BinaryWriter);
 			BinaryReader binaryReader = default(BinaryReader);
-			if ((object)data == null)
+			if (data == null)
 			{
 				throw new ArgumentNullException("data");
 			}
@@ -287,7 +287,7 @@ internal partial class Module1
 		{
 			BinaryWriter binaryWriter = default(BinaryWriter);
 			BinaryReader binaryReader = default(BinaryReader);
-			if ((object)data == null)
+			if (data == null)
 			{
 				throw new ArgumentNullException("data");
 			}
@@ -480,7 +480,7 @@ internal partial class Module1
 		{
 			BinaryWriter binaryWriter = default(BinaryWriter);
 			BinaryReader binaryReader = default(BinaryReader);
-			if ((object)data == null)
+			if (data == null)
 			{
 				throw new ArgumentNullException("data");
 			}
@@ -528,7 +528,7 @@ internal partial class Module1
 		{
 			BinaryWriter binaryWriter = default(BinaryWriter);
 			BinaryReader binaryReader = default(BinaryReader);
-			if ((object)data == null)
+			if (data == null)
 			{
 				throw new ArgumentNullException("data");
 			}
@@ -720,7 +720,7 @@ internal partial class Module1
 		{
 			BinaryWriter binaryWriter = default(BinaryWriter);
 			BinaryReader binaryReader = default(BinaryReader);
-			if ((object)data == null)
+			if (data == null)
 			{
 				throw new ArgumentNullException("data");
 			}
@@ -768,7 +768,7 @@ internal partial class Module1
 		{
 			BinaryWriter binaryWriter = default(BinaryWriter);
 			BinaryReader binaryReader = default(BinaryReader);
-			if ((object)data == null)
+			if (data == null)
 			{
 				throw new ArgumentNullException("data");
 			}

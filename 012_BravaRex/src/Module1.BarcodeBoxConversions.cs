@@ -28,7 +28,7 @@ static partial class Module1
             // data.Type writes the bytes, so the layout follows the container's own type. That
             // type must match the layout ReadBarcodeGradingDiagnostic expects, or the read
             // misparses or fails.
-            data.Type.WriteDataToBinary(((Garmetra.IBinaryWriter)(writer)), data);
+            data.Type.WriteDataToBinary(writer, data);
             // The reader is opened inside the writer's using block because it reads writer.Buffer.
             // It has to finish before the writer is disposed at the end of the outer block.
             using (BravaRex.Garmetra.BinaryReader r = new BravaRex.Garmetra.BinaryReader(writer.Buffer, ((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.External) : (BravaRex.Garmetra.BinaryMode.Internal)))
@@ -55,7 +55,7 @@ static partial class Module1
         }
         using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.External) : (BravaRex.Garmetra.BinaryMode.Internal)))
         {
-            data.Type.WriteDataToBinary(((Garmetra.IBinaryWriter)(writer)), data);
+            data.Type.WriteDataToBinary(writer, data);
             using (BravaRex.Garmetra.BinaryReader r = new BravaRex.Garmetra.BinaryReader(writer.Buffer, ((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.External) : (BravaRex.Garmetra.BinaryMode.Internal)))
             {
                 // Decoded items go into the caller's list rather than a new one. What happens to
@@ -82,7 +82,7 @@ static partial class Module1
                 // typeName is looked up on every call. The named type must read the layout
                 // Serializer.Write produced for this value. value and typeName are not
                 // null-checked here, so failures come from the serializer or the lookup.
-                return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(((Garmetra.IBinaryReader)(r)));
+                return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(r);
             }
         }
     }
@@ -97,7 +97,7 @@ static partial class Module1
             WriteBarcodeGradingDiagnosticList(writer, value);
             using (BravaRex.Garmetra.BinaryReader r = new BravaRex.Garmetra.BinaryReader(writer.Buffer, ((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.External) : (BravaRex.Garmetra.BinaryMode.Internal)))
             {
-                return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(((Garmetra.IBinaryReader)(r)));
+                return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(r);
             }
         }
     }
@@ -113,7 +113,7 @@ static partial class Module1
         // DiagnosticToData returned.
         using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.External) : (BravaRex.Garmetra.BinaryMode.Internal)))
         {
-            Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(((Garmetra.IBinaryWriter)(writer)), obj);
+            Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer, obj);
             // ExportData runs before the writer is disposed. The returned array is what the caller
             // keeps once the writer is gone.
             return writer.ExportData();
@@ -127,7 +127,7 @@ static partial class Module1
         Garmetra.Data /* mscorlib,GarmetraLibrary */ obj = DiagnosticListToData(value, deepCopy, typeName);
         using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.External) : (BravaRex.Garmetra.BinaryMode.Internal)))
         {
-            Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(((Garmetra.IBinaryWriter)(writer)), obj);
+            Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer, obj);
             return writer.ExportData();
         }
     }
@@ -143,7 +143,7 @@ static partial class Module1
         // Same write-then-read round trip. Both ends use the mode chosen by deepCopy.
         using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.External) : (BravaRex.Garmetra.BinaryMode.Internal)))
         {
-            data.Type.WriteDataToBinary(((Garmetra.IBinaryWriter)(writer)), data);
+            data.Type.WriteDataToBinary(writer, data);
             using (BravaRex.Garmetra.BinaryReader r = new BravaRex.Garmetra.BinaryReader(writer.Buffer, ((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.External) : (BravaRex.Garmetra.BinaryMode.Internal)))
             {
                 return ReadBlobSplittingParams(r);
@@ -165,7 +165,7 @@ static partial class Module1
         }
         using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.External) : (BravaRex.Garmetra.BinaryMode.Internal)))
         {
-            data.Type.WriteDataToBinary(((Garmetra.IBinaryWriter)(writer)), data);
+            data.Type.WriteDataToBinary(writer, data);
             using (BravaRex.Garmetra.BinaryReader r = new BravaRex.Garmetra.BinaryReader(writer.Buffer, ((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.External) : (BravaRex.Garmetra.BinaryMode.Internal)))
             {
                 // Decoded items go into the caller-supplied list.
@@ -186,7 +186,7 @@ static partial class Module1
             {
                 // The typeName type must parse the layout Serializer.Write produces for
                 // BlobSplittingParams.
-                return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(((Garmetra.IBinaryReader)(r)));
+                return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(r);
             }
         }
     }
@@ -200,7 +200,7 @@ static partial class Module1
             WriteBlobSplittingParamsList(writer, value);
             using (BravaRex.Garmetra.BinaryReader r = new BravaRex.Garmetra.BinaryReader(writer.Buffer, ((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.External) : (BravaRex.Garmetra.BinaryMode.Internal)))
             {
-                return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(((Garmetra.IBinaryReader)(r)));
+                return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(r);
             }
         }
     }
@@ -212,7 +212,7 @@ static partial class Module1
         Garmetra.Data /* mscorlib,GarmetraLibrary */ obj = BlobParamsToData(value, deepCopy, typeName);
         using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.External) : (BravaRex.Garmetra.BinaryMode.Internal)))
         {
-            Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(((Garmetra.IBinaryWriter)(writer)), obj);
+            Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer, obj);
             return writer.ExportData();
         }
     }
@@ -225,7 +225,7 @@ static partial class Module1
         Garmetra.Data /* mscorlib,GarmetraLibrary */ obj = BlobParamsListToData(value, deepCopy, typeName);
         using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.External) : (BravaRex.Garmetra.BinaryMode.Internal)))
         {
-            Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(((Garmetra.IBinaryWriter)(writer)), obj);
+            Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer, obj);
             return writer.ExportData();
         }
     }
@@ -241,7 +241,7 @@ static partial class Module1
         // Round trip through one buffer, with writer and reader on the same mode.
         using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.External) : (BravaRex.Garmetra.BinaryMode.Internal)))
         {
-            data.Type.WriteDataToBinary(((Garmetra.IBinaryWriter)(writer)), data);
+            data.Type.WriteDataToBinary(writer, data);
             using (BravaRex.Garmetra.BinaryReader r = new BravaRex.Garmetra.BinaryReader(writer.Buffer, ((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.External) : (BravaRex.Garmetra.BinaryMode.Internal)))
             {
                 return ReadBox(r);
@@ -263,7 +263,7 @@ static partial class Module1
         }
         using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.External) : (BravaRex.Garmetra.BinaryMode.Internal)))
         {
-            data.Type.WriteDataToBinary(((Garmetra.IBinaryWriter)(writer)), data);
+            data.Type.WriteDataToBinary(writer, data);
             using (BravaRex.Garmetra.BinaryReader r = new BravaRex.Garmetra.BinaryReader(writer.Buffer, ((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.External) : (BravaRex.Garmetra.BinaryMode.Internal)))
             {
                 // ReadBoxList fills the caller's list.
@@ -283,7 +283,7 @@ static partial class Module1
             using (BravaRex.Garmetra.BinaryReader r = new BravaRex.Garmetra.BinaryReader(writer.Buffer, ((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.External) : (BravaRex.Garmetra.BinaryMode.Internal)))
             {
                 // The typeName type must match the Box layout that Serializer.Write produces.
-                return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(((Garmetra.IBinaryReader)(r)));
+                return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(r);
             }
         }
     }
@@ -297,7 +297,7 @@ static partial class Module1
             WriteBoxList(writer, value);
             using (BravaRex.Garmetra.BinaryReader r = new BravaRex.Garmetra.BinaryReader(writer.Buffer, ((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.External) : (BravaRex.Garmetra.BinaryMode.Internal)))
             {
-                return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(((Garmetra.IBinaryReader)(r)));
+                return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(r);
             }
         }
     }
@@ -309,7 +309,7 @@ static partial class Module1
         Garmetra.Data /* mscorlib,GarmetraLibrary */ obj = BoxToData(value, deepCopy, typeName);
         using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.External) : (BravaRex.Garmetra.BinaryMode.Internal)))
         {
-            Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(((Garmetra.IBinaryWriter)(writer)), obj);
+            Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer, obj);
             return writer.ExportData();
         }
     }
@@ -321,7 +321,7 @@ static partial class Module1
         Garmetra.Data /* mscorlib,GarmetraLibrary */ obj = BoxListToData(value, deepCopy, typeName);
         using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.External) : (BravaRex.Garmetra.BinaryMode.Internal)))
         {
-            Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(((Garmetra.IBinaryWriter)(writer)), obj);
+            Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer, obj);
             return writer.ExportData();
         }
     }
@@ -337,7 +337,7 @@ static partial class Module1
         // Round trip through one buffer, with writer and reader on the same mode.
         using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.External) : (BravaRex.Garmetra.BinaryMode.Internal)))
         {
-            data.Type.WriteDataToBinary(((Garmetra.IBinaryWriter)(writer)), data);
+            data.Type.WriteDataToBinary(writer, data);
             using (BravaRex.Garmetra.BinaryReader r = new BravaRex.Garmetra.BinaryReader(writer.Buffer, ((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.External) : (BravaRex.Garmetra.BinaryMode.Internal)))
             {
                 return ReadBox3D(r);
@@ -359,7 +359,7 @@ static partial class Module1
         }
         using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.External) : (BravaRex.Garmetra.BinaryMode.Internal)))
         {
-            data.Type.WriteDataToBinary(((Garmetra.IBinaryWriter)(writer)), data);
+            data.Type.WriteDataToBinary(writer, data);
             using (BravaRex.Garmetra.BinaryReader r = new BravaRex.Garmetra.BinaryReader(writer.Buffer, ((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.External) : (BravaRex.Garmetra.BinaryMode.Internal)))
             {
                 // ReadBox3DList fills the caller's list.
@@ -379,7 +379,7 @@ static partial class Module1
             using (BravaRex.Garmetra.BinaryReader r = new BravaRex.Garmetra.BinaryReader(writer.Buffer, ((deepCopy)) ? (BravaRex.Garmetra.BinaryMode.External) : (BravaRex.Garmetra.BinaryMode.Internal)))
             {
                 // The typeName type must parse the Box3D layout that Serializer.Write produces.
-                return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(((Garmetra.IBinaryReader)(r)));
+                return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(r);
             }
         }
     }

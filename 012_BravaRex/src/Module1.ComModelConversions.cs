@@ -23,7 +23,7 @@ internal partial class Module1
             // binaryWriter.Buffer directly. If the reader were moved outside that block, it would
             // read a buffer whose writer had already been disposed.
             using (BravaRex.Garmetra.BinaryReader binaryReader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
-                return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary((Garmetra.IBinaryReader)binaryReader);
+                return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(binaryReader);
         }
     }
 
@@ -37,7 +37,7 @@ internal partial class Module1
         {
             Module1.WriteCOMModelList(binaryWriter, value);
             using (BravaRex.Garmetra.BinaryReader binaryReader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
-                return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary((Garmetra.IBinaryReader)binaryReader);
+                return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(binaryReader);
         }
     }
 
@@ -53,7 +53,7 @@ internal partial class Module1
         {
             // The same typeName is used for reading in ModelToData and for writing here. This
             // keeps the exported bytes in the form the named type reads.
-            Garmetra.Type.Env.GetType(typeName).WriteDataToBinary((Garmetra.IBinaryWriter)binaryWriter, data);
+            Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(binaryWriter, data);
             // ExportData is called while the writer is still inside its using block, before it is
             // disposed. The returned array belongs to the caller.
             return binaryWriter.ExportData();
@@ -65,7 +65,7 @@ internal partial class Module1
         Garmetra.Data data = Module1.ModelListToData(value, deepCopy, typeName);
         using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
-            Garmetra.Type.Env.GetType(typeName).WriteDataToBinary((Garmetra.IBinaryWriter)binaryWriter, data);
+            Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(binaryWriter, data);
             return binaryWriter.ExportData();
         }
     }
@@ -83,7 +83,7 @@ internal partial class Module1
             // The data value is written in its own type's binary form, and then ReadCOMModelFull
             // parses that form. The data's type therefore has to produce the layout
             // ReadCOMModelFull expects.
-            data.Type.WriteDataToBinary((Garmetra.IBinaryWriter)binaryWriter, data);
+            data.Type.WriteDataToBinary(binaryWriter, data);
             using (BravaRex.Garmetra.BinaryReader binaryReader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
                 return Module1.ReadCOMModelFull(binaryReader);
         }
@@ -102,7 +102,7 @@ internal partial class Module1
             throw new ArgumentNullException(nameof (value));
         using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
-            data.Type.WriteDataToBinary((Garmetra.IBinaryWriter)binaryWriter, data);
+            data.Type.WriteDataToBinary(binaryWriter, data);
             using (BravaRex.Garmetra.BinaryReader binaryReader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
                 Module1.ReadCOMModelFullList(binaryReader, value);
         }
@@ -120,7 +120,7 @@ internal partial class Module1
         {
             BravaRex.Serialization.Serializer.Write((void*)binaryWriter.NativeWriter, value);
             using (BravaRex.Garmetra.BinaryReader binaryReader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
-                return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary((Garmetra.IBinaryReader)binaryReader);
+                return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(binaryReader);
         }
     }
 
@@ -136,7 +136,7 @@ internal partial class Module1
         {
             Module1.WriteCOMModelFullList(binaryWriter, value);
             using (BravaRex.Garmetra.BinaryReader binaryReader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
-                return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary((Garmetra.IBinaryReader)binaryReader);
+                return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(binaryReader);
         }
     }
 
@@ -152,7 +152,7 @@ internal partial class Module1
         Garmetra.Data data = Module1.FullModelToData(value, deepCopy, typeName);
         using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
-            Garmetra.Type.Env.GetType(typeName).WriteDataToBinary((Garmetra.IBinaryWriter)binaryWriter, data);
+            Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(binaryWriter, data);
             return binaryWriter.ExportData();
         }
     }
@@ -168,7 +168,7 @@ internal partial class Module1
         Garmetra.Data data = Module1.FullModelListToData(value, deepCopy, typeName);
         using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
-            Garmetra.Type.Env.GetType(typeName).WriteDataToBinary((Garmetra.IBinaryWriter)binaryWriter, data);
+            Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(binaryWriter, data);
             return binaryWriter.ExportData();
         }
     }
@@ -185,7 +185,7 @@ internal partial class Module1
             throw new ArgumentNullException(nameof (data));
         using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
-            data.Type.WriteDataToBinary((Garmetra.IBinaryWriter)binaryWriter, data);
+            data.Type.WriteDataToBinary(binaryWriter, data);
             using (BravaRex.Garmetra.BinaryReader binaryReader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
                 return Module1.ReadConfusionTable(binaryReader);
         }
@@ -206,7 +206,7 @@ internal partial class Module1
             throw new ArgumentNullException(nameof (value));
         using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
-            data.Type.WriteDataToBinary((Garmetra.IBinaryWriter)binaryWriter, data);
+            data.Type.WriteDataToBinary(binaryWriter, data);
             using (BravaRex.Garmetra.BinaryReader binaryReader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
                 Module1.ReadConfusionTableList(binaryReader, value);
         }
@@ -225,7 +225,7 @@ internal partial class Module1
         {
             BravaRex.Serialization.Serializer.Write((void*)binaryWriter.NativeWriter, value);
             using (BravaRex.Garmetra.BinaryReader binaryReader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
-                return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary((Garmetra.IBinaryReader)binaryReader);
+                return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(binaryReader);
         }
     }
 
@@ -242,7 +242,7 @@ internal partial class Module1
         {
             Module1.WriteConfusionTableList(binaryWriter, value);
             using (BravaRex.Garmetra.BinaryReader binaryReader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
-                return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary((Garmetra.IBinaryReader)binaryReader);
+                return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(binaryReader);
         }
     }
 
@@ -258,7 +258,7 @@ internal partial class Module1
         Garmetra.Data data = Module1.ConfusionTableToData(value, deepCopy, typeName);
         using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
-            Garmetra.Type.Env.GetType(typeName).WriteDataToBinary((Garmetra.IBinaryWriter)binaryWriter, data);
+            Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(binaryWriter, data);
             return binaryWriter.ExportData();
         }
     }
@@ -274,7 +274,7 @@ internal partial class Module1
         Garmetra.Data data = Module1.ConfusionTableListToData(value, deepCopy, typeName);
         using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
-            Garmetra.Type.Env.GetType(typeName).WriteDataToBinary((Garmetra.IBinaryWriter)binaryWriter, data);
+            Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(binaryWriter, data);
             return binaryWriter.ExportData();
         }
     }
@@ -291,7 +291,7 @@ internal partial class Module1
             throw new ArgumentNullException(nameof (data));
         using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
-            data.Type.WriteDataToBinary((Garmetra.IBinaryWriter)binaryWriter, data);
+            data.Type.WriteDataToBinary(binaryWriter, data);
             using (BravaRex.Garmetra.BinaryReader binaryReader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
                 return Module1.ReadCoordinateSystem2D(binaryReader);
         }
@@ -312,7 +312,7 @@ internal partial class Module1
             throw new ArgumentNullException(nameof (value));
         using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
-            data.Type.WriteDataToBinary((Garmetra.IBinaryWriter)binaryWriter, data);
+            data.Type.WriteDataToBinary(binaryWriter, data);
             using (BravaRex.Garmetra.BinaryReader binaryReader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
                 Module1.ReadCoordinateSystem2DList(binaryReader, value);
         }
@@ -331,7 +331,7 @@ internal partial class Module1
         {
             BravaRex.Serialization.Serializer.Write((void*)binaryWriter.NativeWriter, value);
             using (BravaRex.Garmetra.BinaryReader binaryReader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
-                return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary((Garmetra.IBinaryReader)binaryReader);
+                return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(binaryReader);
         }
     }
 
@@ -348,7 +348,7 @@ internal partial class Module1
         {
             Module1.WriteCoordinateSystem2DList(binaryWriter, value);
             using (BravaRex.Garmetra.BinaryReader binaryReader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
-                return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary((Garmetra.IBinaryReader)binaryReader);
+                return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(binaryReader);
         }
     }
 
@@ -364,7 +364,7 @@ internal partial class Module1
         Garmetra.Data data = Module1.CoordinateSystemToData(value, deepCopy, typeName);
         using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
-            Garmetra.Type.Env.GetType(typeName).WriteDataToBinary((Garmetra.IBinaryWriter)binaryWriter, data);
+            Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(binaryWriter, data);
             return binaryWriter.ExportData();
         }
     }
@@ -381,7 +381,7 @@ internal partial class Module1
         Garmetra.Data data = Module1.CoordinateSystemListToData(value, deepCopy, typeName);
         using (BravaRex.Garmetra.BinaryWriter binaryWriter = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
-            Garmetra.Type.Env.GetType(typeName).WriteDataToBinary((Garmetra.IBinaryWriter)binaryWriter, data);
+            Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(binaryWriter, data);
             return binaryWriter.ExportData();
         }
     }

@@ -29,7 +29,7 @@ internal partial class Module1
                 // disposes a constructed writer; if the constructor throws, the try is never
                 // entered.
                 com = writer;
-                global::Garmetra.Type.Env.GetType(typeName).WriteDataToBinary((global::Garmetra.IBinaryWriter)com, data);
+                global::Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(com, data);
                 // ExportData is taken before the finally runs, so the returned array is obtained
                 // while the writer is still alive.
                 return com.ExportData();
@@ -55,7 +55,7 @@ internal partial class Module1
             try
             {
                 com = writer;
-                global::Garmetra.Type.Env.GetType(typeName).WriteDataToBinary((global::Garmetra.IBinaryWriter)com, data);
+                global::Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(com, data);
                 return com.ExportData();
             }
 
@@ -86,7 +86,7 @@ internal partial class Module1
         try
         {
             com = writer;
-            data.Type.WriteDataToBinary((global::Garmetra.IBinaryWriter)com, data);
+            data.Type.WriteDataToBinary(com, data);
             // The reader wraps the writer's Buffer rather than an exported copy, so it has to be
             // disposed before the writer; the nested try/finally blocks guarantee that order.
             global::BravaRex.Garmetra.BinaryReader reader = new global::BravaRex.Garmetra.BinaryReader(com.Buffer, deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal);
@@ -135,7 +135,7 @@ internal partial class Module1
         try
         {
             com = writer;
-            data.Type.WriteDataToBinary((global::Garmetra.IBinaryWriter)com, data);
+            data.Type.WriteDataToBinary(com, data);
             global::BravaRex.Garmetra.BinaryReader reader = new global::BravaRex.Garmetra.BinaryReader(com.Buffer, deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal);
             try
             {
@@ -178,7 +178,7 @@ internal partial class Module1
             try
             {
                 com2 = reader;
-                return global::Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary((global::Garmetra.IBinaryReader)com2);
+                return global::Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(com2);
             }
 
             finally
@@ -210,7 +210,7 @@ internal partial class Module1
             try
             {
                 com2 = reader;
-                return global::Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary((global::Garmetra.IBinaryReader)com2);
+                return global::Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(com2);
             }
 
             finally
@@ -241,7 +241,7 @@ internal partial class Module1
             try
             {
                 com = writer;
-                global::Garmetra.Type.Env.GetType(typeName).WriteDataToBinary((global::Garmetra.IBinaryWriter)com, data);
+                global::Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(com, data);
                 return com.ExportData();
             }
 
@@ -265,7 +265,7 @@ internal partial class Module1
             try
             {
                 com = writer;
-                global::Garmetra.Type.Env.GetType(typeName).WriteDataToBinary((global::Garmetra.IBinaryWriter)com, data);
+                global::Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(com, data);
                 return com.ExportData();
             }
 
@@ -293,7 +293,7 @@ internal partial class Module1
         try
         {
             com = writer;
-            data.Type.WriteDataToBinary((global::Garmetra.IBinaryWriter)com, data);
+            data.Type.WriteDataToBinary(com, data);
             global::BravaRex.Garmetra.BinaryReader reader = new global::BravaRex.Garmetra.BinaryReader(com.Buffer, deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal);
             try
             {
@@ -335,7 +335,7 @@ internal partial class Module1
         try
         {
             com = writer;
-            data.Type.WriteDataToBinary((global::Garmetra.IBinaryWriter)com, data);
+            data.Type.WriteDataToBinary(com, data);
             global::BravaRex.Garmetra.BinaryReader reader = new global::BravaRex.Garmetra.BinaryReader(com.Buffer, deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal);
             try
             {
@@ -373,7 +373,7 @@ internal partial class Module1
             try
             {
                 com2 = reader;
-                return global::Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary((global::Garmetra.IBinaryReader)com2);
+                return global::Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(com2);
             }
 
             finally
@@ -405,7 +405,7 @@ internal partial class Module1
             try
             {
                 com2 = reader;
-                return global::Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary((global::Garmetra.IBinaryReader)com2);
+                return global::Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(com2);
             }
 
             finally
@@ -433,7 +433,7 @@ internal partial class Module1
             try
             {
                 com = writer;
-                global::Garmetra.Type.Env.GetType(typeName).WriteDataToBinary((global::Garmetra.IBinaryWriter)com, data);
+                global::Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(com, data);
                 return com.ExportData();
             }
 
@@ -457,7 +457,7 @@ internal partial class Module1
             try
             {
                 com = writer;
-                global::Garmetra.Type.Env.GetType(typeName).WriteDataToBinary((global::Garmetra.IBinaryWriter)com, data);
+                global::Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(com, data);
                 return com.ExportData();
             }
 
@@ -485,7 +485,7 @@ internal partial class Module1
         try
         {
             com = writer;
-            data.Type.WriteDataToBinary((global::Garmetra.IBinaryWriter)com, data);
+            data.Type.WriteDataToBinary(com, data);
             global::BravaRex.Garmetra.BinaryReader reader = new global::BravaRex.Garmetra.BinaryReader(com.Buffer, deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal);
             try
             {
@@ -526,7 +526,7 @@ internal partial class Module1
         try
         {
             com = writer;
-            data.Type.WriteDataToBinary((global::Garmetra.IBinaryWriter)com, data);
+            data.Type.WriteDataToBinary(com, data);
             global::BravaRex.Garmetra.BinaryReader reader = new global::BravaRex.Garmetra.BinaryReader(com.Buffer, deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal);
             try
             {
@@ -564,7 +564,7 @@ internal partial class Module1
             try
             {
                 com2 = reader;
-                return global::Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary((global::Garmetra.IBinaryReader)com2);
+                return global::Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(com2);
             }
 
             finally
@@ -596,7 +596,7 @@ internal partial class Module1
             try
             {
                 com2 = reader;
-                return global::Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary((global::Garmetra.IBinaryReader)com2);
+                return global::Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(com2);
             }
 
             finally
@@ -624,7 +624,7 @@ internal partial class Module1
             try
             {
                 com = writer;
-                global::Garmetra.Type.Env.GetType(typeName).WriteDataToBinary((global::Garmetra.IBinaryWriter)com, data);
+                global::Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(com, data);
                 return com.ExportData();
             }
 
@@ -648,7 +648,7 @@ internal partial class Module1
             try
             {
                 com = writer;
-                global::Garmetra.Type.Env.GetType(typeName).WriteDataToBinary((global::Garmetra.IBinaryWriter)com, data);
+                global::Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(com, data);
                 return com.ExportData();
             }
 
@@ -676,7 +676,7 @@ internal partial class Module1
         try
         {
             com = writer;
-            data.Type.WriteDataToBinary((global::Garmetra.IBinaryWriter)com, data);
+            data.Type.WriteDataToBinary(com, data);
             global::BravaRex.Garmetra.BinaryReader reader = new global::BravaRex.Garmetra.BinaryReader(com.Buffer, deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal);
             try
             {
@@ -718,7 +718,7 @@ internal partial class Module1
         try
         {
             com = writer;
-            data.Type.WriteDataToBinary((global::Garmetra.IBinaryWriter)com, data);
+            data.Type.WriteDataToBinary(com, data);
             global::BravaRex.Garmetra.BinaryReader reader = new global::BravaRex.Garmetra.BinaryReader(com.Buffer, deepCopy ? global::BravaRex.Garmetra.BinaryMode.External : global::BravaRex.Garmetra.BinaryMode.Internal);
             try
             {

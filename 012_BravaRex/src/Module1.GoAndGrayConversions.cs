@@ -22,7 +22,7 @@ internal static partial class Module1
 				// The type is looked up by name on every call, so typeName must name a type
 				// registered in Garmetra.Type.Env whose binary layout matches what WriteGoPointPlotList
 				// produced.
-				return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary((IBinaryReader)reader);
+				return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
 			}
 		}
 	}
@@ -35,7 +35,7 @@ internal static partial class Module1
 		Data data = GoPointPlotToData(value, deepCopy, typeName);
 		using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 		{
-			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary((IBinaryWriter)writer, data);
+			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer, data);
 			// ExportData is taken before the writer is disposed at the end of the using block.
 			return writer.ExportData();
 		}
@@ -46,7 +46,7 @@ internal static partial class Module1
 		Data data = PlotListToData(value, deepCopy, typeName);
 		using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 		{
-			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary((IBinaryWriter)writer, data);
+			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer, data);
 			return writer.ExportData();
 		}
 	}
@@ -64,7 +64,7 @@ internal static partial class Module1
 		}
 		using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 		{
-			data.Type.WriteDataToBinary((IBinaryWriter)writer, data);
+			data.Type.WriteDataToBinary(writer, data);
 			using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 			{
 				return ReadGoProfile(reader);
@@ -88,7 +88,7 @@ internal static partial class Module1
 		}
 		using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 		{
-			data.Type.WriteDataToBinary((IBinaryWriter)writer, data);
+			data.Type.WriteDataToBinary(writer, data);
 			using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 			{
 				// Items are read into value; whether existing entries are kept or cleared depends
@@ -112,7 +112,7 @@ internal static partial class Module1
 			BravaRex.Serialization.Serializer.Write(nativeWriter.ToPointer(), value);
 			using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 			{
-				return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary((IBinaryReader)reader);
+				return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
 			}
 		}
 	}
@@ -128,7 +128,7 @@ internal static partial class Module1
 			WriteGoProfileList(writer, value);
 			using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 			{
-				return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary((IBinaryReader)reader);
+				return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
 			}
 		}
 	}
@@ -142,7 +142,7 @@ internal static partial class Module1
 		Data data = ProfileToData(value, deepCopy, typeName);
 		using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 		{
-			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary((IBinaryWriter)writer, data);
+			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer, data);
 			return writer.ExportData();
 		}
 	}
@@ -152,7 +152,7 @@ internal static partial class Module1
 		Data data = ProfileListToData(value, deepCopy, typeName);
 		using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 		{
-			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary((IBinaryWriter)writer, data);
+			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer, data);
 			return writer.ExportData();
 		}
 	}
@@ -168,7 +168,7 @@ internal static partial class Module1
 		}
 		using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 		{
-			data.Type.WriteDataToBinary((IBinaryWriter)writer, data);
+			data.Type.WriteDataToBinary(writer, data);
 			using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 			{
 				return ReadGrayGoldenTemplate(reader);
@@ -191,7 +191,7 @@ internal static partial class Module1
 		}
 		using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 		{
-			data.Type.WriteDataToBinary((IBinaryWriter)writer, data);
+			data.Type.WriteDataToBinary(writer, data);
 			using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 			{
 				ReadGrayGoldenTemplateList(reader, value);
@@ -211,7 +211,7 @@ internal static partial class Module1
 			BravaRex.Serialization.Serializer.Write(nativeWriter.ToPointer(), value);
 			using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 			{
-				return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary((IBinaryReader)reader);
+				return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
 			}
 		}
 	}
@@ -223,7 +223,7 @@ internal static partial class Module1
 			WriteGrayGoldenTemplateList(writer, value);
 			using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 			{
-				return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary((IBinaryReader)reader);
+				return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
 			}
 		}
 	}
@@ -233,7 +233,7 @@ internal static partial class Module1
 		Data data = TemplateToData(value, deepCopy, typeName);
 		using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 		{
-			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary((IBinaryWriter)writer, data);
+			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer, data);
 			return writer.ExportData();
 		}
 	}
@@ -243,7 +243,7 @@ internal static partial class Module1
 		Data data = TemplateListToData(value, deepCopy, typeName);
 		using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 		{
-			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary((IBinaryWriter)writer, data);
+			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer, data);
 			return writer.ExportData();
 		}
 	}
@@ -259,7 +259,7 @@ internal static partial class Module1
 		}
 		using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 		{
-			data.Type.WriteDataToBinary((IBinaryWriter)writer, data);
+			data.Type.WriteDataToBinary(writer, data);
 			using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 			{
 				return ReadGrayModel(reader);
@@ -282,7 +282,7 @@ internal static partial class Module1
 		}
 		using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 		{
-			data.Type.WriteDataToBinary((IBinaryWriter)writer, data);
+			data.Type.WriteDataToBinary(writer, data);
 			using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 			{
 				ReadGrayModelList(reader, value);
@@ -301,7 +301,7 @@ internal static partial class Module1
 			BravaRex.Serialization.Serializer.Write(nativeWriter.ToPointer(), value);
 			using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 			{
-				return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary((IBinaryReader)reader);
+				return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
 			}
 		}
 	}
@@ -316,7 +316,7 @@ internal static partial class Module1
 			WriteGrayModelList(writer, value);
 			using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 			{
-				return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary((IBinaryReader)reader);
+				return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
 			}
 		}
 	}
@@ -326,7 +326,7 @@ internal static partial class Module1
 		Data data = ModelToData(value, deepCopy, typeName);
 		using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 		{
-			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary((IBinaryWriter)writer, data);
+			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer, data);
 			return writer.ExportData();
 		}
 	}
@@ -336,7 +336,7 @@ internal static partial class Module1
 		Data data = ModelListToData2(value, deepCopy, typeName);
 		using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 		{
-			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary((IBinaryWriter)writer, data);
+			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer, data);
 			return writer.ExportData();
 		}
 	}
@@ -353,7 +353,7 @@ internal static partial class Module1
 		}
 		using (var writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 		{
-			data.Type.WriteDataToBinary((IBinaryWriter)writer, data);
+			data.Type.WriteDataToBinary(writer, data);
 			using (var reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
 			{
 				return ReadHash(reader);

@@ -14,7 +14,7 @@ internal partial class Module1
     /// </summary>
     internal static FeatureClass DataToFeatureClass(Garmetra.Data data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
     {
-        if ((object)data == null)
+        if (data == null)
         {
             throw new ArgumentNullException("data");
         }
@@ -24,7 +24,7 @@ internal partial class Module1
         {
             // The value is written through its own Type rather than a type looked up by name, so
             // no type name is needed on this direction.
-            data.Type.WriteDataToBinary((Garmetra.IBinaryWriter)writer, data);
+            data.Type.WriteDataToBinary(writer, data);
             // The reader wraps writer.Buffer, so it has to be created and used while the writer is
             // still open. It is disposed before the writer because the using blocks are nested.
             using (BinaryReader reader = new BinaryReader(writer.Buffer, (BinaryMode)(deepCopy ? 1 : 0)))
@@ -40,7 +40,7 @@ internal partial class Module1
     /// </summary>
     internal static void FillFeatureClasses(Garmetra.Data data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<FeatureClass> value)
     {
-        if ((object)data == null)
+        if (data == null)
         {
             throw new ArgumentNullException("data");
         }
@@ -50,7 +50,7 @@ internal partial class Module1
         }
         using (BinaryWriter writer = new BinaryWriter((BinaryMode)(deepCopy ? 1 : 0)))
         {
-            data.Type.WriteDataToBinary((Garmetra.IBinaryWriter)writer, data);
+            data.Type.WriteDataToBinary(writer, data);
             using (BinaryReader reader = new BinaryReader(writer.Buffer, (BinaryMode)(deepCopy ? 1 : 0)))
             {
                 ReadFeatureClassList(reader, value);
@@ -75,7 +75,7 @@ internal partial class Module1
             {
                 // typeName picks the runtime type that decodes the bytes, so it has to name a type
                 // whose binary layout matches a FeatureClass.
-                return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary((Garmetra.IBinaryReader)reader);
+                return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
             }
         }
     }
@@ -91,7 +91,7 @@ internal partial class Module1
             WriteFeatureClassList(writer, value);
             using (BinaryReader reader = new BinaryReader(writer.Buffer, (BinaryMode)(deepCopy ? 1 : 0)))
             {
-                return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary((Garmetra.IBinaryReader)reader);
+                return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
             }
         }
     }
@@ -108,7 +108,7 @@ internal partial class Module1
         {
             // A new writer is used because the one inside FeatureClassToData has already been
             // disposed by the time this line runs.
-            Garmetra.Type.Env.GetType(typeName).WriteDataToBinary((Garmetra.IBinaryWriter)writer, data);
+            Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer, data);
             // ExportData returns the bytes as a managed array, so the result stays valid after the
             // writer is disposed.
             return writer.ExportData();
@@ -123,7 +123,7 @@ internal partial class Module1
         Garmetra.Data data = FeatureClassListToData(value, deepCopy, typeName);
         using (BinaryWriter writer = new BinaryWriter((BinaryMode)(deepCopy ? 1 : 0)))
         {
-            Garmetra.Type.Env.GetType(typeName).WriteDataToBinary((Garmetra.IBinaryWriter)writer, data);
+            Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer, data);
             return writer.ExportData();
         }
     }
@@ -133,13 +133,13 @@ internal partial class Module1
     /// </summary>
     internal static Gap1D DataToGap1D(Garmetra.Data data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
     {
-        if ((object)data == null)
+        if (data == null)
         {
             throw new ArgumentNullException("data");
         }
         using (BinaryWriter writer = new BinaryWriter((BinaryMode)(deepCopy ? 1 : 0)))
         {
-            data.Type.WriteDataToBinary((Garmetra.IBinaryWriter)writer, data);
+            data.Type.WriteDataToBinary(writer, data);
             using (BinaryReader reader = new BinaryReader(writer.Buffer, (BinaryMode)(deepCopy ? 1 : 0)))
             {
                 return ReadGap1D(reader);
@@ -152,7 +152,7 @@ internal partial class Module1
     /// </summary>
     internal static void FillGap1Ds(Garmetra.Data data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<Gap1D> value)
     {
-        if ((object)data == null)
+        if (data == null)
         {
             throw new ArgumentNullException("data");
         }
@@ -162,7 +162,7 @@ internal partial class Module1
         }
         using (BinaryWriter writer = new BinaryWriter((BinaryMode)(deepCopy ? 1 : 0)))
         {
-            data.Type.WriteDataToBinary((Garmetra.IBinaryWriter)writer, data);
+            data.Type.WriteDataToBinary(writer, data);
             using (BinaryReader reader = new BinaryReader(writer.Buffer, (BinaryMode)(deepCopy ? 1 : 0)))
             {
                 ReadGap1DList(reader, value);
@@ -182,7 +182,7 @@ internal partial class Module1
             Serializer.Write(nativeWriter.ToPointer(), value);
             using (BinaryReader reader = new BinaryReader(writer.Buffer, (BinaryMode)(deepCopy ? 1 : 0)))
             {
-                return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary((Garmetra.IBinaryReader)reader);
+                return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
             }
         }
     }
@@ -198,7 +198,7 @@ internal partial class Module1
             WriteGap1DList(writer, value);
             using (BinaryReader reader = new BinaryReader(writer.Buffer, (BinaryMode)(deepCopy ? 1 : 0)))
             {
-                return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary((Garmetra.IBinaryReader)reader);
+                return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
             }
         }
     }
@@ -211,7 +211,7 @@ internal partial class Module1
         Garmetra.Data data = Gap1DToData(value, deepCopy, typeName);
         using (BinaryWriter writer = new BinaryWriter((BinaryMode)(deepCopy ? 1 : 0)))
         {
-            Garmetra.Type.Env.GetType(typeName).WriteDataToBinary((Garmetra.IBinaryWriter)writer, data);
+            Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer, data);
             return writer.ExportData();
         }
     }
@@ -224,7 +224,7 @@ internal partial class Module1
         Garmetra.Data data = Gap1DListToData(value, deepCopy, typeName);
         using (BinaryWriter writer = new BinaryWriter((BinaryMode)(deepCopy ? 1 : 0)))
         {
-            Garmetra.Type.Env.GetType(typeName).WriteDataToBinary((Garmetra.IBinaryWriter)writer, data);
+            Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer, data);
             return writer.ExportData();
         }
     }
@@ -235,13 +235,13 @@ internal partial class Module1
     /// </summary>
     internal static GoldenTemplate2Model DataToGoldenTemplate2Model(Garmetra.Data data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
     {
-        if ((object)data == null)
+        if (data == null)
         {
             throw new ArgumentNullException("data");
         }
         using (BinaryWriter writer = new BinaryWriter((BinaryMode)(deepCopy ? 1 : 0)))
         {
-            data.Type.WriteDataToBinary((Garmetra.IBinaryWriter)writer, data);
+            data.Type.WriteDataToBinary(writer, data);
             using (BinaryReader reader = new BinaryReader(writer.Buffer, (BinaryMode)(deepCopy ? 1 : 0)))
             {
                 return ReadGoldenTemplate2Model(reader);
@@ -254,7 +254,7 @@ internal partial class Module1
     /// </summary>
     internal static void FillGoldenTemplate2Models(Garmetra.Data data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<GoldenTemplate2Model> value)
     {
-        if ((object)data == null)
+        if (data == null)
         {
             throw new ArgumentNullException("data");
         }
@@ -264,7 +264,7 @@ internal partial class Module1
         }
         using (BinaryWriter writer = new BinaryWriter((BinaryMode)(deepCopy ? 1 : 0)))
         {
-            data.Type.WriteDataToBinary((Garmetra.IBinaryWriter)writer, data);
+            data.Type.WriteDataToBinary(writer, data);
             using (BinaryReader reader = new BinaryReader(writer.Buffer, (BinaryMode)(deepCopy ? 1 : 0)))
             {
                 ReadGoldenTemplate2ModelList(reader, value);
@@ -284,7 +284,7 @@ internal partial class Module1
             Serializer.Write(nativeWriter.ToPointer(), value);
             using (BinaryReader reader = new BinaryReader(writer.Buffer, (BinaryMode)(deepCopy ? 1 : 0)))
             {
-                return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary((Garmetra.IBinaryReader)reader);
+                return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
             }
         }
     }
@@ -300,7 +300,7 @@ internal partial class Module1
             WriteGoldenTemplate2ModelList(writer, value);
             using (BinaryReader reader = new BinaryReader(writer.Buffer, (BinaryMode)(deepCopy ? 1 : 0)))
             {
-                return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary((Garmetra.IBinaryReader)reader);
+                return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
             }
         }
     }
@@ -314,7 +314,7 @@ internal partial class Module1
         Garmetra.Data data = GoldenTemplate2ModelToData(value, deepCopy, typeName);
         using (BinaryWriter writer = new BinaryWriter((BinaryMode)(deepCopy ? 1 : 0)))
         {
-            Garmetra.Type.Env.GetType(typeName).WriteDataToBinary((Garmetra.IBinaryWriter)writer, data);
+            Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer, data);
             return writer.ExportData();
         }
     }
@@ -327,7 +327,7 @@ internal partial class Module1
         Garmetra.Data data = GoldenTemplate2ModelListToData(value, deepCopy, typeName);
         using (BinaryWriter writer = new BinaryWriter((BinaryMode)(deepCopy ? 1 : 0)))
         {
-            Garmetra.Type.Env.GetType(typeName).WriteDataToBinary((Garmetra.IBinaryWriter)writer, data);
+            Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer, data);
             return writer.ExportData();
         }
     }
@@ -337,13 +337,13 @@ internal partial class Module1
     /// </summary>
     internal static GoPointPlot DataToGoPointPlot(Garmetra.Data data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
     {
-        if ((object)data == null)
+        if (data == null)
         {
             throw new ArgumentNullException("data");
         }
         using (BinaryWriter writer = new BinaryWriter((BinaryMode)(deepCopy ? 1 : 0)))
         {
-            data.Type.WriteDataToBinary((Garmetra.IBinaryWriter)writer, data);
+            data.Type.WriteDataToBinary(writer, data);
             using (BinaryReader reader = new BinaryReader(writer.Buffer, (BinaryMode)(deepCopy ? 1 : 0)))
             {
                 return ReadGoPointPlot(reader);
@@ -356,7 +356,7 @@ internal partial class Module1
     /// </summary>
     internal static void FillGoPointPlots(Garmetra.Data data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<GoPointPlot> value)
     {
-        if ((object)data == null)
+        if (data == null)
         {
             throw new ArgumentNullException("data");
         }
@@ -366,7 +366,7 @@ internal partial class Module1
         }
         using (BinaryWriter writer = new BinaryWriter((BinaryMode)(deepCopy ? 1 : 0)))
         {
-            data.Type.WriteDataToBinary((Garmetra.IBinaryWriter)writer, data);
+            data.Type.WriteDataToBinary(writer, data);
             using (BinaryReader reader = new BinaryReader(writer.Buffer, (BinaryMode)(deepCopy ? 1 : 0)))
             {
                 ReadGoPointPlotList(reader, value);
@@ -386,7 +386,7 @@ internal partial class Module1
             Serializer.Write(nativeWriter.ToPointer(), value);
             using (BinaryReader reader = new BinaryReader(writer.Buffer, (BinaryMode)(deepCopy ? 1 : 0)))
             {
-                return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary((Garmetra.IBinaryReader)reader);
+                return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
             }
         }
     }

@@ -89,7 +89,7 @@ internal unsafe partial class Module1
                     // The appended item comes from the single-item reader, so stored order is
                     // kept. Entry i is always added at index i.
                     IntensityThresholdParams item = ReadIntensityThresholdParams(reader);
-                    ((ICollection<IntensityThresholdParams>)collection).Add(item);
+                    collection.Add(item);
                 }
                 ++i;
             } while (i < uBound);
@@ -168,7 +168,7 @@ internal unsafe partial class Module1
                     // Entries beyond the existing ones are created by the single-item reader and
                     // appended in stored order.
                     ImageValueCoordinateTransform item = ReadImageValueCoordinateTransform(reader);
-                    ((ICollection<ImageValueCoordinateTransform>)collection).Add(item);
+                    collection.Add(item);
                 }
                 ++i;
             } while (i < uBound);
@@ -233,7 +233,7 @@ internal unsafe partial class Module1
                 else
                 {
                     ImageLocationCoordinateTransform item = ReadImageLocationCoordinateTransform(reader);
-                    ((ICollection<ImageLocationCoordinateTransform>)collection).Add(item);
+                    collection.Add(item);
                 }
                 ++i;
             } while (i < uBound);
@@ -298,7 +298,7 @@ internal unsafe partial class Module1
                 else
                 {
                     ImageLocalExtremaVerification item = ReadImageLocalExtremaVerification(reader);
-                    ((ICollection<ImageLocalExtremaVerification>)collection).Add(item);
+                    collection.Add(item);
                 }
                 ++i;
             } while (i < uBound);
@@ -363,7 +363,7 @@ internal unsafe partial class Module1
                 else
                 {
                     ImageFormat item = ReadImageFormat(reader);
-                    ((ICollection<ImageFormat>)collection).Add(item);
+                    collection.Add(item);
                 }
                 ++i;
             } while (i < uBound);
@@ -431,7 +431,7 @@ internal unsafe partial class Module1
                 else
                 {
                     Image item = ReadImage(reader);
-                    ((ICollection<Image>)collection).Add(item);
+                    collection.Add(item);
                 }
                 ++i;
             } while (i < uBound);
@@ -500,7 +500,7 @@ internal unsafe partial class Module1
                 else
                 {
                     HoughCircle item = ReadHoughCircle(reader);
-                    ((ICollection<HoughCircle>)collection).Add(item);
+                    collection.Add(item);
                 }
                 ++i;
             } while (i < uBound);
@@ -564,7 +564,7 @@ internal unsafe partial class Module1
                 else
                 {
                     HistogramExtremum item = ReadHistogramExtremum(reader);
-                    ((ICollection<HistogramExtremum>)collection).Add(item);
+                    collection.Add(item);
                 }
                 ++i;
             } while (i < uBound);
@@ -631,7 +631,7 @@ internal unsafe partial class Module1
                 else
                 {
                     Histogram item = ReadHistogram(reader);
-                    ((ICollection<Histogram>)collection).Add(item);
+                    collection.Add(item);
                 }
                 ++i;
             } while (i < uBound);
@@ -698,7 +698,7 @@ internal unsafe partial class Module1
                 else
                 {
                     Heatmap item = ReadHeatmap(reader);
-                    ((ICollection<Heatmap>)collection).Add(item);
+                    collection.Add(item);
                 }
                 ++i;
             } while (i < uBound);
@@ -761,7 +761,7 @@ internal unsafe partial class Module1
                 else
                 {
                     Hash item = ReadHash(reader);
-                    ((ICollection<Hash>)collection).Add(item);
+                    collection.Add(item);
                 }
                 ++i;
             } while (i < uBound);
@@ -828,7 +828,7 @@ internal unsafe partial class Module1
                 else
                 {
                     GrayModel item = ReadGrayModel(reader);
-                    ((ICollection<GrayModel>)collection).Add(item);
+                    collection.Add(item);
                 }
                 ++i;
             } while (i < uBound);
@@ -894,7 +894,7 @@ internal unsafe partial class Module1
                 else
                 {
                     GrayGoldenTemplate item = ReadGrayGoldenTemplate(reader);
-                    ((ICollection<GrayGoldenTemplate>)collection).Add(item);
+                    collection.Add(item);
                 }
                 ++i;
             } while (i < uBound);
@@ -961,7 +961,7 @@ internal unsafe partial class Module1
                 else
                 {
                     GoProfile item = ReadGoProfile(reader);
-                    ((ICollection<GoProfile>)collection).Add(item);
+                    collection.Add(item);
                 }
                 ++i;
             } while (i < uBound);
@@ -1027,7 +1027,7 @@ internal unsafe partial class Module1
                 else
                 {
                     GoPointPlot item = ReadGoPointPlot(reader);
-                    ((ICollection<GoPointPlot>)collection).Add(item);
+                    collection.Add(item);
                 }
                 ++i;
             } while (i < uBound);
@@ -1093,7 +1093,7 @@ internal unsafe partial class Module1
                 else
                 {
                     GoldenTemplate2Model item = ReadGoldenTemplate2Model(reader);
-                    ((ICollection<GoldenTemplate2Model>)collection).Add(item);
+                    collection.Add(item);
                 }
                 ++i;
             } while (i < uBound);
@@ -1156,7 +1156,7 @@ internal unsafe partial class Module1
                 else
                 {
                     Gap1D item = ReadGap1D(reader);
-                    ((ICollection<Gap1D>)collection).Add(item);
+                    collection.Add(item);
                 }
                 ++i;
             } while (i < uBound);
@@ -1224,7 +1224,7 @@ internal unsafe partial class Module1
                 else
                 {
                     FeatureClass item = ReadFeatureClass(reader);
-                    ((ICollection<FeatureClass>)collection).Add(item);
+                    collection.Add(item);
                 }
                 ++i;
             } while (i < uBound);
@@ -1287,7 +1287,7 @@ internal unsafe partial class Module1
                 else
                 {
                     Extremum2D item = ReadExtremum2D(reader);
-                    ((ICollection<Extremum2D>)collection).Add(item);
+                    collection.Add(item);
                 }
                 ++i;
             } while (i < uBound);
@@ -1350,7 +1350,7 @@ internal unsafe partial class Module1
                 else
                 {
                     Extremum1D item = ReadExtremum1D(reader);
-                    ((ICollection<Extremum1D>)collection).Add(item);
+                    collection.Add(item);
                 }
                 ++i;
             } while (i < uBound);
@@ -1413,7 +1413,7 @@ internal unsafe partial class Module1
                 else
                 {
                     Ellipse2D item = ReadEllipse2D(reader);
-                    ((ICollection<Ellipse2D>)collection).Add(item);
+                    collection.Add(item);
                 }
                 ++i;
             } while (i < uBound);

@@ -141,7 +141,7 @@ internal partial class Module1 {
             if( i < collection.Count ) {
                 // A null slot is replaced by a new instance, so Read always gets a non-null
                 // target.
-                SegmentInstancesModelId item = (SegmentInstancesModelId)collection[i] ??
+                SegmentInstancesModelId item = collection[i] ??
                                                new SegmentInstancesModelId(); // Переиспользуем, что уже есть, чтобы лишний раз не аллокировать
 
                 unsafe
@@ -288,7 +288,7 @@ internal partial class Module1 {
         for( TInt32 i = 0; i < length; ++i ) {
             if( i < collection.Count ) {
                 // Null entries are replaced by a new instance, because Read needs a target.
-                Segment3D item = (Segment3D)collection[i] ??
+                Segment3D item = collection[i] ??
                                  new Segment3D(); // Переиспользуем, что уже есть, чтобы лишний раз не аллокировать
 
                 unsafe
@@ -561,7 +561,7 @@ internal partial class Module1 {
         for( TInt32 i = 0; i < length; ++i ) {
             if( i < collection.Count ) {
                 // A null slot is replaced with a new instance before reading.
-                RidgeScanParams3D item = (RidgeScanParams3D)collection[i] ??
+                RidgeScanParams3D item = collection[i] ??
                                          new RidgeScanParams3D(); // Переиспользуем, что уже есть, чтобы лишний раз не аллокировать
 
                 unsafe
@@ -630,7 +630,7 @@ internal partial class Module1 {
         for( TInt32 i = 0; i < length; ++i ) {
             if( i < collection.Count ) {
                 // A null entry is replaced so that Read has a non-null target.
-                RidgeScanParams item = (RidgeScanParams)collection[i] ??
+                RidgeScanParams item = collection[i] ??
                                        new RidgeScanParams(); // Переиспользуем, что уже есть, чтобы лишний раз не аллокировать
 
                 unsafe
@@ -834,7 +834,7 @@ internal partial class Module1 {
             if( i < collection.Count ) {
                 // A null slot gets a new Region. Read is called without ref here, so it fills this
                 // instance in place.
-                Region item = (Region)collection[i] ??
+                Region item = collection[i] ??
                               new Region(); // Переиспользуем, что уже есть, чтобы лишний раз не аллокировать
 
                 unsafe
@@ -906,7 +906,7 @@ internal partial class Module1 {
             if( i < collection.Count ) {
                 // A null slot gets a new instance. Read is called without ref and fills the
                 // instance in place.
-                RectificationTransform item = (RectificationTransform)collection[i] ??
+                RectificationTransform item = collection[i] ??
                                               new RectificationTransform(); // Переиспользуем, что уже есть, чтобы лишний раз не
                                                                             // аллокировать
 
@@ -978,7 +978,7 @@ internal partial class Module1 {
             if( i < collection.Count ) {
                 // A null slot gets a new map, which Read then fills in place, since it is passed
                 // without ref.
-                RectificationMap item = (RectificationMap)collection[i] ??
+                RectificationMap item = collection[i] ??
                                         new RectificationMap(); // Переиспользуем, что уже есть, чтобы лишний раз не аллокировать
 
                 unsafe
@@ -1115,7 +1115,7 @@ internal partial class Module1 {
         for( TInt32 i = 0; i < length; ++i ) {
             if( i < collection.Count ) {
                 // A null slot is replaced so that Read has a target.
-                ReadCharactersModelId item = (ReadCharactersModelId)collection[i] ??
+                ReadCharactersModelId item = collection[i] ??
                                              new ReadCharactersModelId(); // Переиспользуем, что уже есть, чтобы лишний раз не аллокировать
 
                 unsafe
@@ -1319,7 +1319,7 @@ internal partial class Module1 {
             if( i < collection.Count ) {
                 // A null slot gets a new QRCode, which Read fills in place because it is passed
                 // without ref.
-                QRCode item = (QRCode)collection[i] ??
+                QRCode item = collection[i] ??
                               new QRCode(); // Переиспользуем, что уже есть, чтобы лишний раз не аллокировать
 
                 unsafe

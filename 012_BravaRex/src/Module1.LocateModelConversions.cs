@@ -94,7 +94,7 @@ internal partial class Module1
         mode = deepCopy ? BinaryMode.External : BinaryMode.Internal;
         using var reader = new BinaryReader(writer.Buffer, mode);
         var dataType = Garmetra.Type.Env.GetType(typeName);
-        var retV = (Data)dataType.ReadDataFromBinary(reader);
+        var retV = dataType.ReadDataFromBinary(reader);
         return retV;
     }
     /// <summary>
@@ -109,7 +109,7 @@ internal partial class Module1
         mode = deepCopy ? BinaryMode.External : BinaryMode.Internal;
         using var reader = new BinaryReader(writer.Buffer, mode);
         var dataType = Garmetra.Type.Env.GetType(typeName);
-        var retV = (Data)dataType.ReadDataFromBinary(reader);
+        var retV = dataType.ReadDataFromBinary(reader);
         return retV;
     }
     /// <summary>
@@ -179,7 +179,7 @@ internal partial class Module1
         mode = deepCopy ? BinaryMode.External : BinaryMode.Internal;
         using var reader = new BinaryReader(writer.Buffer, mode);
         var dataType = Garmetra.Type.Env.GetType(typeName);
-        var retV = (Data)dataType.ReadDataFromBinary(reader);
+        var retV = dataType.ReadDataFromBinary(reader);
         return retV;
     }
     internal static Data ConvertLocationsToData(IList<Location> value, bool deepCopy, string typeName)
@@ -190,7 +190,7 @@ internal partial class Module1
         mode = deepCopy ? BinaryMode.External : BinaryMode.Internal;
         using var reader = new BinaryReader(writer.Buffer, mode);
         var dataType = Garmetra.Type.Env.GetType(typeName);
-        var retV = (Data)dataType.ReadDataFromBinary(reader);
+        var retV = dataType.ReadDataFromBinary(reader);
         return retV;
     }
     internal static byte[] SerializeLocation(Location value, bool deepCopy, string typeName)
@@ -256,7 +256,7 @@ internal partial class Module1
         mode = deepCopy ? BinaryMode.External : BinaryMode.Internal;
         using var reader = new BinaryReader(writer.Buffer, mode);
         var dataType = Garmetra.Type.Env.GetType(typeName);
-        var retV = (Data)dataType.ReadDataFromBinary(reader);
+        var retV = dataType.ReadDataFromBinary(reader);
         return retV;
     }
     internal static Data ConvertMatricesToData(IList<Matrix> value, bool deepCopy, string typeName)
@@ -267,7 +267,7 @@ internal partial class Module1
         mode = deepCopy ? BinaryMode.External : BinaryMode.Internal;
         using var reader = new BinaryReader(writer.Buffer, mode);
         var dataType = Garmetra.Type.Env.GetType(typeName);
-        var retV = (Data)dataType.ReadDataFromBinary(reader);
+        var retV = dataType.ReadDataFromBinary(reader);
         return retV;
     }
     internal static byte[] SerializeMatrix(Matrix value, bool deepCopy, string typeName)

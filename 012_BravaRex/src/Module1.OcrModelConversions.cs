@@ -20,7 +20,7 @@ internal partial class Module1
     {
         BinaryWriter writer = null;
         BinaryReader reader = null;
-        if ((object)data == null)
+        if (data == null)
         {
             throw new ArgumentNullException("data");
         }
@@ -62,7 +62,7 @@ internal partial class Module1
     {
         BinaryWriter writer = null;
         BinaryReader reader = null;
-        if ((object)data == null)
+        if (data == null)
         {
             throw new ArgumentNullException("data");
         }
@@ -203,7 +203,7 @@ internal partial class Module1
     {
         BinaryWriter writer = null;
         BinaryReader reader = null;
-        if ((object)data == null)
+        if (data == null)
         {
             throw new ArgumentNullException("data");
         }
@@ -234,7 +234,7 @@ internal partial class Module1
     {
         BinaryWriter writer = null;
         BinaryReader reader = null;
-        if ((object)data == null)
+        if (data == null)
         {
             throw new ArgumentNullException("data");
         }
@@ -363,7 +363,7 @@ internal partial class Module1
     {
         BinaryWriter writer = null;
         BinaryReader reader = null;
-        if ((object)data == null)
+        if (data == null)
         {
             throw new ArgumentNullException("data");
         }
@@ -394,7 +394,7 @@ internal partial class Module1
     {
         BinaryWriter writer = null;
         BinaryReader reader = null;
-        if ((object)data == null)
+        if (data == null)
         {
             throw new ArgumentNullException("data");
         }
@@ -522,7 +522,7 @@ internal partial class Module1
     {
         BinaryWriter writer = null;
         BinaryReader reader = null;
-        if ((object)data == null)
+        if (data == null)
         {
             throw new ArgumentNullException("data");
         }
@@ -553,7 +553,7 @@ internal partial class Module1
     {
         BinaryWriter writer = null;
         BinaryReader reader = null;
-        if ((object)data == null)
+        if (data == null)
         {
             throw new ArgumentNullException("data");
         }

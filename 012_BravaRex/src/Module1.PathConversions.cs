@@ -118,7 +118,7 @@ internal partial class Module1
             // The native serializer writes straight into the writer's buffer, so the reader below
             // must be opened only after this call returns; reading first would see an empty
             // buffer.
-            BravaRex.Serialization.Serializer.Write(((IntPtr)writer.NativeWriter).ToPointer(), value);
+            BravaRex.Serialization.Serializer.Write(writer.NativeWriter.ToPointer(), value);
 
             using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)) {
                 return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
@@ -214,7 +214,7 @@ internal partial class Module1
         using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)) {
             // As with organic models, the native serializer must finish writing before the reader
             // opens writer.Buffer.
-            BravaRex.Serialization.Serializer.Write(((IntPtr)writer.NativeWriter).ToPointer(), value);
+            BravaRex.Serialization.Serializer.Write(writer.NativeWriter.ToPointer(), value);
 
             using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)) {
                 return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
@@ -304,7 +304,7 @@ internal partial class Module1
     internal static unsafe Data PathToData(BravaRex.Path value, bool deepCopy, string typeName)
     {
         using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)) {
-            BravaRex.Serialization.Serializer.Write(((IntPtr)writer.NativeWriter).ToPointer(), value);
+            BravaRex.Serialization.Serializer.Write(writer.NativeWriter.ToPointer(), value);
 
             using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)) {
                 return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);

@@ -31,7 +31,7 @@ internal partial class Module1
     {
         // Cast to object so the null test compares the reference directly and bypasses any ==
         // operator that Garmetra.Data might define.
-        if ((object)data == null)
+        if (data == null)
             throw new ArgumentNullException(@"data");
 
         using (var writer = new BravaRex.Garmetra.BinaryWriter((deepCopy == true ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
@@ -51,7 +51,7 @@ internal partial class Module1
     /// </summary>
     internal static void FillCharactersModelIdListFromData(Garmetra.Data data, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool deepCopy, System.Collections.Generic.IList<BravaRex.ReadCharactersModelId> value)
     {
-        if ((object)data == null)
+        if (data == null)
             throw new ArgumentNullException(@"data");
 
         // Both arguments are checked before a writer is created, so a null argument throws before
@@ -130,7 +130,7 @@ internal partial class Module1
     /// </summary>
     internal static BravaRex.Rectangle2D ReadRectangle2DFromData(Garmetra.Data data, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool deepCopy)
     {
-        if ((object)data == null)
+        if (data == null)
             throw new ArgumentNullException(@"data");
 
         using (var writer = new BravaRex.Garmetra.BinaryWriter((deepCopy == true ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
@@ -146,7 +146,7 @@ internal partial class Module1
     /// </summary>
     internal static void FillRectangle2DListFromData(Garmetra.Data data, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool deepCopy, System.Collections.Generic.IList<BravaRex.Rectangle2D> value)
     {
-        if ((object)data == null)
+        if (data == null)
             throw new ArgumentNullException(@"data");
 
         if (value == null)
@@ -216,7 +216,7 @@ internal partial class Module1
     /// </summary>
     internal static BravaRex.RectificationMap ReadRectificationMapFromData(Garmetra.Data data, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool deepCopy)
     {
-        if ((object)data == null)
+        if (data == null)
             throw new ArgumentNullException(@"data");
 
         using (var writer = new BravaRex.Garmetra.BinaryWriter((deepCopy == true ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
@@ -232,7 +232,7 @@ internal partial class Module1
     /// </summary>
     internal static void FillRectificationMapListFromData(Garmetra.Data data, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool deepCopy, System.Collections.Generic.IList<BravaRex.RectificationMap> value)
     {
-        if ((object)data == null)
+        if (data == null)
             throw new ArgumentNullException(@"data");
 
         if (value == null)
@@ -301,7 +301,7 @@ internal partial class Module1
     /// </summary>
     internal static BravaRex.RectificationTransform ReadRectificationTransformFromData(Garmetra.Data data, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool deepCopy)
     {
-        if ((object)data == null)
+        if (data == null)
             throw new ArgumentNullException(@"data");
 
         using (var writer = new BravaRex.Garmetra.BinaryWriter((deepCopy == true ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal)))
@@ -317,7 +317,7 @@ internal partial class Module1
     /// </summary>
     internal static void FillRectificationTransformListFromData(Garmetra.Data data, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool deepCopy, System.Collections.Generic.IList<BravaRex.RectificationTransform> value)
     {
-        if ((object)data == null)
+        if (data == null)
             throw new ArgumentNullException(@"data");
 
         if (value == null)

@@ -54,7 +54,7 @@ internal partial class Module1
 	bool deepCopy)
 	{
 		// Assertions
-		if ((object)data == null)
+		if (data == null)
 		{
 			throw new ArgumentNullException("data");
 		}
@@ -101,7 +101,7 @@ internal partial class Module1
 	bool deepCopy, IList<StripeScanParams3D> value)
 	{
 		// Assertions
-		if ((object)data == null)
+		if (data == null)
 		{
 			throw new ArgumentNullException("data");
 		}
@@ -302,7 +302,7 @@ internal partial class Module1
 	bool deepCopy)
 	{
 		// Assertions
-		if ((object)data == null)
+		if (data == null)
 		{
 			throw new ArgumentNullException("data");
 		}
@@ -345,7 +345,7 @@ internal partial class Module1
 	bool deepCopy, IList<global::BravaRex.Surface> value)
 	{
 		// Assertions
-		if ((object)data == null)
+		if (data == null)
 		{
 			throw new ArgumentNullException("data");
 		}
@@ -535,7 +535,7 @@ internal partial class Module1
 	bool deepCopy)
 	{
 		// Assertions
-		if ((object)data == null)
+		if (data == null)
 		{
 			throw new ArgumentNullException("data");
 		}
@@ -578,7 +578,7 @@ internal partial class Module1
 	bool deepCopy, IList<global::BravaRex.SurfaceCoordinatesFormat> value)
 	{
 		// Assertions
-		if ((object)data == null)
+		if (data == null)
 		{
 			throw new ArgumentNullException("data");
 		}
@@ -767,7 +767,7 @@ internal partial class Module1
 	bool deepCopy)
 	{
 		// Assertions
-		if ((object)data == null)
+		if (data == null)
 		{
 			throw new ArgumentNullException("data");
 		}
@@ -811,7 +811,7 @@ internal partial class Module1
 	bool deepCopy, IList<global::BravaRex.SurfaceEdge1D> value)
 	{
 		// Assertions
-		if ((object)data == null)
+		if (data == null)
 		{
 			throw new ArgumentNullException("data");
 		}

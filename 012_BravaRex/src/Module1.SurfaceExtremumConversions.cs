@@ -29,7 +29,7 @@ internal partial class Module1
             {
                 // The type is looked up by name, so the bytes written above must match the layout
                 // that typeName expects. A name for a different type misreads the stream.
-                return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary((IBinaryReader)reader);
+                return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
             }
         }
     }
@@ -43,7 +43,7 @@ internal partial class Module1
             WriteSurfaceEdge1DList(writer, value);
             using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
             {
-                return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary((IBinaryReader)reader);
+                return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
             }
         }
     }
@@ -56,7 +56,7 @@ internal partial class Module1
         Data data = EdgeToData(value, deepCopy, typeName);
         using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
-            Garmetra.Type.Env.GetType(typeName).WriteDataToBinary((IBinaryWriter)writer, data);
+            Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer, data);
             // Export must happen before the writer is disposed at the end of this block.
             return writer.ExportData();
         }
@@ -67,7 +67,7 @@ internal partial class Module1
         Data data = EdgeListToData(value, deepCopy, typeName);
         using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
-            Garmetra.Type.Env.GetType(typeName).WriteDataToBinary((IBinaryWriter)writer, data);
+            Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer, data);
             return writer.ExportData();
         }
     }
@@ -81,7 +81,7 @@ internal partial class Module1
         {
             // The Data is serialized by its own runtime type, so ReadSurfaceExtremum sees data in
             // that type's layout. The call fails or misreads unless that type is an extremum.
-            data.Type.WriteDataToBinary((IBinaryWriter)buffer, (Data)data);
+            data.Type.WriteDataToBinary(buffer, data);
             // Both ends use the same mode, so the value read back follows deepCopy in the same way
             // as the write.
             using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(buffer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
@@ -99,7 +99,7 @@ internal partial class Module1
 
         using (BravaRex.Garmetra.BinaryWriter buffer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
-            data.Type.WriteDataToBinary((IBinaryWriter)buffer, (Data)data);
+            data.Type.WriteDataToBinary(buffer, data);
             using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(buffer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
             {
                 // Results go into the caller's list instead of being returned.
@@ -117,7 +117,7 @@ internal partial class Module1
             Serializer.Write(p, value);
             using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
             {
-                return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary((IBinaryReader)reader);
+                return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
             }
         }
     }
@@ -130,7 +130,7 @@ internal partial class Module1
             WriteSurfaceExtremumList(writer, value);
             using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
             {
-                return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary((IBinaryReader)reader);
+                return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
             }
         }
     }
@@ -141,7 +141,7 @@ internal partial class Module1
         Data data = ExtremumToData(value, deepCopy, typeName);
         using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
-            Garmetra.Type.Env.GetType(typeName).WriteDataToBinary((IBinaryWriter)writer, data);
+            Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer, data);
             return writer.ExportData();
         }
     }
@@ -152,7 +152,7 @@ internal partial class Module1
         Data data = ExtremumListToData(value, deepCopy, typeName);
         using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
-            Garmetra.Type.Env.GetType(typeName).WriteDataToBinary((IBinaryWriter)writer, data);
+            Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer, data);
             return writer.ExportData();
         }
     }
@@ -164,7 +164,7 @@ internal partial class Module1
         {
             // Same Data-to-native round trip as DataToExtremum; the Data's type must describe a
             // surface format.
-            data.Type.WriteDataToBinary((IBinaryWriter)buffer, (Data)data);
+            data.Type.WriteDataToBinary(buffer, data);
             using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(buffer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
             {
                 return ReadSurfaceFormat(reader);
@@ -180,7 +180,7 @@ internal partial class Module1
         {
             // Same as DataToExtremumList; the list is filled from the buffer after the Data's type
             // writes into it.
-            data.Type.WriteDataToBinary((IBinaryWriter)buffer, (Data)data);
+            data.Type.WriteDataToBinary(buffer, data);
             using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(buffer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
             {
                 ReadSurfaceFormatList(reader, value);
@@ -197,7 +197,7 @@ internal partial class Module1
             Serializer.Write(p, value);
             using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
             {
-                return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary((IBinaryReader)reader);
+                return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
             }
         }
     }
@@ -211,7 +211,7 @@ internal partial class Module1
             WriteSurfaceFormatList(writer, value);
             using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
             {
-                return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary((IBinaryReader)reader);
+                return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
             }
         }
     }
@@ -222,7 +222,7 @@ internal partial class Module1
         Data data = FormatToData(value, deepCopy, typeName);
         using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
-            Garmetra.Type.Env.GetType(typeName).WriteDataToBinary((IBinaryWriter)writer, data);
+            Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer, data);
             return writer.ExportData();
         }
     }
@@ -233,7 +233,7 @@ internal partial class Module1
         Data data = FormatListToData(value, deepCopy, typeName);
         using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
-            Garmetra.Type.Env.GetType(typeName).WriteDataToBinary((IBinaryWriter)writer, data);
+            Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer, data);
             return writer.ExportData();
         }
     }
@@ -245,7 +245,7 @@ internal partial class Module1
         {
             // Same Data-to-native round trip as DataToExtremum; the Data's type must describe a
             // local-extrema verification.
-            data.Type.WriteDataToBinary((IBinaryWriter)buffer, (Data)data);
+            data.Type.WriteDataToBinary(buffer, data);
             using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(buffer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
             {
                 return ReadSurfaceLocalExtremaVerification(reader);
@@ -261,7 +261,7 @@ internal partial class Module1
         {
             // Fills the caller's list, following the same order and rules as the other list
             // readers.
-            data.Type.WriteDataToBinary((IBinaryWriter)buffer, (Data)data);
+            data.Type.WriteDataToBinary(buffer, data);
             using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(buffer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
             {
                 ReadSurfaceLocalExtremaVerificationList(reader, value);
@@ -278,7 +278,7 @@ internal partial class Module1
             Serializer.Write(p, value);
             using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
             {
-                return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary((IBinaryReader)reader);
+                return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
             }
         }
     }
@@ -292,7 +292,7 @@ internal partial class Module1
             WriteSurfaceLocalExtremaVerificationList(writer, value);
             using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(writer.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
             {
-                return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary((IBinaryReader)reader);
+                return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
             }
         }
     }
@@ -303,7 +303,7 @@ internal partial class Module1
         Data data = VerificationToData(value, deepCopy, typeName);
         using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
-            Garmetra.Type.Env.GetType(typeName).WriteDataToBinary((IBinaryWriter)writer, data);
+            Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer, data);
             return writer.ExportData();
         }
     }
@@ -314,7 +314,7 @@ internal partial class Module1
         Data data = VerificationListToData(value, deepCopy, typeName);
         using (BravaRex.Garmetra.BinaryWriter writer = new BravaRex.Garmetra.BinaryWriter(deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal))
         {
-            Garmetra.Type.Env.GetType(typeName).WriteDataToBinary((IBinaryWriter)writer, data);
+            Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(writer, data);
             return writer.ExportData();
         }
     }

@@ -53,7 +53,7 @@ internal partial class Module1
     {
         // The object cast makes this a reference comparison, so an overloaded equality operator on
         // Garmetra.Data cannot affect the null check.
-        if ((object)data == null)
+        if (data == null)
         {
             throw new ArgumentNullException("data");
         }
@@ -83,7 +83,7 @@ internal partial class Module1
     /// </summary>
     internal static void ReadAnchor3DListFromData(Garmetra.Data data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<Anchor3D> value)
     {
-        if ((object)data == null)
+        if (data == null)
         {
             throw new ArgumentNullException("data");
         }
@@ -112,7 +112,7 @@ internal partial class Module1
         {
             // The anchor goes through the native writer pointer, not the managed writer, and lands
             // in the same buffer the reader then reads.
-            Serializer.Write(((IntPtr)writer.NativeWriter).ToPointer(), value);
+            Serializer.Write(writer.NativeWriter.ToPointer(), value);
             using (BinaryReader reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
             {
                 // The resulting data takes the runtime type named by typeName, not a type derived
@@ -187,7 +187,7 @@ internal partial class Module1
     /// </summary>
     internal static AnnotatedPoint2D ConvertDataToAnnotatedPoint2D(Garmetra.Data data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
     {
-        if ((object)data == null)
+        if (data == null)
         {
             throw new ArgumentNullException("data");
         }
@@ -207,7 +207,7 @@ internal partial class Module1
     /// </summary>
     internal static void ReadAnnotatedPoint2DListFromData(Garmetra.Data data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<AnnotatedPoint2D> value)
     {
-        if ((object)data == null)
+        if (data == null)
         {
             throw new ArgumentNullException("data");
         }
@@ -234,7 +234,7 @@ internal partial class Module1
         Garmetra.Data result;
         using (BinaryWriter writer = new BinaryWriter(deepCopy ? BinaryMode.External : BinaryMode.Internal))
         {
-            Serializer.Write(((IntPtr)writer.NativeWriter).ToPointer(), value);
+            Serializer.Write(writer.NativeWriter.ToPointer(), value);
             using (BinaryReader reader = new BinaryReader(writer.Buffer, deepCopy ? BinaryMode.External : BinaryMode.Internal))
             {
                 result = Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
@@ -302,7 +302,7 @@ internal partial class Module1
     /// </summary>
     internal static AnyCameraModel ConvertDataToCameraModel(Garmetra.Data data, [MarshalAs(UnmanagedType.U1)] bool deepCopy)
     {
-        if ((object)data == null)
+        if (data == null)
         {
             throw new ArgumentNullException("data");
         }
@@ -322,7 +322,7 @@ internal partial class Module1
     /// </summary>
     internal static void ReadCameraModelListFromData(Garmetra.Data data, [MarshalAs(UnmanagedType.U1)] bool deepCopy, IList<AnyCameraModel> value)
     {
-        if ((object)data == null)
+        if (data == null)
         {
             throw new ArgumentNullException("data");
         }

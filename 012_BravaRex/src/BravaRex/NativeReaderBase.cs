@@ -17,7 +17,7 @@ namespace BravaRex
                 {
                     // Frees only when this wrapper owns the native reader; the size passed must
                     // match the native object's allocation.
-                    global::Module1.delete((void*)ptr, 24ul);
+                    global::Module1.delete(ptr, 24ul);
                 }
                 // Nulling the pointer makes a second call a no-op, so Dispose followed by the
                 // finalizer path never frees twice.

@@ -19,7 +19,7 @@ namespace BravaRex
                     // call ahead of delete.
                     global::Module1.bhg((atl.NativeRecord16*)ptr);
                     // The size passed must match the native writer's allocation.
-                    global::Module1.delete((void*)ptr, 32ul);
+                    global::Module1.delete(ptr, 32ul);
                 }
                 // Clearing the pointer makes repeated disposal a no-op and prevents a double free.
                 ptr = null;

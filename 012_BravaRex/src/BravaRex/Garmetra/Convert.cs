@@ -41,10 +41,10 @@ public partial class Convert {
     // The longer side becomes exactly length and the shorter one keeps the aspect ratio. For a
     // 640x480 image with length 200, height becomes 480 / 640 * 200 = 150 and width becomes 200.
     // The cast to int truncates, so 150.9 would become 150.
-    height = (int)((double)(float)height / (double)(float)width * (float)length);
+    height = (int)((double)(float)height / (double)(float)width * length);
     width = length;
    } else {
-    width = (int)((double)(float)width / (double)(float)height * (float)length);
+    width = (int)((double)(float)width / (double)(float)height * length);
     height = length;
    }
    // The clamp to 1 stops a very elongated image from producing a zero-sized bitmap. For a 1000x1
