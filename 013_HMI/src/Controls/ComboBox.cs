@@ -220,7 +220,7 @@ namespace HMI.Controls
                 // written.
                 OnSelectionChanged();
             }
-            get { return selectionValue > -1 ? selectionValue : (int?)null; }
+            get { return selectionValue > -1 ? selectionValue : null; }
         }
 
         /// <inheritdoc cref="System.Windows.Forms.ComboBox.Text" />

@@ -131,7 +131,7 @@ namespace HMI.Controls
             {
                 int value = SelectedIndex;
                 // SelectedIndex is -1 when nothing is selected, which is reported as null.
-                return value >= 0 ? (int?)value : null;
+                return value >= 0 ? value : null;
             }
             set
             {

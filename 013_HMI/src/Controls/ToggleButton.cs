@@ -406,7 +406,7 @@ namespace HMI.Controls
 					{
 						// The smaller ratio keeps the aspect ratio and fits both sides. A 100x50
 						// image in 60x60 gives 0.6, so it is drawn 60x30 and placed by ImageAlign.
-						double ratio = Math.Min(((double)rect.Width) / ((double)image.Width), ((double)rect.Height) / ((double)image.Height));
+						double ratio = Math.Min(rect.Width / ((double)image.Width), rect.Height / ((double)image.Height));
 						int width = (int)(image.Width * ratio);
 						int height = (int)(image.Height * ratio);
 						int x = rect.Left + AlignPos(width, rect.Width, GetHorizontalAlignment(imageAlign));
@@ -438,7 +438,7 @@ namespace HMI.Controls
 			{
 				case ToogleButtonImageSizeMode.Zoom:
 					{
-						double ratio = Math.Min(((double)availableSize.Width) / ((double)image.Width), ((double)availableSize.Height) / ((double)image.Height));
+						double ratio = Math.Min(availableSize.Width / ((double)image.Width), availableSize.Height / ((double)image.Height));
 						int width = (int)(image.Width * ratio);
 						int height = (int)(image.Height * ratio);
 						return new Size(width, height);

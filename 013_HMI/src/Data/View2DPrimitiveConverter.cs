@@ -223,8 +223,8 @@ namespace HMI.Data {
 				break;
 			// The integer coordinates are converted to float and drawn as a plain point.
 			case "Location": {
-					float x = (float)str[0].asInt().Value;
-					float y = (float)str[1].asInt().Value;
+					float x = str[0].asInt().Value;
+					float y = str[1].asInt().Value;
 					primitive.SetPoint(x, y);
 				}
 				break;
@@ -465,8 +465,8 @@ namespace HMI.Data {
 			case "Location":
 				LoadArrayData(primitive, list, VideoBoxPrimitiveType.VIDEOBOX_PRIMITIVE_POINTREAL_ARRAY,
 					(int i, Garmetra.Struct str) => {
-						float x = (float)str[0].asInt().Value;
-						float y = (float)str[1].asInt().Value;
+						float x = str[0].asInt().Value;
+						float y = str[1].asInt().Value;
 						primitive.SetPointArrayItem(i, x, y);
 					});
 				break;

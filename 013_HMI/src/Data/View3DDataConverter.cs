@@ -139,7 +139,7 @@ namespace HMI.Data
 						item.SetPointCloud((void*)data.Pointer, data.Size, w, h);
 					else if (data.Data != null && data.Data.Length > 0 && data.Data.Length >= data.Size)
 						fixed (byte* pointer = &data.Data[0])
-							item.SetPointCloud((void*)pointer, data.Size, w, h);
+							item.SetPointCloud(pointer, data.Size, w, h);
 					else
 						item.SetPointCloud(null, 0, 0, 0);
 					break;
@@ -169,7 +169,7 @@ namespace HMI.Data
 								str["Height"].asInt().Value,
 								str["Type"].asEnum().SelectedValue,
 								str["Pitch"].asInt().Value,
-								(void*)pointer,
+								pointer,
 								data.Size,
 								str["XOffset"].asDouble().Value,
 								str["XScale"].asDouble().Value,
@@ -189,7 +189,7 @@ namespace HMI.Data
 						item.SetPath((void*)data.Pointer, data.Size / 2 / 4, str["Closed"].asBool().Value);
 					else if (data.Data != null && data.Data.Length > 0 && data.Data.Length >= data.Size)
 						fixed (byte* pointer = &data.Data[0])
-							item.SetPath((void*)pointer, data.Size / 2 / 4, str["Closed"].asBool().Value);
+							item.SetPath(pointer, data.Size / 2 / 4, str["Closed"].asBool().Value);
 					else
 						item.SetPath(null, 0, false);
 					break;
@@ -203,7 +203,7 @@ namespace HMI.Data
 						item.SetRegion((void*)data.Pointer, data.Size, w, h);
 					else if (data.Data != null && data.Data.Length > 0 && data.Data.Length >= data.Size)
 						fixed (byte* pointer = &data.Data[0])
-							item.SetRegion((void*)pointer, data.Size, w, h);
+							item.SetRegion(pointer, data.Size, w, h);
 					else
 						item.SetRegion(null, 0, 0, 0);
 					break;
@@ -353,7 +353,7 @@ namespace HMI.Data
 						// The array is pinned only for the duration of the call, so the callee
 						// must copy the data and not keep the pointer.
 						fixed (float* pointer = &array[0])
-							item.SetPointCloud((void*)pointer, array.Length * sizeof(float), list.Count, 1);
+							item.SetPointCloud(pointer, array.Length * sizeof(float), list.Count, 1);
 					}
 					else
 						throw new InvalidOperationException("Invalid array size for Point3D array primitive of view 3D.");
@@ -370,7 +370,7 @@ namespace HMI.Data
 								item.SetPathArrayItem(i, (void*)data.Pointer, data.Size / 2 / 4, str["Closed"].asBool().Value);
 							else if (data.Data != null && data.Data.Length > 0 && data.Data.Length >= data.Size)
 								fixed (byte* pointer = &data.Data[0])
-									item.SetPathArrayItem(i, (void*)pointer, data.Size / 2 / 4, str["Closed"].asBool().Value);
+									item.SetPathArrayItem(i, pointer, data.Size / 2 / 4, str["Closed"].asBool().Value);
 							else
 								item.SetPathArrayItem(i, null, 0, false);
 						}
@@ -390,7 +390,7 @@ namespace HMI.Data
 								item.SetRegionArrayItem(i, (void*)data.Pointer, data.Size, w, h);
 							else if (data.Data != null && data.Data.Length > 0 && data.Data.Length >= data.Size)
 								fixed (byte* pointer = &data.Data[0])
-									item.SetRegionArrayItem(i, (void*)pointer, data.Size, w, h);
+									item.SetRegionArrayItem(i, pointer, data.Size, w, h);
 							else
 								item.SetRegionArrayItem(i, null, 0, 0, 0);
 						}

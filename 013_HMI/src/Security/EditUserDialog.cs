@@ -180,7 +180,7 @@ namespace HMI.Security
             }
             set
             {
-                this.numAccessLevel.Value = (Decimal)value;
+                this.numAccessLevel.Value = value;
             }
         }
 
@@ -306,10 +306,10 @@ namespace HMI.Security
             this.textPassword1.TabIndex = 1;
             this.textPassword1.TextChanged += new EventHandler(this.dialogDataChanged);
             this.panelName.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
-            this.panelName.Controls.Add((Control)this.numAccessLevel);
-            this.panelName.Controls.Add((Control)this.lbAccessLevel);
-            this.panelName.Controls.Add((Control)this.lbName);
-            this.panelName.Controls.Add((Control)this.textName);
+            this.panelName.Controls.Add(numAccessLevel);
+            this.panelName.Controls.Add(lbAccessLevel);
+            this.panelName.Controls.Add(lbName);
+            this.panelName.Controls.Add(textName);
             this.panelName.Location = new System.Drawing.Point(3, 12);
             this.panelName.Name = "panelName";
             this.panelName.Size = new System.Drawing.Size(438, 66);
@@ -326,11 +326,11 @@ namespace HMI.Security
             this.lbAccessLevel.Text = "#";
             this.lbAccessLevel.TextAlign = System.Drawing.ContentAlignment.TopRight;
             this.panelPassword.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
-            this.panelPassword.Controls.Add((Control)this.checkShowPassword);
-            this.panelPassword.Controls.Add((Control)this.lbPassword2);
-            this.panelPassword.Controls.Add((Control)this.textPassword2);
-            this.panelPassword.Controls.Add((Control)this.lbPassword1);
-            this.panelPassword.Controls.Add((Control)this.textPassword1);
+            this.panelPassword.Controls.Add(checkShowPassword);
+            this.panelPassword.Controls.Add(lbPassword2);
+            this.panelPassword.Controls.Add(textPassword2);
+            this.panelPassword.Controls.Add(lbPassword1);
+            this.panelPassword.Controls.Add(textPassword1);
             this.panelPassword.Location = new System.Drawing.Point(3, 84);
             this.panelPassword.Name = "panelPassword";
             this.panelPassword.Size = new System.Drawing.Size(438, 91);
@@ -378,15 +378,15 @@ namespace HMI.Security
             this.btOk.Text = "#";
             this.btOk.UseVisualStyleBackColor = true;
             this.btOk.Click += new EventHandler(this.btOk_Click);
-            this.AcceptButton = (IButtonControl)this.btOk;
+            this.AcceptButton = btOk;
             this.AutoScaleDimensions = new System.Drawing.SizeF(8f, 16f);
             this.AutoScaleMode = AutoScaleMode.Font;
-            this.CancelButton = (IButtonControl)this.btCancel;
+            this.CancelButton = btCancel;
             this.ClientSize = new System.Drawing.Size(451, 225);
-            this.Controls.Add((Control)this.btOk);
-            this.Controls.Add((Control)this.btCancel);
-            this.Controls.Add((Control)this.panelPassword);
-            this.Controls.Add((Control)this.panelName);
+            this.Controls.Add(btOk);
+            this.Controls.Add(btCancel);
+            this.Controls.Add(panelPassword);
+            this.Controls.Add(panelName);
             this.FormBorderStyle = FormBorderStyle.FixedDialog;
             this.MaximizeBox = false;
             this.MinimizeBox = false;

@@ -254,7 +254,7 @@ namespace HMI.VirtualKeyboard
                             {
                                 // For a deactivation, lParam carries the window being activated,
                                 // which may belong to another thread or be null.
-                                m_activeWindow = (IntPtr)msg->lParam;
+                                m_activeWindow = msg->lParam;
 
                                 // Only a window owned by the hooked thread counts as keeping input
                                 // active. Any other window is treated the same as none.

@@ -395,8 +395,8 @@ namespace HMI.VirtualKeyboard
 			// Scaling moves the key rectangles, so any key held down is released first rather than
 			// left under the wrong spot.
 			ReleasePressedKeys();
-			double horizontalScale = (double)(ClientRectangle.Width - 2 * KeysMargin) / (double)layoutWidth;
-			double verticalScale = (double)(ClientRectangle.Height - 2 * KeysMargin) / (double)layoutHeight;
+			double horizontalScale = (ClientRectangle.Width - 2 * KeysMargin) / (double)layoutWidth;
+			double verticalScale = (ClientRectangle.Height - 2 * KeysMargin) / (double)layoutHeight;
 			// The scale never goes below 0.5, so keys may stick out past a very small control.
 			horizontalScale = Math.Max(0.5, horizontalScale);
 			verticalScale = Math.Max(0.5, verticalScale);
@@ -482,7 +482,7 @@ namespace HMI.VirtualKeyboard
 				if(clipRect.IntersectsWith(keys[i].Rect))
 				{
 					Key k = keys[i];
-					k.DrawBackground(e.Graphics, (object)k == (object)hoverKey);
+					k.DrawBackground(e.Graphics, k == hoverKey);
 					if(!string.IsNullOrEmpty(k.Text))
 					{
 						Font font;
@@ -720,7 +720,7 @@ namespace HMI.VirtualKeyboard
 
 		private void OnVirtualKeyReleased(Key key)
 		{
-			if((object)key == (object)pressedKey)
+			if(key == pressedKey)
 			{
 				StopRepeatTimer();
 				pressedKey = null;
@@ -746,7 +746,7 @@ namespace HMI.VirtualKeyboard
 		/// </summary>
 		private void OnVirtualKeyDropped(Key key)
 		{
-			if((object)key == (object)pressedKey)
+			if(key == pressedKey)
 			{
 				StopRepeatTimer();
 				pressedKey = null;
@@ -782,7 +782,7 @@ namespace HMI.VirtualKeyboard
 			{
 				// The hover key is only updated if there was one before the button went up.
 				hoverKey = FindKey(e.Location);
-				if(hoverKey != null && (object)hoverKey != (object)mouseKey)
+				if(hoverKey != null && hoverKey != mouseKey)
 				{
 					InvalidateKey(hoverKey);
 				}
@@ -815,7 +815,7 @@ namespace HMI.VirtualKeyboard
 			if(e.Button == MouseButtons.None)
 			{
 				Key newHover = listener.IsInputActive ? FindKey(e.Location) : null;
-				if((object)hoverKey != (object)newHover)
+				if(hoverKey != newHover)
 				{
 					if(hoverKey != null)
 					{

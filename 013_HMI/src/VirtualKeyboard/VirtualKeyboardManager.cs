@@ -78,7 +78,7 @@ namespace HMI.VirtualKeyboard
         public bool KeyboardVisible
         {
             // After Dispose this reports false instead of touching a disposed window.
-            get { return (keyboard != null && (bool)keyboard.Visible); }
+            get { return (keyboard != null && keyboard.Visible); }
         }
 
         public bool Enabled

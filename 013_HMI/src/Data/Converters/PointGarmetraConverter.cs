@@ -71,7 +71,7 @@ namespace HMI.Data.Converters
                     dst.asInt().Value = src;
                     break;
                 case TypeKind.FLOAT:
-                    dst.asFloat().Value = (float)src;
+                    dst.asFloat().Value = src;
                     break;
                     // never happens because of CheckConversionTo test
             }
