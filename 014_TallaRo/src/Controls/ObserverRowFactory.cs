@@ -132,7 +132,7 @@ namespace TallaRo.Controls
                     row.Level = enumerator.CurrentLevel;
                     if (parentRows.Count > 0)
                     {
-                        row.ParentRow = parentRows.Peek() as IGridRow;
+                        row.ParentRow = parentRows.Peek();
                         if (row.ParentRow is IExpandableGridRow expandableParentRow)
                             expandableParentRow.Expanded = true;
                     }
