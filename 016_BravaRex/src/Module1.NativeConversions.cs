@@ -15,7 +15,7 @@ internal partial class Module1
     {
         // The cast to object compares references directly, so any == operator overload on the
         // managed type plays no part in this check.
-        if ((object)value == null)
+        if (value == null)
         {
             // The parameter name "value" is reported to the caller, the same in every helper of
             // this class.
@@ -23,7 +23,7 @@ internal partial class Module1
         }
         // The explicit cast selects the handle base that exposes GetNativeRef. Only the pointer is
         // returned, and the managed object keeps ownership of the native data it points to.
-        return ((global::BravaRex.NativeSpatialMapHandle)value).GetNativeRef();
+        return value.GetNativeRef();
     }
 
     /// <summary>
@@ -46,7 +46,7 @@ internal partial class Module1
     {
         // The check runs before Marshal, so nothing is written into the caller's buffer when the
         // value is missing.
-        if ((object)value == null)
+        if (value == null)
         {
             throw new ArgumentNullException("value");
         }
@@ -63,12 +63,12 @@ internal partial class Module1
     /// </summary>
     internal static unsafe global::selriren.ShapeRegion* GetShapeRegionNativeRef(global::BravaRex.ShapeRegion value)
     {
-        if ((object)value == null)
+        if (value == null)
         {
             throw new ArgumentNullException("value");
         }
         // The pointer is valid only as long as the managed object that owns it.
-        return ((global::BravaRex.NativeObject6)value).GetNativeRef();
+        return value.GetNativeRef();
     }
 
     /// <summary>
@@ -132,7 +132,7 @@ internal partial class Module1
     /// </summary>
     internal static unsafe global::selriren.Segment3D* ToNativeSegment3D(global::selriren.Segment3D* a, global::BravaRex.Segment3D value)
     {
-        if ((object)value == null)
+        if (value == null)
         {
             throw new ArgumentNullException("value");
         }
@@ -204,7 +204,7 @@ internal partial class Module1
     /// </summary>
     internal static unsafe global::selriren.RidgeScanParams3D* ToNativeRidgeScanParams3D(global::selriren.RidgeScanParams3D* a, global::BravaRex.RidgeScanParams3D value)
     {
-        if ((object)value == null)
+        if (value == null)
         {
             throw new ArgumentNullException("value");
         }
@@ -223,7 +223,7 @@ internal partial class Module1
     /// </summary>
     internal static unsafe global::selriren.RidgeScanParams* ToNativeRidgeScanParams(global::selriren.RidgeScanParams* a, global::BravaRex.RidgeScanParams value)
     {
-        if ((object)value == null)
+        if (value == null)
         {
             throw new ArgumentNullException("value");
         }
@@ -261,11 +261,11 @@ internal partial class Module1
     /// </summary>
     internal static unsafe global::selriren.RectificationTransform* GetRectificationTransformNativeRef(global::BravaRex.RectificationTransform value)
     {
-        if ((object)value == null)
+        if (value == null)
         {
             throw new ArgumentNullException("value");
         }
-        return ((global::BravaRex.RectificationTransformHandle)value).GetNativeRef();
+        return value.GetNativeRef();
     }
 
     /// <summary>
@@ -274,11 +274,11 @@ internal partial class Module1
     /// </summary>
     internal static unsafe global::selriren.RectificationMap* GetRectificationMapNativeRef(global::BravaRex.RectificationMap value)
     {
-        if ((object)value == null)
+        if (value == null)
         {
             throw new ArgumentNullException("value");
         }
-        return ((global::BravaRex.RectificationMapHandle)value).GetNativeRef();
+        return value.GetNativeRef();
     }
 
     internal static unsafe global::BravaRex.Rectangle2D FromNativeRectangle2D(global::selriren.Rectangle2D* value, [MarshalAs(UnmanagedType.U1)] bool arg2)
@@ -331,11 +331,11 @@ internal partial class Module1
     /// </summary>
     internal static unsafe global::selriren.QRCode* GetQRCodeNativeRef(global::BravaRex.QRCode value)
     {
-        if ((object)value == null)
+        if (value == null)
         {
             throw new ArgumentNullException("value");
         }
-        return ((global::BravaRex.NativeResource3)value).GetNativeRef();
+        return value.GetNativeRef();
     }
 
     internal static unsafe global::BravaRex.ProfileStripe FromNativeProfileStripe(global::selriren.ProfileStripe* value, [MarshalAs(UnmanagedType.U1)] bool arg2)
@@ -391,11 +391,11 @@ internal partial class Module1
     /// </summary>
     internal static unsafe global::selriren.Profile* GetProfileNativeRef(global::BravaRex.Profile value)
     {
-        if ((object)value == null)
+        if (value == null)
         {
             throw new ArgumentNullException("value");
         }
-        return ((global::BravaRex.ProfileBase)value).GetNativeRef();
+        return value.GetNativeRef();
     }
 
     /// <summary>
@@ -409,7 +409,7 @@ internal partial class Module1
 
     internal static unsafe global::selriren.Position3D* ToNativePosition3D(global::selriren.Position3D* a, global::BravaRex.Position3D value)
     {
-        if ((object)value == null)
+        if (value == null)
         {
             throw new ArgumentNullException("value");
         }
@@ -422,11 +422,11 @@ internal partial class Module1
     /// </summary>
     internal static unsafe global::selriren.PointCloudCoordinateTransform* GetPointCloudCoordinateTransformNativeRef(global::BravaRex.PointCloudCoordinateTransform value)
     {
-        if ((object)value == null)
+        if (value == null)
         {
             throw new ArgumentNullException("value");
         }
-        return ((global::BravaRex.NativeHandleBase5)value).GetNativeRef();
+        return value.GetNativeRef();
     }
 
     /// <summary>
@@ -435,11 +435,11 @@ internal partial class Module1
     /// </summary>
     internal static unsafe global::selriren.Point3DGrid* GetPoint3DGridNativeRef(global::BravaRex.Point3DGrid value)
     {
-        if ((object)value == null)
+        if (value == null)
         {
             throw new ArgumentNullException("value");
         }
-        return ((global::BravaRex.NativeGridHandle)value).GetNativeRef();
+        return value.GetNativeRef();
     }
 
     internal static unsafe global::BravaRex.Point3D FromNativePoint3D(global::selriren.Point3D* value, [MarshalAs(UnmanagedType.U1)] bool arg2)
@@ -471,11 +471,11 @@ internal partial class Module1
     /// </summary>
     internal static unsafe global::selriren.PinholeCameraModel* GetPinholeCameraModelNativeRef(global::BravaRex.PinholeCameraModel value)
     {
-        if ((object)value == null)
+        if (value == null)
         {
             throw new ArgumentNullException("value");
         }
-        return ((global::BravaRex.PinholeNativeObject)value).GetNativeRef();
+        return value.GetNativeRef();
     }
 
     internal static unsafe global::BravaRex.PinholeCameraBasicParams FromNativePinholeCameraBasicParams(global::selriren.PinholeCameraBasicParams* value, [MarshalAs(UnmanagedType.U1)] bool arg2)
@@ -489,7 +489,7 @@ internal partial class Module1
     /// </summary>
     internal static unsafe global::selriren.PinholeCameraBasicParams* ToNativePinholeCameraBasicParams(global::selriren.PinholeCameraBasicParams* a, global::BravaRex.PinholeCameraBasicParams value)
     {
-        if ((object)value == null)
+        if (value == null)
         {
             throw new ArgumentNullException("value");
         }
@@ -507,7 +507,7 @@ internal partial class Module1
     /// </summary>
     internal static unsafe global::selriren.PDF417DetectionParams* ToNativePDF417DetectionParams(global::selriren.PDF417DetectionParams* a, global::BravaRex.PDF417DetectionParams value)
     {
-        if ((object)value == null)
+        if (value == null)
         {
             throw new ArgumentNullException("value");
         }
@@ -525,7 +525,7 @@ internal partial class Module1
     /// </summary>
     internal static unsafe global::selriren.PDF417CodeParams* ToNativePDF417CodeParams(global::selriren.PDF417CodeParams* a, global::BravaRex.PDF417CodeParams value)
     {
-        if ((object)value == null)
+        if (value == null)
         {
             throw new ArgumentNullException("value");
         }
@@ -547,11 +547,11 @@ internal partial class Module1
     /// </summary>
     internal static unsafe global::selriren.PCAModel* GetPCAModelNativeRef(global::BravaRex.PCAModel value)
     {
-        if ((object)value == null)
+        if (value == null)
         {
             throw new ArgumentNullException("value");
         }
-        return ((global::BravaRex.NativeHandle4)value).GetNativeRef();
+        return value.GetNativeRef();
     }
 
     /// <summary>
@@ -559,11 +559,11 @@ internal partial class Module1
     /// </summary>
     internal static unsafe global::selriren.PathFittingField* GetPathFittingFieldNativeRef(global::BravaRex.PathFittingField value)
     {
-        if ((object)value == null)
+        if (value == null)
         {
             throw new ArgumentNullException("value");
         }
-        return ((global::BravaRex.PathFittingNativeBase)value).GetNativeRef();
+        return value.GetNativeRef();
     }
 
     /// <summary>
@@ -571,11 +571,11 @@ internal partial class Module1
     /// </summary>
     internal static unsafe global::selriren.Path* GetPathNativeRef(global::BravaRex.Path value)
     {
-        if ((object)value == null)
+        if (value == null)
         {
             throw new ArgumentNullException("value");
         }
-        return ((global::BravaRex.NativeObject3)value).GetNativeRef();
+        return value.GetNativeRef();
     }
 
     internal static unsafe global::BravaRex.OutputSurfaceFormat FromNativeOutputSurfaceFormat(global::selriren.OutputSurfaceFormat* value, [MarshalAs(UnmanagedType.U1)] bool arg2)
@@ -588,7 +588,7 @@ internal partial class Module1
     /// </summary>
     internal static unsafe global::selriren.OutputSurfaceFormat* ToNativeOutputSurfaceFormat(global::selriren.OutputSurfaceFormat* a, global::BravaRex.OutputSurfaceFormat value)
     {
-        if ((object)value == null)
+        if (value == null)
         {
             throw new ArgumentNullException("value");
         }
@@ -601,11 +601,11 @@ internal partial class Module1
     /// </summary>
     internal static unsafe global::selriren.OrganicModel* GetOrganicModelNativeRef(global::BravaRex.OrganicModel value)
     {
-        if ((object)value == null)
+        if (value == null)
         {
             throw new ArgumentNullException("value");
         }
-        return ((global::BravaRex.NativeOrganicHandleBase)value).GetNativeRef();
+        return value.GetNativeRef();
     }
 
     /// <summary>
@@ -613,11 +613,11 @@ internal partial class Module1
     /// </summary>
     internal static unsafe global::selriren.OcrSvmModel* GetOcrSvmModelNativeRef(global::BravaRex.OcrSvmModel value)
     {
-        if ((object)value == null)
+        if (value == null)
         {
             throw new ArgumentNullException("value");
         }
-        return ((global::BravaRex.NativeHandleBase3)value).GetNativeRef();
+        return value.GetNativeRef();
     }
 
     /// <summary>
@@ -633,11 +633,11 @@ internal partial class Module1
     /// </summary>
     internal static unsafe global::selriren.OcrModel* GetOcrModelNativeRef(global::BravaRex.OcrModel value)
     {
-        if ((object)value == null)
+        if (value == null)
         {
             throw new ArgumentNullException("value");
         }
-        return ((global::BravaRex.OcrModelNativeBase)value).GetNativeRef();
+        return value.GetNativeRef();
     }
 
     /// <summary>
@@ -645,11 +645,11 @@ internal partial class Module1
     /// </summary>
     internal static unsafe global::selriren.OcrMlpModel* GetOcrMlpModelNativeRef(global::BravaRex.OcrMlpModel value)
     {
-        if ((object)value == null)
+        if (value == null)
         {
             throw new ArgumentNullException("value");
         }
-        return ((global::BravaRex.OcrMlpModelNativeBase)value).GetNativeRef();
+        return value.GetNativeRef();
     }
 
     internal static unsafe global::BravaRex.OcrDeployHint FromNativeOcrDeployHint(global::selriren.OcrDeployHint* value, [MarshalAs(UnmanagedType.U1)] bool arg2)
@@ -684,7 +684,7 @@ internal partial class Module1
     /// </summary>
     internal static unsafe global::selriren.Object2D* ToNativeObject2D(global::selriren.Object2D* a, global::BravaRex.Object2D value)
     {
-        if ((object)value == null)
+        if (value == null)
         {
             throw new ArgumentNullException("value");
         }
@@ -697,11 +697,11 @@ internal partial class Module1
     /// </summary>
     internal static unsafe global::selriren.MlpModel* GetMlpModelNativeRef(global::BravaRex.MlpModel value)
     {
-        if ((object)value == null)
+        if (value == null)
         {
             throw new ArgumentNullException("value");
         }
-        return ((global::BravaRex.MlpModelNativeBase)value).GetNativeRef();
+        return value.GetNativeRef();
     }
 
     internal static unsafe global::BravaRex.Location FromNativeLocation(global::selriren.Location* value, [MarshalAs(UnmanagedType.U1)] bool arg2)
@@ -746,11 +746,11 @@ internal partial class Module1
     /// </summary>
     internal static unsafe global::selriren.LineScanCameraModel* GetLineScanCameraModelNativeRef(global::BravaRex.LineScanCameraModel value)
     {
-        if ((object)value == null)
+        if (value == null)
         {
             throw new ArgumentNullException("value");
         }
-        return ((global::BravaRex.LineScanNativeObject)value).GetNativeRef();
+        return value.GetNativeRef();
     }
 
     internal static unsafe global::BravaRex.LineScanCameraBasicParams FromNativeLineScanCameraBasicParams(global::selriren.LineScanCameraBasicParams* value, [MarshalAs(UnmanagedType.U1)] bool arg2)
@@ -763,7 +763,7 @@ internal partial class Module1
     /// </summary>
     internal static unsafe global::selriren.LineScanCameraBasicParams* ToNativeLineScanCameraBasicParams(global::selriren.LineScanCameraBasicParams* a, global::BravaRex.LineScanCameraBasicParams value)
     {
-        if ((object)value == null)
+        if (value == null)
         {
             throw new ArgumentNullException("value");
         }
@@ -793,7 +793,7 @@ internal partial class Module1
     /// </summary>
     internal static unsafe global::selriren.Line3D* ToNativeLine3D(global::selriren.Line3D* a, global::BravaRex.Line3D value)
     {
-        if ((object)value == null)
+        if (value == null)
         {
             throw new ArgumentNullException("value");
         }
@@ -818,11 +818,11 @@ internal partial class Module1
     /// </summary>
     internal static unsafe global::selriren.LensDistortion* GetLensDistortionNativeRef(global::BravaRex.LensDistortion value)
     {
-        if ((object)value == null)
+        if (value == null)
         {
             throw new ArgumentNullException("value");
         }
-        return ((global::BravaRex.NativeObject)value).GetNativeRef();
+        return value.GetNativeRef();
     }
 
     internal static unsafe global::BravaRex.LabeledPoint2D FromNativeLabeledPoint2D(global::selriren.LabeledPoint2D* value, [MarshalAs(UnmanagedType.U1)] bool arg2)
@@ -842,11 +842,11 @@ internal partial class Module1
     /// </summary>
     internal static unsafe global::selriren.KNNModel* GetKNNModelNativeRef(global::BravaRex.KNNModel value)
     {
-        if ((object)value == null)
+        if (value == null)
         {
             throw new ArgumentNullException("value");
         }
-        return ((global::BravaRex.NativeModelHandle)value).GetNativeRef();
+        return value.GetNativeRef();
     }
 
     internal static unsafe global::BravaRex.Interval FromNativeInterval(global::selriren.Interval* value, [MarshalAs(UnmanagedType.U1)] bool arg2)
@@ -903,11 +903,11 @@ internal partial class Module1
     /// </summary>
     internal static unsafe global::selriren.Image* GetImageNativeRef(global::BravaRex.Image value)
     {
-        if ((object)value == null)
+        if (value == null)
         {
             throw new ArgumentNullException("value");
         }
-        return ((global::BravaRex.NativeImageResource)value).GetNativeRef();
+        return value.GetNativeRef();
     }
 
     internal static unsafe global::BravaRex.HoughCircle FromNativeHoughCircle(global::selriren.HoughCircle* value, [MarshalAs(UnmanagedType.U1)] bool arg2)
@@ -920,7 +920,7 @@ internal partial class Module1
     /// </summary>
     internal static unsafe global::selriren.HoughCircle* ToNativeHoughCircle(global::selriren.HoughCircle* a, global::BravaRex.HoughCircle value)
     {
-        if ((object)value == null)
+        if (value == null)
         {
             throw new ArgumentNullException("value");
         }
@@ -945,11 +945,11 @@ internal partial class Module1
     /// </summary>
     internal static unsafe global::selriren.Histogram* GetHistogramNativeRef(global::BravaRex.Histogram value)
     {
-        if ((object)value == null)
+        if (value == null)
         {
             throw new ArgumentNullException("value");
         }
-        return ((global::BravaRex.HistogramHandleBase)value).GetNativeRef();
+        return value.GetNativeRef();
     }
 
     /// <summary>
@@ -957,11 +957,11 @@ internal partial class Module1
     /// </summary>
     internal static unsafe global::selriren.Heatmap* GetHeatmapNativeRef(global::BravaRex.Heatmap value)
     {
-        if ((object)value == null)
+        if (value == null)
         {
             throw new ArgumentNullException("value");
         }
-        return ((global::BravaRex.NativeHandleBase2)value).GetNativeRef();
+        return value.GetNativeRef();
     }
 
     internal static unsafe global::BravaRex.Hash FromNativeHash(global::selriren.Hash* value, [MarshalAs(UnmanagedType.U1)] bool arg2)
@@ -981,11 +981,11 @@ internal partial class Module1
     /// </summary>
     internal static unsafe global::selriren.GrayModel* GetGrayModelNativeRef(global::BravaRex.GrayModel value)
     {
-        if ((object)value == null)
+        if (value == null)
         {
             throw new ArgumentNullException("value");
         }
-        return ((global::BravaRex.GrayModelHandle)value).GetNativeRef();
+        return value.GetNativeRef();
     }
 
     /// <summary>
@@ -993,11 +993,11 @@ internal partial class Module1
     /// </summary>
     internal static unsafe global::selriren.GrayGoldenTemplate* GetGrayGoldenTemplateNativeRef(global::BravaRex.GrayGoldenTemplate value)
     {
-        if ((object)value == null)
+        if (value == null)
         {
             throw new ArgumentNullException("value");
         }
-        return ((global::BravaRex.GrayGoldenTemplateHandle)value).GetNativeRef();
+        return value.GetNativeRef();
     }
 
     /// <summary>
@@ -1005,11 +1005,11 @@ internal partial class Module1
     /// </summary>
     internal static unsafe global::selriren.GoProfile* GetGoProfileNativeRef(global::BravaRex.GoProfile value)
     {
-        if ((object)value == null)
+        if (value == null)
         {
             throw new ArgumentNullException("value");
         }
-        return ((global::BravaRex.NativeProfileResource)value).GetNativeRef();
+        return value.GetNativeRef();
     }
 
     /// <summary>
@@ -1017,11 +1017,11 @@ internal partial class Module1
     /// </summary>
     internal static unsafe global::selriren.GoPointPlot* GetGoPointPlotNativeRef(global::BravaRex.GoPointPlot value)
     {
-        if ((object)value == null)
+        if (value == null)
         {
             throw new ArgumentNullException("value");
         }
-        return ((global::BravaRex.NativePointPlotResource)value).GetNativeRef();
+        return value.GetNativeRef();
     }
 
     /// <summary>
@@ -1029,11 +1029,11 @@ internal partial class Module1
     /// </summary>
     internal static unsafe global::selriren.GoldenTemplate2Model* GetGoldenTemplate2ModelNativeRef(global::BravaRex.GoldenTemplate2Model value)
     {
-        if ((object)value == null)
+        if (value == null)
         {
             throw new ArgumentNullException("value");
         }
-        return ((global::BravaRex.NativeResource2)value).GetNativeRef();
+        return value.GetNativeRef();
     }
 
     internal static unsafe global::BravaRex.Gap1D FromNativeGap1D(global::selriren.Gap1D* value, [MarshalAs(UnmanagedType.U1)] bool arg2)

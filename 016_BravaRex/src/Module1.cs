@@ -119,14 +119,14 @@ internal partial class Module1
             // Dividing by -360 makes the turn count positive. For an exact negative multiple such
             // as -720 the count is exactly 2, the result is 0, and no extra turn is added.
             float turns = angle / -360f;
-            *ioAngle = (float)((float)(int)(double)ceilf(turns) * 360d + angle);
+            *ioAngle = (float)((int)(double)ceilf(turns) * 360d + angle);
         }
         else
         {
             // For an angle of exactly 360 the floor is 1 and the result is 0, so the upper bound
             // is never returned for exact multiples.
             float turns = angle / 360f;
-            *ioAngle = (float)(angle - (float)(int)(double)floorf(turns) * 360d);
+            *ioAngle = (float)(angle - (int)(double)floorf(turns) * 360d);
         }
     }
 
@@ -297,7 +297,7 @@ internal partial class Module1
         {
             throw new ArgumentNullException("value");
         }
-        *(long*)target = (long)((BravaRex.RegionHandleBase)region).GetNativeRef();
+        *(long*)target = (long)region.GetNativeRef();
         return target;
     }
 
@@ -311,7 +311,7 @@ internal partial class Module1
         {
             throw new ArgumentNullException("value");
         }
-        return ((BravaRex.RegionHandleBase)value).GetNativeRef();
+        return value.GetNativeRef();
     }
 
     internal static unsafe void ReleaseHistogram(Histogram* histogram)
@@ -418,7 +418,7 @@ internal partial class Module1
 
     internal static unsafe OcrModelType.Type GetOcrModelKind(OcrModel* model)
     {
-        return (OcrModelType.Type)GetOcrModelType(model);
+        return GetOcrModelType(model);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
@@ -470,7 +470,7 @@ internal partial class Module1
         {
             throw new ArgumentNullException("value");
         }
-        return ((BravaRex.NativeObjectBase4)value).GetNativeRef();
+        return value.GetNativeRef();
     }
 
     internal static unsafe BravaRex.ImageLocationCoordinateTransform MarshalImageLocationTransformFromNative(ImageLocationCoordinateTransform* value, [MarshalAs(UnmanagedType.U1)] bool unused)
@@ -509,7 +509,7 @@ internal partial class Module1
         {
             throw new ArgumentNullException("value");
         }
-        return ((BravaRex.AnyNativeObject)value).GetNativeRef();
+        return value.GetNativeRef();
     }
 
     internal static unsafe Matrix* GetNativeMatrix(BravaRex.Matrix value)
@@ -518,7 +518,7 @@ internal partial class Module1
         {
             throw new ArgumentNullException("value");
         }
-        return ((BravaRex.NativeMatrixHandle)value).GetNativeRef();
+        return value.GetNativeRef();
     }
 
     internal static unsafe void ReleaseEmptyHandle(NativeAtl.EmptyHandle* handle)
@@ -754,7 +754,7 @@ internal partial class Module1
         {
             return default(PlainType.Type);
         }
-        return (PlainType.Type)GetSpatialMapImageType(map);
+        return GetSpatialMapImageType(map);
     }
 
     internal static unsafe int GetSpatialMapImagePitchOrZero(SpatialMap* map)
@@ -878,7 +878,7 @@ internal partial class Module1
         {
             throw new ArgumentNullException("value");
         }
-        return ((BravaRex.TextThresholdingMethodHandleBase)value).GetNativeRef();
+        return value.GetNativeRef();
     }
 
     internal static unsafe TextSegmentationMethod* GetNativeTextSegmentationMethod(BravaRex.TextSegmentationMethod value)
@@ -887,7 +887,7 @@ internal partial class Module1
         {
             throw new ArgumentNullException("value");
         }
-        return ((BravaRex.TextSegmentationMethodHandleBase)value).GetNativeRef();
+        return value.GetNativeRef();
     }
 
     internal static unsafe TextSegmentation* GetNativeTextSegmentation(BravaRex.TextSegmentation value)
@@ -896,7 +896,7 @@ internal partial class Module1
         {
             throw new ArgumentNullException("value");
         }
-        return ((BravaRex.TextSegmentationHandleBase)value).GetNativeRef();
+        return value.GetNativeRef();
     }
 
     internal static unsafe TexemModel* GetNativeTexemModel(BravaRex.TexemModel value)
@@ -905,7 +905,7 @@ internal partial class Module1
         {
             throw new ArgumentNullException("value");
         }
-        return ((BravaRex.TexemModelHandleBase)value).GetNativeRef();
+        return value.GetNativeRef();
     }
 
     internal static unsafe TensorFormat* GetNativeTensorFormat(BravaRex.TensorFormat value)
@@ -914,7 +914,7 @@ internal partial class Module1
         {
             throw new ArgumentNullException("value");
         }
-        return ((BravaRex.TensorFormatHandleBase)value).GetNativeRef();
+        return value.GetNativeRef();
     }
 
     internal static unsafe Tensor* GetNativeTensor(BravaRex.Tensor value)
@@ -923,7 +923,7 @@ internal partial class Module1
         {
             throw new ArgumentNullException("value");
         }
-        return ((BravaRex.TensorHandleBase)value).GetNativeRef();
+        return value.GetNativeRef();
     }
 
     internal static unsafe TelecentricCameraModel* GetNativeTelecentricCameraModel(BravaRex.TelecentricCameraModel value)
@@ -932,7 +932,7 @@ internal partial class Module1
         {
             throw new ArgumentNullException("value");
         }
-        return ((BravaRex.NativeObject2)value).GetNativeRef();
+        return value.GetNativeRef();
     }
 
     internal static unsafe BravaRex.TelecentricCameraBasicParams MarshalTelecentricBasicParamsFromNative(TelecentricCameraBasicParams* value, [MarshalAs(UnmanagedType.U1)] bool unused)
@@ -959,7 +959,7 @@ internal partial class Module1
         {
             throw new ArgumentNullException("value");
         }
-        return ((BravaRex.SvmModelHandleBase)value).GetNativeRef();
+        return value.GetNativeRef();
     }
 
     internal static unsafe BravaRex.SurfaceStripe1D MarshalSurfaceStripe1DFromNative(SurfaceStripe1D* value, [MarshalAs(UnmanagedType.U1)] bool unused)
@@ -1061,7 +1061,7 @@ internal partial class Module1
         {
             throw new ArgumentNullException("value");
         }
-        return ((BravaRex.NativeHandleBase6)value).GetNativeRef();
+        return value.GetNativeRef();
     }
 
     internal static unsafe BravaRex.StripeScanParams3D MarshalStripeScanParams3DFromNative(StripeScanParams3D* value, [MarshalAs(UnmanagedType.U1)] bool unused)

@@ -438,7 +438,7 @@ namespace BravaRex
             {
                 selriren.ScanMap* iter0 = (native_ptr);
                 Module1.DestructScanMap(iter0);
-                Module1.delete((void*)iter0, (ulong)8);
+                Module1.delete(iter0, 8);
             }
             // The pointer is cleared whether or not it was freed, so a second call after Dispose
             // or the finalizer frees nothing twice.
@@ -459,7 +459,7 @@ namespace BravaRex
             {
                 selriren.ScanMap* iter0 = old_ptr;
                 Module1.DestructScanMap(iter0);
-                Module1.delete((void*)iter0, (ulong)8);
+                Module1.delete(iter0, 8);
             }
             // Ownership is updated last because the free check above must read the ownership of
             // the old pointer, not the new one.
@@ -1157,7 +1157,7 @@ namespace BravaRex
             {
                 selriren.SegmentFittingMap* iter0 = (native_ptr);
                 Module1.DestructFittingMap((selriren.FittingMap*)iter0);
-                Module1.delete((void*)iter0, (ulong)24);
+                Module1.delete(iter0, 24);
             }
             ptr = (selriren.SegmentFittingMap*)0;
         }
@@ -1177,7 +1177,7 @@ namespace BravaRex
                 if (old_ptr != null)
                 {
                     Module1.DestructFittingMap((selriren.FittingMap*)iter0);
-                    Module1.delete((void*)iter0, (ulong)24);
+                    Module1.delete(iter0, 24);
                 }
             }
             // Must stay after the free check, which depends on the old ownership flag.

@@ -31,9 +31,9 @@ namespace BravaRex
         public bool Equals(Anchor3D other)
         {
             return (
-                ((Anchor1D) m_anchorX).Equals(other.m_anchorX) && 
-                ((Anchor1D) m_anchorY).Equals(other.m_anchorY) && 
-                ((Anchor1D) m_anchorZ).Equals(other.m_anchorZ) );
+                m_anchorX.Equals(other.m_anchorX) &&
+                m_anchorY.Equals(other.m_anchorY) &&
+                m_anchorZ.Equals(other.m_anchorZ) );
         }
         override public bool Equals(object obj)
         {
@@ -52,7 +52,7 @@ namespace BravaRex
         {
             // XOR of the three hashes, so permuted anchors collide; equal values still give equal
             // hashes.
-            return (((Anchor1D) m_anchorX).GetHashCode() ^ ((Anchor1D) m_anchorY).GetHashCode() ^ ((Anchor1D) m_anchorZ).GetHashCode() );
+            return (m_anchorX.GetHashCode() ^ m_anchorY.GetHashCode() ^ m_anchorZ.GetHashCode() );
         }
         /// <summary>
         /// Uses Anchor1D's == operator, while Equals uses Anchor1D.Equals; both have to agree for

@@ -48,7 +48,7 @@ internal unsafe partial class Module1
         {
             throw new ArgumentNullException("value");
         }
-        return ((BravaRex.NativeEdgeModel2Handle)value).GetNativeRef();
+        return value.GetNativeRef();
     }
 
     internal static unsafe selriren.EdgeModel* GetEdgeModelNativeRef(BravaRex.EdgeModel value)
@@ -57,7 +57,7 @@ internal unsafe partial class Module1
         {
             throw new ArgumentNullException("value");
         }
-        return ((BravaRex.NativeEdgeModelHandle)value).GetNativeRef();
+        return value.GetNativeRef();
     }
 
     internal static unsafe selriren.EdgeGoldenTemplate* GetEdgeGoldenTemplateNativeRef(BravaRex.EdgeGoldenTemplate value)
@@ -66,7 +66,7 @@ internal unsafe partial class Module1
         {
             throw new ArgumentNullException("value");
         }
-        return ((BravaRex.NativeObject4)value).GetNativeRef();
+        return value.GetNativeRef();
     }
 
     internal static unsafe BravaRex.Edge1D ReadEdge1D(selriren.Edge1D* value, bool ignored)
@@ -134,7 +134,7 @@ internal unsafe partial class Module1
         {
             throw new ArgumentNullException("value");
         }
-        return ((BravaRex.DetectionNativeResource)value).GetNativeRef();
+        return value.GetNativeRef();
     }
 
     internal static unsafe selriren.DataMatrixCodeParams* GetDataMatrixCodeParamsNativeRef(BravaRex.DataMatrixCodeParams value)
@@ -143,7 +143,7 @@ internal unsafe partial class Module1
         {
             throw new ArgumentNullException("value");
         }
-        return ((BravaRex.NativeResource)value).GetNativeRef();
+        return value.GetNativeRef();
     }
 
     internal static unsafe BravaRex.DataMatrix ReadDataMatrix(selriren.DataMatrix* value, bool ignored)
@@ -157,7 +157,7 @@ internal unsafe partial class Module1
         {
             throw new ArgumentNullException("value");
         }
-        return ((BravaRex.NativeCodeObject)value).GetNativeRef();
+        return value.GetNativeRef();
     }
 
     internal static unsafe BravaRex.CoordinateSystem2D ReadCoordinateSystem2D(selriren.CoordinateSystem2D* value, bool ignored)
@@ -177,7 +177,7 @@ internal unsafe partial class Module1
         {
             throw new ArgumentNullException("value");
         }
-        return ((BravaRex.NativeTableHandle)value).GetNativeRef();
+        return value.GetNativeRef();
     }
 
     internal static unsafe selriren.COMModelFull* GetComModelFullNativeRef(BravaRex.COMModelFull value)
@@ -186,7 +186,7 @@ internal unsafe partial class Module1
         {
             throw new ArgumentNullException("value");
         }
-        return ((BravaRex.NativeFullHandle)value).GetNativeRef();
+        return value.GetNativeRef();
     }
 
     internal static unsafe selriren.COMModel* GetComModelNativeRef(BravaRex.COMModel value)
@@ -195,7 +195,7 @@ internal unsafe partial class Module1
         {
             throw new ArgumentNullException("value");
         }
-        return ((BravaRex.NativeHandle2)value).GetNativeRef();
+        return value.GetNativeRef();
     }
 
     internal static unsafe BravaRex.ColorThresholdParams ReadColorThresholdParams(selriren.ColorThresholdParams* value, bool ignored)
@@ -271,7 +271,7 @@ internal unsafe partial class Module1
         {
             throw new ArgumentNullException("value");
         }
-        return ((BravaRex.CharacterSampleHandleBase)value).GetNativeRef();
+        return value.GetNativeRef();
     }
 
     internal static unsafe BravaRex.CharacterFeatures ReadCharacterFeatures(selriren.CharacterFeatures* value, bool ignored)
@@ -295,7 +295,7 @@ internal unsafe partial class Module1
         {
             throw new ArgumentNullException("value");
         }
-        return ((BravaRex.NativeObject7)value).GetNativeRef();
+        return value.GetNativeRef();
     }
 
     internal static unsafe BravaRex.Box3D ReadBox3D(selriren.Box3D* value, bool ignored)
@@ -346,7 +346,7 @@ internal unsafe partial class Module1
         {
             throw new ArgumentNullException("value");
         }
-        return ((BravaRex.NativeBarcodeGradesBase)value).GetNativeRef();
+        return value.GetNativeRef();
     }
 
     internal static unsafe BravaRex.ArcFittingField ReadArcFittingField(selriren.ArcFittingField* value, bool ignored)
@@ -651,7 +651,7 @@ internal unsafe partial class Module1
         if (ExitListHandle != null)
         {
             IntPtr v = new IntPtr(ExitListHandle);
-            return (ValueType)GCHandle.FromIntPtr(v);
+            return GCHandle.FromIntPtr(v);
         }
         return null;
     }
@@ -903,7 +903,7 @@ namespace BravaRex
         {
             // Two empty holders are equal. Two holders with values compare with the held object's
             // Equals, not by reference.
-            if (other != null && HasValue == other.HasValue && (!HasValue || Value.Equals((T)other.Value)))
+            if (other != null && HasValue == other.HasValue && (!HasValue || Value.Equals(other.Value)))
             {
                 return true;
             }

@@ -188,7 +188,7 @@ namespace BravaRex
         }
         
         [EditorBrowsable(EditorBrowsableState.Never)]
-        public unsafe IntPtr Handle { get { AssertDisposed();return new IntPtr((void*)ptr); } }
+        public unsafe IntPtr Handle { get { AssertDisposed();return new IntPtr(ptr); } }
 
         public bool IsDisposed
         {
@@ -628,7 +628,7 @@ partial class NativeDoubleEnumerator : IEnumerator<double>, IEnumerator
       if (native != null)
       {
         Module1.ahl(native);
-        Module1.delete((void*)native, 16UL);
+        Module1.delete(native, 16UL);
       }
     }
     this.nativeArray = null;
@@ -959,7 +959,7 @@ namespace BravaRex
             if (isDataOwner && old_ptr != new_ptr && old_ptr != null)
             {
                 Module1.DestructKNNModel(old_ptr);
-                Module1.delete((void*)old_ptr, 8UL);
+                Module1.delete(old_ptr, 8UL);
             }
             // Ownership is updated only after the old object has been released, because the
             // release decision must use the previous flag.
@@ -982,7 +982,7 @@ namespace BravaRex
         }
         
         [EditorBrowsable(EditorBrowsableState.Never)]
-        public unsafe IntPtr Handle { get { AssertDisposed();return new IntPtr((void*)ptr); } }
+        public unsafe IntPtr Handle { get { AssertDisposed();return new IntPtr(ptr); } }
 
         public bool IsDisposed
         {
@@ -1026,7 +1026,7 @@ namespace BravaRex
                 if (ptrToFree != null && isDataOwner)
                 {
                     Module1.DestructKNNModel(ptrToFree);
-                    Module1.delete((void*)ptrToFree, 8UL);
+                    Module1.delete(ptrToFree, 8UL);
                 }
                 ptr = null;
             }

@@ -14,9 +14,9 @@ namespace BravaRex
 	{
 		public Vector3D(int deltaX, int deltaY, int deltaZ)
 		{
-			m_deltaX = (float)deltaX;
-			m_deltaY = (float)deltaY;
-			m_deltaZ = (float)deltaZ;
+			m_deltaX = deltaX;
+			m_deltaY = deltaY;
+			m_deltaZ = deltaZ;
 		}
 
 		public Vector3D(float deltaX, float deltaY, float deltaZ)
@@ -952,7 +952,7 @@ namespace BravaRex
 				Module1.DestructFittingMap((selriren.FittingMap*)old_ptr);
 				// The size passed here must match the size the map was allocated with, or the
 				// sized delete mismatches.
-				Module1.delete((void*)old_ptr, 24ul);
+				Module1.delete(old_ptr, 24ul);
 			}
 			ptr = null;
 		}
@@ -986,7 +986,7 @@ namespace BravaRex
 				if (old_ptr != null)
 				{
 					Module1.DestructFittingMap((selriren.FittingMap*)old_ptr);
-					Module1.delete((void*)old_ptr, 24ul);
+					Module1.delete(old_ptr, 24ul);
 				}
 			}
 

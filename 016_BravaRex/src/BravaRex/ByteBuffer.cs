@@ -144,7 +144,7 @@ namespace BravaRex
         {   
             Dispose(true);
             // After an explicit release the finalizer has nothing left to do.
-            System.GC.SuppressFinalize(((Object)this));
+            System.GC.SuppressFinalize(this);
         }
     }
 
@@ -200,7 +200,7 @@ namespace BravaRex
 
             // Keeps this wrapper alive until the native comparison is finished, so a finalizer
             // cannot free the pointer mid-call.
-            System.GC.KeepAlive(((Object)this));
+            System.GC.KeepAlive(this);
             return false;
         }
 

@@ -50,7 +50,7 @@ namespace BravaRex
         [return: MarshalAsAttribute(UnmanagedType.U1)]
         public override bool Equals(Object obj)
         {
-            if (((object)obj) == null)
+            if (obj == null)
             {
                 return false;
             }
@@ -148,7 +148,7 @@ namespace BravaRex
             Line3D rhs)
         {
             // Two null references are equal; a null left side with a non-null right side is not.
-            return ((object)lhs == null) ? ((object)rhs == null) : lhs.Equals(rhs);
+            return (lhs == null) ? (rhs == null) : lhs.Equals(rhs);
         }
 
         /// <summary>
@@ -158,7 +158,7 @@ namespace BravaRex
         [return: MarshalAsAttribute(UnmanagedType.U1)]
         public bool Equals(Line3D other)
         {
-            if (((object)other) == null)
+            if (other == null)
             {
                 return false;
             }
@@ -181,7 +181,7 @@ namespace BravaRex
         [return: MarshalAsAttribute(UnmanagedType.U1)]
         public override bool Equals(Object obj)
         {
-            if (((object)obj) == null)
+            if (obj == null)
             {
                 return false;
             }
@@ -308,7 +308,7 @@ namespace BravaRex
         [return: MarshalAsAttribute(UnmanagedType.U1)]
         public override bool Equals(Object obj)
         {
-            if (((object)obj) == null)
+            if (obj == null)
             {
                 return false;
             }
@@ -443,7 +443,7 @@ namespace BravaRex
         [return: MarshalAsAttribute(UnmanagedType.U1)]
         public override bool Equals(Object obj)
         {
-            if (((object)obj) == null)
+            if (obj == null)
             {
                 return false;
             }
@@ -568,7 +568,7 @@ namespace BravaRex
         public static bool Equals(LocateObjectsModelId lhs,
             LocateObjectsModelId rhs)
         {
-            return ((object)lhs == null) ? ((object)rhs == null) : lhs.Equals(rhs);
+            return (lhs == null) ? (rhs == null) : lhs.Equals(rhs);
         }
 
         /// <summary>
@@ -577,7 +577,7 @@ namespace BravaRex
         [return: MarshalAsAttribute(UnmanagedType.U1)]
         public bool Equals(LocateObjectsModelId other)
         {
-            if (((object)other) == null)
+            if (other == null)
             {
                 return false;
             }
@@ -594,7 +594,7 @@ namespace BravaRex
         [return: MarshalAsAttribute(UnmanagedType.U1)]
         public override bool Equals(Object obj)
         {
-            if (((object)obj) == null)
+            if (obj == null)
             {
                 return false;
             }
@@ -674,7 +674,7 @@ namespace BravaRex
         public static bool Equals(LocatePointsModelId lhs,
             LocatePointsModelId rhs)
         {
-            return ((object)lhs == null) ? ((object)rhs == null) : lhs.Equals(rhs);
+            return (lhs == null) ? (rhs == null) : lhs.Equals(rhs);
         }
 
         /// <summary>
@@ -683,7 +683,7 @@ namespace BravaRex
         [return: MarshalAsAttribute(UnmanagedType.U1)]
         public bool Equals(LocatePointsModelId other)
         {
-            if (((object)other) == null)
+            if (other == null)
             {
                 return false;
             }
@@ -699,7 +699,7 @@ namespace BravaRex
         [return: MarshalAsAttribute(UnmanagedType.U1)]
         public override bool Equals(Object obj)
         {
-            if (((object)obj) == null)
+            if (obj == null)
             {
                 return false;
             }

@@ -18,8 +18,8 @@ namespace BravaRex
         {
             // A null lhs equals only a null rhs, so two null references compare equal without
             // touching native memory.
-            return((null != ((object) lhs))?(lhs.Equals(rhs)):(null ==
-                    ((object) rhs)));
+            return((null != lhs) ?(lhs.Equals(rhs)):(null ==
+                    rhs));
         }
         /// <summary> Comparing the native selriren.Heatmap instances. Null-safe. </summary>
         [return:MarshalAs(UnmanagedType.I1)]
@@ -27,7 +27,7 @@ namespace BravaRex
         {
             // Comparing through a disposed wrapper throws rather than reading a freed pointer.
             AssertDisposed();
-            if(null == ((object) other))
+            if(null == other)
                 return(false);
             bool r;
             r = (null == GetNativeRef() || null == other.GetNativeRef()) ? GetNativeRef() == other.GetNativeRef() :
@@ -46,7 +46,7 @@ namespace BravaRex
         public override bool Equals(object obj)
         {
             AssertDisposed();
-            if(null == ((object) obj))
+            if(null == obj)
                 return(false);
             
             // Exact runtime type match is required; a derived wrapper never equals a base one even

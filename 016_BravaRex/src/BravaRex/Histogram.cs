@@ -16,7 +16,7 @@ namespace BravaRex
         public static bool Equals( Histogram lhs, Histogram rhs )
         {
             // A null lhs equals only a null rhs.
-            return ( null != ( (object) lhs ) ) ? ( lhs.Equals( rhs ) ) : ( null == (object) rhs );
+            return ( null != lhs) ? ( lhs.Equals( rhs ) ) : ( null == rhs);
         }
 
         /// <summary> Comparing the native selriren.Histogram instances. Null-safe. </summary>
@@ -24,7 +24,7 @@ namespace BravaRex
         public unsafe bool Equals( Histogram other )
         {
             AssertDisposed( );
-            if (null == ( (object) other ))
+            if (null == other)
                 return ( false );
 
             selriren.Histogram* native = GetNativeRef( );
@@ -46,7 +46,7 @@ namespace BravaRex
         public override bool Equals( object obj )
         {
             AssertDisposed( );
-            if (null == ( (object) obj ))
+            if (null == obj)
                 return ( false );
 
             Type otherType = obj.GetType( );

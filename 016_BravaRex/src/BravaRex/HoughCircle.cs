@@ -15,14 +15,14 @@ namespace BravaRex
         public static bool Equals(BravaRex.HoughCircle lhs, BravaRex.HoughCircle rhs)
         {
             // A null lhs equals only a null rhs; a non-null lhs delegates to the instance Equals.
-            return((null != ((object) lhs))?(lhs.Equals(rhs)):(null ==
-                    ((object) rhs)));
+            return((null != lhs) ?(lhs.Equals(rhs)):(null ==
+                    rhs));
         }
         /// <summary> Returns true if values of member variables are equal, false otherwise. </summary>
         [return:MarshalAs(UnmanagedType.I1)]
         public bool Equals(BravaRex.HoughCircle other)
         {
-            if(null == ((object) other))
+            if(null == other)
                 return(false);
             // All three members must match. Score uses float Equals, so NaN scores equal each
             // other.

@@ -141,7 +141,7 @@ namespace BravaRex
             get
             {
                 AssertDisposed();
-                PlainType res = (PlainType)Module1.GetImageType(GetNativeRef());
+                PlainType res = Module1.GetImageType(GetNativeRef());
                 GC.KeepAlive(this);
                 return res;
             }

@@ -44,7 +44,7 @@ namespace BravaRex
         [return:MarshalAs(UnmanagedType.I1)]
         public override bool Equals(object obj)
         {
-            if(null == ((object) obj))
+            if(null == obj)
                 return(false);
             
             Type otherType = obj.GetType();

@@ -158,7 +158,7 @@ namespace BravaRex
 			else if(GetNativePtr() != null && rhs.GetNativePtr() != null)
 			{
 				selriren.Region * lptr = GetNativeRef();
-				selriren.Region * rptr = (selriren.Region *)rhs.GetNativeRef();
+				selriren.Region * rptr = rhs.GetNativeRef();
 				// Module1.zm compares the native regions' contents, not their addresses.
 				bool equal = Module1.zm(lptr, rptr);
 				GC.KeepAlive(this);

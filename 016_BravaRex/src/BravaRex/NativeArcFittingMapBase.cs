@@ -25,7 +25,7 @@ namespace BravaRex
 					Module1.DestructFittingMap((selriren.FittingMap*)ptr);
 					// A size of 32 must match the native ArcFittingMap allocation, not the 8 used
 					// for FittingMap.
-					Module1.delete((void*)ptr, 32);
+					Module1.delete(ptr, 32);
 				}
 			}
 			this.ptr = null;
@@ -53,7 +53,7 @@ namespace BravaRex
 					if (ptr != null)
 					{
 						Module1.DestructFittingMap((selriren.FittingMap*)ptr);
-						Module1.delete((void*)ptr, 32);
+						Module1.delete(ptr, 32);
 					}
 				}
 			}

@@ -36,7 +36,7 @@ public abstract class NativeEdgeModel2Handle : IDisposable
             // The native destructor runs before the memory is freed, so the object's own resources
             // go first.
             NativeMethods.DestructEdgeModel2(buffer);
-            NativeMethods.delete((void*)buffer, 8ul);
+            NativeMethods.delete(buffer, 8ul);
         }
 
         // Clearing the pointer makes a repeated release a no-op and prevents a double free.
@@ -75,7 +75,7 @@ public abstract class NativeEdgeModel2Handle : IDisposable
         if (isDataOwner && buffer != new_ptr && buffer != null)
         {
             NativeMethods.DestructEdgeModel2(buffer);
-            NativeMethods.delete((void*)buffer, 8ul);
+            NativeMethods.delete(buffer, 8ul);
         }
 
         // Ownership is set after the release so the old flag governs the old object.

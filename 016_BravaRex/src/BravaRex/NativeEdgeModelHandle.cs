@@ -36,7 +36,7 @@ public abstract class NativeEdgeModelHandle : IDisposable
             // The native destructor runs before the memory is freed, so the object's own resources
             // are released first.
             NativeMethods.DestructEdgeModel(buffer);
-            NativeMethods.delete((void*)buffer, 8ul);
+            NativeMethods.delete(buffer, 8ul);
         }
 
         // Clearing the pointer makes a second release a no-op and prevents a double free after
@@ -76,7 +76,7 @@ public abstract class NativeEdgeModelHandle : IDisposable
         if (isDataOwner && buffer != new_ptr && buffer != null)
         {
             NativeMethods.DestructEdgeModel(buffer);
-            NativeMethods.delete((void*)buffer, 8ul);
+            NativeMethods.delete(buffer, 8ul);
         }
 
         // Ownership is updated after the release so the old flag decides whether the old object is

@@ -24,7 +24,7 @@ namespace BravaRex
                     throw new ArgumentOutOfRangeException( "index" );
                 }
                 // Items are 136 bytes apart from the address stored at the start of the record.
-                return new BravaRex.FileEnumItem( (long) index * 136L + *(long*)nativeArray );
+                return new BravaRex.FileEnumItem(index * 136L + *(long*)nativeArray );
             }
             set {
                 if( index < 0 || index >= Count ) {
@@ -74,7 +74,7 @@ namespace BravaRex
                 // The address for item i is the long stored at the start of the native record plus
                 // i times 136. Casting i to long first keeps the product in 64 bits. Each call
                 // builds new wrapper objects.
-                BravaRex.FileEnumItem temp = new BravaRex.FileEnumItem( (long) i * 136L + *(long*)nativeArray );
+                BravaRex.FileEnumItem temp = new BravaRex.FileEnumItem(i * 136L + *(long*)nativeArray );
                 a[ i + index ] = temp;	
             }
         }

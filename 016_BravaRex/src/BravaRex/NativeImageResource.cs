@@ -33,7 +33,7 @@ public abstract class NativeImageResource: IDisposable {
             // The image is destroyed before its 56-byte block is freed, so its cleanup runs on
             // valid memory.
             Module1.agh(toDelete);
-            Module1.delete((void *)toDelete,(UInt64)56);
+            Module1.delete(toDelete, 56);
         }
         ptr = (selriren.Image *)0;
     }
@@ -74,7 +74,7 @@ public abstract class NativeImageResource: IDisposable {
             && old_ptr != (selriren.Image *)0 )
         {
             Module1.agh(old_ptr);
-            Module1.delete((void *)old_ptr,(UInt64)56);
+            Module1.delete(old_ptr, 56);
         }
         // Ownership is updated only after the release check, which relies on the previous flag.
         isDataOwner = owner;
@@ -158,7 +158,7 @@ public abstract class NativeImageResource: IDisposable {
         get
         {
             AssertDisposed();
-            IntPtr result = new IntPtr((void *)ptr);
+            IntPtr result = new IntPtr(ptr);
             return result;
         }
     }

@@ -666,7 +666,7 @@ namespace BravaRex
                 return false;
             }
             ++index;
-            current = new FileEnumItem((long)index * 136L + *(long*)nativeArray);
+            current = new FileEnumItem(index * 136L + *(long*)nativeArray);
             return true;
         }
     }

@@ -26,7 +26,7 @@ namespace BravaRex
                 selriren.Matrix* pData = ptr;
                 Module1.DestroyMatrixData((NativeAtl.NativeRecordA2*)pData);
                 // The 16-byte size matches the fixed layout of the native matrix struct.
-                Module1.delete((void*)pData, 16ul);
+                Module1.delete(pData, 16ul);
             }
             ptr = null;
         }
@@ -59,7 +59,7 @@ namespace BravaRex
             if (isDataOwner && (System.IntPtr)pKeep != (System.IntPtr)new_ptr && pKeep != null)
             {
                 Module1.DestroyMatrixData((NativeAtl.NativeRecordA2*)pKeep);
-                Module1.delete((void*)pKeep, 16ul);
+                Module1.delete(pKeep, 16ul);
             }
             // The ownership flag must change after the free check, which depends on the previous
             // ownership.

@@ -22,7 +22,7 @@ namespace BravaRex
 			if (native != null && isDataOwner)
 			{
 				Module1.ShapeRegion_Destroy(native);
-				Module1.delete((void*)native, 32ul);
+				Module1.delete(native, 32ul);
 			}
 			ptr = null;
 		}
@@ -45,7 +45,7 @@ namespace BravaRex
 			if (isDataOwner && old != new_ptr && old != null)
 			{
 				Module1.ShapeRegion_Destroy(old);
-				Module1.delete((void*)old, 32ul);
+				Module1.delete(old, 32ul);
 			}
 			// Ownership is set after the old pointer is freed, because the free decision must use
 			// the previous owner flag.
@@ -109,7 +109,7 @@ namespace BravaRex
 			get
 			{
 				AssertDisposed();
-				return new IntPtr((void*)ptr);
+				return new IntPtr(ptr);
 			}
 		}
 

@@ -26,7 +26,7 @@ namespace BravaRex
 					Module1.DestructFittingMap(ptr);
 					// The size given to delete must match the native allocation size of
 					// FittingMap.
-					Module1.delete((void*)ptr, 8);
+					Module1.delete(ptr, 8);
 				}
 			}
 			this.ptr = null;
@@ -50,7 +50,7 @@ namespace BravaRex
 				if ((IntPtr)ptr != (IntPtr)new_ptr && ptr != null)
 				{
 					Module1.DestructFittingMap(ptr);
-					Module1.delete((void*)ptr, 8);
+					Module1.delete(ptr, 8);
 				}
 			}
 			// Ownership follows the new pointer. Passing false makes this instance borrow memory

@@ -43,7 +43,7 @@ public abstract class NativeOrganicHandleBase : IDisposable
 
 		if ((localptr != null) && this.isDataOwner)
 		{
-			selriren.OrganicModel* ptrRef = (selriren.OrganicModel*)localptr;
+			selriren.OrganicModel* ptrRef = localptr;
 			// destructor
 			Module1.DestructOrganicModel(ptrRef);
 			// operator delete

@@ -112,7 +112,7 @@ public abstract partial class NativePointPlotResource: IDisposable {
         get
         {
             AssertDisposed();
-            IntPtr result = new IntPtr((void *)ptr);
+            IntPtr result = new IntPtr(ptr);
             return result;
         }
     }

@@ -111,7 +111,7 @@ public abstract partial class NativeProfileResource: IDisposable {
         get
         {
             AssertDisposed();
-            IntPtr result = new IntPtr((void *)ptr);
+            IntPtr result = new IntPtr(ptr);
             return result;
         }
     }

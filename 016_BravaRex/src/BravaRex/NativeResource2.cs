@@ -32,7 +32,7 @@ public abstract class NativeResource2: IDisposable {
             // The native object is destroyed before its 8-byte block is freed, so its cleanup
             // still runs on live memory.
             Module1.GoldenTemplate2Model_Destroy(toDelete);
-            Module1.delete((void *)toDelete,(UInt64)8);
+            Module1.delete(toDelete, 8);
         }
         ptr = (selriren.GoldenTemplate2Model *)0;
     }
@@ -74,7 +74,7 @@ public abstract class NativeResource2: IDisposable {
             && old_ptr != (selriren.GoldenTemplate2Model *)0 )
         {
             Module1.GoldenTemplate2Model_Destroy(old_ptr);
-            Module1.delete((void *)old_ptr,(UInt64)8);
+            Module1.delete(old_ptr, 8);
         }
         // Ownership is updated only after the old object has been released, because the release
         // check depends on the previous flag.
@@ -161,7 +161,7 @@ public abstract class NativeResource2: IDisposable {
         get
         {
             AssertDisposed();
-            IntPtr result = new IntPtr((void *)ptr);
+            IntPtr result = new IntPtr(ptr);
             return result;
         }
     }

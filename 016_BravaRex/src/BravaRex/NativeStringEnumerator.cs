@@ -84,7 +84,7 @@ namespace BravaRex
                     Module1.DestroyStringArray(array);
                     // The byte count passed to delete must match the native allocation size of the
                     // array record.
-                    Module1.delete((void*)array, 16ul);
+                    Module1.delete(array, 16ul);
                 }
             }
             // The pointer is cleared even when it is not owned, so a second CleanUp frees nothing

@@ -32,10 +32,10 @@ namespace BravaRex
 
         public virtual unsafe void Reset(Region newValue)
         {
-            if(null == ((object) newValue))
+            if(null == newValue)
                 throw new ArgumentNullException("value");
             // Only the native address is stored in the slot.
-            selriren.Region* native = ((RegionHandleBase) newValue).GetNativeRef();
+            selriren.Region* native = newValue.GetNativeRef();
             *(long*) optional = (long) native;
             obj = newValue;
         }

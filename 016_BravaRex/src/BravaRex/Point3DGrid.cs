@@ -41,7 +41,7 @@ namespace BravaRex {
 			// Keeps both wrappers reachable until the native comparison returns, so a finalizer
 			// cannot release the data while it is being read.
 			GC.KeepAlive(this);
-			GC.KeepAlive((object)other);
+			GC.KeepAlive(other);
 			return result;
 		}
 

@@ -44,7 +44,7 @@ namespace BravaRex {
 			result = (lhs == null || rhs == null) ? lhs == rhs : NativeModule.PointCloudCoordinateTransformEquals(lhs, rhs);
 			// Keeps both wrappers reachable until the native comparison returns.
 			GC.KeepAlive(this);
-			GC.KeepAlive((object)other);
+			GC.KeepAlive(other);
 			return result;
 		}
 

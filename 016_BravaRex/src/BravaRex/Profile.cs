@@ -40,7 +40,7 @@ namespace BravaRex {
 			// Keeps both wrappers alive until the native comparison returns, so a finalizer cannot
 			// release the data mid-call.
 			GC.KeepAlive(this);
-			GC.KeepAlive((object)other);
+			GC.KeepAlive(other);
 			return result;
 		}
 

@@ -46,7 +46,7 @@ namespace BravaRex {
 		[return: MarshalAs(UnmanagedType.U1)]
 		public bool Equals(ProfileEdge other) {
 			// float.Equals treats NaN as equal to NaN, unlike the == operator.
-			return m_point.Equals(other.m_point) && m_magnitude.Equals(other.m_magnitude) && ((EdgeTransition)m_transition).Equals((EdgeTransition)other.m_transition);
+			return m_point.Equals(other.m_point) && m_magnitude.Equals(other.m_magnitude) && m_transition.Equals(other.m_transition);
 		}
 
 		/// <summary>

@@ -45,7 +45,7 @@ namespace BravaRex {
 		[return: MarshalAs(UnmanagedType.U1)]
 		public bool Equals(ProfileRidge other) {
 			// float.Equals treats NaN as equal to NaN, unlike the == operator.
-			return m_point.Equals(other.m_point) && m_magnitude.Equals(other.m_magnitude) && ((Polarity)m_polarity).Equals((Polarity)other.m_polarity);
+			return m_point.Equals(other.m_point) && m_magnitude.Equals(other.m_magnitude) && m_polarity.Equals(other.m_polarity);
 		}
 
 		/// <summary>

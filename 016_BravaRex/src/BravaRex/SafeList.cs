@@ -311,7 +311,7 @@ namespace BravaRex
             foreach (var item in this)
             {
                 // T is already constrained to IDisposable, so this only filters out null entries.
-                IDisposable disposable = item as IDisposable;
+                IDisposable disposable = item;
                 if (disposable != null)
                     disposable.Dispose();
             }
@@ -325,7 +325,7 @@ namespace BravaRex
         private void OnBeforeRemove(int index)
         {
             T item = this[index];
-            IDisposable disposable = item as IDisposable;
+            IDisposable disposable = item;
             if (disposable != null)
                 disposable.Dispose();
         }

@@ -94,7 +94,7 @@ namespace BravaRex
       {
         AssertDisposed();
         byte* native = (byte*)this.GetNativePtr();
-        double? focalLength = *native != 0 ? *(double*)(native + 8) : (double?)null;
+        double? focalLength = *native != 0 ? *(double*)(native + 8) : null;
         var result = new PinholeCameraBasicParams(focalLength, *(double*)(native + 16), *(double*)(native + 24));
         System.GC.KeepAlive(this);
         return result;

@@ -22,7 +22,7 @@ namespace BravaRex
 				Module1.DestructTensor(current);
 				// Destructor first, then the 64 byte block is freed; the size must match the
 				// native allocation.
-				Module1.delete((void *)current, 64ul);
+				Module1.delete(current, 64ul);
 			}
 			// Cleared even when not owned, so no stale address survives disposal.
 			ptr = null;
@@ -37,7 +37,7 @@ namespace BravaRex
 			if (isDataOwner && (IntPtr)old_ptr != (IntPtr)new_ptr && old_ptr != null)
 			{
 				Module1.DestructTensor(old_ptr);
-				Module1.delete((void *)old_ptr, 64ul);
+				Module1.delete(old_ptr, 64ul);
 			}
 			// Ownership changes only after the old pointer was released under the previous flag.
 			isDataOwner = owner;
@@ -76,7 +76,7 @@ namespace BravaRex
 		{
 			get {
 			AssertDisposed();
-			IntPtr handle = new IntPtr((void *)ptr);
+			IntPtr handle = new IntPtr(ptr);
 			return handle;
 			}
 		}

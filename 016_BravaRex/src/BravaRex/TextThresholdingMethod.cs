@@ -144,7 +144,7 @@ namespace BravaRex
         private unsafe float? GetOptional(int index)
         {
             int* field = Settings() + 1 + 2 * index;
-            return field[0] != 0 ? *(float*)(field + 1) : (float?)null;
+            return field[0] != 0 ? *(float*)(field + 1) : null;
         }
 
         private unsafe void SetOptional(int index, float? value)

@@ -23,7 +23,7 @@ namespace BravaRex
 				Module1.DestructSvmModel(current);
 				// Destruct runs first and the 8 byte block is freed afterwards; reversing them
 				// would run the destructor on freed memory.
-				Module1.delete((void *)current, 8ul);
+				Module1.delete(current, 8ul);
 			}
 			// Cleared even when not owned, so later access sees null instead of a stale address.
 			ptr = null;
@@ -42,7 +42,7 @@ namespace BravaRex
 			if (isDataOwner && (IntPtr)old_ptr != (IntPtr)new_ptr && old_ptr != null)
 			{
 				Module1.DestructSvmModel(old_ptr);
-				Module1.delete((void *)old_ptr, 8ul);
+				Module1.delete(old_ptr, 8ul);
 			}
 			// Ownership is updated only after the old pointer is released under the previous
 			// ownership flag.
@@ -82,7 +82,7 @@ namespace BravaRex
 		{
 			get {
 			AssertDisposed();
-			IntPtr handle = new IntPtr((void *)ptr);
+			IntPtr handle = new IntPtr(ptr);
 			return handle;
 			}
 		}

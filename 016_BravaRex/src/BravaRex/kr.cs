@@ -51,7 +51,7 @@ namespace BravaRex
 		{
 			get {
 			AssertDisposed();
-			IntPtr handle = new IntPtr((void *)ptr);
+			IntPtr handle = new IntPtr(ptr);
 			return handle;
 			}
 		}
