@@ -507,7 +507,7 @@ namespace WelreVio
 
                 if (sandDockManager.DocumentContainer != null)
                 {
-                    ((Control)sandDockManager.DocumentContainer).SuspendLayout();
+                    sandDockManager.DocumentContainer.SuspendLayout();
                 }
 
                 foreach (BasePreviewDocument doc in documents)
@@ -523,7 +523,7 @@ namespace WelreVio
 
                 if (sandDockManager.DocumentContainer != null)
                 {
-                    ((Control)sandDockManager.DocumentContainer).ResumeLayout(false);
+                    sandDockManager.DocumentContainer.ResumeLayout(false);
                 }
 
                 sandDockManager.DockSystemContainer.ResumeLayout(false);
@@ -536,18 +536,18 @@ namespace WelreVio
         /// </summary>
         private void SuspendDocumentContainerDraw()
         {
-            if (sandDockManager.DocumentContainer != null && ((Control)sandDockManager.DocumentContainer).IsHandleCreated)
+            if (sandDockManager.DocumentContainer != null && sandDockManager.DocumentContainer.IsHandleCreated)
             {
-                SendMessage(((Control)sandDockManager.DocumentContainer).Handle, WM_SETREDRAW, (IntPtr)0, IntPtr.Zero);
+                SendMessage(sandDockManager.DocumentContainer.Handle, WM_SETREDRAW, (IntPtr)0, IntPtr.Zero);
             }
         }
 
         private void ResumeDocumentContainerDraw()
         {
-            if (sandDockManager.DocumentContainer != null && ((Control)sandDockManager.DocumentContainer).IsHandleCreated)
+            if (sandDockManager.DocumentContainer != null && sandDockManager.DocumentContainer.IsHandleCreated)
             {
-                SendMessage(((Control)sandDockManager.DocumentContainer).Handle, WM_SETREDRAW, (IntPtr)1, IntPtr.Zero);
-                ((Control)sandDockManager.DocumentContainer).Invalidate(true);
+                SendMessage(sandDockManager.DocumentContainer.Handle, WM_SETREDRAW, (IntPtr)1, IntPtr.Zero);
+                sandDockManager.DocumentContainer.Invalidate(true);
             }
         }
 
@@ -870,9 +870,9 @@ namespace WelreVio
             }
             else
             {
-                ((Control)sandDockManager.DocumentContainer).SuspendLayout();
+                sandDockManager.DocumentContainer.SuspendLayout();
                 sandDockManager.DocumentContainer.LayoutSystem = systemRootContainer;
-                ((Control)sandDockManager.DocumentContainer).ResumeLayout();
+                sandDockManager.DocumentContainer.ResumeLayout();
             }
 
             List<BasePreviewDocument> previewdDocuments = new List<BasePreviewDocument>();
@@ -940,9 +940,9 @@ namespace WelreVio
             // system. These are wrapped again so that global splits always have a root to work on.
             if (mainSystem.LayoutSystems.Count > 1 || !(mainSystem.LayoutSystems[0] is SplitLayoutSystem))
             {
-                ((Control)sandDockManager.DocumentContainer).SuspendLayout();
+                sandDockManager.DocumentContainer.SuspendLayout();
                 sandDockManager.DocumentContainer.LayoutSystem = CreateRootSplit(mainSystem);
-                ((Control)sandDockManager.DocumentContainer).ResumeLayout();
+                sandDockManager.DocumentContainer.ResumeLayout();
             }
         }
 
@@ -1100,8 +1100,8 @@ namespace WelreVio
 
                     if (sandDockManager.DocumentContainer != null)
                     {
-                        width *= ((Control)sandDockManager.DocumentContainer).Width;
-                        height *= ((Control)sandDockManager.DocumentContainer).Height;
+                        width *= sandDockManager.DocumentContainer.Width;
+                        height *= sandDockManager.DocumentContainer.Height;
                     }
                     else
                     {
@@ -1259,11 +1259,11 @@ namespace WelreVio
                     // on load. A zero container dimension saves 1 instead of dividing by zero.
                     DataPreviewsViewsNodeDescripotor viewsDesc = new DataPreviewsViewsNodeDescripotor
                     {
-                        Width = ((Control)sandDockManager.DocumentContainer).Width != 0
-                            ? (float)docLayout.Bounds.Width / ((Control)sandDockManager.DocumentContainer).Width
+                        Width = sandDockManager.DocumentContainer.Width != 0
+                            ? (float)docLayout.Bounds.Width / sandDockManager.DocumentContainer.Width
                             : 1f,
-                        Height = ((Control)sandDockManager.DocumentContainer).Height != 0
-                            ? (float)docLayout.Bounds.Height / ((Control)sandDockManager.DocumentContainer).Height
+                        Height = sandDockManager.DocumentContainer.Height != 0
+                            ? (float)docLayout.Bounds.Height / sandDockManager.DocumentContainer.Height
                             : 1f,
                         ActiveTab = docLayout.Controls.IndexOf(docLayout.SelectedControl)
                     };

@@ -143,7 +143,7 @@ namespace WelreVio
                     // 10002, 10003 and 10004.
                     uint id = idCounter++;
 
-                    InsertMenu(parent, position, MF_BYPOSITION | flags, new IntPtr((long)id), item.Text);
+                    InsertMenu(parent, position, MF_BYPOSITION | flags, new IntPtr(id), item.Text);
                     systemMenuActions.Add(id, item);
                 }
             }

@@ -147,7 +147,7 @@ namespace WelreVio
             {
                 // This is null in New mode, even if a port is still selected in the hidden or
                 // disabled combo box.
-                return existingPortRadioButton.Checked ? forkComboBox1.SelectedPort : (Program.IForkablePort)null;
+                return existingPortRadioButton.Checked ? forkComboBox1.SelectedPort : null;
             }
         }
 

@@ -423,7 +423,7 @@ namespace WelreVio
                 if (this.editMode == EditMode.GlobalParameter)
                     value = ZENLEVIO.Controls.PropertiesFactory.Produce(propertiesControl, Translator.Tr("Initial Value"), CurrentDataType.ToGarmetraType(), obj, null);
                 else value = ZENLEVIO.Controls.PropertiesFactory.ProduceQueue(propertiesControl, Translator.Tr("Initial Value"), CurrentDataType.ToGarmetraType(), obj, null, (int)nudMaxQueueSize.Value);
-                ((RowPresenter)value).Expand();
+                value.Expand();
                 propertiesControl.AddProperty(value);
             }
             finally

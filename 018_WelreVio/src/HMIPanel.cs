@@ -211,11 +211,11 @@ namespace WelreVio
             // A connection is followed only between a global parameter and a macro port, or from a
             // macro port into an external input. Any other connection is ignored, and the designer
             // highlight is left unchanged.
-            if (e.Connection.SourcePort is GlobalParameterBase && ((Port)e.Connection.DestinationPort).ParentMacro != null)
+            if (e.Connection.SourcePort is GlobalParameterBase && e.Connection.DestinationPort.ParentMacro != null)
             {
                 hmiPort = e.Connection.SourcePort;
             }
-            else if (((Port)e.Connection.SourcePort).ParentMacro != null && e.Connection.DestinationPort is ExternalInputPort)
+            else if (e.Connection.SourcePort.ParentMacro != null && e.Connection.DestinationPort is ExternalInputPort)
             {
                 hmiPort = e.Connection.DestinationPort;
             }

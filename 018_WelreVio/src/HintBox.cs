@@ -150,7 +150,7 @@ namespace WelreVio
             // Unmanaged memory is freed right after the synchronous SendMessage returns.
             IntPtr lpar = Marshal.AllocCoTaskMem(Marshal.SizeOf(cf));
             Marshal.StructureToPtr(cf, lpar, false);
-            SendMessage(this.Handle, (uint)EM_SETCHARFORMAT, wpar, lpar);
+            SendMessage(this.Handle, EM_SETCHARFORMAT, wpar, lpar);
             Marshal.FreeCoTaskMem(lpar);
         }
 

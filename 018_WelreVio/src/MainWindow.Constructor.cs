@@ -102,7 +102,7 @@ namespace WelreVio
         rightDockContainer.ContentSize      = 145.Rescale();
         middleDockContainer.ContentSize     = 550.Rescale();
         leftDockContainer.ContentSize       = 305.Rescale();
-        ((System.Windows.Forms.ToolStripComboBox)startupMacroToolStripComboBox).ComboBox.Width = 126.Rescale();
+        startupMacroToolStripComboBox.ComboBox.Width = 126.Rescale();
 
         VisualStylerInit();
 

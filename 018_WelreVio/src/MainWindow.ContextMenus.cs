@@ -59,7 +59,7 @@ namespace WelreVio
                 macrofiltersNavigator.AddFilterInstanceToCurrentMacro(selectedFilter);
             else
             {
-                var optionSelection = new FilterOptionSelectionDialog((IGrouppedItemSet)fil.ItemSet);
+                var optionSelection = new FilterOptionSelectionDialog(fil.ItemSet);
                 optionSelection.FilterAddRequested += (o, args) => macrofiltersNavigator.AddFilterInstanceToCurrentMacro(args.RepoItem);
                 optionSelection.Show();
             }

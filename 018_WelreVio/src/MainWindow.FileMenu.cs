@@ -290,14 +290,14 @@ namespace WelreVio
                 {
                     headerText = probs.Count > 1 ? Translator.Tr("Program contains following issues:") : Translator.Tr("Program contains a following issue:");
                     informationText = Translator.Tr("This Program Has Issues");
-                    Log.Instance.WriteMessage(LogLevel.Warning, MessageHelper.GetInvalidItemsMessage((IList<Program.IProgramProblem>)probs, headerText, false), null);
+                    Log.Instance.WriteMessage(LogLevel.Warning, MessageHelper.GetInvalidItemsMessage(probs, headerText, false), null);
                 }
                 else
                 {
                     headerText = probs.Count > 1 ? Translator.Tr("Program contains invalid elements and cannot be executed:") : Translator.Tr("Program contains an invalid element and cannot be executed:");
                     informationText = Translator.Tr("This Program Has Issues");
                     imageType = ProgramProblemsDlg.MessageType.Error;
-                    Log.Instance.WriteMessage(LogLevel.Error, MessageHelper.GetInvalidItemsMessage((IList<Program.IProgramProblem>)probs, headerText, false), null);
+                    Log.Instance.WriteMessage(LogLevel.Error, MessageHelper.GetInvalidItemsMessage(probs, headerText, false), null);
                 }
             }
             // Array synchronization problems are added after the level has been chosen, so they

@@ -259,7 +259,7 @@ namespace WelreVio
                 // The start routine is only reset when the selection is startable and differs from
                 // the current one. This avoids a redundant model change. The cast to object
                 // compares references, not values.
-                if (selectedMacrofilter.IsStartable && (object)this.programModel.StartMacrofilter != selectedMacrofilter)
+                if (selectedMacrofilter.IsStartable && programModel.StartMacrofilter != selectedMacrofilter)
                 {
                     this.programModel.SetStartMacrofilter(selectedMacrofilter);
                     // The editor only jumps to the routine's starting instance when its module is

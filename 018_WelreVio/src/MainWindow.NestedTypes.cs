@@ -174,7 +174,7 @@ namespace WelreVio
 
 			internal bool HasInputName(PluginConfiguration config)
 			{
-				return ((IRepoPort)config.SourcePort).Name == inputName;
+				return config.SourcePort.Name == inputName;
 			}
 		}
 

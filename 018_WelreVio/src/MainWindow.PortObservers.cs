@@ -102,7 +102,7 @@ namespace WelreVio
 				bool flatList = AVSSettings.Instance.Options.ResultsSettings.FlatList;
 
 				// Clear Category column cache
-				((CategoryColumn)resultsGrid.Columns.OfType<CategoryColumn>().FirstOrDefault())?.InvalidateCache();
+				resultsGrid.Columns.OfType<CategoryColumn>().FirstOrDefault()?.InvalidateCache();
 
 				// Prevent events Observer_CanExpandChanged from ClearSelectedPortObservers()
 				selectionPortObservers.SuspendEvents();

@@ -675,7 +675,7 @@ namespace WelreVio
                     }
 
                     if (propertyInput != null) {
-                        PinDataType dataType = ((Repository.IRepoPort)propertyInput.InputType).Type;
+                        PinDataType dataType = propertyInput.InputType.Type;
                         // A generic port type is made concrete with the instance's type parameter
                         // before the editor lookup.
                         if (dataType.IsGeneric && !e.FilterInstance.TypeParam.IsGeneric && e.FilterInstance.TypeParam.IsValid) {

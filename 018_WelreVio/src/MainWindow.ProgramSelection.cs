@@ -506,7 +506,7 @@ namespace WelreVio
         /// </summary>
         private void ChangeService_TransactionBegan()
         {
-            (selectionService as ITransactable).BeginTransaction();
+            selectionService.BeginTransaction();
             selectionPortObservers.SuspendEvents();
         }
 
@@ -549,7 +549,7 @@ namespace WelreVio
                                             HighlightType.Dependency);
                                         highlightService.Highlight(
                                             ModelElementHost.CreateMacrofilterVariantInput(
-                                                (MacrofilterVariantInput)((VariantableStartPort)elementInfo.MacrofilterInput).Port,
+                                                (MacrofilterVariantInput)elementInfo.MacrofilterInput.Port,
                                                 CurrentMacrofilterInstance),
                                             HighlightType.Dependency);
                                     }
@@ -564,7 +564,7 @@ namespace WelreVio
                                         // currently in the editor. First() throws if none matches.
                                         highlightService.Highlight(
                                             ModelElementHost.CreateMacrofilterVariantOutput(
-                                                ((VariantableEndPort)elementInfo.MacrofilterOutput).Variants
+                                                elementInfo.MacrofilterOutput.Variants
                                                 .OfType<MacrofilterVariantOutput>()
                                                 .First(vi => vi.ParentMacroVariant == macrofiltersNavigator.CurrentEditor.MacrofilterVariant),
                                                 CurrentMacrofilterInstance),

@@ -696,7 +696,7 @@ namespace WelreVio
                         var d = data as Tuple<IDataObject, Garmetra.Type>;
                         // The bool is boxed so that a wrong data shape can return null instead of
                         // false.
-                        return d != null ? (object)CopyHelper.CanPasteValue(d.Item1, d.Item2) : null;
+                        return d != null ? CopyHelper.CanPasteValue(d.Item1, d.Item2) : null;
                     }
                 case IoOperation.SaveDataToFile:
                     {

@@ -754,7 +754,7 @@ namespace WelreVio
                 {
                     // A null document is written as a zero length with no body, so a reader sees
                     // an empty block and the block order stays fixed.
-                    writer.Write((int)0);
+                    writer.Write(0);
                     return true;
                 }
                 long beginning = writer.BaseStream.Position;

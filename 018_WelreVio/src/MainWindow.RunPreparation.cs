@@ -403,7 +403,7 @@ namespace WelreVio {
 			foreach(Macrofilter macrofilter in programModel.AllMacrofilters)
 				if(!macrofilter.ParentModule.IsLocked)
 					if(macrofilter.Instances.Any(instance =>
-						!instance.IsGhostInstance && ((StaticRepoItem)instance).StartingMacrofilter is var startingMacro && startingMacro != null && startingMacro.IsRoot
+						!instance.IsGhostInstance && instance.StartingMacrofilter is var startingMacro && startingMacro != null && startingMacro.IsRoot
 						&& (startingMacro.IsStart || startingMacro.UseType == MacroUseType.EventHandler || !startingMacro.WorkerTaskDisabled)))
 						breakPoints.AddRange(UserBreakPoint.FromMacrofilter(macrofilter));
 			programExecutor.SetBreakPoints(breakPoints);

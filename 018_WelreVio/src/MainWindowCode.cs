@@ -31,12 +31,12 @@ namespace WelreVio
     {
         // The connection is shown from whichever end belongs to a macrofilter, preferring the
         // source. If neither port has a parent macro, nothing happens.
-        if (((Port) e.Connection.SourcePort).ParentMacro != null)
+        if (e.Connection.SourcePort.ParentMacro != null)
         {
             this.ShowPort(e.Connection.SourcePort, null);
             this.macrofiltersNavigator.HighlightConnection(e.Connection);
         }
-        else if (((Port) e.Connection.DestinationPort).ParentMacro != null)
+        else if (e.Connection.DestinationPort.ParentMacro != null)
         {
             this.ShowPort(e.Connection.DestinationPort, null);
             this.macrofiltersNavigator.HighlightConnection(e.Connection);

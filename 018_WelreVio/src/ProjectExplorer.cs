@@ -620,15 +620,15 @@ namespace WelreVio
 			{
 				if (Readonly)
 					return;
-				if (e.KeyValue == (int)'C')
+				if (e.KeyValue == 'C')
 				{
 					projectExplorerTree.CopySelectedItems();
 				}
-				if (e.KeyValue == (int)'V')
+				if (e.KeyValue == 'V')
 				{
 					projectExplorerTree.PasteSelectedImtes();
 				}
-				if (e.KeyValue == (int)'X')
+				if (e.KeyValue == 'X')
 				{
 					projectExplorerTree.CutSelectedItems();
 				}

@@ -49,7 +49,7 @@ namespace WelreVio {
 
         public override string Tip {
             get {
-                return ((IRepoItem)item).GenerateDescriptionTip() + GenerateUsageTipAddon();
+                return item.GenerateDescriptionTip() + GenerateUsageTipAddon();
             }
         }
 

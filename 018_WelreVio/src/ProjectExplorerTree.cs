@@ -2372,7 +2372,7 @@ namespace WelreVio
             }
             else
             {
-				return ((IComparer<string>)new Controls.NaturalSortComparer(true)).Compare(a.Text, b.Text);
+				return new Controls.NaturalSortComparer(true).Compare(a.Text, b.Text);
             }
         }
      

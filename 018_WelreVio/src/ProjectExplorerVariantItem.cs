@@ -80,7 +80,7 @@ namespace WelreVio
 			// invalidated. The variant is removed only when it returns true.
 			if (UserActionValidator.ValidateAction(
 				InfoProvider.ProblemVisualizer,
-				((GetTopLevelParent() as Control) != null ? ((Control)GetTopLevelParent()).FindForm() : null),
+				(GetTopLevelParent() != null ? GetTopLevelParent().FindForm() : null),
 				variant,
 				sibling => sibling.Remove(),
 				Tr("Removing Nil variant will cause that non-Nil variants will not have Nil-safe fork and will cause the invalidation of the connections listed below."), false, null))
@@ -221,7 +221,7 @@ namespace WelreVio
 			// runs only if the validator returns true.
 			if (UserActionValidator.ValidateAction(
 				InfoProvider.ProblemVisualizer,
-				((GetTopLevelParent() as Control) != null ? ((Control)GetTopLevelParent()).FindForm() : null),
+				(GetTopLevelParent() != null ? GetTopLevelParent().FindForm() : null),
 				variant,
 				sibling => sibling.Exclude(macroName, macroStructure),
 				Tr("Excluding variant will cause the invalidation of the connections listed below."), false, null))
@@ -263,7 +263,7 @@ namespace WelreVio
 
 			if (!UserActionValidator.ValidateAction(
 				InfoProvider.ProblemVisualizer,
-				((GetTopLevelParent() as Control) != null ? ((Control)GetTopLevelParent()).FindForm() : null),
+				(GetTopLevelParent() != null ? GetTopLevelParent().FindForm() : null),
 				variant,
 				sibling => sibling.SetDefault(),
 				Tr("Due to possible Nil value in fork port, changing variant label will cause the invalidation of the connections listed below."), false, null))
@@ -323,7 +323,7 @@ namespace WelreVio
 				return;
 
 			Text = Tools.CommonDialogs.EditMacrofilterVariantLabel(
-				((GetTopLevelParent() as Control) != null ? ((Control)GetTopLevelParent()).FindForm() : null),
+				(GetTopLevelParent() != null ? GetTopLevelParent().FindForm() : null),
 				variant,
 				InfoProvider.ProblemVisualizer);
 		}

@@ -223,15 +223,15 @@ namespace WelreVio
                 // connection with neither is not recorded.
                 if (c.SourcePort is VariantStartPort)
                 {
-                	if (c.DestinationPort != null && ((Port)c.DestinationPort).ParentMacroVariant != null)
-                        AddVariantElement(((Port)c.DestinationPort).ParentMacroVariant, c);
+                	if (c.DestinationPort != null && c.DestinationPort.ParentMacroVariant != null)
+                        AddVariantElement(c.DestinationPort.ParentMacroVariant, c);
                 }
                 else
                 {
-                	if (c.SourcePort != null && ((Port)c.SourcePort).ParentMacroVariant != null)
-                        AddVariantElement(((Port)c.SourcePort).ParentMacroVariant, c);
-	                else if (c.DestinationPort != null && ((Port)c.DestinationPort).ParentMacroVariant != null)
-                        AddVariantElement(((Port)c.DestinationPort).ParentMacroVariant, c);
+                	if (c.SourcePort != null && c.SourcePort.ParentMacroVariant != null)
+                        AddVariantElement(c.SourcePort.ParentMacroVariant, c);
+	                else if (c.DestinationPort != null && c.DestinationPort.ParentMacroVariant != null)
+                        AddVariantElement(c.DestinationPort.ParentMacroVariant, c);
                 }
             }
             else if (item is IComponent)

@@ -112,7 +112,7 @@ namespace WelreVio.Controls.ProgramEditor {
 					GlobalParameterBase source = inputPort.Connection.SourcePort as GlobalParameterBase;
 					if (source != null) {
 						//If the connector is the first one of a parameter being read in this variant, display an external input
-						if (((OutputPort)source).Connections
+						if (source.Connections
 							.Select(c => c.DestinationPort)
 							.Where(dp => dp.ParentMacro == ViewSource.Macrofilter)
 							.Where(dp => !PortHelpers.IsParentVariantApplicable(dp) || dp.ParentMacroVariant == ViewSource.MacrofilterVariant)

@@ -930,11 +930,11 @@ namespace WelreVio.Controls.ProgramEditor
 					{
 						// A generic output type is made concrete with the filter's type parameter
 						// once that parameter is fixed.
-						if (((IRepoPort)instancedPort.OutputType).Type.IsGeneric && !instancedPort.ParentFilter.TypeParam.IsGeneric)
+						if (instancedPort.OutputType.Type.IsGeneric && !instancedPort.ParentFilter.TypeParam.IsGeneric)
 						{
-							return ((IRepoPort)instancedPort.OutputType).Type.Concretize(instancedPort.ParentFilter.TypeParam);
+							return instancedPort.OutputType.Type.Concretize(instancedPort.ParentFilter.TypeParam);
 						}
-						return ((IRepoPort)instancedPort.OutputType).Type;
+						return instancedPort.OutputType.Type;
 					}
 					return port.DataType;
 				}
@@ -1093,7 +1093,7 @@ namespace WelreVio.Controls.ProgramEditor
 		{
 			if (element.IsInputPort)
 			{
-				if (!(element.Type == ProgramElementType.FilterInstanceInput && ((GarmetraTypedInput)element.FilterInstanceInput).IsInternal))
+				if (!(element.Type == ProgramElementType.FilterInstanceInput && element.FilterInstanceInput.IsInternal))
 				{
 					return new List<InputPort> { element.Port as InputPort };
 				}

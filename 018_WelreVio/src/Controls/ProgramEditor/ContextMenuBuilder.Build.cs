@@ -489,13 +489,13 @@ namespace WelreVio.Controls.ProgramEditor
 			if (port.IsVirtual)
 			{
 				basePort = port.ParentFilter.FindOutput(port.PropertyBaseName);
-				type = StructAnalyzer.GetBasePortType(((IRepoPort)basePort.OutputType).Type, basePort.ParentFilter.TypeParam);
+				type = StructAnalyzer.GetBasePortType(basePort.OutputType.Type, basePort.ParentFilter.TypeParam);
 				propertyPrefix = port.Property;
 			}
 			else
 			{
 				basePort = port;
-				type = StructAnalyzer.GetBasePortType(((IRepoPort)port.OutputType).Type, port.ParentFilter.TypeParam);
+				type = StructAnalyzer.GetBasePortType(port.OutputType.Type, port.ParentFilter.TypeParam);
 			}
 
 			PopulateVirtualOutputsMenu(menuItem, type, propertyPrefix.ToString(), skipStatusOutputs, (member, fullProperty) =>

@@ -173,7 +173,7 @@ namespace WelreVio.Controls.ProgramEditor
             IEnumerable<Port> connectedOutputsAndChildren =
                 from FilterInstanceInput input in macrofilterVariant.Instances.SelectMany(filter => filter.Inputs).Where(IsInputConnected)
                 let connection = input.Connection
-                where ((Port)connection.DestinationPort).ParentMacroVariant == null || ((Port)connection.DestinationPort).ParentMacroVariant == macrofilterVariant
+                where connection.DestinationPort.ParentMacroVariant == null || connection.DestinationPort.ParentMacroVariant == macrofilterVariant
                 from MacrofilterVariantInput connectedOutput in GetConnectedOutputWithChildren(connection.SourcePort).OfType<MacrofilterVariantInput>()
                 where connectedOutput.ParentMacroVariant == macrofilterVariant
                 select connectedOutput;

@@ -47,7 +47,7 @@ namespace WelreVio.Controls.ProgramEditor
                             // The cast to GarmetraTypedInput assumes every filter input reaching here
                             // is typed. Inputs that are not expression inputs are silently
                             // ignored.
-                            var expressionInput = ((GarmetraTypedInput)input).InputType as Expressions.ExpressionInput;
+                            var expressionInput = input.InputType as Expressions.ExpressionInput;
                             expressionInput?.Remove();
                         },
                         new EditorToolStripItemDescription{Group = ToolStripItemGroup.EditClass, Disabled = input.ParentModule.IsLocked}
@@ -55,7 +55,7 @@ namespace WelreVio.Controls.ProgramEditor
                 case FilterKind.MacroFilter:
                     // Macrofilter inputs reuse the dedicated item. A non-MacrofilterInput type
                     // reaches it as null.
-                    return RemoveMacrofilterInput((((GarmetraTypedInput)input)).InputType as MacrofilterInput);
+                    return RemoveMacrofilterInput(input.InputType as MacrofilterInput);
                 case FilterKind.ParameterAccessBlock:
                     return CreateItem
                     (
@@ -65,7 +65,7 @@ namespace WelreVio.Controls.ProgramEditor
                         {
                             if (!OnIsEditableRequested(input.ParentMacro))
                                 return;
-                            var globalParameterInput = ((GarmetraTypedInput)input).InputType as GlobalParameterWriteInput;
+                            var globalParameterInput = input.InputType as GlobalParameterWriteInput;
                             globalParameterInput?.Remove();
                         },
                         new EditorToolStripItemDescription{Group = ToolStripItemGroup.EditClass, Disabled = input.ParentModule.IsLocked}

@@ -158,7 +158,7 @@ namespace WelreVio.Controls.ProgramEditor
 				// Text is forced black when selected, when the port is not a data-source port, or
 				// when it is invalid; otherwise the painter chooses the colour.
 				PortPainter.PaintPortDataSource(connector.Port, targetRect, backgroundColor, EditorFonts.BlockPort, e, pen, Canvas.Settings.ShowPortExecutionModeModifier,
-					connector.Selected || !(connector is DataSourceBlockPort) || !IsConnectorValid(connector) ? Color.Black : (Color?)null,
+					connector.Selected || !(connector is DataSourceBlockPort) || !IsConnectorValid(connector) ? Color.Black : null,
 					connector.GetIssues());
 			}
 			if (connector.Highlight.HighlightType == HighlightType.Temporary)

@@ -618,7 +618,7 @@ namespace WelreVio.Controls.ProgramEditor
                                     {
                                         if (!element.FilterInstanceInput.IsVirtual)
                                         {
-                                            var inputType = ((GarmetraTypedInput)element.FilterInstanceInput).InputType;
+                                            var inputType = element.FilterInstanceInput.InputType;
                                             if (inputType != null)
                                             {
                                                 switch (inputType)
@@ -784,9 +784,9 @@ namespace WelreVio.Controls.ProgramEditor
                                     // Removes connections of the global parameter within the current macrofilter.
                                     ProgramModifier.RemoveConnections(
                                         ((GlobalParameterPort)element.GlobalParameter).Connections.Where(c =>
-                                            ((Port)c.DestinationPort).ParentMacro == View.ViewSource.Macrofilter
-                                            && (!PortHelpers.IsParentVariantApplicable((Port)c.DestinationPort) ||
-                                            ((Port)c.DestinationPort).ParentMacroVariant == View.MacrofilterVariant)
+                                            c.DestinationPort.ParentMacro == View.ViewSource.Macrofilter
+                                            && (!PortHelpers.IsParentVariantApplicable(c.DestinationPort) ||
+                                            c.DestinationPort.ParentMacroVariant == View.MacrofilterVariant)
                                         )
                                     );
                                     break;

@@ -146,7 +146,7 @@ namespace WelreVio.Controls.ProgramEditor
 
         public override AccessibleObject CreateAccessibleObject()
         {
-            return (AccessibleObject)new ExpressionBlockAccessibleObject(this, this.View.ViewController.ProgramCanvas.GetControl());
+            return new ExpressionBlockAccessibleObject(this, this.View.ViewController.ProgramCanvas.GetControl());
         }
     }
 }

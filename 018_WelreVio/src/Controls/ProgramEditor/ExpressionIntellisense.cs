@@ -273,7 +273,7 @@ namespace WelreVio.Controls.ProgramEditor
                             Declaration = declarations.ElementAtOrDefault(index)
                         };
 
-                        result.LabelColor = output.HasLabel ? DataSourceColorProvider.GetLabelColor(output) : (Color?)null;
+                        result.LabelColor = output.HasLabel ? DataSourceColorProvider.GetLabelColor(output) : null;
                         return result;
                     })
                     .ToList();
@@ -1587,7 +1587,7 @@ namespace WelreVio.Controls.ProgramEditor
 
                                         expression.Output.HasExplicitType = declaration.Type.IsValid;
 
-                                        var filterInstanceOutput = ((WelreVio.Program.CustomFilterType)expression.Output.Parent).Instance.FindOutput(expression.Output);
+                                        var filterInstanceOutput = expression.Output.Parent.Instance.FindOutput(expression.Output);
 
                                         if (filterInstanceOutput != null)
                                         {
@@ -1695,9 +1695,9 @@ namespace WelreVio.Controls.ProgramEditor
         private void Style(ScintillaNET.Scintilla control)
         {
             control.StyleResetDefault();
-            control.Styles[(int)ScintillaNET.Style.Default].Font = TallaRo.Controls.Drawing.EditorFonts.Expression.Name;
-            control.Styles[(int)ScintillaNET.Style.Default].SizeF = TallaRo.Controls.Drawing.EditorFonts.Expression.SizeInPoints;
-            control.Styles[(int)ScintillaNET.Style.Default].ForeColor = Color.Black;
+            control.Styles[ScintillaNET.Style.Default].Font = TallaRo.Controls.Drawing.EditorFonts.Expression.Name;
+            control.Styles[ScintillaNET.Style.Default].SizeF = TallaRo.Controls.Drawing.EditorFonts.Expression.SizeInPoints;
+            control.Styles[ScintillaNET.Style.Default].ForeColor = Color.Black;
 
             control.StyleClearAll();
 
@@ -1760,7 +1760,7 @@ namespace WelreVio.Controls.ProgramEditor
                 {
                     // Hidden outputs without issues are greyed as a whole; later token styles can
                     // still override parts of them.
-                    if (((WelreVio.Program.CustomFilterType) expression.Output.Parent).Instance.FindOutput(expression.Output) is var output && output != null && output.IsHidden && !output.HasIssues())
+                    if (expression.Output.Parent.Instance.FindOutput(expression.Output) is var output && output != null && output.IsHidden && !output.HasIssues())
                     {
                         ApplyStyle(control, declaration.StartIndex, declaration.EndIndex - declaration.StartIndex, ExpressionStyles.Hidden);
                     }

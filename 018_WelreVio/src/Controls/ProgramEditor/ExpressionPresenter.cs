@@ -309,7 +309,7 @@ namespace WelreVio.Controls.ProgramEditor
                                                             port = DataSourceHelper.GetOutputs(labelablePort).First();
                                                             break;
                                                         case ExpressionOutput expressionOutput:
-                                                            port = ((CustomFilterType)expressionOutput.Parent).Instance.FindOutput(expressionOutput);
+                                                            port = expressionOutput.Parent.Instance.FindOutput(expressionOutput);
                                                             break;
                                                         case IdentifierInfo identifierInfo when identifierInfo.Type == IdentifierType.PortIn:
                                                             port = FilterInstance.FindInput(identifierInfo.Name);
@@ -382,7 +382,7 @@ namespace WelreVio.Controls.ProgramEditor
                                                             case IdentifierType.PortOut:
                                                                 ExpressionIntellisense.Expression expression = Intellisense.Expressions.Where(e => e.Output.Name == info.Name).FirstOrDefault();
                                                                 if (expression != null)
-                                                                    return ToolTipDocumentFactory.CreatePortDocument(((CustomFilterType)expression.Output.Parent).Instance.FindOutput(expression.Output), ToolTipDocumentFactory.PortDocumentParts.Signature | ToolTipDocumentFactory.PortDocumentParts.Hint);
+                                                                    return ToolTipDocumentFactory.CreatePortDocument(expression.Output.Parent.Instance.FindOutput(expression.Output), ToolTipDocumentFactory.PortDocumentParts.Signature | ToolTipDocumentFactory.PortDocumentParts.Hint);
                                                                 // When no expression has this output name, the hint
                                                                 // falls back to an icon followed by the generic name
                                                                 // line.
@@ -399,7 +399,7 @@ namespace WelreVio.Controls.ProgramEditor
                                                     case ILabelablePort port:
                                                         return ToolTipDocumentFactory.CreatePortDocument(DataSourceHelper.GetOutputs(port).First(), ToolTipDocumentFactory.PortDocumentParts.Tags | ToolTipDocumentFactory.PortDocumentParts.Signature | ToolTipDocumentFactory.PortDocumentParts.Hint);
                                                     case ExpressionOutput output:
-                                                        return ToolTipDocumentFactory.CreatePortDocument(((CustomFilterType)output.Parent).Instance.FindOutput(output), ToolTipDocumentFactory.PortDocumentParts.Signature | ToolTipDocumentFactory.PortDocumentParts.Hint);
+                                                        return ToolTipDocumentFactory.CreatePortDocument(output.Parent.Instance.FindOutput(output), ToolTipDocumentFactory.PortDocumentParts.Signature | ToolTipDocumentFactory.PortDocumentParts.Hint);
                                                     default:
                                                         return null;
                                                 }

@@ -106,7 +106,7 @@ namespace WelreVio.Controls.ProgramEditor
             int iStart = 0;
             // With more than one connection, a bold heading is added and iStart is raised so every
             // port line starts on a new line.
-            if (((OutputPort)sourceOutput).Connections.Count > 1)
+            if (sourceOutput.Connections.Count > 1)
             {
                 tipDoc.AddText(ZENLEVIO.Common.Translator.Tr("Multiple HMI Ports"), System.Drawing.FontStyle.Bold, SystemColors.ControlText);
                 iStart++;

@@ -112,7 +112,7 @@ namespace WelreVio.Controls.ProgramEditor
                 filter = controller.AddFilterInstance(loadImageFilter, sectionRegion.Section,
                                                                 sectionIndex);
                 if (filter == null) return;
-                ((GarmetraTypedInput) filter.FindInput("inFile")).DefaultData = new String(filename);
+                filter.FindInput("inFile").DefaultData = new String(filename);
             }
             else if (hasVideos(dragEvent))
             {
@@ -120,7 +120,7 @@ namespace WelreVio.Controls.ProgramEditor
                 filter = controller.AddFilterInstance(readVideoFilter, sectionRegion.Section,
                                                                 sectionIndex);
                 if (filter == null) return;
-                ((GarmetraTypedInput) filter.FindInput("inFile")).DefaultData = new String(filename);
+                filter.FindInput("inFile").DefaultData = new String(filename);
             }
             else if (hasDirectories(dragEvent))
             {
@@ -132,7 +132,7 @@ namespace WelreVio.Controls.ProgramEditor
                 filter = controller.AddFilterInstance(loadFileFilter, sectionRegion.Section,
                                                                 sectionIndex);
                 if (filter == null) return;
-                ((GarmetraTypedInput) filter.FindInput("inFile")).DefaultData = new String(filename);
+                filter.FindInput("inFile").DefaultData = new String(filename);
             }
             else if (hasInis(dragEvent))
             {
@@ -140,7 +140,7 @@ namespace WelreVio.Controls.ProgramEditor
                 filter = controller.AddFilterInstance(loadFileFilter, sectionRegion.Section,
                     sectionIndex);
                 if (filter == null) return;
-                ((GarmetraTypedInput) filter.FindInput("inFile")).DefaultData = new String(filename);
+                filter.FindInput("inFile").DefaultData = new String(filename);
             }
             else if (hasTxt(dragEvent))
             {
@@ -148,7 +148,7 @@ namespace WelreVio.Controls.ProgramEditor
                 filter = controller.AddFilterInstance(loadFileFilter, sectionRegion.Section,
                     sectionIndex);
                 if (filter == null) return;
-                ((GarmetraTypedInput) filter.FindInput("inFile")).DefaultData = new String(filename);
+                filter.FindInput("inFile").DefaultData = new String(filename);
             }
             else if (hasAvdata(dragEvent))
             {
@@ -168,7 +168,7 @@ namespace WelreVio.Controls.ProgramEditor
                     filter = controller.AddFilterInstance(loadAvdataFilter, outputType, sectionRegion.Section,
                                                                     sectionIndex);
                     if (filter == null) return;
-                    ((GarmetraTypedInput) filter.FindInput("inFile")).DefaultData = new String(filename);
+                    filter.FindInput("inFile").DefaultData = new String(filename);
                 }
                 catch(Exception ex)
                 {
@@ -198,7 +198,7 @@ namespace WelreVio.Controls.ProgramEditor
             var enumerateImagesFilter = NativeFiltersRepository.Instance.FindItem("EnumerateImages");
             var filter = controller.AddFilterInstance(enumerateImagesFilter, sectionRegion.Section, sectionIndex);
             if (filter == null) return false;
-            ((GarmetraTypedInput) filter.FindInput("inDirectory")).DefaultData = new String(filename);
+            filter.FindInput("inDirectory").DefaultData = new String(filename);
             return true;
         }
 
@@ -278,7 +278,7 @@ namespace WelreVio.Controls.ProgramEditor
                     sectionIndex);
 
                 filter2.ParentProgram.ConnectPorts(filter2.FindOutput("outModelId"), filter.FindInput("inModelId"));
-                ((GarmetraTypedInput) filter2.FindInput("inModelDirectory")).DefaultData = new String(filename);
+                filter2.FindInput("inModelDirectory").DefaultData = new String(filename);
 
             }
             catch
@@ -311,7 +311,7 @@ namespace WelreVio.Controls.ProgramEditor
                 var filter = controller.AddFilterInstance(enumerateObjectsFilter, outputType, sectionRegion.Section,
                                                           sectionIndex);
                 if (filter == null) return false;
-                ((GarmetraTypedInput) filter.FindInput("inDirectory")).DefaultData = new String(directory);
+                filter.FindInput("inDirectory").DefaultData = new String(directory);
             }
             catch
             {

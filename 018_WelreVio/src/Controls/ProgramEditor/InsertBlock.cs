@@ -1363,7 +1363,7 @@ namespace WelreVio.Controls.ProgramEditor
                 select new AutoCompleteItem(
            item.grouped ? item.@group + "..." : item.name + (item.ris.IsTemplate ? "<T>" : ""),
             item.grouped ? item.@group + ":" : item.name + (item.ris.IsTemplate ? "<" : ""),
-            item.grouped ? item.ris.Group : (object)item.ris,
+            item.grouped ? item.ris.Group : item.ris,
             item.filter == "CopyObject" ? new Func<string, bool>(filter => filter.StartsWith("cop", StringComparison.OrdinalIgnoreCase)) : null)
           );
       }

@@ -300,7 +300,7 @@ namespace WelreVio.Controls.ProgramEditor
                     {
                         // The property is read through its variant end port parent. A missing or
                         // unrelated parent is skipped rather than thrown on.
-                        Program.MacrofilterEndPortProperty parent = ((Program.VariantEndPort)property).Parent as Program.MacrofilterEndPortProperty;
+                        Program.MacrofilterEndPortProperty parent = property.Parent as Program.MacrofilterEndPortProperty;
                         if (parent?.BasePort is Program.RegisterVariantableEndPort)
                             yield return property;
                     }

@@ -1752,7 +1752,7 @@ namespace WelreVio.Controls.ProgramEditor
                     Size tipSize = TextRenderer.MeasureText(currentTip, EditorFonts.ToolTip, Size.Empty, TextFormatFlags.ExpandTabs | TextFormatFlags.NoPrefix | TextFormatFlags.TextBoxControl | TextFormatFlags.NoPadding);
                     // The widest tooltip allowed is the width of 35 'Q' characters in the title
                     // font; a longer tip wraps to that width.
-                    int maxViewportWidth = (int)TextRenderer.MeasureText(new string('Q', 35), EditorFonts.ToolTipTitle, Size.Empty, TextFormatFlags.ExpandTabs | TextFormatFlags.NoPrefix | TextFormatFlags.TextBoxControl | TextFormatFlags.NoPadding).Width;
+                    int maxViewportWidth = TextRenderer.MeasureText(new string('Q', 35), EditorFonts.ToolTipTitle, Size.Empty, TextFormatFlags.ExpandTabs | TextFormatFlags.NoPrefix | TextFormatFlags.TextBoxControl | TextFormatFlags.NoPadding).Width;
                     int minViewportWidth = titleSize.Width;
 
                     // calculate tip width

@@ -53,7 +53,7 @@ namespace WelreVio.Controls.ProgramEditor
 				{
 					IOrderedEnumerable<GlobalParameterPort> source = from _parameter in variant.ParentProgram.AllGlobalParameters
 																	 where globalParameterAccessRepoItem.CanAddGlobalParameter(_parameter, out _)
-																	 orderby ((GlobalParameterBase)_parameter).Name
+																	 orderby _parameter.Name
 																	 select _parameter;
 					GlobalParameterAccessRepoItem siblingAccessItem = globalParameterAccessRepoItem.FindSibling(clone);
 					FilterInstance siblingInstance = connectionMaker.EndElement.FilterInstance.FindSibling(clone);
@@ -63,7 +63,7 @@ namespace WelreVio.Controls.ProgramEditor
 						{
 							if (globalParameterAccessRepoItem.FindInput(parameter2) == null)
 							{
-								GlobalParameterPort siblingParameter = ((Port)parameter2).FindSibling(clone) as GlobalParameterPort;
+								GlobalParameterPort siblingParameter = parameter2.FindSibling(clone) as GlobalParameterPort;
 								// The trial input on the cloned access block supplies the type
 								// that AcceptsGlobalParameter is checked against. The parameter
 								// itself is the sibling found in the clone, not the original.
@@ -82,7 +82,7 @@ namespace WelreVio.Controls.ProgramEditor
 						{
 							if (globalParameterAccessRepoItem.FindOutput(parameter3) == null)
 							{
-								GlobalParameterPort siblingParameter = ((Port)parameter3).FindSibling(clone) as GlobalParameterPort;
+								GlobalParameterPort siblingParameter = parameter3.FindSibling(clone) as GlobalParameterPort;
 								// The trial output is added to the cloned access block for the
 								// same reason. Only the real block is checked for an existing
 								// port, via FindOutput on the line above.
@@ -170,8 +170,8 @@ namespace WelreVio.Controls.ProgramEditor
 			// from another module must have GLOBAL access, and parameters the block already has
 			// are excluded.
 			List<ToolStripItem> items = ProgramView.ViewController.ContextMenuBuilder.GetGlobalParameterItems(from _parameter in ProgramView.ViewSource.Macrofilter.ParentProgram.AllGlobalParameters
-																											  where !ProgramView.ViewSource.Macrofilter.ParentModule.IsEncrypted || ((Port)_parameter).ParentModule == ProgramView.ViewSource.Macrofilter.ParentModule
-																											  where ((GlobalParameterBase)_parameter).Access == GlobalParameterAccess.Public || ((Port)_parameter).ParentModule == ProgramView.ViewSource.Macrofilter.ParentModule
+																											  where !ProgramView.ViewSource.Macrofilter.ParentModule.IsEncrypted || _parameter.ParentModule == ProgramView.ViewSource.Macrofilter.ParentModule
+																											  where _parameter.Access == GlobalParameterAccess.Public || _parameter.ParentModule == ProgramView.ViewSource.Macrofilter.ParentModule
 																											  where !accessItem.HasParameter(_parameter)
 																											  select _parameter, (GlobalParameterPort _parameter) => (Func<ToolStripItem, Task<GlobalParameterPort>>)((ToolStripItem _) => Task.FromResult(_parameter)), () => (Func<ToolStripItem, Task<GlobalParameterPort>>)((ToolStripItem _) => Task.FromResult(CreateGlobalParameter(ProgramView.MacrofilterVariant.ParentModule, null))), null);
 			// The menu opens just below the element. Skip(1) assumes the first item is the "new
@@ -232,7 +232,7 @@ namespace WelreVio.Controls.ProgramEditor
 			// globalParameterTypeDefined is true only when the drag started from a global parameter access whose
 			// effective type is defined. The null PinDataType relies on IsDefined being callable
 			// on null, which is an extension call.
-			bool globalParameterTypeDefined = ((connectionMaker.StartElement.Type != ProgramElementType.GlobalParameter) ? ((PinDataType)null) : connectionMaker.StartElement.Port.DataType).IsDefined();
+			bool globalParameterTypeDefined = ((connectionMaker.StartElement.Type != ProgramElementType.GlobalParameter) ? null : connectionMaker.StartElement.Port.DataType).IsDefined();
 			// applyPinDataType decides whether the chosen pinDataType is written onto the new port after
 			// creation.
 			bool applyPinDataType = true;
@@ -414,7 +414,7 @@ namespace WelreVio.Controls.ProgramEditor
 			}
 			// Without the editor the output is added directly, and a null type becomes
 			// UnknownType.
-			return expressionRepoItem.AddOutput(name, dataType ?? PinDataType.UnknownType) as ExpressionOutput;
+			return expressionRepoItem.AddOutput(name, dataType ?? PinDataType.UnknownType);
 		}
 
 		public Port GetParameterAccessPort(IConnectionMaker connectionMaker, GlobalParameterPort parameter)
@@ -448,7 +448,7 @@ namespace WelreVio.Controls.ProgramEditor
 					parameter = CreateGlobalParameter(connectionMaker.EndElement.FilterInstance.ParentModule, defaultName, pinDataType, data);
 					// A parameter created private in a different module than the macrofilter's
 					// cannot be used here, so it is discarded after the warning.
-					if (parameter != null && ((Port)parameter).ParentModule != connectionMaker.EndElement.ParentMacrofilter.ParentModule && ((GlobalParameterBase)parameter).Access == GlobalParameterAccess.Private)
+					if (parameter != null && parameter.ParentModule != connectionMaker.EndElement.ParentMacrofilter.ParentModule && parameter.Access == GlobalParameterAccess.Private)
 					{
 						ZENLEVIO.Forms.MessageBox.Show(parentControl, "", Translator.Tr("Inaccessible Global Parameter"), Translator.Tr("Use of Global Parameters private in other modules is forbidden."), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 						parameter = null;
@@ -464,7 +464,7 @@ namespace WelreVio.Controls.ProgramEditor
 				bool isWriteBlock = globalParameterAccessRepoItem.IsWriteBlock;
 				// A write block gets an input and a read block an output. The matching instance
 				// port is returned, or null if neither cast applies.
-				IRepoPort repoPort = isWriteBlock ? ((IRepoPort)globalParameterAccessRepoItem.AddInput(parameter)) : ((IRepoPort)globalParameterAccessRepoItem.AddOutput(parameter));
+				IRepoPort repoPort = isWriteBlock ? globalParameterAccessRepoItem.AddInput(parameter) : globalParameterAccessRepoItem.AddOutput(parameter);
 				if (repoPort is IRepoInput repoInput)
 				{
 					return connectionMaker.EndElement.FilterInstance.FindInput(repoInput);

@@ -39,7 +39,7 @@ namespace WelreVio.Controls.ProgramEditor
                     // this variant is kept. It is passed to the input dialog as the effective type
                     // beside the non-ranged type.
                     if (connectionMaker.Outputs.Any())
-                        dataTypeToReturn = ((Port)Connection.FindOutputVariant(connectionMaker.Outputs.First(), connectionMaker.EndElement.ParentMacrofilterSection, variant)).DataType;
+                        dataTypeToReturn = Connection.FindOutputVariant(connectionMaker.Outputs.First(), connectionMaker.EndElement.ParentMacrofilterSection, variant).DataType;
                     else
                         dataTypeToReturn = dataType;
 

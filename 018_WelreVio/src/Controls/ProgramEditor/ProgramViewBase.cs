@@ -161,7 +161,7 @@ namespace WelreVio.Controls.ProgramEditor
                 ViewController.ActivateHotElement(
                    presenter, Point.Empty, HotElementActivationMethod.Programatic);
 
-                var session = presenter.EditorSession as IValueSession<string>;
+                var session = presenter.EditorSession;
 
                 if (session != null)
                 {

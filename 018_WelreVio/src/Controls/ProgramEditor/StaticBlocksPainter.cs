@@ -20,7 +20,7 @@ namespace WelreVio.Controls.ProgramEditor
                     // Expression filters get their own block classes in every view type.
                     return instance.FilterType.FilterKind == FilterKind.ExpressionsFilter
                         ? new ExpressionBlock(view, new ExpressionBlockLayoutManager(view.Canvas), null, instance)
-                        : new InstanceBlock(view, new CompactBlockLayoutManager(view.Canvas), (ArraySyncVisualizationManager)null, instance);
+                        : new InstanceBlock(view, new CompactBlockLayoutManager(view.Canvas), null, instance);
 
                 case EditorViewType.Minimal:
                     return instance.FilterType.FilterKind == FilterKind.ExpressionsFilter
@@ -113,7 +113,7 @@ namespace WelreVio.Controls.ProgramEditor
             return GetBlock(
                     previewModel.Main.Variants[0].DefaultSection.AddInstance(
                             repo,
-                            !string.IsNullOrWhiteSpace(typeParam) ? new PinDataType(typeParam) : (PinDataType)null,
+                            !string.IsNullOrWhiteSpace(typeParam) ? new PinDataType(typeParam) : null,
                             true, portVisibilityLevel), view);
         }
     }

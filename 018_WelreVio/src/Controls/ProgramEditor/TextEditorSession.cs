@@ -172,7 +172,7 @@ namespace WelreVio.Controls.ProgramEditor
           host.Parent = null;
           host.Dispose();
         }
-        ((IDisposable)Control).Dispose();
+        Control.Dispose();
         AVSSettings.Instance.Options.ProgramEditorSettings.ProgramEditorZoomChanged -= this.ProgramEditorSettings_ProgramEditorZoomChanged;
       }
     }

@@ -174,9 +174,9 @@ namespace WelreVio.Controls.ProgramEditor
 			// The title is prefixed with the item index and a dot unless the index is -1, e.g. "3.
 			// Name".
 			if (ProgramEditorPanel.Canvas.MacrofilterVariant != null)
-				Text = (((StaticRepoItem)ProgramEditorPanel.Canvas.MacrofilterInstance).ItemIndex == -1
+				Text = (ProgramEditorPanel.Canvas.MacrofilterInstance.ItemIndex == -1
 					? ""
-					: ((StaticRepoItem)ProgramEditorPanel.Canvas.MacrofilterInstance).ItemIndex + ". ")
+					: ProgramEditorPanel.Canvas.MacrofilterInstance.ItemIndex + ". ")
 					+ ProgramEditorPanel.Canvas.MacrofilterVariant.Name;
 		}
 	}

@@ -316,7 +316,7 @@ namespace WelreVio.Controls.ProgramEditor
                         {
                             // A custom filter expression is resolved to the host of its filter
                             // instance, so the branches below treat it as a block.
-                            element = ModelElementHostProvider.ToElementHost(((CustomFilterType)element.ExpressionRepoItem).Instance, View.MacrofilterInstance);
+                            element = ModelElementHostProvider.ToElementHost(element.ExpressionRepoItem.Instance, View.MacrofilterInstance);
                         }
 
                         if (element.IsBlockPort)
@@ -327,7 +327,7 @@ namespace WelreVio.Controls.ProgramEditor
 
                             // With a modifier held, a press on a port of an unselected block
                             // extends the block selection instead of selecting the port.
-                            if (blockHost.IsEmpty == false && !selectionService.IsSelected(blockHost) && Control.ModifierKeys != (Keys)0)
+                            if (blockHost.IsEmpty == false && !selectionService.IsSelected(blockHost) && Control.ModifierKeys != 0)
                             {
                                 CombineBlocksSelection(blockHost);
                             }
@@ -605,7 +605,7 @@ namespace WelreVio.Controls.ProgramEditor
             // Only a plain left click that did not move past the drag threshold narrows a
             // selection or activates a hot element; drags and modified clicks keep the selection
             // made in MouseDown.
-            if (IsDragDistance(e.Location) == false && Control.ModifierKeys == (Keys)0 && e.Button == MouseButtons.Left)
+            if (IsDragDistance(e.Location) == false && Control.ModifierKeys == 0 && e.Button == MouseButtons.Left)
             {
                 var element = View.GetElementAtLocation(e.Location);
                 // A plain click on one item of a multi-selection made only of elements reduces the
@@ -1022,7 +1022,7 @@ namespace WelreVio.Controls.ProgramEditor
             {
                 return InputInterpreter as ConnectionCreator;
             }
-            if (Control.ModifierKeys == (Keys)0)
+            if (Control.ModifierKeys == 0)
             {
                 if (mode == ConnectionCreator.CreatorMode.DragDropHandler || IsDragDistance(args.Location))
                 {
@@ -1123,7 +1123,7 @@ namespace WelreVio.Controls.ProgramEditor
                 hotElement.IsHot = true;
                 // Programmatic activation passes no point, so the element cannot rely on a
                 // location.
-                actionElement.Activate(activationMethod != HotElementActivationMethod.Programatic ? point : (Point?)null, this, activationMethod);
+                actionElement.Activate(activationMethod != HotElementActivationMethod.Programatic ? point : null, this, activationMethod);
                 // Hover repaints only the element, while other methods repaint the whole view
                 // because an activation may change more than the element.
                 if (activationMethod == HotElementActivationMethod.Hover)

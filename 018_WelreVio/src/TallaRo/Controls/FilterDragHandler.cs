@@ -471,7 +471,7 @@ namespace TallaRo.Controls
                                         // Clear and Select run in one selection transaction, so
                                         // listeners see a single selection change to the new
                                         // instance.
-                                        using (((ITransactable)this.SelectionService).BeginTransaction())
+                                        using (SelectionService.BeginTransaction())
                                         {
                                             this.SelectionService.Clear();
                                             this.SelectionService.Select(ModelElementHostProvider.ToElementHost(instance, this.View.MacrofilterInstance));

@@ -427,8 +427,8 @@ namespace TallaRo.Controls
                         float stat3 = reader.ReadF32();
                         float stat4 = reader.ReadF32();
                         // The two optional fields each have a bool presence flag before the float.
-                        float? optionalStat1 = reader.ReadBool() ? reader.ReadF32() : (float?)null;
-                        float? optionalStat2 = reader.ReadBool() ? reader.ReadF32() : (float?)null;
+                        float? optionalStat1 = reader.ReadBool() ? reader.ReadF32() : null;
+                        float? optionalStat2 = reader.ReadBool() ? reader.ReadF32() : null;
                         return new ValueStatistics(stat1, stat2, stat3, stat4, optionalStat1, optionalStat2);
                     }
                     break;

@@ -578,7 +578,7 @@ namespace TallaRo.Controls
                             var rootFilterOutput = rootOutput as FilterInstanceOutput;
                             if (rootFilterOutput != null)
                             {
-                                currentDataType = ((IRepoPort)rootFilterOutput.OutputType).Type;
+                                currentDataType = rootFilterOutput.OutputType.Type;
                                 // A generic output type is concretized with the filter's type
                                 // parameter once that parameter is fixed, so properties are listed
                                 // for the actual type.

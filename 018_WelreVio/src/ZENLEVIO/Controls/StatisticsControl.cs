@@ -264,7 +264,7 @@ namespace ZENLEVIO.Controls
                 // The iteration count is the mean execution count over enabled ACQUIRE and PROCESS
                 // items. If there are none, the previous value is kept, because this field is not
                 // reset at the top of the method.
-                _iterationCount = (float)iterationSampleCount / (float)iterationSampleCount2;
+                _iterationCount = iterationSampleCount / (float)iterationSampleCount2;
             }
 
             // Sorting comes before the "Other" entry is added, so "Other" always sits last in both
@@ -510,7 +510,7 @@ namespace ZENLEVIO.Controls
                    Translator.Tr("Data Transfers: ") + (100.0f * (_totalItemTime - _totalNativeTime) / _totalProgramTime).ToString("0.0") + "%, " +
                    Translator.Tr("HMI: ") + (100.0 * _totalHMITime / _totalProgramTime).ToString("0.0") + "%, " +
                    Translator.Tr("GUI: ") + guiTime.ToString("0.0") + "%, " +
-                   Translator.Tr("Other: ") + (100.0 * ((float)(_totalExecutorTime) - _totalItemTime) / _totalProgramTime).ToString("0.0") + "%.";
+                   Translator.Tr("Other: ") + (100.0 * (_totalExecutorTime - _totalItemTime) / _totalProgramTime).ToString("0.0") + "%.";
             yPos = DrawString(g, yPos, brushText, Font, text, "times");
 
             yPos += 3;

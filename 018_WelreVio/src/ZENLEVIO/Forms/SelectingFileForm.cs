@@ -86,7 +86,7 @@ namespace ZENLEVIO.Forms
         private void Browse()
         {
             FileDialog dialog = strategy == OpenFileStrategy.SelectOrCreateNew
-                ? (FileDialog)new SaveFileDialog { OverwritePrompt = false }
+                ? new SaveFileDialog { OverwritePrompt = false }
                 : new OpenFileDialog { CheckFileExists = strategy == OpenFileStrategy.SelectExisting };
             using (dialog)
             {

@@ -176,7 +176,7 @@ namespace WelreVio.Controls.ProgramEditor.Accessibility
     public override string ToString()
     {
       return
-        $"ConnectionLine. Bounds={Bounds}; Name={Name}; ParentName={(Parent != null ? (string) Parent.Name : "")}";
+        $"ConnectionLine. Bounds={Bounds}; Name={Name}; ParentName={(Parent != null ? Parent.Name : "")}";
     }
   }
 }

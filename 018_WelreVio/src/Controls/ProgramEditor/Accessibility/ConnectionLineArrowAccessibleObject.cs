@@ -63,7 +63,7 @@ namespace WelreVio.Controls.ProgramEditor.Accessibility
     public override string ToString()
     {
       return
-        $"ConnectionLineArrow. Bounds={Bounds}; Name={Name}; ParentName={(Parent != null ? (string) Parent.Name : "")}";
+        $"ConnectionLineArrow. Bounds={Bounds}; Name={Name}; ParentName={(Parent != null ? Parent.Name : "")}";
     }
   }
 }

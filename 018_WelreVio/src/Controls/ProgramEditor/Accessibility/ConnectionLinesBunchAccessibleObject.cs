@@ -109,7 +109,7 @@ namespace WelreVio.Controls.ProgramEditor.Accessibility
     public override string ToString()
     {
       return
-        $"ConnectionLine. Bounds={Bounds}; Name={Name}; ParentName={(Parent != null ? (string) Parent.Name : "")}";
+        $"ConnectionLine. Bounds={Bounds}; Name={Name}; ParentName={(Parent != null ? Parent.Name : "")}";
     }
   }
 }

@@ -67,7 +67,7 @@ namespace WelreVio.Controls.ProgramEditor.Accessibility
     public override string ToString()
     {
       return
-        $"DefaultsWatchAccessibleObject. Bounds={Bounds}; Name={Name}; ParentName={(Parent != null ? (string) Parent.Name : "")}";
+        $"DefaultsWatchAccessibleObject. Bounds={Bounds}; Name={Name}; ParentName={(Parent != null ? Parent.Name : "")}";
     }
   }
 }

@@ -72,7 +72,7 @@ namespace WelreVio.Controls.ProgramEditor.Accessibility
     public override string ToString()
     {
       return
-        $"DefaultsWatchItemAccessibleObject. Bounds={Bounds}; Name={Name}; ParentName={(Parent != null ? (string) Parent.Name : "")}";
+        $"DefaultsWatchItemAccessibleObject. Bounds={Bounds}; Name={Name}; ParentName={(Parent != null ? Parent.Name : "")}";
     }
   }
 }

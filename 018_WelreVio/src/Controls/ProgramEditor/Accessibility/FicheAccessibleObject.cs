@@ -95,7 +95,7 @@ namespace WelreVio.Controls.ProgramEditor.Accessibility
         public override string ToString()
         {
           return
-            $"FicheAccessibleObject. Bounds={Bounds}; Name={Name}; ParentName={(Parent != null ? (string) Parent.Name : "")}";
+            $"FicheAccessibleObject. Bounds={Bounds}; Name={Name}; ParentName={(Parent != null ? Parent.Name : "")}";
         }
     }
 }

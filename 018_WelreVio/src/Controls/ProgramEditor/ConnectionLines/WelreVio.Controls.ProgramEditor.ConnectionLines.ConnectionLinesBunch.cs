@@ -291,8 +291,8 @@ namespace WelreVio.Controls.ProgramEditor.ConnectionLines
 							// The radius scales with the configured line width. With a width of 2,
 							// the outer dot is 9 px across and the inner dot is 4.5 px.
 							float num = 2.25f * (float)AVSSettings.Instance.Options.ProgramEditorSettings.ProgramEditorConnectionLineWidth;
-							e.Graphics.FillEllipse(hoverBrush, (float)ProlongingIndicator.X - num, (float)ProlongingIndicator.Y - num, num + num, num + num);
-							e.Graphics.FillEllipse(antialiasBrush, (float)ProlongingIndicator.X - num / 2f, (float)ProlongingIndicator.Y - num / 2f, num, num);
+							e.Graphics.FillEllipse(hoverBrush, ProlongingIndicator.X - num, ProlongingIndicator.Y - num, num + num, num + num);
+							e.Graphics.FillEllipse(antialiasBrush, ProlongingIndicator.X - num / 2f, ProlongingIndicator.Y - num / 2f, num, num);
 						}
 					}
 				}

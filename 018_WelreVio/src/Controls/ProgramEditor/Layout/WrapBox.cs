@@ -212,7 +212,7 @@ namespace WelreVio.Controls.ProgramEditor.Layout
             try
             {
                 int innerWidth = Size.Width - Padding.Horizontal;
-                var lines = BreakLines(Size.Width > 0 ? innerWidth : (int?)null, true);
+                var lines = BreakLines(Size.Width > 0 ? innerWidth : null, true);
                 int y = Location.Y + Padding.Top;
                 int right = Location.X + Padding.Left + Math.Max(innerWidth, lines.Max(l => l.Width));
                 foreach (var line in lines)
