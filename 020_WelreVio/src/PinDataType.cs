@@ -1123,7 +1123,7 @@ namespace WelreVio
             {
                 // This constant separates a ranged type from the unranged type with otherwise
                 // equal fields.
-                hash ^= unchecked((int)0x7a000000);
+                hash ^= unchecked(0x7a000000);
                 hash ^= rangeParameters.Length * 237;
                 for (int i = 0; i < rangeParameters.Length; ++i)
                     hash ^= rangeParameters[i].GetHashCode();
@@ -1309,7 +1309,7 @@ namespace WelreVio
                     {
                         int rangeStart = parseIntegerRangeParameter(rangeParameters[0]);
                         int rangeEnd = parseIntegerRangeParameter(rangeParameters[1]);
-                        int? increment = rangeParameters.Length >= 3 ? (int?)parseIntegerRangeParameter(rangeParameters[2]) : null;
+                        int? increment = rangeParameters.Length >= 3 ? parseIntegerRangeParameter(rangeParameters[2]) : null;
 
                         IntType garmetraType = new IntType(rangeStart, rangeEnd, increment);
                         return computeNillability(garmetraType);
@@ -1318,7 +1318,7 @@ namespace WelreVio
                     {
                         long rangeStart = parseLongRangeParameter(rangeParameters[0]);
                         long rangeEnd = parseLongRangeParameter(rangeParameters[1]);
-                        long? increment = rangeParameters.Length >= 3 ? (long?)parseLongRangeParameter(rangeParameters[2]) : null;
+                        long? increment = rangeParameters.Length >= 3 ? parseLongRangeParameter(rangeParameters[2]) : null;
 
                         LongType garmetraType = new LongType(rangeStart, rangeEnd, increment);
                         return computeNillability(garmetraType);
@@ -1327,7 +1327,7 @@ namespace WelreVio
                     {
                         float rangeStart = parseFloatRangeParameter(rangeParameters[0]);
                         float rangeEnd = parseFloatRangeParameter(rangeParameters[1]);
-                        float? increment = rangeParameters.Length >= 3 ? (float?)parseFloatRangeParameter(rangeParameters[2]) : null;
+                        float? increment = rangeParameters.Length >= 3 ? parseFloatRangeParameter(rangeParameters[2]) : null;
 
                         Garmetra.FloatType garmetraType = new Garmetra.FloatType(rangeStart, rangeEnd, increment);
                         return computeNillability(garmetraType);
@@ -1336,7 +1336,7 @@ namespace WelreVio
                     {
                         double rangeStart = parseDoubleRangeParameter(rangeParameters[0]);
                         double rangeEnd = parseDoubleRangeParameter(rangeParameters[1]);
-                        double? increment = rangeParameters.Length >= 3 ? (double?)parseDoubleRangeParameter(rangeParameters[2]) : null;
+                        double? increment = rangeParameters.Length >= 3 ? parseDoubleRangeParameter(rangeParameters[2]) : null;
 
                         Garmetra.DoubleType garmetraType = new Garmetra.DoubleType(rangeStart, rangeEnd, increment);
                         return computeNillability(garmetraType);

@@ -475,7 +475,7 @@ namespace WelreVio.Program
 				else
 					return null;
 			}
-			(garmetra as Garmetra.Data).Type.WriteDataToBinary(writer, garmetra);
+			garmetra.Type.WriteDataToBinary(writer, garmetra);
 			// Layout: I32 magic, then the struct. InsertCopiedPEItems reads them in this order.
 			return new DataObject(DataPEFormatString, writer.ExportData());
 		}

@@ -2299,7 +2299,7 @@ namespace WelreVio.Program
 					FilterInstanceOutput newBaseOutput = virtualOutput.Item2;
 					PortPropertyName property = oldOutput.OutputType.Property;
 					PinDataType newPortType = StructOutputAnalyzer.GetPortType(newBaseOutput.OutputType, property.ToString(), newBaseOutput.ParentFilter.TypeParam,
-						oldOutput.DataType.CoreModifierPattern.TrimStart((IEnumerable<DataTypePatternSegment>)oldOutput.OutputType.Type.CoreModifierPattern));
+						oldOutput.DataType.CoreModifierPattern.TrimStart(oldOutput.OutputType.Type.CoreModifierPattern));
 
 					if (oldOutput.IsStatusPort || oldOutput.IsStatisticsPort)
 					{
@@ -2926,7 +2926,7 @@ namespace WelreVio.Program
 				{
 					ExecutionBreakPointLocation oldLocation = executionBreakPointLocation;
 					executionBreakPointLocation = value;
-					ChangeService.OnExecutionBreakPointChanged(ModelElementHostProvider.ToElementHost(this, (MacrofilterInstance)null), oldLocation, value);
+					ChangeService.OnExecutionBreakPointChanged(ModelElementHostProvider.ToElementHost(this, null), oldLocation, value);
 				}
 			}
 		}

@@ -193,11 +193,11 @@ namespace WelreVio.Program
           }
         }
 
-        garmetra["RValue"] = (Garmetra.Data)DataHelper.WriteIdentifierToRValue(connectedToName);
+        garmetra["RValue"] = DataHelper.WriteIdentifierToRValue(connectedToName);
       }
       else if (this.IsValid)
       {
-        garmetra["RValue"] = (Garmetra.Data)Garmetra.Type.WriteDataToRValue(this.DefaultData, this.ExternalValue);
+        garmetra["RValue"] = Garmetra.Type.WriteDataToRValue(this.DefaultData, this.ExternalValue);
       }
 
       return garmetra;
@@ -311,7 +311,7 @@ namespace WelreVio.Program
         return Name;
       }
 
-      if (!(bool)baseInput.DataType.ToGarmetraType().GetSetting(TypeSettings.ACCESS))
+      if (!baseInput.DataType.ToGarmetraType().GetSetting(TypeSettings.ACCESS))
       {
         return Name;
       }

@@ -251,7 +251,7 @@ namespace WelreVio.Program
             if (object.ReferenceEquals(other, this))
                 return true;
 
-            var port = other as InstancedPort;
+            var port = other;
             if (port == null)
                 return false;
 

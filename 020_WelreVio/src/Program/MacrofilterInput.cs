@@ -210,7 +210,7 @@ namespace WelreVio.Program
 			a["ExpandedByDefault"].asString().Value = "";
 			// ExternalValue, when set, is written with the default so that a hash loaded from the
 			// project is saved back.
-			a["Default"] = (Garmetra.Data)Garmetra.Type.WriteDataToRValue(DefaultData, ExternalValue);
+			a["Default"] = Garmetra.Type.WriteDataToRValue(DefaultData, ExternalValue);
 
 			return a;
 		}

@@ -255,9 +255,9 @@ namespace WelreVio.Program
 			if (ParentMacro.Structure == MacroStructure.Task)
 			{
 				if (defaultSourceInput != null)
-					result["Default"] = (Data)DataHelper.WriteIdentifierToRValue(defaultSourceInput.Name);
+					result["Default"] = DataHelper.WriteIdentifierToRValue(defaultSourceInput.Name);
 				else
-					result["Default"] = (Data)GarmetraTypes.Type.WriteDataToRValue(DefaultData, ExternalValue);
+					result["Default"] = GarmetraTypes.Type.WriteDataToRValue(DefaultData, ExternalValue);
 			}
 			return result;
 		}

@@ -970,7 +970,7 @@ namespace WelreVio.Program
     {
       // Equality compares the macro, the section type and the label, so the same section
       // type in two variants gives distinct locators.
-      return base.Equals((UndoMacroLocator)other) && type == other.type && label.Equals(other.label);
+      return base.Equals(other) && type == other.type && label.Equals(other.label);
     }
 
     public override int GetHashCode()

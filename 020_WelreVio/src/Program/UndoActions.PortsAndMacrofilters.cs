@@ -590,7 +590,7 @@ namespace WelreVio.Program
             if (input == null || !input.IsValid || input.IsConnected || input.IsExpanded)
                 return new Garmetra.Null();
 
-            return (Data)input.DefaultData;
+            return input.DefaultData;
         }
 
         public override string Name { get { return "Change Filter Instance Alignment"; } }

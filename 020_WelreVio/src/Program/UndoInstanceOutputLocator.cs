@@ -48,7 +48,7 @@ namespace WelreVio.Program
         /// </summary>
         protected bool Equals(UndoInstanceOutputLocator other)
         {
-            return base.Equals((UndoInstanceLocator)other) && string.Equals(portName, other.portName);
+            return base.Equals(other) && string.Equals(portName, other.portName);
         }
 
         public override int GetHashCode()

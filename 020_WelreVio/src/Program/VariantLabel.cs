@@ -195,7 +195,7 @@ namespace WelreVio.Program
                         else
                         {
                             data = Garmetra.Type.Env.NewData(typeName);								// name of enum fork data type is expected to be the same as enum type.
-                            ((Garmetra.Enum)data.asEnum()).AssignFrom(new Garmetra.String(value));		// we recheck whether value is a valid enum label, but it is not a problem
+                            data.asEnum().AssignFrom(new Garmetra.String(value));		// we recheck whether value is a valid enum label, but it is not a problem
                         }
                         break;
                     case TypeKind.INT:

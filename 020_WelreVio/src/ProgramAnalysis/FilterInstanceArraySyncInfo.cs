@@ -26,7 +26,7 @@ namespace WelreVio.ProgramAnalysis
 			this.filterInstance = filterInstance;
 			// The sets are copied once here, so a lazy or later-changed sequence passed in does
 			// not alter this info; a null sequence throws.
-			Sets = (IList<SingleFilterSynchroRepoPortsSet>)sets.ToList();
+			Sets = sets.ToList();
 		}
 
         /// <summary>
@@ -174,7 +174,7 @@ namespace WelreVio.ProgramAnalysis
                             {
                                 // A virtual output takes its source from the real output named by
                                 // its base port.
-                                var basePort = this.filterInstance.FindOutput(((FilterInstanceVirtualRepoOutput)filterOutput.OutputType).BasePortName as string);
+                                var basePort = this.filterInstance.FindOutput(((FilterInstanceVirtualRepoOutput)filterOutput.OutputType).BasePortName);
                                 MetadataSource sourceO = metadataSourceLibrary.GetMetadataSource(basePort) ?? new ElementaryMetadataSource(basePort);
                                 res.Add(sourceO);
                             }

@@ -186,7 +186,7 @@ namespace WelreVio.Repository
         ModuleUserType moduleUserType = item as ModuleUserType;
         if (moduleUserType != null && moduleUserType.Kind == Garmetra.TypeKind.UNION)
         {
-          Garmetra.List typesList = ((Garmetra.Data)moduleUserType.Base).asUnion().Value.asList();
+          Garmetra.List typesList = moduleUserType.Base.asUnion().Value.asList();
           for (int i = 0; i < typesList.Count; i++)
           {
             Garmetra.String typeName = typesList[i].asStruct()["Type"].asUnion().Value.asString();

@@ -14,7 +14,7 @@ namespace WelreVio.Program.Problems
     /// variant are null.
     /// </summary>
     public DescribedProgramProblem(string description, ProgramProblemLevel level)
-      : this(description, level, (ConsoleSelectionObject)null)
+      : this(description, level, null)
     {}
 
     /// <summary>

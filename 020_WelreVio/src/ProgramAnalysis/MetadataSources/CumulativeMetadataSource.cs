@@ -69,7 +69,7 @@ namespace WelreVio.ProgramAnalysis.MetadataSources
 		public override bool Equals(object obj)
 		{
 			CumulativeMetadataSource other = obj as CumulativeMetadataSource;
-			if ((MetadataSource)other != (MetadataSource)null)
+			if (other != null)
 			{
 				if (object.ReferenceEquals(this, other))
 				{

@@ -51,7 +51,7 @@ namespace WelreVio.ProgramAnalysis.MetadataSources
 		public override bool Equals(object obj)
 		{
 			FixedSizeArrayMetadataSource theOtherSource = obj as FixedSizeArrayMetadataSource;
-			return (MetadataSource)theOtherSource != (MetadataSource)null &&
+			return theOtherSource != null &&
 			       this.arraySize == theOtherSource.arraySize;
 		}
 

@@ -127,7 +127,7 @@ namespace WelreVio.ProgramAnalysis.MetadataSources
 		public override bool Equals(object obj)
 		{
 			MetadataSource other = obj as MetadataSource;
-			return other != (MetadataSource)null &&
+			return other != null &&
 			       object.ReferenceEquals(this.Port, other.Port);
 		}
 

@@ -17,7 +17,7 @@ namespace WelreVio.ProgramAnalysis.MetadataSources
 		public override bool Equals(object obj)
 		{
 			ParallelSynchroInputsSetDataSource source = obj as ParallelSynchroInputsSetDataSource;
-			return (MetadataSource)source != (MetadataSource)null &&
+			return source != null &&
 			       flowCondition.CompareWithOtherCondition(source.flowCondition);
 		}
 
