@@ -528,7 +528,7 @@ namespace HMI.Design
 			
 			// Find the control port under the mouse
 			Point mouseLocation = glyph.Adorner.BehaviorService.ScreenToAdornerWindow(new Point(e.X, e.Y));
-			IControlPort port = (IControlPort)glyph.InputsHitTest(mouseLocation) ?? (IControlPort)glyph.OutputsHitTest(mouseLocation);
+			IControlPort port = (IControlPort)glyph.InputsHitTest(mouseLocation) ?? glyph.OutputsHitTest(mouseLocation);
 			
 			if (port == null) {
 				glyph.ActivatedPort = null;

@@ -277,7 +277,7 @@ namespace HMI.Design
 				ComponentTray tray = (ComponentTray)serviceProvider.GetService(typeof(ComponentTray));
 				if (tray != null)
 				{
-					Point traySubPos = parent.BehaviorService.ControlToAdornerWindow((System.Windows.Forms.Control)tray);
+					Point traySubPos = parent.BehaviorService.ControlToAdornerWindow(tray);
 					Point point = tray.GetLocation(selectedControl.Component);
 					// Centre the boxes horizontally about 20 pixels to the right of the
 					// component's tray location, and stack them just above the tray, or above the
@@ -414,7 +414,7 @@ namespace HMI.Design
 				if (!input.IsHidden)
 				{
 					selectedControlInputs.Add(input);
-					int width = measurePortName(((Port)input).Name);
+					int width = measurePortName(input.Name);
 					if (width > inputsWidth)
 						inputsWidth = width;
 				}

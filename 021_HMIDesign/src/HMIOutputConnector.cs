@@ -111,8 +111,8 @@ namespace HMI.Design
             var controlInput = controlOutput.GetPort(newControlPort);
             // The connection is created in the program that owns the control-side port, not the
             // filter input's program.
-            return (controlInput as Port).ParentProgram.ConnectPorts(
-                    (OutputPort)controlInput,
+            return controlInput.ParentProgram.ConnectPorts(
+                    controlInput,
                     port as InputPort);
         }
 

@@ -514,7 +514,7 @@ namespace HMI.Design.Data
 			name = basePort.Name;
 			// A deep copy, so the clone's default does not change when the live value changes
 			// later.
-			defaultData = (Data)basePort.DefaultData.CloneDepth();
+			defaultData = basePort.DefaultData.CloneDepth();
 			baseControlOutput = basePort.ParentOutput;
 		}
 
@@ -522,7 +522,7 @@ namespace HMI.Design.Data
 			: base(basePort, parentModule)
 		{
 			name = basePort.name;
-			defaultData = (Data)basePort.defaultData.CloneDepth();
+			defaultData = basePort.defaultData.CloneDepth();
 			baseControlOutput = basePort.baseControlOutput;
 		}
 

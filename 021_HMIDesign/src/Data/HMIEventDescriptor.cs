@@ -55,7 +55,7 @@ namespace HMI.Design.Data
     {
       if (eventDesc == null) throw new ArgumentNullException("eventDesc");
       if (control == null) throw new ArgumentNullException("control");
-      if ((object)converter == null) throw new ArgumentNullException("converter");
+      if (converter == null) throw new ArgumentNullException("converter");
 
       this.eventDescriptor = eventDesc;
       this.converter = converter;
@@ -204,7 +204,7 @@ namespace HMI.Design.Data
     /// <param name="macro"> Macro to compare</param>
     public void SetControlHandler(Macrofilter macro)
     {
-      if ((object)macro != null)
+      if (macro != null)
       {
         // A procedure from another program, or one that no longer fits this event's arguments,
         // counts as null, so the event is disconnected rather than bound to it.

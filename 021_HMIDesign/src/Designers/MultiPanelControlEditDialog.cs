@@ -40,18 +40,18 @@ namespace HMI.Design.Designers {
             this.updatingList = false;
             this.InitializeComponent();
             // These button images are disposed in Dispose.
-            this.btAdd.Image = (Image)TallaRo.Controls.HighDPIHelper.ScaleImage((Image)Properties.Resources.Add, new float?());
-            this.btRemovePage.Image = (Image)TallaRo.Controls.HighDPIHelper.ScaleImage((Image)Properties.Resources.Remove, new float?());
-            this.btMoveUp.Image = (Image)TallaRo.Controls.HighDPIHelper.ScaleImage((Image)Properties.Resources.Up, new float?());
-            this.btMoveDown.Image = (Image)TallaRo.Controls.HighDPIHelper.ScaleImage((Image)Properties.Resources.Down, new float?());
-            this.btRename.Image = (Image)TallaRo.Controls.HighDPIHelper.ScaleImage((Image)Properties.Resources.Rename, new float?());
-            this.btSetStartup.Image = (Image)TallaRo.Controls.HighDPIHelper.ScaleImage((Image)Properties.Resources.Home, new float?());
-            this.toolTip.SetToolTip((Control)this.btAdd, ZENLEVIO.Common.Translator.Tr("Add Page"));
-            this.toolTip.SetToolTip((Control)this.btRemovePage, ZENLEVIO.Common.Translator.Tr("Remove Page"));
-            this.toolTip.SetToolTip((Control)this.btMoveUp, ZENLEVIO.Common.Translator.Tr("Move Up"));
-            this.toolTip.SetToolTip((Control)this.btMoveDown, ZENLEVIO.Common.Translator.Tr("Move Down"));
-            this.toolTip.SetToolTip((Control)this.btRename, ZENLEVIO.Common.Translator.Tr("Rename Page"));
-            this.toolTip.SetToolTip((Control)this.btSetStartup, ZENLEVIO.Common.Translator.Tr("Set as Initial Page"));
+            this.btAdd.Image = TallaRo.Controls.HighDPIHelper.ScaleImage(Properties.Resources.Add, new float?());
+            this.btRemovePage.Image = TallaRo.Controls.HighDPIHelper.ScaleImage(Properties.Resources.Remove, new float?());
+            this.btMoveUp.Image = TallaRo.Controls.HighDPIHelper.ScaleImage(Properties.Resources.Up, new float?());
+            this.btMoveDown.Image = TallaRo.Controls.HighDPIHelper.ScaleImage(Properties.Resources.Down, new float?());
+            this.btRename.Image = TallaRo.Controls.HighDPIHelper.ScaleImage(Properties.Resources.Rename, new float?());
+            this.btSetStartup.Image = TallaRo.Controls.HighDPIHelper.ScaleImage(Properties.Resources.Home, new float?());
+            this.toolTip.SetToolTip(btAdd, ZENLEVIO.Common.Translator.Tr("Add Page"));
+            this.toolTip.SetToolTip(btRemovePage, ZENLEVIO.Common.Translator.Tr("Remove Page"));
+            this.toolTip.SetToolTip(btMoveUp, ZENLEVIO.Common.Translator.Tr("Move Up"));
+            this.toolTip.SetToolTip(btMoveDown, ZENLEVIO.Common.Translator.Tr("Move Down"));
+            this.toolTip.SetToolTip(btRename, ZENLEVIO.Common.Translator.Tr("Rename Page"));
+            this.toolTip.SetToolTip(btSetStartup, ZENLEVIO.Common.Translator.Tr("Set as Initial Page"));
             this.menuItemSelect.Text = ZENLEVIO.Common.Translator.Tr("Select");
             this.menuItemRemove.Text = ZENLEVIO.Common.Translator.Tr("Remove Page");
             this.menuItemMoveUp.Text = ZENLEVIO.Common.Translator.Tr("Move Up");
@@ -70,12 +70,12 @@ namespace HMI.Design.Designers {
         /// </summary>
         private HMI.Controls.MultiPanelPage GetSelectedPage() {
             if (this.listPages.Items.Count == 0 || this.listPages.SelectedIndex < 0) {
-                return (HMI.Controls.MultiPanelPage)null;
+                return null;
             }
 
             MultiPanelControlEditDialog.PageItem pageItem = this.listPages.Items[this.listPages.SelectedIndex] as MultiPanelControlEditDialog.PageItem;
             if (pageItem == null) {
-                return (HMI.Controls.MultiPanelPage)null;
+                return null;
             }
 
             return pageItem.Page;
@@ -97,7 +97,7 @@ namespace HMI.Design.Designers {
             try {
                 this.listPages.Items.Clear();
                 foreach (HMI.Controls.MultiPanelPage current in this.designer.Control.Pages) {
-                    this.listPages.Items.Add((object)new MultiPanelControlEditDialog.PageItem(current));
+                    this.listPages.Items.Add(new MultiPanelControlEditDialog.PageItem(current));
                 }
 
                 if (selectedIndex >= 0 && selectedIndex < this.listPages.Items.Count) {
@@ -130,7 +130,7 @@ namespace HMI.Design.Designers {
             this.menuItemRemove.Enabled = this.btRemovePage.Enabled = page != null;
             this.menuItemRename.Enabled = this.btRename.Enabled = page != null;
             // Disabled when the selected page is already the initial page.
-            this.menuItemSetInitial.Enabled = this.btSetStartup.Enabled = page != null && ((Control)page).Name != this.designer.Control.InitialPageName;
+            this.menuItemSetInitial.Enabled = this.btSetStartup.Enabled = page != null && page.Name != this.designer.Control.InitialPageName;
             this.menuItemSelect.Enabled = this.btSelect.Enabled = page != null;
         }
 
@@ -170,8 +170,8 @@ namespace HMI.Design.Designers {
                 nameEditDialog.Prompt = ZENLEVIO.Common.Translator.Tr("Page Name") + ":";
                 nameEditDialog.AllowEmptyName = false;
                 nameEditDialog.Value = initialName ?? string.Empty;
-                if (nameEditDialog.ShowDialog((IWin32Window)this) != DialogResult.OK || string.IsNullOrWhiteSpace(nameEditDialog.Value)) {
-                    return (string)null;
+                if (nameEditDialog.ShowDialog(this) != DialogResult.OK || string.IsNullOrWhiteSpace(nameEditDialog.Value)) {
+                    return null;
                 }
 
                 return nameEditDialog.Value.Trim();
@@ -183,15 +183,15 @@ namespace HMI.Design.Designers {
         /// is not sited or a service is missing, and the prompt then starts empty.
         /// </summary>
         private string GenerateNewPageName() {
-            ISite site = ((Component)this.designer.Control).Site;
+            ISite site = designer.Control.Site;
             if (site == null) {
-                return (string)null;
+                return null;
             }
 
             IDesignerHost designerHost = (IDesignerHost)site.GetService(typeof(IDesignerHost));
             INameCreationService nameCreationService = (INameCreationService)site.GetService(typeof(INameCreationService));
             if (designerHost == null || nameCreationService == null) {
-                return (string)null;
+                return null;
             }
 
             return nameCreationService.CreateName(designerHost.Container, typeof(HMI.Controls.MultiPanelPage));
@@ -219,7 +219,7 @@ namespace HMI.Design.Designers {
             catch (Exception ex) {
                 // Rebuilds the list so it shows whatever Pages holds after the failure.
                 this.UpdateList();
-                MessageBox.Show((IWin32Window)this, ZENLEVIO.Common.Translator.Tr("Unable to add new page.") + " " + ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                MessageBox.Show(this, ZENLEVIO.Common.Translator.Tr("Unable to add new page.") + " " + ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Hand);
             }
         }
 
@@ -248,29 +248,29 @@ namespace HMI.Design.Designers {
                 return;
             }
 
-            string pageName = this.GetPageName(((Control)page).Name);
+            string pageName = this.GetPageName(page.Name);
             // A cancelled prompt or an unchanged name does nothing.
-            if (pageName == null || ((Control)page).Name == pageName) {
+            if (pageName == null || page.Name == pageName) {
                 return;
             }
 
             // Checked before the rename because the comparison needs the old name.
-            bool flag = !string.IsNullOrEmpty(this.designer.Control.InitialPageName) && this.designer.Control.InitialPageName == ((Control)page).Name;
-            DesignerTransaction designerTransaction = (DesignerTransaction)null;
+            bool flag = !string.IsNullOrEmpty(this.designer.Control.InitialPageName) && this.designer.Control.InitialPageName == page.Name;
+            DesignerTransaction designerTransaction = null;
             // When the page is sited, the rename and the initial-page update share one
             // transaction, so undo treats them as a single change.
-            if (((Component)page).Site != null) {
-                designerTransaction = ((IDesignerHost)((Component)page).Site.GetService(typeof(IDesignerHost))).CreateTransaction("Change page name");
+            if (page.Site != null) {
+                designerTransaction = ((IDesignerHost)page.Site.GetService(typeof(IDesignerHost))).CreateTransaction("Change page name");
             }
 
             try {
                 // Set through the property descriptor so designer change notifications and
                 // serialization see the new name.
-                TypeDescriptor.GetProperties((object)page)["Name"].SetValue((object)page, (object)(string)pageName);
+                TypeDescriptor.GetProperties(page)["Name"].SetValue(page, pageName);
                 if (flag) {
                     // Keeps InitialPageName pointing at the renamed page. Otherwise it would name
                     // a page that no longer exists.
-                    TypeDescriptor.GetProperties((object)this.designer.Control)["InitialPageName"].SetValue((object)this.designer.Control, (object)(string)pageName);
+                    TypeDescriptor.GetProperties(designer.Control)["InitialPageName"].SetValue(designer.Control, pageName);
                 }
                 if (designerTransaction != null) {
                     designerTransaction.Commit();
@@ -282,7 +282,7 @@ namespace HMI.Design.Designers {
                     // happened.
                     designerTransaction.Cancel();
                 }
-                MessageBox.Show((IWin32Window)this, ZENLEVIO.Common.Translator.Tr("Unable to set page name.") + " " + ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                MessageBox.Show(this, ZENLEVIO.Common.Translator.Tr("Unable to set page name.") + " " + ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Hand);
             }
             finally {
                 if (designerTransaction != null) {
@@ -296,13 +296,13 @@ namespace HMI.Design.Designers {
 
         private void btSetStartup_Click(object sender, EventArgs e) {
             HMI.Controls.MultiPanelPage page = this.GetSelectedPage();
-            if (page == null || this.designer.Control.InitialPageName == ((Control)page).Name) {
+            if (page == null || this.designer.Control.InitialPageName == page.Name) {
                 return;
             }
 
             // Goes through the property descriptor so the change is recorded like any other
             // designer edit.
-            System.ComponentModel.TypeDescriptor.GetProperties((object)this.designer.Control)["InitialPageName"].SetValue((object)this.designer.Control, (object)(string)((Control)page).Name);
+            System.ComponentModel.TypeDescriptor.GetProperties(designer.Control)["InitialPageName"].SetValue(designer.Control, page.Name);
             this.UpdateList();
         }
 
@@ -347,11 +347,11 @@ namespace HMI.Design.Designers {
         private void listPages_MouseUp(object sender, MouseEventArgs e) {
             // Shows the menu only when the right button is released inside the list, over the
             // selected item, while the list still has mouse capture.
-            if (e.Button != MouseButtons.Right || this.listPages.SelectedIndex < 0 || (!this.listPages.Capture || !((Control)this.listPages).ClientRectangle.Contains(e.Location)) || !this.listPages.GetItemRectangle(this.listPages.SelectedIndex).Contains(e.Location)) {
+            if (e.Button != MouseButtons.Right || this.listPages.SelectedIndex < 0 || (!this.listPages.Capture || !listPages.ClientRectangle.Contains(e.Location)) || !this.listPages.GetItemRectangle(this.listPages.SelectedIndex).Contains(e.Location)) {
                 return;
             }
 
-            this.pagesContextMenu.Show((Control)this.listPages, e.Location);
+            this.pagesContextMenu.Show(listPages, e.Location);
         }
 
         protected override void Dispose(bool disposing) {
@@ -370,7 +370,7 @@ namespace HMI.Design.Designers {
         }
 
         private void InitializeComponent() {
-            this.components = (IContainer)new System.ComponentModel.Container();
+            this.components = new System.ComponentModel.Container();
             this.listPages = new ListBox();
             this.btClose = new Button();
             this.btSelect = new Button();
@@ -473,7 +473,7 @@ namespace HMI.Design.Designers {
             this.btSetStartup.TabIndex = 6;
             this.btSetStartup.UseVisualStyleBackColor = true;
             this.btSetStartup.Click += new EventHandler(this.btSetStartup_Click);
-            this.pagesContextMenu.Items.AddRange(new ToolStripItem[8]{ (ToolStripItem)this.menuItemSelect, (ToolStripItem)this.menuItemRemove, (ToolStripItem)toolStripSeparator1, (ToolStripItem)this.menuItemMoveUp, (ToolStripItem)this.menuItemMoveDown, (ToolStripItem)toolStripSeparator2, (ToolStripItem)this.menuItemRename, (ToolStripItem)this.menuItemSetInitial });
+            this.pagesContextMenu.Items.AddRange(new ToolStripItem[8]{ menuItemSelect, menuItemRemove, toolStripSeparator1, menuItemMoveUp, menuItemMoveDown, toolStripSeparator2, menuItemRename, menuItemSetInitial });
             this.pagesContextMenu.Name = "pagesContextMenu";
             this.pagesContextMenu.Size = new System.Drawing.Size(153, 182);
             this.menuItemSelect.Font = new System.Drawing.Font("Segoe UI", 9f, FontStyle.Bold);
@@ -503,17 +503,17 @@ namespace HMI.Design.Designers {
             this.menuItemSetInitial.Click += new EventHandler(this.btSetStartup_Click);
             this.AutoScaleDimensions = new System.Drawing.SizeF(6f, 13f);
             this.AutoScaleMode = AutoScaleMode.Font;
-            this.CancelButton = (IButtonControl)this.btClose;
+            this.CancelButton = btClose;
             this.ClientSize = new System.Drawing.Size(234, 292);
-            this.Controls.Add((Control)this.btSetStartup);
-            this.Controls.Add((Control)this.btRename);
-            this.Controls.Add((Control)this.btSelect);
-            this.Controls.Add((Control)this.btClose);
-            this.Controls.Add((Control)this.btRemovePage);
-            this.Controls.Add((Control)this.btAdd);
-            this.Controls.Add((Control)this.btMoveDown);
-            this.Controls.Add((Control)this.btMoveUp);
-            this.Controls.Add((Control)this.listPages);
+            this.Controls.Add(btSetStartup);
+            this.Controls.Add(btRename);
+            this.Controls.Add(btSelect);
+            this.Controls.Add(btClose);
+            this.Controls.Add(btRemovePage);
+            this.Controls.Add(btAdd);
+            this.Controls.Add(btMoveDown);
+            this.Controls.Add(btMoveUp);
+            this.Controls.Add(listPages);
             this.FormBorderStyle = FormBorderStyle.FixedDialog;
             this.Margin = new Padding(2, 2, 2, 2);
             this.MaximizeBox = false;
@@ -540,11 +540,11 @@ namespace HMI.Design.Designers {
             /// MultiPanelControl parent, only the name is shown.
             /// </summary>
             public override string ToString() {
-                HMI.Controls.MultiPanelControl parent = ((Control)this.Page).Parent as HMI.Controls.MultiPanelControl;
-                if (parent != null && parent.InitialPageName == ((Control)this.Page).Name) {
-                    return string.Format("{0} ({1})", (object)((Control)this.Page).Name, (object)ZENLEVIO.Common.Translator.Tr("Initial"));
+                HMI.Controls.MultiPanelControl parent = Page.Parent as HMI.Controls.MultiPanelControl;
+                if (parent != null && parent.InitialPageName == Page.Name) {
+                    return string.Format("{0} ({1})", Page.Name, ZENLEVIO.Common.Translator.Tr("Initial"));
                 }
-                return ((Control)this.Page).Name;
+                return Page.Name;
             }
         }
     }

@@ -73,7 +73,7 @@ namespace HMI.Design.Data.EditorConverters
 						{
 							// Only a default whose R-value is a struct is kept; any other result
 							// leaves defaultValue null.
-							defaultValue = Garmetra.Type.WriteDataToRValue(tmp) as Garmetra.Struct;
+							defaultValue = Garmetra.Type.WriteDataToRValue(tmp);
 						}
 					}
 
@@ -219,7 +219,7 @@ namespace HMI.Design.Data.EditorConverters
 				}
 				destinationStruct.AddField(f.property.Name, garmetraField, f.property.Description);
 				if(f.defaultValue != null)
-					((Garmetra.Struct)destinationStruct).Type.asStructType().SetFieldDefault(f.property.Name, f.defaultValue);
+					destinationStruct.Type.asStructType().SetFieldDefault(f.property.Name, f.defaultValue);
 			}
 			return destinationStruct;
 		}
