@@ -32,7 +32,7 @@ namespace TallaRo.Data.InlineEditors
         value = originalValue = data.asDouble().Value;
         maxValue = data.asDouble().Max;
         minValue = data.asDouble().Min;
-        step = (double)(data.asDouble().Inc ?? getDefaultIncrement());
+        step = data.asDouble().Inc ?? getDefaultIncrement();
         typeIsReal = false;
         step = Math.Min(1e9, Math.Max(1e-9, Math.Abs(step)));
       }
