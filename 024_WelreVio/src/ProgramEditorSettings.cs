@@ -326,7 +326,7 @@ namespace WelreVio
         public bool ShowWatchesMarginLine { get; set; } = true;
 
         [XmlIgnore]
-        public int MaxWatchMarginWidth { get; set;  } = (int)HighDPIHelper.Rescale(200);
+        public int MaxWatchMarginWidth { get; set;  } = HighDPIHelper.Rescale(200);
 
         [XmlIgnore]
         public bool DrawWarningsIconsOnPorts { get; set; } = true;
