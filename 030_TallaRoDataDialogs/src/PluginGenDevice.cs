@@ -103,7 +103,7 @@ namespace TallaRo.Data.Dialogs
             {
                 if(currentData != null && genManager != null && (currentData.TypeName ?? "").StartsWith("Gen", StringComparison.Ordinal))
                     return genManager;
-                return gevManager != null ? (Form)gevManager : genManager;
+                return gevManager != null ? gevManager : genManager;
             }
         }
         
