@@ -93,7 +93,7 @@ namespace VideoBoxBase
       sbyte* pBuffer;
       if ( ( pBuffer = m_Buffer ) != null )
       {
-        Module1.delete( pBuffer, (ulong)sizeof( sbyte ) );
+        Module1.delete( pBuffer, sizeof(sbyte));
         m_Buffer = null;
         // Capacity is reset to zero so the buffer is treated as not allocated.
         m_BufferCapacity = 0;
