@@ -833,7 +833,7 @@ namespace TallaRo.MRI
 		public static bool TryWriteMessage(LogLevel logLevel, string message)
 		{
 			// Without LogInitialized nothing is written and false is returned.
-			return ((state & ExecutorState.LogInitialized) > 0) && ZENLEVIO.Common.Log.Instance.WriteMessage(logLevel, message, (ConsoleSelectionObject)null);
+			return ((state & ExecutorState.LogInitialized) > 0) && ZENLEVIO.Common.Log.Instance.WriteMessage(logLevel, message, null);
 		}
 
 		internal static bool TryDequeLogMessage(out LogItem item)
