@@ -348,11 +348,11 @@ namespace WelreVio.BackwardCompatibility
                                     // A "Port" holder keeps its value under "Default"; every other
                                     // holder uses "RValue". The same split is repeated when
                                     // external ports are rewritten below.
-                                    if (((Garmetra.Data)dataFile.Holder).TypeName == "Port")
-                                        dataFile.Holder["Default"] = (Garmetra.Data) Garmetra.Type.WriteDataToRValue(
+                                    if (dataFile.Holder.TypeName == "Port")
+                                        dataFile.Holder["Default"] = Garmetra.Type.WriteDataToRValue(
                                             DeserializeData(data, rawdata.Length, dataType));
                                     else
-                                        dataFile.Holder["RValue"] = (Garmetra.Data)Garmetra.Type.WriteDataToRValue(
+                                        dataFile.Holder["RValue"] = Garmetra.Type.WriteDataToRValue(
                                             DeserializeData(data, rawdata.Length, dataType));
                                 }
                             }
@@ -416,7 +416,7 @@ namespace WelreVio.BackwardCompatibility
 
             foreach (var ecp in externalPorts)
             {
-                var defaultPortPath = ((Garmetra.Data)ecp.Port).TypeName == "Port" ? "Default" : "RValue";
+                var defaultPortPath = ecp.Port.TypeName == "Port" ? "Default" : "RValue";
                 // The RValue type is forced to the holder type before rebuilding, so
                 // CreateDataFromRValue reads it as that type.
                 if (ecp.Port[defaultPortPath].asStruct()["Type"].asString().Value != ecp.TypeName)
@@ -425,7 +425,7 @@ namespace WelreVio.BackwardCompatibility
                 // The RValue is moved out of the port and written back bound to the external
                 // hashed file name.
                 var value = Garmetra.Type.CreateDataFromRValue(ecp.TypeName, GarmetraInjector.MoveRValue(ecp.Port[defaultPortPath].asStruct()));
-                ecp.Port[defaultPortPath] = (Garmetra.Data)Garmetra.Type.WriteDataToRValue(value, ecp.External);
+                ecp.Port[defaultPortPath] = Garmetra.Type.WriteDataToRValue(value, ecp.External);
             }
 
 
@@ -535,7 +535,7 @@ namespace WelreVio.BackwardCompatibility
             {
                 var dataContainer = deprecatedStructFields[xPosition + i].asStruct()["Value"].asStruct()["Literal"].asUnion().Value;
                 if(coordinateKind == Garmetra.TypeKind.INT)
-                    newField[i].asReal().Value = (float)dataContainer.asInt().Value;
+                    newField[i].asReal().Value = dataContainer.asInt().Value;
                 else if(coordinateKind == Garmetra.TypeKind.FLOAT)
                     newField[i].asReal().Value = dataContainer.asReal().Value;
                 else
@@ -544,7 +544,7 @@ namespace WelreVio.BackwardCompatibility
             
             var field = Garmetra.Type.Env.GetType("StructField").NewData().asStruct();
             field["Name"].asString().Value = newFieldName;
-            field.SetField("Value", (Garmetra.Data)Garmetra.Type.WriteDataToRValue(newField));
+            field.SetField("Value", Garmetra.Type.WriteDataToRValue(newField));
             return field;
         }
         
@@ -667,22 +667,22 @@ namespace WelreVio.BackwardCompatibility
                             
                             var angleField = Garmetra.Type.Env.GetType("StructField").NewData().asStruct();
                             angleField["Name"].asString().Value = "Angle";
-                            angleField.SetField("Value", (Garmetra.Data)Garmetra.Type.WriteDataToRValue(new Garmetra.Float(0.0f)));
+                            angleField.SetField("Value", Garmetra.Type.WriteDataToRValue(new Garmetra.Float(0.0f)));
                             list.Insert(1, angleField); //insert angle
                             
                             var widthField = Garmetra.Type.Env.GetType("StructField").NewData().asStruct();
                             widthField["Name"].asString().Value = "Width";
                             // After the origin and angle inserts, the old width and height sit at
                             // indices 2 and 3. They are read before both are removed.
-                            widthField.SetField("Value", 
-                                (Garmetra.Data)Garmetra.Type.WriteDataToRValue(new Garmetra.Float(
-                                    (float)list[2].asStruct()["Value"].asStruct()["Literal"].asUnion().Value.asInt().Value)));
+                            widthField.SetField("Value",
+                                Garmetra.Type.WriteDataToRValue(new Garmetra.Float(
+                                    list[2].asStruct()["Value"].asStruct()["Literal"].asUnion().Value.asInt().Value)));
                             
                             var heightField = Garmetra.Type.Env.GetType("StructField").NewData().asStruct();
                             heightField["Name"].asString().Value = "Height";
-                            heightField.SetField("Value", 
-                                (Garmetra.Data)Garmetra.Type.WriteDataToRValue(new Garmetra.Float(
-                                    (float)list[3].asStruct()["Value"].asStruct()["Literal"].asUnion().Value.asInt().Value)));
+                            heightField.SetField("Value",
+                                Garmetra.Type.WriteDataToRValue(new Garmetra.Float(
+                                    list[3].asStruct()["Value"].asStruct()["Literal"].asUnion().Value.asInt().Value)));
                             
                             // Removing index 2 twice drops width then height; the Float versions
                             // are appended at the end.
@@ -1065,14 +1065,14 @@ namespace WelreVio.BackwardCompatibility
 
             if (data.TypeKind == Garmetra.TypeKind.STRUCT)
             {
-                if (((Garmetra.Data)data.asStruct()).TypeName == "ExternalData" && 
+                if (data.asStruct().TypeName == "ExternalData" && 
                     data.asStruct()["Path"].asString().Value == external)
                 {
                     blob = data.asStruct()["Content"].asBlob();
                     return true;
                 }
 
-                if (((Garmetra.Data)data.asStruct()).TypeName == "LinkedData" &&
+                if (data.asStruct().TypeName == "LinkedData" &&
                     data.asStruct()["FileName"].asString().Value.EndsWith(external))
                 {
                     linked = true;

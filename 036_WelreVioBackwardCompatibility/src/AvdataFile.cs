@@ -129,7 +129,7 @@ namespace WelreVio.BackwardCompatibility
         /// is zero, the float division gives infinity or NaN, and the int cast of that value is
         /// unspecified.
         /// </summary>
-        protected int UpdateProgress { get { return (int)((float)UpdateStage / (float)UpdateStageCount * 100.0); } }
+        protected int UpdateProgress { get { return (int)(UpdateStage / (float)UpdateStageCount * 100.0); } }
 
 
         /// <summary>
