@@ -828,11 +828,11 @@ namespace WelreVio.Data
 			ZoomMode = ChartSizeMode.Manual;
 			// Fraction of the visible plot width at the cursor. For example, a cursor 150 px right
 			// of the axis in a 300 px chart gives 0.5.
-			var point = (float)(location.X - LeftAxis.Location.X) / (float)chartRect.Width;
+			var point = (location.X - LeftAxis.Location.X) / (float)chartRect.Width;
 			// Position under the cursor as a fraction of the whole content width, taken before
 			// rescaling. With scroll 200, width 300, point 0.5 and content 1000, this is (200 +
 			// 150) / 1000 = 0.35.
-			var handlePointRelatively = (float)(AutoScrollPosition.X + chartRect.Width * point) / (float)contentWidth;
+			var handlePointRelatively = (float)(AutoScrollPosition.X + chartRect.Width * point) / contentWidth;
 			if (zoomDirection == ZoomDirection.Out)
 			{
 				bottomAxis.Rescale(ChartAxisScaleChangeType.RelativeDown);

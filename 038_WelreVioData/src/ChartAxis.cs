@@ -349,9 +349,9 @@ namespace WelreVio.Data
 		public double ScreenToAxis(int value)
 		{
 			if (Type == ChartAxisType.Left)
-				return dataMinimum + (float)(length - value) * unit * valueCountPerUnit / unitWidth;
+				return dataMinimum + (length - value) * unit * valueCountPerUnit / unitWidth;
 			else
-				return dataMinimum + (float)(value) * unit * valueCountPerUnit / unitWidth;
+				return dataMinimum + value * unit * valueCountPerUnit / unitWidth;
 		}
 		public double AxisToScreen(double value)
 		{
@@ -510,9 +510,9 @@ namespace WelreVio.Data
 			if (Type == ChartAxisType.Left)
 			{
 				if (Math.Abs(Maximum - Minimum) < 0.001f)
-					unitWidth = (double)length;
+					unitWidth = length;
 				else
-					unitWidth = (double)length * (Unit / (DataMaximum - DataMinimum));
+					unitWidth = length * (Unit / (DataMaximum - DataMinimum));
 			}
 			else if (lastScaleChange == ChartAxisScaleChangeType.Fit)
 			{
@@ -661,23 +661,23 @@ namespace WelreVio.Data
 					int d = (int)(Math.Ceiling((DataMaximum - DataMinimum) / unit));
 					if (d > 0)
 					{
-						float t = (float)length / (float)d;
+						float t = length / (float)d;
 						if (t >= 2.0f)
 						{ // Unity or more
 							ValueCountPerUnit = 1;
-							UnitWidth = (double)length / ((DataMaximum - DataMinimum) / unit);
+							UnitWidth = length / ((DataMaximum - DataMinimum) / unit);
 						}
 						else
 						{ // Less than unity
 							if ((int)(options & ChartAxisOptions.KeepDrawnUnit) > 0)
 							{
 								ValueCountPerUnit = 1;
-								UnitWidth = (double)minimalUnitWidth;
+								UnitWidth = minimalUnitWidth;
 							}
 							else
 							{
 								ValueCountPerUnit = Math.Min(Math.Max((int)Math.Ceiling(2.0f / t), 1), MaxValueCountPerUnit);
-								UnitWidth = (double)length / ((DataMaximum - DataMinimum) / (unit * ValueCountPerUnit));
+								UnitWidth = length / ((DataMaximum - DataMinimum) / (unit * ValueCountPerUnit));
 							}
 						}
 					}

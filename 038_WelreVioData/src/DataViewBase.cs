@@ -302,7 +302,7 @@ namespace WelreVio.Data
         // Shift drawing so that subclasses paint in content coordinates. The scroll offset is
         // subtracted and the area origin added, so content point (Value, Value) lands at the
         // top-left of the scrollable area.
-        e.Graphics.TranslateTransform(-AutoScrollPosition.X + scrollableArea.Left, (float)(-AutoScrollPosition.Y + scrollableArea.Top));
+        e.Graphics.TranslateTransform(-AutoScrollPosition.X + scrollableArea.Left, -AutoScrollPosition.Y + scrollableArea.Top);
         // Move the clip rectangle into the same translated coordinates so it still covers the
         // region Windows asked to repaint.
         e.Graphics.SetClip(new Rectangle(e.ClipRectangle.Left + AutoScrollPosition.X - scrollableArea.Left, e.ClipRectangle.Top + AutoScrollPosition.Y - scrollableArea.Top, e.ClipRectangle.Width, e.ClipRectangle.Height));

@@ -37,7 +37,7 @@ namespace WelreVio.Data
             {
                 get
                 {
-                    return HistogramSeries == null ? null : (float?)HistogramSeries.CurrentXMaximum;
+                    return HistogramSeries == null ? null : HistogramSeries.CurrentXMaximum;
                 }
             }
 
@@ -45,7 +45,7 @@ namespace WelreVio.Data
             {
                 get
                 {
-                    return HistogramSeries == null ? null : (float?)HistogramSeries.CurrentYMaximum;
+                    return HistogramSeries == null ? null : HistogramSeries.CurrentYMaximum;
                 }
             }
 
@@ -53,7 +53,7 @@ namespace WelreVio.Data
             {
                 get
                 {
-                    return HistogramSeries == null ? null : (float?)HistogramSeries.CurrentXMinimum;
+                    return HistogramSeries == null ? null : HistogramSeries.CurrentXMinimum;
                 }
             }
 
@@ -61,7 +61,7 @@ namespace WelreVio.Data
             {
                 get
                 {
-                    return HistogramSeries == null ? null : (float?)HistogramSeries.CurrentYMinimum;
+                    return HistogramSeries == null ? null : HistogramSeries.CurrentYMinimum;
                 }
             }
 
@@ -69,7 +69,7 @@ namespace WelreVio.Data
             {
                 get
                 {
-                    return HistogramSeries == null || HistogramSeries.CurrentHistogram == null ? null : (float?)HistogramSeries.CurrentHistogram.DomainStart;
+                    return HistogramSeries == null || HistogramSeries.CurrentHistogram == null ? null : HistogramSeries.CurrentHistogram.DomainStart;
                 }
             }
 
@@ -77,7 +77,7 @@ namespace WelreVio.Data
             {
                 get
                 {
-                    return HistogramSeries == null || HistogramSeries.CurrentHistogram == null ? null : (float?)HistogramSeries.CurrentHistogram.DomainEnd;
+                    return HistogramSeries == null || HistogramSeries.CurrentHistogram == null ? null : HistogramSeries.CurrentHistogram.DomainEnd;
                 }
             }
 
@@ -85,7 +85,7 @@ namespace WelreVio.Data
             {
                 get
                 {
-                    return HistogramSeries == null || HistogramSeries.CurrentHistogram == null ? null : (float?)HistogramSeries.CurrentHistogram.BinSize;
+                    return HistogramSeries == null || HistogramSeries.CurrentHistogram == null ? null : HistogramSeries.CurrentHistogram.BinSize;
                 }
             }
 
@@ -106,7 +106,7 @@ namespace WelreVio.Data
             {
                 // Out-of-range indexes return null instead of throwing.
                 return HistogramSeries != null && HistogramSeries.CurrentHistogram != null && HistogramSeries.CurrentHistogram.Size > index && index >= 0 ?
-                    (double?)HistogramSeries.CurrentHistogram[index] : null;
+                    HistogramSeries.CurrentHistogram[index] : null;
             }
         }
 
@@ -933,7 +933,7 @@ namespace WelreVio.Data
                 channelSize = firstHistogram.CurrentHistogram.BinSize;
             }
             // The value count per axis unit is at least 1, even for bins narrower than 1.
-            BottomAxis.MaxValueCountPerUnit = Math.Max(1, (int)Math.Floor((double)channelSize));
+            BottomAxis.MaxValueCountPerUnit = Math.Max(1, (int)Math.Floor(channelSize));
         }
 
         #endregion Methods

@@ -575,8 +575,8 @@ namespace WelreVio.Data {
 				// rectangle multiplies the current scale. For example, a 200 px wide selection in
 				// an 800 px client at scale 1 gives 4.
 				if (ZoomDirection.In == zoomDirection) {
-					zoomX = (double)ClientSize.Width / (double)rect.Size.Width * currentTransform.Scale;
-					zoomY = (double)ClientSize.Height / (double)rect.Size.Height * currentTransform.Scale;
+					zoomX = ClientSize.Width / (double)rect.Size.Width * currentTransform.Scale;
+					zoomY = ClientSize.Height / (double)rect.Size.Height * currentTransform.Scale;
 				} else {
 					zoomX = currentTransform.Scale / (ClientSize.Width / rect.Width);
 					zoomY = currentTransform.Scale / (ClientSize.Height / rect.Height);
@@ -1671,7 +1671,7 @@ namespace WelreVio.Data {
 			public float[][] CreateImageProfile(Point p1, Point p2) {
 				lock (imageLock) {
 					// check if length of the segment is not too large
-					double length = Math.Sqrt((long)(p2.X - p1.X) * (long)(p2.X - p1.X) + (long)(p2.Y - p1.Y) * (long)(p2.Y - p1.Y));
+					double length = Math.Sqrt((p2.X - p1.X) * (long)(p2.X - p1.X) + (p2.Y - p1.Y) * (long)(p2.Y - p1.Y));
 					// Segments longer than 20000 px are refused with a message, and nothing is
 					// sampled.
 					if (length > 20000) {
@@ -2676,7 +2676,7 @@ namespace WelreVio.Data {
 					Clipboard.SetImage(image);
 				}
 			} catch (Exception x) {
-				ZENLEVIO.Forms.MessageBox.Show((IWin32Window)null, string.Empty, "Cannot copy image",
+				ZENLEVIO.Forms.MessageBox.Show(null, string.Empty, "Cannot copy image",
 					x.Message, MessageBoxButtons.OK, MessageBoxIcon.Error);
 			} finally {
 				currentTransform.Translation = translation;

@@ -117,8 +117,8 @@ namespace WelreVio.Data
 			zoomIndex = 0;
 			// Centres the box at 1:1. Example: preview 500, box width 300 at X 10.4 gives
 			// round(100) - floor(10.4) = 90.
-			translationX = checked((int)(Math.Round((double)(float)((float)PreviewWidth - DataBoundingBox.Width) / 2.0) - Math.Floor(DataBoundingBox.X)));
-			translationY = checked((int)(Math.Round((double)(float)((float)PreviewHeight - DataBoundingBox.Height) / 2.0) - Math.Floor(DataBoundingBox.Y)));
+			translationX = checked((int)(Math.Round((double)(float)(PreviewWidth - DataBoundingBox.Width) / 2.0) - Math.Floor(DataBoundingBox.X)));
+			translationY = checked((int)(Math.Round((double)(float)(PreviewHeight - DataBoundingBox.Height) / 2.0) - Math.Floor(DataBoundingBox.Y)));
 			SaveManualTranslation();
 		}
 
@@ -129,7 +129,7 @@ namespace WelreVio.Data
 				// The smaller ratio fits the whole box inside the preview, keeping its aspect
 				// ratio. A zero-sized box divides by zero; the setter then clamps the result to
 				// maxScale.
-				Scale = Math.Min((double)PreviewWidth / (double)DataBoundingBox.Width, (double)PreviewHeight / (double)DataBoundingBox.Height);
+				Scale = Math.Min(PreviewWidth / (double)DataBoundingBox.Width, PreviewHeight / (double)DataBoundingBox.Height);
 				// Keeps the step index near the fitted scale so the next ZoomIn or ZoomOut
 				// continues from there.
 				zoomIndex = FindScaleZoomIndex(Scale);
@@ -333,22 +333,22 @@ namespace WelreVio.Data
 
 		public PointF ReverseTransform(Point p)
 		{
-			return new PointF((float)((double)(p.X - translationX) / scale), (float)((double)(p.Y - translationY) / scale));
+			return new PointF((float)((p.X - translationX) / scale), (float)((p.Y - translationY) / scale));
 		}
 
 		public PointF ReverseTransform(PointF p)
 		{
-			return new PointF((float)((double)(p.X - (float)translationX) / scale), (float)((double)(p.Y - (float)translationY) / scale));
+			return new PointF((float)((double)(p.X - translationX) / scale), (float)((double)(p.Y - translationY) / scale));
 		}
 
 		public float ReverseTransformX(float x)
 		{
-			return (float)((double)(x - (float)translationX) / scale);
+			return (float)((double)(x - translationX) / scale);
 		}
 
 		public float ReverseTransformY(float y)
 		{
-			return (float)((double)(y - (float)translationY) / scale);
+			return (float)((double)(y - translationY) / scale);
 		}
 
 		public float ReverseTransformWidth(float width)
@@ -358,12 +358,12 @@ namespace WelreVio.Data
 
 		public double ReverseTransformX(double x)
 		{
-			return (x - (double)translationX) / scale;
+			return (x - translationX) / scale;
 		}
 
 		public double ReverseTransformY(double y)
 		{
-			return (y - (double)translationY) / scale;
+			return (y - translationY) / scale;
 		}
 
 		public double ReverseTransformWidth(double width)
@@ -379,9 +379,9 @@ namespace WelreVio.Data
 		{
 			if (scale < 1.0)
 			{
-				return (int)Math.Ceiling(((double)src + 1.0) * scale) - 1;
+				return (int)Math.Ceiling((src + 1.0) * scale) - 1;
 			}
-			return (int)Math.Ceiling((double)src * scale);
+			return (int)Math.Ceiling(src * scale);
 		}
 
 		/// <summary>
@@ -418,15 +418,15 @@ namespace WelreVio.Data
 			// size, or it is stretched arbitrarily.
 			if (width == image.Width && height == image.Height)
 			{
-				srcRect = new RectangleF((float)((double)destLeft / scale - (double)x + edgeOffset), (float)((double)destTop / scale - (double)y + edgeOffset), (float)((double)(destRight - destLeft) / scale), (float)((double)(destBottom - destTop) / scale));
+				srcRect = new RectangleF((float)(destLeft / scale - x + edgeOffset), (float)(destTop / scale - y + edgeOffset), (float)((destRight - destLeft) / scale), (float)((destBottom - destTop) / scale));
 			}
 			else if ((int)Math.Floor(width * scale) == image.Width && (int)Math.Floor(height * scale) == image.Height)
 			{
-				srcRect = new RectangleF((float)((double)destLeft - Math.Ceiling(x * scale) + edgeOffset), (float)((double)destTop - Math.Ceiling(y * scale) + edgeOffset), destRight - destLeft, destBottom - destTop);
+				srcRect = new RectangleF((float)(destLeft - Math.Ceiling(x * scale) + edgeOffset), (float)(destTop - Math.Ceiling(y * scale) + edgeOffset), destRight - destLeft, destBottom - destTop);
 			}
 			else
 			{
-				srcRect = new RectangleF((float)(((double)destLeft / scale - (double)x) * (double)image.Width / (double)width + edgeOffset), (float)(((double)destTop / scale - (double)y) * (double)image.Height / (double)height + edgeOffset), (float)((double)(destRight - destLeft) / scale * (double)image.Width / (double)width), (float)((double)(destBottom - destTop) / scale * (double)image.Height / (double)height));
+				srcRect = new RectangleF((float)((destLeft / scale - x) * image.Width / width + edgeOffset), (float)((destTop / scale - y) * image.Height / height + edgeOffset), (float)((destRight - destLeft) / scale * image.Width / width), (float)((destBottom - destTop) / scale * image.Height / height));
 			}
 			g.DrawImage(image, destRect, srcRect, GraphicsUnit.Pixel);
 			g.PixelOffsetMode = pixelOffsetMode;

@@ -42,7 +42,7 @@ namespace WelreVio.Data
 					foreach (float[] item in monoData)
 					{
 						float value = item[i];
-						if ((float)((float)rowOffset - value * (float)param1 / 200f) < (float)screenY)
+						if ((float)(rowOffset - value * param1 / 200f) < screenY)
 						{
 							visibleValue = value;
 						}
@@ -209,8 +209,8 @@ namespace WelreVio.Data
 				{
 					graphics.FillRectangle(brush, e.ClipRectangle);
 				}
-				double scaleX = (double)base.ClientRectangle.Width / (double)bmp.Width;
-				double scaleY = (double)base.ClientRectangle.Height / (double)bmp.Height;
+				double scaleX = ClientRectangle.Width / (double)bmp.Width;
+				double scaleY = ClientRectangle.Height / (double)bmp.Height;
 				double scaleFactor = Math.Min(scaleX, scaleY);
 				int width = (int)(bmp.Width * scaleFactor);
 				int height = (int)(bmp.Height * scaleFactor);
@@ -362,7 +362,7 @@ namespace WelreVio.Data
 										{
 											// Maps level 0..255 to hue 300..0. Hue 300 is nudged
 											// to 298.
-											float h = 300f - (float)level * 300f / 255f;
+											float h = 300f - level * 300f / 255f;
 											if (h == 300f)
 											{
 												h -= 2f;

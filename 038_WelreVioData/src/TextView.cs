@@ -1987,7 +1987,7 @@ namespace WelreVio.Data
 											TextRenderer.DrawText(e.Graphics, val, GetCellFont(cellType), cellRect, selected ? SystemColors.HighlightText : SystemColors.ControlText, Color.Transparent, format);
 										}
 										else
-											StringRenderer.DrawText(e.Graphics, val, GetCellFont(cellType), textRect, selected ? SystemColors.HighlightText : SystemColors.ControlText, Color.Transparent, GetCellFont(cellType) == parentGrid.CellFont ? (int?)parentGrid.CellFontCharacterWidth : null);
+											StringRenderer.DrawText(e.Graphics, val, GetCellFont(cellType), textRect, selected ? SystemColors.HighlightText : SystemColors.ControlText, Color.Transparent, GetCellFont(cellType) == parentGrid.CellFont ? parentGrid.CellFontCharacterWidth : null);
 									}
 								}
 							}
@@ -3638,7 +3638,7 @@ namespace WelreVio.Data
 
 			using(SolidBrush contentBackBrush = new SolidBrush(Color.FromArgb(23, Color.LawnGreen)))
 			{
-				Func<int, int, bool> isCellSelected = selectionManager.IsEmpty ? null : (Func<int, int, bool>)selectionManager.IsCellSelected;
+				Func<int, int, bool> isCellSelected = selectionManager.IsEmpty ? null : selectionManager.IsCellSelected;
 				// Sections are painted in reverse order to alternate tints from the end.
 				foreach(ITextViewSection section in sections.Reverse<ITextViewSection>())
 				{

@@ -126,7 +126,7 @@ namespace WelreVio.Data.ImagePrimitives
 
             // fitting field rect
 
-            using (Pen fittingFieldPen = new Pen(Color.FromArgb(128, color.Color), (float)t.TransformWidth(width)))
+            using (Pen fittingFieldPen = new Pen(Color.FromArgb(128, color.Color), t.TransformWidth(width)))
          {
                 // Round joins keep the wide band without spiky corners at sharp turns.
                 fittingFieldPen.LineJoin = LineJoin.Round;

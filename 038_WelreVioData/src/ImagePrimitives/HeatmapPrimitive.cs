@@ -69,7 +69,7 @@ namespace WelreVio.Data.ImagePrimitives
 
             BitmapData data = bitmap.LockBits(new Rectangle(0, 0, bitmap.Width, bitmap.Height), ImageLockMode.WriteOnly, bitmap.PixelFormat);
 
-            IntPtr src = (IntPtr)image.Data;
+            IntPtr src = image.Data;
 
             // Copy data line by line with respect to different stride length.
             for (int line = 0; line < image.Height; line++)

@@ -23,8 +23,8 @@ namespace WelreVio.Data.ImagePrimitives
 
             var r = new Garmetra.Reader(data);
 
-            this.width = (int)r.ReadI32();
-            this.height = (int)r.ReadI32();
+            this.width = r.ReadI32();
+            this.height = r.ReadI32();
             return true;
         }
 

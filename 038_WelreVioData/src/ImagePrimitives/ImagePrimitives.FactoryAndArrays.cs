@@ -621,7 +621,7 @@ namespace WelreVio.Data.ImagePrimitives
 
             // Base pointer for element data; each element begins at this pointer plus the reader's
             // current position.
-            byte* ptr = (byte*)((IntPtr)rd.Data).ToPointer();
+            byte* ptr = (byte*)rd.Data.ToPointer();
 
             for (i = 0; i < count; ++i)
             {

@@ -343,7 +343,7 @@ namespace WelreVio.Data.ImagePrimitives
                     return SetData(data.Type, new Reader(buffer, Int32.MaxValue));
                 }
             }
-            return SetData(data.Type, new Reader((byte*)((IntPtr)data.Ptr).ToPointer(), Int32.MaxValue));
+            return SetData(data.Type, new Reader((byte*)data.Ptr.ToPointer(), Int32.MaxValue));
         }
 
         private unsafe bool SetData(Garmetra.Type type, Reader reader)
@@ -373,7 +373,7 @@ namespace WelreVio.Data.ImagePrimitives
                 return true;
 
             // The payload starts at the reader's position, past any presence flag.
-            return LoadData(type, (byte*)((IntPtr)reader.Data).ToPointer() + reader.Position);
+            return LoadData(type, (byte*)reader.Data.ToPointer() + reader.Position);
         }
 
         public virtual string GetInfo()

@@ -25,7 +25,7 @@ namespace WelreVio.Data.ImagePrimitives
             }
 
             var r = new Garmetra.Reader(data);
-            this.pointCount = (int)r.ReadI32();
+            this.pointCount = r.ReadI32();
 
             // Oversized arrays are rejected before allocating. A negative count would make the
             // array allocation throw.
@@ -39,7 +39,7 @@ namespace WelreVio.Data.ImagePrimitives
             for (int i = 0; i < this.pointCount; i++)
             {
                 this.points[i] = new PointF(r.ReadF32(), r.ReadF32());
-                this.values[i] = (int)r.ReadI32();
+                this.values[i] = r.ReadI32();
             }
             return true;
         }

@@ -21,7 +21,7 @@ namespace WelreVio.Data.ImagePrimitives
             var r = new Garmetra.Reader(data);
 
             this.point = new PointF(r.ReadF32(), r.ReadF32());
-            this.value = (int)r.ReadI32();
+            this.value = r.ReadI32();
 
             return true;
         }

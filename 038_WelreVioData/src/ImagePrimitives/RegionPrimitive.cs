@@ -96,7 +96,7 @@ namespace WelreVio.Data.ImagePrimitives
                 for (int i = 0; i < pointRuns.Length; i++)
                 {
                     // Area is the sum of run lengths, e.g. runs of 4 and 6 pixels give Area:10.
-                    num += (int)pointRuns[i].Length;
+                    num += pointRuns[i].Length;
                 }
             }
             return string.Format("Width:{0}; Height:{1}; Area:{2}", width, height, num);
@@ -261,7 +261,7 @@ namespace WelreVio.Data.ImagePrimitives
                     // output rows.
                     while (currentRun < pointRuns.Length && pointRuns[currentRun].Y < realY)
                         currentRun++;
-                    byte* ptr = (byte*)(void*)(IntPtr)bitmapData.Scan0 + y * bitmapData.Stride;
+                    byte* ptr = (byte*)(void*)bitmapData.Scan0 + y * bitmapData.Stride;
                     int x = 0;
                     while (currentRun < pointRuns.Length && pointRuns[currentRun].Y == realY)
                     {

@@ -127,7 +127,7 @@ namespace WelreVio.Data.ImageViewTools
 
                     g.DrawArc(pen,
                       p1.X - (float)arcDiameter, p1.Y - (float)arcDiameter,
-                      (float)(arcDiameter * 2), (float)(arcDiameter * 2),
+                      arcDiameter * 2, arcDiameter * 2,
                       startAngle, sweepAngle);
                 }
             }
