@@ -443,7 +443,7 @@ namespace ZENLEVIO.Controls
         private static string VisualizeGoldenTemplate2(Garmetra.Struct rvalue, bool isDefault)
         {
             // A list in the union is the empty form; any other value is shown by type name.
-            if (((Garmetra.Data)rvalue).asStruct()[1].asUnion().Value is Garmetra.List)
+            if (rvalue.asStruct()[1].asUnion().Value is Garmetra.List)
                 return EmptyLabel;
             else
                 return "GoldenTemplate2Model";
@@ -451,7 +451,7 @@ namespace ZENLEVIO.Controls
 
         private static string VisualizeEdgeGoldenTemplate(Garmetra.Struct rvalue, bool isDefault)
         {
-            if (((Garmetra.Data)rvalue).asStruct()[1].asUnion().Value is Garmetra.List)
+            if (rvalue.asStruct()[1].asUnion().Value is Garmetra.List)
                 return EmptyLabel;
             else
                 return "EdgeGoldenTemplate";
@@ -459,7 +459,7 @@ namespace ZENLEVIO.Controls
 
         private static string VisualizeGrayGoldenTemplate(Garmetra.Struct rvalue, bool isDefault)
         {
-            if (((Garmetra.Data)rvalue).asStruct()[1].asUnion().Value is Garmetra.List)
+            if (rvalue.asStruct()[1].asUnion().Value is Garmetra.List)
                 return EmptyLabel;
             else
                 return "GrayGoldenTemplate";

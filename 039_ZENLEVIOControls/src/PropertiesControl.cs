@@ -1408,12 +1408,12 @@ namespace ZENLEVIO.Controls
         /// </summary>
         internal static int ScaleDpiX(int x)
         {
-            return (int)(DpiXScale * (float)x);
+            return (int)(DpiXScale * x);
         }
 
         internal static int ScaleDpiY(int y)
         {
-            return (int)(DpiYScale * (float)y);
+            return (int)(DpiYScale * y);
         }
 
         internal IPluginDataProvider PluginOwner => pluginOwner;
@@ -1635,7 +1635,7 @@ namespace ZENLEVIO.Controls
                 }
                 // A clone is kept, so live edits that change the owner's data cannot change the
                 // snapshot that is used for restore and comparison on close.
-                pluginDataBeforeEdit = ((Garmetra.Data)newOwner.GetValueAsUnwrappedData()).Clone();
+                pluginDataBeforeEdit = newOwner.GetValueAsUnwrappedData().Clone();
 
                 ResumeLayout();
                 ResetCursor();
@@ -1821,7 +1821,7 @@ namespace ZENLEVIO.Controls
                 }
                 // lastEmitedData is recorded only for values without blobs. Comparing large binary
                 // data on every close would be costly.
-                if (!Type.CheckForBlobs((Garmetra.Data)result.GetValue()))
+                if (!Type.CheckForBlobs(result.GetValue()))
                 {
                     lastEmitedData = result.GetValueAsUnwrappedData();
                 }
@@ -1837,7 +1837,7 @@ namespace ZENLEVIO.Controls
             }
             else
             {
-                if (!Type.CheckForBlobs((Garmetra.Data)item.GetValue()))
+                if (!Type.CheckForBlobs(item.GetValue()))
                 {
                     lastEmitedData = item.GetValueAsUnwrappedData();
                 }

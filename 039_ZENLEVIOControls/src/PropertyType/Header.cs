@@ -256,8 +256,8 @@ namespace ZENLEVIO.Controls.PropertyType
             var iconRectangle = new Rectangle(
                 offset.X + Manager[i].Left + offset_x,
                 offset.Y + offset_y,
-                (int)iconWidth,
-                (int)iconHeight);
+                iconWidth,
+                iconHeight);
 
             float k = 1;
             // How many pixels the icon runs past the column's right edge. Its width and the source
@@ -267,7 +267,7 @@ namespace ZENLEVIO.Controls.PropertyType
             int overlap = iconRectangle.Right - Manager[i].Left - offset.X - Manager[i].Width;
             if (overlap > 0)
             {
-                k = 1 - (float)(overlap) / ((float)iconRectangle.Width);
+                k = 1 - overlap / ((float)iconRectangle.Width);
                 iconRectangle = new Rectangle(iconRectangle.X, iconRectangle.Y, (int)(iconRectangle.Width * k), iconRectangle.Height);
             }
 

@@ -829,7 +829,7 @@ namespace ZENLEVIO.Controls.PropertyType
 		private static bool HasStructOptionalElements(Garmetra.Type structType)
 		{
 			Garmetra.StructType st = structType.asStructType();
-			for (int i = 0; i < (int)st.FieldCount; i++)
+			for (int i = 0; i < st.FieldCount; i++)
 			{
 				if (HasOptionalType(st.GetFieldType(i).GetRootType()))
 					return true;

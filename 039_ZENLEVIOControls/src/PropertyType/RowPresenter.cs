@@ -373,8 +373,8 @@ namespace ZENLEVIO.Controls.PropertyType
             // xOffset, the button offset and leftMargin below can leave zero or a negative width,
             // and then the text is clipped away.
             int maxWidth = manager[columnName].Width - centerOffset - indentOffset + rightOffset;
-            Rectangle bounds = new Rectangle((int)(xOffset + point.X),
-                                             (int)(point.Y - yOffset),
+            Rectangle bounds = new Rectangle(xOffset + point.X,
+                                             point.Y - yOffset,
                                                 maxWidth - xOffset - columnButtonOffset - leftMargin,
                                                 manager.LineHeight);
 
