@@ -22,7 +22,7 @@ namespace WelreVio.Data
         /// fallback.
         /// </summary>
         public Struct ProportionalImage { get { return proportionalImage ?? Image; } set { proportionalImage = value; } }
-        public bool Calculated { get { return (object)Image != null || IsEmpty; } }
+        public bool Calculated { get { return Image != null || IsEmpty; } }
         public DataResourceSourceType Source { get; set; }
         public AdditionalCoordinateSystem AdditionalCoordinateSystem { get; set; }
         public bool Enabled { get; set; }

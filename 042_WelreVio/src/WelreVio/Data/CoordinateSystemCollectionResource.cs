@@ -99,7 +99,7 @@ namespace WelreVio.Data
         /// <summary>
         /// The grid system counts as calculated even without a transform.
         /// </summary>
-        public bool Calculated { get { return (object)Transform != null || IsGridSystem; } }
+        public bool Calculated { get { return Transform != null || IsGridSystem; } }
 
         public bool Enabled { get; set; }
         #endregion
@@ -206,7 +206,7 @@ namespace WelreVio.Data
             if ((object)bi1 == null && (object)bi2 != null || (object)bi1 != null && (object)bi2 == null) return false;
             // When the left transform is null the transforms are not compared, so the operator is
             // not symmetric.
-            return bi1.Caption == bi2.Caption && bi1.Identifier == bi2.Identifier && ((object)bi1.Transform == null || bi1.Transform.Equals(bi2.Transform));
+            return bi1.Caption == bi2.Caption && bi1.Identifier == bi2.Identifier && (bi1.Transform == null || bi1.Transform.Equals(bi2.Transform));
         }
 
         public static bool operator !=(CoordinateSystemResource bi1, CoordinateSystemResource bi2)
