@@ -36,8 +36,8 @@ namespace ThumbnailManager
             originalImgFormat = new ImageFormat(image);
             // The larger ratio wins so both sides fit. Example: 4000x2000 into 200x200 gives scale
             // 20 and a 200x100 result.
-            var scaleX = (System.Single)image.Width / (System.Single)paramWidth;
-            var scaleY = (System.Single)image.Height / (System.Single)paramHeight;
+            var scaleX = image.Width / (System.Single)paramWidth;
+            var scaleY = image.Height / (System.Single)paramHeight;
             var scale = Math.Max(scaleX, scaleY);
             // Clamped to at least 1 so a very thin image still gives a nonempty size.
             var resultWidth = System.Math.Max(1, image.Width / scale);
