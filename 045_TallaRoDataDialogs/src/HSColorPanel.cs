@@ -93,7 +93,7 @@ namespace TallaRo.Data.Dialogs {
         void pickColorAt(Point location) {
             // With a width of 411, X 205 gives 360 * 205 / 410 = 180. With a height of 288, Y 0
             // gives S 1 and Y 287 gives S 0. Points outside the client area are clamped below.
-            h = 360.0 * (double)(location.X) / (ClientRectangle.Width - 1);
+            h = 360.0 * location.X / (ClientRectangle.Width - 1);
             s = 1.0 - location.Y / (double)(ClientRectangle.Height - 1);
             if(h < 0.0)
                 h = 0.0;
@@ -182,7 +182,7 @@ namespace TallaRo.Data.Dialogs {
             BitmapData data = result.LockBits(new Rectangle(0, 0, width, height), System.Drawing.Imaging.ImageLockMode.WriteOnly, PixelFormat.Format24bppRgb);
             try {
                 for(int y = 0; y < data.Height; y++) {
-                    double S = 1.0 - (double)y / (double)(data.Height - 1);
+                    double S = 1.0 - y / (double)(data.Height - 1);
                     double V = 255.0 * (0.6 + S * 0.4);
                     // Rows are addressed by Stride, which can exceed width * 3 because of padding.
                     // 24bpp pixels are stored as B, G, R.
