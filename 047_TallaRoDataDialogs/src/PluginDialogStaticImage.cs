@@ -146,7 +146,7 @@ namespace TallaRo.Data.Dialogs
                     {
                         BlobType blobType = new BlobType();
                         blobType.SetSetting(TypeSettings.ACCESS, true);
-                        Garmetra.Type type = this.pluginType == PluginType.StaticImage ? (Garmetra.Type) new TypeDef("StaticImage", blobType) : (Garmetra.Type) new TypeDef("HmiIcon", blobType);
+                        Garmetra.Type type = this.pluginType == PluginType.StaticImage ? new TypeDef("StaticImage", blobType) : new TypeDef("HmiIcon", blobType);
                         dataBlob = type.NewData().asBlob();
                     }
                     if (this.pluginType == PluginType.StaticImage && imageDialog.ImageValue != null)
