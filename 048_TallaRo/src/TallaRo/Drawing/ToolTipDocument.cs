@@ -179,11 +179,11 @@ namespace TallaRo.Drawing {
 
         public ToolTipDocument AddPortTypeName(Port port) {
             var output = port as FilterInstanceOutput;
-            if (output != null && port.DataType != ((IRepoPort)output.OutputType).Type) {
+            if (output != null && port.DataType != output.OutputType.Type) {
                 // Only outputs of a filter whose instance mode is valid and not normal get the
                 // split rendering; every other port falls through to the plain type name.
                 if (output.ParentFilter.InstanceMode.IsValid && !output.ParentFilter.InstanceMode.IsNormal) {
-                    PinDataType type = ((IRepoPort)output.OutputType).Type;
+                    PinDataType type = output.OutputType.Type;
                     string left = type.IsGeneric ? type.GetTypeName().Replace("<T>", output.ParentFilter.TypeParam.GetTypeName()) : type.GetTypeName();
                     string right = port.DataType.GetTypeName();
                     // Counts the leading characters the two type names share; Zip stops at the

@@ -83,7 +83,7 @@ namespace TallaRo.ProgramEditor.Drawing
 			{
 				// The diagnostic flag is only added while diagnostic execution is on. When it is
 				// off, the same ports have already been marked Inactive by IsPortDisabled.
-				if (port is VariantEndPort && ((Port)(port as VariantEndPort)).IsDiagnostic || port is OutputPort && (((Port)(port as OutputPort)).IsDiagnostic || (port as OutputPort).IsParentInDiagnosticMode))
+				if (port is VariantEndPort && (port as VariantEndPort).IsDiagnostic || port is OutputPort && ((port as OutputPort).IsDiagnostic || (port as OutputPort).IsParentInDiagnosticMode))
 					description |= PortDescription.Diagnostic;
 			}
 			return description;
