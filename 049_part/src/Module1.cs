@@ -817,11 +817,11 @@ internal partial class Module1
 	/// </summary>
 	internal static unsafe atl.aq* ml(atl.aq* native, BravaRex.NullableRef<BravaRex.Image> value)
 	{
-		if ((object)value != null && value.HasValue)
+		if (value != null && value.HasValue)
 		{
 			// An exact type match on the wrapper means it already holds a native nullable, so its
 			// 8-byte contents are copied as is instead of going through Value.
-			if (((object)value).GetType() == typeof(BravaRex.NullableImage))
+			if (value.GetType() == typeof(BravaRex.NullableImage))
 			{
 				atl.aq* nullable = ((object)value as BravaRex.NullableImage).NativeNullable;
 				*(long*)native = *(long*)nullable;
@@ -830,11 +830,11 @@ internal partial class Module1
 			// HasValue was true but Value can still be a null reference; that is rejected here
 			// rather than passing a 0 handle that would read as "no value".
 			BravaRex.Image image = value.Value;
-			if ((object)image == null)
+			if (image == null)
 			{
 				throw new ArgumentNullException("value");
 			}
-			*(long*)native = (long)((BravaRex.NativeImageResource)image).GetNativeRef();
+			*(long*)native = (long)image.GetNativeRef();
 			return native;
 		}
 		*(long*)native = 0L;
@@ -847,22 +847,22 @@ internal partial class Module1
 	/// </summary>
 	internal static unsafe atl.au* of(atl.au* native, BravaRex.NullableRef<BravaRex.AnyCameraModel> value)
 	{
-		if ((object)value != null && value.HasValue)
+		if (value != null && value.HasValue)
 		{
 			// The exact type test means a subclass of that wrapper does not take the fast copy
 			// path and goes through Value instead.
-			if (((object)value).GetType() == typeof(BravaRex.NullableAnyCameraModel))
+			if (value.GetType() == typeof(BravaRex.NullableAnyCameraModel))
 			{
 				atl.au* nullable = ((object)value as BravaRex.NullableAnyCameraModel).NativeNullable;
 				*(long*)native = *(long*)nullable;
 				return native;
 			}
 			BravaRex.AnyCameraModel cameraModel = value.Value;
-			if ((object)cameraModel == null)
+			if (cameraModel == null)
 			{
 				throw new ArgumentNullException("value");
 			}
-			*(long*)native = (long)((BravaRex.AnyNativeObject)cameraModel).GetNativeRef();
+			*(long*)native = (long)cameraModel.GetNativeRef();
 			return native;
 		}
 		*(long*)native = 0L;
@@ -875,20 +875,20 @@ internal partial class Module1
 	/// </summary>
 	internal static unsafe atl.av* ov(atl.av* native, BravaRex.NullableRef<BravaRex.Region> value)
 	{
-		if ((object)value != null && value.HasValue)
+		if (value != null && value.HasValue)
 		{
-			if (((object)value).GetType() == typeof(BravaRex.NullableRegion))
+			if (value.GetType() == typeof(BravaRex.NullableRegion))
 			{
 				atl.av* nullable = (atl.av*)((object)value as BravaRex.NullableRegion).NativeNullable;
 				*(long*)native = *(long*)nullable;
 				return native;
 			}
 			BravaRex.Region region = value.Value;
-			if ((object)region == null)
+			if (region == null)
 			{
 				throw new ArgumentNullException("value");
 			}
-			*(long*)native = (long)((BravaRex.RegionHandleBase)region).GetNativeRef();
+			*(long*)native = (long)region.GetNativeRef();
 			return native;
 		}
 		*(long*)native = 0L;
@@ -958,11 +958,11 @@ internal partial class Module1
 	/// </summary>
 	internal static unsafe void qx(selriren.EdgeModel2* value, BravaRex.EdgeModel2 @managed)
 	{
-		if ((object)@managed == null)
+		if (@managed == null)
 		{
 			throw new ArgumentNullException("managed");
 		}
-		selriren.EdgeModel2* ptr = (selriren.EdgeModel2*)((BravaRex.NativeEdgeModel2Handle)@managed).GetNativeRef();
+		selriren.EdgeModel2* ptr = @managed.GetNativeRef();
 		// The old pointer is read before the managed slot is overwritten. Reversing these two
 		// steps would lose it and leak it.
 		selriren.EdgeModel2Impl* impl = (selriren.EdgeModel2Impl*)*(long*)ptr;
@@ -976,11 +976,11 @@ internal partial class Module1
 	/// </summary>
 	internal static unsafe void rb(selriren.EdgeModel* value, BravaRex.EdgeModel @managed)
 	{
-		if ((object)@managed == null)
+		if (@managed == null)
 		{
 			throw new ArgumentNullException("managed");
 		}
-		selriren.EdgeModel* ptr = (selriren.EdgeModel*)((BravaRex.NativeEdgeModelHandle)@managed).GetNativeRef();
+		selriren.EdgeModel* ptr = @managed.GetNativeRef();
 		selriren.EdgeModelImpl* impl = (selriren.EdgeModelImpl*)*(long*)ptr;
 		*(long*)ptr = *(long*)value;
 		*(long*)value = (long)impl;
@@ -998,11 +998,11 @@ internal partial class Module1
 		long num = index * 56L + *(long*)value;
 		// The address is computed before the null check, but nothing is written until the image is
 		// known to be non-null.
-		if ((object)image == null)
+		if (image == null)
 		{
 			throw new ArgumentNullException("managed");
 		}
-		tz((selriren.Image*)((BravaRex.NativeImageResource)image).GetNativeRef(), num);
+		tz(image.GetNativeRef(), num);
 	}
 
 	/// <summary>
@@ -1012,11 +1012,11 @@ internal partial class Module1
 	{
 		BravaRex.Image image = list[index];
 		long num = index * 56L + *(long*)value;
-		if ((object)image == null)
+		if (image == null)
 		{
 			throw new ArgumentNullException("managed");
 		}
-		tz((selriren.Image*)((BravaRex.NativeImageResource)image).GetNativeRef(), num);
+		tz(image.GetNativeRef(), num);
 	}
 
 	/// <summary>
@@ -1029,27 +1029,27 @@ internal partial class Module1
 
 	internal static unsafe void sx(bool* ptr)
 	{
-		delete((void*)ptr);
+		delete(ptr);
 	}
 
 	internal static unsafe void tc(selriren.AnnotatedPoint2D* ptr)
 	{
-		delete((void*)ptr);
+		delete(ptr);
 	}
 
 	internal static unsafe void tf(atl.dr* ptr)
 	{
-		delete((void*)ptr);
+		delete(ptr);
 	}
 
 	internal static unsafe void tk(selriren.CharacterSample* ptr)
 	{
-		delete((void*)ptr);
+		delete(ptr);
 	}
 
 	internal static unsafe void tn(selriren.Histogram* ptr)
 	{
-		delete((void*)ptr);
+		delete(ptr);
 	}
 
 	internal static unsafe void vx(atl.el* native)
@@ -1059,7 +1059,7 @@ internal partial class Module1
 
 	internal static unsafe void wa(byte* ptr)
 	{
-		delete((void*)ptr);
+		delete(ptr);
 	}
 
 	internal static unsafe void wc(atl.cw* native)
@@ -1084,7 +1084,7 @@ internal partial class Module1
 
 	internal static unsafe void wm(int* ptr)
 	{
-		delete((void*)ptr);
+		delete(ptr);
 	}
 
 	internal static unsafe void wo(atl.dd* native)
@@ -1114,7 +1114,7 @@ internal partial class Module1
 
 	internal static unsafe void wu(double* ptr)
 	{
-		delete((void*)ptr);
+		delete(ptr);
 	}
 
 	internal static unsafe void ww(atl.eu* native)
@@ -1165,12 +1165,12 @@ internal partial class Module1
 
 	internal static unsafe void xy(selriren.PointRun* ptr)
 	{
-		delete((void*)ptr);
+		delete(ptr);
 	}
 
 	internal static unsafe void yc(selriren.Region* ptr)
 	{
-		delete((void*)ptr);
+		delete(ptr);
 	}
 
 	internal static unsafe void ye(atl.dq* native)
@@ -1197,7 +1197,7 @@ internal partial class Module1
 
 	internal static unsafe void yk(selriren.Point2D* ptr)
 	{
-		delete((void*)ptr);
+		delete(ptr);
 	}
 
 	internal static unsafe void ym(atl.dx* native)
@@ -1217,7 +1217,7 @@ internal partial class Module1
 
 	internal static unsafe void yr(float* ptr)
 	{
-		delete((void*)ptr);
+		delete(ptr);
 	}
 
 	internal static unsafe void yt(atl.dz* native)
@@ -1227,7 +1227,7 @@ internal partial class Module1
 
 	internal static unsafe void yx(selriren.Image* ptr)
 	{
-		delete((void*)ptr);
+		delete(ptr);
 	}
 
 	internal static unsafe void yz(atl.eb* native)
@@ -1242,7 +1242,7 @@ internal partial class Module1
 	/// </summary>
 	internal static void dummyFunction()
 	{
-		BravaRexKit.AVL.AddToImage((BravaRex.Image)null, 0f, (BravaRex.Image)null);
+		BravaRexKit.AVL.AddToImage(null, 0f, null);
 		BravaRexKit.ProcessHelper.ResetIsCurrentWorkCancelled();
 		BravaRexKit.Settings.IsDiagnosticModeEnabled = false;
 		using (BravaRexKit.Blob blob = new BravaRexKit.Blob())

@@ -27,9 +27,9 @@ namespace BravaRex
 
         public virtual unsafe void Reset(Image newValue)
         {
-            if (null == (object)newValue)
+            if (null == newValue)
                 throw new ArgumentNullException("value");
-            *(long*)optional = (long)((NativeImageResource)newValue).GetNativeRef();
+            *(long*)optional = (long)newValue.GetNativeRef();
             obj = newValue;
         }
 
@@ -69,9 +69,9 @@ namespace BravaRex
 
         public virtual unsafe void Reset(AnyCameraModel newValue)
         {
-            if (null == (object)newValue)
+            if (null == newValue)
                 throw new ArgumentNullException("value");
-            *(long*)optional = (long)((AnyNativeObject)newValue).GetNativeRef();
+            *(long*)optional = (long)newValue.GetNativeRef();
             obj = newValue;
         }
 

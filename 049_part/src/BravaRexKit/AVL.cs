@@ -17,11 +17,11 @@ namespace BravaRexKit
 	{
 		private static unsafe selriren.Region* RegionRef(Region region)
 		{
-			if ((object)region == null)
+			if (region == null)
 			{
 				throw new ArgumentNullException("region");
 			}
-			return ((RegionHandleBase)region).GetNativeRef();
+			return region.GetNativeRef();
 		}
 
 		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
@@ -340,7 +340,7 @@ namespace BravaRexKit
 		public static unsafe void EdgeModel2ByteSize(EdgeModel2 inModel, ref long outSize)
 		{
 			long size;
-			Module1.afj(((NativeEdgeModel2Handle)inModel).GetNativeRef(), &size);
+			Module1.afj(inModel.GetNativeRef(), &size);
 			outSize = size;
 			GC.KeepAlive(inModel);
 		}
@@ -348,7 +348,7 @@ namespace BravaRexKit
 		public static unsafe void EdgeModelByteSize(EdgeModel inModel, ref long outSize)
 		{
 			long size;
-			Module1.afi(((NativeEdgeModelHandle)inModel).GetNativeRef(), &size);
+			Module1.afi(inModel.GetNativeRef(), &size);
 			outSize = size;
 			GC.KeepAlive(inModel);
 		}
@@ -488,7 +488,7 @@ namespace BravaRexKit
 
 		public static unsafe void PinholeCameraModelToAnyCameraModel(PinholeCameraModel inCameraModel, AnyCameraModel outCameraModel)
 		{
-			Module1.aeb(((PinholeNativeObject)inCameraModel).GetNativeRef(), ((AnyNativeObject)outCameraModel).GetNativeRef());
+			Module1.aeb(inCameraModel.GetNativeRef(), outCameraModel.GetNativeRef());
 			GC.KeepAlive(inCameraModel);
 			GC.KeepAlive(outCameraModel);
 		}
@@ -678,13 +678,13 @@ namespace BravaRexKit
 
 		public static unsafe void TableOfConfusion_Basic(long truePositive, long trueNegative, long falsePositive, long falseNegative, ConfusionTable result)
 		{
-			Module1.ace(truePositive, trueNegative, falsePositive, falseNegative, ((NativeTableHandle)result).GetNativeRef());
+			Module1.ace(truePositive, trueNegative, falsePositive, falseNegative, result.GetNativeRef());
 			GC.KeepAlive(result);
 		}
 
 		public static unsafe void TableOfConfusion_Histograms(Histogram inPositives, Histogram inNegatives, float inThreshold, ConfusionTable outTable)
 		{
-			Module1.acd(Module1.GetHistogramNativeRef(inPositives), Module1.GetHistogramNativeRef(inNegatives), inThreshold, ((NativeTableHandle)outTable).GetNativeRef());
+			Module1.acd(Module1.GetHistogramNativeRef(inPositives), Module1.GetHistogramNativeRef(inNegatives), inThreshold, outTable.GetNativeRef());
 			GC.KeepAlive(inPositives);
 			GC.KeepAlive(inNegatives);
 			GC.KeepAlive(outTable);
@@ -692,7 +692,7 @@ namespace BravaRexKit
 
 		public static unsafe void TelecentricCameraModelToAnyCameraModel(TelecentricCameraModel inCameraModel, AnyCameraModel outCameraModel)
 		{
-			Module1.acb(((NativeObject2)inCameraModel).GetNativeRef(), ((AnyNativeObject)outCameraModel).GetNativeRef());
+			Module1.acb(inCameraModel.GetNativeRef(), outCameraModel.GetNativeRef());
 			GC.KeepAlive(inCameraModel);
 			GC.KeepAlive(outCameraModel);
 		}
