@@ -171,7 +171,7 @@ namespace SysaLor
 		{
 			var content = Encoding.UTF8.GetBytes(pageContent);
 
-			response.StatusCode = (int)code;
+			response.StatusCode = code;
 			response.ContentType = string.Format("text/html; charset=utf-8");
 			response.Headers["Cache-control"] = "no-cache";
 			response.ContentLength64 = content.Length;

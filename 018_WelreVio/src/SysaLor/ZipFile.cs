@@ -278,12 +278,12 @@ namespace SysaLor
 					{
 						FileEntry item = new FileEntry();
 						item.FileName = itemName;
-						item.CompressedSize = (long)compressedSize;
-						item.UncompressedSize = (long)uncompressedSize;
+						item.CompressedSize = compressedSize;
+						item.UncompressedSize = uncompressedSize;
 						item.Crc32 = crc32;
 						item.Flags = flags;
 						item.CompressionMethod = compressionMethod;
-						item.LocalHeaderOffset = (long)localHeaderOffset;
+						item.LocalHeaderOffset = localHeaderOffset;
 						// Zero marks that the local header has not been read yet; LoadFileData
 						// resolves it on first use.
 						item.FileDataOffset = 0;
@@ -304,7 +304,7 @@ namespace SysaLor
 						item.FileDate = TimeZoneInfo.ConvertTimeToUtc(origin, DefaultTimeZone);
 
 						long itemExtraDataOffset = file.Position;
-						long itemExtraDataEnd = itemExtraDataOffset + (int)extraFieldLength;
+						long itemExtraDataEnd = itemExtraDataOffset + extraFieldLength;
 						// Walks extra field records by tag and size; each iteration reseeks so a
 						// subparser that reads less does not desync.
 						while (itemExtraDataEnd - itemExtraDataOffset > 4)
@@ -383,7 +383,7 @@ namespace SysaLor
 			long fileDataOffset = file.Position + fileNameLength + extraFieldLength;
 
 			// Any mismatch between the two headers is treated as a corrupted archive.
-			if (flags != (int)entry.Flags || compressionMethod != entry.CompressionMethod || crc32 != entry.Crc32 || (long)compressedSize != entry.CompressedSize || (long)uncompressedSize != entry.UncompressedSize)
+			if (flags != entry.Flags || compressionMethod != entry.CompressionMethod || crc32 != entry.Crc32 || compressedSize != entry.CompressedSize || uncompressedSize != entry.UncompressedSize)
 				throw new InvalidZipFormatException();
 
 			entry.FileDataOffset = fileDataOffset;
