@@ -137,10 +137,10 @@ namespace TallaRo.Shapes
         private ControllerChangeAbility GetChangeAbility(int controllerIndex)
         {
             var ret = (ControllerChangeAbility)0;
-            if ((controllerIndex >= 0) && (controllerIndex <= 2)) ret |= ControllerChangeAbility.Top;
-            if ((controllerIndex >= 2) && (controllerIndex <= 4)) ret |= ControllerChangeAbility.Right;
-            if ((controllerIndex >= 4) && (controllerIndex <= 6)) ret |= ControllerChangeAbility.Bottom;
-            if (((controllerIndex >= 6) && (controllerIndex <= 7)) || (controllerIndex == 0)) ret |= ControllerChangeAbility.Left;
+            if ((controllerIndex >= TopLeft) && (controllerIndex <= TopRight)) ret |= ControllerChangeAbility.Top;
+            if ((controllerIndex >= TopRight) && (controllerIndex <= BottomRight)) ret |= ControllerChangeAbility.Right;
+            if ((controllerIndex >= BottomRight) && (controllerIndex <= BottomLeft)) ret |= ControllerChangeAbility.Bottom;
+            if (((controllerIndex >= BottomLeft) && (controllerIndex <= Left)) || (controllerIndex == TopLeft)) ret |= ControllerChangeAbility.Left;
             return ret;
         }
         /// <summary>
@@ -159,16 +159,16 @@ namespace TallaRo.Shapes
             System.Drawing.PointF[] pts = new System.Drawing.PointF[9];
             using (var transform = new Matrix())
             {
-                pts[0] = System.Drawing.PointF.Empty;
-                pts[1] = new System.Drawing.PointF(box.Width / 2.0f, 0.0f);
-                pts[2] = new System.Drawing.PointF(box.Width, 0.0f);
-                pts[3] = new System.Drawing.PointF(box.Width, box.Height / 2.0f);
-                pts[4] = new System.Drawing.PointF(box.Width, box.Height);
-                pts[5] = new System.Drawing.PointF(box.Width / 2.0f, box.Height);
-                pts[6] = new System.Drawing.PointF(0.0f, box.Height);
-                pts[7] = new System.Drawing.PointF(0.0f, box.Height / 2.0f);
+                pts[TopLeft] = System.Drawing.PointF.Empty;
+                pts[Top] = new System.Drawing.PointF(box.Width / 2.0f, 0.0f);
+                pts[TopRight] = new System.Drawing.PointF(box.Width, 0.0f);
+                pts[Right] = new System.Drawing.PointF(box.Width, box.Height / 2.0f);
+                pts[BottomRight] = new System.Drawing.PointF(box.Width, box.Height);
+                pts[Bottom] = new System.Drawing.PointF(box.Width / 2.0f, box.Height);
+                pts[BottomLeft] = new System.Drawing.PointF(0.0f, box.Height);
+                pts[Left] = new System.Drawing.PointF(0.0f, box.Height / 2.0f);
                 // Rotation handle sits above the middle of the top edge, at negative local Y.
-                pts[8] = new System.Drawing.PointF(box.Width / 2.0f, -rotateCursorOffset);
+                pts[Rotator] = new System.Drawing.PointF(box.Width / 2.0f, -rotateCursorOffset);
 
                 // Translate then Rotate on a GDI+ Matrix applies the rotation first, about the box
                 // origin, then the move to model space.
