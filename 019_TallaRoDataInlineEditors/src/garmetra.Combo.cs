@@ -38,7 +38,7 @@ namespace TallaRo.Data.InlineEditors
 			}
 			// Keeps the list at least as wide as the box and at most 350 pixels: text measuring
 			// 400 gives 350, and 80 with a 120-wide box gives 120.
-			DropDownWidth = Math.Min(350, Math.Max(Width, (int)num));
+			DropDownWidth = Math.Min(MaxDropDownListWidth, Math.Max(Width, (int)num));
 			base.OnDropDown(e);
 		}
 

@@ -735,9 +735,7 @@ namespace WelreVio.Data
                   // draw text selection
                   int selStart2 = Math.Max(pos, selectionStart);
                   int selEnd2 = Math.Min(pos + BytesPerLine, selectionEnd);
-                  // The 9 matches InnerLinePadding, the text column offset used for the
-                  // characters.
-                  int rectX2 = xOfs + textPos + 9 + (int)Math.Floor((selStart2 - pos) * charWidth);
+                  int rectX2 = xOfs + textPos + InnerLinePadding + (int)Math.Floor((selStart2 - pos) * charWidth);
                   int rectWidth2 = (int)Math.Ceiling((selEnd2 - selStart2) * charWidth);
                   e.Graphics.FillRectangle(SystemBrushes.Highlight, rectX2, y - LinePadding / 2, rectWidth2, lineHeight);
                   // reset the line start

@@ -331,7 +331,7 @@ namespace SysaLor
 		/// </summary>
 		private long FindCentralDirectoryOffset(BinaryReader reader)
 		{
-			if (file.Length < 22)
+			if (file.Length < ZipEndOfCentralDirectorySize)
 				throw new InvalidZipFormatException();
 
 			// Find central directory
