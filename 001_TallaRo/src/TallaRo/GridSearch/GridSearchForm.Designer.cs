@@ -626,7 +626,7 @@ namespace TallaRo.GridSearch
             this.continueButton.Text = "Continue";
             this.continueButton.TextImageRelation = System.Windows.Forms.TextImageRelation.ImageBeforeText;
             this.continueButton.UseVisualStyleBackColor = true;
-            this.continueButton.Click += new System.EventHandler(this.continueButton_1);
+            this.continueButton.Click += new System.EventHandler(this.continueButton_Click);
             // 
             // closeButton
             // 
@@ -637,7 +637,7 @@ namespace TallaRo.GridSearch
             this.closeButton.TabIndex = 34;
             this.closeButton.Text = "Close";
             this.closeButton.UseVisualStyleBackColor = true;
-            this.closeButton.Click += new System.EventHandler(this.closeButton_1);
+            this.closeButton.Click += new System.EventHandler(this.closeButton_Click);
             // 
             // timeUpdater
             // 

@@ -2098,11 +2098,11 @@ namespace TallaRo.GridSearch
             validationScoreSelector.Enabled = validationScoreCheck.Checked;
         }
 
-        private void continueButton_1(object sender, EventArgs e)
+        private void continueButton_Click(object sender, EventArgs e)
         {
             ContinueTraining();
         }
-        private void closeButton_1(object sender, EventArgs e)
+        private void closeButton_Click(object sender, EventArgs e)
         {
             Close();
         }
