@@ -49,7 +49,7 @@ public abstract class NativeHandle4:System.IDisposable {
 	public bool IsDisposed { [return: System.Runtime.InteropServices.MarshalAsAttribute (System.Runtime.InteropServices.UnmanagedType.U1)] get { return disposed; } }
 
 	[System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptionsAttribute ()]
-	protected virtual void Dispose ([System.Runtime.InteropServices.MarshalAsAttribute (System.Runtime.InteropServices.UnmanagedType.U1)] bool A_0) { if (A_0) { this.disposed = true; this.ReleaseNative (); } else { this.ReleaseNative (); } }
+	protected virtual void Dispose ([System.Runtime.InteropServices.MarshalAsAttribute (System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing) { if (disposing) { this.disposed = true; this.ReleaseNative (); } else { this.ReleaseNative (); } }
 
 	/// <summary>
 	/// SuppressFinalize comes after the release has run.
@@ -112,7 +112,7 @@ public partial class PCAModel:NativeValueBase2 {
 	public void ReservedNoOp () {}
 
 	[System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptionsAttribute ()]
-	protected override void Dispose ([System.Runtime.InteropServices.MarshalAsAttribute (System.Runtime.InteropServices.UnmanagedType.U1)] bool A_0) { if (A_0) { try { base.Dispose (true); } finally { try { this.m_standardDeviationVector.Dispose (); } finally { try { this.m_meansVector.Dispose (); } finally { this.m_featureVector.Dispose (); } } } } else { base.Dispose (false); } }
+	protected override void Dispose ([System.Runtime.InteropServices.MarshalAsAttribute (System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing) { if (disposing) { try { base.Dispose (true); } finally { try { this.m_standardDeviationVector.Dispose (); } finally { try { this.m_meansVector.Dispose (); } finally { this.m_featureVector.Dispose (); } } } } else { base.Dispose (false); } }
 
 }
 
@@ -354,7 +354,7 @@ public abstract class NativePixelLutHandle:System.IDisposable {
 	public bool IsDisposed { [return: System.Runtime.InteropServices.MarshalAsAttribute (System.Runtime.InteropServices.UnmanagedType.U1)] get { return disposed; } }
 
 	[System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptionsAttribute ()]
-	protected virtual void Dispose ([System.Runtime.InteropServices.MarshalAsAttribute (System.Runtime.InteropServices.UnmanagedType.U1)] bool A_0) { if (A_0) { this.disposed = true; this.ReleaseNative (); } else { this.ReleaseNative (); } }
+	protected virtual void Dispose ([System.Runtime.InteropServices.MarshalAsAttribute (System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing) { if (disposing) { this.disposed = true; this.ReleaseNative (); } else { this.ReleaseNative (); } }
 
 	public void Dispose () { this.Dispose (true); System.GC.SuppressFinalize (this); }
 
@@ -422,7 +422,7 @@ public abstract class NativeGridHandle:System.IDisposable {
 	public bool IsDisposed { [return: System.Runtime.InteropServices.MarshalAsAttribute (System.Runtime.InteropServices.UnmanagedType.U1)] get { return disposed; } }
 
 	[System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptionsAttribute ()]
-	protected virtual void Dispose ([System.Runtime.InteropServices.MarshalAsAttribute (System.Runtime.InteropServices.UnmanagedType.U1)] bool A_0) { if (A_0) { this.disposed = true; this.ReleaseNative (); } else { this.ReleaseNative (); } }
+	protected virtual void Dispose ([System.Runtime.InteropServices.MarshalAsAttribute (System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing) { if (disposing) { this.disposed = true; this.ReleaseNative (); } else { this.ReleaseNative (); } }
 
 	public void Dispose () { this.Dispose (true); System.GC.SuppressFinalize (this); }
 
