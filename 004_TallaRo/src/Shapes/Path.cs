@@ -514,8 +514,7 @@ namespace TallaRo.Shapes
 					float angle = (float)Geometry.FindAngle(points[i], points[(i + 1) % points.Count]);
 					float dx = (float)((distance - length) * Math.Cos(angle));
 					float dy = (float)((distance - length) * Math.Sin(angle));
-					PointF result = new PointF(points[i].X + dx, points[i].Y + dy);
-					return result;
+					return new PointF(points[i].X + dx, points[i].Y + dy);
 				}
 				length += d;
 			}

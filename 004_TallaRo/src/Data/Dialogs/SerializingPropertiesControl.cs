@@ -339,8 +339,7 @@ namespace TallaRo.Data.Dialogs
             {
                 data1 = new Garmetra.Null();
             }
-            Garmetra.Struct val = Garmetra.Type.WriteDataToRValue(data1);
-            return val;
+            return Garmetra.Type.WriteDataToRValue(data1);
         }
 
         private static Garmetra.Struct PrepareIntType(object value, object _default, out Garmetra.Data defaultValue)

@@ -670,8 +670,7 @@ namespace TallaRo.Data.Dialogs.CalibrationV2
 			var imageFormat = Elements.First().ImageFormat;
 			// Memory estimate in whole mebibytes, at nine bytes per source pixel; integer division
 			// truncates, so a 1920x1080 image gives 18662400 / 1048576 = 17 rather than 17.8.
-			var result = imageFormat.Width * imageFormat.Height * 9 / 1048576;
-			return result;
+			return imageFormat.Width * imageFormat.Height * 9 / 1048576;
 		}
 
 		public bool IsImageLoaded(string absolutePath)
@@ -827,8 +826,7 @@ namespace TallaRo.Data.Dialogs.CalibrationV2
 				// time, because indices change when elements are removed.
 				StoreReferenceAsKeys();
 				Serializer.Serialize(stream, this);
-				var result = stream.ToArray();
-				return result;
+				return stream.ToArray();
 			}
 		}
 

@@ -109,8 +109,7 @@ namespace TallaRo.Data.Dialogs.GoldenTemplateV2
         {
             using(MemoryStream ms = new MemoryStream(data))
             {
-                var obj = (Model)Serializer.Deserialize(ms);
-                return obj;
+                return (Model)Serializer.Deserialize(ms);
             }
         }
 

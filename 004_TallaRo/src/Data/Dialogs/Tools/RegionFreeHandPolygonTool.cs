@@ -52,8 +52,7 @@ namespace TallaRo.Data.Dialogs.Tools
 		private float GetDistanceToLastPoint(PointF p)
 		{
 			PointF lastPoint = points[points.Count - 1];
-			var dist = Geometry.PointToPointDistance(p, lastPoint);
-			return dist;
+			return Geometry.PointToPointDistance(p, lastPoint);
 		}
 
 		/// <summary>

@@ -418,8 +418,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config
 
 		public override float? ComputeScore(Func<TrainingElement, bool> filter)
 		{
-			float? score = (float?)ComputeConfusionTableForElements(filter).F1Score * 100;
-			return score;
+			return (float?)ComputeConfusionTableForElements(filter).F1Score * 100;
 		}
 
 		public ExtendedConfusionTable ComputeConfusionTableForElements(Func<TrainingElement, bool> filter)

@@ -436,8 +436,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config
 
             // Scales the fraction to the percentage named in AutomaticTrainingScore. The filter is
             // not applied, so the score always covers all images.
-            var score = (float)AveragePrecision.MeanAveragePrecision.Value * 100.0f;
-            return score;
+            return (float)AveragePrecision.MeanAveragePrecision.Value * 100.0f;
         }
 
         protected virtual void UpdateMeanAveragePrecision()

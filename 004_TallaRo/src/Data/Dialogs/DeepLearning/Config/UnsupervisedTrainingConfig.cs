@@ -377,8 +377,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config {
 
 		public override Image GetRawHeatmap(TrainingElement element, int classIndex) {
 			var path = HeatmapLocation(element: element, imageIndex: 0);
-			var result = Controller.LoadImage(path: path);
-			return result;
+			return Controller.LoadImage(path: path);
 		}
 
 		public override bool CheckTrainingPreconditions(ref TrainingElement problematicElement) {

@@ -238,8 +238,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Importers.Shapes
             {
                 throw new Exception("Unable to parse polygon Y value.");
             }
-            Point2D p = new Point2D(x, y);
-            return p;
+            return new Point2D(x, y);
         }
 
         /// <summary>

@@ -950,8 +950,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Windows.Parameters
             Type dataToGo = typeof(BindingList<>);
 
             var ctor = new Type[] { GetTypeFromMode(mode) };
-            var list = (IBindingList)Activator.CreateInstance(dataToGo.MakeGenericType(ctor));
-            return list;
+            return (IBindingList)Activator.CreateInstance(dataToGo.MakeGenericType(ctor));
         }
     }
 }
