@@ -75,8 +75,7 @@ internal partial class Module1
                 // Reading happens after the reader is positioned at the start of the buffer just
                 // written; the resulting object is returned before both finally blocks dispose the
                 // reader and writer.
-                Garmetra.Data rio_args = Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(rd);            
-                return rio_args;
+                return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(rd);            
             }
             finally{
                 ((IDisposable)rd).Dispose();
@@ -103,8 +102,7 @@ internal partial class Module1
             rd = new BravaRex.Garmetra.BinaryReader(wr.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal );
             try{
 
-                Garmetra.Data rio_args = Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(rd);            
-                return rio_args;
+                return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(rd);            
             }
             finally{
                 ((IDisposable)rd).Dispose();
@@ -246,8 +244,7 @@ internal partial class Module1
             rd = new BravaRex.Garmetra.BinaryReader(wr.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal );
             try{
 
-                Garmetra.Data rio_args = Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(rd);            
-                return rio_args;
+                return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(rd);            
             }
             finally{
                 ((IDisposable)rd).Dispose();
@@ -274,8 +271,7 @@ internal partial class Module1
             rd = new BravaRex.Garmetra.BinaryReader(wr.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal );
             try{
 
-                Garmetra.Data rio_args = Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(rd);            
-                return rio_args;
+                return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(rd);            
             }
             finally{
                 ((IDisposable)rd).Dispose();
@@ -410,8 +406,7 @@ internal partial class Module1
             rd = new BravaRex.Garmetra.BinaryReader(wr.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal );
             try{
 
-                Garmetra.Data rio_args = Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(rd);            
-                return rio_args;
+                return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(rd);            
             }
             finally{
                 ((IDisposable)rd).Dispose();
@@ -437,8 +432,7 @@ internal partial class Module1
             rd = new BravaRex.Garmetra.BinaryReader(wr.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal );
             try{
 
-                Garmetra.Data rio_args = Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(rd);            
-                return rio_args;
+                return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(rd);            
             }
             finally{
                 ((IDisposable)rd).Dispose();
@@ -573,8 +567,7 @@ internal partial class Module1
             rd = new BravaRex.Garmetra.BinaryReader(wr.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal );
             try{
 
-                Garmetra.Data rio_args = Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(rd);            
-                return rio_args;
+                return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(rd);            
             }
             finally{
                 ((IDisposable)rd).Dispose();
@@ -601,8 +594,7 @@ internal partial class Module1
             rd = new BravaRex.Garmetra.BinaryReader(wr.Buffer, deepCopy ? BravaRex.Garmetra.BinaryMode.External : BravaRex.Garmetra.BinaryMode.Internal );
             try{
 
-                Garmetra.Data rio_args = Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(rd);            
-                return rio_args;
+                return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(rd);            
             }
             finally{
                 ((IDisposable)rd).Dispose();

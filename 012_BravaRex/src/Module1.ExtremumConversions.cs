@@ -26,8 +26,7 @@ internal partial class Module1
 				// typeName must name a type known to Garmetra.Type.Env whose binary layout matches what
 				// Serializer.Write produced. A mismatched name reads the bytes as the wrong type
 				// instead of failing up front.
-				Garmetra.Data result = Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
-				return result;
+				return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
 			}
 		}
 	}
@@ -43,8 +42,7 @@ internal partial class Module1
 			WriteEdgeScanParams3DList(binaryWriter, value);
 			using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, (!deepCopy) ? BinaryMode.Internal : BinaryMode.External))
 			{
-				Garmetra.Data result = Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
-				return result;
+				return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
 			}
 		}
 	}
@@ -92,8 +90,7 @@ internal partial class Module1
 			data.Type.WriteDataToBinary(binaryWriter, data);
 			using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, (!deepCopy) ? BinaryMode.Internal : BinaryMode.External))
 			{
-				Ellipse2D result = ReadEllipse2D(reader);
-				return result;
+				return ReadEllipse2D(reader);
 			}
 		}
 	}
@@ -130,8 +127,7 @@ internal partial class Module1
 			Serializer.Write(binaryWriter.NativeWriter.ToPointer(), value);
 			using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, (!deepCopy) ? BinaryMode.Internal : BinaryMode.External))
 			{
-				Garmetra.Data result = Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
-				return result;
+				return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
 			}
 		}
 	}
@@ -143,8 +139,7 @@ internal partial class Module1
 			WriteEllipse2DList(binaryWriter, value);
 			using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, (!deepCopy) ? BinaryMode.Internal : BinaryMode.External))
 			{
-				Garmetra.Data result = Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
-				return result;
+				return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
 			}
 		}
 	}
@@ -183,8 +178,7 @@ internal partial class Module1
 			data.Type.WriteDataToBinary(binaryWriter, data);
 			using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, (!deepCopy) ? BinaryMode.Internal : BinaryMode.External))
 			{
-				Extremum1D result = ReadExtremum1D(reader);
-				return result;
+				return ReadExtremum1D(reader);
 			}
 		}
 	}
@@ -220,8 +214,7 @@ internal partial class Module1
 			Serializer.Write(binaryWriter.NativeWriter.ToPointer(), value);
 			using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, (!deepCopy) ? BinaryMode.Internal : BinaryMode.External))
 			{
-				Garmetra.Data result = Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
-				return result;
+				return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
 			}
 		}
 	}
@@ -233,8 +226,7 @@ internal partial class Module1
 			WriteExtremum1DList(binaryWriter, value);
 			using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, (!deepCopy) ? BinaryMode.Internal : BinaryMode.External))
 			{
-				Garmetra.Data result = Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
-				return result;
+				return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
 			}
 		}
 	}
@@ -273,8 +265,7 @@ internal partial class Module1
 			data.Type.WriteDataToBinary(binaryWriter, data);
 			using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, (!deepCopy) ? BinaryMode.Internal : BinaryMode.External))
 			{
-				Extremum2D result = ReadExtremum2D(reader);
-				return result;
+				return ReadExtremum2D(reader);
 			}
 		}
 	}
@@ -310,8 +301,7 @@ internal partial class Module1
 			Serializer.Write(binaryWriter.NativeWriter.ToPointer(), value);
 			using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, (!deepCopy) ? BinaryMode.Internal : BinaryMode.External))
 			{
-				Garmetra.Data result = Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
-				return result;
+				return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
 			}
 		}
 	}
@@ -323,8 +313,7 @@ internal partial class Module1
 			WriteExtremum2DList(binaryWriter, value);
 			using (BravaRex.Garmetra.BinaryReader reader = new BravaRex.Garmetra.BinaryReader(binaryWriter.Buffer, (!deepCopy) ? BinaryMode.Internal : BinaryMode.External))
 			{
-				Garmetra.Data result = Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
-				return result;
+				return Garmetra.Type.Env.GetType(typeName).ReadDataFromBinary(reader);
 			}
 		}
 	}

@@ -56,8 +56,7 @@ internal partial class Module1
         // The reader works on writer.Buffer, so it must be created and used while the writer is
         // still undisposed; both using declarations end at method exit, reader first.
         using var reader = new BinaryReader(writer.Buffer, mode);
-        var retV = ReadLocatePointsModelId(reader);
-        return retV;
+        return ReadLocatePointsModelId(reader);
     }
     /// <summary>
     /// Fills the caller's list rather than returning a new one; how existing items in value are
@@ -94,8 +93,7 @@ internal partial class Module1
         mode = deepCopy ? BinaryMode.External : BinaryMode.Internal;
         using var reader = new BinaryReader(writer.Buffer, mode);
         var dataType = Garmetra.Type.Env.GetType(typeName);
-        var retV = dataType.ReadDataFromBinary(reader);
-        return retV;
+        return dataType.ReadDataFromBinary(reader);
     }
     /// <summary>
     /// Unlike the single-value path, lists go through the managed WriteLocatePointsModelIds helper
@@ -109,8 +107,7 @@ internal partial class Module1
         mode = deepCopy ? BinaryMode.External : BinaryMode.Internal;
         using var reader = new BinaryReader(writer.Buffer, mode);
         var dataType = Garmetra.Type.Env.GetType(typeName);
-        var retV = dataType.ReadDataFromBinary(reader);
-        return retV;
+        return dataType.ReadDataFromBinary(reader);
     }
     /// <summary>
     /// The typed data is built and then written again, so the value is encoded twice; with deepCopy
@@ -147,8 +144,7 @@ internal partial class Module1
         data.Type.WriteDataToBinary(writer, data);
         mode = deepCopy ? BinaryMode.External : BinaryMode.Internal;
         using var reader = new BinaryReader(writer.Buffer, mode);
-        var retV = ReadLocation(reader);
-        return retV;
+        return ReadLocation(reader);
     }
     /// <summary>
     /// Reads each Location from the buffer into value in the order they were written.
@@ -179,8 +175,7 @@ internal partial class Module1
         mode = deepCopy ? BinaryMode.External : BinaryMode.Internal;
         using var reader = new BinaryReader(writer.Buffer, mode);
         var dataType = Garmetra.Type.Env.GetType(typeName);
-        var retV = dataType.ReadDataFromBinary(reader);
-        return retV;
+        return dataType.ReadDataFromBinary(reader);
     }
     internal static Data ConvertLocationsToData(IList<Location> value, bool deepCopy, string typeName)
     {
@@ -190,8 +185,7 @@ internal partial class Module1
         mode = deepCopy ? BinaryMode.External : BinaryMode.Internal;
         using var reader = new BinaryReader(writer.Buffer, mode);
         var dataType = Garmetra.Type.Env.GetType(typeName);
-        var retV = dataType.ReadDataFromBinary(reader);
-        return retV;
+        return dataType.ReadDataFromBinary(reader);
     }
     internal static byte[] SerializeLocation(Location value, bool deepCopy, string typeName)
     {
@@ -224,8 +218,7 @@ internal partial class Module1
         data.Type.WriteDataToBinary(writer, data);
         mode = deepCopy ? BinaryMode.External : BinaryMode.Internal;
         using var reader = new BinaryReader(writer.Buffer, mode);
-        var retV = ReadMatrix(reader);
-        return retV;
+        return ReadMatrix(reader);
     }
     /// <summary>
     /// Fills value in place with the matrices read from data, keeping their order.
@@ -256,8 +249,7 @@ internal partial class Module1
         mode = deepCopy ? BinaryMode.External : BinaryMode.Internal;
         using var reader = new BinaryReader(writer.Buffer, mode);
         var dataType = Garmetra.Type.Env.GetType(typeName);
-        var retV = dataType.ReadDataFromBinary(reader);
-        return retV;
+        return dataType.ReadDataFromBinary(reader);
     }
     internal static Data ConvertMatricesToData(IList<Matrix> value, bool deepCopy, string typeName)
     {
@@ -267,8 +259,7 @@ internal partial class Module1
         mode = deepCopy ? BinaryMode.External : BinaryMode.Internal;
         using var reader = new BinaryReader(writer.Buffer, mode);
         var dataType = Garmetra.Type.Env.GetType(typeName);
-        var retV = dataType.ReadDataFromBinary(reader);
-        return retV;
+        return dataType.ReadDataFromBinary(reader);
     }
     internal static byte[] SerializeMatrix(Matrix value, bool deepCopy, string typeName)
     {
@@ -301,8 +292,7 @@ internal partial class Module1
         data.Type.WriteDataToBinary(writer, data);
         mode = deepCopy ? BinaryMode.External : BinaryMode.Internal;
         using var reader = new BinaryReader(writer.Buffer, mode);
-        var retV = ReadMlpModel(reader);
-        return retV;
+        return ReadMlpModel(reader);
     }
     /// <summary>
     /// Same pattern as the other list readers: both arguments checked, then value is filled in

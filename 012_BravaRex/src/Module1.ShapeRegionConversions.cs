@@ -129,7 +129,6 @@ internal partial class Module1
 	internal static byte[] SegmentInstancesModelIdToBytes(BravaRex.SegmentInstancesModelId value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
 	{
 		BinaryWriter binaryWriter = default(BinaryWriter);
-		byte[] result = default(byte[]);
 		Garmetra.Data data = SegmentInstancesModelIdToData(value, deepCopy, typeName);
 		BinaryMode mode = (!deepCopy) ? BinaryMode.Internal : BinaryMode.External;
 		binaryWriter = new BinaryWriter(mode);
@@ -138,8 +137,7 @@ internal partial class Module1
 			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(binaryWriter, data);
 			// The export is taken before the writer is disposed in finally; reading the buffer
 			// afterwards would be too late.
-			result = binaryWriter.ExportData();
-			return result;
+			return binaryWriter.ExportData();
 		}
 		finally
 		{
@@ -153,15 +151,13 @@ internal partial class Module1
 	internal static byte[] SegmentInstancesModelIdListToBytes(IList<BravaRex.SegmentInstancesModelId> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
 	{
 		BinaryWriter binaryWriter = default(BinaryWriter);
-		byte[] result = default(byte[]);
 		Garmetra.Data data = SegmentInstancesModelIdListToData(value, deepCopy, typeName);
 		BinaryMode mode = (!deepCopy) ? BinaryMode.Internal : BinaryMode.External;
 		binaryWriter = new BinaryWriter(mode);
 		try
 		{
 			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(binaryWriter, data);
-			result = binaryWriter.ExportData();
-			return result;
+			return binaryWriter.ExportData();
 		}
 		finally
 		{
@@ -190,8 +186,7 @@ internal partial class Module1
 			{
 				// The result is returned from inside both try blocks, so the reader and then the
 				// writer are always disposed, even when reading throws.
-				BravaRex.SegmentScanField result = ReadSegmentScanField(binaryReader);
-				return result;
+				return ReadSegmentScanField(binaryReader);
 			}
 			finally
 			{
@@ -311,15 +306,13 @@ internal partial class Module1
 	internal static byte[] SegmentScanFieldToBytes(BravaRex.SegmentScanField value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
 	{
 		BinaryWriter binaryWriter = default(BinaryWriter);
-		byte[] result = default(byte[]);
 		Garmetra.Data data = SegmentScanFieldToData(value, deepCopy, typeName);
 		BinaryMode mode = (!deepCopy) ? BinaryMode.Internal : BinaryMode.External;
 		binaryWriter = new BinaryWriter(mode);
 		try
 		{
 			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(binaryWriter, data);
-			result = binaryWriter.ExportData();
-			return result;
+			return binaryWriter.ExportData();
 		}
 		finally
 		{
@@ -333,15 +326,13 @@ internal partial class Module1
 	internal static byte[] SegmentScanFieldListToBytes(IList<BravaRex.SegmentScanField> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
 	{
 		BinaryWriter binaryWriter = default(BinaryWriter);
-		byte[] result = default(byte[]);
 		Garmetra.Data data = SegmentScanFieldListToData(value, deepCopy, typeName);
 		BinaryMode mode = (!deepCopy) ? BinaryMode.Internal : BinaryMode.External;
 		binaryWriter = new BinaryWriter(mode);
 		try
 		{
 			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(binaryWriter, data);
-			result = binaryWriter.ExportData();
-			return result;
+			return binaryWriter.ExportData();
 		}
 		finally
 		{
@@ -367,8 +358,7 @@ internal partial class Module1
 			binaryReader = new BinaryReader(binaryWriter.Buffer, (!deepCopy) ? BinaryMode.Internal : BinaryMode.External);
 			try
 			{
-				BravaRex.ShapeRegion result = ReadShapeRegion(binaryReader);
-				return result;
+				return ReadShapeRegion(binaryReader);
 			}
 			finally
 			{
@@ -485,15 +475,13 @@ internal partial class Module1
 	internal static byte[] ShapeRegionToBytes(BravaRex.ShapeRegion value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
 	{
 		BinaryWriter binaryWriter = default(BinaryWriter);
-		byte[] result = default(byte[]);
 		Garmetra.Data data = ShapeRegionToData(value, deepCopy, typeName);
 		BinaryMode mode = (!deepCopy) ? BinaryMode.Internal : BinaryMode.External;
 		binaryWriter = new BinaryWriter(mode);
 		try
 		{
 			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(binaryWriter, data);
-			result = binaryWriter.ExportData();
-			return result;
+			return binaryWriter.ExportData();
 		}
 		finally
 		{
@@ -507,15 +495,13 @@ internal partial class Module1
 	internal static byte[] ShapeRegionListToBytes(IList<BravaRex.ShapeRegion> value, [MarshalAs(UnmanagedType.U1)] bool deepCopy, string typeName)
 	{
 		BinaryWriter binaryWriter = default(BinaryWriter);
-		byte[] result = default(byte[]);
 		Garmetra.Data data = ShapeRegionListToData(value, deepCopy, typeName);
 		BinaryMode mode = (!deepCopy) ? BinaryMode.Internal : BinaryMode.External;
 		binaryWriter = new BinaryWriter(mode);
 		try
 		{
 			Garmetra.Type.Env.GetType(typeName).WriteDataToBinary(binaryWriter, data);
-			result = binaryWriter.ExportData();
-			return result;
+			return binaryWriter.ExportData();
 		}
 		finally
 		{
@@ -542,8 +528,7 @@ internal partial class Module1
 			binaryReader = new BinaryReader(binaryWriter.Buffer, (!deepCopy) ? BinaryMode.Internal : BinaryMode.External);
 			try
 			{
-				BravaRex.ShapeRegionDeprecated result = ReadShapeRegionDeprecated(binaryReader);
-				return result;
+				return ReadShapeRegionDeprecated(binaryReader);
 			}
 			finally
 			{

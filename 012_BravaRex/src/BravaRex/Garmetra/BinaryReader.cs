@@ -19,8 +19,7 @@ namespace BravaRex.Garmetra
             // The result is a raw native address for interop callers; it is zero when the native
             // pointer is null.
             get {
-                IntPtr r_ = new IntPtr(this.GetNativePtr());
-                return r_;
+                return new IntPtr(this.GetNativePtr());
             } // end of get
         }
     } // end of class BinaryReader
