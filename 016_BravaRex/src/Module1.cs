@@ -135,8 +135,7 @@ internal partial class Module1
     /// </summary>
     internal static unsafe BravaRex.Point2D MarshalPoint2DFromNative(Point2D* value, [MarshalAs(UnmanagedType.U1)] bool unused)
     {
-        BravaRex.Point2D point = new BravaRex.Point2D(value);
-        return point;
+        return new BravaRex.Point2D(value);
     }
 
     internal static unsafe Point2D* MarshalPoint2DToNative(Point2D* target, BravaRex.Point2D value)
@@ -475,8 +474,7 @@ internal partial class Module1
 
     internal static unsafe BravaRex.ImageLocationCoordinateTransform MarshalImageLocationTransformFromNative(ImageLocationCoordinateTransform* value, [MarshalAs(UnmanagedType.U1)] bool unused)
     {
-        BravaRex.ImageLocationCoordinateTransform transform = new BravaRex.ImageLocationCoordinateTransform(value);
-        return transform;
+        return new BravaRex.ImageLocationCoordinateTransform(value);
     }
 
     internal static unsafe ImageLocationCoordinateTransform* MarshalImageLocationTransformToNative(ImageLocationCoordinateTransform* target, BravaRex.ImageLocationCoordinateTransform value)
@@ -611,8 +609,7 @@ internal partial class Module1
 
     internal static unsafe BravaRex.Size MarshalSizeFromNative(Size* value, [MarshalAs(UnmanagedType.U1)] bool unused)
     {
-        BravaRex.Size size = new BravaRex.Size(value);
-        return size;
+        return new BravaRex.Size(value);
     }
 
     internal static unsafe Size* MarshalSizeToNative(Size* target, BravaRex.Size value)
@@ -826,8 +823,7 @@ internal partial class Module1
 
     internal static unsafe BravaRex.Vector3D MarshalVector3DFromNative(Vector3D* value, [MarshalAs(UnmanagedType.U1)] bool unused)
     {
-        BravaRex.Vector3D vector = new BravaRex.Vector3D(value);
-        return vector;
+        return new BravaRex.Vector3D(value);
     }
 
     internal static unsafe Vector3D* MarshalVector3DToNative(Vector3D* target, BravaRex.Vector3D value)
@@ -838,8 +834,7 @@ internal partial class Module1
 
     internal static unsafe BravaRex.Vector2D MarshalVector2DFromNative(Vector2D* value, [MarshalAs(UnmanagedType.U1)] bool unused)
     {
-        BravaRex.Vector2D vector = new BravaRex.Vector2D(value);
-        return vector;
+        return new BravaRex.Vector2D(value);
     }
 
     internal static unsafe Vector2D* MarshalVector2DToNative(Vector2D* target, BravaRex.Vector2D value)
@@ -850,8 +845,7 @@ internal partial class Module1
 
     internal static unsafe BravaRex.ValueLimits_f64 MarshalValueLimitsF64FromNative(ValueLimits_f64* value, [MarshalAs(UnmanagedType.U1)] bool unused)
     {
-        BravaRex.ValueLimits_f64 limits = new BravaRex.ValueLimits_f64(value);
-        return limits;
+        return new BravaRex.ValueLimits_f64(value);
     }
 
     internal static unsafe ValueLimits_f64* MarshalValueLimitsF64ToNative(ValueLimits_f64* target, BravaRex.ValueLimits_f64 value)
@@ -862,8 +856,7 @@ internal partial class Module1
 
     internal static unsafe BravaRex.ValueLimits MarshalValueLimitsFromNative(ValueLimits* value, [MarshalAs(UnmanagedType.U1)] bool unused)
     {
-        BravaRex.ValueLimits limits = new BravaRex.ValueLimits(value);
-        return limits;
+        return new BravaRex.ValueLimits(value);
     }
 
     internal static unsafe ValueLimits* MarshalValueLimitsToNative(ValueLimits* target, BravaRex.ValueLimits value)
@@ -979,8 +972,7 @@ internal partial class Module1
 
     internal static unsafe BravaRex.SurfaceRidge1D MarshalSurfaceRidge1DFromNative(SurfaceRidge1D* value, [MarshalAs(UnmanagedType.U1)] bool unused)
     {
-        BravaRex.SurfaceRidge1D ridge = new BravaRex.SurfaceRidge1D(value);
-        return ridge;
+        return new BravaRex.SurfaceRidge1D(value);
     }
 
     internal static unsafe SurfaceRidge1D* MarshalSurfaceRidge1DToNative(SurfaceRidge1D* target, BravaRex.SurfaceRidge1D value)
@@ -991,8 +983,7 @@ internal partial class Module1
 
     internal static unsafe BravaRex.SurfaceLocalExtremaVerification MarshalSurfaceLocalExtremaVerificationFromNative(SurfaceLocalExtremaVerification* value, [MarshalAs(UnmanagedType.U1)] bool unused)
     {
-        BravaRex.SurfaceLocalExtremaVerification verification = new BravaRex.SurfaceLocalExtremaVerification(value);
-        return verification;
+        return new BravaRex.SurfaceLocalExtremaVerification(value);
     }
 
     internal static unsafe SurfaceLocalExtremaVerification* MarshalSurfaceLocalExtremaVerificationToNative(SurfaceLocalExtremaVerification* target, BravaRex.SurfaceLocalExtremaVerification value)
@@ -1018,8 +1009,7 @@ internal partial class Module1
 
     internal static unsafe BravaRex.SurfaceExtremum MarshalSurfaceExtremumFromNative(SurfaceExtremum* value, [MarshalAs(UnmanagedType.U1)] bool unused)
     {
-        BravaRex.SurfaceExtremum extremum = new BravaRex.SurfaceExtremum(value);
-        return extremum;
+        return new BravaRex.SurfaceExtremum(value);
     }
 
     internal static unsafe SurfaceExtremum* MarshalSurfaceExtremumToNative(SurfaceExtremum* target, BravaRex.SurfaceExtremum value)
@@ -1030,8 +1020,7 @@ internal partial class Module1
 
     internal static unsafe BravaRex.SurfaceEdge1D MarshalSurfaceEdge1DFromNative(SurfaceEdge1D* value, [MarshalAs(UnmanagedType.U1)] bool unused)
     {
-        BravaRex.SurfaceEdge1D edge = new BravaRex.SurfaceEdge1D(value);
-        return edge;
+        return new BravaRex.SurfaceEdge1D(value);
     }
 
     internal static unsafe SurfaceEdge1D* MarshalSurfaceEdge1DToNative(SurfaceEdge1D* target, BravaRex.SurfaceEdge1D value)
@@ -1111,14 +1100,12 @@ internal partial class Module1
 
     internal static unsafe BravaRex.StringLabel MarshalStringLabelFromNative(StringLabel* value, [MarshalAs(UnmanagedType.U1)] bool unused)
     {
-        BravaRex.StringLabel label = new BravaRex.StringLabel(value);
-        return label;
+        return new BravaRex.StringLabel(value);
     }
 
     internal static unsafe BravaRex.Sphere3D MarshalSphere3DFromNative(Sphere3D* value, [MarshalAs(UnmanagedType.U1)] bool unused)
     {
-        BravaRex.Sphere3D sphere = new BravaRex.Sphere3D(value);
-        return sphere;
+        return new BravaRex.Sphere3D(value);
     }
 
     internal static unsafe Sphere3D* MarshalSphere3DToNative(Sphere3D* target, BravaRex.Sphere3D value)

@@ -496,8 +496,7 @@ namespace BravaRex
             get
             {
                 AssertDisposed();
-                IntPtr ret = new System.IntPtr(ptr);
-                return ret;
+                return new System.IntPtr(ptr);
             }
         }
 
@@ -778,8 +777,7 @@ namespace BravaRex
             get
             {
                 AssertDisposed();
-                IntPtr ret = new System.IntPtr(ptr);
-                return ret;
+                return new System.IntPtr(ptr);
             }
         }
 
@@ -1214,8 +1212,7 @@ namespace BravaRex
             get
             {
                 AssertDisposed();
-                IntPtr ret = new System.IntPtr(ptr);
-                return ret;
+                return new System.IntPtr(ptr);
             }
         }
 

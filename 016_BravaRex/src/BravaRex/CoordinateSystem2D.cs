@@ -132,8 +132,7 @@ namespace BravaRex {
 		/// </summary>
 		public static implicit operator BravaRex.CoordinateSystem2D(BravaRex.Point2D origin)
 		{
-			var coordinateSystem2D = new BravaRex.CoordinateSystem2D(origin);
-			return coordinateSystem2D;
+			return new BravaRex.CoordinateSystem2D(origin);
 		}
 	}
 }

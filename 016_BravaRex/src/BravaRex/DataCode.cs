@@ -132,8 +132,7 @@ namespace BravaRex {
 			get
 			{
 				AssertDisposed();
-				var _retVal = new IntPtr(ptr);
-				return _retVal;
+				return new IntPtr(ptr);
 			}
 		}
 

@@ -99,8 +99,7 @@ namespace BravaRex
 				AssertDisposed();
 				// The raw pointer is exposed as-is. It stays valid only while this object is alive
 				// and not disposed.
-				IntPtr ptr = new IntPtr(this.ptr);
-				return ptr;
+				return new IntPtr(this.ptr);
 			}
 		}
 
@@ -257,8 +256,7 @@ namespace BravaRex
 			get
 			{
 				AssertDisposed();
-				IntPtr handle = new IntPtr(this.ptr);
-				return handle;
+				return new IntPtr(this.ptr);
 			}
 		}
 

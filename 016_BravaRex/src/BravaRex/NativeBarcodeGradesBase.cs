@@ -74,8 +74,7 @@ namespace BravaRex
 			get
 			{
 				AssertDisposed();
-				IntPtr handle = new IntPtr(ptr);
-				return handle;
+				return new IntPtr(ptr);
 			}
 		}
 

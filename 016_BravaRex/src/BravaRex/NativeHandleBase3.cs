@@ -119,8 +119,7 @@ public abstract class NativeHandleBase3 : IDisposable
 
 			// The IntPtr is a copy of the address only; it does not keep the native model alive
 			// after disposal.
-			IntPtr proxy = new IntPtr(this.ptr);
-			return proxy;
+			return new IntPtr(this.ptr);
 		}
 	}
 

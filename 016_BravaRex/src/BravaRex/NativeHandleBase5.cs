@@ -77,8 +77,7 @@ namespace BravaRex {
 		unsafe public IntPtr Handle {
 			get {
 				AssertDisposed();
-				IntPtr h = new IntPtr(ptr);
-				return h;
+				return new IntPtr(ptr);
 			}
 		}
 

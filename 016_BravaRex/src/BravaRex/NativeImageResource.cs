@@ -158,8 +158,7 @@ public abstract class NativeImageResource: IDisposable {
         get
         {
             AssertDisposed();
-            IntPtr result = new IntPtr(ptr);
-            return result;
+            return new IntPtr(ptr);
         }
     }
 

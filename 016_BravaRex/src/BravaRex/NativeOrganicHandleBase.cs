@@ -114,8 +114,7 @@ public abstract class NativeOrganicHandleBase : IDisposable
 			this.AssertDisposed();
 
 			// Returns the raw address, which becomes dangling once an owning wrapper frees it.
-			IntPtr proxy = new IntPtr(this.ptr);
-			return proxy;
+			return new IntPtr(this.ptr);
 		}
 	}
 

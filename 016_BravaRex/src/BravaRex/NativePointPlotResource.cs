@@ -112,8 +112,7 @@ public abstract partial class NativePointPlotResource: IDisposable {
         get
         {
             AssertDisposed();
-            IntPtr result = new IntPtr(ptr);
-            return result;
+            return new IntPtr(ptr);
         }
     }
 

@@ -111,8 +111,7 @@ public abstract partial class NativeProfileResource: IDisposable {
         get
         {
             AssertDisposed();
-            IntPtr result = new IntPtr(ptr);
-            return result;
+            return new IntPtr(ptr);
         }
     }
 

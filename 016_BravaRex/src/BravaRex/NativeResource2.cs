@@ -161,8 +161,7 @@ public abstract class NativeResource2: IDisposable {
         get
         {
             AssertDisposed();
-            IntPtr result = new IntPtr(ptr);
-            return result;
+            return new IntPtr(ptr);
         }
     }
 

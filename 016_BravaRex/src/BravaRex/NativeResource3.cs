@@ -146,8 +146,7 @@ namespace BravaRex
             {
                 AssertDisposed();
                 // An empty object yields IntPtr.Zero rather than throwing.
-                IntPtr result = new IntPtr(ptr);
-                return result;
+                return new IntPtr(ptr);
             }
 
         }

@@ -137,8 +137,7 @@ namespace BravaRex
             {
                 AssertDisposed();
                 // An empty map yields IntPtr.Zero.
-                IntPtr result = new IntPtr(ptr);
-                return result;
+                return new IntPtr(ptr);
             }
         }
         // Use this to check whether the underlying native resources are not freed.

@@ -182,8 +182,7 @@ namespace BravaRex
 		{
 			if (obj != null && obj.HasValue)
 			{
-				T? value = obj.Value;
-				return value;
+				return obj.Value;
 			}
 
 			return default(T?);

@@ -150,8 +150,7 @@ namespace BravaRex {
 				AssertDisposed();
 				// Exposes the raw pointer without transferring ownership, so the handle is invalid
 				// once this wrapper frees its data.
-				var _retVal = new IntPtr(ptr);
-				return _retVal;
+				return new IntPtr(ptr);
 			}
 		}
 

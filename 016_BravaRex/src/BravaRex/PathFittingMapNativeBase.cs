@@ -76,8 +76,7 @@ public abstract partial class PathFittingMapNativeBase : IDisposable
 			this.AssertDisposed();
 
 			// Copy of the address only; it does not extend the map's lifetime.
-			IntPtr proxy = new IntPtr(this.ptr);
-			return proxy;
+			return new IntPtr(this.ptr);
 		}
 	}
 

@@ -112,8 +112,7 @@ public abstract class PathFittingNativeBase : IDisposable
 		{
 			this.AssertDisposed();
 
-			IntPtr proxy = new IntPtr(this.ptr);
-			return proxy;
+			return new IntPtr(this.ptr);
 		}
 	}
 

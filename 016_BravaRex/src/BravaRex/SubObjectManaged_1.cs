@@ -76,8 +76,7 @@ namespace BravaRex {
       get
       {
         AssertDisposed();
-        System.IntPtr result = new System.IntPtr(this.ptr);
-        return result;
+        return new System.IntPtr(this.ptr);
       }
     }
     public bool IsDisposed { [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] get { return this.disposed; } }
@@ -157,8 +156,7 @@ namespace BravaRex {
       get
       {
         AssertDisposed();
-        System.IntPtr result = new System.IntPtr(this.ptr);
-        return result;
+        return new System.IntPtr(this.ptr);
       }
     }
     public bool IsDisposed { [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] get { return this.disposed; } }
@@ -234,8 +232,7 @@ namespace BravaRex {
       get
       {
         AssertDisposed();
-        System.IntPtr result = new System.IntPtr(this.ptr);
-        return result;
+        return new System.IntPtr(this.ptr);
       }
     }
     public bool IsDisposed { [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] get { return this.disposed; } }
@@ -309,8 +306,7 @@ namespace BravaRex {
       get
       {
         AssertDisposed();
-        System.IntPtr result = new System.IntPtr(this.ptr);
-        return result;
+        return new System.IntPtr(this.ptr);
       }
     }
     public bool IsDisposed { [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] get { return this.disposed; } }

@@ -76,8 +76,7 @@ namespace BravaRex
 		{
 			get {
 			AssertDisposed();
-			IntPtr handle = new IntPtr(ptr);
-			return handle;
+			return new IntPtr(ptr);
 			}
 		}
 		public bool IsDisposed { get { return disposed; } }

@@ -110,8 +110,7 @@ namespace BravaRex
             get
             {
                 AssertDisposed();
-                var tmp = new IntPtr(ptr);
-                return tmp;
+                return new IntPtr(ptr);
             }
         }
 
@@ -410,8 +409,7 @@ namespace BravaRex
             get
             {
                 AssertDisposed();
-                var tmp = new IntPtr(ptr);
-                return tmp;
+                return new IntPtr(ptr);
             }
         }
 

@@ -51,8 +51,7 @@ namespace BravaRex
 		{
 			get {
 			AssertDisposed();
-			IntPtr handle = new IntPtr(ptr);
-			return handle;
+			return new IntPtr(ptr);
 			}
 		}
 		public bool IsDisposed { get { return disposed; } }
