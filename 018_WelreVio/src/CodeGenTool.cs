@@ -166,8 +166,7 @@ namespace WelreVio
 				// callers must allow a non-existent path.
 				if (string.IsNullOrEmpty(workingDir) || Path.IsPathRooted(outputDir))
 					return outputDir;
-				var result = Path.GetFullPath(Path.Combine(workingDir, outputDir));
-				return result;
+				return Path.GetFullPath(Path.Combine(workingDir, outputDir));
 			}
 			catch
 			{

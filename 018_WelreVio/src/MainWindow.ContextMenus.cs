@@ -446,8 +446,7 @@ namespace WelreVio
             if (contextMenu == null)
                 return null;
 
-            var doc = contextMenu.SourceControl as BasePreviewDocument;
-            return doc;
+            return contextMenu.SourceControl as BasePreviewDocument;
         }
 
         private void toolStripMenuItemDocumentClose_Click(object sender, EventArgs e)

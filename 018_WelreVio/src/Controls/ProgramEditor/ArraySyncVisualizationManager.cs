@@ -146,8 +146,7 @@ namespace WelreVio.Controls.ProgramEditor
             {
                 if (problems.Count > 0)
                 {
-                    var firstProblem = problems.FirstOrDefault(synchro => synchro.Inputs.Contains(input));
-                    return firstProblem;
+                    return problems.FirstOrDefault(synchro => synchro.Inputs.Contains(input));
                 }
             }
             return null;

@@ -360,8 +360,7 @@ namespace ZENLEVIO.Controls
             {
                 get
                 {
-                    var ret = control.RectangleToScreen(rectangle);
-                    return ret;
+                    return control.RectangleToScreen(rectangle);
                 }
             }
 
