@@ -35,8 +35,7 @@ namespace WelreVio
 					// The reader is given no real length bound, so the type's own layout alone
 					// limits how far it reads.
 					Garmetra.Reader reader = new Garmetra.Reader ( (byte*)avDataPtr, int.MaxValue );
-					Garmetra.Data data = type.ReadDataFromBinary ( reader );
-					return data;
+					return type.ReadDataFromBinary ( reader );
 				}
 				catch { }
 				finally

@@ -214,8 +214,7 @@ namespace WelreVio.ProgramAnalysis
 				throw new ArgumentNullException("macrofilterInstance");
 
 			var arraysSynchronizationResolver = ArraysSynchronizationResolverCache.GetArraysSynchronizationResolver(variant.ParentProgram);
-			var returnValue = arraysSynchronizationResolver.GetArraySyncGroupedPortsOfVariant(variant, macrofilterInstance);
-			return returnValue;
+			return arraysSynchronizationResolver.GetArraySyncGroupedPortsOfVariant(variant, macrofilterInstance);
 		}
 
 		/// <summary>
@@ -238,8 +237,7 @@ namespace WelreVio.ProgramAnalysis
 
 			// Reversing needs at least one reversible filter, no task macrofilter anywhere below,
 			// and no reversible filter inside a variant step.
-			var reversingIsAllowed = hasReversibleFilter && (!hasTasks) && (!hasReversibleInVariantMacrofilter);
-			return reversingIsAllowed;
+			return hasReversibleFilter && (!hasTasks) && (!hasReversibleInVariantMacrofilter);
 		}
 
         public static InstancedPort PortForArraysSynchronizationChecking { get; set; }
