@@ -238,8 +238,7 @@ namespace WelreVio.Data
             if (type == null)
                 return null;
             // Throws if the view type has no public parameterless constructor.
-            var viewInstance = (IDataView)type.GetConstructor(Type.EmptyTypes).Invoke(null);
-            return viewInstance;
+            return (IDataView)type.GetConstructor(Type.EmptyTypes).Invoke(null);
         }
 
         public IDataView CreateDataView(Port port)
