@@ -202,9 +202,6 @@ namespace WelreVio.ProgramAnalysis
 			return returnValue;
 		}
 
-		/// <summary>
-		/// OD-26291
-		/// </summary>
 		public static IList<PortsSet> GetArraySyncGroupedPortsOfVariant(MacrofilterVariant variant, MacrofilterInstance macrofilterInstance)
 		{
 			if (variant == null)
