@@ -110,9 +110,7 @@ namespace BravaRex
             get
             {
                 AssertDisposed();
-                IntPtr returnData = new IntPtr(ptr);
-                
-                return returnData;
+                return new IntPtr(ptr);
             }
         }
 
@@ -209,10 +207,7 @@ namespace BravaRex
             AssertDisposed();
             // Every instance of one type hashes the same, so hashing stays consistent with content
             // equality even when the contents change.
-            int returnData      = GetType().GetHashCode();
-
-            
-            return returnData;
+            return GetType().GetHashCode();
         }
     }
 
@@ -259,9 +254,7 @@ namespace BravaRex
         {
             get
             {
-                IntPtr returnData = new IntPtr(Module1.aqh(GetNativePtr()));
-                
-                return returnData;
+                return new IntPtr(Module1.aqh(GetNativePtr()));
             }
         }
 

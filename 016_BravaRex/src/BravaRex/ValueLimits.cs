@@ -27,20 +27,14 @@ namespace BravaRex
         /// </summary>
         public static bool Equals(ValueLimits lhs, ValueLimits rhs)
         {
-            bool returnData     = lhs.Equals(rhs);
-
-            
-            return returnData;
+            return lhs.Equals(rhs);
         }
 
         public bool Equals(ValueLimits other)
         {
             // Nullable equality treats two nulls as equal, so (null, 5) equals (null, 5) but not
             // (0, 5).
-            bool returnData     = m_minValue.Equals(other.m_minValue) && m_maxValue.Equals(other.m_maxValue);
-
-            
-            return returnData;
+            return m_minValue.Equals(other.m_minValue) && m_maxValue.Equals(other.m_maxValue);
         }
 
         public override bool Equals(object obj)
@@ -56,28 +50,20 @@ namespace BravaRex
             if (selfType != type) 
                 return false;
             
-            bool returnData     = Equals((ValueLimits)obj);
-
-            return returnData;
+            return Equals((ValueLimits)obj);
         }
 
         public override int GetHashCode()
         {
             // XOR means swapped bounds hash alike: (1, 2) and (2, 1) give the same code, although
             // they compare unequal.
-            int returnData     = m_maxValue.GetHashCode()^m_minValue.GetHashCode();
-
-            
-            return returnData;
+            return m_maxValue.GetHashCode()^m_minValue.GetHashCode();
         }
 
         public override string ToString()
         {
             // A null bound formats as an empty string, so (null, 5) prints ", 5".
-            string returnData = string.Format("{0}, {1}", new object[] {m_minValue, m_maxValue});
-
-            
-            return returnData;
+            return string.Format("{0}, {1}", new object[] {m_minValue, m_maxValue});
         }
 
         /// <summary>
@@ -91,17 +77,12 @@ namespace BravaRex
         public static bool operator==(ValueLimits lhs, ValueLimits rhs)
         {
             // Must agree with Equals(ValueLimits) so that == and Equals never disagree.
-            bool returnData = lhs.m_minValue.Equals(rhs.m_minValue) && lhs.m_maxValue.Equals(rhs.m_maxValue);
-
-            return returnData;
+            return lhs.m_minValue.Equals(rhs.m_minValue) && lhs.m_maxValue.Equals(rhs.m_maxValue);
         }
 
         public static bool operator!=(ValueLimits lhs, ValueLimits rhs)
         {
-            bool returnData = (!(lhs==rhs));
-
-            
-            return returnData;
+            return (!(lhs==rhs));
         }
     }
 }

@@ -42,9 +42,7 @@ namespace BravaRex
                 return false;
             
             // Null model files compare without throwing; two nulls are equal.
-            bool returnData = string.Equals(m_modelFile, other.m_modelFile) && m_targetDevice.Equals(other.m_targetDevice);
-
-            return returnData;
+            return string.Equals(m_modelFile, other.m_modelFile) && m_targetDevice.Equals(other.m_targetDevice);
         }
 
         public override bool Equals(object obj)
@@ -58,18 +56,13 @@ namespace BravaRex
             if (selfType != type) 
                 return false;
             
-            bool returnData = Equals((WeaverModelId)obj);
-
-            return returnData;
+            return Equals((WeaverModelId)obj);
         }
 
         public override int GetHashCode()
         {
             // A null model file and a null device both hash as zero.
-            int returnData = (m_modelFile == null ? 0 : m_modelFile.GetHashCode()) ^ m_targetDevice.GetHashCode();
-
-            
-            return returnData;
+            return (m_modelFile == null ? 0 : m_modelFile.GetHashCode()) ^ m_targetDevice.GetHashCode();
         }
 
         public string ModelFile { get { return m_modelFile; } set { m_modelFile = value; } }
