@@ -151,9 +151,7 @@ namespace VideoBoxBase
       // negative. For example, -0.25 gives -1 instead of truncating to 0.
       int iy = (int)Math.Floor( y3 );
       int ix = (int)Math.Floor( x3 );
-      Point r = new Point( ix, iy );
-
-      return r;
+      return new Point( ix, iy );
     }
 
     /// <summary>
@@ -182,9 +180,7 @@ namespace VideoBoxBase
       double y1 = m_ImageHeight * y;
       double y2 = y1 / m_ImageRectangle.Height;
 
-      PointF r = new PointF( (float)x2, (float)y2 );
-
-      return r;
+      return new PointF( (float)x2, (float)y2 );
     }
 
     /// <summary>
@@ -222,9 +218,7 @@ namespace VideoBoxBase
 
       int iy = (int)Math.Floor( y3 );
       int ix = (int)Math.Floor( x3 );
-      Point r = new Point( ix, iy );
-
-      return r;
+      return new Point( ix, iy );
     }
 
     private void
