@@ -185,15 +185,13 @@ namespace TallaRo.Shapes
 		PointF[] GetCorners()
 		{
 			var boundingBox = GetBoundingBox();
-			var corners = new PointF[]
+			return new PointF[]
 			{
 				boundingBox.Location,
                 new PointF(boundingBox.Right, boundingBox.Top),
                 new PointF(boundingBox.Right, boundingBox.Bottom),
                 new PointF(boundingBox.Left, boundingBox.Bottom),
 			};
-
-			return corners;
 		}
 		
 

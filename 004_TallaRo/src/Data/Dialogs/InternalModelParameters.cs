@@ -104,7 +104,7 @@ namespace TallaRo.Data.Dialogs
 
 		public ModelParameters Export()
 		{
-			ModelParameters parameters = new ModelParameters()
+			return new ModelParameters()
 			{
 				AllowComplexityLevelChange = this.AllowComplexityLevelChange,
 				ComplexityLevel = this.ComplexityLevel,
@@ -127,7 +127,6 @@ namespace TallaRo.Data.Dialogs
 				SerializedImage = ExportImageData(ImageData),
 				SerializedRegion = ExportData("Region", RegionData)
 			};
-			return parameters;
 		}
 
 		/// <summary>

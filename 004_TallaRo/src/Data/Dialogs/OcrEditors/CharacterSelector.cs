@@ -1159,10 +1159,9 @@ namespace TallaRo.Data.Dialogs.OcrEditors
                     // need 2 + 1 = 3 rows. The group is never shorter than its header box, and it
                     // is padded by SpaceBetweenLines above and below.
                     var additional = Images.Count % ElementsPerLine == 0 ? 0 : 1;
-                    var r = Math.Max(
+                    return Math.Max(
                         Math.Max(GroupSize.Height, GroupSize.Height),
                         (Images.Count / ElementsPerLine + additional) * (ImageSize.Height + SpaceBetweenLines)) + SpaceBetweenLines * 2;
-                    return r;
                 }
             }
             private int Width => parent.Width;

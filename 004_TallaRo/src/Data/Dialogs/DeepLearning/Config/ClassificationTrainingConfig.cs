@@ -332,15 +332,13 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config
                 cells.Add(rowCells);
             }
 
-            var classResult = new ClassificationGeneralStatistics
+            return new ClassificationGeneralStatistics
             {
                 Classes = TrainedClasses.Select(c => c.Name).ToList(),
                 Cells = cells,
                 Accuracy = accuracy,
                 AverageEntropy = averageEntropy
             };
-
-            return classResult;
         }
 
         internal void ComputeProbabilities(IEnumerable<TrainingElement> elements, out List<List<float>> lists, out List<List<float>> colors, out float? accuracy, out float? averageEntropy)

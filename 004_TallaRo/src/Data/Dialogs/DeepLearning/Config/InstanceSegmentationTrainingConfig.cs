@@ -342,9 +342,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config
 
         protected override TrainingObject CreateNewObject()
         {
-            var result = new ObjectMask();
-
-            return result;
+            return new ObjectMask();
         }
 
         public override void ShowObjectInEditor(TrainingElement element, TrainingObject currentObject)

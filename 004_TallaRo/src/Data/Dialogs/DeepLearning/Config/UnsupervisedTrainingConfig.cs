@@ -532,7 +532,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config {
 			mid = Math.Max(min, mid);
 			max = Math.Max(mid, max);
 
-			var result = new Dictionary<string, string> {
+			return new Dictionary<string, string> {
 				{ "ModelFilePath", ModelFile },
 				{ "HeatMapMinimum", min.ToString() },
 				{ "HeatMapMiddle", mid.ToString() },
@@ -540,7 +540,6 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Config {
 				{ "T1", T1.ToString(CultureInfo.InvariantCulture) },
 				{ "T2", T2.ToString(CultureInfo.InvariantCulture) }
 			};
-			return result;
 		}
 
 		public override string HeatmapLocation(TrainingElement element, int imageIndex) {

@@ -936,9 +936,8 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Windows.Parameters
         internal static string GetMessage(TrainingMode editorMode)
         {
             var gObject = Activator.CreateInstance(GetTypeFromMode(editorMode));
-            string result = GetTypeFromMode(editorMode).GetProperty("Message")
+            return GetTypeFromMode(editorMode).GetProperty("Message")
                 .GetValue(gObject, null) as string;
-            return result;
         }
 
         /// <summary>
