@@ -156,14 +156,12 @@ namespace HMI.Data.Converters
 			Garmetra.Struct st = sourceData.asStruct();
 
 			// Pixel data has no alpha, so the colour is always fully opaque.
-			Color colorFromArgb = Color.FromArgb(
+			return Color.FromArgb(
 				255,
 				FloatToColorValue(st["X"].asFloat().Value),
 				FloatToColorValue(st["Y"].asFloat().Value),
 				FloatToColorValue(st["Z"].asFloat().Value)
 			);
-
-			return colorFromArgb;
 		}
 
 		private void SystemColorToGarmetraPixel(Color color, Garmetra.Data destinationData)
