@@ -66,11 +66,9 @@ namespace WelreVio.Controls.ProgramEditor
         {
             // Selection is drawn per selected port definition, inflated by 2 pixels on the top and
             // left and 3 on the right and bottom, e.g. 10,10-50,30 becomes 8,8-53,33.
-            var definitionSelectionBounds = from definition in this.Components.OfType<PortDefinition>()
+            return from definition in this.Components.OfType<PortDefinition>()
                 where definition.Selected
                 select Rectangle.FromLTRB(definition.Bounds.Left - 2, definition.Bounds.Top - 2, definition.Bounds.Right + 3, definition.Bounds.Bottom + 3);
-
-            return definitionSelectionBounds;
         }
 
         public override IEnumerable<IBlockComponent> Components
