@@ -506,9 +506,7 @@ namespace WelreVio.Program
       if (sectionType1 != final && sectionType2 != final)
         return true;
 
-      var initToFinal = sectionType1 == init && sectionType2 == final;
-
-      return initToFinal;
+      return sectionType1 == init && sectionType2 == final;
     }
 
     internal Struct ToGarmetra(Predicate<Connection> connectionMatch = null, bool storeAtributes = true)

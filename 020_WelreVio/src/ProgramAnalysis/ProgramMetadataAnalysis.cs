@@ -164,10 +164,8 @@ namespace WelreVio.ProgramAnalysis
 			var arraysSynchronizationResolver = ArraysSynchronizationResolverCache.GetArraysSynchronizationResolver(port1.ParentProgram);
 
 			// Do the work
-			var returnValue = arraysSynchronizationResolver.CheckArraysSynchronization(
+			return arraysSynchronizationResolver.CheckArraysSynchronization(
 				port1, null, port2, null, searchingOutsideVariantAllowed);
-
-			return returnValue;
 		}
 
 		/// <summary>
@@ -195,11 +193,9 @@ namespace WelreVio.ProgramAnalysis
 			var arraysSynchronizationResolver = ArraysSynchronizationResolverCache.GetArraysSynchronizationResolver(port1.ParentProgram);
 
 			// Do the work
-			var returnValue = arraysSynchronizationResolver.
+			return arraysSynchronizationResolver.
 				CheckArraysSynchronization(port1.OriginalPort, port1.ParentInstance, port2.OriginalPort, port2.ParentInstance,
 				                           searchingOutsideVariantAllowed);
-
-			return returnValue;
 		}
 
 		public static IList<PortsSet> GetArraySyncGroupedPortsOfVariant(MacrofilterVariant variant, MacrofilterInstance macrofilterInstance)

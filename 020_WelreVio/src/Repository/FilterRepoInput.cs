@@ -102,7 +102,7 @@ namespace WelreVio.Repository
 
             var hiddenByDefault = data["HiddenByDefault"].asBool().Value;
 
-            var retval = new FilterRepoInput()
+            return new FilterRepoInput()
             {
                 Name = name,
                 Tip = data["Tip"].asString().Value,
@@ -114,8 +114,6 @@ namespace WelreVio.Repository
                 IsExpandedByDefault = expandedByDefault,
                 Property = Program.PortPropertyName.Empty
             };
-
-            return retval;
         }
 
         /// <summary>
