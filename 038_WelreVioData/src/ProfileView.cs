@@ -634,9 +634,7 @@ namespace WelreVio.Data
             public SnapResult SnapPoint(Point pt, double xOffset, double xScale, double yOffset, double yScale)
             {
                 // Geometry items never offer snap targets, so the crosshair ignores them.
-                SnapResult result =  SnapResult.Empty;
-
-                return result;
+                return SnapResult.Empty;
             }
 
             public override ChartItemAccessibleObject CreateAccessibleObject()
