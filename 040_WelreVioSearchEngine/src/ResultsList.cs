@@ -536,9 +536,7 @@ namespace WelreVio.SearchEngine
 
         // The bounds come from each item's accessible object; if no child contains the point, the
         // list itself is returned.
-        var item = children.FirstOrDefault(o => o.Bounds.Contains(new Point(x, y))) ?? (AccessibleObject) this;
-
-        return item;
+        return children.FirstOrDefault(o => o.Bounds.Contains(new Point(x, y))) ?? (AccessibleObject) this;
       }
 
       public void Invalidate()
