@@ -201,10 +201,10 @@ namespace BravaRex
                 // Equality is decided by the native comparison of the two structures' contents,
                 // not by pointer identity, so two separate buffers with the same settings compare
                 // equal.
-                bool __result__ = NativeMethods.DataMatrixCodeParamsEquals(lhs_native, rhs_native);
+                bool result = NativeMethods.DataMatrixCodeParamsEquals(lhs_native, rhs_native);
                 GC.KeepAlive(this);
                 GC.KeepAlive(obj);
-                return __result__;
+                return result;
             }
             else
             {
@@ -256,12 +256,12 @@ namespace BravaRex
                 return false;
             var lhs_native = GetNativeRef();
             var rhs_native = other.GetNativeRef();
-            bool __result__ = (lhs_native == null || rhs_native == null) ? lhs_native == rhs_native : NativeMethods.DataMatrixCodeParamsEquals(lhs_native, rhs_native);
+            bool result = (lhs_native == null || rhs_native == null) ? lhs_native == rhs_native : NativeMethods.DataMatrixCodeParamsEquals(lhs_native, rhs_native);
             // Both wrappers are kept reachable until the native comparison returns, so neither
             // buffer can be finalized during the call.
             GC.KeepAlive(this);
             GC.KeepAlive(other);
-            return __result__;
+            return result;
         }
 
         /// <summary>
@@ -491,10 +491,10 @@ namespace BravaRex
             {
                 selriren.DataMatrixDetectionParams* lhs_native = GetNativeRef();
                 selriren.DataMatrixDetectionParams* rhs_native = obj.GetNativeRef();
-                bool __result__ = NativeMethods.DataMatrixDetectionParamsEquals(lhs_native, rhs_native);
+                bool result = NativeMethods.DataMatrixDetectionParamsEquals(lhs_native, rhs_native);
                 GC.KeepAlive(this);
                 GC.KeepAlive(obj);
-                return __result__;
+                return result;
             }
             else
             {
@@ -542,11 +542,11 @@ namespace BravaRex
                 return false;
             var lhs_native = GetNativeRef();
             var rhs_native = other.GetNativeRef();
-            bool __result__ = (lhs_native == null || rhs_native == null) ? lhs_native == rhs_native : NativeMethods.DataMatrixDetectionParamsEquals(lhs_native, rhs_native);
+            bool result = (lhs_native == null || rhs_native == null) ? lhs_native == rhs_native : NativeMethods.DataMatrixDetectionParamsEquals(lhs_native, rhs_native);
             // Both wrappers are kept reachable until the native comparison returns.
             GC.KeepAlive(this);
             GC.KeepAlive(other);
-            return __result__;
+            return result;
         }
 
         /// <summary>
