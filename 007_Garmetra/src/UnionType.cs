@@ -147,8 +147,8 @@ namespace Garmetra
             var list = Env.NewData("UnionType").asList();
             for (int i = 0; i < asUnionType.TypeCount; i++)
             {
-                // Only member names are stored; union settings are not written.
-                list.Add(new String(asUnionType.GetType(i).Name));
+                // Only member reference names are stored; union settings are not written.
+                list.Add(new String(asUnionType.GetType(i).RefName));
             }
             return list;
         }

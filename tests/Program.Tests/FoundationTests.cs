@@ -84,6 +84,20 @@ namespace Program.Tests
             Assert.Equal(TypeKind.OPTIONAL, read.GetFieldType(2).GetRootType().Kind);
         }
 
+        // A union's members are written by the names they were given, defined yet or not.
+        [Fact]
+        public void UnionTypeDescriptionKeepsMemberNames()
+        {
+            var union = new UnionType();
+            union.AddType("Integer<0, 10>");
+            union.AddType("NotDefinedYet");
+
+            var read = Type.ReadTypeFromData(Type.WriteTypeToData(union)).asUnionType();
+
+            Assert.Equal("Integer<0, 10>", read.GetType(0).RefName);
+            Assert.Equal("NotDefinedYet", read.GetType(1).RefName);
+        }
+
         [Fact]
         public void EnumIdentifiersResolveOrFail()
         {
