@@ -213,6 +213,34 @@ namespace Program.Tests
 		}
 
 
+		private sealed class MergeableAction : WelreVio.UndoEngine.UndoAction
+		{
+			public bool MergesIntoLast;
+			public override string Name => "Edit";
+			public override object Undo() => null;
+			public override object Redo() => null;
+			public override bool TryCollapseWith(WelreVio.UndoEngine.UndoAction nextAction, bool inSameTransaction) =>
+				((MergeableAction)nextAction).MergesIntoLast;
+		}
+
+		// An edit merged into the last undo step after an undo still ends the redo history, and
+		// listeners hear of it.
+		[Fact]
+		public void EditMergedAfterUndoReportsRedoGone()
+		{
+			var undo = new WelreVio.UndoEngine.UndoEngine();
+			undo.AddUndoAction(new MergeableAction());
+			undo.AddUndoAction(new MergeableAction());
+			Assert.True(undo.Undo());
+			int redoChanges = 0;
+			undo.HasRedoActionsChanged += (s, e) => redoChanges++;
+
+			undo.AddUndoAction(new MergeableAction { MergesIntoLast = true });
+
+			Assert.False(undo.HasRedoActions);
+			Assert.Equal(1, redoChanges);
+		}
+
 		// Adding a block records an undo step (its description is written through the standard
 		// environment's program types); Undo takes the block out and Redo puts it back.
 		[Fact]

@@ -241,8 +241,10 @@ namespace WelreVio.UndoEngine
                 // first try to collapse existing undo action
                 if (undoActions.Count > 0 && undoActions[undoActions.Count - 1].TryCollapseWith(action, false))
                 {
-                    // A merged action changes neither list's emptiness, so no change events are
-                    // raised.
+                    // A merged action leaves the undo list as it was; only the cleared redo list
+                    // is reported.
+                    if (hadRedoItems)
+                        OnHasRedoActionsChanged();
                     return;
                 }
 
