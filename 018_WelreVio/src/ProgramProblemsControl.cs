@@ -135,8 +135,8 @@ namespace WelreVio
 			dataGridView.SuspendLayout();
 			try
 			{
-				// Rows are only added here, never cleared, so repeated calls append to the rows
-				// already shown.
+				// The rows of an earlier call are replaced, not appended to.
+				dataGridView.Rows.Clear();
 				for (int i = 0; i < problems.Count; i++)
 				{
 					IProgramProblem problem = problems[i];

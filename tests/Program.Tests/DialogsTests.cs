@@ -350,6 +350,20 @@ namespace Program.Tests
             }
         }
 
+        // Program problems list: problems set again, as after revalidation, replace the rows shown.
+        [Fact]
+        public void ProblemsListShowsOnlyTheLatestProblems()
+        {
+            using (var control = new WelreVio.ProgramProblemsControl())
+            {
+                var latest = new WelreVio.Program.Problems.DescribedProgramProblem("Input not set", WelreVio.Program.ProgramProblemLevel.Error);
+                control.SetProblems(new[] { new WelreVio.Program.Problems.DescribedProgramProblem("Output not used", WelreVio.Program.ProgramProblemLevel.Warning), latest });
+                control.SetProblems(new[] { latest });
+                var rows = control.Controls.OfType<System.Windows.Forms.DataGridView>().Single().Rows;
+                Assert.Equal(new object[] { latest }, rows.Cast<System.Windows.Forms.DataGridViewRow>().Select(r => r.Tag).ToArray());
+            }
+        }
+
         // Image browser: a width below one miniature still lays the images out in one column.
         [Fact]
         public void ImageBrowserNarrowerThanOneMiniatureKeepsOneColumn()
