@@ -851,10 +851,10 @@ namespace WelreVio
                 return null;
             }
             MacrofilterVariant macrofilterVariant = null;
-            // When the message names no variant, a non-simple macrofilter falls back to its first
-            // variant; a simple macrofilter keeps a null variant, which makes this method return
-            // null further down.
-            if (!m.Groups[macroVariantReferenceGroup].Success && macrofilter.Structure != MacroStructure.Step)
+            // When the message names no variant, a macrofilter without variants falls back to its
+            // first variant; a variant macrofilter keeps a null variant, which makes this method
+            // return null further down.
+            if (!m.Groups[macroVariantReferenceGroup].Success && macrofilter.Structure != MacroStructure.VariantStep)
             {
                 macrofilterVariant = macrofilter.Variants[0];
             }

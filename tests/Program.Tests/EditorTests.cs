@@ -494,6 +494,27 @@ namespace Program.Tests
             }
         }
 
+        // Console error messages of the engine: a message naming no variant selects the instance
+        // in a step's only variant, and nothing in a variant macrofilter.
+        [Fact]
+        public void ConsoleErrorWithoutAVariantSelectsAnInstanceOnlyInAStep()
+        {
+            var program = ProgramWithTwoStepsAndATask();
+            var integer = new PinDataType("Integer");
+            var sort = program.AddEmptyVariantMacrofilter("SortPart", program.MainModule, "inKind", integer, MacroAccess.Public, new[] { new VariantLabel("1", integer), new VariantLabel("2", integer) });
+            var step = program.FindMacrofilter("FindEdges");
+            var inner = step.Variants[0].DefaultSection.AddInstance(program.FindMacrofilter("MeasureGap"), null);
+            sort.Variants[0].DefaultSection.AddInstance(program.FindMacrofilter("MeasureGap"), null);
+            var window = (MainWindow)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(MainWindow));
+            var fields = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+            typeof(MainWindow).GetField("programModel", fields).SetValue(window, program);
+            ZENLEVIO.Common.ConsoleSelectionObject Select(string message) => (ZENLEVIO.Common.ConsoleSelectionObject)typeof(MainWindow).GetMethod("GetObjectForLogItem", fields)
+                .Invoke(window, new object[] { new ZENLEVIO.Common.LogItem(TallaRo.LogLevel.Error, message) });
+
+            Assert.Equal(inner, Select("Error in Invoke of instance #0 in FindEdges")?.SelectionObject);
+            Assert.Null(Select("Error in Invoke of instance #0 in SortPart"));
+        }
+
         // Macrofilter Preview Generator in the Minimal editor view: the ticked steps are drawn, on
         // the canvas of an undocked editor panel as the dialog makes it.
         [Fact]
