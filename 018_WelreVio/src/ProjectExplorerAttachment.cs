@@ -174,13 +174,13 @@ namespace WelreVio
                 }
                 else if(form.Type == AttachmentType.Url)
                 {
-                    // Allows only unreserved and reserved URI characters; spaces or non-ASCII
-                    // characters have to be percent-encoded, and the first offending character is
-                    // named in the message.
-                    if(form.SelectedPath.Any(c => !"ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz0123456789-._~:/?#[]@!$&'()*+,;=".Contains(c)))
+                    // Allows only unreserved and reserved URI characters and the percent sign;
+                    // spaces or non-ASCII characters have to be percent-encoded, and the first
+                    // offending character is named in the message.
+                    if(form.SelectedPath.Any(c => !"ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz0123456789-._~:/?#[]@!$&'()*+,;=%".Contains(c)))
                     {
                         MessageBox.Show(Translator.Tr("Invalid URL"), Translator.Tr("Provided URL contains prohibited character: ") +
-                            form.SelectedPath.First(c => !"ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz0123456789-._~:/?#[]@!$&'()*+,;=".Contains(c)).ToString(),
+                            form.SelectedPath.First(c => !"ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz0123456789-._~:/?#[]@!$&'()*+,;=%".Contains(c)).ToString(),
                             MessageBoxButtons.OK, MessageBoxIcon.Warning);
                         continue;
                     }

@@ -515,6 +515,42 @@ namespace Program.Tests
             Assert.Null(Select("Error in Invoke of instance #0 in SortPart"));
         }
 
+        // Editing a web link attachment: a URL with percent-encoded characters is taken.
+        [Fact]
+        public void AttachmentTakesAPercentEncodedUrl()
+        {
+            var program = new ProgramModel(NativeFiltersRepository.Instance);
+            program.SetAttachments();
+            program.AddAttachment(new Attachment("http://example.com/manual", "Manual", AttachmentType.Url, false));
+            ZENLEVIO.Forms.AddAttachmentForm.CurrentProgramPathProvider = (MainWindow)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(MainWindow));
+            int forms = 0;
+            using (var tree = new ProjectExplorerTree())
+            using (var timer = new Timer { Interval = 50 })
+            {
+                var item = new ProjectExplorerAttachment(program.Attachments.Files.Single(), program, tree);
+                timer.Tick += (s, e) =>
+                {
+                    Application.OpenForms.OfType<ZENLEVIO.Forms.MessageBox>().FirstOrDefault(b => b.Visible)?.AcceptButton.PerformClick();
+                    var form = Application.OpenForms.OfType<ZENLEVIO.Forms.AddAttachmentForm>().FirstOrDefault(f => f.Visible);
+                    if (form == null)
+                        return;
+                    // The first dialog gets the new URL; a dialog reopened after a refusal is
+                    // cancelled.
+                    if (forms++ > 0)
+                        form.DialogResult = DialogResult.Cancel;
+                    else
+                    {
+                        form.Controls.Find("urlSelection", true).Single().Text = "http://example.com/user%20manual";
+                        form.AcceptButton.PerformClick();
+                    }
+                };
+                timer.Start();
+                item.EditProperties();
+            }
+            Assert.Equal(1, forms);
+            Assert.Equal("http://example.com/user%20manual", program.Attachments.Files.Single().FileName);
+        }
+
         // Macrofilter Preview Generator in the Minimal editor view: the ticked steps are drawn, on
         // the canvas of an undocked editor panel as the dialog makes it.
         [Fact]
