@@ -363,8 +363,8 @@ namespace WelreVio {
                 return;
             }
 
-            // Main, start, event and non-standard-structure macros never change use type here.
-            if (item.IsMain || item.IsStart || item.Structure != MacroStructure.Step || item.UseType == MacroUseType.EventHandler) {
+            // Main, start, event and non-task macros never change use type here.
+            if (item.IsMain || item.IsStart || item.Structure != MacroStructure.Task || item.UseType == MacroUseType.EventHandler) {
                 return;
             }
 

@@ -515,6 +515,23 @@ namespace Program.Tests
             Assert.Null(Select("Error in Invoke of instance #0 in SortPart"));
         }
 
+        // Project explorer menu of a task: it converts to a worker task and back to a regular
+        // task.
+        [Fact]
+        public void TaskConvertsToAWorkerTaskAndBack()
+        {
+            var program = new ProgramModel(NativeFiltersRepository.Instance);
+            var task = program.AddEmptyTaskMacrofilter("Acquire", program.MainModule, MacroAccess.Public, false);
+            using (var tree = new ProjectExplorerTree())
+            {
+                var item = new ProjectExplorerMacro(task, program, tree);
+                typeof(ProjectExplorerMacro).GetMethod("ConvertMacroUseType", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(item, new object[] { MacroUseType.WorkerTask });
+                Assert.Equal(MacroUseType.WorkerTask, task.UseType);
+                item.GetMenuItems().OfType<ToolStripMenuItem>().Single(m => m.Text == "Convert to Regular Task Macrofilter").PerformClick();
+                Assert.Equal(MacroUseType.Normal, task.UseType);
+            }
+        }
+
         // Editing a web link attachment: a URL with percent-encoded characters is taken.
         [Fact]
         public void AttachmentTakesAPercentEncodedUrl()
