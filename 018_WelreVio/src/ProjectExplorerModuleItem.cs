@@ -895,15 +895,14 @@ namespace WelreVio
                     }
                     if (form.Type == AttachmentType.Url)
                     {
-                        // The URL may contain only unreserved and reserved URI characters. Percent
-                        // signs and spaces are outside the list, so percent-encoded or
-                        // space-containing links are rejected. The first offending character is
-                        // shown to the user.
-                        if (form.SelectedPath.Any(c => !"ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz0123456789-._~:/?#[]@!$&'()*+,;=".Contains(c)))
+                        // The URL may contain only unreserved and reserved URI characters and the
+                        // percent sign, so spaces and non-ASCII characters have to be
+                        // percent-encoded. The first offending character is shown to the user.
+                        if (form.SelectedPath.Any(c => !"ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz0123456789-._~:/?#[]@!$&'()*+,;=%".Contains(c)))
                         {
                             var caption = "Invalid URL";
                             var text = "Provided URL contains prohibited character: ";
-                            var th = form.SelectedPath.First(c => !"ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz0123456789-._~:/?#[]@!$&'()*+,;=".Contains(c));
+                            var th = form.SelectedPath.First(c => !"ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz0123456789-._~:/?#[]@!$&'()*+,;=%".Contains(c));
 
                             MessageBox.Show(Translator.Tr(caption), Translator.Tr(text) + th.ToString(),
                                 MessageBoxButtons.OK, MessageBoxIcon.Warning);

@@ -532,15 +532,18 @@ namespace Program.Tests
             }
         }
 
-        // Editing a web link attachment: a URL with percent-encoded characters is taken.
+        // Editing and adding a web link attachment: a URL with percent-encoded characters is
+        // taken.
         [Fact]
         public void AttachmentTakesAPercentEncodedUrl()
         {
             var program = new ProgramModel(NativeFiltersRepository.Instance);
             program.SetAttachments();
             program.AddAttachment(new Attachment("http://example.com/manual", "Manual", AttachmentType.Url, false));
-            ZENLEVIO.Forms.AddAttachmentForm.CurrentProgramPathProvider = (MainWindow)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(MainWindow));
+            var window = (MainWindow)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(MainWindow));
+            ZENLEVIO.Forms.AddAttachmentForm.CurrentProgramPathProvider = window;
             int forms = 0;
+            string url = "http://example.com/user%20manual";
             using (var tree = new ProjectExplorerTree())
             using (var timer = new Timer { Interval = 50 })
             {
@@ -557,15 +560,24 @@ namespace Program.Tests
                         form.DialogResult = DialogResult.Cancel;
                     else
                     {
-                        form.Controls.Find("urlSelection", true).Single().Text = "http://example.com/user%20manual";
+                        ((RadioButton)form.Controls.Find("websiteSelected", true).Single()).Checked = true;
+                        form.Controls.Find("attachmentName", true).Single().Text = "Manual";
+                        form.Controls.Find("urlSelection", true).Single().Text = url;
                         form.AcceptButton.PerformClick();
                     }
                 };
                 timer.Start();
                 item.EditProperties();
+                Assert.Equal(1, forms);
+                Assert.Equal(url, program.Attachments.Files.Single().FileName);
+
+                forms = 0;
+                url = "http://example.com/caf%C3%A9";
+                tree.ProgramFilePathProvider = window;
+                Assert.True(new ProjectExplorerAttachmentsModuleItem(program, _ => { }, tree).AddAttachment());
             }
             Assert.Equal(1, forms);
-            Assert.Equal("http://example.com/user%20manual", program.Attachments.Files.Single().FileName);
+            Assert.Equal(url, program.Attachments.Files.Last().FileName);
         }
 
         // Macrofilter Preview Generator in the Minimal editor view: the ticked steps are drawn, on
