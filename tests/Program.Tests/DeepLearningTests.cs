@@ -170,6 +170,33 @@ namespace Program.Tests
             Assert.Equal(DisplayModes.SingleClass, selector.Value);
         }
 
+        // In the anomaly detection editor G labels the sample good and B bad, each going on to the
+        // next sample; the form labels good as TrueClass and bad as FalseClass.
+        [Fact]
+        public void AnomalyEditorLabelsGoodOnGAndBadOnB()
+        {
+            // The editor's sample view needs the vision library, a host that does not run here: the
+            // keys are sent to an editor without its views.
+            var raised = new List<string>();
+            var editor = (AnomalyDetectionEditor)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(AnomalyDetectionEditor));
+            editor.LabelAsGoodAndGoNextRequested += () => raised.Add("good");
+            editor.LabelAsBadAndGoNextRequested += () => raised.Add("bad");
+            var processKey = typeof(AnomalyDetectionEditor).GetMethod("ProcessCmdKey", BindingFlags.Instance | BindingFlags.NonPublic);
+            foreach (var key in new[] { Keys.G, Keys.B })
+                processKey.Invoke(editor, new object[] { new Message(), key });
+            Assert.Equal(new[] { "good", "bad" }, raised);
+
+            var labels = new List<TrainingClass>();
+            using (var form = new DeepLearningForm())
+            {
+                new DeepLearningController(form);
+                form.ElementClassChangeRequested += (elements, @class) => labels.Add(@class);
+                foreach (var handler in new[] { "LabelAsGodAndGoNextRequested", "LabelAsBadAndGoNextRequested" })
+                    typeof(DeepLearningForm).GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, null);
+            }
+            Assert.Equal(new[] { TrainingClass.TrueClass, TrainingClass.FalseClass }, labels);
+        }
+
         // Annotations of an imported data set are read from well-known text.
         static IList ImportShapes(string text, string shapeType = null)
         {

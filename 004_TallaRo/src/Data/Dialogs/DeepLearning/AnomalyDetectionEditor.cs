@@ -436,13 +436,13 @@ namespace TallaRo.Data.Dialogs.DeepLearning
             
              if (keyData == Keys.G)
             {
-                LabelAsBadAndGoNextRequested?.Invoke();
+                LabelAsGoodAndGoNextRequested?.Invoke();
                 return true;
             }
 
             if (keyData == Keys.B)
             {
-                LabelAsGoodAndGoNextRequested?.Invoke();
+                LabelAsBadAndGoNextRequested?.Invoke();
                 return true;
             }
 

@@ -1017,7 +1017,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning
         /// </summary>
         private void LabelAsBadAndGoNextRequested()
         {
-            LabelCurrentElement(TrainingClass.TrueClass);
+            LabelCurrentElement(TrainingClass.FalseClass);
             // Marks the element, then moves to the next one.
             NextElementSelectionRequested?.Invoke();
         }
@@ -1027,7 +1027,7 @@ namespace TallaRo.Data.Dialogs.DeepLearning
         /// </summary>
         private void LabelAsGodAndGoNextRequested()
         {
-            LabelCurrentElement(TrainingClass.FalseClass);
+            LabelCurrentElement(TrainingClass.TrueClass);
             // Marks the element, then moves to the next one.
             NextElementSelectionRequested?.Invoke();
         }
