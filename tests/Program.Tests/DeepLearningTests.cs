@@ -13,6 +13,7 @@ using WelreVio.Data;
 using TallaRo.Data.Dialogs.DeepLearning;
 using TallaRo.Data.Dialogs.DeepLearning.Communication;
 using TallaRo.Data.Dialogs.DeepLearning.Config;
+using TallaRo.Data.Dialogs.DeepLearning.Windows;
 using Xunit;
 
 namespace Program.Tests
@@ -195,6 +196,24 @@ namespace Program.Tests
                     typeof(DeepLearningForm).GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, null);
             }
             Assert.Equal(new[] { TrainingClass.TrueClass, TrainingClass.FalseClass }, labels);
+        }
+
+        // Remove on models whose removal the handler declines keeps them in the window's list.
+        // Mono's chart control is not implemented: the window is driven without its chart.
+        [Fact]
+        public void DeclinedModelRemovalKeepsTheModels()
+        {
+            var window = (ModelSelectorWindow)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(ModelSelectorWindow));
+            var list = new ModelSelectorWindow.ModelListView();
+            var models = new List<ModelDescription> { new ModelDescription { Name = "a" }, new ModelDescription { Name = "b" } };
+            typeof(ModelSelectorWindow).GetField("modelListView", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(window, list);
+            typeof(ModelSelectorWindow).GetField("models", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(window, models);
+            window.ModelRemoveRequested += (List<string> names, ref bool success) => success = false;
+            list.Items.Add(new ModelSelectorWindow.ModelListViewItem(window, models[0]));
+            list.CreateControl();
+            list.Items[0].Selected = true;
+            typeof(ModelSelectorWindow).GetMethod("RemoveMenuItem_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(window, new object[] { null, EventArgs.Empty });
+            Assert.Equal(2, ((List<ModelDescription>)typeof(ModelSelectorWindow).GetField("models", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(window)).Count);
         }
 
         // Annotations of an imported data set are read from well-known text.

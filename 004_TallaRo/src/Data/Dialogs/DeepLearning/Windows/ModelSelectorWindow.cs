@@ -157,9 +157,6 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Windows
       }
 
       var paths = selected.Select(m => m.Name).ToList();
-      // The local list drops the selected models before the handler answers, so a refused removal
-      // still hides them from later sorts and charts until SetModels is called again.
-      models = models.Except(selected).ToList();
       var flag = false;
       // Handlers set the ref flag to true to confirm removal; left false, the list view keeps its
       // rows and the chart is not redrawn.
