@@ -37,6 +37,25 @@ namespace Program.Tests
             Assert.Empty(errors);
         }
 
+        // A properties source whose disabled hook names a property.
+        public class SourceWithDisabledProperty
+        {
+            public int Shown { get; set; }
+            public int Locked { get; set; }
+            public bool IsPropertyDisabled(string name) => name == "Locked";
+        }
+
+        [Fact]
+        public void DisabledPropertyOfTheSourceIsFrozen()
+        {
+            using (var control = new SerializingPropertiesControl { DataSource = new SourceWithDisabledProperty() })
+            {
+                var rows = (List<SerializingPropertiesControl.PropertyNamePair>)typeof(SerializingPropertiesControl)
+                    .GetField("controls", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(control);
+                Assert.Equal(new[] { false, true }, rows.Select(r => r.Property.IsFrozen));
+            }
+        }
+
         // Inline list selector: element 0 is the current value, the rest are the choices; editing
         // writes the value back into element 0 of the same list.
         [Fact]

@@ -643,8 +643,6 @@ namespace TallaRo.Data.Dialogs
                         property.AlternativeName = title;
                     }
 
-                    // Rows start unfrozen here even when the disabled hook set IsFrozen above.
-                    property.IsFrozen = false;
                     string alternative;
 
                     string categoryName = GetTitleFromAttributes(member, out alternative);
