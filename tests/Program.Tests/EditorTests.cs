@@ -580,6 +580,53 @@ namespace Program.Tests
             Assert.Equal(url, program.Attachments.Files.Last().FileName);
         }
 
+        // Runs a job on the editor of a program's start, shown in the given view by a navigator
+        // as the main window docks it.
+        static void InEditor(ProgramModel program, EditorViewType viewType, System.Action<ProgramCanvas> job)
+        {
+            var settings = DRAMEVANSettings.Instance.Options.ProgramEditorSettings;
+            var previous = settings.EditorViewType;
+            settings.EditorViewType = viewType;
+            try
+            {
+                var navigator = new MacrofiltersNavigator(new SelectionService(), new HighlightService(), null, new DataSourceColorProvider()) { ProgramModel = program };
+                using (var dock = new TD.SandDock.DockableWindow())
+                {
+                    dock.Controls.Add(navigator);
+                    dock.OpenFloating();
+                    navigator.Select(program.StartMacrofilter.StartingInstance);
+                    job(navigator.CurrentEditor);
+                }
+            }
+            finally
+            {
+                settings.EditorViewType = previous;
+            }
+        }
+
+        // Three steps, the first feeding the third past the second: the layout of the view's
+        // connection lines can be made again for the view as it stands.
+        [Fact]
+        public void LayoutOfAViewWithAConnectionPastABlockCanBeMadeAgain()
+        {
+            var program = new ProgramModel(NativeFiltersRepository.Instance);
+            var integer = new PinDataType("Integer");
+            var main = program.StartMacrofilter.Variants[0].DefaultSection;
+            var source = program.AddEmptyStepMacrofilter("Source", program.MainModule, MacroAccess.Public);
+            source.AddOutput("outValue", integer);
+            var sink = program.AddEmptyStepMacrofilter("Sink", program.MainModule, MacroAccess.Public);
+            sink.AddInput("inValue", integer);
+            var first = main.AddInstance(source, null);
+            main.AddInstance(program.AddEmptyStepMacrofilter("Middle", program.MainModule, MacroAccess.Public), null);
+            program.ConnectPorts(first.FindOutput("outValue"), main.AddInstance(sink, null).FindInput("inValue"));
+            InEditor(program, EditorViewType.Full, canvas =>
+            {
+                Assert.Contains(canvas.View.Elements.OfType<WelreVio.Controls.ProgramEditor.ConnectionLines.ConnectionLinesBunch>().SelectMany(b => b.ConnectionLines),
+                    line => (line.Type & WelreVio.Controls.ProgramEditor.ConnectionLines.ConnectionEdgeType.Complex) != 0);
+                new BlocksViewLayoutManager(canvas, null, canvas.View);
+            });
+        }
+
         // Macrofilter Preview Generator in the Minimal editor view: the ticked steps are drawn, on
         // the canvas of an undocked editor panel as the dialog makes it.
         [Fact]

@@ -42,8 +42,8 @@ namespace WelreVio.Controls.ProgramEditor
 			this.View = view;
 			this.defaultsWatch = defaultsWatch;
 			this.connectionsComposer = new ConnectionsComposer();
-			this.Grid = new ConnectionsGrid(this);
 			gappedFichesManager = new GappedFichesManager(view);
+			this.Grid = new ConnectionsGrid(this);
 		}
 
 		#endregion
