@@ -627,6 +627,26 @@ namespace Program.Tests
             });
         }
 
+        // A saved program whose step uses a filter that no library has: in the Minimal view its
+        // block shows the input that the filter lacks, for that input is in error.
+        [Fact]
+        public void MinimalViewShowsTheInputInErrorOfAnUnknownFilter()
+        {
+            var program = new ProgramModel(NativeFiltersRepository.Instance);
+            var threshold = program.AddEmptyStepMacrofilter("Threshold", program.MainModule, MacroAccess.Public);
+            threshold.AddInput("inValue", new PinDataType("Integer"));
+            program.StartMacrofilter.Variants[0].DefaultSection.AddInstance(threshold, null);
+            var desc = program.SaveToGarmetra();
+            var step = desc["Modules"].asList()[0].asStruct()["Macrofilters"].asList()[0].asStruct()["Variants"].asList()[0].asStruct()["ProcessSection"].asStruct()["Body"].asList()[0].asStruct();
+            step["Kind"].asUnion().Value.asStruct()["Name"].asString().Value = "NoSuchFilter";
+
+            InEditor(ProgramModel.FromGarmetra(desc, NativeFiltersRepository.Instance), EditorViewType.Minimal, canvas =>
+            {
+                var block = canvas.View.Blocks.OfType<MinimalInstanceBlock>().Single();
+                Assert.Equal("inValue", Assert.Single(block.Connectors.OfType<BlockInputConnector>()).Port.Name);
+            });
+        }
+
         // Macrofilter Preview Generator in the Minimal editor view: the ticked steps are drawn, on
         // the canvas of an undocked editor panel as the dialog makes it.
         [Fact]

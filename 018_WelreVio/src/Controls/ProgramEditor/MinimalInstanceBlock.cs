@@ -263,7 +263,7 @@ namespace WelreVio.Controls.ProgramEditor
 		protected override IEnumerable<BlockPortConnector> CreateConnectors(bool checkArraySync)
 		{
 			// Runner blocks show every input. Flow-control blocks show inputs that are not hidden
-			// or are invalid. All other blocks show only inputs with issues at the selected level.
+			// or are invalid. All other blocks show only inputs with issues of any level.
 			if (FilterInstance.FilterType.FilterKind == FilterKind.MacroFilter)
 			{
 				foreach (var input in Ports.OfType<FilterInstanceInput>())
@@ -282,7 +282,7 @@ namespace WelreVio.Controls.ProgramEditor
 			else
 			{
 				foreach (var input in Ports.OfType<FilterInstanceInput>().
-					Where(port => port.HasIssues(ProgramProblemLevel.Info.Single())))
+					Where(port => port.HasIssues(ProgramProblemLevel.Info.AndHigher())))
 				{
 					yield return new BlockInputConnector(input, this);
 				}
