@@ -722,10 +722,6 @@ namespace WelreVio
 			{
 				AddRectangleResource(resources, caption, identifier, data, identifiers.Contains(identifier), port);
 			}
-			if (dataType.Equals(rectangle2DArrayType, PinDataType.TypeEquality.BasicTypeEquality))
-			{
-				AddRectangleResource(resources, caption, identifier, data, identifiers.Contains(identifier), port);
-			}
 
 			if (dataType.Equals(regionArrayType, PinDataType.TypeEquality.BasicTypeEquality))
 			{

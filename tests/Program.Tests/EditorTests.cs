@@ -647,6 +647,21 @@ namespace Program.Tests
             });
         }
 
+        // The resources that a data editor is offered: a global parameter holding rectangles is
+        // listed once.
+        [Fact]
+        public void EditorResourcesListARectangleArrayParameterOnce()
+        {
+            var program = new ProgramModel(NativeFiltersRepository.Instance);
+            var type = new PinDataType("Rectangle2DArray");
+            program.AddGlobalParameter(new GlobalParameterPort(program.MainModule, "gBoxes", type, type.ToGarmetraType().NewData(), GlobalParameterAccess.Public));
+            var selection = new SelectionService();
+            var navigator = new MacrofiltersNavigator(selection, new HighlightService(), null, new DataSourceColorProvider()) { ProgramModel = program };
+            navigator.Select(program.StartMacrofilter.StartingInstance);
+            using (var resources = new EditorResourceService(navigator, selection))
+                Assert.Single(resources.GetResources("inRectangles").OfType<WelreVio.Data.Rectangle2DCollectionResource>());
+        }
+
         // Macrofilter Preview Generator in the Minimal editor view: the ticked steps are drawn, on
         // the canvas of an undocked editor panel as the dialog makes it.
         [Fact]
