@@ -604,6 +604,25 @@ namespace Program.Tests
             }
         }
 
+        // The Flow view's watch margin, read by an accessibility client while the editor is
+        // scrolled: the item of a default value lies on the row of its port.
+        [Fact]
+        public void DefaultValueItemLiesOnItsPortRowWhenScrolled()
+        {
+            var program = new ProgramModel(NativeFiltersRepository.Instance);
+            var measure = program.AddEmptyStepMacrofilter("Measure", program.MainModule, MacroAccess.Public);
+            measure.AddInput("inCenter", new PinDataType("Point2D"));
+            program.StartMacrofilter.Variants[0].DefaultSection.AddInstance(measure, null);
+            InEditor(program, EditorViewType.PreviewedCompact, canvas =>
+            {
+                canvas.AutoScrollMinSize = new Size(canvas.Width, canvas.Height + 200);
+                canvas.AutoScrollPosition = new Point(0, 100);
+                var watch = ((ProgramCanvas.ProgramEditorPanelAccessibleObject)canvas.AccessibilityObject).DefaultsWatch;
+                var item = (WelreVio.Controls.ProgramEditor.Accessibility.DefaultsWatchItemAccessibleObject)Assert.Single(watch.PreviewObjects);
+                Assert.Equal(item.PortAccessibleObject.Bounds.Top, item.Bounds.Top);
+            });
+        }
+
         // Three steps, the first feeding the third past the second: the layout of the view's
         // connection lines can be made again for the view as it stands.
         [Fact]

@@ -25,8 +25,8 @@ namespace WelreVio.Controls.ProgramEditor.Accessibility
     /// Uses the panel's horizontal span and the connector's vertical span, so the item lines up
     /// with its port row.
     /// </summary>
-    public override Rectangle Bounds => Control.RectangleToScreen(new Rectangle(watch.Location.X, Connector.Location.Y,
-      watch.Width, Connector.Size.Height));
+    public override Rectangle Bounds => EditorPanel.RectangleToScreen(new Rectangle(watch.Location.X, Connector.Location.Y,
+      watch.Width, Connector.Size.Height), true);
 
     public override AccessibleRole Role => AccessibleRole.StaticText;
 
