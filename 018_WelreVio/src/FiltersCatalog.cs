@@ -62,7 +62,7 @@ namespace WelreVio
             }
         }
 
-        [DefaultValue(true)]
+        [DefaultValue(false)]
         public bool GroupFilters
         {
             get { return groupFilters; }

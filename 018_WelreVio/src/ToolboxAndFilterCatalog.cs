@@ -271,7 +271,7 @@ namespace WelreVio
             }
         }
 
-        [DefaultValue(true)]
+        [DefaultValue(false)]
         public bool GroupFilters
         {
             get

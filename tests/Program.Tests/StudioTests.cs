@@ -198,6 +198,25 @@ namespace Program.Tests
 				Assert.Empty(toolbox.Groups.Last().Elements);
 			}
 		}
+
+		/// <summary>
+		/// Grouping of the filter catalogue set to on in a designer is written out, in the
+		/// toolbox window and in its catalogue, so it stays on when the window is made again.
+		/// </summary>
+		[Fact]
+		public void FilterGroupingSetInADesignerIsWrittenOut()
+		{
+			using (var window = new WelreVio.ToolboxAndFilterCatalog())
+			{
+				var catalog = typeof(WelreVio.ToolboxAndFilterCatalog).GetField("catalog", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(window);
+				foreach (var control in new[] { window, catalog })
+				{
+					var grouping = System.ComponentModel.TypeDescriptor.GetProperties(control)["GroupFilters"];
+					grouping.SetValue(control, true);
+					Assert.True(grouping.ShouldSerializeValue(control), control.GetType().Name);
+				}
+			}
+		}
 	}
 
 	/// <summary>
