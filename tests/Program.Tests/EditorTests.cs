@@ -604,8 +604,9 @@ namespace Program.Tests
             }
         }
 
-        // The Flow view's watch margin, read by an accessibility client while the editor is
-        // scrolled: the item of a default value lies on the row of its port.
+        // The Flow view's watch margin and regions, read by an accessibility client while the
+        // editor is scrolled: the item of a default value lies on the row of its port, and a
+        // region holds its block.
         [Fact]
         public void DefaultValueItemLiesOnItsPortRowWhenScrolled()
         {
@@ -620,6 +621,10 @@ namespace Program.Tests
                 var watch = ((ProgramCanvas.ProgramEditorPanelAccessibleObject)canvas.AccessibilityObject).DefaultsWatch;
                 var item = (WelreVio.Controls.ProgramEditor.Accessibility.DefaultsWatchItemAccessibleObject)Assert.Single(watch.PreviewObjects);
                 Assert.Equal(item.PortAccessibleObject.Bounds.Top, item.Bounds.Top);
+                var root = canvas.AccessibilityObject;
+                var region = Enumerable.Range(0, root.GetChildCount()).Select(root.GetChild)
+                    .OfType<WelreVio.Controls.ProgramEditor.Accessibility.RegionAccessibleObject>().First(r => r.Blocks.Any());
+                Assert.True(region.Bounds.Contains(region.Blocks[0].Bounds));
             });
         }
 

@@ -33,7 +33,7 @@ namespace WelreVio.Controls.ProgramEditor.Accessibility
             {
                 if (region is IProgramViewElement viewElement)
                 {
-                    return ProgramEditorPanel.RectangleToScreen(new Rectangle(viewElement.Location, viewElement.Size));
+                    return ProgramEditorPanel.RectangleToScreen(new Rectangle(viewElement.Location, viewElement.Size), true);
                 }
                 return Rectangle.Empty;
             }

@@ -19,7 +19,7 @@ namespace WelreVio.Controls.ProgramEditor.Accessibility
         /// coordinates on every read.
         /// </summary>
         public override Rectangle Bounds =>
-            (Owner as ProgramCanvas).RectangleToScreen(region.Expander.Bounds);
+            (Owner as ProgramCanvas).RectangleToScreen(region.Expander.Bounds, true);
 
         public override AccessibleStates State => region.Expanded
             ? AccessibleStates.Expanded
