@@ -26,7 +26,7 @@ namespace WelreVio.Controls.ProgramEditor {
             {
                 // Each branch applies only to an unconnected port, except for a standard-structure
                 // macro output that has no default source input. The final check below still
-                // requires an Output connector type and a port that is not expanded.
+                // requires a Secondary connector type and a port that is not expanded.
                 bool isDefault = 
                     (BlockPortType == BlockPortType.InstanceInput && !IsConnected) ||
                     (BlockPortType == BlockPortType.MacrofilterRegisterEnd && !IsConnected) ||
