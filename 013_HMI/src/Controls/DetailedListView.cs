@@ -224,8 +224,8 @@ namespace HMI.Controls
             var xmlSS = XmlWriter.Create(xmlStream, xmlSettings);
             xmlSS.WriteStartDocument();
             xmlSS.WriteStartElement("Workbook");
-            // Both a prefixed "ss:xmlns" attribute and an xmlns:ss declaration are written, and
-            // the ss prefix is bound to the spreadsheet namespace.
+            // The writer takes the first call as the default namespace declaration (xmlns), and the
+            // second binds the ss prefix; both name the spreadsheet namespace.
             xmlSS.WriteAttributeString("ss", "xmlns", null, "urn:schemas-microsoft-com:office:spreadsheet");
             xmlSS.WriteAttributeString("xmlns", "ss", null, "urn:schemas-microsoft-com:office:spreadsheet");
             xmlSS.WriteStartElement("Worksheet");
