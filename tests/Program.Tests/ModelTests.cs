@@ -213,29 +213,27 @@ namespace Program.Tests
 		}
 
 
-		private sealed class MergeableAction : WelreVio.UndoEngine.UndoAction
-		{
-			public bool MergesIntoLast;
-			public override string Name => "Edit";
-			public override object Undo() => null;
-			public override object Redo() => null;
-			public override bool TryCollapseWith(WelreVio.UndoEngine.UndoAction nextAction, bool inSameTransaction) =>
-				((MergeableAction)nextAction).MergesIntoLast;
-		}
-
-		// An edit merged into the last undo step after an undo still ends the redo history, and
-		// listeners hear of it.
+		// A global parameter edited again soon after an undo merges into its earlier edit; the
+		// redo history that this ends is reported to listeners, which disable Redo.
 		[Fact]
 		public void EditMergedAfterUndoReportsRedoGone()
 		{
+			var program = NewProgram();
 			var undo = new WelreVio.UndoEngine.UndoEngine();
-			undo.AddUndoAction(new MergeableAction());
-			undo.AddUndoAction(new MergeableAction());
+			program.ChangeService.UndoEngine = undo;
+			var integer = new PinDataType("Integer");
+			var limit = new GlobalParameterPort(program.MainModule, "gLimit", integer, integer.ToGarmetraType().NewData(), GlobalParameterAccess.Public);
+			program.AddGlobalParameter(limit);
+			Garmetra.Data Value(int number) { var data = integer.ToGarmetraType().NewData(); data.asInt().Value = number; return data; }
+			limit.SetDefaultData(Value(1));
+			undo.BeginTransaction();
+			program.Main.Variants[0].DefaultSection.AddInstanceAt(new CommentBlockRepoItem(), null, 0);
+			undo.EndTransaction();
 			Assert.True(undo.Undo());
 			int redoChanges = 0;
 			undo.HasRedoActionsChanged += (s, e) => redoChanges++;
 
-			undo.AddUndoAction(new MergeableAction { MergesIntoLast = true });
+			limit.SetDefaultData(Value(2));
 
 			Assert.False(undo.HasRedoActions);
 			Assert.Equal(1, redoChanges);
