@@ -48,16 +48,18 @@ namespace TallaRo.Data.Dialogs.DeepLearning
             var img = new BravaRex.Image();
             BravaRexKit.AVL.LoadImage(path, false, img);
 
-            // The cache holds at most four entries. An entry dropped here is not disposed.
+            // The cache holds at most four entries. An entry dropped here is disposed.
             if(imagesBuffer.Count > 3)
             {
                 CachedImage dummy;
-                imagesBuffer.TryDequeue(out dummy);
+                if(imagesBuffer.TryDequeue(out dummy) && !dummy.Image.IsDisposed)
+                    dummy.Image.Dispose();
             }
             var file = new FileInfo(path);
             imagesBuffer.Enqueue(new CachedImage(path, img, file.LastWriteTime));
 
-            // When makeCopy is false, the caller gets the same instance that is held in the cache.
+            // When makeCopy is false, the caller gets the same instance that is held in the cache,
+            // which a later load disposes when it drops the entry.
             return makeCopy ? new BravaRex.Image(img) : img;
         }
 
