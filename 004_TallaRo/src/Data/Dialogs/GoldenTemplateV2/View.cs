@@ -69,17 +69,16 @@ namespace TallaRo.Data.Dialogs.GoldenTemplateV2
 
         public void SetParameters(ParametersSet p)
         {
-            // ImportPrimaryLayer runs before the properties are assigned, so an exception from it
-            // leaves the previous properties in place.
+            // The properties are assigned also when the mask import raises the out-of-range error.
             try
             {
                 regionEditorControl.ImportPrimaryLayer(p.ObjectMask);
-                propertiesControl.DataSource = p.Properties;
             }
             catch (System.ArgumentOutOfRangeException)
             {
                 // layer id lookup asserted, but everything else went ok
             }
+            propertiesControl.DataSource = p.Properties;
         }
 
         public void SetSelectionManager(SelectionManager selectionManager)
