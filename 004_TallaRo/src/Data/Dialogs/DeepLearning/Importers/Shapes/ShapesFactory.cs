@@ -327,10 +327,10 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Importers.Shapes
         }
 
         /// <summary>
-        /// Fills holes and splits into 4-connected blobs, then emits each blob's outer contour
-        /// followed by its hole contours. All rings go into a single polygon, and reading that back
-        /// yields a MultiPolygon whose symmetric difference restores the holes. An empty region
-        /// gives "MULTIPOLYGON(())".
+        /// Splits into 4-connected blobs, then emits each blob's outer contour followed by its hole
+        /// contours; a blob inside another blob's hole gets rings of its own. All rings go into a
+        /// single polygon, and reading that back yields a MultiPolygon whose symmetric difference
+        /// restores the holes and the blobs inside them. An empty region gives "MULTIPOLYGON(())".
         /// </summary>
         public static string SerializeToString(Region inputRegion)
         {
@@ -338,22 +338,19 @@ namespace TallaRo.Data.Dialogs.DeepLearning.Importers.Shapes
             using(SafeList<Region> holes = new SafeList<Region>())
             using(SafeList<Path> outerContourPath = new SafeList<Path>())
             using(SafeList<Path> innerContourPath = new SafeList<Path>())
-            using(Region filledInputRegion = new Region())
             using(SafeList<Region> objectsRegionList = new SafeList<Region>())
             {
-                BravaRexKit.AVL.FillRegionHoles(inputRegion, RegionConnectivity.FourDirections, 0, filledInputRegion);
-                BravaRexKit.AVL.SplitRegionIntoBlobs(filledInputRegion, RegionConnectivity.FourDirections, 0, false, objectsRegionList);
+                BravaRexKit.AVL.SplitRegionIntoBlobs(inputRegion, RegionConnectivity.FourDirections, 0, false, objectsRegionList);
                 List<string> polygonList = new List<string>();
                 StringBuilder result = new StringBuilder();
                 result.Append("MULTIPOLYGON((");
 
                 foreach(var objectRegion in objectsRegionList)
                 {
-                    // Intersecting the filled blob with the input brings back only this blob's
-                    // holes.
-                    BravaRexKit.AVL.RegionIntersection(objectRegion, inputRegion, regionWithoutHoles);
-                    BravaRexKit.AVL.RegionHoles(regionWithoutHoles, RegionConnectivity.FourDirections, 0, holes);
-                    BravaRexKit.AVL.RegionContours(objectRegion, RegionContourMode.PixelEdges, RegionConnectivity.FourDirections, outerContourPath);
+                    // The outer contour is taken from the blob with its holes filled.
+                    BravaRexKit.AVL.FillRegionHoles(objectRegion, RegionConnectivity.FourDirections, 0, regionWithoutHoles);
+                    BravaRexKit.AVL.RegionHoles(objectRegion, RegionConnectivity.FourDirections, 0, holes);
+                    BravaRexKit.AVL.RegionContours(regionWithoutHoles, RegionContourMode.PixelEdges, RegionConnectivity.FourDirections, outerContourPath);
                     string outerPathWTK = PathToWKT(outerContourPath[0]);
                     polygonList.Add(outerPathWTK);
                     foreach(var holeRegion in holes)
