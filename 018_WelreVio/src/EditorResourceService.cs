@@ -404,7 +404,7 @@ namespace WelreVio
 			bool readData = true;
 			// The selected step's own inputs are scanned only when it belongs to the macrofilter
 			// shown in the navigator, because only there can live port data be fetched.
-			if (selectedInstance != null && selectedInstance.ContainingVariant != null && selectedInstance.ContainingVariant.ParentMacro == macrofiltersNavigator.SelectedInstance.MacrofilterClass)
+			if (selectedInstance != null && selectedInstance.ContainingVariant != null && selectedInstance.ContainingVariant.ParentMacro == macrofiltersNavigator.SelectedInstance?.MacrofilterClass)
 			{
 				int pos = PortAttributesContainer.InputPreffix.LastIndexOf(':') + 1;
 				var definedIdentifiers = new List<string>(defaultResourceIdentifiers);
@@ -425,7 +425,7 @@ namespace WelreVio
 				ReadPortResources(global, resources, definedIdentifiers_, ref readData);
 			}
 
-			var macroVariant = macrofiltersNavigator.SelectedContainer.MacrofilterVariant ?? macrofiltersNavigator.SelectedContainer.Macrofilter.Variants.FirstOrDefault();
+			var macroVariant = macrofiltersNavigator.SelectedContainer.MacrofilterVariant ?? macrofiltersNavigator.SelectedContainer.Macrofilter?.Variants.FirstOrDefault();
 			if (macroVariant != null)
 			{
 				// The initialization section is read before the variant's own sections, so its

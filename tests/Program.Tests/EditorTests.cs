@@ -713,5 +713,25 @@ namespace Program.Tests
                 settings.EditorViewType = viewType;
             }
         }
+
+        // The resources offered to a data editor for a selected step while the navigator shows
+        // no macrofilter: the step's resources are listed, with the absolute system.
+        [Fact]
+        public void EditorResourcesOfAStepSelectedWhileTheNavigatorShowsNoMacrofilter()
+        {
+            var program = new ProgramModel(NativeFiltersRepository.Instance);
+            var measure = program.AddEmptyStepMacrofilter("Measure", program.MainModule, MacroAccess.Public);
+            measure.AddInput("inRectangles", new PinDataType("Rectangle2DArray"));
+            var step = program.StartMacrofilter.Variants[0].DefaultSection.AddInstance(measure, null);
+            var selection = new SelectionService();
+            var navigator = new MacrofiltersNavigator(selection, new HighlightService(), null, new DataSourceColorProvider()) { ProgramModel = program };
+            navigator.ClearControl();
+            Assert.Null(navigator.SelectedInstance);
+            using (var resources = new EditorResourceService(navigator, selection))
+            {
+                selection.Select(ModelElementHost.CreateFilterInstance(step, program.StartMacrofilter.StartingInstance));
+                Assert.Single(resources.GetResources("inRectangles").OfType<WelreVio.Data.CoordinateSystemResource>());
+            }
+        }
     }
 }
