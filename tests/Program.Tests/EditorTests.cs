@@ -733,5 +733,25 @@ namespace Program.Tests
                 Assert.Single(resources.GetResources("inRectangles").OfType<WelreVio.Data.CoordinateSystemResource>());
             }
         }
+
+        // Port Order of a formula's first input, its next sibling shown: Move Down is offered and
+        // swaps the two inputs.
+        [Fact]
+        public void FormulaInputMovesDownPastAVisibleSibling()
+        {
+            var program = new ProgramModel(NativeFiltersRepository.Instance);
+            var formula = (WelreVio.Expressions.ExpressionRepoItem)program.StartMacrofilter.Variants[0].DefaultSection
+                .AddInstance(new WelreVio.Expressions.ExpressionRepoItem(), null).FilterType;
+            var first = formula.AddInput("inA", new PinDataType("Integer"));
+            var second = formula.AddInput("inB", new PinDataType("Integer"));
+            var builder = new ContextMenuBuilder(null, null, null, new ProgramEditorSettings { EditorViewType = EditorViewType.Full });
+            var items = (System.Collections.Generic.IEnumerable<ToolStripItem>)typeof(ContextMenuBuilder)
+                .GetMethod("GetParametersToReorder", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .Invoke(builder, new object[] { first, formula.Inputs });
+            var moveDown = ((ToolStripMenuItem)items.Single()).DropDownItems[1];
+            Assert.True(moveDown.Enabled);
+            moveDown.PerformClick();
+            Assert.Equal(new[] { second, first }, formula.Inputs);
+        }
     }
 }

@@ -259,6 +259,8 @@ namespace WelreVio.Controls.ProgramEditor
                     FilterInstanceInput fin = finConnected;
                     if (fin != null && fin.IsHidden && !fin.HasIssues())
                         return true;
+                    else
+                        return false;
                 }
 
                 return siblingPort.Type.IsTypeDisplayedAsPrimary() == (port as Repository.IRepoPort).Type.IsTypeDisplayedAsPrimary();
