@@ -230,6 +230,34 @@ namespace Program.Tests
             var defaultData = ZENLEVIO.Controls.PropertyType.RValue.CreateDefaultData(type);
             Assert.Equal(expected, ZENLEVIO.Controls.PropertyType.RValue.GetRValueType(value, defaultData, type));
         }
+
+        // Rows made without default data: an external literal takes its kind from the type, and a
+        // nil row or array restores to a value of its item type, also by a click on the array's value.
+        [Fact]
+        public void RowsWithoutDefaultDataAreMadeAndRestored()
+        {
+            var control = new ZENLEVIO.Controls.PropertiesControl();
+            var blob = Garmetra.Type.Env.GetType("Blob");
+            var external = Garmetra.Type.WriteDataToRValue(new Garmetra.Blob(new byte[] { 1, 2 }));
+            Assert.Equal("ExternalData", external["Literal"].asUnion().TypeName);
+            Assert.IsType<ZENLEVIO.Controls.PropertyType.ExternalBlob>(ZENLEVIO.Controls.PropertyType.RValue.CreateFromRValue(control, "Blob", blob, external, null));
+
+            var integer = Garmetra.Type.Env.GetType("Integer");
+            var optional = new Garmetra.OptionalType(integer);
+            var row = ZENLEVIO.Controls.PropertyType.RValue.CreateFromRValue(control, "Number", optional, Garmetra.Type.WriteDataToRValue(optional.NewData()), null);
+            var list = new Garmetra.OptionalType(new Garmetra.ListType(integer));
+            Func<ZENLEVIO.Controls.PropertyType.Array> nilArray = () => new ZENLEVIO.Controls.PropertyType.Array(control, "Numbers", list, Garmetra.Type.WriteDataToRValue(list.NewData()), null, null);
+            foreach (var nil in new ZENLEVIO.Controls.PropertyType.RValue[] { row, nilArray() })
+            {
+                Assert.True(nil.IsValueNil());
+                nil.RestoreFromNil();
+                Assert.False(nil.IsValueNil());
+            }
+            var clicked = nilArray();
+            var column = control.Manager.Columns.First(c => c.Name == ZENLEVIO.Controls.ColumnName.Value);
+            clicked.OnClick(new MouseEventArgs(MouseButtons.Left, 1, column.Left + column.Width / 2, 0, 0));
+            Assert.False(clicked.IsValueNil());
+        }
     }
 
     public class GridTests

@@ -375,7 +375,7 @@ namespace ZENLEVIO.Controls.PropertyType
                     }
                     else if (storedValue == null)
                     {
-                        if (DefaultData.IsNil && (Conditional || Optional))
+                        if ((DefaultData == null || DefaultData.IsNil) && (Conditional || Optional))
                         {
                             // Because type info from DefaultData may be inaccurate
                             // (for example if Conditional or Optional data isn't nil),
@@ -413,9 +413,9 @@ namespace ZENLEVIO.Controls.PropertyType
         {
             if (ParentController.Manager.GetColumnName(e.X) == ColumnName.Value && IsValueNil() && !IsReadonly && !IsDisabled)
             {
-                // Manual default mode or a nil default restores through the normal path; otherwise
-                // the default data is applied directly.
-                if (IsManualDefaultMode || DefaultData.IsNil)
+                // Manual default mode or a missing or nil default restores through the normal path;
+                // otherwise the default data is applied directly.
+                if (IsManualDefaultMode || DefaultData == null || DefaultData.IsNil)
                     RestoreFromNil();
                 else
                     SetDefaultData();

@@ -567,10 +567,10 @@ namespace ZENLEVIO.Controls.PropertyType
 			    }
 				else if (storedValue == null)
 				{
-					// With no stored copy and a Nil default on a Conditional or Optional type, a
-					// new wrapper is created and filled with its default non-nil item. Writing the
-					// Nil default back would leave the row Nil.
-					if (DefaultData.IsNil && (Conditional || Optional))
+					// With no stored copy and a missing or Nil default on a Conditional or Optional
+					// type, a new wrapper is created and filled with its default non-nil item.
+					// Writing the default back would leave the row Nil.
+					if ((DefaultData == null || DefaultData.IsNil) && (Conditional || Optional))
 					{
 					    Garmetra.Data autoData = FullType.NewData();
                         Garmetra.Data autoDataRestoredNil = FullType.NewData();
@@ -737,8 +737,10 @@ namespace ZENLEVIO.Controls.PropertyType
                 internalType = internalType.asOptionalType().ItemType.GetRootType();
     
 
-            // This and the next two checks read defaultData.TypeKind, so an "ExternalData" literal
-            // needs non-null default data to get this far.
+            // A missing default is built from the type, as the factory does, since this and the
+            // next two checks read defaultData.TypeKind.
+            if (defaultData == null)
+                defaultData = CreateDefaultData(type);
             if (literalTypeName == "ExternalData" && defaultData.TypeKind == Garmetra.TypeKind.BLOB)
                 return RValue.Type.ExternalBlob;
 
