@@ -428,5 +428,16 @@ namespace Program.Tests
             public override bool IsDiagnostic => false;
             public override IUndoPortLocator CreatePortLocator() => null;
         }
+
+        // Base types: an enumeration (a named definition of one) is its own base, also inside a
+        // list or a conditional; a named list of lists still has two dimensions.
+        [Fact]
+        public void EnumerationIsItsOwnBaseType()
+        {
+            Assert.Equal(Garmetra.TypeKind.ENUM, WelreVio.Data.GarmetraLinq.GarmetraDataViewsExtensions.GetBaseKind(Garmetra.Type.Env.GetType("ErrorType")));
+            Assert.Equal(Garmetra.TypeKind.ENUM, WelreVio.Data.GarmetraLinq.GarmetraDataViewsExtensions.GetBaseKind(Garmetra.Type.Env.GetType("ErrorTypeArray?")));
+            var matrix = new Garmetra.TypeDef("ErrorTypeMatrix", Garmetra.Type.Env.GetType("ErrorTypeArrayArray"));
+            Assert.Equal(2, WelreVio.Data.GarmetraLinq.GarmetraDataViewsExtensions.GetTypeDimension(matrix));
+        }
     }
 }

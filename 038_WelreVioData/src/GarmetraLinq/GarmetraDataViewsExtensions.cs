@@ -119,6 +119,7 @@ namespace WelreVio.Data.GarmetraLinq
                 case Garmetra.TypeKind.OPTIONAL:
                     return GetBaseType(type.asOptionalType().ItemType);
                 case Garmetra.TypeKind.ENUM:
+                    return type.GetRootType();
                 case Garmetra.TypeKind.TYPEDEF:
                     return GetBaseType(type.GetRootType());
                 default:
