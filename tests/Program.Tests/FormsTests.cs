@@ -379,6 +379,33 @@ namespace Program.Tests
             Assert.True(PropertyPath.Parse("Region.Height.Region.Width").Contains(width));
             Assert.False(PropertyPath.Parse("Region.Height.Width").Contains(width));
         }
+
+        // Paste writes each cell the validator accepts, every cell when there is no validator, and
+        // the empty value for a refused cell, an empty string when no empty-value handler is attached.
+        [Fact]
+        public void PasteWritesAcceptedCellsAndEmptiesRefusedOnes()
+        {
+            using (var grid = new WelreVio.Controls.Grid { ColumnCount = 3, RowCount = 1 })
+            using (var timer = new Timer { Interval = 50 })
+            {
+                var written = new List<string>();
+                grid.SelectedCellsValueChanged += (s, e) => written.Add(e.Value);
+                var fields = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+                typeof(WelreVio.Controls.Grid).GetMethod("selectAllMenuItem_Click", fields).Invoke(grid, new object[] { null, EventArgs.Empty });
+                // A failed paste shows an error box; closing it lets the test go on.
+                timer.Tick += (s, e) => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.GetType().DeclaringType == typeof(System.Windows.Forms.MessageBox))?.Close();
+                timer.Start();
+                Clipboard.SetText("1\tx\t3");
+                Action paste = () => typeof(WelreVio.Controls.Grid).GetMethod("pasteMenuItem_Click", fields).Invoke(grid, new object[] { null, EventArgs.Empty });
+
+                paste();
+                Assert.Equal(new[] { "1", "x", "3" }, written);
+                written.Clear();
+                grid.ValidationNeeded += (s, e) => e.IsValid = e.Value != "x";
+                paste();
+                Assert.Equal(new[] { "1", "", "3" }, written);
+            }
+        }
     }
 
     public class ToolTipTests

@@ -186,7 +186,7 @@ public partial class Grid : Control
                                 ValidationNeededEventArgs args = new ValidationNeededEventArgs 
                                 {
                                     Cell = new Point(column, row),
-                                    IsValid = false,
+                                    IsValid = true,
                                     Value = cell,
                                 };
                                 if (ValidationNeeded != null)
@@ -198,10 +198,12 @@ public partial class Grid : Control
                                 {
                                     valueToInsert = cell;                            
                                 }
-                                else
+                                else if (EmptyValueNeeded != null)
                                 {
                                     EmptyValueNeeded(this, out valueToInsert);
                                 }
+                                else
+                                    valueToInsert = string.Empty;
                                 
                                 SelectedCellsValueChanged(this, new RangeSelectionChangedEventArgs
                                 {
