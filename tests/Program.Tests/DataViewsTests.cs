@@ -439,5 +439,23 @@ namespace Program.Tests
             var matrix = new Garmetra.TypeDef("ErrorTypeMatrix", Garmetra.Type.Env.GetType("ErrorTypeArrayArray"));
             Assert.Equal(2, WelreVio.Data.GarmetraLinq.GarmetraDataViewsExtensions.GetTypeDimension(matrix));
         }
+
+        // The index of a classified rectangle array is marked at the top-left corner of its box
+        // in view coordinates, so it follows zoom and pan.
+        [Fact]
+        public void ClassifiedRectanglesIndexFollowsTheView()
+        {
+            var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+            var primitive = new WelreVio.Data.ImagePrimitives.ClassifiedRectangleArrayPrimitive();
+            var rectangle = new BravaRex.ClassifiedRectangle(new BravaRex.Rectangle2D(10, 20, 0, 30, 40), "part", 0.5f);
+            foreach (var (field, item) in new[] { ("rectangles", "ClassifiedRectanglePrimitive"), ("labels", "ClassifiedRectanglePrimitiveLabel") })
+                ((System.Collections.IList)primitive.GetType().GetField(field, flags).GetValue(primitive))
+                    .Add(Activator.CreateInstance(primitive.GetType().GetNestedType(item, System.Reflection.BindingFlags.NonPublic), rectangle));
+            var box = (RectangleF)primitive.GetType().GetMethod("ComputeBoundingBox", flags).Invoke(primitive, null);
+            var t = new PreviewTransform();
+            t.SetScale(2);
+            t.Move(5, 7);
+            Assert.Equal(t.Transform(box.Location), primitive.GetIndexLocation(t, RectangleF.Empty));
+        }
     }
 }

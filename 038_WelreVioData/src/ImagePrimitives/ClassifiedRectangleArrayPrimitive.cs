@@ -111,7 +111,7 @@ namespace WelreVio.Data.ImagePrimitives
         public override Point GetIndexLocation(PreviewTransform t, RectangleF clip)
         {
             RectangleF boundingBox = this.ComputeBoundingBox();
-            return Point.Round(boundingBox.Location);
+            return t.Transform(boundingBox.Location);
         }
 
         public override bool HitTest(double x, double y, double tolerance)
