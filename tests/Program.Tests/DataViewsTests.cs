@@ -457,5 +457,23 @@ namespace Program.Tests
             t.Move(5, 7);
             Assert.Equal(t.Transform(box.Location), primitive.GetIndexLocation(t, RectangleF.Empty));
         }
+
+        // Copying a length too large to show copies nothing, as the view shows "Too large
+        // coordinates" for it, instead of failing the copy.
+        [Fact]
+        public void TooLargeLengthIsNotCopied()
+        {
+            var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+            using (var view = new ImageView())
+            using (var sender = new Control { Parent = view })
+            {
+                var tool = new WelreVio.Data.ImageViewTools.PreviewLengthMeasurement();
+                var state = typeof(WelreVio.Data.ImageViewTools.PreviewMeasurementBase).GetMethod("GetViewState", flags).Invoke(tool, new object[] { view });
+                ((PointF[])state.GetType().GetProperty("Points").GetValue(state))[1] = new PointF(1e29f, 0);
+                var data = new DataObject();
+                tool.GetType().GetMethod("Length_Copied", flags).Invoke(tool, new object[] { sender, new ToolCopyEventArgs(data) });
+                Assert.Empty(data.GetFormats());
+            }
+        }
     }
 }

@@ -100,11 +100,11 @@ namespace WelreVio.Data.ImageViewTools
             if (sender is Control && (sender as Control).Parent is ImageView)
             {
                 ImageView view = (sender as Control).Parent as ImageView;
-                decimal[] values = GetValues(view);
                 Garmetra.Data value;
 
                 try
                 {
+                    decimal[] values = GetValues(view);
                     // Copies only the length, as a single-precision real.
                     value = new Float((float)(float)values[0]);
 
