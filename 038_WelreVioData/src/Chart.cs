@@ -1217,12 +1217,13 @@ namespace WelreVio.Data
 				{
 					ColorSource.ResetToCurrent();
 					ILabelablePort label = null;
-					// Here currentTone is true for labeled ports, and the palette moves forward
-					// only for unlabeled ones, as in UpdateInfo.
+					// Here currentTone is true for labeled ports with a pinned color, and the
+					// palette moves forward for all others, as in UpdateInfo.
 					var currentTone = DataSourceHelper.HasLabel(serie.Port.OriginalPort, out label);
 					if (currentTone)
 					{
 						var color = ColorSource.GetPinnedColorIndex(serie.Port.OriginalPort);
+						currentTone = color != null;
 						if (color != null)
 						{
 							ColorSource.SetCurrentColor(ColorSource.GetColorByIndex((int)color, false, false));

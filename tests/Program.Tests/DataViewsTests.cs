@@ -475,5 +475,38 @@ namespace Program.Tests
                 Assert.Empty(data.GetFormats());
             }
         }
+
+        // Markers of labelled ports with no pinned colour take the palette in turn, as their
+        // legend entries do, so each marker is painted in its legend colour.
+        [Fact]
+        public void LabelledMarkersTakeTheirLegendColours()
+        {
+            var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+            using (var view = new ProfileView { Size = new Size(300, 200) })
+            using (var bitmap = new Bitmap(300, 200))
+            {
+                var ports = new[] { 1f, 2f, 3f, 4f }.Select(value => InstancedPort.MakeNonInstanced(new LabeledPort(value))).ToList();
+                ports.ForEach(view.AddPort);
+                view.DrawToBitmap(bitmap, view.ClientRectangle);
+                var painted = Enumerable.Range(0, bitmap.Width).Select(x => bitmap.GetPixel(x, bitmap.Height / 2).ToArgb()).ToList();
+                var details = typeof(Chart).GetField("portDetails", flags).GetValue(view);
+                // The first marker lies on the left axis.
+                foreach (var port in ports.Skip(1))
+                {
+                    var row = details.GetType().GetMethod("FindRow", flags).Invoke(details, new object[] { port });
+                    var legend = row.GetType().GetField("legendItem", flags).GetValue(row);
+                    Assert.Contains(((Color)legend.GetType().GetProperty("Color").GetValue(legend)).ToArgb(), painted);
+                }
+            }
+        }
+
+        class LabeledPort : TypedPort, ILabelablePort
+        {
+            readonly float value;
+            public LabeledPort(float value) : base("Real") { this.value = value; }
+            public string DataSourceLabel { get; set; } = "label";
+            public bool HasLabel => true;
+            public override ZENLEVIO.Common.PortStreamRef LockDataStream(int instanceId, int timeout) => ZENLEVIO.Common.PortStreamRef.FromGarmetraData(new Garmetra.Float(value));
+        }
     }
 }
