@@ -258,6 +258,24 @@ namespace Program.Tests
             clicked.OnClick(new MouseEventArgs(MouseButtons.Left, 1, column.Left + column.Width / 2, 0, 0));
             Assert.False(clicked.IsValueNil());
         }
+
+        // An array set to nil and restored shows its stored items again.
+        [Fact]
+        public void NilArrayRestoresItsStoredItems()
+        {
+            var listType = new Garmetra.ListType(Garmetra.Type.Env.GetType("Integer"));
+            var items = listType.NewData().asList();
+            items.Add(new Garmetra.Int(1));
+            items.Add(new Garmetra.Int(2));
+            var array = new ZENLEVIO.Controls.PropertyType.Array(new ZENLEVIO.Controls.PropertiesControl(), "Numbers", new Garmetra.OptionalType(listType),
+                Garmetra.Type.WriteDataToRValue(items), null, listType.NewData());
+            string shown = array.GetValueAsString();
+            array.SetNil();
+            Assert.True(array.IsValueNil());
+            array.RestoreFromNil();
+            Assert.False(array.IsValueNil());
+            Assert.Equal(shown, array.GetValueAsString());
+        }
     }
 
     public class GridTests

@@ -371,6 +371,7 @@ namespace ZENLEVIO.Controls.PropertyType
                     if(storedValue != null)
                     {
                         Value.AssignFrom(storedValue);
+                        LiteralUnion = Value["Literal"].asUnion();
                         storedValue = null;
                     }
                     else if (storedValue == null)
