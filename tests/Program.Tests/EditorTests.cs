@@ -753,5 +753,33 @@ namespace Program.Tests
             moveDown.PerformClick();
             Assert.Equal(new[] { second, first }, formula.Inputs);
         }
+
+        // Two regions of one step, each feeding a shape input of the next step, leave their block
+        // on the right margin down to the row that crosses to the left: the two lines take
+        // different lanes there.
+        [Fact]
+        public void CrossLinesLeavingOneBlockTakeDifferentLanes()
+        {
+            var program = new ProgramModel(NativeFiltersRepository.Instance);
+            var main = program.StartMacrofilter.Variants[0].DefaultSection;
+            var source = program.AddEmptyStepMacrofilter("Source", program.MainModule, MacroAccess.Public);
+            source.AddOutput("outRegion1", new PinDataType("Region"));
+            source.AddOutput("outRegion2", new PinDataType("Region"));
+            source.AddOutput("outBox", new PinDataType("Box"));
+            var sink = program.AddEmptyStepMacrofilter("Sink", program.MainModule, MacroAccess.Public);
+            sink.AddInput("inShape1", new PinDataType("ShapeRegion"));
+            sink.AddInput("inShape2", new PinDataType("ShapeRegion"));
+            var first = main.AddInstance(source, null);
+            var last = main.AddInstance(sink, null);
+            program.ConnectPorts(first.FindOutput("outRegion1"), last.FindInput("inShape1"));
+            program.ConnectPorts(first.FindOutput("outRegion2"), last.FindInput("inShape2"));
+            InEditor(program, EditorViewType.Full, canvas =>
+            {
+                var lines = canvas.View.Elements.OfType<WelreVio.Controls.ProgramEditor.ConnectionLines.ConnectionLinesBunch>().SelectMany(b => b.ConnectionLines).ToList();
+                Assert.All(lines, line => Assert.Equal(WelreVio.Controls.ProgramEditor.ConnectionLines.ConnectionEdgeType.Secondary
+                    | WelreVio.Controls.ProgramEditor.ConnectionLines.ConnectionEdgeType.Cross | WelreVio.Controls.ProgramEditor.ConnectionLines.ConnectionEdgeType.Complex, line.Type));
+                Assert.Equal(2, lines.Select(line => line.MarginCoordinates.RightColumnId).Distinct().Count());
+            });
+        }
     }
 }

@@ -560,12 +560,15 @@ namespace WelreVio.Controls.ProgramEditor
 			/// </summary>
 			private int GetLastConnectorIdInBlock(IBlock block, Program.Linq.PortConnectorType type)
 			{
-				// Starts at -1 and adds the Node connectors of every block up to and including the
-				// given block. The type argument does not affect the count.
+				// Starts at -1 and adds, as GetConnectorProgramId numbers them, the gapped fiches and
+				// all connectors of every block up to and including the given block. The type
+				// argument does not affect the count.
 				int i = -1;
+				int blockCrossbirdsId = 0;
 				foreach (Block blk in parent.View.Blocks)
 				{
-					i += blk.Connectors.Where(c => c.ConnectorType == Program.Linq.PortConnectorType.Primary).Count();
+					i += parent.gappedFichesManager.GetGapSize(blockCrossbirdsId++);
+					i += blk.Connectors.Count();
 					if (blk == block)
 						break;
 				}
