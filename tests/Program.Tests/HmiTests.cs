@@ -148,6 +148,31 @@ namespace Program.Tests
             Hmi.Converter("ColorGarmetraConverter").ConvertToGarmetra(System.Drawing.Color.FromArgb(10, 20, 30), ref pixel);
             Assert.Equal(20f, pixel.asStruct()["Y"].asFloat().Value);
         }
+
+        // Text shows numbers with a dot whatever the locale, and reads them back the same way.
+        [Fact]
+        public void TextWrittenBackReadsTheNumberItShowsOnAGermanMachine()
+        {
+            var converter = Hmi.Converter("StringGarmetraConverter");
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                object text = null;
+                Assert.True(converter.ConvertFromGarmetra(new Garmetra.Double(1.5), ref text));
+                Assert.Equal("1.5", text);
+                Garmetra.Data real = new Float(0f);
+                Garmetra.Data number = new Garmetra.Double(0);
+                converter.ConvertToGarmetra(text, ref real);
+                converter.ConvertToGarmetra(text, ref number);
+                Assert.Equal(1.5f, real.asFloat().Value);
+                Assert.Equal(1.5, number.asDouble().Value);
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
     }
 
     public class HmiNullableConverterTests

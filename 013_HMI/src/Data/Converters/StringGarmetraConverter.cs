@@ -131,8 +131,8 @@ namespace HMI.Data.Converters
         private int stringToInt(object data)
         {
             int value;
-            // Parsing uses the current culture, unlike the invariant formatting in ConvertFromGarmetra.
-            if (int.TryParse((string)data, out value))
+            // Parsing uses the invariant culture, like the formatting in ConvertFromGarmetra.
+            if (int.TryParse((string)data, NumberStyles.Integer, CultureInfo.InvariantCulture, out value))
             {
                 return value;
             }
@@ -143,7 +143,7 @@ namespace HMI.Data.Converters
         private long stringToLong(object data)
         {
             long value;
-            if (long.TryParse((string)data, out value))
+            if (long.TryParse((string)data, NumberStyles.Integer, CultureInfo.InvariantCulture, out value))
             {
                 return value;
             }
@@ -154,7 +154,7 @@ namespace HMI.Data.Converters
         private float stringToFloat(object data)
         {
             float value;
-            if (float.TryParse((string)data, out value))
+            if (float.TryParse((string)data, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out value))
             {
                 return value;
             }
@@ -165,7 +165,7 @@ namespace HMI.Data.Converters
         private double stringToDouble(object data)
         {
             double value;
-            if (double.TryParse((string)data, out value))
+            if (double.TryParse((string)data, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out value))
             {
                 return value;
             }
