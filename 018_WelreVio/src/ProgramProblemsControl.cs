@@ -168,6 +168,7 @@ namespace WelreVio
 			}
 			else
 			{
+				dataGridView.Columns[3].Visible = true;
 				// Fill weights follow the longest description and location. When both exceed 10,
 				// the larger is halved until it is at most twice the other. For example, 100 and
 				// 12 become 100, 50, 25, then stop, giving a weight ratio of 25:12.

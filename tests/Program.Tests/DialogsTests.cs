@@ -468,5 +468,23 @@ namespace Program.Tests
             Assert.Equal(4, loaded.CurrentParameters.MaxPyramidLevel);
             Assert.Equal(1, loaded.CurrentParameters.EdgeCompleteness);
         }
+
+        // Program problems list: once problems with a location follow problems without one, the
+        // location column and the headers are shown again.
+        [Fact]
+        public void ProblemsListShowsLocationsAgainAfterProblemsWithoutThem()
+        {
+            var program = new WelreVio.Program.ProgramModel(WelreVio.Repository.NativeFiltersRepository.Instance);
+            using (var control = new WelreVio.ProgramProblemsControl())
+            {
+                control.SetProblems(new[] { new WelreVio.Program.Problems.DescribedProgramProblem("Output not used", WelreVio.Program.ProgramProblemLevel.Warning) });
+                control.SetProblems(new[] { new WelreVio.Program.Problems.DescribedProgramProblem("Input not set", WelreVio.Program.ProgramProblemLevel.Error,
+                    new ZENLEVIO.Common.ConsoleSelectionObject(program.StartMacrofilter)) });
+                var grid = control.Controls.OfType<System.Windows.Forms.DataGridView>().Single();
+                Assert.True(grid.Columns[3].Visible);
+                Assert.True(grid.ColumnHeadersVisible);
+            }
+        }
+
     }
 }
