@@ -318,10 +318,10 @@ namespace WelreVio
                 return;
             }
 
-            if (macroToEdit.Structure == MacroStructure.VariantStep)
+            // A Variant macro loaded without a fork may be left without one: with no port selected
+            // the fork stays unset, so there is nothing to validate.
+            if (macroToEdit.Structure == MacroStructure.VariantStep && ForkPort != null)
             {
-                // This branch assumes a port is selected, because the fork list is filled only for
-                // Variant macros.
                 var newFork = ForkPort;
                 // ValidateAction is given an action that sets the fork on each sibling of the
                 // port's parent macro, with the sibling port found in each program. The dialog

@@ -486,5 +486,23 @@ namespace Program.Tests
             }
         }
 
+        // Macrofilter properties of a Variant macrofilter loaded without a fork: OK with no fork
+        // port selected accepts the dialog and leaves the fork unset.
+        [Fact]
+        public void VariantMacrofilterWithoutAForkIsAcceptedWithNoForkSelected()
+        {
+            var program = new WelreVio.Program.ProgramModel(WelreVio.Repository.NativeFiltersRepository.Instance);
+            var integer = new WelreVio.PinDataType("Integer");
+            var macro = program.AddEmptyVariantMacrofilter("SortPart", program.MainModule, "inKind", integer, WelreVio.Repository.MacroAccess.Public, new[] { new WelreVio.Program.VariantLabel("1", integer) });
+            macro.SetFork(null);
+            var window = (WelreVio.MainWindow)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(WelreVio.MainWindow));
+            using (var dialog = new WelreVio.MacrofilterDlg(macro, window))
+            {
+                typeof(WelreVio.MacrofilterDlg).GetMethod("okButton_Click", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                    .Invoke(dialog, new object[] { null, System.EventArgs.Empty });
+                Assert.Equal(System.Windows.Forms.DialogResult.OK, dialog.DialogResult);
+                Assert.Null(dialog.ForkPort);
+            }
+        }
     }
 }
