@@ -164,8 +164,9 @@ namespace WelreVio
                     }
 
                     // Checks the path as entered, not the resolved one, and only rejects a
-                    // duplicate when the name was left unchanged.
-                    if(_programModel.AttachmentExists(InfoProvider.ProgramFilePathProvider.CurrentProgramFilePath, form.SelectedPath) && oldName == form.AttachmentName)
+                    // duplicate when the name was left unchanged; this attachment's own path is
+                    // no duplicate.
+                    if(form.SelectedPath != _item.FileName && _programModel.AttachmentExists(InfoProvider.ProgramFilePathProvider.CurrentProgramFilePath, form.SelectedPath) && oldName == form.AttachmentName)
                     {
                         MessageBox.Show(Translator.Tr("File is already added to the project"), "", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                         continue;

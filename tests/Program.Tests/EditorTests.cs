@@ -781,5 +781,43 @@ namespace Program.Tests
                 Assert.Equal(2, lines.Select(line => line.MarginCoordinates.RightColumnId).Distinct().Count());
             });
         }
+
+        // Editing a file attachment marked to show on startup, with its path and name kept: the
+        // change is saved at the first OK (a file cannot show on startup).
+        [Fact]
+        public void FileAttachmentEditKeepingItsPathIsSaved()
+        {
+            // A name in the working folder: the dialog takes no '/' in a file path.
+            var file = "notes-" + System.Guid.NewGuid().ToString("N") + ".txt";
+            System.IO.File.WriteAllText(file, "");
+            var program = new ProgramModel(NativeFiltersRepository.Instance);
+            program.SetAttachments();
+            program.AddAttachment(new Attachment(file, "Notes", AttachmentType.File, true));
+            var window = (MainWindow)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(MainWindow));
+            ZENLEVIO.Forms.AddAttachmentForm.CurrentProgramPathProvider = window;
+            int forms = 0;
+            using (var tree = new ProjectExplorerTree { ProgramFilePathProvider = window })
+            using (var timer = new Timer { Interval = 50 })
+            {
+                var item = new ProjectExplorerAttachment(program.Attachments.Files.Single(), program, tree);
+                timer.Tick += (s, e) =>
+                {
+                    Application.OpenForms.OfType<ZENLEVIO.Forms.MessageBox>().FirstOrDefault(b => b.Visible)?.AcceptButton.PerformClick();
+                    var form = Application.OpenForms.OfType<ZENLEVIO.Forms.AddAttachmentForm>().FirstOrDefault(f => f.Visible);
+                    if (form == null)
+                        return;
+                    // A dialog reopened after a refusal is cancelled.
+                    if (forms++ > 0)
+                        form.DialogResult = DialogResult.Cancel;
+                    else
+                        form.AcceptButton.PerformClick();
+                };
+                timer.Start();
+                item.EditProperties();
+            }
+            System.IO.File.Delete(file);
+            Assert.Equal(1, forms);
+            Assert.False(program.Attachments.Files.Single().ShowOnStartup);
+        }
     }
 }
