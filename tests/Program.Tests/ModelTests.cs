@@ -364,5 +364,22 @@ namespace Program.Tests
 		}
 
 		#endregion
+
+		// A register defaulting to an input refuses a data type other than the input's and stays
+		// as it was, its ports included.
+		[Fact]
+		public void RegisterWithADefaultSourceInputRefusesAnotherTypeUnchanged()
+		{
+			var program = NewProgram();
+			var macro = program.AddEmptyTaskMacrofilter("Worker", program.MainModule, MacroAccess.Public, false);
+			var input = macro.AddInput("inStart", new PinDataType("Integer"));
+			var register = macro.AddRegister("regCount", new PinDataType("Integer"), "", null, input);
+
+			Assert.Throws<InvalidOperationException>(() => register.SetDataType(new PinDataType("Real")));
+
+			Assert.Equal("Integer", register.DataType.GetTypeName());
+			Assert.Equal("Integer", register.StartPort.Port.DataType.GetTypeName());
+			Assert.Same(input, register.DefaultSourceInput);
+		}
 	}
 }

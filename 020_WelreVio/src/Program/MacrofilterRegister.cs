@@ -475,6 +475,12 @@ namespace WelreVio.Program
                 // leaves the register unchanged.
                 typedDefaultData = DataHelper.ToNilableDataOfType(defaultData, type);
             }
+            else if(!defaultSourceInput.DataType.Equals(type, PinDataType.TypeEquality.FullTypeEquality))
+            {
+                // A source input of another type is refused here, before anything changes, as
+                // SetDefaultSourceInput would refuse it only after the new type is applied.
+                throw new InvalidOperationException("Default source input port for register got incompatible data type.");
+            }
 
             parent.ChangeService.BeginTransaction();
             try
