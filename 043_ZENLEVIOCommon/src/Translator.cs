@@ -440,8 +440,12 @@ namespace ZENLEVIO.Common
             }
 
             LanguageEntry entry = FindLanguageBySymbol(languageSymbol);
-            // Throws NullReferenceException when the symbol is not loaded. Example: symbol "fi"
-            // with native name "suomi" gives "Suomi (fi)".
+            if (entry == null)
+            {
+                return string.Empty;
+            }
+
+            // Example: symbol "fi" with native name "suomi" gives "Suomi (fi)".
             return string.Format("{0} ({1})", System.Globalization.CultureInfo.CurrentCulture.TextInfo.ToTitleCase(entry.Language.LanguageName), languageSymbol);
         }
 

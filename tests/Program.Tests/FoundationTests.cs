@@ -227,6 +227,12 @@ namespace Program.Tests
             }
             Assert.Equal("Foundation {0} open", Translator.Tr("Foundation {0} open"));
         }
+
+        [Fact]
+        public void LanguageFormatOfAnUnloadedSymbolIsEmpty()
+        {
+            Assert.Equal(string.Empty, Translator.GetLanguageFormat("fi"));
+        }
     }
 
     public class FiltersLibraryLoaderTests
