@@ -128,10 +128,11 @@ namespace ZENLEVIO.Common
                     AVL.AverageChannels(originalImage, postProcessedBuffer);
                     break;
                 case PostProcessingMethod.CorrectGamma:
-                    // For Int32 and Real input, gamma is skipped and the buffer is left as it came
-                    // in, so a reused buffer keeps its previous contents.
+                    // Int32 and Real input skip gamma and give the original image unchanged.
                     if (originalImage.Type != PlainType.Int32 && originalImage.Type != PlainType.Real)
                         AVL.CorrectGamma(originalImage, 0.45f, postProcessedBuffer);
+                    else
+                        postProcessedBuffer.Reset(originalImage);
                     break;
                 default:
                     // None and any unlisted value give the original image unchanged.
