@@ -1523,6 +1523,7 @@ namespace WelreVio.Data
 					item.Dispose();
 				}
 				UnsubscribeFromToolset();
+				DRAMEVANSettings.Instance.Options.PreviewsSettings.SynchronizeWithEditorColorsChanged -= PreviewsSettings_SynchronizeWithEditorColorsChanged;
 			}
 		}
 		#endregion

@@ -508,5 +508,18 @@ namespace Program.Tests
             public bool HasLabel => true;
             public override ZENLEVIO.Common.PortStreamRef LockDataStream(int instanceId, int timeout) => ZENLEVIO.Common.PortStreamRef.FromGarmetraData(new Garmetra.Float(value));
         }
+
+        // A disposed chart no longer follows the colour synchronization setting.
+        [Fact]
+        public void DisposedChartStopsFollowingTheColourSetting()
+        {
+            var settings = DRAMEVANSettings.Instance.Options.PreviewsSettings;
+            var view = new ProfileView();
+            view.Dispose();
+            var synchronized = view.ColorSource.SynchronizedMode;
+            settings.SynchronizeWithEditorColors = !settings.SynchronizeWithEditorColors;
+            try { Assert.Equal(synchronized, view.ColorSource.SynchronizedMode); }
+            finally { settings.SynchronizeWithEditorColors = !settings.SynchronizeWithEditorColors; }
+        }
     }
 }
