@@ -3154,12 +3154,13 @@ namespace ZENLEVIO.Controls
                     && (presenter.HasState(BaseProperty.ItemState.CanBeDisabled) || presenter.HasState(BaseProperty.ItemState.Disabled))
                     && !presenter.IsReadonly)
                 {
-                    if (presenter.ValueHidden)
+                    if (presenter.HasState(BaseProperty.ItemState.Disabled))
                     {
                         presenter.Show();
                     }
                     else
                     {
+                        presenter.SetState(BaseProperty.ItemState.Disabled, true);
                         presenter.Hide();
                     }
                 }

@@ -276,6 +276,23 @@ namespace Program.Tests
             Assert.False(array.IsValueNil());
             Assert.Equal(shown, array.GetValueAsString());
         }
+
+        // Ctrl+E disables a row that can be disabled, as its context menu does, even when its
+        // value is already hidden.
+        [Fact]
+        public void ControlEDisablesAHiddenRow()
+        {
+            var control = new ZENLEVIO.Controls.PropertiesControl();
+            var integer = Garmetra.Type.Env.GetType("Integer");
+            var row = ZENLEVIO.Controls.PropertyType.RValue.CreateFromRValue(control, "Number", integer, Garmetra.Type.WriteDataToRValue(integer.NewData()), null);
+            row.ValueHidden = true;
+            row.SetState(ZENLEVIO.Controls.BaseProperty.ItemState.CanBeDisabled, true);
+            control.SelectedItem = row;
+            typeof(ZENLEVIO.Controls.PropertiesControl).GetMethod("OnKeyUp", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .Invoke(control, new object[] { new KeyEventArgs(Keys.Control | Keys.E) });
+            Assert.True(row.HasState(ZENLEVIO.Controls.BaseProperty.ItemState.Disabled));
+            Assert.True(row.ValueHidden);
+        }
     }
 
     public class GridTests
