@@ -381,5 +381,19 @@ namespace Program.Tests
 			Assert.Equal("Integer", register.StartPort.Port.DataType.GetTypeName());
 			Assert.Same(input, register.DefaultSourceInput);
 		}
+
+		// An executor id given to a variant item reads back as that same item.
+		[Fact]
+		public void ExecutorIdOfAVariantItemReadsBackTheItem()
+		{
+			var program = NewProgram();
+			var variant = program.Main.Variants[0];
+			variant.DefaultSection.AddInstanceAt(new CommentBlockRepoItem(), null, 0);
+			variant.DefaultSection.AddInstanceAt(new CommentBlockRepoItem(), null, 1);
+			var instance = program.Main.StartingInstance;
+			var item = instance.Variants[variant.Label][0];
+
+			Assert.Same(item, instance.GetStaticItemByExecutorId(instance.FindExecutorIndexOfStaticItem(variant.Label, item), variant));
+		}
 	}
 }

@@ -811,15 +811,16 @@ namespace WelreVio.Program
 
 		public StaticRepoItem GetStaticItemByExecutorId(int id, MacrofilterVariant variant)
 		{
-			// Ids below the init count address the initialize section, and the rest address the
-			// variant list. An id past both throws from the list indexer.
+			// Ids below the init count address the initialize section. The rest address the
+			// variant list after the one extra slot, as FindExecutorIndexOfStaticItem numbers
+			// them. An id past both, or the extra slot itself, throws from the list indexer.
 			if (id < InitializeSectionInstances.Count)
 			{
 				return InitializeSectionInstances[id];
 			}
 			else
 			{
-				return Variants[variant.Label][id - InitializeSectionInstances.Count];
+				return Variants[variant.Label][id - InitializeSectionInstances.Count - 1];
 			}
 		}
 
@@ -852,8 +853,8 @@ namespace WelreVio.Program
 
 			// Executor indices put the initialize section first and one extra slot before the
 			// variant items. For example, with 3 init items, variant index 0 maps to 4.
-			// GetStaticItemByExecutorId and RemoveRepoItem subtract only the init count, so the
-			// two schemes differ by one.
+			// GetStaticItemByExecutorId reads them back the same way. RemoveRepoItem takes the
+			// repo numbering without the extra slot, so its indices are one lower.
 			i = i + InitializeSectionInstances.Count + 1;
 			return i;
 		}
