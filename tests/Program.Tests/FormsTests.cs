@@ -441,6 +441,22 @@ namespace Program.Tests
                 Assert.Equal(new[] { "1", "", "3" }, written);
             }
         }
+
+        // A blank row keeps the rows below it in place; a trailing line break writes no row below.
+        [Fact]
+        public void PasteKeepsBlankRows()
+        {
+            using (var grid = new WelreVio.Controls.Grid { ColumnCount = 1, RowCount = 4 })
+            {
+                var written = new List<string>();
+                grid.SelectedCellsValueChanged += (s, e) => written.Add(e.TopLeftCell.Y + ":" + e.Value);
+                var fields = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+                typeof(WelreVio.Controls.Grid).GetMethod("selectAllMenuItem_Click", fields).Invoke(grid, new object[] { null, EventArgs.Empty });
+                Clipboard.SetText("a\r\n\r\nc\r\n");
+                typeof(WelreVio.Controls.Grid).GetMethod("pasteMenuItem_Click", fields).Invoke(grid, new object[] { null, EventArgs.Empty });
+                Assert.Equal(new[] { "0:a", "1:", "2:c" }, written);
+            }
+        }
     }
 
     public class ToolTipTests

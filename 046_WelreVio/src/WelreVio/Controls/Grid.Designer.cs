@@ -166,7 +166,7 @@ public partial class Grid : Control
             {
                 if (currentCell.X > -1 && currentCell.Y > -1 && Clipboard.ContainsText())
                 {
-                    String[] lines = Clipboard.GetText().Split(new string[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
+                    String[] lines = System.Text.RegularExpressions.Regex.Replace(Clipboard.GetText(), "\r\n\\z", "").Split(new string[] { "\r\n" }, StringSplitOptions.None);
                     if (lines.Length != 0)
                     {
                         int row = currentCell.Y;
